@@ -1,0 +1,39 @@
+using System;
+using Android.Views;
+
+namespace JalneTia
+{
+	/// <summary>
+	/// Null gives Gone and anything else gives Visible. IsInverted swaps the two, so null then
+	/// gives Visible.
+	/// </summary>
+	public class IsNullToViewStatesConverter : ITypeConverter
+	{
+		public bool IsInverted { get; private set; }
+
+		public IsNullToViewStatesConverter(bool isInverted)
+		{
+			IsInverted = isInverted;
+		}
+
+		public IsNullToViewStatesConverter()
+			: this(false)
+		{
+		}
+
+		public object Convert(object value)
+		{
+			bool isNull = (value == null);
+			if (IsInverted)
+			{
+				isNull = !isNull;
+			}
+			return isNull ? ViewStates.Gone : ViewStates.Visible;
+		}
+
+		public object ConvertBack(object value)
+		{
+			throw new NotSupportedException();
+		}
+	}
+}

@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+
+using Android.Views;
+
+namespace JalneTia
+{
+    /// <summary>
+    /// Product line form built from the line entity's own view factories, grouped into product,
+    /// pricing and more options sections.
+    /// </summary>
+    public class ProductInvoiceLineDetailv2View : ToolBarTableView<ProductInvoiceLineDetailv2ViewModel>
+  {
+    public ProductInvoiceLineDetailv2View(MainActivity mainActivity, ProductInvoiceLineDetailv2ViewModel viewModel)
+      : base(mainActivity, viewModel)
+    {
+    }
+
+    protected override void InitializeToolBar(ToolBar toolBar)
+    {
+      toolBar.Title = AppStrings.InvoiceLine;
+      toolBar.AllowTitleViewToFillRemainingSpace = true;
+      toolBar.TitleView.TextAlignment = TextAlignment.Center;
+      ToolBarButton toolBarButton1 = new ToolBarButton(this.Context, SystemButtonType.Cancel, (Action) (() => this.ViewModel.Cancel()));
+      toolBar.LeftView = (ToolBarButton) toolBarButton1;
+      // Add another saves through the view model and starts a new line, next to Done.
+      ToolBarButton toolBarButton2 = new ToolBarButton(this.Context, SystemButtonType.Success, AppStrings.AddAnotherCaption, (Action) (() => this.ViewModel.AddAnother()));
+      ToolBarButton toolBarButton3 = new ToolBarButton(this.Context, SystemButtonType.Done, (Action) (() => this.ViewModel.Done()));
+      // Done is listed first, before Add another, in the right-hand buttons.
+      toolBar.RightViews = new List<ToolBarButton>()
+      {
+        toolBarButton3,
+        toolBarButton2
+      };
+    }
+
+    protected override void InitializeTableView(TableView tableView)
+    {
+      InvoiceLineEntity invoiceLine = this.ViewModel.InvoiceLine;
+      TableViewSection tableViewSection1 = new TableViewSection(this.Context)
+      {
+        (View) invoiceLine.CreateProductView(this.Context, (EventHandler) ((s, e) => this.ViewModel.SelectProduct())),
+        (View) invoiceLine.CreateDescriptionView(this.Context, null)
+      };
+      ((System.Collections.ObjectModel.Collection<TableViewSection>) tableView.Sections).Add(tableViewSection1);
+      TableViewSection tableViewSection2 = new TableViewSection(this.Context, AppStrings.PricingDetails)
+      {
+        (View) invoiceLine.CreateQuantityView(this.Context), 
+        (View) invoiceLine.CreateUnitPriceView(this.Context), 
+        (View) invoiceLine.CreateDiscountView(this.Context), 
+        (View) invoiceLine.CreateAmountView(this.Context, (ViewModel) this.ViewModel)
+      };
+      ((System.Collections.ObjectModel.Collection<TableViewSection>) tableView.Sections).Add(tableViewSection2);
+      TableViewSection tableViewSection3 = new TableViewSection(this.Context, AppStrings.MoreOptions);
+      // Account code sits above tax rate in more options, and only when account codes are visible.
+      if (this.ViewModel.IsAccountCodesVisible)
+        tableViewSection3.Add(this.CreateAccountCodePicker("InvoiceLine.AccountCode", "InvoiceLine.Invoice.CanUpdate", this.ViewModel.AccountCodesToSelect));
+      tableViewSection3.Add((View) invoiceLine.CreateTaxRateView(this.Context));
+      ((System.Collections.ObjectModel.Collection<TableViewSection>) tableView.Sections).Add(tableViewSection3);
+    }
+
+    protected override void OnShow()
+    {
+      // Screen data is sent before the base show runs.
+      this.ViewModel.SendScreenData();
+      base.OnShow();
+    }
+  }
+}

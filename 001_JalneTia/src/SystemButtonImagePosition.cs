@@ -1,0 +1,11 @@
+namespace JalneTia
+{
+    /// <summary>
+    /// Puts a system button's image on its left or right side.
+    /// </summary>
+    public enum SystemButtonImagePosition
+    {
+        Left,
+        Right
+    }
+}

@@ -1,0 +1,14 @@
+using Android.Content;
+using Android.Graphics;
+using Xamarin.Forms.Platform.Android;
+using AndroidView = Android.Views.View;
+
+namespace JalneTia
+{
+	/// <summary>
+	/// Empty view model that only gives the toolbar-and-content screen its own type.
+	/// </summary>
+	public class ToolBarContentViewModel : ViewModel
+	{
+	}
+}

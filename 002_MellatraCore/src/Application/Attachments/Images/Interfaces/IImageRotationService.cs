@@ -1,0 +1,12 @@
+using Microsoft.Maui.Graphics;
+
+namespace Mellatra.Core.Application.Attachments.Images.Interfaces;
+
+public interface IImageRotationService
+{
+    ImageRotation GetRotation(byte[] imageData);
+    /// <summary>
+    /// The rotation defaults to null, so callers may omit it.
+    /// </summary>
+    IImage RotateImage(IImage image, ImageFormat imageFormat, ImageRotation? rotation = default);
+}

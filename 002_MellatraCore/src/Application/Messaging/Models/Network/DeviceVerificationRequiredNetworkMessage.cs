@@ -1,0 +1,6 @@
+namespace Mellatra.Core.Application.Messaging.Models.Network;
+
+/// <summary>
+/// Payload-free signal that the server requires device verification.
+/// </summary>
+public class DeviceVerificationRequiredNetworkMessage : BaseMessage;

@@ -1,0 +1,27 @@
+namespace Mellatra.Core.Application.Navigation.Enumerations;
+
+public enum PageNavigationKey
+{
+    Connect,
+    Customers,
+    Dashboard,
+    Enquiries,
+    Estimates,
+    FreemiumTrialPromotional,
+    Help,
+    Invoices,
+    Jobs,
+    Map,
+    More,
+    Purchases,
+    Sales,
+    Scheduler,
+    Settings,
+    Suppliers,
+    Timesheets,
+    ToDoList,
+    /// <summary>
+    /// Unspecified is last rather than zero, so a default key is Connect.
+    /// </summary>
+    Unspecified,
+}

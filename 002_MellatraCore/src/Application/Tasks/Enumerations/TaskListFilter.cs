@@ -1,0 +1,7 @@
+namespace Mellatra.Core.Application.Tasks.Enumerations;
+
+public enum TaskListFilter
+{
+    ToDo,
+    Done
+}

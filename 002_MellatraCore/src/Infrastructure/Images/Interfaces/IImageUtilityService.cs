@@ -1,0 +1,12 @@
+using System.Drawing;
+using Microsoft.Maui.Controls;
+
+namespace Mellatra.Core.Infrastructure.Images.Interfaces;
+
+/// <summary>
+/// Returns null when the size cannot be determined.
+/// </summary>
+public interface IImageUtilityService
+{
+    SizeF? GetImageSize(FileImageSource source);
+}

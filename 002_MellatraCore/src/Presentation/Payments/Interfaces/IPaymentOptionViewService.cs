@@ -1,0 +1,11 @@
+using System;
+
+namespace Mellatra.Core.Presentation.Payments.Interfaces;
+
+/// <summary>
+/// Shows payment choices for the given invoice.
+/// </summary>
+public interface IPaymentOptionViewService
+{
+    void PresentOnsitePaymentOptions(Guid invoiceId);
+}

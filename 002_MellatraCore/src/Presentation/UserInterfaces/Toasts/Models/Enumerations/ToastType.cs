@@ -1,0 +1,12 @@
+namespace Mellatra.Core.Presentation.UserInterfaces.Toasts.Models.Enumerations
+{
+    /// <summary>
+    /// Default is zero, so an unset ToastType means Default.
+    /// </summary>
+    public enum ToastType
+    {
+        Default,
+        Success,
+        Fail
+    }
+}

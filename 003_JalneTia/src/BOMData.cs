@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using System.Diagnostics.CodeAnalysis;
+
+namespace JalneTia;
+
+/// <summary>
+/// Batch of bill-of-materials data loaded together so the related entities can be attached in one
+/// step.
+/// </summary>
+public class BOMData
+{
+    #region Properties
+    public List<BOMEntity> BOMs { get; set; }
+    public List<BOMComponentEntity> BOMComponents { get; set; }
+    public List<ProductEntity> Products { get; set; }
+    public List<ProductPriceEntity> ProductPrices { get; set; }
+    public List<SupplierEntity> Suppliers { get; set; }
+    public int TotalBOMs { get; set; }
+    #endregion
+    public IEnumerable<BOMEntity> AttachedBOMs { get; private set; }
+    #region Members
+    public void AttachToDomainContext(MellatraDomainContext domainContext)
+    {
+        // Only the attached BOMs are kept, for callers that need the context's instances of them.
+        AttachedBOMs = MellatraDomainContext.Default.BOMs.AttachAll(BOMs);
+        MellatraDomainContext.Default.BOMComponents.AttachAll(BOMComponents);
+        MellatraDomainContext.Default.Products.AttachAll(Products);
+        MellatraDomainContext.Default.ProductPrices.AttachAll(ProductPrices);
+        MellatraDomainContext.Default.Suppliers.AttachAll(Suppliers);
+    }
+    #endregion
+}

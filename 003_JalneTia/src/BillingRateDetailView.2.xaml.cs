@@ -1,0 +1,10 @@
+using Microsoft.Maui.Controls.Xaml;
+
+using JalneTia.Helpers;
+
+namespace JalneTia;
+
+[XamlFilePath("Pages/BillingRates/BillingRateDetailView.xaml")]
+public partial class BillingRateDetailView : MauiView<BillingRateDetailViewModel>
+{
+}

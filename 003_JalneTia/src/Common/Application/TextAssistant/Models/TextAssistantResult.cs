@@ -1,0 +1,9 @@
+namespace JalneTia.Common.Application.TextAssistant.Models;
+
+/// <summary>
+/// Response carries the text produced by the server.
+/// </summary>
+public class TextAssistantResult
+{
+    public string Response { get; set; }
+}

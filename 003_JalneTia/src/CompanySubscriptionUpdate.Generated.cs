@@ -1,0 +1,55 @@
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+using Newtonsoft.Json;
+
+namespace JalneTia
+{
+    /// <summary>
+    /// ChangeSet Entity for CompanySubscriptionUpdateEntity - a business Entity with change tracking
+    /// </summary>
+    public class CompanySubscriptionUpdateEntityChangeSet : IEntityChangeSet
+     {
+        /// <summary>
+        /// Current Entity with all properties
+        /// </summary>
+        public CompanySubscriptionUpdateEntity CurrentEntity { get; set; }
+        /// <summary>
+        /// Original Entity with all properties
+        /// </summary>
+        public CompanySubscriptionUpdateEntity OriginalEntity { get; set; }
+
+        /// <summary>
+        /// Current Entity with all properties
+        /// </summary>
+        Entity IEntityChangeSet.CurrentEntity 
+        {
+            get
+            {
+                return this.CurrentEntity;
+            }
+            set
+            {
+                // The cast throws if a record of any other entity type is passed through the
+                // interface.
+                this.CurrentEntity = (CompanySubscriptionUpdateEntity)value;
+            }
+        }
+
+        /// <summary>
+        /// Original Entity with all properties
+        /// </summary>
+        Entity IEntityChangeSet.OriginalEntity 
+        {
+            get
+            {
+                return this.OriginalEntity;
+            }
+            set
+            {
+                // Same rule as the current copy: only a CompanySubscriptionUpdateEntity is
+                // accepted.
+                this.OriginalEntity = (CompanySubscriptionUpdateEntity)value;
+            }
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using JalneTia.Handlers;
+using JalneTia.Messages;
+
+namespace JalneTia;
+
+public partial class ConnectionsListView : MauiView<ConnectionsListViewModel>
+{
+
+    /// <summary>
+    /// nameof ties each entry to a real property, so a rename cannot leave a stale name.
+    /// </summary>
+    public static readonly string[] InvitedConnectionResizableListItemPropertyNames = new string[]
+    {
+        nameof(InvitedConnectionResizableListItem.FullName),
+        nameof(InvitedConnectionResizableListItem.CompanyName),
+        nameof(InvitedConnectionResizableListItem.Email),
+        nameof(InvitedConnectionResizableListItem.Mobile)
+    };
+
+    /// <summary>
+    /// Pending rows list only Email, unlike the four invited fields.
+    /// </summary>
+    public static readonly string[] PendingConnectionResizableListItemPropertyNames = new string[]
+    {
+        nameof(PendingConnectionResizableListItem.Email)
+    };
+}

@@ -1,0 +1,13 @@
+using JalneTia.Interfaces;
+
+namespace JalneTia;
+
+/// <summary>
+/// Reuses CustomerListViewModel behaviour, forwarding the feature-flag and navigation services to
+/// it.
+/// </summary>
+public class CustomerFlyoutViewModel(IFeatureFlagService featureFlagService,
+    IPageNavigationService pageNavigationService, IDeviceService deviceService) : CustomerListViewModel(featureFlagService,
+    pageNavigationService)
+{
+}

@@ -1,0 +1,14 @@
+using Mellatra.Core.Domain.Enumerations.Filters;
+
+namespace JalneTia
+{
+    public class CustomerMatchListViewModelSettings : IListSettings<CustomerMatchListFilter>
+    {
+        public CustomerMatchListViewModelSettings()
+        {
+            // New settings default to matching existing customers.
+            Filter = CustomerMatchListFilter.UsingExistingCustomer;
+        }
+        public CustomerMatchListFilter Filter { get; set; }
+    }
+}

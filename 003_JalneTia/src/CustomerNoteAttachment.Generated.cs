@@ -1,0 +1,54 @@
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+using Newtonsoft.Json;
+
+namespace JalneTia
+{
+    /// <summary>
+    /// ChangeSet Entity for CustomerNoteAttachmentEntity - a business Entity with change tracking
+    /// </summary>
+    public class CustomerNoteAttachmentEntityChangeSet : IEntityChangeSet
+     {
+        /// <summary>
+        /// Current Entity with all properties
+        /// </summary>
+        public CustomerNoteAttachmentEntity CurrentEntity { get; set; }
+        /// <summary>
+        /// Original Entity with all properties
+        /// </summary>
+        public CustomerNoteAttachmentEntity OriginalEntity { get; set; }
+
+        /// <summary>
+        /// Current Entity with all properties
+        /// </summary>
+        Entity IEntityChangeSet.CurrentEntity 
+        {
+            get
+            {
+                return this.CurrentEntity;
+            }
+            set
+            {
+                // The cast throws if a record of any other entity type is passed through the
+                // interface.
+                this.CurrentEntity = (CustomerNoteAttachmentEntity)value;
+            }
+        }
+
+        /// <summary>
+        /// Original Entity with all properties
+        /// </summary>
+        Entity IEntityChangeSet.OriginalEntity 
+        {
+            get
+            {
+                return this.OriginalEntity;
+            }
+            set
+            {
+                // Same rule as the current copy: only a CustomerNoteAttachmentEntity is accepted.
+                this.OriginalEntity = (CustomerNoteAttachmentEntity)value;
+            }
+        }
+    }
+}

@@ -1,0 +1,54 @@
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+using Newtonsoft.Json;
+
+namespace JalneTia
+{
+    /// <summary>
+    /// ChangeSet Entity for EmailTemplateEntity - a business Entity with change tracking
+    /// </summary>
+    public class EmailTemplateEntityChangeSet : IEntityChangeSet
+     {
+        /// <summary>
+        /// Current Entity with all properties
+        /// </summary>
+        public EmailTemplateEntity CurrentEntity { get; set; }
+        /// <summary>
+        /// Original Entity with all properties
+        /// </summary>
+        public EmailTemplateEntity OriginalEntity { get; set; }
+
+        /// <summary>
+        /// Current Entity with all properties
+        /// </summary>
+        Entity IEntityChangeSet.CurrentEntity 
+        {
+            get
+            {
+                return this.CurrentEntity;
+            }
+            set
+            {
+                // The cast throws if a record of any other entity type is passed through the
+                // interface.
+                this.CurrentEntity = (EmailTemplateEntity)value;
+            }
+        }
+
+        /// <summary>
+        /// Original Entity with all properties
+        /// </summary>
+        Entity IEntityChangeSet.OriginalEntity 
+        {
+            get
+            {
+                return this.OriginalEntity;
+            }
+            set
+            {
+                // Same rule as the current copy: only an EmailTemplateEntity is accepted.
+                this.OriginalEntity = (EmailTemplateEntity)value;
+            }
+        }
+    }
+}

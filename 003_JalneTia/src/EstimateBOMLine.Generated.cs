@@ -1,0 +1,54 @@
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+using Newtonsoft.Json;
+
+namespace JalneTia
+{
+    /// <summary>
+    /// ChangeSet Entity for EstimateBOMLineEntity - a business Entity with change tracking
+    /// </summary>
+    public class EstimateBOMLineEntityChangeSet : IEntityChangeSet
+     {
+        /// <summary>
+        /// Current Entity with all properties
+        /// </summary>
+        public EstimateBOMLineEntity CurrentEntity { get; set; }
+        /// <summary>
+        /// Original Entity with all properties
+        /// </summary>
+        public EstimateBOMLineEntity OriginalEntity { get; set; }
+
+        /// <summary>
+        /// Current Entity with all properties
+        /// </summary>
+        Entity IEntityChangeSet.CurrentEntity 
+        {
+            get
+            {
+                return this.CurrentEntity;
+            }
+            set
+            {
+                // The cast throws if a record of any other entity type is passed through the
+                // interface.
+                this.CurrentEntity = (EstimateBOMLineEntity)value;
+            }
+        }
+
+        /// <summary>
+        /// Original Entity with all properties
+        /// </summary>
+        Entity IEntityChangeSet.OriginalEntity 
+        {
+            get
+            {
+                return this.OriginalEntity;
+            }
+            set
+            {
+                // Same rule as the current copy: only an EstimateBOMLineEntity is accepted.
+                this.OriginalEntity = (EstimateBOMLineEntity)value;
+            }
+        }
+    }
+}

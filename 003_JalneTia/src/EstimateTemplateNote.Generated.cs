@@ -1,0 +1,13 @@
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+using Newtonsoft.Json;
+
+namespace JalneTia
+{
+    /// <summary>
+    /// ChangeSet Entity for EstimateTemplateNoteEntity - a business Entity with change tracking
+    /// </summary>
+    public class EstimateTemplateNoteEntityChangeSet : BaseNoteEntityChangeSet<EstimateTemplateNoteEntity>
+     {
+    }
+}

@@ -1,0 +1,27 @@
+namespace JalneTia
+{
+	/// <summary>
+	/// Members are implicitly numbered in alphabetical order, so a new one inserted mid-list shifts
+	/// the values of all that follow.
+	/// </summary>
+	public enum Feature
+	{
+		AccountingTwoWaySyncUI,
+		BetterModals,
+		BillsOcr,
+		EnhancedQuotesInvoices,
+		ExtendedTemplates,
+		LinkToWebSettings,
+		MobileQuickNote,
+		PayNowEmail,
+		ReferralOffersWeb,
+		RichTextAssistant,
+		SMSAddOn,
+		TaskList,
+		CaldeTra,
+		Website,
+		XeroTwoWaySync,
+		ZendeskEnabledMobile,
+		ZendeskMessagingMobile,
+	}
+}

@@ -1,0 +1,17 @@
+namespace JalneTia
+{
+	public interface IApplicationInfoService
+	{
+		string AppVersion { get; }
+
+		string BuildNumber { get; }
+
+		bool IsApplicationActive { get; }
+
+		/// <summary>
+		/// Takes the required version as a string and reports whether the running app counts as
+		/// current.
+		/// </summary>
+		bool IsVersionCurrent(string requiredVersion);
+	}
+}

@@ -1,0 +1,10 @@
+namespace JalneTia
+{
+	public interface IDefaultBrowser
+	{
+		/// <summary>
+		/// Takes the address as a plain string.
+		/// </summary>
+		void OpenUrl(string url);
+	}
+}

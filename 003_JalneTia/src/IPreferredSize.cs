@@ -1,0 +1,12 @@
+using System.Drawing;
+
+namespace JalneTia
+{
+	public interface IPreferredSize
+	{
+		/// <summary>
+		/// Uses System.Drawing.Size, not a MAUI size type.
+		/// </summary>
+		Size PreferredSize { get; }
+	}
+}

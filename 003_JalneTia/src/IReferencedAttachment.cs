@@ -1,0 +1,10 @@
+namespace JalneTia
+{
+	public interface IReferencedAttachment
+	{
+		/// <summary>
+		/// Read-only flag.
+		/// </summary>
+		bool IsReferencedAttachment { get; }
+	}
+}

@@ -1,0 +1,10 @@
+namespace JalneTia
+{
+    public interface IResizableElement
+    {
+        /// <summary>
+        /// Settable flag.
+        /// </summary>
+        bool ShouldResize { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace JalneTia
+{
+    public interface IUnbind
+    {
+        /// <summary>
+        /// Releases bindings so a view can be disposed without stale handlers.
+        /// </summary>
+        void Unbind();
+    }
+}

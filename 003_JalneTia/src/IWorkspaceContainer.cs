@@ -1,0 +1,10 @@
+namespace JalneTia
+{
+    public interface IWorkspaceContainer
+    {
+        /// <summary>
+        /// Exposes the single workspace this container holds.
+        /// </summary>
+        IWorkspace Workspace { get; }
+    }
+}

@@ -1,0 +1,22 @@
+namespace JalneTia;
+
+public partial class InvoiceListView : MauiView<InvoiceListViewModel>
+{
+	/// <summary>
+	/// Bindings of an invoice row in the list
+	/// </summary>
+	static class InvoiceItemBindings
+	{
+		/// <summary>
+		/// Each getter creates a new Binding on every access, so each row element gets its own
+		/// instance rather than sharing one object between several targets.
+		/// </summary>
+		public static Binding Id => new(nameof(InvoiceEntity.Id));
+		public static Binding InvoiceNumber => new(nameof(InvoiceEntity.InvoiceNumber));
+		public static Binding CustomerAndCustomerLocationCaption => new(nameof(InvoiceEntity.CustomerAndCustomerLocationCaption));
+		public static Binding LastEmailStatus => new(nameof(InvoiceEntity.LastEmailStatus));
+		public static Binding Description => new(nameof(InvoiceEntity.Description));
+		public static Binding Total => new(nameof(InvoiceEntity.Total));
+		public static Binding StatusBadge => new(nameof(InvoiceEntity.StatusBadge));
+	}
+}

@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+
+namespace JalneTia
+{
+    public class InvoicePaymentEntityValidator
+    {
+        /// <summary>
+        /// An empty result means the payment is accepted. Invoice must be set, or this throws.
+        /// </summary>
+        public static IEnumerable<ValidationResult> Validate(InvoicePaymentEntity invoicePayment, ValidationContext validationContext)
+        {
+            var results = new List<ValidationResult>();
+
+            // This runs after the payment is already counted in Due. For example, Due -20 and
+            // Amount 120 report 100 as the over-paid figure.
+            if (invoicePayment.Invoice.Due < 0)
+            {
+                var overPaidAmount = CurrencyHelper.Format(invoicePayment.Invoice.Due + invoicePayment.Amount);
+                var errorString = string.Format(AppStrings.InvoiceOverPaymentError, overPaidAmount);
+                results.Add(new ValidationResult(errorString, new[] { "Amount" }));
+            }
+
+            return results;
+        }
+    }
+}

@@ -1,0 +1,66 @@
+using Microsoft.Maui.Controls;
+using JalneTia.Common.Pages.Common.Controls.Modern.ListViews.ListItemViews.Abstracts;
+using JalneTia.Common.Pages.Common.Controls.Modern.ListViews.ListItemViews.Jobs;
+
+namespace JalneTia
+{
+    public partial class JobListView : MauiView<JobListViewModel>
+    {
+        private DataTemplate CreateJobItemTemplate()
+        {
+            // The factory runs once per realized row, so each cell gets its own view, bindings and
+            // behavior instance.
+            return new DataTemplate(() =>
+            {
+                var _view = new JobListItemView();
+
+                _view.SetBinding(BaseListItemEntityView.KeyProperty, new Binding(nameof(JobEntity.Id)));
+                // The selected key comes from the enclosing JobListView's view model, not the
+                // row's JobEntity, so every row compares its own Key against the same
+                // SelectedJobId.
+                _view.SetBinding(BaseListItemEntityView.SelectedKeyProperty, new Binding(
+                    $"{nameof(ViewModel)}.{nameof(JobListViewModel.SelectedJobId)}",
+                    source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(JobListView))));
+                _view.SetBinding(JobListItemView.JobNumberProperty, new Binding(nameof(JobEntity.IsNewCaption)));
+                _view.SetBinding(JobListItemView.CustomerInfoProperty, new Binding(nameof(JobEntity.CustomerAndCustomerLocationCaption)));
+                _view.SetBinding(JobListItemView.DetailProperty, new Binding(nameof(JobEntity.DetailCaption)));
+                _view.SetBinding(JobListItemView.QuickAppointmentDetailProperty, new Binding(nameof(JobEntity.AppointmentCaption)));
+                // If the converter resource is not found, the cast yields null and the binding
+                // passes the raw value through unconverted.
+                _view.SetBinding(JobListItemView.IsJobTimerRunningProperty, new Binding(
+                    nameof(JobEntity.JobTimersRunningForCurrentStaffMember),
+                    converter: FindStaticResource("HasRunningJobTimers") as IValueConverter));
+                _view.SetBinding(JobListItemView.StatusBadgePropertiesProperty, new Binding(
+                    nameof(JobEntity.JobStatus),
+                    converter: FindStaticResource("JobStatusConverter") as IValueConverter));
+
+                _view.Behaviors.Add(new ResizeListItemBehavior()
+                {
+                    ResizablePropertyNames = ResizableListItemPropertyNames
+                });
+
+                // ListView templates must produce a Cell, so the row view is wrapped in a
+                // ViewCell.
+                return new ViewCell()
+                {
+                    View = _view
+                };
+            });
+        }
+
+        /// <summary>
+        /// Looks in this view's resources first, then the application's, so a page-level entry
+        /// overrides an app-wide one with the same key; returns null when neither has it.
+        /// </summary>
+        private object FindStaticResource(string key)
+        {
+            if (Resources != null && Resources.TryGetValue(key, out var value))
+                return value;
+
+            if (Application.Current?.Resources != null && Application.Current.Resources.TryGetValue(key, out value))
+                return value;
+
+            return null;
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using Mellatra.Core;
+using System.Security.Cryptography;
+using NativeMedia;
+using SkiaSharp;
+using PhoneNumbers;
+using CommunityToolkit.Maui.Alerts;
+using Mellatra.Core.Application.Analytics;
+
+namespace JalneTia
+{
+	/// <summary>
+	/// Detail pane variant for the split screen: it replaces whatever the detail workspace holds,
+	/// without animation, and removes itself when finished.
+	/// </summary>
+	public class JobMasterDetailDetailViewModel : JobDetailViewModel
+	{
+		protected override bool UseTransitionAnimations { get { return false; } }
+		protected override bool ClearWorkspaceBeforePushingView { get { return true; } }
+		protected override bool PopViewFromWorkspaceWhenDone { get { return true; } }
+
+		/// <summary>
+		/// The list is shared with the master list view model.
+		/// </summary>
+		public JobMasterDetailDetailViewModel(IWorkspace workspace, FastObservableCollection<JobEntity> list, Entity parent) : base(workspace, list, parent)
+		{
+		}
+	}
+}

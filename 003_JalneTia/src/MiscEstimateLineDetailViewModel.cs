@@ -1,0 +1,20 @@
+namespace JalneTia
+{
+    /// <summary>
+    /// Contains the logic for the EstimateLineDetail that will be used to add/edit miscellaneous estimate lines.
+    /// </summary>
+    public class MiscEstimateLineDetailViewModel : EstimateLineDetailBaseViewModel
+    {
+        #region Constructor
+
+        /// <summary>
+        /// Uses the base view model behaviour as it is, with no extra logic for miscellaneous
+        /// lines.
+        /// </summary>
+        public MiscEstimateLineDetailViewModel(IWorkspace workspace) : base(workspace)
+        {
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,19 @@
+namespace JalneTia;
+
+public partial class PriceListItemView : MauiView<PriceListItemViewModel>
+{
+    /// <summary>
+    /// Returns a new entry on every call, so each price row gets its own control rather than
+    /// sharing one instance across rows.
+    /// </summary>
+    private static object LoadPriceEntryTemplate()
+    {
+        var priceEntry = new ListEntryNumeric();
+        priceEntry.SetBinding(BaseListItem.TitleTextProperty, new Binding("PriceGroup.Description"));
+        // TwoWay so edits in the numeric field write back to the row's UnitPrice.
+        priceEntry.SetBinding(ListEntryNumeric.NumericTextProperty, new Binding("UnitPrice", BindingMode.TwoWay));
+        priceEntry.SetBinding(BaseListItem.IsDisabledProperty, new Binding("Product.IsArchived"));
+        priceEntry.Behaviors.Add(new ListEntryTextBehavior());
+        return priceEntry;
+    }
+}

@@ -1,0 +1,247 @@
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.StyleSheets;
+using Microsoft.Maui.Graphics;
+using JalneTia.Common.Views.Common.Controls.Modern;
+using System.Diagnostics.CodeAnalysis;
+
+namespace JalneTia;
+
+public partial class PriceListView : MauiView<PriceListViewModel>
+{
+    /// <summary>
+    /// Builds the whole page in code; the seven fields assigned here are the ones MemberNotNull
+    /// promises are non-null after this call.
+    /// </summary>
+    [MemberNotNull("NavigationBar")]
+    [MemberNotNull("SearchProductList")]
+    [MemberNotNull("SearchCategoryList")]
+    [MemberNotNull("SearchArchivedList")]
+    [MemberNotNull("ProductListView")]
+    [MemberNotNull("CategoryListView")]
+    [MemberNotNull("ArchivedListView")]
+    private void InitializeComponent()
+    {
+        var parent = this;
+        var root = new Grid();
+        var navigationBar = new GridNavigationBar();
+        var backButton = new ImageButton();
+        var addButton = new ToolbarButton();
+        var mainStack = new BoxView();
+        var listViewSegmentedControl = new ListViewSegmentedControl();
+        var searchProductList = new SearchEntryView();
+        var searchCategoryList = new SearchEntryView();
+        var searchArchivedList = new SearchEntryView();
+        var archivedListInfoHint = new ListInfoHint();
+        var loadingMore = new ActivityIndicator();
+        var loadingMoreContainer = new Grid();
+        var productListView = new CustomListView();
+        var categoryListView = new CustomListView();
+        var archivedListView = new CustomListView();
+        this.NavigationBar = navigationBar;
+        this.SearchProductList = searchProductList;
+        this.SearchCategoryList = searchCategoryList;
+        this.SearchArchivedList = searchArchivedList;
+        this.ProductListView = productListView;
+        this.CategoryListView = categoryListView;
+        this.ArchivedListView = archivedListView;
+        this.Resources.Add(StyleSheet.FromResource("Pages/Common/Styles/settings.css", typeof(JalneTia.PriceListView).Assembly));
+        root.VerticalOptions = Microsoft.Maui.Controls.LayoutOptions.Fill;
+        root.HorizontalOptions = Microsoft.Maui.Controls.LayoutOptions.Fill;
+        var cd0 = new ColumnDefinition();
+        cd0.SetValue(ColumnDefinition.WidthProperty, Microsoft.Maui.GridLength.Star);
+        root.ColumnDefinitions.Add(cd0);
+        var rd0 = new RowDefinition();
+        rd0.SetValue(RowDefinition.HeightProperty, Microsoft.Maui.GridLength.Auto);
+        root.RowDefinitions.Add(rd0);
+        var rd1 = new RowDefinition();
+        rd1.SetValue(RowDefinition.HeightProperty, Microsoft.Maui.GridLength.Auto);
+        root.RowDefinitions.Add(rd1);
+        var rd2 = new RowDefinition();
+        rd2.SetValue(RowDefinition.HeightProperty, Microsoft.Maui.GridLength.Auto);
+        root.RowDefinitions.Add(rd2);
+        var rd3 = new RowDefinition();
+        rd3.SetValue(RowDefinition.HeightProperty, Microsoft.Maui.GridLength.Auto);
+        root.RowDefinitions.Add(rd3);
+        var rd4 = new RowDefinition();
+        rd4.SetValue(RowDefinition.HeightProperty, Microsoft.Maui.GridLength.Auto);
+        root.RowDefinitions.Add(rd4);
+        var rd5 = new RowDefinition();
+        rd5.SetValue(RowDefinition.HeightProperty, Microsoft.Maui.GridLength.Auto);
+        root.RowDefinitions.Add(rd5);
+        var rd6 = new RowDefinition();
+        rd6.SetValue(RowDefinition.HeightProperty, Microsoft.Maui.GridLength.Star);
+        root.RowDefinitions.Add(rd6);
+        navigationBar.SetValue(Grid.ColumnProperty, 0);
+        navigationBar.SetValue(Grid.RowProperty, 0);
+        navigationBar.SetValue(GridNavigationBar.BottomBorderVisibleProperty, true);
+        navigationBar.SetBinding(GridNavigationBar.TitleProperty, new Binding { Source = AppStrings.PriceListTitle });
+        navigationBar.SetValue(VisualElement.BackgroundColorProperty, StyleHelper.White);
+        navigationBar.SetValue(GridNavigationBar.TitleTextColorProperty, StyleHelper.TextColor);
+        backButton.SetValue(Element.AutomationIdProperty, "Back");
+        backButton.SetValue(Grid.ColumnProperty, 0);
+        backButton.SetValue(Grid.RowProperty, 0);
+        backButton.SetValue(View.HorizontalOptionsProperty, LayoutOptions.Start);
+        backButton.SetValue(View.VerticalOptionsProperty, LayoutOptions.Center);
+        backButton.SetValue(VisualElement.HeightRequestProperty, 28D);
+        backButton.SetValue(VisualElement.WidthRequestProperty, 60D);
+        backButton.SetBinding(ImageButton.ImageSourceProperty, new Binding { Source = ImageSourceHelper.DarkBackButton });
+        backButton.SetValue(VisualElement.IsVisibleProperty, true);
+        backButton.OnClicked += OnBackButtonTapped;
+        backButton.SetValue(View.MarginProperty, new Microsoft.Maui.Thickness(12D, 0D, 0D, 0D));
+        navigationBar.Children.Add(backButton);
+        addButton.SetValue(Element.AutomationIdProperty, "Add");
+        addButton.SetValue(Grid.ColumnProperty, 2);
+        addButton.SetValue(Grid.RowProperty, 0);
+        addButton.SetValue(View.HorizontalOptionsProperty, LayoutOptions.End);
+        addButton.SetValue(View.VerticalOptionsProperty, LayoutOptions.Center);
+        addButton.SetValue(Button.TextColorProperty, StyleHelper.LightTextColor);
+        addButton.SetValue(VisualElement.BackgroundColorProperty, StyleHelper.Blueprint);
+        addButton.SetValue(Button.TextProperty, AppStrings.AddPriceListItemButtonCaption);
+        addButton.SetValue(View.MarginProperty, new Microsoft.Maui.Thickness(0D, 0D, 12D, 0D));
+        addButton.SetBinding(Button.CommandProperty, new Binding("AddCommand"));
+        navigationBar.Children.Add(addButton);
+        root.Children.Add(navigationBar);
+        mainStack.SetValue(Grid.ColumnProperty, 0);
+        mainStack.SetValue(Grid.RowProperty, 1);
+        mainStack.SetValue(VisualElement.HeightRequestProperty, 1.0);
+        mainStack.SetValue(VisualElement.BackgroundColorProperty, StyleHelper.Aluminium);
+        root.Children.Add(mainStack);
+        listViewSegmentedControl.SetValue(Grid.ColumnProperty, 0);
+        listViewSegmentedControl.SetValue(Grid.RowProperty, 2);
+        listViewSegmentedControl.SetValue(View.MarginProperty, new Microsoft.Maui.Thickness(12D, 6D, 12D, 6D));
+        listViewSegmentedControl.SetValue(View.HorizontalOptionsProperty, LayoutOptions.Fill);
+        listViewSegmentedControl.SetValue(View.VerticalOptionsProperty, LayoutOptions.Center);
+        listViewSegmentedControl.SetValue(ListViewSegmentedControl.SelectedTextColorProperty, StyleHelper.SegmentSelectionColor);
+        listViewSegmentedControl.SetValue(ListViewSegmentedControl.TintColorProperty, StyleHelper.DuctTape);
+        listViewSegmentedControl.SetBinding(ListViewSegmentedControl.SelectedSegmentValueProperty, new Binding("SelectedTab", BindingMode.TwoWay));
+        var entityListTab_0 = new EntityListTab();
+        entityListTab_0.SetValue(EntityListTab.TabTitleProperty, AppStrings.ItemsCaption);
+        entityListTab_0.TabValue = PriceListTab.Items;
+        listViewSegmentedControl.Children.Add(entityListTab_0);
+        var entityListTab_1 = new EntityListTab();
+        entityListTab_1.SetValue(EntityListTab.TabTitleProperty, AppStrings.PriceListCategoriesCaption);
+        entityListTab_1.TabValue = PriceListTab.Categories;
+        listViewSegmentedControl.Children.Add(entityListTab_1);
+        var entityListTab_2 = new EntityListTab();
+        entityListTab_2.SetValue(EntityListTab.TabTitleProperty, AppStrings.Archived);
+        entityListTab_2.TabValue = PriceListTab.Archived;
+        listViewSegmentedControl.Children.Add(entityListTab_2);
+        root.Children.Add(listViewSegmentedControl);
+        searchProductList.SetValue(Grid.ColumnProperty, 0);
+        searchProductList.SetValue(Grid.RowProperty, 3);
+        searchProductList.SetValue(View.MarginProperty, new Microsoft.Maui.Thickness(12D, 6D, 6D, 12D));
+        searchProductList.SetBinding(SearchEntryView.SearchTextProperty, new Binding("SearchProductText", BindingMode.OneWayToSource));
+        searchProductList.SearchTextChanged += OnSearchProductTextChanged;
+        searchProductList.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsProductListVisible"));
+        root.Children.Add(searchProductList);
+        searchCategoryList.SetValue(Grid.ColumnProperty, 0);
+        searchCategoryList.SetValue(Grid.RowProperty, 3);
+        searchCategoryList.SetValue(View.MarginProperty, new Microsoft.Maui.Thickness(12D, 6D, 6D, 12D));
+        searchCategoryList.SetBinding(SearchEntryView.SearchTextProperty, new Binding("SearchCategoryText", BindingMode.OneWayToSource));
+        searchCategoryList.SearchTextChanged += OnSearchCategoryTextChanged;
+        searchCategoryList.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsCategoryListVisible"));
+        root.Children.Add(searchCategoryList);
+        searchArchivedList.SetValue(Grid.ColumnProperty, 0);
+        searchArchivedList.SetValue(Grid.RowProperty, 3);
+        searchArchivedList.SetValue(View.MarginProperty, new Microsoft.Maui.Thickness(12D, 6D, 6D, 12D));
+        searchArchivedList.SetBinding(SearchEntryView.SearchTextProperty, new Binding("SearchArchivedText", BindingMode.OneWayToSource));
+        searchArchivedList.SearchTextChanged += OnSearchArchivedTextChanged;
+        searchArchivedList.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsArchivedListVisible"));
+        root.Children.Add(searchArchivedList);
+        archivedListInfoHint.SetValue(Grid.ColumnProperty, 0);
+        archivedListInfoHint.SetValue(Grid.RowProperty, 4);
+        archivedListInfoHint.SetValue(View.HorizontalOptionsProperty, LayoutOptions.Fill);
+        archivedListInfoHint.SetValue(View.VerticalOptionsProperty, LayoutOptions.Start);
+        archivedListInfoHint.SetValue(View.MarginProperty, new Microsoft.Maui.Thickness(0D, 0D, 0D, -8D));
+        archivedListInfoHint.SetValue(ListInfoHint.TextProperty, AppStrings.ArchivedPriceListHint);
+        archivedListInfoHint.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsArchivedListVisible"));
+        root.Children.Add(archivedListInfoHint);
+        loadingMore.SetValue(Grid.ColumnProperty, 0);
+        loadingMore.SetValue(Grid.RowProperty, 5);
+        loadingMore.SetBinding(ActivityIndicator.IsRunningProperty, new Binding("IsLoading"));
+        loadingMore.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsLoading"));
+        loadingMore.SetValue(ActivityIndicator.ColorProperty, StyleHelper.Concrete);
+        loadingMore.SetValue(VisualElement.HeightRequestProperty, 30.0);
+        root.Children.Add(loadingMore);
+        loadingMoreContainer.SetValue(Grid.ColumnProperty, 0);
+        loadingMoreContainer.SetValue(Grid.RowProperty, 6);
+        loadingMoreContainer.SetValue(View.HorizontalOptionsProperty, LayoutOptions.Fill);
+        loadingMoreContainer.SetValue(View.VerticalOptionsProperty, LayoutOptions.Fill);
+        productListView.SetValue(View.HorizontalOptionsProperty, LayoutOptions.Fill);
+        productListView.SetValue(View.VerticalOptionsProperty, LayoutOptions.Fill);
+        productListView.SetValue(ListView.SelectionModeProperty, Microsoft.Maui.Controls.ListViewSelectionMode.None);
+        productListView.SetBinding(ListView.FooterProperty, new Binding("."));
+        productListView.SetValue(ListView.IsPullToRefreshEnabledProperty, false);
+        productListView.SetBinding(ListView.ItemsSourceProperty, new Binding("PriceListItems"));
+        productListView.SetValue(VisualElement.BackgroundColorProperty, StyleHelper.Paper);
+        productListView.SetValue(ListView.SeparatorColorProperty, StyleHelper.Aluminium);
+        productListView.SetValue(ListView.RowHeightProperty, 60);
+        productListView.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsProductListVisible"));
+        var template0 = new DataTemplate(() => new ProductListViewCellView());
+        productListView.SetValue(ListView.ItemTemplateProperty, template0);
+        var template1 = new DataTemplate(() =>
+        {
+            var productFooter = new ActivityIndicator();
+            productFooter.SetValue(Grid.ColumnProperty, 0);
+            productFooter.SetBinding(ActivityIndicator.IsRunningProperty, new Binding("IsLoadingNextPage"));
+            productFooter.SetValue(ActivityIndicator.ColorProperty, StyleHelper.Paper);
+            productFooter.SetValue(VisualElement.HeightRequestProperty, 30.0);
+            productFooter.SetValue(VisualElement.BackgroundColorProperty, StyleHelper.Aluminium);
+            productFooter.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsProductListVisible"));
+            return productFooter;
+        });
+        productListView.SetValue(ListView.FooterTemplateProperty, template1);
+        loadingMoreContainer.Children.Add(productListView);
+        categoryListView.SetValue(View.HorizontalOptionsProperty, LayoutOptions.Fill);
+        categoryListView.SetValue(View.VerticalOptionsProperty, LayoutOptions.Fill);
+        categoryListView.SetValue(ListView.SelectionModeProperty, Microsoft.Maui.Controls.ListViewSelectionMode.None);
+        categoryListView.SetBinding(ListView.FooterProperty, new Binding("."));
+        categoryListView.SetValue(ListView.IsPullToRefreshEnabledProperty, false);
+        categoryListView.SetBinding(ListView.ItemsSourceProperty, new Binding("CategoryListItems"));
+        categoryListView.SetValue(VisualElement.BackgroundColorProperty, StyleHelper.Paper);
+        categoryListView.SetValue(ListView.SeparatorColorProperty, StyleHelper.Aluminium);
+        categoryListView.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsCategoryListVisible"));
+        var template2 = new DataTemplate(() => new PriceListCategoryListViewCellView());
+        categoryListView.SetValue(ListView.ItemTemplateProperty, template2);
+        var template3 = new DataTemplate(() =>
+        {
+            var categoryFooter = new ActivityIndicator();
+            categoryFooter.SetValue(Grid.ColumnProperty, 0);
+            categoryFooter.SetBinding(ActivityIndicator.IsRunningProperty, new Binding("IsLoadingNextPage"));
+            categoryFooter.SetValue(ActivityIndicator.ColorProperty, StyleHelper.Paper);
+            categoryFooter.SetValue(VisualElement.HeightRequestProperty, 30.0);
+            categoryFooter.SetValue(VisualElement.BackgroundColorProperty, StyleHelper.Aluminium);
+            categoryFooter.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsCategoryListVisible"));
+            return categoryFooter;
+        });
+        categoryListView.SetValue(ListView.FooterTemplateProperty, template3);
+        loadingMoreContainer.Children.Add(categoryListView);
+        archivedListView.SetValue(View.HorizontalOptionsProperty, LayoutOptions.Fill);
+        archivedListView.SetValue(View.VerticalOptionsProperty, LayoutOptions.Fill);
+        archivedListView.SetValue(ListView.SelectionModeProperty, Microsoft.Maui.Controls.ListViewSelectionMode.None);
+        archivedListView.SetBinding(ListView.FooterProperty, new Binding("."));
+        archivedListView.SetValue(ListView.IsPullToRefreshEnabledProperty, false);
+        archivedListView.SetBinding(ListView.ItemsSourceProperty, new Binding("ArchivedPriceList"));
+        archivedListView.SetValue(VisualElement.BackgroundColorProperty, StyleHelper.Paper);
+        archivedListView.SetValue(ListView.SeparatorColorProperty, StyleHelper.Aluminium);
+        archivedListView.SetValue(ListView.RowHeightProperty, 60);
+        archivedListView.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsArchivedListVisible"));
+        var template4 = new DataTemplate(() => new ProductListViewCellView());
+        archivedListView.SetValue(ListView.ItemTemplateProperty, template4);
+        var template5 = new DataTemplate(() =>
+        {
+            var archivedFooter = new ActivityIndicator();
+            archivedFooter.SetValue(Grid.ColumnProperty, 0);
+            archivedFooter.SetBinding(ActivityIndicator.IsRunningProperty, new Binding("IsLoadingNextPage"));
+            archivedFooter.SetValue(ActivityIndicator.ColorProperty, StyleHelper.Paper);
+            archivedFooter.SetValue(VisualElement.HeightRequestProperty, 30.0);
+            archivedFooter.SetValue(VisualElement.BackgroundColorProperty, StyleHelper.Aluminium);
+            archivedFooter.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsArchivedListVisible"));
+            return archivedFooter;
+        });
+        archivedListView.SetValue(ListView.FooterTemplateProperty, template5);
+        loadingMoreContainer.Children.Add(archivedListView);
+        root.Children.Add(loadingMoreContainer);
+        parent.SetValue(ContentPage.ContentProperty, root);
+    }
+}

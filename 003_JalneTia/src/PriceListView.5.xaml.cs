@@ -1,0 +1,40 @@
+using CommunityToolkit.Maui.Core;
+using Microsoft.Maui.Controls;
+using JalneTia.ViewModels;
+using JalneTia.Common.Android;
+using JalneTia.Common.Pages.Common.Controls.Modern.CellViews;
+using JalneTia.Common.Pages.Common.Controls.Modern.Headers;
+using JalneTia.Common.Pages.Common.Controls.Views;
+using JalneTia.Common.Pages.CustomControls.Common.Controls.Page;
+using JalneTia.Common.Pages.PriceList;
+using JalneTia.Common.Pages.Procuct;
+
+namespace JalneTia
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class PriceListView : MauiView<PriceListViewModel>
+    {
+        private DataTemplate CreateCategoryTemplate()
+        {
+            return new DataTemplate(() =>
+            {
+                var category = new ListTextViewCell
+                {
+                    StyleId = "Category",
+                    AccessoryViewType = AccessoryViewType.Disclosure
+                };
+                // Every cell the template creates subscribes its own handler, so tapping any row
+                // reaches OnCategoryTapped with that row's context.
+                category.OnTapped += OnCategoryTapped;
+                category.SetBinding(CellViewLayout.TitleTextProperty, new Binding(nameof(ProductGroupEntity.Description)));
+                // Rows bind IsEnabled to CanUpdate, so a category the user may not update is shown
+                // but disabled.
+                category.SetBinding(VisualElement.IsEnabledProperty, new Binding(nameof(ProductGroupEntity.CanUpdate)));
+
+                // The cell view is wrapped in a ViewCell so it can serve as a list row.
+                return new ViewCell { View = category };
+            });
+        }
+    }
+
+}

@@ -1,0 +1,7 @@
+using JalneTia.Common.Models;
+
+namespace JalneTia;
+
+public partial class PriceListView : MauiView<PriceListViewModel>
+{
+}

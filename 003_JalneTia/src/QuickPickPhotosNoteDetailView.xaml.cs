@@ -1,0 +1,18 @@
+using CommunityToolkit.Maui.Markup;
+using CommunityToolkit.Maui.Views;
+using Microsoft.Maui.Media;
+using Mellatra.Core.Api.Utils.Network;
+using Mellatra.Core.Application.Notes.Service;
+
+namespace JalneTia;
+
+/// <summary>
+/// Adds nothing of its own; it reuses the shared media note view with the photo-picking view model.
+/// </summary>
+public class QuickPickPhotosNoteDetailView : QuickMediaNoteDetailView
+{
+	public QuickPickPhotosNoteDetailView(QuickPickPhotosNoteDetailViewModel viewModel) : base(viewModel)
+	{
+		
+	}
+}

@@ -1,0 +1,44 @@
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+
+namespace JalneTia
+{
+	public class BindableObject : DisposableObject, IBindings, IUnbind
+	{
+		public LegacyBindingCollection LegacyBindings
+		{
+			get; private set;
+		}
+
+		public event PropertyChangedEventHandler PropertyChanged;
+
+		public BindableObject()
+		{
+			this.LegacyBindings = new LegacyBindingCollection(this);
+		}
+
+		public void Unbind()
+		{
+			this.OnUnbind();
+		}
+
+		/// <summary>
+		/// Overrides should call base, or the legacy bindings are never disposed.
+		/// </summary>
+		protected virtual void OnUnbind()
+		{
+			this.LegacyBindings.Dispose();
+		}
+
+		/// <summary>
+		/// Called from a setter with no argument, CallerMemberName supplies that property's name.
+		/// </summary>
+		protected void RaisePropertyChanged([CallerMemberName] string propertyName = "")
+		{
+			if (PropertyChanged != null)
+			{
+				PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+			}
+		}
+	}
+}

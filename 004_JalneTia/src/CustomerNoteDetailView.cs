@@ -1,0 +1,16 @@
+using Android.Views;
+using Google.Android.Material.AppBar;
+
+namespace JalneTia
+{
+    /// <summary>
+    /// Everything here is inherited from BaseNoteView. This type only fixes the customer-specific
+    /// view model and entity types.
+    /// </summary>
+    public class CustomerNoteDetailView : BaseNoteView<CustomerNoteDetailViewModel, CustomerEntity, CustomerNoteEntity, CustomerNoteAttachmentEntity>
+    {
+        public CustomerNoteDetailView(MainActivity mainActivity, CustomerNoteDetailViewModel viewModel) : base(mainActivity, viewModel)
+        {
+        }
+    }
+}

@@ -1,0 +1,3 @@
+namespace JalneTia;
+public class Resource : _Microsoft.Android.Resource.Designer.ResourceConstant {
+}
