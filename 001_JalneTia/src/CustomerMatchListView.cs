@@ -10,6 +10,7 @@ using JalneTia.Helpers;
 
 namespace JalneTia
 {
+#if JALNETIA_001_COPIES // CustomerMatchListView is built from 004; this file adds CustomerMatchNewCustomerView
     /// <summary>
     /// Customer match list view
     /// </summary>
@@ -220,6 +221,7 @@ namespace JalneTia
 
         #endregion
     }
+#endif
 
     /// <summary>
     /// A form for creating a new customer: name, phone, email and a site address searched through

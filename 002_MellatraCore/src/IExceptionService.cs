@@ -6,7 +6,6 @@ using Mellatra.Core.Application.Navigation.Interfaces;
 using Mellatra.Core.Application.Sessions.Interfaces;
 using Mellatra.Core.Application.StaffMembers.Interfaces;
 using Mellatra.Core.Application.SystemOptions.Interfaces;
-using Mellatra.Core.Infrastructure.App.Interfaces;
 
 namespace Mellatra.Core;
 

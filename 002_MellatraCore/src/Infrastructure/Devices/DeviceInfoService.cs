@@ -13,7 +13,7 @@ public class DeviceInfoService : IDeviceInfoService
     {
         var systemName = OperatingSystems.Unknown;
         // Platforms other than Android and iOS map to Unknown.
-        switch (DeviceInfo.Platform.Value)
+        switch (DeviceInfo.Platform.ToString())
         {
             case "Android":
                 systemName = OperatingSystems.Android;
@@ -45,7 +45,7 @@ public class DeviceInfoService : IDeviceInfoService
     {
         var formFactor = DeviceFormFactors.Unknown;
         // Idioms other than tablet and phone, such as desktop or TV, map to Unknown.
-        switch (DeviceInfo.Idiom.Value)
+        switch (DeviceInfo.Idiom.ToString())
         {
             case "Tablet":
                 formFactor = DeviceFormFactors.Tablet;

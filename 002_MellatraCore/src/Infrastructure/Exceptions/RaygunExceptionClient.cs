@@ -81,7 +81,7 @@ namespace Mellatra.Core.Infrastructure.Exceptions
                 additionalCustomDataKey => (object)additionalExceptionData.AdditionalCustomData[additionalCustomDataKey]);
             if (additionalCustomData.Count > 0)
             {
-                userCustomData.AddRange(additionalCustomData);
+                userCustomData.AddRange((IDictionary<object, object>)additionalCustomData);
             }
             // Extra data is added first, then the data already on the message.
             var presetUserData = e.Message.Details.UserCustomData ?? new System.Collections.Generic.Dictionary<object, object>();

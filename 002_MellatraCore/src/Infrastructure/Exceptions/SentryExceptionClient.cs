@@ -13,7 +13,7 @@ public class SentryExceptionClient : IExceptionClient
 
     public void AttachUserInfo(ExceptionClientUserInfo userInfo)
     {
-        SentrySdk.ConfigureScope(scope => { scope.User = new User { Id = userInfo.UserIdentity }; });
+        SentrySdk.ConfigureScope(scope => { scope.User = new SentryUser { Id = userInfo.UserIdentity }; });
     }
 
     public void DetachUserInfo()

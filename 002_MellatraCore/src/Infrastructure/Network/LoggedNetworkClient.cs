@@ -6,7 +6,6 @@ using System.Text;
 using System.Threading.Tasks;
 using Mellatra.Core.Application.Loggers.Enumerations;
 using Mellatra.Core.Application.Loggers.Interfaces;
-using Mellatra.Core.Constants;
 using Mellatra.Core.Infrastructure.Files.Interfaces;
 using Mellatra.Core.Infrastructure.Network.Interfaces;
 using Mellatra.Core.Infrastructure.Network.Models;

@@ -4,7 +4,6 @@ using Mellatra.Core.Application.Attachments.Models;
 using Mellatra.Core.Application.Files;
 using Mellatra.Core.Application.Files.LocalStorage.Interfaces;
 using Mellatra.Core.Models.Attachments;
-using Mellatra.Core.Models.Exceptions;
 
 namespace Mellatra.Core.Application.Attachments.Images;
 

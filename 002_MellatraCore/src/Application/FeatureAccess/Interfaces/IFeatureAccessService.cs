@@ -1,5 +1,4 @@
 using Mellatra.Core.Application.Sessions.Interfaces;
-using Mellatra.Core.Infrastructure.App.Interfaces;
 
 namespace Mellatra.Core.Application.FeatureAccess.Interfaces;
 

@@ -1,6 +1,5 @@
 using Microsoft.Maui.Storage;
 using Mellatra.Core.Application.Sessions.Interfaces;
-using Mellatra.Core.Infrastructure.App.Interfaces;
 
 namespace Mellatra.Core.Application.FeatureAccess.Interfaces;
 

@@ -1,4 +1,3 @@
-using Mellatra.Core.Application.Freemium.Models;
 
 namespace Mellatra.Core.Application.Freemium.Interfaces;
 

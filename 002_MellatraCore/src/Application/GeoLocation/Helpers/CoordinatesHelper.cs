@@ -1,3 +1,4 @@
+using Mellatra.Core.Domain.Countries;
 using Mellatra.Core.Application.GeoLocation.Models;
 using Mellatra.Core.Application.GeoLocation.Constants;
 
@@ -16,7 +17,7 @@ public static class CoordinatesHelper
             return coordinates;
         }
 
-        return CommonCountryCoordinates.Coordinates[Constants.Country.USA];
+        return CommonCountryCoordinates.Coordinates[CommonCountries.UnitedStates];
     }
 
     /// <summary>

@@ -20,6 +20,10 @@ public enum PageNavigationKey
     Suppliers,
     Timesheets,
     ToDoList,
+    Quotes,
+    PublicQuotes,
+    ToDoNewJob,
+    PipelineNewEnquiry,
     /// <summary>
     /// Unspecified is last rather than zero, so a default key is Connect.
     /// </summary>

@@ -1,7 +1,5 @@
 using Mellatra.Core.Application.SystemOptions.Models;
 using Mellatra.Core.Data.Repositories.Common.Response;
-using Mellatra.Core.Data.Repositories.SystemOptions.Request;
-using Mellatra.Core.Data.Repositories.SystemOptions.Response;
 
 namespace Mellatra.Core.Application.SystemOptions.Interfaces;
 

@@ -1,4 +1,5 @@
 using System.Drawing;
+using SizeF = System.Drawing.SizeF;
 using Microsoft.Maui.Controls;
 
 namespace Mellatra.Core.Infrastructure.Images.Interfaces;

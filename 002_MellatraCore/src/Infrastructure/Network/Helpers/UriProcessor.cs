@@ -72,7 +72,7 @@ public static class UriProcessor
         return queryParams;
     }
     
-    public static Uri AddParameter(Uri baseUrl, string paramName, string paramValue)
+    public static Uri AddParameter(this Uri baseUrl, string paramName, string paramValue)
     {
         var uriBuilder = new UriBuilder(baseUrl);
         var query = HttpUtility.ParseQueryString(uriBuilder.Query);

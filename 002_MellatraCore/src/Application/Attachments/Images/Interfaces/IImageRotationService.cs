@@ -1,4 +1,5 @@
 using Microsoft.Maui.Graphics;
+using IImage = Microsoft.Maui.Graphics.IImage;
 
 namespace Mellatra.Core.Application.Attachments.Images.Interfaces;
 

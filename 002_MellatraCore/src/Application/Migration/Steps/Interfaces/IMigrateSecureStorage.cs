@@ -1,0 +1,3 @@
+namespace Mellatra.Core.Application.Migration.Steps.Interfaces;
+
+public interface IMigrateSecureStorage : ISettingsMigrationStep;

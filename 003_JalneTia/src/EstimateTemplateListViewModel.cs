@@ -1,0 +1,49 @@
+namespace JalneTia
+{
+    /// <summary>
+    /// Loads quote templates one page at a time, filtered by the search text.
+    /// </summary>
+    public class EstimateTemplateListViewModel : ItemTemplateListViewModel<EstimateTemplateEntity, EstimateEntity, EstimateTemplateDetailData>
+    {
+        public EstimateTemplateListViewModel(IWorkspace workspace, IWorkspace detailWorkspace = null) : base(workspace, detailWorkspace)
+        {
+        }
+
+        protected override async Task<bool> GetTemplates(bool clear, bool showBusyIndicator)
+        {
+            if (showBusyIndicator)
+            {
+                ShowBusyIndicator(AppStrings.LoadingTemplates);
+            }
+
+            var result = await TemplatesRequests.GetEstimateTemplates(SearchText, PageIndex);
+
+            if (result != null)
+            {
+                LoadTemplates(result, clear);
+            }
+
+            if (showBusyIndicator)
+            {
+                HideBusyIndicator();
+            }
+
+            EndLoadingAnalytics();
+
+            return result != null;
+        }
+
+        public override async Task EditTemplate(EstimateTemplateEntity template)
+        {
+            // On a tablet the detail opens in the side workspace and clears the selection when
+            // cancelled.
+            var vm = new EstimateTemplateDetailViewModel(IsTablet && DetailWorkspace != null ? DetailWorkspace : Workspace, null, Templates);
+            if (IsTablet)
+            {
+                vm.Cancelled += (sender, _) => { SelectedTemplate = null; };
+            }
+
+            await vm.Edit(template);
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace JalneTia
+{
+    /// <summary>
+    /// Invoice list shown in the flyout; everything comes from InvoiceListViewModel.
+    /// </summary>
+    public class InvoiceFlyoutViewModel : InvoiceListViewModel
+    {
+        public InvoiceFlyoutViewModel(IFeatureFlagService featureFlagService, IPageNavigationService pageNavigationService, IDeviceService deviceService)
+            : base(featureFlagService, pageNavigationService)
+        {
+        }
+    }
+}
