@@ -1,11 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using JalneTia.Util;
-using RTS = JalneTia.ReadingTypeWithShortName;
-using Loc = JalneTia.Localization.AddressLocalizationMappings;
-using JalneTia.Controls;
-using JalneTia.Extensions.System;
 
 namespace JalneTia
 {

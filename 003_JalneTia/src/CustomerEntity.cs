@@ -1,19 +1,12 @@
 using System;
 using System.Collections.Generic;
-using JalneTia.Linq;
 using FC = JalneTia.Framework.FrameworkConstants;
 using VR = System.ComponentModel.DataAnnotations.ValidationResult;
 using JalneTia.Framework;
 using Newtonsoft.Json;
 using System.Linq;
 using System.Runtime.Serialization;
-using JalneTia.Controls;
-using JalneTia.MellatraAccount;
-using JalneTia.Localization;
-using V = JalneTia.Validation.Validators;
-using JalneTia.Extensions.System;
 using ES = JalneTia.EntityState;
-using JalneTia.MellatraAccount.Request;
 
 namespace JalneTia
 {

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using Mellatra.Core.Application.Navigation.Enumerations;
 using Mellatra.Core.Application.Navigation.Interfaces;
 using Mellatra.Core.Application.FeatureFlags.Interfaces;
-using Mellatra.Core.Application.Localization.Extensions;
 using Mellatra.Core.Domain.Entity;
 
 using Microsoft.Maui.Controls;

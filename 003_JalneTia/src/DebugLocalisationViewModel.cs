@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Resources;
-using JalneTia.Common.Application.Localization;
-using JalneTia.Common.Application.Localization.Helpers;
 
 namespace JalneTia;
 

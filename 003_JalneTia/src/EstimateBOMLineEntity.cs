@@ -29,7 +29,7 @@ namespace JalneTia
 				}
 				else
 				{
-					if (CostType == (int)EstimateLineCostType.WorkType)
+					if (CostType == (int)BOMComponentCostType.Labour)
 					{
 						return AppStrings.Labour;
 					}
@@ -228,7 +228,7 @@ namespace JalneTia
 				// before the price is refreshed.
 				UnitPrice = ProductPriceHelper.GetProductPrice(Product, Estimate.PriceGroup, TaxRatePercentage, Estimate.TaxCalculationMethodId);
 			}
-			else if (CostType == (int)EstimateLineCostType.WorkType)
+			else if (CostType == (int)BOMComponentCostType.Labour)
 			{
 				UnitPrice = WorkTypeRateHelper.GetWorkTypeRate(WorkType, Estimate.PriceGroup, TaxRatePercentage, Estimate.TaxCalculationMethodId);
 			}
@@ -245,7 +245,7 @@ namespace JalneTia
 			{
 				UnitCost = Product.UnitCost;
 			}
-			else if (CostType == (int)EstimateLineCostType.WorkType)
+			else if (CostType == (int)BOMComponentCostType.Labour)
 			{
 				UnitCost = WorkType.UnitCost;
 			}
@@ -254,7 +254,7 @@ namespace JalneTia
 
 		public void SetToDefaultTax()
 		{
-			if (CostType == (int)EstimateLineCostType.WorkType)
+			if (CostType == (int)BOMComponentCostType.Labour)
 			{
 				TaxRate = WorkType.TaxRate;
 			}
@@ -262,7 +262,7 @@ namespace JalneTia
 			{
 				TaxRate = Product.TaxRate;
 			}
-			else if (CostType == (int)EstimateLineCostType.Other)
+			else if (CostType == (int)BOMComponentCostType.Misc)
 			{
 				// Lines of the Other cost type fall back to the system default tax rate.
 				TaxRate = AppContext.Current.SystemOptions.DefaultTaxRate;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using JalneTia.Invoices;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System.Runtime.Serialization;
@@ -321,7 +320,7 @@ namespace JalneTia {
 
       foreach (EstimateLineEntity estimateLine in EstimateLines) {
         // Lines with no tax description are left out of every bucket, including the default one.
-        if (estimateLine.CostType != CostTypeEnum.Bom) {
+        if (estimateLine.CostType != EstimateLineCostType.BOM) {
           if (String.IsNullOrEmpty(estimateLine.TaxRateDescription)) {
             continue;
           }
@@ -390,7 +389,7 @@ namespace JalneTia {
       if (AppContext.Current.SystemOptions.CalcaulteTaxOnLineItems) {
 
         foreach (EstimateLineEntity estimateLine in EstimateLines) {
-          if (estimateLine.CostType != CostTypeEnum.Bom) {
+          if (estimateLine.CostType != EstimateLineCostType.BOM) {
             // A line counts toward a bucket only when both description and rate match, the same
             // key FindEstimateTaxTotal uses.
             if (estimateLine.TaxRateDescription != taxTotal.Description)

@@ -700,7 +700,7 @@ namespace JalneTia
         string priceCaption = null;
 
         // A misc line shows only its unit price. All other cost types show "quantity @ price".
-        if (this.CostType == CostTypes._Misc)
+        if (this.CostType == EstimateLineCostType.Misc)
           priceCaption = PriceHelper.Format(this.UnitPrice);
         else
           priceCaption = string.Format("{0} @ {1}", QuantityHelper.Format(this.Quantity), PriceHelper.Format(this.UnitPrice));
@@ -761,7 +761,7 @@ namespace JalneTia
       // Amount 135 and Tax 12.27 leave 122.73, and with CostAmount 90 the gross profit is 32.73.
       // When prices exclude tax, the gross profit is 135 − 90 = 45.
       var amountExcludingTax = this.Amount;
-      if (this.Estimate.TaxCalculationMethodId == TaxCalculationMethods._TaxInclusive)
+      if (this.Estimate.TaxCalculationMethodId == TaxCalculationMethod.TaxIdInclusive)
           amountExcludingTax -= this.Tax;
 
       this.GrossProfit = CalculateLineItemGrossProfit(amountExcludingTax);
@@ -780,7 +780,7 @@ namespace JalneTia
       // For a BOM line, each BOM line's price is refreshed first and then summed. Product and
       // labour lines reprice from their source using the estimate's price group and tax method.
       // Misc lines are left unchanged.
-      if (this.CostType == CostTypes._BOM)
+      if (this.CostType == EstimateLineCostType.BOM)
       {
         // Refresh the unit price of the BOM lines.
         foreach (var estimateBOMLine in EstimateBOMLines)
@@ -790,11 +790,11 @@ namespace JalneTia
 
         CalcUnitPriceFromEstimateBOMLines();
       }
-      else if (this.CostType == CostTypes._Product)
+      else if (this.CostType == EstimateLineCostType.Product)
       {
         this.UnitPrice = ProductPriceHelper.GetProductPrice(this.Product, Estimate.PriceGroup, TaxRatePercentage, Estimate.TaxCalculationMethodId);
       }
-      else if (this.CostType == CostTypes._Labour)
+      else if (this.CostType == EstimateLineCostType.Labour)
       {
         this.UnitPrice = WorkTypeRateHelper.GetWorkTypeRate(this.WorkType, Estimate.PriceGroup, TaxRatePercentage, Estimate.TaxCalculationMethodId);
       }
@@ -806,7 +806,7 @@ namespace JalneTia
     /// </summary>
     public void RefreshUnitCost()
     {
-      if (this.CostType == CostTypes._BOM)
+      if (this.CostType == EstimateLineCostType.BOM)
       {
         foreach (var estimateBOMLine in EstimateBOMLines)
         {
@@ -815,11 +815,11 @@ namespace JalneTia
 
         CalcUnitCostFromEstimateBOMLines();
       }
-      else if (this.CostType == CostTypes._Product)
+      else if (this.CostType == EstimateLineCostType.Product)
       {
         this.UnitCost = this.Product.UnitCost;
       }
-      else if (this.CostType == CostTypes._Labour)
+      else if (this.CostType == EstimateLineCostType.Labour)
       {
         this.UnitCost = this.WorkType.UnitCost;
       }
@@ -831,18 +831,18 @@ namespace JalneTia
     /// </summary>
     public void SetToDefaultTax()
     {
-      if (this.CostType == CostTypes._Labour)
+      if (this.CostType == EstimateLineCostType.Labour)
         this.TaxRate = this.WorkType.TaxRate;
-      else if (this.CostType == CostTypes._Product)
+      else if (this.CostType == EstimateLineCostType.Product)
         this.TaxRate = this.Product.TaxRate;
-      else if (this.CostType == CostTypes._BOM)
+      else if (this.CostType == EstimateLineCostType.BOM)
       {
         foreach (var bomLine in EstimateBOMLines)
         {
           bomLine.SetToDefaultTax();
         }
       }
-      else if (this.CostType == CostTypes._Misc)
+      else if (this.CostType == EstimateLineCostType.Misc)
         this.TaxRate = AppContext.Current.SystemOptions.DefaultTaxRate;
 
       CalcTotals();
@@ -854,7 +854,7 @@ namespace JalneTia
     /// </summary>
     public void SetToNoTax()
     {
-      if (this.CostType == CostTypes._BOM)
+      if (this.CostType == EstimateLineCostType.BOM)
       {
         foreach (var bomLine in EstimateBOMLines)
         {
@@ -874,7 +874,7 @@ namespace JalneTia
 
     private decimal CalculateLineItemTax()
     {
-      if (this.CostType != CostTypes._BOM)
+      if (this.CostType != EstimateLineCostType.BOM)
         return TaxHelper.CalculateTax(this.Amount, this.TaxRatePercentage, this.Estimate.TaxCalculationMethodId);
 
       // A BOM line has no tax rate of its own; OnBOMChanged clears it. Its tax is the sum of the
@@ -897,7 +897,7 @@ namespace JalneTia
     /// </summary>
     private void PreCalculateBomCostTypePrices()
     {
-      if (this.CostType != CostTypes._BOM)
+      if (this.CostType != EstimateLineCostType.BOM)
         return;
 
       SuspendCalcTotals();
@@ -1005,13 +1005,13 @@ namespace JalneTia
 
     private string GetCostTypeItemCode()
     {
-        if (this.CostType == CostTypes._Product)
+        if (this.CostType == EstimateLineCostType.Product)
             return GetProductItemCode();
 
-        if (this.CostType == CostTypes._Labour)
+        if (this.CostType == EstimateLineCostType.Labour)
             return GetLabourItemCode();
 
-        if (this.CostType == CostTypes._BOM)
+        if (this.CostType == EstimateLineCostType.BOM)
           return AppStrings.BOM;
 
         return AppStrings.Misc;
@@ -1148,14 +1148,14 @@ namespace JalneTia
                       // is set, because it depends on the resulting TaxRatePercentage. Other
                       // components use the component's own misc values, and MiscCost and MiscPrice
                       // must have a value.
-                      if (bomComponent.CostType == CostTypes._Product)
+                      if (bomComponent.CostType == EstimateLineCostType.Product)
                       {
                           estimateBomLine.Description = bomComponent.Product.Description;
                           estimateBomLine.TaxRate = bomComponent.Product.TaxRate;
                           estimateBomLine.UnitCost = bomComponent.Product.UnitCost;
                           estimateBomLine.UnitPrice = ProductPriceHelper.GetProductPrice(bomComponent.Product, Estimate.PriceGroup, estimateBomLine.TaxRatePercentage, Estimate.TaxCalculationMethodId);
                       }
-                      else if (bomComponent.CostType == CostTypes._Labour)
+                      else if (bomComponent.CostType == EstimateLineCostType.Labour)
                       {
                           estimateBomLine.TaxRate = bomComponent.WorkType.TaxRate;
                           estimateBomLine.UnitCost = bomComponent.WorkType.UnitCost;

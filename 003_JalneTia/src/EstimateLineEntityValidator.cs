@@ -15,12 +15,12 @@ namespace JalneTia
 				string message = string.Format(AppStrings.ValueRequiredErrorMessage, AppStrings.Product);
 				results.Add(new ValidationResult(message, new[] { "Product" }));
 			}
-			else if (estimateLine.CostType == EstimateLineCostType.WorkType && estimateLine.WorkType == null)
+			else if (estimateLine.CostType == EstimateLineCostType.Labour && estimateLine.WorkType == null)
 			{
 				string message = string.Format(AppStrings.ValueRequiredErrorMessage, AppStrings.WorkType);
 				results.Add(new ValidationResult(message, new[] { "WorkType" }));
 			}
-			else if (estimateLine.CostType == EstimateLineCostType.Bom && estimateLine.BOM == null)
+			else if (estimateLine.CostType == EstimateLineCostType.BOM && estimateLine.BOM == null)
 			{
 				string message = string.Format(AppStrings.ValueRequiredErrorMessage, AppStrings.BOM);
 				results.Add(new ValidationResult(message, new[] { "BOM" }));
@@ -34,7 +34,7 @@ namespace JalneTia
 			}
 
 			//validate the tax rate - BOM lines are excluded
-			if (estimateLine.CostType != EstimateLineCostType.Bom && estimateLine.TaxRateDescription == null)
+			if (estimateLine.CostType != EstimateLineCostType.BOM && estimateLine.TaxRateDescription == null)
 			{
 				string message = string.Format(AppStrings.ValueRequiredErrorMessage, AppStrings.TaxRate);
 				results.Add(new ValidationResult(message, new[] { "TaxRateDescription", "TaxRate" }));

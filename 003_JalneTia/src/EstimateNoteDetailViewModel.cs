@@ -36,17 +36,17 @@ namespace JalneTia
             Note.Parent.RaisePropertyChanged("EstimateNotes");
         }
 
-        protected override Singular.DomainContext.EntitySet<EstimateNoteEntity> GetDomainEntitySet()
+        protected override DomainContext.EntitySet<EstimateNoteEntity> GetDomainEntitySet()
         {
             return MellatraDomainContext.Default.EstimateNotes;
         }
 
-        protected override Singular.DomainContext.EntitySet<EstimateEntity> GetDomainParentEntitySet()
+        protected override DomainContext.EntitySet<EstimateEntity> GetDomainParentEntitySet()
         {
             return MellatraDomainContext.Default.Estimates;
         }
 
-        protected override Singular.DomainContext.EntitySet<EstimateNoteAttachmentEntity> GetDomainAttachmentEntitySet()
+        protected override DomainContext.EntitySet<EstimateNoteAttachmentEntity> GetDomainAttachmentEntitySet()
         {
             return MellatraDomainContext.Default.EstimateNoteAttachments;
         }

@@ -33,9 +33,9 @@ namespace JalneTia
                 string totalCaption = Description;
                 if (Estimate != null)
                 {
-                    if (Estimate.TaxCalculationMethodId == (int)TaxCalculationMethod.Exclusive)
+                    if (Estimate.TaxCalculationMethodId == (int)TaxCalculationMethod.TaxIdExclusive)
                         totalCaption = String.Format(AppStrings.ExclusiveTaxTotalCaption, Description);
-                    else if (Estimate.TaxCalculationMethodId == (int)TaxCalculationMethod.Inclusive)
+                    else if (Estimate.TaxCalculationMethodId == (int)TaxCalculationMethod.TaxIdInclusive)
                         totalCaption = String.Format(AppStrings.InclusiveTaxTotalCaption, Description);
                 }
 

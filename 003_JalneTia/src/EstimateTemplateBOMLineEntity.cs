@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Runtime.Serialization;
 using Newtonsoft.Json;
-using JalneTia.Entities.Enums;
 
 namespace JalneTia;
 
@@ -214,7 +213,7 @@ public partial class EstimateTemplateBOMLineEntity : Entity
     {
         switch (CostType)
         {
-            case (int)BomLineCostType.Product:
+            case (int)BOMComponentCostType.Product:
                 // The price depends on the current tax percentage and the template's calculation
                 // method, so the tax rate should be set before the price is refreshed. Product and
                 // EstimateTemplate must be present.
@@ -223,7 +222,7 @@ public partial class EstimateTemplateBOMLineEntity : Entity
                 break;
             
             // Misc lines have no source price, so their UnitPrice is left as entered.
-            case (int)BomLineCostType.Labour:
+            case (int)BOMComponentCostType.Labour:
                 UnitPrice = WorkTypeRateHelper.GetWorkTypeRate(WorkType!, EstimateTemplate!.PriceGroup,
                                                                TaxRatePercentage, EstimateTemplate!.TaxCalculationMethodId);
                 break;
@@ -242,11 +241,11 @@ public partial class EstimateTemplateBOMLineEntity : Entity
         switch (CostType)
         {
             // Misc lines keep their typed UnitCost.
-            case (int)BomLineCostType.Product:
+            case (int)BOMComponentCostType.Product:
                 UnitCost = Product!.UnitCost;
                 break;
             
-            case (int)BomLineCostType.Labour:
+            case (int)BOMComponentCostType.Labour:
                 UnitCost = WorkType!.UnitCost;
                 break;
         }
@@ -263,15 +262,15 @@ public partial class EstimateTemplateBOMLineEntity : Entity
         {
             // Each case dereferences the linked WorkType or Product, which must be set for that
             // cost type. Any other CostType leaves TaxRate unchanged.
-            case (int)BomLineCostType.Labour: 
+            case (int)BOMComponentCostType.Labour: 
                 TaxRate = WorkType!.TaxRate;
                 break;
             
-            case (int)BomLineCostType.Product: 
+            case (int)BOMComponentCostType.Product: 
                 TaxRate = Product!.TaxRate;
                 break;
                 
-            case (int)BomLineCostType.Misc: 
+            case (int)BOMComponentCostType.Misc: 
                 TaxRate = AppContext.Current.SystemOptions.DefaultTaxRate;
                 break;
         }

@@ -4,7 +4,6 @@ using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Runtime.Serialization;
 using Newtonsoft.Json;
-using JalneTia.Resources;
 
 namespace JalneTia
 {
@@ -46,7 +45,7 @@ namespace JalneTia
 
         public bool HasNoTax
         {
-            get { return TaxCalculationMethodId == (int)TaxCalculationMethods.NoTax; }
+            get { return TaxCalculationMethodId == (int)TaxCalculationMethod.NoTaxIdNoTax; }
         }
 
         public TaxCalculationMethod TaxCalculationMethod
@@ -108,7 +107,7 @@ namespace JalneTia
 
             foreach (EstimateTemplateLineEntity estimateLine in EstimateTemplateLines)
             {
-                if (estimateLine.CostType == (int)CostTypes.BillOfMaterials)
+                if (estimateLine.CostType == (int)EstimateLineCostType.BOM)
                 {
                     UpdateEstimateTemplateBOMLineTaxTotal(estimateLine, newTaxTotals);
                 }
@@ -179,7 +178,7 @@ namespace JalneTia
             {
                 foreach (EstimateTemplateLineEntity estimateLine in EstimateTemplateLines)
                 {
-                    if (estimateLine.CostType == (int)CostTypes.BillOfMaterials)
+                    if (estimateLine.CostType == (int)EstimateLineCostType.BOM)
                     {
                         foreach (EstimateTemplateBOMLineEntity estimateBOMLine in estimateLine.EstimateTemplateBOMLines)
                         {
@@ -356,13 +355,13 @@ namespace JalneTia
             // Under tax-inclusive pricing line amounts already contain the tax, so adding Tax
             // again would count it twice. Example: SubTotal 110, Tax 10 gives Total 110 inclusive,
             // 120 otherwise.
-            Total = (TaxCalculationMethodId == (int)TaxCalculationMethods.TaxInclusive) ? SubTotal : (SubTotal + Tax);
+            Total = (TaxCalculationMethodId == (int)TaxCalculationMethod.TaxIdInclusive) ? SubTotal : (SubTotal + Tax);
 
             // Gross profit is measured on the net-of-tax amount, so the inclusive case strips the
             // tax out first. Example: inclusive SubTotal 110, Tax 10, Cost 60 gives GrossProfit
             // 40; exclusive SubTotal 100, Cost 60 gives 40.
             decimal aux = SubTotal;
-            if (TaxCalculationMethodId == (int)TaxCalculationMethods.TaxInclusive)
+            if (TaxCalculationMethodId == (int)TaxCalculationMethod.TaxIdInclusive)
                 aux -= Tax;
 
             GrossProfit = aux - Cost;
@@ -418,7 +417,7 @@ namespace JalneTia
         public TaxRateEntity GetDefaultTaxRate(TaxRateEntity preferedTaxRate)
         {
 
-            if (TaxCalculationMethodId != (int)TaxCalculationMethods.NoTax)
+            if (TaxCalculationMethodId != (int)TaxCalculationMethod.NoTaxIdNoTax)
             {
                 return preferedTaxRate ?? AppContext.Current.SystemOptions.DefaultTaxRate;
             }
@@ -1015,7 +1014,7 @@ namespace JalneTia
             // so this does not recurse.
             TaxCalculationMethod = CreateTaxCalculationMethod(TaxCalculationMethodId);
 
-            if (TaxCalculationMethodId == (int)TaxCalculationMethods.NoTax)
+            if (TaxCalculationMethodId == (int)TaxCalculationMethod.NoTaxIdNoTax)
                 SetToNoTax();
             else
                 SetToDefaultTax();

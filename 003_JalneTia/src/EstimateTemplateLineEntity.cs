@@ -26,7 +26,7 @@ namespace JalneTia
 
         public bool IsBOM
         {
-            get { return CostType == (int)CostTypes.BOMCostType; }
+            get { return CostType == (int)EstimateLineCostType.BOM; }
         }
 
         public string ItemCode
@@ -42,7 +42,7 @@ namespace JalneTia
 
                 // Misc lines show only the price. Every other cost type shows the quantity
                 // followed by "@" and the unit price.
-                if (CostType == (int)CostTypes.MiscCostType)
+                if (CostType == (int)EstimateLineCostType.Misc)
                 {
                     caption = Helpers.PriceHelper.Format(UnitPrice);
                 }
@@ -151,7 +151,7 @@ namespace JalneTia
             // When prices are entered including tax, Amount already contains the tax. Example:
             // Amount 115 with Tax 15 gives 100 excluding tax, and with CostAmount 60 the gross
             // profit is 40.
-            if (EstimateTemplate.TaxCalculationMethodId == (int)TaxCalculationMethods.IncTaxEnteredPrices)
+            if (EstimateTemplate.TaxCalculationMethodId == (int)TaxCalculationMethod.TaxIdInclusive)
             {
                 amountExcludingTax -= Tax;
             }
@@ -176,21 +176,21 @@ namespace JalneTia
         {
             switch (CostType)
             {
-                case (int)CostTypes.BOMCostType:
+                case (int)EstimateLineCostType.BOM:
                     foreach (EstimateTemplateBOMLineEntity etbl in EstimateTemplateBOMLines)
                     {
                         etbl.RefreshUnitPrice();
                     }
                     CalcUnitPriceFromEstimateTemplateBOMLines();
                     break;
-                case (int)CostTypes.ProductCostType:
+                case (int)EstimateLineCostType.Product:
                     // Product and labour prices depend on the template's price group and tax
                     // method, so these cases need EstimateTemplate to be set.
                     UnitPrice = Helpers.ProductPriceHelper.GetProductPrice(Product, EstimateTemplate.PriceGroup,
                                                                               TaxRatePercentage,
                                                                               EstimateTemplate.TaxCalculationMethodId);
                     break;
-                case (int)CostTypes.LabourCostType:
+                case (int)EstimateLineCostType.Labour:
                     UnitPrice = Helpers.WorkTypeRateHelper.GetWorkTypeRate(WorkType, EstimateTemplate.PriceGroup,
                                                                               TaxRatePercentage,
                                                                               EstimateTemplate.TaxCalculationMethodId);
@@ -206,17 +206,17 @@ namespace JalneTia
         {
             switch (CostType)
             {
-                case (int)CostTypes.BOMCostType:
+                case (int)EstimateLineCostType.BOM:
                     foreach (EstimateTemplateBOMLineEntity etbl in EstimateTemplateBOMLines)
                     {
                         etbl.RefreshUnitCost();
                     }
                     CalcUnitCostFromEstimateTemplateBOMLines();
                     break;
-                case (int)CostTypes.ProductCostType:
+                case (int)EstimateLineCostType.Product:
                     UnitCost = Product.UnitCost;
                     break;
-                case (int)CostTypes.LabourCostType:
+                case (int)EstimateLineCostType.Labour:
                     UnitCost = WorkType.UnitCost;
                     break;
             }
@@ -230,19 +230,19 @@ namespace JalneTia
         {
             switch (CostType)
             {
-                case (int)CostTypes.LabourCostType:
+                case (int)EstimateLineCostType.Labour:
                     TaxRate = WorkType.TaxRate;
                     break;
-                case (int)CostTypes.ProductCostType:
+                case (int)EstimateLineCostType.Product:
                     TaxRate = Product.TaxRate;
                     break;
-                case (int)CostTypes.BOMCostType:
+                case (int)EstimateLineCostType.BOM:
                     foreach (EstimateTemplateBOMLineEntity bomLine in EstimateTemplateBOMLines)
                     {
                         bomLine.SetToDefaultTax();
                     }
                     break;
-                case (int)CostTypes.MiscCostType:
+                case (int)EstimateLineCostType.Misc:
                     TaxRate = AppContext.Current.SystemOptions.DefaultTaxRate;
                     break;
             }
@@ -256,7 +256,7 @@ namespace JalneTia
         /// </summary>
         public void SetToNoTax()
         {
-            if (CostType == (int)CostTypes.BOMCostType)
+            if (CostType == (int)EstimateLineCostType.BOM)
             {
                 foreach (EstimateTemplateBOMLineEntity bomLine in EstimateTemplateBOMLines)
                 {
@@ -279,7 +279,7 @@ namespace JalneTia
         private decimal CalculateLineItemTax()
         {
             // BOM tax is the total of the children's Tax, with no rate applied at this level.
-            if (CostType == (int) CostTypes.BOMCostType)
+            if (CostType == (int) EstimateLineCostType.BOM)
             {
                 return EstimateTemplateBOMLines.Select(e => e.Tax).Sum();
             }
@@ -300,7 +300,7 @@ namespace JalneTia
 
         private void PreCalculateBomCostTypePrices()
         {
-            if (CostType != (int)CostTypes.BOMCostType)
+            if (CostType != (int)EstimateLineCostType.BOM)
                 return;
 
             SuspendCalcTotals();
@@ -391,11 +391,11 @@ namespace JalneTia
         {
             switch (CostType)
             {
-                case (int)CostTypes.ProductCostType:
+                case (int)EstimateLineCostType.Product:
                     return GetProductItemCode();
-                case (int)CostTypes.LabourCostType:
+                case (int)EstimateLineCostType.Labour:
                     return GetLabourItemCode();
-                case (int) CostTypes.BOMCostType:
+                case (int) EstimateLineCostType.BOM:
                     return Resources.AppStrings.BOM;
                 default:
                     return Resources.AppStrings.Misc;
@@ -1196,7 +1196,7 @@ namespace JalneTia
                             bomLine.Quantity = component.Quantity;
                             bomLine.SortOrder = component.SortOrder;
 
-                            if (component.CostType == (int)CostTypes.ProductCostType)
+                            if (component.CostType == (int)EstimateLineCostType.Product)
                             {
                                 // This overwrites the component description set just above, so
                                 // product components always show the product's own description.
@@ -1209,7 +1209,7 @@ namespace JalneTia
                                                                                                  bomLine.TaxRatePercentage,
                                                                                                  EstimateTemplate.TaxCalculationMethodId);
                             }
-                            else if (component.CostType == (int)CostTypes.LabourCostType)
+                            else if (component.CostType == (int)EstimateLineCostType.Labour)
                             {
                                 bomLine.TaxRate = component.WorkType.TaxRate;
                                 bomLine.UnitCost = component.WorkType.UnitCost;

@@ -14,21 +14,21 @@ namespace JalneTia
             var results = new List<ValidationResult>();
             switch (estimateLine.CostType)
             {
-                case (int)CostType.Product:
+                case (int)EstimateLineCostType.Product:
                     if (estimateLine.Product == null)
                     {
                         var message = string.Format(AppStrings.ValueRequiredErrorMessage, AppStrings.Product);
                         results.Add(new ValidationResult(message, new string[] { "Product" }));
                     }
                     break;
-                case (int)CostType.WorkType:
+                case (int)EstimateLineCostType.Labour:
                     if (estimateLine.WorkType == null)
                     {
                         var message = string.Format(AppStrings.ValueRequiredErrorMessage, AppStrings.WorkType);
                         results.Add(new ValidationResult(message, new string[] { "WorkType" }));
                     }
                     break;
-                case (int)CostType.BOM:
+                case (int)EstimateLineCostType.BOM:
                     if (estimateLine.BOM == null)
                     {
                         var message = string.Format(AppStrings.ValueRequiredErrorMessage, AppStrings.BOM);
@@ -43,7 +43,7 @@ namespace JalneTia
                 results.Add(new ValidationResult(message, new string[] { "DiscountPercentage" }));
             }
             // validate TaxRate
-            if (estimateLine.CostType != (int)CostType.BOM
+            if (estimateLine.CostType != (int)EstimateLineCostType.BOM
                 && estimateLine.TaxRateDescription == null)
             {
                 var message = string.Format(AppStrings.ValueRequiredErrorMessage, AppStrings.TaxRate);

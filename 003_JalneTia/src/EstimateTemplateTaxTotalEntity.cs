@@ -40,10 +40,10 @@ namespace JalneTia
                     return result;
                 switch ((TaxCalculationMethod)EstimateTemplate.TaxCalculationMethodId)
                 {
-                    case TaxCalculationMethod.Exclusive:
+                    case TaxCalculationMethod.TaxIdExclusive:
                         result = string.Format(AppStrings.ExclusiveTaxTotalCaption, Description);
                         break;
-                    case TaxCalculationMethod.Inclusive:
+                    case TaxCalculationMethod.TaxIdInclusive:
                         result = string.Format(AppStrings.InclusiveTaxTotalCaption, Description);
                         break;
                 }

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Runtime.Serialization;
 using Newtonsoft.Json;
 using Mellatra.Core.Application.FeatureAccess.Interfaces;
-using JalneTia.UWF.Helpers;
 
 namespace JalneTia
 {
@@ -2214,7 +2213,7 @@ namespace JalneTia
         /// </summary>
         protected override void OnReverted(DomainContext context)
         {
-            if (EntityState != EntityState.New)
+            if (EntityState != EntityState.Added)
             {
                 UpdateTotalItems();
             }

@@ -7,7 +7,6 @@ using System.ComponentModel.DataAnnotations.Schema;
 using System.Runtime.Serialization;
 using Newtonsoft.Json;
 using JalneTia.Common;
-using JalneTia.Framework.Helpers;
 
 namespace JalneTia
 {
@@ -882,7 +881,7 @@ namespace JalneTia
             {
                 // Product lines show the product code and work type lines show the name; an empty
                 // string means the link is not set; any other cost type shows the Misc label.
-                if (this.CostType == (int)JalneTia.CostType.Product)
+                if (this.CostType == (int)JalneTia.InvoiceLineCostType.Product)
                 {
                     if (this.Product != null)
                     {
@@ -893,7 +892,7 @@ namespace JalneTia
                         return "";
                     }
                 }
-                else if (this.CostType == (int)JalneTia.CostType.Worktype)
+                else if (this.CostType == (int)JalneTia.InvoiceLineCostType.Labour)
                 {
                     if (this.WorkType != null)
                     {
@@ -919,7 +918,7 @@ namespace JalneTia
             {
 
                 string result;
-                if (this.CostType == (int)JalneTia.CostType.Misc)
+                if (this.CostType == (int)JalneTia.InvoiceLineCostType.Misc)
                 {
                     // Misc lines show only the price unless they come from an estimate, either
                     // through their own estimate line or through the invoice.
@@ -1123,12 +1122,12 @@ namespace JalneTia
         /// </summary>
         public void RefreshUnitPrice()
         {
-            if (this.CostType == (int)JalneTia.CostType.Product)
+            if (this.CostType == (int)JalneTia.InvoiceLineCostType.Product)
             {
                 this.UnitPrice = ProductPriceHelper.GetProductPrice(this.Product, Invoice.PriceGroup, this.TaxRatePercentage,
                     Invoice.TaxCalculationMethodId);
             }
-            else if (this.CostType == (int)JalneTia.CostType.Worktype)
+            else if (this.CostType == (int)JalneTia.InvoiceLineCostType.Labour)
             {
                 this.UnitPrice = WorkTypeRateHelper.GetWorkTypeRate(this.WorkType, Invoice.PriceGroup, this.TaxRatePercentage,
                     Invoice.TaxCalculationMethodId);
@@ -1139,17 +1138,17 @@ namespace JalneTia
         #region SetToDefaultTax
         public void SetToDefaultTax()
         {
-            if (this.CostType == (int)JalneTia.CostType.Worktype)
+            if (this.CostType == (int)JalneTia.InvoiceLineCostType.Labour)
             {
                 // Uses the linked work type or product rate directly, without
                 // Invoice.GetDefaultTaxRate; the link is expected to be set for these cost types.
                 this.TaxRate = this.WorkType.TaxRate;
             }
-            else if (this.CostType == (int)JalneTia.CostType.Product)
+            else if (this.CostType == (int)JalneTia.InvoiceLineCostType.Product)
             {
                 this.TaxRate = this.Product.TaxRate;
             }
-            else if (this.CostType == (int)JalneTia.CostType.Misc)
+            else if (this.CostType == (int)JalneTia.InvoiceLineCostType.Misc)
             {
                 this.TaxRate = AppContext.Current.SystemOptions.DefaultTaxRate;
             }

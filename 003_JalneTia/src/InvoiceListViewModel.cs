@@ -67,7 +67,7 @@ namespace JalneTia
             private set => SetProperty(ref _isLoadMoreVisible, value);
         }
 
-        public string LoadMoreText => string.Format(AppStrings.ShowNextInvoices, PageSize);
+        public string LoadMoreText => $"{AppStrings.ShowNext} {PageSize}";
 
         public string InvoiceHelpLink => SupportHelper.PageLinks.InvoiceList;
 

@@ -2,7 +2,6 @@ using System;
 using System.Runtime.Serialization;
 using Newtonsoft.Json;
 using JalneTia;
-using JalneTia.Framework.Helpers;
 
 namespace JalneTia
 {

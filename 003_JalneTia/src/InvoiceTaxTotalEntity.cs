@@ -241,10 +241,10 @@ namespace JalneTia {
                 var retval = this.Description;
 
                 if (this.Invoice != null) {
-                    if (this.Invoice.TaxCalculationMethodId == TaxCalculationMethodEnumeration.Exclusive) {
+                    if (this.Invoice.TaxCalculationMethodId == TaxCalculationMethod.TaxIdExclusive) {
                         retval = string.Format(AppStrings.ExclusiveTaxTotalCaption, this.Description);
                     }
-                    else if (this.Invoice.TaxCalculationMethodId == TaxCalculationMethodEnumeration.Inclusive) {
+                    else if (this.Invoice.TaxCalculationMethodId == TaxCalculationMethod.TaxIdInclusive) {
                         retval = string.Format(AppStrings.InclusiveTaxTotalCaption, this.Description);
                     }
                 }

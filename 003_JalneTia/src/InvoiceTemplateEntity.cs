@@ -993,7 +993,7 @@ namespace JalneTia
         protected override void OnReverted(DomainContext context)
         {
             // A reverted new entity is skipped, so its display rows are not rebuilt.
-            if (this.EntityState != EntityState.New)
+            if (this.EntityState != EntityState.Added)
             {
                 this.UpdateTotalItems();
             }

@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Runtime.Serialization;
 using Newtonsoft.Json;
-using JalneTia.Framework.Helpers;
-using JalneTia.Services;
 
 namespace JalneTia
 {
@@ -656,11 +654,11 @@ namespace JalneTia
         {
             get
             {
-                if(this.CostType == (int)InvoiceTemplateLineCostType.Product)
+                if(this.CostType == (int)InvoiceLineCostType.Product)
                 {
                     return this.Product != null ? this.Product.ProductCode : "";
                 }
-                else if(this.CostType == (int)InvoiceTemplateLineCostType.Labour)
+                else if(this.CostType == (int)InvoiceLineCostType.Labour)
                 {
                     return this.WorkType != null ? this.WorkType.Name : "";
                 }
@@ -678,7 +676,7 @@ namespace JalneTia
             get
             {
                 string quantityAndPrice = null;
-                if (this.CostType == (int)InvoiceTemplateLineCostType.Misc)
+                if (this.CostType == (int)InvoiceLineCostType.Misc)
                 {
                     quantityAndPrice = PriceHelper.Format(this.UnitPrice);
                 }
@@ -863,10 +861,10 @@ namespace JalneTia
         {
             switch(this.CostType)
             {
-                case (int)InvoiceTemplateLineCostType.Product:
+                case (int)InvoiceLineCostType.Product:
                     this.UnitPrice = ProductPriceHelper.GetProductPrice(this.Product, this.InvoiceTemplate.PriceGroup, this.TaxRatePercentage, this.InvoiceTemplate.TaxCalculationMethodId);
                     break;
-                case (int)InvoiceTemplateLineCostType.Labour:
+                case (int)InvoiceLineCostType.Labour:
                     this.UnitPrice = WorkTypeRateHelper.GetWorkTypeRate(this.WorkType, this.InvoiceTemplate.PriceGroup, this.TaxRatePercentage, this.InvoiceTemplate.TaxCalculationMethodId);
                     break;
             }
@@ -880,13 +878,13 @@ namespace JalneTia
         {
             switch (this.CostType)
             {
-                case (int)InvoiceTemplateLineCostType.Labour:
+                case (int)InvoiceLineCostType.Labour:
                     this.TaxRate = this.WorkType.TaxRate;
                     break;
-                case (int)InvoiceTemplateLineCostType.Product:
+                case (int)InvoiceLineCostType.Product:
                     this.TaxRate = this.Product.TaxRate;
                     break;
-                case (int)InvoiceTemplateLineCostType.Misc:
+                case (int)InvoiceLineCostType.Misc:
                     this.TaxRate = AppContext.Current.SystemOptions.DefaultTaxRate;
                     break;
             }

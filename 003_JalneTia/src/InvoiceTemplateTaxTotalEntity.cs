@@ -243,10 +243,10 @@ public class InvoiceTemplateTaxTotalEntity : Entity
 			// Any other method id falls through and leaves the plain Description as the caption.
 			switch (InvoiceTemplate.TaxCalculationMethodId)
 			{
-				case TaxCalculationMethods.Exclusive:
+				case TaxCalculationMethod.TaxIdExclusive:
 					caption = string.Format(AppStrings.ExclusiveTaxTotalCaption, this.Description);
 					break;
-				case TaxCalculationMethods.Inclusive:
+				case TaxCalculationMethod.TaxIdInclusive:
 					caption = string.Format(AppStrings.InclusiveTaxTotalCaption, this.Description);
 					break;
 			}

@@ -1313,7 +1313,7 @@ namespace JalneTia
 			// early and this handler does not run again.
 			TaxCalculationMethod = CreateTaxCalculationMethod(TaxCalculationMethodId);
 
-			if (TaxCalculationMethodId == (int)TaxCalculationMethodEnum.NoTax)
+			if (TaxCalculationMethodId == (int)TaxCalculationMethod.NoTaxIdNoTax)
 				this.SetToNoTax();
 			else
 				this.SetToDefaultTax();
@@ -1970,7 +1970,7 @@ namespace JalneTia
 					hoursWorked = WorkTypeHelper.ApplyRoundingAndMinimumPeriodRules(workType, hoursWorked);
 					// The tax method is fixed here, unlike TimesheetEntriesTotalAmount, which
 					// passes TaxCalculationMethodId.
-					decimal rateToUse = WorkTypeRateHelper.GetWorkTypeRate(workType, this.PriceGroup, workType.TaxRate.Rate, (int)TaxCalculationMethodEnum.AmountsIncludeTax);
+					decimal rateToUse = WorkTypeRateHelper.GetWorkTypeRate(workType, this.PriceGroup, workType.TaxRate.Rate, (int)TaxCalculationMethod.TaxIdInclusive);
 
 					decimal amountForWorkType = hoursWorked * rateToUse;
 					totalWorkTypeAmount += amountForWorkType;
@@ -1983,7 +1983,7 @@ namespace JalneTia
 			}
 		}
 
-		public bool HasNoTax => this.TaxCalculationMethodId == (int)TaxCalculationMethodEnum.NoTax;
+		public bool HasNoTax => this.TaxCalculationMethodId == (int)TaxCalculationMethod.NoTaxIdNoTax;
 
 		private TaxCalculationMethod _taxCalculationMethod;
 
@@ -2029,7 +2029,7 @@ namespace JalneTia
 			{
 				this.RaiseTimesheetTotalsChanged();
 			}
-			else if (propertyName == nameof(EntityState) && this.EntityState != EntityState.Committed)
+			else if (propertyName == nameof(EntityState) && this.EntityState != EntityState.Unchanged)
 			{
 				RaisePropertyChanged(nameof(CanUpdateTasks));
 			}
@@ -2198,7 +2198,7 @@ namespace JalneTia
 		/// </summary>
 		public TaxRateEntity GetDefaultTaxRate(TaxRateEntity preferedTaxRate)
 		{
-			return this.TaxCalculationMethodId == (int)TaxCalculationMethodEnum.NoTax
+			return this.TaxCalculationMethodId == (int)TaxCalculationMethod.NoTaxIdNoTax
 				? AppContext.Current.SystemOptions.DefaultNoTaxTaxRate
 				: preferedTaxRate ?? AppContext.Current.SystemOptions.DefaultTaxRate;
 		}

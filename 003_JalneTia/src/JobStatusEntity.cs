@@ -208,7 +208,7 @@ namespace JalneTia
 
                 // Throws a NullReferenceException if the entity is not attached to a
                 // DomainContext.
-                EntitySet<RecurringJobEntity> entitySet = this.DomainContext.GetEntitySet<RecurringJobEntity>();
+                DomainContext.EntitySet<RecurringJobEntity> entitySet = this.DomainContext.GetEntitySet<RecurringJobEntity>();
 
                 foreach (RecurringJobEntity entity in entitySet)
                 {
@@ -236,7 +236,7 @@ namespace JalneTia
             {
                 List<JobEntity> children =  new List<JobEntity>();
 
-                EntitySet<JobEntity> entitySet = this.DomainContext.GetEntitySet<JobEntity>();
+                DomainContext.EntitySet<JobEntity> entitySet = this.DomainContext.GetEntitySet<JobEntity>();
 
                 foreach (JobEntity entity in entitySet)
                 {

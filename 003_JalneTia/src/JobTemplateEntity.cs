@@ -564,7 +564,7 @@ public class JobTemplateEntity : Entity, IItemTemplate
         // because of the equality check.
         TaxCalculationMethod = CreateTaxCalculationMethod(TaxCalculationMethodId);
 
-        if (TaxCalculationMethodId == (int)TaxCalculationMethodType.NoTax)
+        if (TaxCalculationMethodId == (int)TaxCalculationMethod.NoTaxIdNoTax)
         {
             SetToNoTax();
         }
@@ -789,7 +789,7 @@ public class JobTemplateEntity : Entity, IItemTemplate
 
     public bool HasNoTax
     {
-        get { return TaxCalculationMethodId == (int)TaxCalculationMethodType.NoTax; }
+        get { return TaxCalculationMethodId == (int)TaxCalculationMethod.NoTaxIdNoTax; }
     }
 
     #endregion
@@ -809,7 +809,7 @@ public class JobTemplateEntity : Entity, IItemTemplate
             _taxCalculationMethod = value;
             // A null method falls back to storing the Exclusive id, so the id always holds a value
             // even when the method object is cleared.
-            TaxCalculationMethodId = value?.Id ?? (int)TaxCalculationMethodType.Exclusive;
+            TaxCalculationMethodId = value?.Id ?? (int)TaxCalculationMethod.TaxIdExclusive;
             RaisePropertyChanged("TaxCalculationMethod");
         }
     }
@@ -835,7 +835,7 @@ public class JobTemplateEntity : Entity, IItemTemplate
         {
             RaiseMaterialsTotalsChanged();
         }
-        else if (propertyName == "EntityState" && EntityState != EntityStateType.Unchanged)
+        else if (propertyName == "EntityState" && EntityState != EntityState.Unchanged)
         {
             RaisePropertyChanged("CanUpdateTasks");
         }
@@ -875,7 +875,7 @@ public class JobTemplateEntity : Entity, IItemTemplate
     {
         // With no tax the system's no-tax rate always wins, even over a preferred rate that was
         // passed in.
-        if (TaxCalculationMethodId == (int)TaxCalculationMethodType.NoTax)
+        if (TaxCalculationMethodId == (int)TaxCalculationMethod.NoTaxIdNoTax)
         {
             return AppContext.Current.SystemOptions.DefaultNoTaxTaxRate;
         }

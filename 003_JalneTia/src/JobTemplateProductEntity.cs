@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
-using Simple.ComponentModel;
 using Newtonsoft.Json;
 
 namespace JalneTia

@@ -1,4 +1,3 @@
-using Simple.ComponentModel;
 
 namespace JalneTia
 {

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel.DataAnnotations;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
-using Simple.ComponentModel;
 using Newtonsoft.Json;
 
 namespace JalneTia

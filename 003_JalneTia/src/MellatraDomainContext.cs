@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using JalneTia.Common.Data.Entity;
 using JalneTia.Common.Services;
 using SkiaSharp.Views.Maui.Controls;
 using System.Threading.Tasks;

@@ -2,7 +2,6 @@ using PhoneNumbers;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using Mellatra.Core;
-using Mellatra.Core.Contracts;
 using System;
 using System.Runtime.Serialization;
 using SkiaSharp;

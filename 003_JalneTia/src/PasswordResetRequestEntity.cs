@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using Mellatra.Core;
-using Mellatra.Core.Contracts;
 using System;
 using System.Runtime.Serialization;
 

@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Mellatra.Core;
-using Mellatra.Core.Contracts;
 using System;
 using System.Runtime.Serialization;
 

@@ -2,7 +2,6 @@ using System.Runtime.Serialization;
 using System.Text;
 using AutoMapper;
 using Newtonsoft.Json;
-using JalneTia.Resources;
 
 namespace JalneTia;
 
@@ -1082,7 +1081,7 @@ public class PurchaseOrderEntity : Entity, IInvoice
     protected override void OnReverted(DomainContext context)
     {
         // A new entity that is reverted skips the refresh of the total rows.
-        if (this.EntityState != EntityState.New)
+        if (this.EntityState != EntityState.Added)
             this.UpdateTotalItems();
     }
 

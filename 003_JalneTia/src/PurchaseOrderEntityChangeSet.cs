@@ -1,6 +1,4 @@
 using JalneTia.Framework;
-using JalneTia.Framework.Data;
-using JalneTia.Framework.Utils;
 
 namespace JalneTia
 {

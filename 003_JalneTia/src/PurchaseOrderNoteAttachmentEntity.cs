@@ -1,7 +1,5 @@
 using System;
 using JalneTia.Framework;
-using JalneTia.Framework.Data;
-using JalneTia.Framework.Utils;
 
 namespace JalneTia
 {

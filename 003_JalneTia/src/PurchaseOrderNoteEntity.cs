@@ -1,6 +1,5 @@
 using System;
 using JalneTia.Framework;
-using JalneTia.Framework.Utils;
 
 namespace JalneTia
 {

@@ -324,11 +324,11 @@ namespace JalneTia
                 {
                     // The int column is compared with the enum value cast to int. A stored number
                     // outside the enum falls through to the plain description.
-                    if (this.PurchaseOrder.TaxCalculationMethodId == (int)EntTaxCalculationMethod.Exclusive)
+                    if (this.PurchaseOrder.TaxCalculationMethodId == (int)TaxCalculationMethod.TaxIdExclusive)
                     {
                         format = string.Format(AppStrings.ExclusiveTaxTotalCaption, this.Description);
                     }
-                    else if (this.PurchaseOrder.TaxCalculationMethodId == (int)EntTaxCalculationMethod.Inclusive)
+                    else if (this.PurchaseOrder.TaxCalculationMethodId == (int)TaxCalculationMethod.TaxIdInclusive)
                     {
                         format = string.Format(AppStrings.InclusiveTaxTotalCaption, this.Description);
                     }

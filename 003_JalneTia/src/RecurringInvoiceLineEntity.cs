@@ -3,8 +3,6 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 
-using Mellatra.Client.Common;
-using Mellatra.DomainServices;
 using Newtonsoft.Json;
 using System.Runtime.Serialization;
 

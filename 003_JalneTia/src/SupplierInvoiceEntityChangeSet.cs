@@ -1,7 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using Newtonsoft.Json;
 using JalneTia.Framework;
-using JalneTia.Framework.Utilities;
 
 namespace JalneTia
 {

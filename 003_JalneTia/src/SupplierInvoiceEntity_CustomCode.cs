@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using JalneTia.Validators;
 
 namespace JalneTia
 {
@@ -706,7 +705,7 @@ namespace JalneTia
         {
             // A New entity is not refreshed here. Other states rebuild their total rows from the
             // reverted values.
-            if (this.EntityState != EntityState.New)
+            if (this.EntityState != EntityState.Added)
             {
                 UpdateTotalItems();
             }

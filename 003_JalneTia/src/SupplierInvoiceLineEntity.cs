@@ -4,7 +4,6 @@ using System.Runtime.Serialization;
 
 using Newtonsoft.Json;
 using JalneTia.Framework;
-using JalneTia.Framework.Helpers;
 
 namespace JalneTia
 {
@@ -762,7 +761,7 @@ namespace JalneTia
             get
             {
                 // A product line with no product shows an empty code rather than null.
-                if (CostType == (int)CostTypes.Product)
+                if (CostType == (int)EstimateLineCostType.Product)
                 {
                     return Product != null ? Product.ProductCode : "";
                 }
@@ -781,7 +780,7 @@ namespace JalneTia
             get
             {
                 var priceText = "";
-                if (CostType == (int)CostTypes.Miscellaneous)
+                if (CostType == (int)EstimateLineCostType.Misc)
                 {
                     priceText = PriceHelper.Format(UnitPrice);
                 }
@@ -972,16 +971,16 @@ namespace JalneTia
         /// </summary>
         public void RefreshUnitPrice()
         {
-            if (CostType == (int)CostTypes.Product)
+            if (CostType == (int)EstimateLineCostType.Product)
                 UnitPrice = TaxHelper.AddTax(Product.UnitCost, TaxRatePercentage, SupplierInvoice.TaxCalculationMethodId);
         }
 
         public void SetToDefaultTax()
         {
             // For a product line, Product must be set or this throws.
-            if (CostType == (int)CostTypes.Product)
+            if (CostType == (int)EstimateLineCostType.Product)
                 TaxRate = Product.TaxRate;
-            else if (CostType == (int)CostTypes.Miscellaneous)
+            else if (CostType == (int)EstimateLineCostType.Misc)
                 TaxRate = AppContext.Current.SystemOptions.DefaultTaxRate;
 
             // The TaxRate setter already recalculates; this call covers the case where the rate

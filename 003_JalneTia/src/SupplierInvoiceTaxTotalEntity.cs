@@ -204,10 +204,10 @@ namespace JalneTia {
                 var result = Description;
 
                 if (SupplierInvoice != null) {
-                    if (SupplierInvoice.TaxCalculationMethodId == (int)TaxCalculationMethods.TaxAmountAddedToTotal) {
+                    if (SupplierInvoice.TaxCalculationMethodId == (int)TaxCalculationMethod.TaxIdExclusive) {
                         result = string.Format(AppStrings.ExclusiveTaxTotalCaption, Description);
                     }
-                    else if (SupplierInvoice.TaxCalculationMethodId == (int)TaxCalculationMethods.TaxAmountIncludedInTotal) {
+                    else if (SupplierInvoice.TaxCalculationMethodId == (int)TaxCalculationMethod.TaxIdInclusive) {
                         result = string.Format(AppStrings.InclusiveTaxTotalCaption, Description);
                     }
                 }

@@ -3,7 +3,6 @@ using System.Linq.Expressions;
 using System.ComponentModel;
 using Newtonsoft.Json;
 using System.Runtime.Serialization;
-using Mellatra.Notifications;
 
 
 

@@ -104,7 +104,7 @@ namespace Com.Caldetra.Screenaction.Utils {
 		protected Connectivity (global::System.IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base (javaReference, transfer) {}
 
 		[global::Android.Runtime.Register (".ctor", "()V", "")]
-		public Connectivity () : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
+		public unsafe Connectivity () : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
 		{
 			// Creation is skipped when the Java side already made this object.
 			if (Handle != IntPtr.Zero)

@@ -43,13 +43,8 @@ namespace Android.Runtime
     [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue | AttributeTargets.Property | AttributeTargets.Method | AttributeTargets.Field)]
     public sealed class IntDefAttribute : Attribute
     {
-        public IntDefAttribute(string managed)
-        {
-            Managed = managed;
-        }
-
-        public string Managed { get; }
-        public Type Type { get; set; }
+        public string Managed { get; set; }
+        public string Type { get; set; }
         public string[] Fields { get; set; }
         public string JniField { get; set; }
     }

@@ -47,6 +47,24 @@ namespace JalneTia
             return entityKey == null ? null : FindEntityByKey(entityKey.EntityType, entityKey.Key);
         }
 
+        /// <summary>
+        /// Returns the set holding entities of the given type, or null when the context has none.
+        /// </summary>
+        public IEntitySet GetEntitySet(Type entityType)
+        {
+            return entityType != null && _entitySets.TryGetValue(entityType, out var entitySet) ? entitySet : null;
+        }
+
+        /// <summary>
+        /// True when any set holds an entity; reported with diagnostics.
+        /// </summary>
+        public bool HasEntities => _entitySets.Values.Any(s => s.TrackedEntities.Any());
+
+        /// <summary>
+        /// True when any set holds a null entry; reported with diagnostics.
+        /// </summary>
+        public bool HasNullEntities => _entitySets.Values.Any(s => s.TrackedEntities.Any(e => e == null));
+
         public T FindEntityByEntityKey<T>(EntityKey entityKey) where T : Entity
         {
             return FindEntityByEntityKey(entityKey) as T;
@@ -169,8 +187,17 @@ namespace JalneTia
         /// <summary>
         /// The part of an entity set the context works with, whatever the entity type.
         /// </summary>
-        public abstract class EntitySetBase
+        public abstract class EntitySetBase : IEntitySet
         {
+            public abstract Type EntityType { get; }
+            public abstract void Clear();
+            public abstract void Attach(Entity entity);
+            public abstract void Detach(Entity entity);
+            public abstract void Add(Entity entity);
+            public abstract void Remove(Entity entity);
+            IEnumerator IEnumerable.GetEnumerator() => GetEntityEnumerator();
+            protected abstract IEnumerator GetEntityEnumerator();
+
             internal abstract IEnumerable<Entity> TrackedEntities { get; }
             internal abstract Entity Find(string keyText);
             internal abstract void DetachEntity(Entity entity);
@@ -350,7 +377,8 @@ namespace JalneTia
                 {
                     wasLive = _entities.Remove(typed);
                     _deleted.Remove(typed);
-                    _byKey.Remove(EntityKey.KeyToText(entity.Key));
+                    if (entity.Key != null)
+                        _byKey.Remove(EntityKey.KeyToText(entity.Key));
                 }
                 _context._originals.Remove(entity);
                 if (wasLive)
@@ -387,6 +415,22 @@ namespace JalneTia
                 CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, (object)entity));
             }
 
+            public override Type EntityType => typeof(T);
+
+            /// <summary>
+            /// Detaches every entity of the set, deleted ones included.
+            /// </summary>
+            public override void Clear()
+            {
+                foreach (var entity in TrackedEntities)
+                    DetachEntity(entity);
+            }
+
+            public override void Attach(Entity entity) => Attach((T)entity);
+            public override void Detach(Entity entity) => Detach((T)entity);
+            public override void Add(Entity entity) => Add((T)entity);
+            public override void Remove(Entity entity) => Remove((T)entity);
+
             public IEnumerator<T> GetEnumerator()
             {
                 List<T> snapshot;
@@ -397,7 +441,7 @@ namespace JalneTia
                 return snapshot.GetEnumerator();
             }
 
-            IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+            protected override IEnumerator GetEntityEnumerator() => GetEnumerator();
         }
     }
 }

@@ -21,7 +21,7 @@ namespace JalneTia
         private EntityState _entityState;
         private bool _suspendTracking;
 
-        public event PropertyChangingEventHandler PropertyChanging;
+        public event System.ComponentModel.PropertyChangingEventHandler PropertyChanging;
 
         protected Entity()
         {
@@ -31,7 +31,7 @@ namespace JalneTia
         /// <summary>
         /// Gets the value that identifies this entity within its type.
         /// </summary>
-        public abstract object Key { get; }
+        public virtual object Key => null;
 
         public EntityKey EntityKey => new EntityKey(GetType(), Key);
 
@@ -74,7 +74,7 @@ namespace JalneTia
 
         public void RaisePropertyChanging(string propertyName)
         {
-            PropertyChanging?.Invoke(this, new PropertyChangingEventArgs(propertyName));
+            PropertyChanging?.Invoke(this, new System.ComponentModel.PropertyChangingEventArgs(propertyName));
         }
 
         /// <summary>

@@ -8,10 +8,10 @@ namespace JalneTia
     /// </summary>
     public sealed class EntityKey : IEquatable<EntityKey>
     {
-        public EntityKey(Type entityType, object key)
+        public EntityKey(Type type, object values)
         {
-            EntityType = entityType;
-            Key = key;
+            EntityType = type;
+            Key = values;
         }
 
         public Type EntityType { get; }

@@ -171,7 +171,7 @@ namespace Com.Caldetra.Screenaction.Views.Occlusion {
 		internal OccludedViewCheckerImpl (global::System.IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base (javaReference, transfer) {}
 
 		[global::Android.Runtime.Register (".ctor", "()V", "")]
-		public OccludedViewCheckerImpl () : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
+		public unsafe OccludedViewCheckerImpl () : base (IntPtr.Zero, JniHandleOwnership.DoNotTransfer)
 		{
 			// A handle is already present when the Java side created this object first. Returning
 			// here keeps a second Java instance from being made.

@@ -10,7 +10,7 @@ namespace Xam.Plugin.SolroLin.LiTr.Filter.Video.GL
     /// n_ callbacks below.
     /// </summary>
     [Register("com/solrolin/android/litr/filter/video/gl/VideoFrameRenderFilter", DoNotGenerateAcw = true)]
-    public class VideoFrameRenderFilter : global::Java.Lang.Object, global::Xam.Plugin.SolroLin.LiTr.Filter.Video.GL.IGlFrameRenderFilter
+    public class VideoFrameRenderFilter : global::Java.Lang.Object, global::Xam.Plugin.SolroLin.LiTr.Filter.IGlFrameRenderFilter
     {
 
 

@@ -101,13 +101,14 @@ namespace Java.Interop
 
         internal static IntPtr NewHandle() => (IntPtr)Interlocked.Increment(ref next);
 
-        /// <summary>Binds a managed peer to its handle; an existing live peer keeps the handle.</summary>
+        /// <summary>Binds a managed peer to its handle; what the handle already stands for (a live
+        /// peer or a Java-only value) keeps it, and the new peer is only a wrapper of it.</summary>
         internal static void Bind(IntPtr handle, object peer)
         {
             if (handle == IntPtr.Zero)
                 return;
             handles.AddOrUpdate(handle, _ => new Entry { Weak = new WeakReference(peer) },
-                (_, e) => e.Target is IJavaPeerable && e.Target != peer ? e : new Entry { Weak = new WeakReference(peer) });
+                (_, e) => e.Target != null ? e : new Entry { Weak = new WeakReference(peer) });
         }
 
         internal static void Unbind(IntPtr handle, object peer)

@@ -115,6 +115,14 @@ namespace Java.Interop
                     TypeManager.packages.Add((packages[i], lookups[i]));
         }
 
+        /// <summary>The managed type name that a "java/Name:Managed.Name" table gives a Java class, or null.</summary>
+        public static string LookupTypeMapping(string[] mappings, string javaType)
+        {
+            var prefix = javaType + ":";
+            var entry = mappings?.FirstOrDefault(m => m.StartsWith(prefix, StringComparison.Ordinal));
+            return entry?.Substring(prefix.Length).Replace('/', '+');
+        }
+
         /// <summary>The managed type registered for a Java class name, or null.</summary>
         public static Type GetJavaToManagedType(string className)
         {

@@ -40,6 +40,12 @@ namespace Java.Lang
 
         public IntPtr Handle => handle;
 
+        protected void SetHandle(IntPtr value, JniHandleOwnership transfer)
+        {
+            handle = value;
+            JavaSide.Bind(value, this);
+        }
+
         public JniObjectReference PeerReference => new JniObjectReference(handle);
 
         public virtual JniPeerMembers JniPeerMembers => _members;
@@ -124,5 +130,16 @@ namespace Java.Lang
         public IllegalArgumentException() { }
         public IllegalArgumentException(string message) : base(message) { }
         public IllegalArgumentException(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+    }
+}
+
+namespace Java.Lang
+{
+    [Register("java/lang/NullPointerException", DoNotGenerateAcw = true)]
+    public partial class NullPointerException : RuntimeException
+    {
+        public NullPointerException() { }
+        public NullPointerException(string message) : base(message) { }
+        public NullPointerException(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 }

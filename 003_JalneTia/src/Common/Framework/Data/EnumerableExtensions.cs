@@ -1,0 +1,17 @@
+namespace JalneTia
+{
+    public static class EnumerableExtensions
+    {
+        /// <summary>
+        /// Runs the action on each item in order; a null sequence does nothing.
+        /// </summary>
+        public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
+        {
+            if (items == null)
+                return;
+
+            foreach (var item in items)
+                action(item);
+        }
+    }
+}

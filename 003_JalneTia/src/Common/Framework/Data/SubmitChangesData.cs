@@ -1,0 +1,132 @@
+namespace JalneTia
+{
+    /// <summary>
+    /// One submit request: a batch id, the device it comes from, and one list of change sets per
+    /// entity type. A list stays null when the batch holds no entity of its type.
+    /// </summary>
+    public class SubmitChangesData
+    {
+        public Guid BatchId { get; set; }
+
+        public DeviceInfo DeviceInfo { get; set; }
+
+        public List<AccountCodeEntityChangeSet> AccountCodeEntityChangeSets { get; set; }
+        public List<ApplicationErrorEntityChangeSet> ApplicationErrorEntityChangeSets { get; set; }
+        public List<AppointmentReminderTextEntityChangeSet> AppointmentReminderTextEntityChangeSets { get; set; }
+        public List<BOMComponentEntityChangeSet> BOMComponentEntityChangeSets { get; set; }
+        public List<BOMEntityChangeSet> BOMEntityChangeSets { get; set; }
+        public List<BOMGroupEntityChangeSet> BOMGroupEntityChangeSets { get; set; }
+        public List<CertificationLicenceEntityChangeSet> CertificationLicenceEntityChangeSets { get; set; }
+        public List<CompanyEntityChangeSet> CompanyEntityChangeSets { get; set; }
+        public List<CompanySubscriptionUpdateEntityChangeSet> CompanySubscriptionUpdateEntityChangeSets { get; set; }
+        public List<CountryEntityChangeSet> CountryEntityChangeSets { get; set; }
+        public List<CustomerEntityChangeSet> CustomerEntityChangeSets { get; set; }
+        public List<CustomerLocationEntityChangeSet> CustomerLocationEntityChangeSets { get; set; }
+        public List<CustomerNoteAttachmentEntityChangeSet> CustomerNoteAttachmentEntityChangeSets { get; set; }
+        public List<DocumentFormatEntityChangeSet> DocumentFormatEntityChangeSets { get; set; }
+        public List<EmailTemplateEntityChangeSet> EmailTemplateEntityChangeSets { get; set; }
+        public List<EnquiryAttachmentEntityChangeSet> EnquiryAttachmentEntityChangeSets { get; set; }
+        public List<EnquiryEntityChangeSet> EnquiryEntityChangeSets { get; set; }
+        public List<EnquiryStateEntityChangeSet> EnquiryStateEntityChangeSets { get; set; }
+        public List<EstimateBOMLineEntityChangeSet> EstimateBOMLineEntityChangeSets { get; set; }
+        public List<EstimateEntityChangeSet> EstimateEntityChangeSets { get; set; }
+        public List<EstimateLineEntityChangeSet> EstimateLineEntityChangeSets { get; set; }
+        public List<EstimateLineGroupEntityChangeSet> EstimateLineGroupEntityChangeSets { get; set; }
+        public List<EstimateNoteAttachmentEntityChangeSet> EstimateNoteAttachmentEntityChangeSets { get; set; }
+        public List<EstimateNumberEntityChangeSet> EstimateNumberEntityChangeSets { get; set; }
+        public List<EstimateTaxTotalEntityChangeSet> EstimateTaxTotalEntityChangeSets { get; set; }
+        public List<EstimateTemplateBOMLineEntityChangeSet> EstimateTemplateBOMLineEntityChangeSets { get; set; }
+        public List<EstimateTemplateEntityChangeSet> EstimateTemplateEntityChangeSets { get; set; }
+        public List<EstimateTemplateLineEntityChangeSet> EstimateTemplateLineEntityChangeSets { get; set; }
+        public List<EstimateTemplateLineGroupEntityChangeSet> EstimateTemplateLineGroupEntityChangeSets { get; set; }
+        public List<EstimateTemplateNoteAttachmentEntityChangeSet> EstimateTemplateNoteAttachmentEntityChangeSets { get; set; }
+        public List<EstimateTemplateTaxTotalEntityChangeSet> EstimateTemplateTaxTotalEntityChangeSets { get; set; }
+        public List<FormEntityChangeSet> FormEntityChangeSets { get; set; }
+        public List<IndustryEntityChangeSet> IndustryEntityChangeSets { get; set; }
+        public List<InvoiceEntityChangeSet> InvoiceEntityChangeSets { get; set; }
+        public List<InvoiceJobEntityChangeSet> InvoiceJobEntityChangeSets { get; set; }
+        public List<InvoiceLineEntityChangeSet> InvoiceLineEntityChangeSets { get; set; }
+        public List<InvoiceNoteAttachmentEntityChangeSet> InvoiceNoteAttachmentEntityChangeSets { get; set; }
+        public List<InvoicePaymentEntityChangeSet> InvoicePaymentEntityChangeSets { get; set; }
+        public List<InvoicePaymentMethodEntityChangeSet> InvoicePaymentMethodEntityChangeSets { get; set; }
+        public List<InvoiceTemplateEntityChangeSet> InvoiceTemplateEntityChangeSets { get; set; }
+        public List<InvoiceTemplateLineEntityChangeSet> InvoiceTemplateLineEntityChangeSets { get; set; }
+        public List<InvoiceTemplateNoteAttachmentEntityChangeSet> InvoiceTemplateNoteAttachmentEntityChangeSets { get; set; }
+        public List<InvoiceTemplateTaxTotalEntityChangeSet> InvoiceTemplateTaxTotalEntityChangeSets { get; set; }
+        public List<JobEntityChangeSet> JobEntityChangeSets { get; set; }
+        public List<JobMiscCostEntityChangeSet> JobMiscCostEntityChangeSets { get; set; }
+        public List<JobNoteAttachmentEntityChangeSet> JobNoteAttachmentEntityChangeSets { get; set; }
+        public List<JobProductEntityChangeSet> JobProductEntityChangeSets { get; set; }
+        public List<JobServiceReportCostEntityChangeSet> JobServiceReportCostEntityChangeSets { get; set; }
+        public List<JobServiceReportEntityChangeSet> JobServiceReportEntityChangeSets { get; set; }
+        public List<JobServiceReportNoteAttachmentEntityChangeSet> JobServiceReportNoteAttachmentEntityChangeSets { get; set; }
+        public List<JobServiceReportTaskEntityChangeSet> JobServiceReportTaskEntityChangeSets { get; set; }
+        public List<JobServiceReportTimesheetEntityChangeSet> JobServiceReportTimesheetEntityChangeSets { get; set; }
+        public List<JobStaffMemberEntityChangeSet> JobStaffMemberEntityChangeSets { get; set; }
+        public List<JobStatusEntityChangeSet> JobStatusEntityChangeSets { get; set; }
+        public List<JobSubcontractorEntityChangeSet> JobSubcontractorEntityChangeSets { get; set; }
+        public List<JobTaskEntityChangeSet> JobTaskEntityChangeSets { get; set; }
+        public List<JobTaskStaffMemberEntityChangeSet> JobTaskStaffMemberEntityChangeSets { get; set; }
+        public List<JobTemplateEntityChangeSet> JobTemplateEntityChangeSets { get; set; }
+        public List<JobTemplateMiscCostEntityChangeSet> JobTemplateMiscCostEntityChangeSets { get; set; }
+        public List<JobTemplateNoteAttachmentEntityChangeSet> JobTemplateNoteAttachmentEntityChangeSets { get; set; }
+        public List<JobTemplateProductEntityChangeSet> JobTemplateProductEntityChangeSets { get; set; }
+        public List<JobTemplateStaffMemberEntityChangeSet> JobTemplateStaffMemberEntityChangeSets { get; set; }
+        public List<JobTemplateTaskEntityChangeSet> JobTemplateTaskEntityChangeSets { get; set; }
+        public List<JobTemplateTaskStaffMemberEntityChangeSet> JobTemplateTaskStaffMemberEntityChangeSets { get; set; }
+        public List<JobTimerEntityChangeSet> JobTimerEntityChangeSets { get; set; }
+        public List<JobType2EntityChangeSet> JobType2EntityChangeSets { get; set; }
+        public List<JobTypeEntityChangeSet> JobTypeEntityChangeSets { get; set; }
+        public List<LoginCompanyEntityChangeSet> LoginCompanyEntityChangeSets { get; set; }
+        public List<LoginEntityChangeSet> LoginEntityChangeSets { get; set; }
+        public List<MasterOptionEntityChangeSet> MasterOptionEntityChangeSets { get; set; }
+        public List<PartnerEntityChangeSet> PartnerEntityChangeSets { get; set; }
+        public List<PasswordResetRequestEntityChangeSet> PasswordResetRequestEntityChangeSets { get; set; }
+        public List<PriceGroupEntityChangeSet> PriceGroupEntityChangeSets { get; set; }
+        public List<ProductEntityChangeSet> ProductEntityChangeSets { get; set; }
+        public List<ProductGroupEntityChangeSet> ProductGroupEntityChangeSets { get; set; }
+        public List<ProductPriceEntityChangeSet> ProductPriceEntityChangeSets { get; set; }
+        public List<PromoCodeEntityChangeSet> PromoCodeEntityChangeSets { get; set; }
+        public List<PurchaseOrderEntityChangeSet> PurchaseOrderEntityChangeSets { get; set; }
+        public List<PurchaseOrderLineEntityChangeSet> PurchaseOrderLineEntityChangeSets { get; set; }
+        public List<PurchaseOrderNoteAttachmentEntityChangeSet> PurchaseOrderNoteAttachmentEntityChangeSets { get; set; }
+        public List<PurchaseOrderTaxTotalEntityChangeSet> PurchaseOrderTaxTotalEntityChangeSets { get; set; }
+        public List<QueuedEmailMessageAttachmentEntityChangeSet> QueuedEmailMessageAttachmentEntityChangeSets { get; set; }
+        public List<QueuedEmailMessageEntityChangeSet> QueuedEmailMessageEntityChangeSets { get; set; }
+        public List<QueuedEventEntityChangeSet> QueuedEventEntityChangeSets { get; set; }
+        public List<QueuedNotificationEntityChangeSet> QueuedNotificationEntityChangeSets { get; set; }
+        public List<RecurringInvoiceEntityChangeSet> RecurringInvoiceEntityChangeSets { get; set; }
+        public List<RecurringInvoiceLineEntityChangeSet> RecurringInvoiceLineEntityChangeSets { get; set; }
+        public List<RecurringInvoiceTaxTotalEntityChangeSet> RecurringInvoiceTaxTotalEntityChangeSets { get; set; }
+        public List<RecurringJobEntityChangeSet> RecurringJobEntityChangeSets { get; set; }
+        public List<RecurringJobStaffMemberEntityChangeSet> RecurringJobStaffMemberEntityChangeSets { get; set; }
+        public List<RecurringJobTaskEntityChangeSet> RecurringJobTaskEntityChangeSets { get; set; }
+        public List<RecurringJobTaskStaffMemberEntityChangeSet> RecurringJobTaskStaffMemberEntityChangeSets { get; set; }
+        public List<RoleEntityChangeSet> RoleEntityChangeSets { get; set; }
+        public List<ScheduleItemEntityChangeSet> ScheduleItemEntityChangeSets { get; set; }
+        public List<ScheduleItemSubContractorEntityChangeSet> ScheduleItemSubContractorEntityChangeSets { get; set; }
+        public List<SessionEntityChangeSet> SessionEntityChangeSets { get; set; }
+        public List<SignUpCountryEntityChangeSet> SignUpCountryEntityChangeSets { get; set; }
+        public List<StaffMemberEntityChangeSet> StaffMemberEntityChangeSets { get; set; }
+        public List<StaffMemberPreferenceEntityChangeSet> StaffMemberPreferenceEntityChangeSets { get; set; }
+        public List<SubscriptionInvoiceEntityChangeSet> SubscriptionInvoiceEntityChangeSets { get; set; }
+        public List<SubscriptionInvoiceLineEntityChangeSet> SubscriptionInvoiceLineEntityChangeSets { get; set; }
+        public List<SubscriptionPaymentEntityChangeSet> SubscriptionPaymentEntityChangeSets { get; set; }
+        public List<SubscriptionPriceEntityChangeSet> SubscriptionPriceEntityChangeSets { get; set; }
+        public List<SupplierEntityChangeSet> SupplierEntityChangeSets { get; set; }
+        public List<SupplierInvoiceEntityChangeSet> SupplierInvoiceEntityChangeSets { get; set; }
+        public List<SupplierInvoiceLineEntityChangeSet> SupplierInvoiceLineEntityChangeSets { get; set; }
+        public List<SupplierInvoiceNoteAttachmentEntityChangeSet> SupplierInvoiceNoteAttachmentEntityChangeSets { get; set; }
+        public List<SupplierInvoiceTaxTotalEntityChangeSet> SupplierInvoiceTaxTotalEntityChangeSets { get; set; }
+        public List<SupplierNoteAttachmentEntityChangeSet> SupplierNoteAttachmentEntityChangeSets { get; set; }
+        public List<SystemCurrencyEntityChangeSet> SystemCurrencyEntityChangeSets { get; set; }
+        public List<SystemOptionEntityChangeSet> SystemOptionEntityChangeSets { get; set; }
+        public List<SystemTimeZoneEntityChangeSet> SystemTimeZoneEntityChangeSets { get; set; }
+        public List<TaskCategoryEntityChangeSet> TaskCategoryEntityChangeSets { get; set; }
+        public List<TaskItemEntityChangeSet> TaskItemEntityChangeSets { get; set; }
+        public List<TaskStaffMemberEntityChangeSet> TaskStaffMemberEntityChangeSets { get; set; }
+        public List<TaxRateEntityChangeSet> TaxRateEntityChangeSets { get; set; }
+        public List<TimesheetEntryEntityChangeSet> TimesheetEntryEntityChangeSets { get; set; }
+        public List<sysdiagramEntityChangeSet> sysdiagramEntityChangeSets { get; set; }
+    }
+}

@@ -1,0 +1,29 @@
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Maui.Hosting;
+using JalneTia.Common.Pages;
+
+namespace JalneTia
+{
+    /// <summary>
+    /// Starts the MAUI side of the app: the platform head builds the app from this builder after
+    /// adding its own handlers and services.
+    /// </summary>
+    public static class MauiProgram
+    {
+        /// <summary>
+        /// The effects are added first, before any other configuration.
+        /// </summary>
+        public static MauiAppBuilder CreateMauiAppBuilder(Action<IEffectsBuilder> configureEffects)
+        {
+            var builder = MauiApp.CreateBuilder();
+
+            builder.ConfigureEffects(configureEffects)
+                .UseMauiApp<MainMauiApplication>();
+
+            // The domain context is one for the whole app; screens resolve it from the container.
+            builder.Services.AddSingleton<IDomainContext>(_ => MellatraDomainContext.Default);
+
+            return builder;
+        }
+    }
+}

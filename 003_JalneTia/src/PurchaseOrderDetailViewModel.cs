@@ -1,0 +1,219 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace JalneTia
+{
+    /// <summary>
+    /// Detail screen for one purchase order with its lines and notes.
+    /// </summary>
+    public class PurchaseOrderDetailViewModel : PurchaseDetailViewModel
+    {
+        private const int DraftStatus = 1;
+        private const int ApprovedStatus = 2;
+        private const int BilledStatus = 3;
+
+        public PurchaseOrderDetailViewModel(IWorkspace workspace, FastObservableCollection<Entity> list, Entity parent = null)
+            : base(workspace, list, parent)
+        {
+        }
+
+        public PurchaseOrderEntity PurchaseOrder => Purchase as PurchaseOrderEntity;
+
+        protected override string ForeignKeyPropertyName => "PurchaseOrderId";
+
+        public bool AllowApprove => PurchaseOrder?.Status == DraftStatus;
+
+        public bool AllowMarkAsBilled => PurchaseOrder?.Status == ApprovedStatus;
+
+        public bool AllowCopyToSupplierInvoice => PurchaseOrder != null && PurchaseOrder.Status != DraftStatus && PurchaseOrder.PurchaseOrderLines.Any();
+
+        public Task Edit(PurchaseOrderEntity purchaseOrder, bool getPurchaseDetail = true) => base.Edit(purchaseOrder, getPurchaseDetail);
+
+        protected override void RaisePurchaseChanged()
+        {
+            RaisePropertyChanged(nameof(PurchaseOrder));
+            RaisePropertyChanged(nameof(AllowApprove));
+            RaisePropertyChanged(nameof(AllowMarkAsBilled));
+            RaisePropertyChanged(nameof(AllowCopyToSupplierInvoice));
+        }
+
+        protected override async Task<bool> LoadDetail(Entity purchase)
+        {
+            var data = await PurchasesRequests.GetPurchaseOrderDetail((PurchaseOrderEntity)purchase);
+            data?.AttachToDomainContext(MellatraDomainContext.Default);
+            return data != null;
+        }
+
+        /// <summary>
+        /// Reserves a number and builds a draft order with the company defaults, for the supplier
+        /// of the parent screen when there is one.
+        /// </summary>
+        protected override async Task<Entity> CreateNew()
+        {
+            ShowBusyIndicator();
+            var number = await PurchasesRequests.GetNewSequencedNumber();
+            HideBusyIndicator();
+            if (number == null)
+                return null;
+
+            var systemOptions = AppContext.Current.SystemOptions;
+            var purchaseOrder = new PurchaseOrderEntity { Id = Guid.NewGuid() };
+            MellatraDomainContext.Default.PurchaseOrders.Add(purchaseOrder);
+            purchaseOrder.SetPurchaseOrderNumber(number);
+            purchaseOrder.Status = DraftStatus;
+            purchaseOrder.PurchaseOrderDate = AppContext.Current.GetToday();
+            purchaseOrder.DeliveryDate = AppContext.Current.GetToday();
+            purchaseOrder.TaxCalculationMethodId = systemOptions.DefaultTaxCalculationMethodId;
+            purchaseOrder.DocumentFormat = systemOptions.DefaultDocumentFormat;
+            purchaseOrder.Supplier = Parent as SupplierEntity;
+            purchaseOrder.CreatedBy = AppContext.Current.StaffMember.FullName;
+            purchaseOrder.CreatedOn = AppContext.Current.GetNow();
+            purchaseOrder.CalcTotals();
+            return purchaseOrder;
+        }
+
+        protected override void RemoveRelatedEntities()
+        {
+            var context = MellatraDomainContext.Default;
+            PurchaseOrder.PurchaseOrderLines.ToList().ForEach(e => context.PurchaseOrderLines.Remove(e));
+            PurchaseOrder.PurchaseOrderNoteAttachments.ToList().ForEach(e => context.PurchaseOrderNoteAttachments.Remove(e));
+            PurchaseOrder.PurchaseOrderNotes.ToList().ForEach(e => context.PurchaseOrderNotes.Remove(e));
+            context.PurchaseOrders.Remove(PurchaseOrder);
+        }
+
+        /// <summary>
+        /// A new order hands its reserved number back.
+        /// </summary>
+        public override async void Cancel()
+        {
+            if (PurchaseOrder.EntityState == EntityState.Added)
+                await PurchasesRequests.ReturnPurchaseOrderNumber(PurchaseOrder);
+            base.Cancel();
+        }
+
+        public void AddNewPurchaseOrderLine()
+        {
+            var items = new ActionSheetItems(CurrentWorkspace);
+            items.Add(AppStrings.Product, () => AddNewPurchaseOrderLine(1), ActionSheetButtonType.Other);
+            items.Add(AppStrings.Misc, () => AddNewPurchaseOrderLine(3), ActionSheetButtonType.Other);
+            items.PresentActionSheet();
+        }
+
+        private void AddNewPurchaseOrderLine(int costType)
+        {
+            var line = new PurchaseOrderLineEntity { Id = Guid.NewGuid() };
+            MellatraDomainContext.Default.PurchaseOrderLines.Add(line);
+            line.PurchaseOrder = PurchaseOrder;
+            line.CostType = costType;
+            line.Quantity = 1;
+            line.SortOrder = PurchaseOrder.PurchaseOrderLines.Select(l => l.SortOrder).DefaultIfEmpty().Max() + 1;
+            line.TaxRate = PurchaseOrder.GetDefaultTaxRate(null);
+            PurchaseOrder.RaisePropertyChanged(nameof(PurchaseOrderEntity.PurchaseOrderLines));
+
+            PurchaseOrderLineDetailViewModel viewModel = costType == 1
+                ? new ProductPurchaseOrderLineDetailViewModel(CurrentWorkspace)
+                : new MiscPurchaseOrderLineDetailViewModel(CurrentWorkspace);
+            viewModel.Edit(line);
+        }
+
+        public void EditPurchaseOrderLine(PurchaseOrderLineEntity purchaseOrderLine)
+        {
+            new PurchaseOrderLineDetailViewModel(CurrentWorkspace).Edit(purchaseOrderLine);
+        }
+
+        public void AddNewPurchaseOrderNote()
+        {
+            new PurchaseOrderNoteDetailViewModel(CurrentWorkspace).AddNew(PurchaseOrder);
+        }
+
+        public void EditPurchaseOrderNote(PurchaseOrderNoteEntity purchaseOrderNote)
+        {
+            new PurchaseOrderNoteDetailViewModel(CurrentWorkspace).Edit(purchaseOrderNote);
+        }
+
+        public async void Approve()
+        {
+            PurchaseOrder.Status = ApprovedStatus;
+            if (!await SaveWithoutClosing())
+            {
+                MellatraDomainContext.Default.RevertEntity(PurchaseOrder);
+                return;
+            }
+            RaisePurchaseChanged();
+        }
+
+        public async void MarkAsBilled()
+        {
+            PurchaseOrder.Status = BilledStatus;
+            if (await SaveWithoutClosing())
+                RaisePurchaseChanged();
+        }
+
+        /// <summary>
+        /// Builds a draft bill for the order's supplier with a copy of each order line, optionally
+        /// marks the order billed, and saves both.
+        /// </summary>
+        public async void CopyToSupplierInvoice()
+        {
+            if (!await SaveWithoutClosing())
+                return;
+
+            var copyParams = new PurchaseOrderCopyToSupplierInvoiceParams(PurchaseOrder);
+            new PurchaseOrderCopyToSupplierInvoiceParamsViewModel().Edit(copyParams, async ok =>
+            {
+                if (!ok)
+                    return;
+
+                var context = MellatraDomainContext.Default;
+                var bill = new SupplierInvoiceEntity { Id = Guid.NewGuid() };
+                context.SupplierInvoices.Add(bill);
+                bill.Supplier = PurchaseOrder.Supplier;
+                bill.Status = DraftStatus;
+                bill.InvoiceDate = AppContext.Current.GetToday();
+                bill.DueDate = AppContext.Current.GetToday();
+                bill.TaxCalculationMethodId = PurchaseOrder.TaxCalculationMethodId;
+                bill.CreatedBy = AppContext.Current.StaffMember.FullName;
+                bill.CreatedOn = AppContext.Current.GetNow();
+                foreach (var orderLine in PurchaseOrder.PurchaseOrderLines.OrderBy(l => l.SortOrder))
+                {
+                    var line = new SupplierInvoiceLineEntity { Id = Guid.NewGuid() };
+                    context.SupplierInvoiceLines.Add(line);
+                    line.SupplierInvoice = bill;
+                    line.CostType = orderLine.CostType;
+                    line.Description = orderLine.Description;
+                    line.Product = orderLine.Product;
+                    line.Quantity = orderLine.Quantity;
+                    line.TaxRate = orderLine.TaxRate;
+                    line.AccountCode = orderLine.AccountCode;
+                    line.SortOrder = orderLine.SortOrder;
+                }
+                bill.CalcTotals();
+
+                var entities = context.GetRelatedDirtyEntities(bill, "SupplierInvoiceId").ToList();
+                if (copyParams.MarkAsBilled)
+                {
+                    PurchaseOrder.Status = BilledStatus;
+                    entities.Add(PurchaseOrder);
+                    RaisePurchaseChanged();
+                }
+                if (await context.SubmitChanges(entities, null))
+                    await new SupplierInvoiceDetailViewModel(CurrentWorkspace, new FastObservableCollection<Entity>()).Edit(bill, false);
+            });
+        }
+
+        public void NavigateToSupplier()
+        {
+            ShowSupplier(PurchaseOrder.Supplier);
+        }
+
+        public void AddNewSupplier()
+        {
+            new SupplierQuickSetupViewModel(CurrentWorkspace).AddNew((saved, supplier) =>
+            {
+                if (saved && supplier != null)
+                    PurchaseOrder.Supplier = supplier;
+            });
+        }
+    }
+}

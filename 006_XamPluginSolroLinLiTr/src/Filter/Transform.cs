@@ -1,0 +1,45 @@
+using System;
+using Android.Runtime;
+using Java.Interop;
+
+namespace Xam.Plugin.SolroLin.LiTr.Filter
+{
+    /// <summary>
+    /// Size, position and rotation of a filter's output on the video frame.
+    /// </summary>
+    [Register("com/solrolin/android/litr/filter/Transform", DoNotGenerateAcw = true)]
+    public class Transform : global::Java.Lang.Object
+    {
+        static readonly JniPeerMembers _members = new XAPeerMembers("com/solrolin/android/litr/filter/Transform", typeof(Transform));
+
+        internal static new IntPtr class_ref
+        {
+            get { return _members.JniPeerType.PeerReference.Handle; }
+        }
+
+        [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+        [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
+        public override global::Java.Interop.JniPeerMembers JniPeerMembers
+        {
+            get { return _members; }
+        }
+
+        [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+        [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
+        protected override IntPtr ThresholdClass
+        {
+            get { return _members.JniPeerType.PeerReference.Handle; }
+        }
+
+        [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+        [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
+        protected override global::System.Type ThresholdType
+        {
+            get { return _members.ManagedPeerType; }
+        }
+
+        protected Transform(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+    }
+}

@@ -1,0 +1,45 @@
+using System;
+using Android.Runtime;
+using Java.Interop;
+
+namespace Xam.Plugin.SolroLin.LiTr
+{
+    /// <summary>
+    /// Optional settings of one transformation; a null options object leaves Java's defaults.
+    /// </summary>
+    [Register("com/solrolin/android/litr/TransformationOptions", DoNotGenerateAcw = true)]
+    public class TransformationOptions : global::Java.Lang.Object
+    {
+        static readonly JniPeerMembers _members = new XAPeerMembers("com/solrolin/android/litr/TransformationOptions", typeof(TransformationOptions));
+
+        internal static new IntPtr class_ref
+        {
+            get { return _members.JniPeerType.PeerReference.Handle; }
+        }
+
+        [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+        [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
+        public override global::Java.Interop.JniPeerMembers JniPeerMembers
+        {
+            get { return _members; }
+        }
+
+        [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+        [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
+        protected override IntPtr ThresholdClass
+        {
+            get { return _members.JniPeerType.PeerReference.Handle; }
+        }
+
+        [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+        [global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
+        protected override global::System.Type ThresholdType
+        {
+            get { return _members.ManagedPeerType; }
+        }
+
+        protected TransformationOptions(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+    }
+}
