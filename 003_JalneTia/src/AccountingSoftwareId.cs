@@ -3,7 +3,7 @@ namespace JalneTia;
 /// <summary>
 /// These are plain ints with no 2. Keep existing numbers unchanged.
 /// </summary>
-public static class AccountingSoftwareId
+public static class AccountingSoftware
 {
     public const int Xero = 1;
     public const int FreshBooks = 3;

@@ -24,7 +24,7 @@ namespace JalneTia
         public static string DefaultApiUrl => "https://mobile-api.example";
         public static string DefaultWebUrl => "https://app.example/";
 
-        public static string ApiUrl { get => DefaultApiUrl; set { } }
+        public static string ApiUrl { get => _apiUrl ?? DefaultApiUrl; set => _apiUrl = value; }
         public static string WebUrl { get => DefaultWebUrl; set { } }
         public static string CaldetraAppKey => "YOUR_CALDETRA_APP_KEY";
         

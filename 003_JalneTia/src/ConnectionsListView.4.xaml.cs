@@ -4,7 +4,6 @@ namespace JalneTia;
 
 using Microsoft.Maui.Controls.Shapes;
 using SkiaSharp;
-using CommunityToolkit.Maui.Core.Extensions;
 using Microsoft.Maui.Controls;
 
 /// <summary>

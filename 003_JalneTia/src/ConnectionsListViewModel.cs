@@ -1,5 +1,4 @@
 using SkiaSharp.Views.Maui;
-using SkiaSharp.Views.Maui.Controls;
 
 namespace JalneTia
 {
@@ -24,7 +23,7 @@ namespace JalneTia
 
         #region IMainMenu implmentation
 
-        public override PageNavigationKey? NavigationKey => PageNavigationKey.Connections;
+        public override PageNavigationKey? NavigationKey => PageNavigationKey.Connect;
 
         #endregion
 

@@ -155,7 +155,7 @@ namespace JalneTia
         {
             // Looks up the entry whose Id equals DueDateOrdinal. An ordinal with no matching entry
             // also yields null.
-            get => DueDateScheduleTypeId.HasValue && (DueDateScheduleTypeId == (int)DueDateScheduleType.DueDateScheduleTypesEnum.FixedDayOfCurrentMonth || DueDateScheduleTypeId == (int)DueDateScheduleType.DueDateScheduleTypesEnum.FixedDayOfTheFollowingMonth)
+            get => DueDateScheduleTypeId.HasValue && (DueDateScheduleTypeId == JalneTia.DueDateScheduleTypeId.DateOfCurrentMonth || DueDateScheduleTypeId == JalneTia.DueDateScheduleTypeId.DateOfFollowingMonth)
                 ? RecurringDayOfMonth.All.FirstOrDefault(r => r.Id == DueDateOrdinal)
                 : null;
             set
@@ -164,7 +164,7 @@ namespace JalneTia
                 // there the ordinal is a day count rather than a day of the month. Also ignored
                 // when the ordinal would not change.
                 if(!DueDateScheduleTypeId.HasValue
-                    || DueDateScheduleTypeId == (int)DueDateScheduleType.DueDateScheduleTypesEnum.DaysAfterInvoice
+                    || DueDateScheduleTypeId == JalneTia.DueDateScheduleTypeId.DaysAfterInvoiceDate
                     || DueDateOrdinal == (value?.Id ?? 0))
                         return;
 
@@ -402,7 +402,7 @@ namespace JalneTia
         /// </summary>
         public bool ShowDomesticReverseChargedEntry =>
             (CISEnabled ?? false) &&
-            ((AppContext.Current.SystemOptions?.AccountingSoftwareId ?? 0) == (int)AccountingSoftware.AccountingSoftwaresEnum.Xero ||
+            ((AppContext.Current.SystemOptions?.AccountingSoftwareId ?? 0) == AccountingSoftware.Xero ||
                 AccountingSoftwareManager.SupportDomesticReverseCharge());
 
         /// <summary>

@@ -1233,7 +1233,7 @@ namespace JalneTia
                 DueDateDayOfMonth = null;
                 // DueDateDayOfMonth ignores writes under DaysAfterInvoice, so the ordinal is
                 // zeroed directly here instead.
-                if (DueDateScheduleType.Id == (int)DueDateScheduleType.DueDateScheduleTypesEnum.DaysAfterInvoice)
+                if (DueDateScheduleType.Id == JalneTia.DueDateScheduleTypeId.DaysAfterInvoiceDate)
                     DueDateOrdinal = 0;
             }
         }
@@ -1248,7 +1248,7 @@ namespace JalneTia
             // Under Xero, DRC follows CIS. It turns on only when CIS is on and reverse charge is
             // supported, and turns off whenever CIS is turned off. Other packages leave DRCEnabled
             // as the user set it.
-            if(AppContext.Current.SystemOptions?.AccountingSoftwareId == (int)AccountingSoftware.AccountingSoftwaresEnum.Xero)
+            if(AppContext.Current.SystemOptions?.AccountingSoftwareId == AccountingSoftware.Xero)
                 DRCEnabled = (CISEnabled ?? false) && AccountingSoftwareManager.SupportDomesticReverseCharge();
 
             // Both computed properties depend on CISEnabled and raise nothing by themselves.

@@ -11,7 +11,7 @@ public class CustomerEntityValidator
 
         // A due day is required only for Monthly and EveryExactWeeks schedules; other schedule
         // types pass with no result, and an empty list means valid.
-        if ((customer.DueDateScheduleTypeId == (int)ScheduleType.Monthly || customer.DueDateScheduleTypeId == (int)ScheduleType.EveryExactWeeks) && customer.DueDateDayOfMonth == null) 
+        if ((customer.DueDateScheduleTypeId == DueDateScheduleTypeId.DateOfCurrentMonth || customer.DueDateScheduleTypeId == DueDateScheduleTypeId.DateOfFollowingMonth) && customer.DueDateDayOfMonth == null) 
         {
             var message = String.Format(AppStrings.ValueRequiredErrorMessage, AppStrings.DayOfMonth);
             validationResults.Add(new ValidationResult(message, new[] { nameof(CustomerEntity.DueDateDayOfMonth) }));

@@ -181,7 +181,7 @@ public class DeviceVerificationViewModel : ViewModel
         return (true, null);
     }
 
-    private async Task NavigateToAccountLockedViewAsync(int lockoutTime)
+    protected virtual async Task NavigateToAccountLockedViewAsync(int lockoutTime)
     {
         // This view is closed first only when it is on top, so the locked screen replaces it.
         if (Workspace.CurrentView == View)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Newtonsoft.Json;
+using Mellatra.Core.Domain.Countries;
 
 namespace JalneTia;
 
@@ -44,7 +45,7 @@ public class DocumentFormatEntity : Entity
         _accentColour = DefaultAccentColor;
 
         // Defaults when creating a new theme.
-        _useLetterPaperSize = AppContext.Current.SystemOptions?.CountryId == (int)Country.UnitedStates || AppContext.Current.SystemOptions?.CountryId == (int)Country.Canada;
+        _useLetterPaperSize = AppContext.Current.SystemOptions?.CountryId == CommonCountries.UnitedStates || AppContext.Current.SystemOptions?.CountryId == CommonCountries.Canada;
 		// Titles come from AppStrings, so a new theme takes the resource text current at creation.
 		// The stored strings do not follow later language changes.
 		_invoiceTitle = AppStrings.DefaultInvoiceTitle;
@@ -57,7 +58,7 @@ public class DocumentFormatEntity : Entity
 		_invoicePrintDiscount = true;
 		// Only Australian businesses get the tax amount printed by default. Every other country,
 		// including a null country, starts with it off.
-		_invoicePrintTaxAmount = AppContext.Current.SystemOptions?.CountryId == (int)Country.Australia;
+		_invoicePrintTaxAmount = AppContext.Current.SystemOptions?.CountryId == CommonCountries.Australia;
 		_invoicePrintAmount = true;
 		_invoicePrintPaymentAdvice = false;
 		_estimateTitle = AppStrings.DefaultEstimateTitle;

@@ -1,5 +1,4 @@
 using System.Windows.Input;
-using CommunityToolkit.Maui.Alerts;
 using CommunityToolkit.Mvvm.Input;
 using Mellatra;
 using JalneTia.Common.Views.Common.Behaviors.Modern;

@@ -1,5 +1,4 @@
 using System.Net.Http;
-using ModernHttpClient;
 using Newtonsoft.Json;
 
 namespace JalneTia

@@ -35,7 +35,7 @@ namespace JalneTia
             _wrappedAction = wrappedAction;
         }
 
-        public override PageNavigationKey? NavigationKey => PageNavigationKey.Estimate;
+        public override PageNavigationKey? NavigationKey => PageNavigationKey.Estimates;
 
         public EstimateEntity Estimate => BaseEntity;
 
@@ -74,9 +74,9 @@ namespace JalneTia
 
         public bool IsReminderSmsToggleHintError => (Estimate?.CustomerSMSReminderEnabled ?? false) && string.IsNullOrEmpty(Estimate.CustomerMobileNumber);
 
-        public string ReminderEmailToggleHint => IsReminderEmailToggleHintError ? AppStrings.PaymentReminderNoEmailHint : AppStrings.PaymentReminderEmailHint;
+        public string ReminderEmailToggleHint => AppStrings.EstimateReminderEmailToggleText;
 
-        public string ReminderSmsToggleHint => IsReminderSmsToggleHintError ? AppStrings.PaymentReminderNoMobileHint : AppStrings.PaymentReminderSmsHint;
+        public string ReminderSmsToggleHint => AppStrings.EstimateReminderSMSToggleText;
 
         #endregion
 
@@ -264,7 +264,7 @@ namespace JalneTia
 
             var items = new ActionSheetItems(CurrentWorkspace);
             foreach (var site in sites)
-                items.Add(site.Description, () => Estimate.CustomerLocation = site, ActionSheetButtonType.Other);
+                items.Add(site.LocationName, () => Estimate.CustomerLocation = site, ActionSheetButtonType.Other);
             items.PresentActionSheet();
         }
 
@@ -322,7 +322,7 @@ namespace JalneTia
 
         private void AddNewEstimateLine(int costType, bool isPopPending = false)
         {
-            var line = EstimateLineDetailViewModel.CreateNewEstimateLine(Estimate, costType);
+            var line = CreateLine(Estimate, costType);
             var lineDetail = EstimateDetailFactory.CreateLineInstance(CurrentWorkspace, costType);
             lineDetail.AfterCloseView += (sender, args) => AfterCloseEstimateLineView?.Invoke(this, EventArgs.Empty);
             lineDetail.Edit(line, isPopPending, (isDone, isAddAnother) =>
@@ -331,6 +331,24 @@ namespace JalneTia
                 if (isDone && isAddAnother)
                     AddNewEstimateLine(costType, true);
             });
+        }
+
+        /// <summary>
+        /// New lines go after the last one, one of each, with the quote's default tax rate and,
+        /// for labour, the default billing rate.
+        /// </summary>
+        private static EstimateLineEntity CreateLine(EstimateEntity estimate, int costType)
+        {
+            var line = new EstimateLineEntity { Id = Guid.NewGuid() };
+            MellatraDomainContext.Default.EstimateLines.Add(line);
+            line.Estimate = estimate;
+            line.CostType = costType;
+            line.SortOrder = estimate.EstimateLines.Select(el => el.SortOrder).DefaultIfEmpty().Max() + 1;
+            line.Quantity = 1;
+            line.TaxRate = estimate.GetDefaultTaxRate(null);
+            if (costType == 2)
+                line.WorkType = AppContext.Current.SystemOptions.DefaultWorkType;
+            return line;
         }
 
         public void EditEstimateLine(EstimateLineEntity estimateLine)
@@ -381,7 +399,7 @@ namespace JalneTia
 
         public async void ViewActivityLog()
         {
-            var viewModel = new ActivityLogViewModel(CurrentWorkspace, Estimate.Id, EntityType.Estimate);
+            var viewModel = new ActivityLogViewModel(CurrentWorkspace, Estimate.Id, EntityType.Quote);
             viewModel.PushViewOnToWorkspace();
             await viewModel.LoadData();
         }

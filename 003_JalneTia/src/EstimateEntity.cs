@@ -104,7 +104,7 @@ namespace JalneTia {
     /// reminders follow the same optional-section rule.
     /// </summary>
     public override bool CanUpdate {
-      get { return Status == (int)EstimateStatus.Newly && !HasOptionalSections; }
+      get { return Status == (int)EstimateStatus.Draft && !HasOptionalSections; }
     }
 
     public bool CanUpdateNotes {
@@ -112,7 +112,7 @@ namespace JalneTia {
     }
 
     public bool CanUpdateReminder {
-      get { return (Status == (int)EstimateStatus.Newly || Status == (int)EstimateStatus.Sent) && !HasOptionalSections; }
+      get { return (Status == (int)EstimateStatus.Draft || Status == (int)EstimateStatus.Approved) && !HasOptionalSections; }
     }
 
     public bool HasNoTax {
@@ -151,11 +151,11 @@ namespace JalneTia {
     public string StatusCaption {
       get {
         switch (Status) {
-          case (int)EstimateStatus.Newly: return AppStrings.Draft;
-          case (int)EstimateStatus.Sent: return AppStrings.Approved;
+          case (int)EstimateStatus.Draft: return AppStrings.Draft;
+          case (int)EstimateStatus.Approved: return AppStrings.Approved;
           case (int)EstimateStatus.Accepted: return AppStrings.Accepted;
           case (int)EstimateStatus.Cancelled: return AppStrings.Cancelled;
-          case (int)EstimateStatus.NotAccepted: return AppStrings.Declined;
+          case (int)EstimateStatus.Declined: return AppStrings.Declined;
         }
         return string.Empty;
       }

@@ -50,7 +50,7 @@ namespace JalneTia
 			}
 		}
 
-		public bool IsOptional => GroupType == EstimateLineGroupType.Optional;
+		public bool IsOptional => GroupType == (int)EstimateLineGroupType.Optional;
 		/// <summary>
 		/// Acceptance only counts once the estimate itself is accepted, or was accepted before
 		/// being cancelled. Until then IsGroupAccepted is ignored for optional groups.

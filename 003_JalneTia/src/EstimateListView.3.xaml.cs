@@ -1,15 +1,11 @@
 using System.Timers;
-using CommunityToolkit.Maui.Alerts;
 using CommunityToolkit.Maui.Core;
-using CommunityToolkit.Maui.Extensions;
 using CommunityToolkit.Maui.Markup;
 using CommunityToolkit.Maui.Views;
 using Microsoft.Maui.Layouts;
 using Microsoft.Maui.Platform;
-using NativeMedia;
 using SkiaSharp;
 using SkiaSharp.Views.Maui;
-using SkiaSharp.Views.Maui.Controls;
 using JalneTia.Commands;
 using JalneTia.Common.Commands;
 using JalneTia.Common.ValueConverters;

@@ -22,7 +22,7 @@ namespace JalneTia
             }
 
             // The cast throws when the value is not an EstimateStatus.
-            switch ((EstimateStatus)value)
+            switch ((int)value)
             {
                 case EstimateStatus.Accepted:
                     return new StatusBadgeProperties(StyleHelper.IcePack, AppStrings.Accepted);

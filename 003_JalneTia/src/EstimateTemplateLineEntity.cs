@@ -44,11 +44,11 @@ namespace JalneTia
                 // followed by "@" and the unit price.
                 if (CostType == (int)EstimateLineCostType.Misc)
                 {
-                    caption = Helpers.PriceHelper.Format(UnitPrice);
+                    caption = PriceHelper.Format(UnitPrice);
                 }
                 else
                 {
-                    caption = string.Concat(Helpers.QuantityHelper.Format(Quantity), " @ ", Helpers.PriceHelper.Format(UnitPrice));
+                    caption = string.Concat(QuantityHelper.Format(Quantity), " @ ", PriceHelper.Format(UnitPrice));
                 }
 
                 if (DiscountPercentage != 0)
@@ -165,7 +165,7 @@ namespace JalneTia
 
         private decimal CalculateCostAmount()
         {
-            return Helpers.CurrencyHelper.Round(UnitCost * Quantity);
+            return CurrencyHelper.Round(UnitCost * Quantity);
         }
 
         /// <summary>
@@ -186,12 +186,12 @@ namespace JalneTia
                 case (int)EstimateLineCostType.Product:
                     // Product and labour prices depend on the template's price group and tax
                     // method, so these cases need EstimateTemplate to be set.
-                    UnitPrice = Helpers.ProductPriceHelper.GetProductPrice(Product, EstimateTemplate.PriceGroup,
+                    UnitPrice = ProductPriceHelper.GetProductPrice(Product, EstimateTemplate.PriceGroup,
                                                                               TaxRatePercentage,
                                                                               EstimateTemplate.TaxCalculationMethodId);
                     break;
                 case (int)EstimateLineCostType.Labour:
-                    UnitPrice = Helpers.WorkTypeRateHelper.GetWorkTypeRate(WorkType, EstimateTemplate.PriceGroup,
+                    UnitPrice = WorkTypeRateHelper.GetWorkTypeRate(WorkType, EstimateTemplate.PriceGroup,
                                                                               TaxRatePercentage,
                                                                               EstimateTemplate.TaxCalculationMethodId);
                     break;
@@ -284,7 +284,7 @@ namespace JalneTia
                 return EstimateTemplateBOMLines.Select(e => e.Tax).Sum();
             }
 
-            return Helpers.TaxHelper.CalculateTax(Amount, TaxRatePercentage, EstimateTemplate.TaxCalculationMethodId);
+            return TaxHelper.CalculateTax(Amount, TaxRatePercentage, EstimateTemplate.TaxCalculationMethodId);
         }
 
         private decimal CalculateUnitDiscount()
@@ -292,7 +292,7 @@ namespace JalneTia
             // A zero quantity gives a unit discount of zero rather than dividing by zero.
             if (Quantity != 0)
             {
-                return Helpers.PriceHelper.Round(DiscountAmount / Quantity);
+                return PriceHelper.Round(DiscountAmount / Quantity);
             }
 
             return 0;
@@ -324,12 +324,12 @@ namespace JalneTia
                 return 0;
             }
 
-            return Helpers.CurrencyHelper.Round(baseAmount * DiscountPercentage);
+            return CurrencyHelper.Round(baseAmount * DiscountPercentage);
         }
 
         private decimal CalculateDiscountedAmount(decimal baseAmount)
         {
-            return Helpers.CurrencyHelper.Round(baseAmount * CalculateAmountPercentage());
+            return CurrencyHelper.Round(baseAmount * CalculateAmountPercentage());
         }
 
         /// <summary>
@@ -1205,7 +1205,7 @@ namespace JalneTia
                                 bomLine.UnitCost = component.Product.UnitCost;
                                 // The price lookup takes bomLine.TaxRatePercentage, so the TaxRate
                                 // assignment on the line above must come first.
-                                bomLine.UnitPrice = Helpers.ProductPriceHelper.GetProductPrice(component.Product, EstimateTemplate.PriceGroup,
+                                bomLine.UnitPrice = ProductPriceHelper.GetProductPrice(component.Product, EstimateTemplate.PriceGroup,
                                                                                                  bomLine.TaxRatePercentage,
                                                                                                  EstimateTemplate.TaxCalculationMethodId);
                             }
@@ -1213,7 +1213,7 @@ namespace JalneTia
                             {
                                 bomLine.TaxRate = component.WorkType.TaxRate;
                                 bomLine.UnitCost = component.WorkType.UnitCost;
-                                bomLine.UnitPrice = Helpers.WorkTypeRateHelper.GetWorkTypeRate(component.WorkType, EstimateTemplate.PriceGroup,
+                                bomLine.UnitPrice = WorkTypeRateHelper.GetWorkTypeRate(component.WorkType, EstimateTemplate.PriceGroup,
                                                                                                  bomLine.TaxRatePercentage,
                                                                                                  EstimateTemplate.TaxCalculationMethodId);
                             }
@@ -1273,7 +1273,7 @@ namespace JalneTia
                 TaxRate = EstimateTemplate.GetDefaultTaxRate(Product.TaxRate);
                 Description = Product.Description;
                 UnitCost = Product.UnitCost;
-                UnitPrice = Helpers.ProductPriceHelper.GetProductPrice(Product, EstimateTemplate.PriceGroup,
+                UnitPrice = ProductPriceHelper.GetProductPrice(Product, EstimateTemplate.PriceGroup,
                                                                           TaxRatePercentage,
                                                                           EstimateTemplate.TaxCalculationMethodId);
             }
@@ -1302,7 +1302,7 @@ namespace JalneTia
                 TaxRate = EstimateTemplate.GetDefaultTaxRate(WorkType.TaxRate);
                 Description = WorkType.Description;
                 UnitCost = WorkType.UnitCost;
-                UnitPrice = Helpers.WorkTypeRateHelper.GetWorkTypeRate(WorkType, EstimateTemplate.PriceGroup,
+                UnitPrice = WorkTypeRateHelper.GetWorkTypeRate(WorkType, EstimateTemplate.PriceGroup,
                                                                           TaxRatePercentage,
                                                                           EstimateTemplate.TaxCalculationMethodId);
             }

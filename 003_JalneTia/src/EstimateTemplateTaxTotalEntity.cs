@@ -38,7 +38,7 @@ namespace JalneTia
                 var result = Description;
                 if (EstimateTemplate == null)
                     return result;
-                switch ((TaxCalculationMethod)EstimateTemplate.TaxCalculationMethodId)
+                switch (EstimateTemplate.TaxCalculationMethodId)
                 {
                     case TaxCalculationMethod.TaxIdExclusive:
                         result = string.Format(AppStrings.ExclusiveTaxTotalCaption, Description);

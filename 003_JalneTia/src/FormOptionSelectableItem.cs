@@ -1,6 +1,6 @@
 using System;
 using JalneTia.Models.Forms.Interface;
-using JalneTia.Models.Forms.Miscellaneous;
+using JalneTia.Models.Forms;
 
 namespace JalneTia
 {

@@ -8,7 +8,6 @@ using JalneTia.Models.Forms;
 using JalneTia.Models.Forms.Enumeration;
 using JalneTia.ViewModels;
 using JalneTia.Models.Forms.Versions;
-using CommunityToolkit.Maui.Core.Extensions;
 using JalneTia.Models.Schedule;
 using JalneTia.Page.Common.Extensions;
 using JalneTia.ViewModels.Attachments;

@@ -1,3 +1,5 @@
+using JalneTia.Models.Forms;
+
 namespace JalneTia;
 
 public class FormRecordListViewModel : ViewModel

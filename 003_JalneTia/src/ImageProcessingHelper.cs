@@ -1,11 +1,9 @@
 using System;
 using System.IO;
-using ModernHttpClient;
 using SkiaSharp;
 using Xamarin.Forms;
 using Newtonsoft.Json;
 using Xamarin.Essentials;
-using MimeSharp;
 
 namespace JalneTia
 {
@@ -103,8 +101,7 @@ namespace JalneTia
 
         public static string GetMimeType(string filename)
         {
-            var mime = new Mime();
-            return mime.Lookup(filename);
+            return MimeTypes.GetMimeType(filename);
         }
 
         public static bool IsImageData(string mimeType) => mimeType.ToLower().Contains("image");

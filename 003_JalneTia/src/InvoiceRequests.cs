@@ -1,3 +1,5 @@
+using Mellatra.Core.Infrastructure.Network.Request;
+
 namespace JalneTia;
 
 /// <summary>

@@ -26,7 +26,7 @@ public class InvoiceTemplateNoteEntity : BaseNoteEntity<InvoiceTemplateEntity, I
 		/// A note passes validation only when it has text or at least one attachment. Either one
 		/// alone is enough.
 		/// </summary>
-		[EitherValueRequired(nameof(InvoiceTemplateNoteEntity.NoteAttachments), nameof(InvoiceTemplateNoteEntity.NoteValidationMessage))]
+		[EitherValueRequired(nameof(InvoiceTemplateNoteEntity.NoteAttachments), nameof(AppStrings.NoteValidationMessage))]
 		[Description(typeof(AppStrings), nameof(AppStrings.Note))]
 		public string Note { get; set; }
 	}

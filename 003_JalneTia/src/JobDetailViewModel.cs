@@ -443,9 +443,13 @@ namespace JalneTia
 
         public async void SelectJobAddressAsync()
         {
-            var address = await new SelectJobAddressViewModel(CurrentWorkspace).SelectAddressAsync(Job);
-            if (address != null)
-                Job.GeoAddress = address;
+            var location = await new SelectJobAddressViewModel(CurrentWorkspace).SelectAddressAsync(Job);
+            if (location == null)
+                return;
+
+            // A customer site carries its own address; any other choice clears the site.
+            Job.CustomerLocation = location.CustomerLocation;
+            Job.GeoAddress = location.GeoAddress;
         }
 
         public async void SelectPricingLevel()
@@ -923,14 +927,14 @@ namespace JalneTia
         }
 
         /// <summary>
-        /// A bill is uploaded as a new supplier invoice for the job, with the picked file attached.
+        /// A bill is entered as a new supplier invoice for the job.
         /// </summary>
         public async void UploadBill()
         {
             if (!await EnsureChangesAreSaved() || AlertIfCurrentCompanySubscriptionOverdue())
                 return;
 
-            await new SupplierInvoiceDetailViewModel(CurrentWorkspace, new FastObservableCollection<Entity>(), Job).AddNewFromFile();
+            await new SupplierInvoiceDetailViewModel(CurrentWorkspace, new FastObservableCollection<Entity>(), Job).AddNew();
         }
 
         #endregion

@@ -1661,7 +1661,7 @@ namespace JalneTia
 
 				if (scheduleItem == null)
 					return "";
-				return DateTimeHelper.Format(scheduleItem.StartTime, _appointmentCaptionDateFrom.Value.Date == _appointmentCaptionDateTo.Value.Date ? DateTimeFormat.TimeOnly : DateTimeFormat.General);
+				return DateTimeHelper.Format(scheduleItem.StartTime, _appointmentCaptionDateFrom.Value.Date == _appointmentCaptionDateTo.Value.Date ? DateTimeFormat.Time : DateTimeFormat.DateTime);
 			}
 		}
 

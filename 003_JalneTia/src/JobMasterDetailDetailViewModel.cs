@@ -1,9 +1,7 @@
 using Mellatra.Core;
 using System.Security.Cryptography;
-using NativeMedia;
 using SkiaSharp;
 using PhoneNumbers;
-using CommunityToolkit.Maui.Alerts;
 using Mellatra.Core.Application.Analytics;
 
 namespace JalneTia
@@ -14,9 +12,9 @@ namespace JalneTia
 	/// </summary>
 	public class JobMasterDetailDetailViewModel : JobDetailViewModel
 	{
-		protected override bool UseTransitionAnimations { get { return false; } }
-		protected override bool ClearWorkspaceBeforePushingView { get { return true; } }
-		protected override bool PopViewFromWorkspaceWhenDone { get { return true; } }
+		public override bool UseTransitionAnimations { get { return false; } }
+		public override bool ClearWorkspaceBeforePushingView { get { return true; } }
+		public override bool PopViewFromWorkspaceWhenDone { get { return true; } }
 
 		/// <summary>
 		/// The list is shared with the master list view model.

@@ -1,4 +1,5 @@
 using Mellatra.Core.Application.Jobs.Enumerations;
+using Mellatra.Core.Infrastructure.Network.Request;
 
 namespace JalneTia;
 

@@ -1,7 +1,6 @@
 using System.Windows.Input;
 using CommunityToolkit.Maui.Markup;
 using SkiaSharp;
-using SkiaSharp.Extended.Svg;
 using SkiaSharp.Views.Maui;
 using Mellatra.Core.Extensions;
 using JalneTia.Common.Pages.Common.Controls.Modern.CellViews;

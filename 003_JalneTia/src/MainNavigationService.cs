@@ -73,7 +73,7 @@ public class MainNavigationService : IMainNavigationService
         },
         new NavigationMenuItem
         {
-            NavigationKey = PageNavigationKey.Connections,
+            NavigationKey = PageNavigationKey.Connect,
             CanAccess = () => true
         },
         CreateMainSettingMenuItem(),
@@ -91,7 +91,7 @@ public class MainNavigationService : IMainNavigationService
     private NavigationMenuItem CreateFreemiumTrialPromotionalMenuItem() => 
         new()
         {
-            NavigationKey = PageNavigationKey.FreemiumTrialStart,
+            NavigationKey = PageNavigationKey.FreemiumTrialPromotional,
             NavigationGroupKey = NavigationGroupKey.Default,
             CanAccess = () => true
         };
@@ -116,7 +116,7 @@ public class MainNavigationService : IMainNavigationService
         },
         new NavigationMenuItem
         {
-            NavigationKey = PageNavigationKey.Schedule,
+            NavigationKey = PageNavigationKey.Scheduler,
             CanAccess = () => _rolePermissionService.CanAccessJobs()
         },
         new NavigationMenuItem
@@ -138,7 +138,7 @@ public class MainNavigationService : IMainNavigationService
         },
         new NavigationMenuItem
         {
-            NavigationKey = PageNavigationKey.Costs,
+            NavigationKey = PageNavigationKey.Purchases,
             CanAccess = () => _featureAccessService.CanAccessCostsAndBills() ||
                               _featureAccessService.CanAccessPurchaseOrders()
         },
@@ -149,12 +149,12 @@ public class MainNavigationService : IMainNavigationService
         },
         new NavigationMenuItem
         {
-            NavigationKey = PageNavigationKey.Connections,
+            NavigationKey = PageNavigationKey.Connect,
             CanAccess = () => !_rolePermissionService.NoAccess() && _featureAccessService.IsConnectionsAvailable()
         },
         new NavigationMenuItem
         {
-            NavigationKey = PageNavigationKey.Leads,
+            NavigationKey = PageNavigationKey.Enquiries,
             NavigationGroupKey = NavigationGroupKey.CommercialTasks,
             CanAccess = () => _featureAccessService.CanAccessEnquiries()
         },
@@ -166,7 +166,7 @@ public class MainNavigationService : IMainNavigationService
         },
         new NavigationMenuItem
         {
-            NavigationKey = PageNavigationKey.Invoice,
+            NavigationKey = PageNavigationKey.Invoices,
             NavigationGroupKey = NavigationGroupKey.CommercialTasks,
             CanAccess = () => _rolePermissionService.CanAccessInvoices()
         },
@@ -184,7 +184,7 @@ public class MainNavigationService : IMainNavigationService
         },
         new NavigationMenuItem
         {
-            NavigationKey = PageNavigationKey.Message,
+            NavigationKey = PageNavigationKey.Help,
             NavigationGroupKey = NavigationGroupKey.YourCompany,
             CanAccess = () => _featureFlagService.IsZendeskEnabled() ||
                               _featureFlagService.IsZendeskMessengerEnabled()

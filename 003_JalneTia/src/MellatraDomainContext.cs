@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using JalneTia.Common.Services;
-using SkiaSharp.Views.Maui.Controls;
 using System.Threading.Tasks;
 using System.IO;
 using JalneTia.Common.Data.Repositories.Legacy.Response;

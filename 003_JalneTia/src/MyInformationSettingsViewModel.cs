@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using CommunityToolkit.Maui.Core.Extensions;
 using CommunityToolkit.Mvvm.Input;
 using JalneTia.Common.Application.Company.Extensions;
 using JalneTia.Common.Application.Staff.Enumaretions;

@@ -15,18 +15,18 @@ public class NavigationBarControlDimensionHelper
         _navigationControlWidthDictionary = new Dictionary<PageNavigationKey, int>
         {
             { PageNavigationKey.Notifications, 71},
-            { PageNavigationKey.Schedule, 58},
-            { PageNavigationKey.Leads, 62},
+            { PageNavigationKey.Scheduler, 58},
+            { PageNavigationKey.Enquiries, 62},
             { PageNavigationKey.Dashboard, 66},
             { PageNavigationKey.Timesheets, 75},
             { PageNavigationKey.Quotes, 58},
-            { PageNavigationKey.Invoice, 58},
+            { PageNavigationKey.Invoices, 58},
             { PageNavigationKey.Jobs, 58},
-            { PageNavigationKey.Costs, 69},
+            { PageNavigationKey.Purchases, 69},
             { PageNavigationKey.Suppliers, 71},
-            { PageNavigationKey.Connections, 78},
+            { PageNavigationKey.Connect, 78},
             { PageNavigationKey.Settings, 58},
-            { PageNavigationKey.Message, 58}
+            { PageNavigationKey.Help, 58}
         };
     }
 

@@ -27,7 +27,7 @@ public class NavigationMenuItem : ObservableObject, INavigationMenuItem
     public string IconGlyph => NavigationKey.ToString() switch
     {
         "Dashboard" => "\uf3fd",
-        "Schedule" or "Scheduler" => "\uf133",
+        "Scheduler" => "\uf133",
         "Customers" => "\uf0c0",
         "Suppliers" => "\uf0d1",
         "Timesheets" => "\uf017",
@@ -39,7 +39,7 @@ public class NavigationMenuItem : ObservableObject, INavigationMenuItem
         "Enquiries" => "\uf01c",
         "ToDoList" => "\uf14a",
         "Settings" => "\uf013",
-        "Connect" or "Connections" => "\uf0c1",
+        "Connect" => "\uf0c1",
         "Sales" => "\uf201",
         "Help" => "\uf059",
         "More" => "\uf141",

@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Core.Extensions;
 using CommunityToolkit.Mvvm.Messaging;
 using Mellatra.Core.Application.Messaging.Models.Notes.Enumerations;
 using Mellatra.Core.Data.Common.Enumerations;

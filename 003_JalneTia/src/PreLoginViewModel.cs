@@ -1,4 +1,3 @@
-using Mindscape.Raygun4Net.NetCore.Common;
 using Mellatra.Core.Application.Messaging.Interfaces;
 using Mellatra.Core.Application.Messaging.Models.Login;
 

@@ -1,5 +1,4 @@
 using System.Windows.Input;
-using CommunityToolkit.Maui.Core.Primitives;
 using JalneTia.Utils;
 using JalneTia.Common.Views.Common.Controls.Modern;
 using JalneTia.Features.Common.ViewModel;

@@ -1,5 +1,4 @@
 using Microsoft.Maui.Devices;
-using NativeMedia;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

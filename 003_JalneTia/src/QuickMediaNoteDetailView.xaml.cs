@@ -1,6 +1,5 @@
 using System.Linq;
 using CommunityToolkit.Mvvm.Input;
-using CommunityToolkit.Maui.Layouts;
 using Microsoft.Maui.Graphics.Platform;
 using Microsoft.Maui.Layouts;
 using System.Diagnostics.CodeAnalysis;

@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Extensions;
 using CommunityToolkit.Maui.Markup;
 using System;
 using System.Threading.Tasks;

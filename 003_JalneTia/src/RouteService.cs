@@ -11,7 +11,6 @@ namespace JalneTia
         private static readonly Dictionary<string, Type> Routes = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase)
         {
             ["/dashboard"] = typeof(DashboardViewModel),
-            ["/schedule"] = typeof(SchedulerViewModel),
             ["/scheduler"] = typeof(SchedulerViewModel),
             ["/jobs"] = typeof(JobListViewModel),
             ["/quotes"] = typeof(EstimateListViewModel),
@@ -21,9 +20,9 @@ namespace JalneTia
             ["/timesheets"] = typeof(TimesheetsViewModel),
             ["/customers"] = typeof(CustomerListViewModel),
             ["/suppliers"] = typeof(SupplierListViewModel),
+            ["/staff"] = typeof(StaffMemberListViewModel),
             ["/enquiries"] = typeof(EnquiryListViewModel),
             ["/connect"] = typeof(ConnectionsListViewModel),
-            ["/connections"] = typeof(ConnectionsListViewModel),
             ["/map"] = typeof(MapV2ViewModel),
             ["/todolist"] = typeof(ToDoListViewModel),
             ["/sales"] = typeof(SalesViewModel),
@@ -31,7 +30,6 @@ namespace JalneTia
             ["/more"] = typeof(MoreViewModel),
             ["/help"] = typeof(ZendeskViewModel),
             ["/freemiumtrialpromotional"] = typeof(FreemiumToTrialPromotionalViewModel),
-            ["/freemiumtrialstart"] = typeof(FreemiumToTrialPromotionalViewModel),
             ["/quicknote/text"] = typeof(QuickTextNoteDetailViewModel),
             ["/quicknote/photo"] = typeof(QuickPickPhotosNoteDetailViewModel),
             ["/quicknote/camera"] = typeof(QuickCameraPhotosNoteDetailViewModel),

@@ -11,12 +11,8 @@ using Microsoft.Maui.Graphics;
 using Newtonsoft.Json;
 using SkiaSharp;
 using SkiaSharp.Views.Maui;
-using SkiaSharp.Views.Maui.Controls;
-using Mellatra.Core.Helpers;
-using Mellatra.Core.Services.Implementations;
 using JalneTia.Models;
 using Application = Microsoft.Maui.Controls.Application;
-using Colors = Microsoft.Maui.Graphics.Colors;
 using DateTime = System.DateTime;
 
 namespace JalneTia

@@ -13,7 +13,6 @@ using Microsoft.Maui.Graphics.Platform;
 using Mindscape.Raygun4Net;
 using SkiaSharp;
 using SkiaSharp.Views.Maui;
-using SkiaSharp.Views.Maui.Controls;
 using JalneTia.Common.Pages.Common.Controls.Properties.Platforms.iOS;
 using JalneTia.Common.Presentation.DrawingView;
 using Colors = Microsoft.Maui.Graphics.Colors;

@@ -1,3 +1,4 @@
+using JalneTia.Common.Application.Company.Models;
 using Mellatra.Core.Application.FeatureAccess.Interfaces;
 using JalneTia.Controller;
 

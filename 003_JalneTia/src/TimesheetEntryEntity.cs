@@ -758,7 +758,7 @@ namespace JalneTia
         {
             // Setting WorkType also runs OnWorkTypeChanged, so the unit cost and totals are
             // recomputed twice on this path.
-            if (this.StaffMember != null && this.StaffMember.Type == StaffMemberType.Employee)
+            if (this.StaffMember != null && this.StaffMember.Type == StaffMemberType.StaffMember)
             {
                 this.WorkType = this.StaffMember.WorkType;
                 this.RecalculateStaffMemberUnitCost();

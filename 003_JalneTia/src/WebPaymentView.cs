@@ -1,5 +1,4 @@
 using CommunityToolkit.Maui.Markup;
-using NativeMedia;
 using JalneTia.Common.Pages.Common.Controls.HybridWebView;
 using Mellatra.Core.Config;
 using Mellatra.Core.Presentation.UserInterfaces.Dialogs.Interfaces;

@@ -24,6 +24,9 @@ public enum PageNavigationKey
     PublicQuotes,
     ToDoNewJob,
     PipelineNewEnquiry,
+    NativeNavigationPanel,
+    Staff,
+    Notifications,
     /// <summary>
     /// Unspecified is last rather than zero, so a default key is Connect.
     /// </summary>

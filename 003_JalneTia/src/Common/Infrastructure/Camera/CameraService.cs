@@ -1,4 +1,3 @@
-using NativeMedia;
 using Mellatra.Core;
 using Mellatra.Core.Infrastructure.AccessPermissions.Interfaces;
 using Mellatra.Core.Infrastructure.AccessPermissions.Models;

@@ -91,19 +91,46 @@ namespace Android.Content
             ActivityStarting?.Invoke(intent);
         }
 
+        readonly Dictionary<Type, Android.App.Service> _services2 = new Dictionary<Type, Android.App.Service>();
+        int _startId;
+
+        /// <summary>Running services, by class.</summary>
+        public IReadOnlyDictionary<Type, Android.App.Service> RunningServices => _services2;
+
+        // An explicit service intent creates the service once (OnCreate) and gives it the intent (OnStartCommand).
         public override ComponentName StartService(Intent service)
         {
             StartedServices.Add(service);
             ServiceStarting?.Invoke(service);
+            if (service.ComponentType is Type t && typeof(Android.App.Service).IsAssignableFrom(t) && !t.IsAbstract)
+            {
+                if (!_services2.TryGetValue(t, out var instance))
+                {
+                    instance = (Android.App.Service)Activator.CreateInstance(t, true);
+                    _services2[t] = instance;
+                    instance.OnCreate();
+                }
+                instance.OnStartCommand(service, 0, ++_startId);
+            }
             return service.Component;
         }
 
         public override ComponentName StartForegroundService(Intent service) => StartService(service);
-        public override bool StopService(Intent name) => StartedServices.RemoveAll(i => i.Component?.ClassName == name.Component?.ClassName) > 0;
+        public override bool StopService(Intent name)
+        {
+            if (name.ComponentType is Type t && _services2.Remove(t, out var instance))
+                instance.OnDestroy();
+            return StartedServices.RemoveAll(i => i.Component?.ClassName == name.Component?.ClassName) > 0;
+        }
 
         public override void SendBroadcast(Intent intent)
         {
             SentBroadcasts.Add(intent);
+            if (intent.ComponentType is Type t && typeof(BroadcastReceiver).IsAssignableFrom(t) && !t.IsAbstract)
+            {
+                ((BroadcastReceiver)Activator.CreateInstance(t, true)).OnReceive(this, intent);
+                return;
+            }
             foreach (var (receiver, filter) in _receivers.ToList())
             {
                 if (filter == null || filter.Matches(intent))

@@ -7,6 +7,10 @@ using Android.OS;
 using Android.Runtime;
 using Android.Util;
 using Android.Views.Animations;
+using Color = Android.Graphics.Color;
+using Paint = Android.Graphics.Paint;
+using Rect = Android.Graphics.Rect;
+using Animation = Android.Views.Animations.Animation;
 
 namespace Android.Views
 {

@@ -3,6 +3,7 @@ using Android.Content;
 using Android.Graphics;
 using Android.Runtime;
 using Android.Util;
+using Rect = Android.Graphics.Rect;
 
 namespace Android.Views
 {

@@ -59,6 +59,7 @@ namespace Java.Lang
         readonly int value;
         public Integer(int value) { this.value = value; }
         public static Integer ValueOf(int i) => new Integer(i);
+        public static string ToHexString(int i) => i.ToString("x");
         public override int IntValue() => value;
         public override long LongValue() => value;
         public override double DoubleValue() => value;

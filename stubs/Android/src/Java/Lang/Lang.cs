@@ -17,10 +17,32 @@ namespace Java.Lang
 
         public string SimpleName => Name.Substring(Name.LastIndexOfAny(new[] { '.', '$' }) + 1);
 
+        /// <summary>The Java class of a managed type: its registered name, else the name its Java
+        /// callable wrapper would get (the managed full name in lower case).</summary>
+        public static Class FromType(Type type) =>
+            new Class(JavaSide.RegisteredName(type) ?? (type.Namespace?.ToLowerInvariant().Replace('.', '/') + "/" + type.Name));
+
         public static Class ForName(string className) =>
             JavaSide.HasClass(className.Replace('.', '/')) ? new Class(className) : throw JavaSide.ClassNotFound(className.Replace('.', '/'));
 
         public override string ToString() => "class " + Name;
+    }
+
+    [Register("java/lang/StringBuilder", DoNotGenerateAcw = true)]
+    public sealed partial class StringBuilder : Object, ICharSequence
+    {
+        readonly System.Text.StringBuilder builder = new System.Text.StringBuilder();
+
+        public StringBuilder Append(string str)
+        {
+            builder.Append(str ?? "null");
+            return this;
+        }
+
+        public char CharAt(int index) => builder[index];
+        public int Length() => builder.Length;
+        public ICharSequence SubSequenceFormatted(int start, int end) => new String(builder.ToString(start, end - start));
+        public override string ToString() => builder.ToString();
     }
 
     [Register("java/lang/Enum", DoNotGenerateAcw = true)]

@@ -3,6 +3,8 @@ using JalneTia.Common.Application.Company.Models;
 
 namespace JalneTia.Common.Application.Company.Extensions
 {
+    using CompanyInfo = JalneTia.Common.Application.Company.Models.CompanyInfo;
+
     public static class CompanyInfoExtensions
     {
         /// <summary>

@@ -1,6 +1,8 @@
 using Mellatra.Core.Application.SystemOptions.Models;
 using Mellatra.Core.Data.Repositories.Common.Errors;
+using Mellatra.Core.Data.Common.Interfaces;
 using Mellatra.Core.Data.Repositories.Common.Response;
+using Mellatra.Core.Data.SystemOptions.DataSources.Interfaces;
 
 namespace JalneTia.Common.Data.Repositories.SystemOptions;
 

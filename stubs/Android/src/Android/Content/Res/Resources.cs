@@ -3,6 +3,7 @@ using System.Globalization;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Util;
+using Color = Android.Graphics.Color;
 
 namespace Android.Content.Res
 {

@@ -3,7 +3,9 @@ using System.Net.Http;
 using Mellatra.Core.Application.GeoLocation.Helpers;
 using Mellatra.Core.Application.StaffMembers.Models;
 using Mellatra.Core.Data.Repositories.Common.Response;
-using JalneTia.Common.Data.Repositories.StaffMembers.Model;
+using Mellatra.Core.Data.Repositories.StaffMembers.DataSources.Interfaces;
+using Mellatra.Core.Infrastructure.Network.Interfaces;
+using Mellatra.Core.Infrastructure.Network.Request;
 
 namespace JalneTia.Common.Data.Repositories.StaffMembers.DataSource;
 

@@ -1,5 +1,12 @@
 using System.Net;
 using System.Net.Http;
+using Mellatra.Core.Application.Tasks.Models;
+using Mellatra.Core.Data.Common.Interfaces;
+using Mellatra.Core.Data.Repositories.Common.Request;
+using Mellatra.Core.Data.Repositories.Common.Response;
+using Mellatra.Core.Data.Repositories.Tasks.DataSources.Interfaces;
+using Mellatra.Core.Infrastructure.Network.Interfaces;
+using Mellatra.Core.Infrastructure.Network.Request;
 using JalneTia.Common.Application.Tasks.Extensions;
 using JalneTia.Common.Data.Repositories.Legacy;
 

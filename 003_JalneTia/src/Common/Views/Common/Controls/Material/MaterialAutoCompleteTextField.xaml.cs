@@ -1,4 +1,3 @@
-using NativeMedia;
 using Microsoft.Maui.Controls.Shapes;
 using System.Collections;
 using System.Text.RegularExpressions;

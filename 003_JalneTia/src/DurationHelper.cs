@@ -1,0 +1,16 @@
+namespace JalneTia;
+
+/// <summary>
+/// Shows a number of hours as hours and minutes, such as 1.5 as "1:30".
+/// </summary>
+public static class DurationHelper
+{
+    /// <summary>
+    /// Rounds to the nearest minute; a negative duration keeps its sign.
+    /// </summary>
+    public static string TotalHoursToHoursAndMinutesText(double totalHours)
+    {
+        var totalMinutes = (long)Math.Round(Math.Abs(totalHours) * 60);
+        return $"{(totalHours < 0 ? "-" : "")}{totalMinutes / 60}:{totalMinutes % 60:00}";
+    }
+}

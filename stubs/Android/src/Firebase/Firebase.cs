@@ -1,0 +1,46 @@
+// Stands in for Firebase (Xamarin.Firebase.Common, .Iid, .AppCheck, .AppCheck.PlayIntegrity): the app is initialised
+// and a provider factory installed; no device attestation exists here, so a token request names no token.
+using Android.Content;
+
+namespace Firebase
+{
+    public class FirebaseApp : Java.Lang.Object
+    {
+        public static FirebaseApp Instance { get; private set; }
+        public Context ApplicationContext { get; private set; }
+
+        public static FirebaseApp InitializeApp(Context context) => Instance ??= new FirebaseApp { ApplicationContext = context };
+    }
+}
+
+namespace Firebase.Iid
+{
+    /// <summary>Instance ids are made on this device; with no messaging server a token request gives none.</summary>
+    public class FirebaseInstanceId : Java.Lang.Object
+    {
+        public static FirebaseInstanceId Instance { get; } = new FirebaseInstanceId();
+        public string Id { get; } = Guid.NewGuid().ToString("N");
+        public string GetToken(string authorizedEntity, string scope) => null;
+        public void DeleteInstanceId() { }
+    }
+}
+
+namespace Firebase.AppCheck
+{
+    public interface IAppCheckProviderFactory : Android.Runtime.IJavaObject { }
+
+    public class FirebaseAppCheck : Java.Lang.Object
+    {
+        public static FirebaseAppCheck Instance { get; } = new FirebaseAppCheck();
+        public IAppCheckProviderFactory ProviderFactory { get; private set; }
+        public void InstallAppCheckProviderFactory(IAppCheckProviderFactory factory) => ProviderFactory = factory;
+    }
+}
+
+namespace Firebase.AppCheck.PlayIntegrity
+{
+    public class PlayIntegrityAppCheckProviderFactory : Java.Lang.Object, Firebase.AppCheck.IAppCheckProviderFactory
+    {
+        public static PlayIntegrityAppCheckProviderFactory Instance { get; } = new PlayIntegrityAppCheckProviderFactory();
+    }
+}
