@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
-using DomainContext = Mellatra.Core.Domain.Abstract.DomainContext;
+using DomainContext = JalneTia.DomainContext;
 
 namespace JalneTia
 {

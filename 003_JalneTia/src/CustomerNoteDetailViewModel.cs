@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using DomainContext = Mellatra.Core.Domain.Abstract.DomainContext;
+using DomainContext = JalneTia.DomainContext;
 using DeploymentServices = Mellatra.Core.Data.Services.DeploymentServices;
 
 using Mellatra.Core.Domain.Entity;

@@ -604,5 +604,22 @@ namespace JalneTia
         }
 
         #endregion
+
+        /// <summary>
+        /// Tips for a first invoice; the view sets which field each one points at.
+        /// </summary>
+        public UserCoachMark CreateHighLightCoachMark() => new UserCoachMark
+        {
+            CoachMarkType = EasyCoachMark.CoachMarkType.Hightlight,
+            ScreenName = ScreenName,
+            SurpressionKey = UserCoachmarkKeys.FirstNewInvoice
+        };
+
+        public UserCoachMark CreateLeftArrowCoachMark() => new UserCoachMark
+        {
+            CoachMarkType = EasyCoachMark.CoachMarkType.LeftPointingArrow,
+            ScreenName = ScreenName,
+            SurpressionKey = UserCoachmarkKeys.FirstNewInvoice
+        };
     }
 }

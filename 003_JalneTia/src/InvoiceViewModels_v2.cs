@@ -53,7 +53,7 @@ namespace JalneTia
 	/// </summary>
 	public class InvoiceMasterDetailViewModel : ViewModel
 	{
-		public override string NavigationKey { get { return "Invoices"; } }
+		public override Mellatra.Core.Application.Navigation.Enumerations.PageNavigationKey? NavigationKey { get { return Mellatra.Core.Application.Navigation.Enumerations.PageNavigationKey.Invoices; } }
 
 		private InvoiceMasterDetailListViewModel _invoiceListViewModel;
 

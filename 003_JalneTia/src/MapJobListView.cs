@@ -137,7 +137,7 @@ public class MapJobListView : MauiView<MapJobListViewModel>
     ListViewFilterSpec CreateTodayFilter() => new()
     {
         Caption = AppStrings.Today,
-        FilterKey = JobListFilter.Today,
+        FilterKey = JobListFilter.MyToday,
         Content = new EmptyStateView
         {
             ImageSource = ImageSourceHelper.EmptyJobListImage,
@@ -153,7 +153,7 @@ public class MapJobListView : MauiView<MapJobListViewModel>
     ListViewFilterSpec CreateNewFilter() => new()
     {
         Caption = AppStrings.New,
-        FilterKey = JobListFilter.New,
+        FilterKey = JobListFilter.MyNew,
         Content = new EmptyStateView
         {
             ImageSource = ImageSourceHelper.EmptyJobListImage,

@@ -13,7 +13,7 @@ public class MapSearchViewModel : SearchableSelectItemViewModel<object>
 	{
 		// When there is a workspace, the search uses modal navigation; without one, it is a plain
 		// modal.
-		PresentationStyle = workspace != null ? ViewPresentationStyle.ModalNavigation : ViewPresentationStyle.Modal;
+		PresentationStyle = workspace != null ? ViewPresentationStyle.Modal : ViewPresentationStyle.Modal;
 	}
 
 	public void BeginSelectItem(Action<string, Action<IEnumerable>> searchCallback, Action<object> callback)

@@ -1,6 +1,7 @@
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Maui.Controls.Hosting;
 using Microsoft.Maui.Hosting;
-using JalneTia.Common.Pages;
+using JalneTia.Common.Pages.Main;
 
 namespace JalneTia
 {
@@ -17,8 +18,9 @@ namespace JalneTia
         {
             var builder = MauiApp.CreateBuilder();
 
+            // The application is the MainApplication singleton that RegisterViews adds.
             builder.ConfigureEffects(configureEffects)
-                .UseMauiApp<MainMauiApplication>();
+                .UseMauiApp(serviceProvider => serviceProvider.GetRequiredService<MainApplication>());
 
             // The domain context is one for the whole app; screens resolve it from the container.
             builder.Services.AddSingleton<IDomainContext>(_ => MellatraDomainContext.Default);

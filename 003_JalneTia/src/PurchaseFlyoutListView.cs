@@ -61,7 +61,7 @@ public class PurchaseFlyoutListView : PurchasesListView, IFlyoutListView
 
         var workspace = GetDetailWorkspaceFunc?.Invoke();
 
-        if (ViewModel.PurchasesListMode == PurchasesListMode.PurchaseOrder)
+        if (ViewModel.PurchasesListMode == PurchasesListMode.PurchaseOrders)
         {
             await new PurchaseOrderDetailViewModel(workspace, ViewModel.Purchases)
                 .AddNew();

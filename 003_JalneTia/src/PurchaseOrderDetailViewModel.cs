@@ -1,13 +1,14 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using JalneTia.Common.Application.Email.Interfaces;
 
 namespace JalneTia
 {
     /// <summary>
     /// Detail screen for one purchase order with its lines and notes.
     /// </summary>
-    public class PurchaseOrderDetailViewModel : PurchaseDetailViewModel
+    public class PurchaseOrderDetailViewModel : PurchaseDetailViewModel, IDownloadPreview
     {
         private const int DraftStatus = 1;
         private const int ApprovedStatus = 2;
@@ -214,6 +215,101 @@ namespace JalneTia
                 if (saved && supplier != null)
                     PurchaseOrder.Supplier = supplier;
             });
+        }
+        public async Task<bool> AddNewDocumentFormat()
+        {
+            var (saved, documentFormat) = await SettingsHelper.AddNewDocumentTheme(CurrentWorkspace);
+            if (saved && documentFormat != null)
+                PurchaseOrder.DocumentFormat = documentFormat;
+            return saved;
+        }
+
+        /// <summary>
+        /// Saves, then emails the order to the supplier with the purchase order template.
+        /// </summary>
+        public async void Email()
+        {
+            if (!await SaveWithoutClosing())
+                return;
+
+            var emailParams = new EmailParams(EmailTemplateHelper.PurchaseOrderKey, PurchaseOrder)
+            {
+                ToOptions = EmailHelper.GetEmailToOptions(PurchaseOrder.Supplier)
+            };
+            if (!string.IsNullOrEmpty(PurchaseOrder.SupplierEmail))
+                emailParams.To = PurchaseOrder.SupplierEmail;
+
+            var emailService = AppContext.GetService<IEmailService>();
+            await AppContext.GetViewModel<EmailDialogViewModel>().SendEmailAsync(emailParams, () => emailService.SendPurchaseOrderAsync(PurchaseOrder.Id, emailParams));
+        }
+
+        public async void Print()
+        {
+            if (PurchaseOrder.CanUpdate && !await SaveWithoutClosing())
+                return;
+
+            var preview = new DocumentPreviewViewModel(CurrentWorkspace, PurchaseOrder.PurchaseOrderNumber, this)
+            {
+                DeleteDocumentOnClose = true,
+                OnEmailDocument = Email
+            };
+            preview.PushViewOnToWorkspace();
+            preview.OpenDocument(false);
+        }
+
+        public Task<bool> DownloadDocumentToPath(string path) => PurchasesRequests.PrintPurchaseOrder(path, PurchaseOrder);
+
+        /// <summary>
+        /// Purchase orders have no image preview; the preview falls back to the PDF.
+        /// </summary>
+        public Task<bool> DownloadImageToPath(string path) => Task.FromResult(false);
+
+        public void ShowOptions()
+        {
+            var items = new ActionSheetItems(CurrentWorkspace);
+            if (PurchaseOrder.EntityState != EntityState.Added)
+            {
+                items.Add(AppStrings.Email, Email, ActionSheetButtonType.Other);
+                items.Add(AppStrings.Print, Print, ActionSheetButtonType.Other);
+                items.Add(AppStrings.ActivityLog, async () => await new ActivityLogViewModel(CurrentWorkspace, PurchaseOrder.Id, EntityType.PurchaseOrder).PushViewOnToWorkspaceAsync(), ActionSheetButtonType.Other);
+            }
+            items.AddHelp(ScreenName);
+            if (PurchaseOrder.Status == DraftStatus)
+                items.AddDelete(Delete);
+            items.PresentActionSheet();
+        }
+
+        public void ShowCallingOptions()
+        {
+            var number = PurchaseOrder.SupplierCallingPhoneNumber;
+            new ActionSheetItems(CurrentWorkspace, string.Format(AppStrings.CallPhoneNumberTitle, number), async () =>
+            {
+                if (!ServiceManager.Current.PhoneService.MakePhoneCall(number))
+                    await AlertAsync(null, AppStrings.CannotMakePhoneCall);
+            }, ActionSheetButtonType.Other).PresentActionSheet();
+        }
+
+        public async void ShowMessagingOptions()
+        {
+            if (!ServiceManager.Current.PhoneService.SendTextMessage(PurchaseOrder.SupplierMobileNumber, string.Empty))
+                await AlertAsync(null, AppStrings.CannotSendTextMessage);
+        }
+
+        /// <summary>
+        /// Offers the addresses the goods can go to: the company's delivery address and, for an order
+        /// raised for a job, the job's site.
+        /// </summary>
+        public void ShowDeliveryAddressOptions()
+        {
+            var items = new ActionSheetItems(CurrentWorkspace);
+            var companyAddress = AppContext.Current.SystemOptions.CompanyDeliveryAddress;
+            if (!string.IsNullOrEmpty(companyAddress))
+                items.Add(AppStrings.CompanyAddress, () => PurchaseOrder.DeliveryAddress = companyAddress, ActionSheetButtonType.Other);
+            var siteAddress = PurchaseOrder.Job?.SiteAddress;
+            if (!string.IsNullOrEmpty(siteAddress))
+                items.Add(AppStrings.JobSiteAddress, () => PurchaseOrder.DeliveryAddress = siteAddress, ActionSheetButtonType.Other);
+            items.AddCancel();
+            items.PresentActionSheet();
         }
     }
 }

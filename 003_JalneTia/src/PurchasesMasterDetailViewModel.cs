@@ -6,7 +6,7 @@ namespace JalneTia
     /// </summary>
     public class PurchasesMasterDetailViewModel : ViewModel
     {
-        public override string NavigationKey => "Purchases";
+        public override Mellatra.Core.Application.Navigation.Enumerations.PageNavigationKey? NavigationKey => Mellatra.Core.Application.Navigation.Enumerations.PageNavigationKey.Purchases;
 
         private PurchasesMasterDetailListViewModel _purchaseOrderListViewModel;
 

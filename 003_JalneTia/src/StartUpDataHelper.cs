@@ -1,8 +1,6 @@
 #nullable enable
-using Mellatra.Core.Domain.DomainModels;
 using JalneTia.Common.Models;
 using JalneTia.Common.Application.Company.Extensions;
-using JalneTia.Common.Enumeration;
 
 namespace JalneTia;
 

@@ -66,7 +66,7 @@ namespace JalneTia
             AttachAll(domainContext.TaskCategories, TaskCategories);
         }
 
-        private static void AttachAll<TEntity>(EntitySet<TEntity> entitySet, List<TEntity> entities) where TEntity : Entity
+        private static void AttachAll<TEntity>(DomainContext.EntitySet<TEntity> entitySet, List<TEntity> entities) where TEntity : Entity
         {
             if (entities != null)
                 entitySet.AttachAll(entities);

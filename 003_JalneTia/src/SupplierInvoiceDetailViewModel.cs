@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using JalneTia.Common.Application.Email.Interfaces;
 
 namespace JalneTia
 {
@@ -142,6 +143,53 @@ namespace JalneTia
                 if (saved && supplier != null)
                     SupplierInvoice.Supplier = supplier;
             });
+        }
+        /// <summary>
+        /// A plain email to the supplier, as from the supplier's own page.
+        /// </summary>
+        public async void EmailSupplier()
+        {
+            if (!await SaveWithoutClosing())
+                return;
+
+            var supplier = SupplierInvoice.Supplier;
+            var emailParams = new EmailParams(null, supplier)
+            {
+                ToOptions = EmailHelper.GetEmailToOptions(supplier),
+                IsMarkAsSentVisible = false,
+                MarkAsSent = false,
+                AllowSelectEmailTemplate = false
+            };
+            if (!string.IsNullOrEmpty(SupplierInvoice.SupplierEmail))
+                emailParams.To = SupplierInvoice.SupplierEmail;
+
+            var emailService = AppContext.GetService<IEmailService>();
+            await AppContext.GetViewModel<EmailDialogViewModel>().SendEmailAsync(emailParams, () => emailService.SendEmailAsync(emailParams));
+        }
+
+        public void ShowOptions()
+        {
+            var items = new ActionSheetItems(CurrentWorkspace);
+            items.AddHelp(ScreenName);
+            if (SupplierInvoice.Status == DraftStatus)
+                items.AddDelete(Delete);
+            items.PresentActionSheet();
+        }
+
+        public void ShowCallingOptions()
+        {
+            var number = SupplierInvoice.SupplierCallingPhoneNumber;
+            new ActionSheetItems(CurrentWorkspace, string.Format(AppStrings.CallPhoneNumberTitle, number), async () =>
+            {
+                if (!ServiceManager.Current.PhoneService.MakePhoneCall(number))
+                    await AlertAsync(null, AppStrings.CannotMakePhoneCall);
+            }, ActionSheetButtonType.Other).PresentActionSheet();
+        }
+
+        public async void ShowMessagingOptions()
+        {
+            if (!ServiceManager.Current.PhoneService.SendTextMessage(SupplierInvoice.SupplierMobileNumber, string.Empty))
+                await AlertAsync(null, AppStrings.CannotSendTextMessage);
         }
     }
 }

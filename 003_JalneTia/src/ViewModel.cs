@@ -319,7 +319,7 @@ namespace JalneTia
             await PresentModalViewAsync(animation);
         }
 
-        public async Task PresentModalViewAsync(TransitionAnimation animation)
+        public async Task PresentModalViewAsync(TransitionAnimation animation = TransitionAnimation.Slide)
         {
             // Modal presentation always overrides any earlier style, which CloseView relies on to
             // choose dismissal.

@@ -39,7 +39,7 @@ namespace JalneTia
             // The switches are shown when progress invoicing is unavailable, or when the invoice
             // type is Normal.
             if (_featureAccessService.IsProgressInvoicingAvailable() is false
-                || viewModel.InvoiceType == InvoiceType.Normal)
+                || viewModel.InvoiceType == InvoiceType.EntireQuote)
             {
                 layout.AddView(CreateInvoiceSettingSwitches());
             }

@@ -1,7 +1,7 @@
 #region
 
 using Microsoft.Maui.Dispatching;
-using Mellatra.Core.Infrastructure.Application.Interfaces;
+using Microsoft.Maui.Controls.Xaml;
 using Mellatra.Core.Infrastructure.Lifecycle.Interfaces;
 
 #endregion
@@ -9,7 +9,7 @@ using Mellatra.Core.Infrastructure.Lifecycle.Interfaces;
 namespace JalneTia.Common.Pages;
 
 [XamlCompilation(XamlCompilationOptions.Compile)]
-public partial class MainMauiApplication : Application
+public partial class MainMauiApplication : Microsoft.Maui.Controls.Application
 {
     /// <summary>
     /// The main page comes from the caller; no window or lifecycle events are wired here.

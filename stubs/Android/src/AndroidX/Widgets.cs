@@ -9,6 +9,7 @@ using Android.Views;
 using Android.Widget;
 using View = Android.Views.View;
 using ColorStateList = Android.Content.Res.ColorStateList;
+using Color = Android.Graphics.Color;
 
 namespace AndroidX.AppCompat.Widget
 {

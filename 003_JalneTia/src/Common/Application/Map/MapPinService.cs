@@ -34,7 +34,7 @@ public class MapPinService : IMapPinService
 
         if (color.HasValue)
         {
-            var skColor = color.FromColorAsIntToSKColor();
+            var skColor = StyleHelper.FromColorAsIntToSKColor(color);
             // The hex form of the colour, without the '#', goes into the file name, so each colour
             // gets its own cached file, for example "JobMapPin_FF8E8E93.png".
             var hex = skColor.ToString().Replace("#", "").ToUpper();
@@ -77,7 +77,7 @@ public class MapPinService : IMapPinService
         // Pixels of this grey in the embedded image are recoloured; art drawn in any other grey
         // keeps its colour.
         var originalColor = SKColor.Parse("#8E8E93");
-        var replaceColor = color.FromColorAsIntToSKColor();
+        var replaceColor = StyleHelper.FromColorAsIntToSKColor(color);
         using var bitmap = LoadBitmap(image);
         // With no colour the embedded image is returned as it is.
         if (!color.HasValue)

@@ -29,7 +29,7 @@ public class MapService : IMapService
     /// Fallback pin colour as a packed int, used when a job has no status colour.
     /// </summary>
     private const int DefaultJobStatusColor = -2139062017;
-    private const JobListFilter DefaultJobListFilter = JobListFilter.MyActiveJobsDueToday;
+    private const JobListFilter DefaultJobListFilter = JobListFilter.MyToday;
 
     public MapService(IDomainContext domainContext, IJobService jobService, IRolePermissionService rolePermissionService, IStaffMemberService staffMemberService, ISharedPreferencesService sharedPreferencesService)
     {
@@ -187,7 +187,7 @@ public class MapService : IMapService
 
         // A saved DispatchedJobs filter falls back to the default for users who can no longer
         // dispatch jobs; this changes only the returned object, not the stored settings.
-        if (!_rolePermissionService.CanDispatchJobs() && mapSettingsData is not null && mapSettingsData.JobListFilter == JobListFilter.DispatchedJobs)
+        if (!_rolePermissionService.CanDispatchJobs() && mapSettingsData is not null && mapSettingsData.JobListFilter == JobListFilter.AllActive)
         {
             mapSettingsData.JobListFilter = DefaultJobListFilter;
         }

@@ -278,7 +278,7 @@ namespace JalneTia
             /// Attaches each entity in turn; a null list attaches nothing. Returns the attached
             /// instances in the same order.
             /// </summary>
-            public IEnumerable<T> AttachAll(IEnumerable<T> entities)
+            public List<T> AttachAll(IEnumerable<T> entities)
             {
                 return entities == null ? new List<T>() : entities.Select(Attach).ToList();
             }

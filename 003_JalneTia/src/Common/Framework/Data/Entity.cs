@@ -40,6 +40,10 @@ namespace JalneTia
         /// </summary>
         public DomainContext DomainContext { get; internal set; }
 
+        /// <summary>
+        /// Sent with the entity, so the server tells an insert, an update and a delete apart.
+        /// </summary>
+        [JsonProperty]
         public EntityState EntityState
         {
             get { return _entityState; }
@@ -115,6 +119,12 @@ namespace JalneTia
         protected virtual void OnReverted(DomainContext context)
         {
         }
+
+        /// <summary>
+        /// Tells the entity that a load it came with is fully attached, so it can refresh values
+        /// built from its related entities.
+        /// </summary>
+        public void Loaded(DomainContext context) => OnLoaded(context);
 
         internal void NotifyAttached(DomainContext context) => OnAttached(context);
         internal void NotifyDetached(DomainContext context) => OnDetached(context);

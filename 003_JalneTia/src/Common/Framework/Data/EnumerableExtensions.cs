@@ -13,5 +13,16 @@ namespace JalneTia
             foreach (var item in items)
                 action(item);
         }
+
+        /// <summary>
+        /// Counts the items of an untyped sequence, such as a value under validation.
+        /// </summary>
+        public static int Count(this System.Collections.IEnumerable items)
+        {
+            int count = 0;
+            foreach (var item in items)
+                count++;
+            return count;
+        }
     }
 }

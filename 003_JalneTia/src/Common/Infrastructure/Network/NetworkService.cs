@@ -69,7 +69,7 @@ public class NetworkService : INetworkService
         var filePath = downloadResponse.FilePath;
         // Runs even when the download failed; what a missing or null path does depends on the file
         // service.
-        var contentBytes = await _fileService.ReadBytesAsync(filePath);
+        var contentBytes = await _fileService.ReadBytesAsync(filePath, CancellationToken.None);
 
         var response = new NetworkResponse<byte[], TErrorResponseBody>()
         {

@@ -1,7 +1,7 @@
 #region
 
+using Microsoft.Maui;
 using Microsoft.Maui.Dispatching;
-using Mellatra.Core.Infrastructure.Application.Interfaces;
 using Mellatra.Core.Infrastructure.Lifecycle.Interfaces;
 using JalneTia.Extensions;
 
@@ -9,7 +9,7 @@ using JalneTia.Extensions;
 
 namespace JalneTia.Common.Pages.Main;
 
-public class MainApplication : Application
+public class MainApplication : Microsoft.Maui.Controls.Application
 {
     private readonly ILifecycleService _lifecycleService;
 

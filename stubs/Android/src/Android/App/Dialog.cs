@@ -63,6 +63,7 @@ namespace Android.App
         public void SetOnCancelListener(IDialogInterfaceOnCancelListener listener) => _cancelListener = listener;
         public void SetOnKeyListener(IDialogInterfaceOnKeyListener listener) => _keyListener = listener;
         public bool RequestWindowFeature(WindowFeatures featureId) => Window.RequestFeature(featureId);
+        public bool RequestWindowFeature(int featureId) => Window.RequestFeature((WindowFeatures)featureId);
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }

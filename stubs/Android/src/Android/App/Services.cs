@@ -167,6 +167,36 @@ namespace Android.App
         public const string CategoryMessage = "msg";
         public const string CategoryReminder = "reminder";
         public const string CategoryService = "service";
+
+        public class Builder : Java.Lang.Object
+        {
+            readonly Notification _n;
+
+            public Builder(Context context) { _n = new Notification(); }
+            public Builder(Context context, string channelId) { _n = new Notification { ChannelId = channelId }; }
+
+            public Builder SetContentTitle(string title) { _n.ContentTitle = title; return this; }
+            public Builder SetContentText(string text) { _n.ContentText = text; return this; }
+            public Builder SetTicker(string text) { _n.Ticker = text; return this; }
+            public Builder SetSmallIcon(int icon) { _n.SmallIcon = icon; return this; }
+            public Builder SetOngoing(bool ongoing) { _n.Flags = ongoing ? _n.Flags | NotificationFlags.OngoingEvent : _n.Flags & ~NotificationFlags.OngoingEvent; return this; }
+            public Builder SetAutoCancel(bool autoCancel) { _n.Flags = autoCancel ? _n.Flags | NotificationFlags.AutoCancel : _n.Flags & ~NotificationFlags.AutoCancel; return this; }
+            public Builder SetContentIntent(PendingIntent intent) { _n.ContentIntent = intent; return this; }
+            public Builder SetDeleteIntent(PendingIntent intent) { _n.DeleteIntent = intent; return this; }
+            public Builder SetColor(int argb) { _n.Color = argb; return this; }
+            public Builder SetDefaults(NotificationDefaults defaults) { _n.Defaults = defaults; return this; }
+            public Builder SetNumber(int number) { _n.Number = number; return this; }
+            public Builder SetCategory(string category) { _n.Category = category; return this; }
+            public Builder SetChannelId(string channelId) { _n.ChannelId = channelId; return this; }
+            public Builder SetBadgeIconType(NotificationBadgeIconType type) { _n.BadgeIconType = type; return this; }
+            public Builder SetSound(Android.Net.Uri sound) { _n.Sound = sound; return this; }
+            public Notification Build()
+            {
+                _n.Extras.PutString(ExtraTitle, _n.ContentTitle);
+                _n.Extras.PutString(ExtraText, _n.ContentText);
+                return _n;
+            }
+        }
     }
 
     public class NotificationChannel : Java.Lang.Object, IParcelable
@@ -326,6 +356,7 @@ namespace Android.App
     {
         public FragmentTransaction BeginTransaction() => new FragmentTransaction();
         public bool ExecutePendingTransactions() => true;
+        public Java.Lang.Object FindFragmentByTag(string tag) => null;
     }
 
     public class FragmentTransaction : Java.Lang.Object
@@ -333,6 +364,7 @@ namespace Android.App
         public FragmentTransaction AddToBackStack(string name) => this;
         public FragmentTransaction Remove(Java.Lang.Object fragment) => this;
         public int Commit() => 0;
+        public void CommitNow() { }
         public int CommitAllowingStateLoss() => 0;
     }
 }

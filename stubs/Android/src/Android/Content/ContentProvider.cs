@@ -9,9 +9,9 @@ namespace Android.Content
         protected ContentProvider(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public Context Context { get; internal set; } = Android.App.Application.Context;
-        public abstract bool OnCreate();
-        public abstract ICursor Query(Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder);
-        public abstract string GetType(Android.Net.Uri uri);
+        public virtual bool OnCreate() => true;
+        public virtual ICursor Query(Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder) => null;
+        public virtual string GetType(Android.Net.Uri uri) => null;
         public virtual Android.Net.Uri Insert(Android.Net.Uri uri, ContentValues values) => null;
         public virtual int Delete(Android.Net.Uri uri, string selection, string[] selectionArgs) => 0;
         public virtual int Update(Android.Net.Uri uri, ContentValues values, string selection, string[] selectionArgs) => 0;

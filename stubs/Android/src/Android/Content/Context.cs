@@ -39,6 +39,7 @@ namespace Android.Content
         public abstract ApplicationInfo ApplicationInfo { get; }
         public abstract Java.IO.File FilesDir { get; }
         public abstract Java.IO.File CacheDir { get; }
+        public Java.IO.File DataDir => new Java.IO.File(System.IO.Path.GetDirectoryName(FilesDir.AbsolutePath));
         public abstract Java.IO.File ExternalCacheDir { get; }
         public Android.Content.Res.AssetManager Assets => Resources.Assets;
         public virtual Android.OS.Looper MainLooper => Android.OS.Looper.MainLooper;

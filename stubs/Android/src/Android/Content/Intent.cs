@@ -118,18 +118,18 @@ namespace Android.Content
 
         public bool HasExtra(string name) => _extras?.ContainsKey(name) == true;
         public string GetStringExtra(string name) => _extras?.GetString(name);
-        public string[] GetStringArrayExtra(string name) => _extras?.Get(name) as string[];
-        public IList<string> GetStringArrayListExtra(string name) => _extras?.Get(name) as IList<string>;
+        public string[] GetStringArrayExtra(string name) => _extras?.Raw(name) as string[];
+        public IList<string> GetStringArrayListExtra(string name) => _extras?.Raw(name) as IList<string>;
         public bool GetBooleanExtra(string name, bool defaultValue) => _extras?.GetBoolean(name, defaultValue) ?? defaultValue;
         public int GetIntExtra(string name, int defaultValue) => _extras?.GetInt(name, defaultValue) ?? defaultValue;
         public long GetLongExtra(string name, long defaultValue) => _extras?.GetLong(name, defaultValue) ?? defaultValue;
         public double GetDoubleExtra(string name, double defaultValue) => _extras?.GetDouble(name, defaultValue) ?? defaultValue;
-        public float GetFloatExtra(string name, float defaultValue) => _extras?.Get(name) is float f ? f : defaultValue;
+        public float GetFloatExtra(string name, float defaultValue) => _extras?.Raw(name) is float f ? f : defaultValue;
         public Java.Lang.Object GetParcelableExtra(string name) => _extras?.GetParcelable(name);
         public Java.Lang.Object GetParcelableExtra(string name, Java.Lang.Class clazz) => _extras?.GetParcelable(name);
-        public IList<IParcelable> GetParcelableArrayListExtra(string name) => _extras?.Get(name) as IList<IParcelable>;
+        public IList<IParcelable> GetParcelableArrayListExtra(string name) => _extras?.Raw(name) as IList<IParcelable>;
         public Bundle GetBundleExtra(string name) => _extras?.GetBundle(name);
-        public Java.IO.ISerializable GetSerializableExtra(string name) => _extras?.Get(name) as Java.IO.ISerializable;
+        public Java.IO.ISerializable GetSerializableExtra(string name) => _extras?.Raw(name) as Java.IO.ISerializable;
 
         public static Intent CreateChooser(Intent target, string title)
         {

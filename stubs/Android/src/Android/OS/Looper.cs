@@ -203,6 +203,7 @@ namespace Android.OS
         public HandlerThread(string name, int priority) : this(name) { }
 
         public string Name { get; }
+        public bool IsAlive => _thread?.IsAlive == true;
         public Looper Looper { get { _ready.Wait(); return _looper; } }
 
         public virtual void Start()

@@ -306,8 +306,6 @@ namespace Android.Text
         }
     }
 
-    public enum BufferType { Normal = 0, Spannable = 1, Editable = 2 }
-
     public interface IInputFilter : IJavaObject, IDisposable
     {
         Java.Lang.ICharSequence FilterFormatted(Java.Lang.ICharSequence source, int start, int end, ISpanned dest, int dstart, int dend);

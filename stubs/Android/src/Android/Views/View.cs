@@ -10,7 +10,6 @@ using Android.Views.Animations;
 using Color = Android.Graphics.Color;
 using Paint = Android.Graphics.Paint;
 using Rect = Android.Graphics.Rect;
-using Animation = Android.Views.Animations.Animation;
 
 namespace Android.Views
 {
@@ -191,6 +190,20 @@ namespace Android.Views
         public ImportantForAccessibility ImportantForAccessibility { get; set; }
         public bool ClipToOutline { get; set; }
         public Drawable Foreground { get; set; }
+        public ColorStateList ForegroundTintList { get; set; }
+        public GravityFlags ForegroundGravity { get; set; }
+        public void SetForegroundGravity(GravityFlags gravity) => ForegroundGravity = gravity;
+        public Bitmap DrawingCache => GetDrawingCache(false);
+
+        /// <summary>The view as a bitmap: its size, blank (nothing is drawn) but for what Draw paints on a bitmap canvas.</summary>
+        public Bitmap GetDrawingCache(bool autoScale)
+        {
+            var bitmap = Bitmap.CreateBitmap(System.Math.Max(1, Width), System.Math.Max(1, Height), Bitmap.Config.Argb8888);
+            Draw(new Canvas(bitmap));
+            return bitmap;
+        }
+        public void BuildDrawingCache() { }
+        public void DestroyDrawingCache() { }
         public SystemUiFlags SystemUiVisibility { get; set; }
         public int ScrollX { get; private set; }
         public int ScrollY { get; private set; }
@@ -200,7 +213,7 @@ namespace Android.Views
         public ViewOutlineProvider OutlineProvider { get; set; }
         public LayerType LayerType { get; private set; }
         public bool DrawingCacheEnabled { get; set; }
-        public Animation Animation { get; private set; }
+        public Android.Views.Animations.Animation Animation { get; private set; }
         public bool KeepScreenOn { get; set; }
         public bool WillNotDraw { get; private set; }
 
@@ -568,13 +581,13 @@ namespace Android.Views
 
         // Animation.
         public ViewPropertyAnimator Animate() => new ViewPropertyAnimator(this);
-        public void StartAnimation(Animation animation)
+        public void StartAnimation(Android.Views.Animations.Animation animation)
         {
             Animation = animation;
             animation?.Run(this);
         }
         public void ClearAnimation() => Animation = null;
-        public void SetAnimation(Animation animation) => Animation = animation;
+        public void SetAnimation(Android.Views.Animations.Animation animation) => Animation = animation;
 
         public virtual void BringToFront() => (Parent as ViewGroup)?.BringChildToFront(this);
 

@@ -135,9 +135,7 @@ namespace Android.Widget
         public FrameLayout(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs, defStyleAttr, defStyleRes) { }
         protected FrameLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
-        public GravityFlags ForegroundGravity { get; set; }
         public bool MeasureAllChildren { get; set; }
-        public void SetForegroundGravity(GravityFlags foregroundGravity) => ForegroundGravity = foregroundGravity;
 
         protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams() => new LayoutParams(LayoutParams.MatchParent, LayoutParams.MatchParent);
         public override ViewGroup.LayoutParams GenerateLayoutParams(IAttributeSet attrs) => new LayoutParams(Context, attrs);
@@ -292,6 +290,11 @@ namespace Android.Widget
         public bool FullScroll(FocusSearchDirection direction)
         {
             ScrollTo(direction == FocusSearchDirection.Right ? System.Math.Max(0, (GetChildAt(0)?.Width ?? 0) - Width) : 0, 0);
+            return true;
+        }
+        public bool PageScroll(FocusSearchDirection direction)
+        {
+            ScrollTo(System.Math.Clamp(ScrollX + (direction == FocusSearchDirection.Right ? Width : -Width), 0, System.Math.Max(0, (GetChildAt(0)?.Width ?? 0) - Width)), 0);
             return true;
         }
         public override bool CanScrollHorizontally(int direction) => direction < 0 ? ScrollX > 0 : ScrollX < (GetChildAt(0)?.Width ?? 0) - Width;

@@ -59,9 +59,9 @@ namespace Android.Widget
                 InputType = ParseInputType(inputType);
             if (attrs.Get("imeOptions") is string ime)
                 ImeOptions = ime switch { "actionDone" => ImeAction.Done, "actionNext" => ImeAction.Next, "actionSearch" => ImeAction.Search, "actionSend" => ImeAction.Send, "actionGo" => ImeAction.Go, _ => ImeAction.Unspecified };
-            if (attrs.Get("drawableLeft") ?? attrs.Get("drawableStart") is string dl)
+            if ((attrs.Get("drawableLeft") ?? attrs.Get("drawableStart")) is string dl)
                 _compound[0] = attrs.Drawable(dl);
-            if (attrs.Get("drawableRight") ?? attrs.Get("drawableEnd") is string dr)
+            if ((attrs.Get("drawableRight") ?? attrs.Get("drawableEnd")) is string dr)
                 _compound[2] = attrs.Drawable(dr);
         }
 
@@ -193,6 +193,7 @@ namespace Android.Widget
         public void SetWidth(int pixels) => LayoutParameters = new ViewGroup.LayoutParams(pixels, LayoutParameters?.Height ?? ViewGroup.LayoutParams.WrapContent);
         public void SetHeight(int pixels) => LayoutParameters = new ViewGroup.LayoutParams(LayoutParameters?.Width ?? ViewGroup.LayoutParams.WrapContent, pixels);
         public TextUtils.TruncateAt Ellipsize { get; set; }
+        public Java.Util.Locale TextLocale { get; set; }
         public void SetEllipsize(TextUtils.TruncateAt where) => Ellipsize = where;
         public void SetHorizontallyScrolling(bool whether) { }
         public void SetIncludeFontPadding(bool includepad) { }
@@ -287,6 +288,8 @@ namespace Android.Widget
             SetMeasuredDimension(ResolveSize(System.Math.Max(w, SuggestedMinimumWidth), widthMeasureSpec), ResolveSize(System.Math.Max(h, SuggestedMinimumHeight), heightMeasureSpec));
         }
 
+        public enum BufferType { Normal = 0, Spannable = 1, Editable = 2 }
+
         public interface IOnEditorActionListener : IJavaObject, IDisposable
         {
             bool OnEditorAction(TextView v, ImeAction actionId, KeyEvent e);
@@ -320,7 +323,7 @@ namespace Android.Widget
         public void SetSelection(int start, int stop)
         {
             if (start < 0 || stop < 0 || start > Length() || stop > Length())
-                throw new Java.Lang.IndexOutOfBoundsException($"setSpan ({start} ... {stop}) ends beyond length {Length()}");
+                throw new Java.Lang.IllegalArgumentException($"setSpan ({start} ... {stop}) ends beyond length {Length()}");
             SetSelectionInternal(start, stop);
         }
         public void SelectAll() => SetSelection(0, Length());

@@ -14,7 +14,7 @@ public interface IMapService
 	/// Gets all job map pins
 	/// </summary>
 	/// <returns>A collection of job map pins.</returns>
-	Task<List<MapPinData>> GetJobMapPinsAsync(JobListFilter jobListFilter = JobListFilter.Upcoming);
+	Task<List<MapPinData>> GetJobMapPinsAsync(JobListFilter jobListFilter = JobListFilter.MyToday);
 
 	/// <summary>
 	/// Gets a single job's map pins.

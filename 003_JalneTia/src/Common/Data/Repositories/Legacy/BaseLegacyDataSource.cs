@@ -7,8 +7,6 @@ using Mellatra.Core.Data.Repositories.Common.Errors.NetworkErrors;
 using Mellatra.Core.Data.Repositories.Common.Interfaces;
 using Mellatra.Core.Data.Repositories.Common.Request;
 using Mellatra.Core.Data.Repositories.Common.Response;
-using Mellatra.Core.Data.Repositories.Legacy.Response;
-using Mellatra.Core.Helpers;
 using JalneTia.Common.Data.Repositories.Legacy.Response;
 using Mellatra.Core.Infrastructure;
 
@@ -27,6 +25,38 @@ namespace JalneTia.Common.Data.Repositories.Legacy
         {
             _domainContext = domainContext;
             _objectMapper = objectMapper;
+        }
+
+        // Operations a data source does not support answer with one GenericError naming the
+        // operation; subclasses override the ones they serve.
+        public virtual Task<GetResponse<TData>> GetAsync<TRequest>(TRequest request) where TRequest : GetRequest
+        {
+            return Task.FromResult(new GetResponse<TData>(Array.Empty<TData>(), NotSupported(nameof(GetAsync))));
+        }
+
+        public virtual Task<GetByIdResponse<TData>> GetByIdAsync(GetByIdRequest<Guid> request)
+        {
+            return Task.FromResult(new GetByIdResponse<TData>(null, NotSupported(nameof(GetByIdAsync))));
+        }
+
+        public virtual Task<InsertResponse<TData>> InsertAsync(InsertRequest<TData> request)
+        {
+            return Task.FromResult(new InsertResponse<TData>(null, NotSupported(nameof(InsertAsync))));
+        }
+
+        public virtual Task<UpdateResponse<TData>> UpdateAsync(UpdateRequest<Guid, TData> request)
+        {
+            return Task.FromResult(new UpdateResponse<TData>(null, NotSupported(nameof(UpdateAsync))));
+        }
+
+        public virtual Task<DeleteResponse> DeleteAsync(DeleteRequest<Guid> request)
+        {
+            return Task.FromResult(new DeleteResponse(NotSupported(nameof(DeleteAsync))));
+        }
+
+        private IError[] NotSupported(string operation)
+        {
+            return new IError[] { new GenericError { ErrorMessage = $"{operation} not supported for {EntityName}" } };
         }
 
         public bool Validate(Entity entity)
@@ -106,6 +136,8 @@ namespace JalneTia.Common.Data.Repositories.Legacy
             return _domainContext.SubmitChangesAsync(entities);
         }
 
-        protected abstract void HandleDeleteConflictEntities(Entity[] entities);
+        protected virtual void HandleDeleteConflictEntities(Entity[] entities)
+        {
+        }
     }
 }

@@ -1,5 +1,3 @@
-using Mellatra.Core.Helpers;
-
 namespace JalneTia.Common.Infrastructure.Network.Exceptions;
 
 public class SessionIdentifierException : Exception

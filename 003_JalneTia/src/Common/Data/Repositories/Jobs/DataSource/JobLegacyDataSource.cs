@@ -5,7 +5,6 @@ using Mellatra.Core.Data.Repositories.Common.Request;
 using Mellatra.Core.Data.Repositories.Common.Response;
 using Mellatra.Core.Data.Repositories.Jobs.DataSources.Interfaces;
 using Mellatra.Core.Data.Repositories.Jobs.Request;
-using Mellatra.Core.Data.Repositories.Jobs.Response;
 using JalneTia.Common.Data.Repositories.Legacy;
 
 namespace JalneTia.Common.Data.Repositories.Jobs.DataSource;

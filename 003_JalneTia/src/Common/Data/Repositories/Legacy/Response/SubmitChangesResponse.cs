@@ -1,5 +1,3 @@
-using Mellatra.Core.Data.Repositories.Legacy.Response;
-
 namespace JalneTia.Common.Data.Repositories.Legacy.Response;
 
 /// <summary>

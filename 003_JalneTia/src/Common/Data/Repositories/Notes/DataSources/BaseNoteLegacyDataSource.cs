@@ -133,7 +133,7 @@ namespace JalneTia.Common.Data.Repositories.Notes.DataSources
 
             // Any request type other than GetNotesRequest yields an empty array and a GenericError
             // naming the type, so data is never null.
-            return Task.FromResult(new GetResponse(data: Array.Empty<NoteData>(),
+            return Task.FromResult(new GetResponse(dataCollections: Array.Empty<NoteData>(),
                 errors: new List<IError> { new GenericError() { ErrorMessage = $"Request {request.GetType()} not supported" } }));
         }
 

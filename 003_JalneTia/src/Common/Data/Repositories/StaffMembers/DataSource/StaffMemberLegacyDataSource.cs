@@ -1,13 +1,8 @@
-using Mellatra.BackgroundWorker.Domain.Contexts.Interfaces;
-using Mellatra.BackgroundWorker.Domain.Queries.Common;
-using Mellatra.BackgroundWorker.Infrastructure.Constants;
-using Mellatra.BackgroundWorker.Infrastructure.Enums;
 using Mellatra.Core.Application.StaffMembers.Models;
 using Mellatra.Core.Data.Common.Interfaces;
 using Mellatra.Core.Data.Repositories.Common.Errors;
 using Mellatra.Core.Data.Repositories.Common.Request;
 using Mellatra.Core.Data.Repositories.Common.Response;
-using Mellatra.Core.Data.Repositories.StaffMembers.DbEntities;
 using Mellatra.Core.Data.Repositories.StaffMembers.DataSources.Interfaces;
 using JalneTia.Common.Data.Repositories.Legacy;
 

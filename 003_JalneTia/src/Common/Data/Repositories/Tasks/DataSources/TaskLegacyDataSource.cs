@@ -2,6 +2,7 @@ using System.Net;
 using System.Net.Http;
 using Mellatra.Core.Application.Tasks.Models;
 using Mellatra.Core.Data.Common.Interfaces;
+using Mellatra.Core.Data.Repositories.Common.Errors;
 using Mellatra.Core.Data.Repositories.Common.Request;
 using Mellatra.Core.Data.Repositories.Common.Response;
 using Mellatra.Core.Data.Repositories.Tasks.DataSources.Interfaces;

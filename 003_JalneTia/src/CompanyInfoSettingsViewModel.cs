@@ -1,0 +1,138 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Input;
+using Microsoft.Maui.Controls;
+using Mellatra.Core.Application.FeatureAccess.Interfaces;
+using Mellatra.Core.Application.Navigation.Enumerations;
+
+namespace JalneTia
+{
+    /// <summary>
+    /// Edits the company name, number, currency, time zone and delivery address on the shared
+    /// system options; cancel reverts them, save submits them.
+    /// </summary>
+    public class CompanyInfoSettingsViewModel : ViewModel
+    {
+        private readonly IFeatureAccessService _featureAccessService;
+        private SystemOptionEntity _systemOptions = AppContext.Current.SystemOptions;
+        private bool _isCurrencyLoading;
+        private bool _isTimeZoneLoading;
+
+        public CompanyInfoSettingsViewModel(IWorkspace workspace) : base(workspace)
+        {
+            _featureAccessService = AppContext.GetService<IFeatureAccessService>();
+            CancelCommand = new Command(DismissView);
+            SaveCommand = new Command(Save);
+            CurrencyTappedCommand = new Command(SelectCurrency);
+            TimeZoneTappedCommand = new Command(SelectTimeZone);
+        }
+
+        public override bool IsDetailView => true;
+
+        public override PageNavigationKey? NavigationKey => PageNavigationKey.NativeNavigationPanel;
+
+        public SystemOptionEntity SystemOptions
+        {
+            get => _systemOptions;
+            set => SetProperty(ref _systemOptions, value);
+        }
+
+        public string CompanyTaxNumberLabel => AppStrings.CompanyInfoTaxNumber;
+
+        /// <summary>
+        /// The delivery address is only printed on purchase orders.
+        /// </summary>
+        public bool ShouldShowCompanyDeliveryAddress => _featureAccessService.IsPurchaseOrdersAvailable();
+
+        public bool IsCurrencyLoading
+        {
+            get => _isCurrencyLoading;
+            private set => SetProperty(ref _isCurrencyLoading, value);
+        }
+
+        public bool IsTimeZoneLoading
+        {
+            get => _isTimeZoneLoading;
+            private set => SetProperty(ref _isTimeZoneLoading, value);
+        }
+
+        public ICommand CancelCommand { get; }
+        public ICommand SaveCommand { get; }
+        public ICommand CurrencyTappedCommand { get; }
+        public ICommand TimeZoneTappedCommand { get; }
+
+        public void LoadAndView() => OpenView(TransitionAnimation.Slide);
+
+        public void DismissView()
+        {
+            MellatraDomainContext.Default.RevertEntity(SystemOptions);
+            CloseView(TransitionAnimation.Slide);
+        }
+
+        private async void Save()
+        {
+            if (!Validator.Validate(SystemOptions))
+            {
+                return;
+            }
+
+            if (SystemOptions.IsDirty && !await MellatraDomainContext.Default.SubmitChanges(new Entity[] { SystemOptions }, AppStrings.CompanyInfoSavingMessage))
+            {
+                return;
+            }
+
+            CloseView(TransitionAnimation.Slide);
+        }
+
+        /// <summary>
+        /// The lists come from the server and are attached to the domain context, because the
+        /// options can only point at attached entities.
+        /// </summary>
+        private async void SelectCurrency()
+        {
+            if (IsCurrencyLoading)
+                return;
+
+            IsCurrencyLoading = true;
+            var currencies = await SystemRequests.GetSystemCurrencies();
+            IsCurrencyLoading = false;
+            if (currencies == null)
+                return;
+
+            var attached = MellatraDomainContext.Default.SystemCurrencies.AttachAll(currencies).ToList();
+            SelectItem(AppStrings.CompanyInfoCurrency, attached, SystemOptions.SystemCurrency,
+                selected => SystemOptions.SystemCurrency = (SystemCurrencyEntity)selected);
+        }
+
+        private async void SelectTimeZone()
+        {
+            if (IsTimeZoneLoading)
+                return;
+
+            IsTimeZoneLoading = true;
+            var timeZones = await SystemRequests.GetSystemTimeZones();
+            IsTimeZoneLoading = false;
+            if (timeZones == null)
+                return;
+
+            var attached = MellatraDomainContext.Default.SystemTimeZones.AttachAll(timeZones).ToList();
+            SelectItem(AppStrings.CompanyInfoTimeZone, attached, SystemOptions.SystemTimeZone,
+                selected => SystemOptions.SystemTimeZone = (SystemTimeZoneEntity)selected);
+        }
+
+        private void SelectItem(string caption, IEnumerable<Entity> items, Entity current, System.Action<Entity> onSelected)
+        {
+            new SelectableListViewModel(Workspace)
+            {
+                Caption = caption,
+                DisplayNameReference = "Description"
+            }.SelectItem(items, current == null ? null : new[] { current }, selected =>
+            {
+                var item = selected?.FirstOrDefault();
+                if (item != null)
+                    onSelected(item);
+            });
+        }
+    }
+}
