@@ -103,7 +103,7 @@ namespace JalneTia
 		/// </summary>
 		private void UpdateToolBarButtons()
 		{
-			var isNewItem = ViewModel.Customer.EntityState == EntityState.New;
+			var isNewItem = ViewModel.Customer.EntityState == EntityState.Added;
 
 			_toolBar = FindViewById<ToolBar>(Resource.Id.ToolBar);
 

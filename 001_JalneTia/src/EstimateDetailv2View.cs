@@ -138,7 +138,7 @@ namespace JalneTia
 
             // A new estimate has no activity yet, so the log section is hidden. This is set once
             // at bind time and is not bound.
-            _activityLog.IsVisible = ViewModel.Estimate.EntityState != EntityState.New;
+            _activityLog.IsVisible = ViewModel.Estimate.EntityState != EntityState.Added;
 
             // Refresh once and scroll to the top so a cached view that is reused does not keep the
             // previous estimate's scroll position.

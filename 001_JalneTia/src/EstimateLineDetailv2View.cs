@@ -24,7 +24,7 @@ namespace JalneTia
         {
             // Read once when the table is built, so changing CostType while the screen is open
             // does not rebuild the sections.
-            var isBOMSection = this.ViewModel.EstimateLine.CostType == (Int16)CostType.BOM;
+            var isBOMSection = this.ViewModel.EstimateLine.CostType == EstimateLineCostType.BOM;
 
             var estimateLineSection = new TableViewSection(this.Context);
             tableView.Sections.Add(estimateLineSection);

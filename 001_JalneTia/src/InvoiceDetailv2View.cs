@@ -156,7 +156,7 @@ namespace JalneTia
             _invoiceNotes.Bindings.Add("IsNoItemsHintVisible", ViewModel, "Invoice.CanUpdateNotes", BindingMode.OneWay, new InvertedBooleanConverter());
             // Set once when binding, not bound. A new invoice has no activity log, and the section
             // does not update if the invoice is saved while this view stays bound.
-            _activityLog.IsVisible = ViewModel.Invoice.EntityState != EntityState.New;
+            _activityLog.IsVisible = ViewModel.Invoice.EntityState != EntityState.Added;
             // Sections and visibility changed above, so the table is refreshed and reset to the
             // top, which matters when a cached view is reused.
             TableView.NotifyItemsChanged();
@@ -183,9 +183,9 @@ namespace JalneTia
         {
             // A new invoice has no number, status or contact to summarise, so the overview is
             // hidden and none of its bindings are added.
-            _overviewControl.Visibility = ViewModel.Invoice.EntityState == EntityState.New ? ViewStates.Gone : ViewStates.Visible;
+            _overviewControl.Visibility = ViewModel.Invoice.EntityState == EntityState.Added ? ViewStates.Gone : ViewStates.Visible;
 
-            if(ViewModel.Invoice.EntityState == EntityState.New){ return; }
+            if(ViewModel.Invoice.EntityState == EntityState.Added){ return; }
 
             _overviewControl.LeftBadgeProperties = new StatusBadgeProperties(StyleHelper.DuctTape, string.Empty);
             _overviewControl.Bindings.Add("MainTitle", ViewModel.Invoice, "CustomerContactName");

@@ -39,6 +39,7 @@ namespace JalneTia
         /// </summary>
         public IExceptionService _exceptionService;
         private MonoDroidStoreInteractionService _storeInteractionService;
+        private MonoDroidContactsService _contactsService;
 
         #endregion
 
@@ -61,6 +62,7 @@ namespace JalneTia
         public IMigrationService MigrationService => _migrationService;
         public IExceptionService ExceptionService => _exceptionService;
         public IStoreInteractionService StoreInteractionService => _storeInteractionService;
+        public IContactsService ContactsService => _contactsService;
         /// <summary>
         /// These two services are created once with the manager and never rebuilt by UpdateContext,
         /// because they take no activity.
@@ -107,6 +109,7 @@ namespace JalneTia
             _migrationService = new MonoDroidMigrationService(mainActivity);
             _exceptionService = new MonoDroidExceptionService(mainActivity);
             _storeInteractionService = new MonoDroidStoreInteractionService(mainActivity);
+            _contactsService = new MonoDroidContactsService(mainActivity);
         }
 
         /// <summary>

@@ -10,7 +10,7 @@ public static class AccountingHelper
     /// <summary>
     /// Null when no loaded account code carries the value.
     /// </summary>
-    public static AccountCodeEntity GetSelectedAccountCodeEntity(string accountingCode)
+    public static AccountCodeEntity GetSelectedAccountCodeEntity(this string accountingCode)
     {
         if (string.IsNullOrEmpty(accountingCode))
             return null;
@@ -19,7 +19,7 @@ public static class AccountingHelper
         return MellatraDomainContext.Default.AccountCodes.FirstOrDefault(a => (useExternalId ? a.ExternalId : a.Code) == accountingCode);
     }
 
-    public static string GetValueFromAccountCode(AccountCodeEntity accountCode)
+    public static string GetValueFromAccountCode(this AccountCodeEntity accountCode)
     {
         return AccountingSoftwareManager.ShouldUseAccountCodeExternalId() ? accountCode.ExternalId : accountCode.Code;
     }

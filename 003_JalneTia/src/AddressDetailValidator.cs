@@ -1,13 +1,4 @@
 using System.Collections.Generic;
-using Mellatra.Core.Domain.Billing;
-using Mellatra.Core.Domain.Forms.QueryHelpers;
-using Mellatra.Core.Domain.Jobs;
-using Mellatra.Core.Domain.Jobs.QueryHelpers;
-using Mellatra.Core.Domain.Security;
-using Mellatra.Core.Domain.Users;
-using Mellatra.Core.Domain.Users.Contracts;
-using Mellatra.Core.Application.Jobs.Extensions;
-using Mellatra.Core.Application.Jobs.QueryHelpers;
 
 namespace JalneTia
 {

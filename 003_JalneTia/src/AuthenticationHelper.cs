@@ -2,14 +2,9 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using JalneTia.Common.Application.Cookies.Interfaces;
-using JalneTia.Common.Application.Database.Repositories;
-using JalneTia.Common.Helpers;
-using JalneTia.Common.Helpers.Time;
 using JalneTia.Common.Infrastructure.Network.Exceptions;
-using JalneTia.Common.Models.Exceptions;
 using JalneTia.Common.Presentation.UserInterfaces;
 using JalneTia.Common.Presentation.UserInterfaces.Interfaces;
-using Mellatra.Core.Infrastructure.Mvvm;
 using Mellatra.Core.Infrastructure.SecureStorage;
 using Mellatra.Core.Infrastructure.SharedPreferences.Interfaces;
 
@@ -205,7 +200,7 @@ namespace JalneTia
 
             foreach (var modal in modals)
             {
-                await modalService.DismissAsync(modal, false);
+                await modalService.DismissAsync(modal.Navigation, false);
             }
 
             if (!fullscreenLoader)
@@ -384,7 +379,7 @@ namespace JalneTia
                                                                var cookieService = AppContext.GetService<ICookieService>();
                                                                cookieService.SetDeviceIdCookie(lwsd.SessionInfo.DeviceId.ToString());
                                                            }
-                                                           ServiceManager.Current.UserInterfaceService.DismissModalView(this);
+                                                           ServiceManager.Current.UserInterfaceService.DismissModalView(this, TransitionAnimation.Slide);
                                                        })
             {
                 // Back navigation is turned off so the user cannot leave without verifying or

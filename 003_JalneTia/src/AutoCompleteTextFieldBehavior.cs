@@ -1,4 +1,5 @@
 using Microsoft.Maui.Controls;
+using AutoCompleteTextField = JalneTia.Common.Views.Common.Controls.Material.MaterialAutoCompleteTextField;
 
 namespace JalneTia;
 

@@ -164,7 +164,15 @@ public abstract class BaseNoteEntity : Entity
     /// <value>
     /// The parent of this note.
     /// </value>
-    public abstract Entity Parent { get; set; }
+    public Entity Parent
+    {
+        get => ParentEntity;
+        set => ParentEntity = value;
+    }
+    /// <summary>
+    /// The parent as the typed note holds it; Parent reads and writes through it.
+    /// </summary>
+    protected abstract Entity ParentEntity { get; set; }
     #endregion
     #region Methods
     /// <summary>

@@ -79,7 +79,7 @@ public abstract class BaseNoteEntity<TParentEntity, TAttachmentType> : BaseNoteE
     /// <value>
     /// The parent of this note.
     /// </value>
-    public override Entity Parent
+    public new TParentEntity Parent
     {
         get
         {
@@ -87,7 +87,7 @@ public abstract class BaseNoteEntity<TParentEntity, TAttachmentType> : BaseNoteE
             if (DomainContext == null || ParentId == default)
                 return null;
 
-            return (Entity)DomainContext.FindEntityByEntityKey<TParentEntity>(new EntityKey(typeof(TParentEntity), ParentId));
+            return DomainContext.FindEntityByEntityKey<TParentEntity>(new EntityKey(typeof(TParentEntity), ParentId));
         }
 
         set
@@ -113,6 +113,11 @@ public abstract class BaseNoteEntity<TParentEntity, TAttachmentType> : BaseNoteE
             // those.
             RaisePropertyChanged("Parent");
         }
+    }
+    protected override Entity ParentEntity
+    {
+        get => Parent;
+        set => Parent = (TParentEntity)value;
     }
     /// <summary>
     /// Gets the note attachments.

@@ -273,7 +273,7 @@ public abstract class BaseNoteViewModel<TParentEntity, TNoteEntity, TNoteAttachm
         {
             ShowNoItemsCaption = true,
             NoItemsCaption = AppStrings.NoRecentNotes
-        }.BeginSelectItems(() => _recentNotes, itemAction: null, AppStrings.RecentNotes, addNewCallback: null, selectedAction: selectedNotes =>
+        }.BeginSelectItems(() => _recentNotes, selectedEntities: null, AppStrings.RecentNotes, itemDisplayMember: null, callback: selectedNotes =>
         {
             if (!selectedNotes.Any())
             {

@@ -1,5 +1,5 @@
 using System.Windows.Input;
-using DomainContext;
+using static JalneTia.DomainContext;
 using Command = Microsoft.Maui.Controls.Command;
 
 namespace JalneTia

@@ -178,10 +178,10 @@ public static class CISHelper
             {
                 switch (lineItem.CostType)
                 {
-                    case (int)CostType.Products:
+                    case (int)InvoiceLineCostType.Product:
                         cisAccountCode = AppContext.Current.SystemOptions.DefaultCISProductAccountingCode;
                         break;
-                    case (int)CostType.Labour:
+                    case (int)InvoiceLineCostType.Labour:
                         cisAccountCode = AppContext.Current.SystemOptions.DefaultCISLabourAccountingCode;
                         break;
                 }
@@ -190,14 +190,14 @@ public static class CISHelper
             {
                 switch (lineItem.CostType)
                 {
-                    case (int)CostType.Products:
+                    case (int)InvoiceLineCostType.Product:
                         cisAccountCode = AppContext.Current.SystemOptions.DefaultCISPurchaseProductAccountingCode;
                         break;
                 }
             } else if (lineItem is PurchaseOrderLineEntity) {
                 switch (lineItem.CostType)
                 {
-                    case (int)CostType.Products:
+                    case (int)InvoiceLineCostType.Product:
                         cisAccountCode = AppContext.Current.SystemOptions.DefaultCISPurchaseProductAccountingCode;
                         break;
                 }

@@ -1,8 +1,6 @@
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Microsoft.Maui.Controls;
-using Mellatra.BusinessFramework;
-using Mellatra.BusinessFramework.EntityFramework;
 
 namespace JalneTia
 {
@@ -44,7 +42,7 @@ namespace JalneTia
         {
             // The view closes only if the submit succeeds; on failure edits stay pending and the
             // view remains open.
-            if (await MellatraDomainContext.Default.SubmitChanges(Category))
+            if (await MellatraDomainContext.Default.SubmitChanges(new Entity[] { Category }))
             {
                 DismissView(true);
             }

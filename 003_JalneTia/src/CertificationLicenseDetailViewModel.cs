@@ -23,7 +23,7 @@ namespace JalneTia
                 Id = Guid.NewGuid(),
                 StaffMemberId = AppContext.Current.StaffMember.Id /* the staff member that can login */
             };
-            MellatraDomainContext.Default.CertificateLicences.Add(entity);
+            MellatraDomainContext.Default.CertificationLicences.Add(entity);
 
             return entity;
         }
@@ -38,7 +38,7 @@ namespace JalneTia
                 return;
 
             //save
-            bool saveResult = await MellatraDomainContext.Default.SubmitChanges(new CertificationLicenceEntity[] { Licence }, false, null);
+            bool saveResult = await MellatraDomainContext.Default.SubmitChanges(new CertificationLicenceEntity[] { Licence }, null);
             if (saveResult)
                 DismissView();
         }

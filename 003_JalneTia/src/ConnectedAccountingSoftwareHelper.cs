@@ -1,10 +1,21 @@
 using System.Runtime.CompilerServices;
-using Mellatra.Core.Presentation.UserInterfaces.Alerts;
 
 namespace JalneTia;
 
-public partial class ConnectedAccountingSoftwareHelper : IAccountingSoftwareHelper
+public abstract partial class ConnectedAccountingSoftwareHelper : IAccountingSoftwareHelper
 {
+    public abstract string GetAccountingSoftwareName();
+
+    public virtual bool ShouldShowInvoiceAccountCodes()
+    {
+        return true;
+    }
+
+    public virtual bool ShouldShowSupplierInvoiceAccountCodes()
+    {
+        return true;
+    }
+
     public virtual bool CanExportInvoices()
     {
         return true;

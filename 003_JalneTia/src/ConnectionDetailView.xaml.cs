@@ -1,4 +1,3 @@
-using Mellatra.Core.Models.Entities;
 using JalneTia.Common.Pages.Common.Controls.Modern.Buttons;
 using JalneTia.Common.Pages.Common.Controls.Modern.CellViews;
 

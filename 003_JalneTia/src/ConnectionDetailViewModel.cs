@@ -1,4 +1,4 @@
-using DomainContext;
+using static JalneTia.DomainContext;
 using PhoneNumbers;
 
 

@@ -19,7 +19,7 @@ namespace JalneTia
         public void AttachToDomainContext(MellatraDomainContext domainContext)
         {
             // Jobs are attached with tracking off, while quotes use their list's default call.
-            Jobs.AttachToDomainContext(domainContext, tracking: false);
+            Jobs.AttachToDomainContext(domainContext, detachDeletedEntities: false);
             AttachedJobs = Jobs.AttachedJobs;
 
             // Jobs and Estimates must both be set, since neither is checked for null.

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using Mellatra.Core.Application.Navigation.Enumerations;
 using Mellatra.Core.Application.Navigation.Interfaces;
 using Mellatra.Core.Application.FeatureFlags.Interfaces;
-using Mellatra.Core.Domain.Entity;
 
 using Microsoft.Maui.Controls;
 
@@ -48,7 +47,7 @@ namespace JalneTia
         /// command instance.
         /// </summary>
         public ICommand AddNewCustomerFromSearchCommand => _addNewCustomerFromSearchCommand ?? (_addNewCustomerFromSearchCommand = new Command<string>(async searchText => await AddNewCustomer(searchText)));
-        public override PageNavigationKey? NavigationKey => PageNavigationKey.CustomerList;
+        public override PageNavigationKey? NavigationKey => PageNavigationKey.Customers;
 
         /// <summary>
         /// Setting the filter here does not save settings or reload; GetCustomersAsync does both.

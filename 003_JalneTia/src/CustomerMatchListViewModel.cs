@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Mellatra.Core.Application.Logging;
+using Mellatra.Core.Application.Navigation.Enumerations;
 using Mellatra.Core.Domain.Enumerations.Filters;
 using Mellatra.Core.Domain.Resources;
 using Mellatra.Core.Extensions;
@@ -39,7 +40,7 @@ namespace JalneTia
         #endregion
 
         #region Properties
-        public override PageNavigationKey? NavigationKey => PageNavigationKey.Job;
+        public override PageNavigationKey? NavigationKey => PageNavigationKey.Jobs;
 
         public CustomerEntity Customer { get; set; }
 

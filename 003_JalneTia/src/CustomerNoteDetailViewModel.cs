@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using DomainContext = JalneTia.DomainContext;
 using DeploymentServices = Mellatra.Core.Data.Services.DeploymentServices;
 
-using Mellatra.Core.Domain.Entity;
 
 namespace JalneTia
 {

@@ -35,7 +35,7 @@ namespace JalneTia
         public void AttachToDomainContext(MellatraDomainContext domainContext)
         {
             // Unlike the getter above, this line throws when Jobs is null.
-            Jobs.AttachToDomainContext(domainContext, tracking: false);
+            Jobs.AttachToDomainContext(domainContext, detachDeletedEntities: false);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using Mellatra.Core.Application.Jobs.Enumerations;
 
 using EasyCoachMark;
 using JalneTia.Resources;

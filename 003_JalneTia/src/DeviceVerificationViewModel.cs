@@ -144,7 +144,7 @@ public class DeviceVerificationViewModel : ViewModel
         }
     }
 
-    public async Task<(bool, string)> RequestVerificationCode()
+    public async Task<(bool Success, string Message)> RequestVerificationCode()
     {
         var requestCodeResult = await DoRequestVerificationCode();
 

@@ -13,4 +13,9 @@ public static class DurationHelper
         var totalMinutes = (long)Math.Round(Math.Abs(totalHours) * 60);
         return $"{(totalHours < 0 ? "-" : "")}{totalMinutes / 60}:{totalMinutes % 60:00}";
     }
+
+    /// <summary>
+    /// The hours-and-minutes text of a duration for pickers, such as 0.25 as "0:15".
+    /// </summary>
+    public static string TotalHoursToHoursAndMinutesDescription(this double totalHours) => TotalHoursToHoursAndMinutesText(totalHours);
 }

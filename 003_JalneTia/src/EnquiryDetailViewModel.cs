@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Mindscape.Raygun4Net;
 using Mellatra.Core.Application.Messaging.Models.Utilities;
+using Mellatra.Core.Application.Navigation.Enumerations;
 using Mellatra.Core.Data;
 using Mellatra.Core.Data.Enumerations;
 using Mellatra.Core.Domain.Models.V2.Enquiries.DetailData;
@@ -27,7 +28,7 @@ namespace JalneTia
 
         public bool HasAttachments { get; private set; }
 
-        public override PageNavigationKey? NavigationKey => PageNavigationKey.Job;
+        public override PageNavigationKey? NavigationKey => PageNavigationKey.Jobs;
 
         public EnquiryAttachmentEntity EmailHTML
         {

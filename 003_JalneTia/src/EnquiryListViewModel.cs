@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using Mellatra.Core.Application.Navigation.Enumerations;
 using Mellatra.Core.Domain.Enumerations.Filters;
 using Mellatra.Core.Domain.Resources;
 using Mellatra.Core.Domain.Models.V2.Enquiries.ListData;
@@ -29,7 +30,7 @@ namespace JalneTia
 
         #region Properties
         
-        public override PageNavigationKey? NavigationKey => PageNavigationKey.Job;
+        public override PageNavigationKey? NavigationKey => PageNavigationKey.Jobs;
 
         public string ToDoCaption => _toDoCaption ?? AppStrings.ToDo;
 

@@ -18,9 +18,9 @@ public class EstimateBOMLineDetailViewModel
             // generic label.
             switch (_estimateBOMLine?.Estimate?.TaxCalculationMethodId)
             {
-                case (int)TaxCalculationMethodEnum.NoTax: return AppStrings.AmountNoTax;
-                case (int)TaxCalculationMethodEnum.TaxExclusive: return AppStrings.AmountTaxExclusive;
-                case (int)TaxCalculationMethodEnum.TaxInclusive: return AppStrings.AmountTaxInclusive;
+                case (int)TaxCalculationMethod.NoTaxIdNoTax: return AppStrings.AmountNoTax;
+                case (int)TaxCalculationMethod.TaxIdExclusive: return AppStrings.AmountTaxExclusive;
+                case (int)TaxCalculationMethod.TaxIdInclusive: return AppStrings.AmountTaxInclusive;
             }
 
             return AppStrings.Amount;

@@ -1,7 +1,6 @@
 using System;
 using Mellatra.Core.Infrastructure;
 using JalneTia;
-using JalneTia.Entities;
 
 namespace JalneTia
 {

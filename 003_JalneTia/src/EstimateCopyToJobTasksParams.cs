@@ -1,6 +1,5 @@
 using JalneTia;
 using Mellatra.Core.Infrastructure;
-using JalneTia.Entities;
 
 namespace JalneTia
 {

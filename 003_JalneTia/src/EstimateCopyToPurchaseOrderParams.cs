@@ -1,6 +1,5 @@
 using System.Linq;
 using Mellatra.Core.Infrastructure;
-using JalneTia.Entities;
 
 namespace JalneTia
 {
@@ -97,7 +96,7 @@ namespace JalneTia
                 // also by SortOrder. The BOM parent itself is not added.
                 foreach (var estimateLine in estimate.EstimateLines.OrderBy(el => el.SortOrder))
                 {
-                    if (estimateLine.CostType == (int)EstimateLineCostType.Bom)
+                    if (estimateLine.CostType == (int)EstimateLineCostType.BOM)
                     {
                         foreach (var estimateBOMLine in estimateLine.EstimateBOMLines.OrderBy(ebl => ebl.SortOrder))
                         {

@@ -45,7 +45,7 @@ namespace JalneTia
         #endregion
         #region Properties
 
-        public override PageNavigationKey? NavigationKey => PageNavigationKey.EstimateList;
+        public override PageNavigationKey? NavigationKey => PageNavigationKey.Quotes;
 
         public EstimateListFilter Filter
         {

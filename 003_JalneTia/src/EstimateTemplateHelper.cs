@@ -193,7 +193,7 @@ namespace JalneTia
             MellatraDomainContext.Default.EstimateTemplateNotes.Add(estimateTemplateNote);
             estimateTemplateNote.Parent = estimateTemplate;
             estimateTemplateNote.Note = estimateNote.Note;
-            foreach (var estimateNoteAttachment in estimateNote.NoteAttachments)
+            foreach (EstimateNoteAttachmentEntity estimateNoteAttachment in estimateNote.NoteAttachments)
             {
                 var estimateTemplateNoteAttachment = new EstimateTemplateNoteAttachmentEntity
                 {
@@ -305,7 +305,7 @@ namespace JalneTia
                 estimateNote.Parent = estimate;
                 estimateNote.Note = templateNote.Note;
 
-                foreach (var templateNoteAttachment in templateNote.NoteAttachments)
+                foreach (EstimateTemplateNoteAttachmentEntity templateNoteAttachment in templateNote.NoteAttachments)
                 {
                     var estimateNoteAttachment = new EstimateNoteAttachmentEntity
                     {

@@ -75,7 +75,7 @@ namespace JalneTia
 	/// </summary>
 	public class EstimateMasterDetailViewModel : ViewModel
 	{
-		public override string NavigationKey { get { return "Estimates"; } }
+		public override Mellatra.Core.Application.Navigation.Enumerations.PageNavigationKey? NavigationKey { get { return Mellatra.Core.Application.Navigation.Enumerations.PageNavigationKey.Estimates; } }
 
 		private EstimateMasterDetailListViewModel _estimateListViewModel;
 
@@ -113,7 +113,7 @@ namespace JalneTia
 
 		public void GetEstimates(EstimateListFilter filter)
 		{
-			_estimateListViewModel.GetEstimates(filter);
+			_ = _estimateListViewModel.GetEstimatesAsync(filter);
 		}
 
 		public void LoadDefaultDataAndAddNewEstimate()

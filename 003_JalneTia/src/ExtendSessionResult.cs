@@ -8,6 +8,7 @@ namespace JalneTia
 	{
 		Success,
 		Failed,
-		Actioned
+		Actioned,
+		FailedSessionExpired
 	}
 }

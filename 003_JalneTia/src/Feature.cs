@@ -23,5 +23,7 @@ namespace JalneTia
 		XeroTwoWaySync,
 		ZendeskEnabledMobile,
 		ZendeskMessagingMobile,
+		BetterMobile,
+		CoachMarks,
 	}
 }

@@ -423,7 +423,7 @@ namespace JalneTia
 
 		protected IEnumerable<Entity> GetEntitiesToSave()
 		{
-			return MellatraDomainContext.Default.GetRelatedDirtyEntities(Form, nameof(FormAttachmentEntity.FormId)).ToList();
+			return MellatraDomainContext.Default.GetRelatedDirtyEntities(Form, "FormId").ToList();
 		}
 
 		public async Task<bool> DoSave()

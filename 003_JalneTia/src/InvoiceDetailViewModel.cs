@@ -176,7 +176,7 @@ namespace JalneTia
                     invoice.FormattedDescription = first.FormattedDescription;
                     invoice.CustomerRef = first.CustomerRef;
                     invoice.TaxCalculationMethodId = first.TaxCalculationMethodId;
-                    invoice.Estimate = first;
+                    invoice.EstimateId = first.Id;
                     invoice.InvoiceTypeId = first.InvoiceTypeId ?? InvoiceType.EntireQuote;
                 }
 
@@ -198,9 +198,8 @@ namespace JalneTia
                     {
                         var line = CreateLine(invoice, estimateLine.CostType);
                         line.InCopyOperation = true;
-                        line.EstimateLine = estimateLine;
+                        line.EstimateLineId = estimateLine.Id;
                         line.Description = estimateLine.Description;
-                        line.ItemCode = estimateLine.ItemCode;
                         line.Product = estimateLine.Product;
                         line.WorkType = estimateLine.WorkType;
                         line.UnitPrice = estimateLine.UnitPrice;
@@ -348,7 +347,7 @@ namespace JalneTia
 
             var items = new ActionSheetItems(CurrentWorkspace);
             foreach (var site in sites)
-                items.Add(site.Description, () => Invoice.CustomerLocation = site, ActionSheetButtonType.Other);
+                items.Add(site.LocationName, () => Invoice.CustomerLocation = site, ActionSheetButtonType.Other);
             items.PresentActionSheet();
         }
 
@@ -509,12 +508,6 @@ namespace JalneTia
             var to = EmailHelper.GetToEmailAddress(customer, location);
             if (!string.IsNullOrEmpty(to))
                 emailParams.To = to;
-            emailParams.Files.Add(new AttachmentParams
-            {
-                AttachmentId = Invoice.Id,
-                AttachmentType = AttachmentType.Invoice,
-                FileName = Invoice.InvoiceNumber + ".pdf"
-            });
 
             var emailService = AppContext.GetService<IEmailService>();
             var viewModel = AppContext.GetViewModel<EmailDialogViewModel>();

@@ -896,7 +896,7 @@ namespace JalneTia
         /// The no-tax method ignores the preferred rate and always returns the system's no-tax
         /// rate.
         /// </summary>
-        public TaxRateEntity GetDefaultTaxRate(TaxRateEntity preferedTaxRate)
+        public TaxRateEntity GetDefaultTaxRate(TaxRateEntity preferedTaxRate = null)
         {
             if(TaxCalculationMethodId == 3)
             {

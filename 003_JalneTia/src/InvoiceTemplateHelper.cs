@@ -113,7 +113,7 @@ public static class InvoiceTemplateHelper
 		invoiceNote.Parent = invoice;
 		invoiceNote.Note = invoiceTemplateNote.Note;
 
-		foreach (var templateAttachment in invoiceTemplateNote.NoteAttachments)
+		foreach (InvoiceTemplateNoteAttachmentEntity templateAttachment in invoiceTemplateNote.NoteAttachments)
 		{
 			var invoiceNoteAttachment = new InvoiceNoteAttachmentEntity { Id = Guid.NewGuid() };
 			MellatraDomainContext.Default.InvoiceNoteAttachments.Add(invoiceNoteAttachment);
@@ -257,7 +257,7 @@ public static class InvoiceTemplateHelper
 		invoiceTemplateNote.Parent = invoiceTemplate;
 		invoiceTemplateNote.Note = invoiceNote.Note;
 
-		foreach (var invoiceNoteAttachment in invoiceNote.NoteAttachments)
+		foreach (InvoiceNoteAttachmentEntity invoiceNoteAttachment in invoiceNote.NoteAttachments)
 		{
 			var invoiceTemplateNoteAttachment = new InvoiceTemplateNoteAttachmentEntity { Id = Guid.NewGuid() };
 			MellatraDomainContext.Default.InvoiceTemplateNoteAttachments.Add(invoiceTemplateNoteAttachment);

@@ -31,7 +31,7 @@ namespace JalneTia
             _wrappedAction = wrappedAction;
         }
 
-        public override PageNavigationKey? NavigationKey => PageNavigationKey.Job;
+        public override PageNavigationKey? NavigationKey => PageNavigationKey.Jobs;
 
         public JobEntity Job => BaseEntity;
 
@@ -749,10 +749,52 @@ namespace JalneTia
             });
         }
 
+        /// <summary>
+        /// The picked bill lines become job materials (product lines) and other costs (the rest),
+        /// each linked to its bill line; other costs are priced at the bill price plus the markup.
+        /// </summary>
         public async void SelectSupplierInvoiceAndCopyToMaterials()
         {
-            if (await new SelectSupplierInvoiceToJobViewModel(new SupplierInvoiceCopyToJobMaterialsParams(Job)) { Workspace = CurrentWorkspace }.SelectSupplierInvoice())
-                Job.RaiseMaterialsTotalsChanged();
+            var copyParams = new SupplierInvoiceCopyToJobMaterialsParams(Job);
+            if (!await new SelectSupplierInvoiceToJobViewModel(copyParams) { Workspace = CurrentWorkspace }.SelectSupplierInvoice())
+                return;
+
+            foreach (var line in copyParams.SupplierInvoiceLinesToCopy.OrderBy(sil => sil.SortOrder))
+            {
+                if (line.Product != null)
+                {
+                    var jobProduct = new JobProductEntity { Id = Guid.NewGuid() };
+                    MellatraDomainContext.Default.JobProducts.Add(jobProduct);
+                    jobProduct.CreatedBy = AppContext.Current.StaffMember.FullName;
+                    jobProduct.CreatedOn = AppContext.Current.GetNow();
+                    jobProduct.Job = Job;
+                    jobProduct.Product = line.Product;
+                    jobProduct.Description = line.Description;
+                    jobProduct.Quantity = line.Quantity;
+                    jobProduct.ProductUnitCost = line.UnitPrice;
+                    jobProduct.SupplierInvoiceLine = line;
+                    jobProduct.CostIncurredDate = copyParams.CostIncurredDate;
+                    jobProduct.SortOrder = Job.JobProducts.Select(jp => jp.SortOrder).DefaultIfEmpty().Max() + 1;
+                }
+                else
+                {
+                    var jobMiscCost = new JobMiscCostEntity { Id = Guid.NewGuid() };
+                    MellatraDomainContext.Default.JobMiscCosts.Add(jobMiscCost);
+                    jobMiscCost.CreatedBy = AppContext.Current.StaffMember.FullName;
+                    jobMiscCost.CreatedOn = AppContext.Current.GetNow();
+                    jobMiscCost.Job = Job;
+                    jobMiscCost.Description = line.Description;
+                    jobMiscCost.Quantity = line.Quantity;
+                    jobMiscCost.Cost = line.UnitPrice;
+                    jobMiscCost.UnitPrice = line.UnitPrice * (1 + copyParams.MiscellaneousLinesMarkupPercentage / 100m);
+                    jobMiscCost.TaxRate = line.TaxRate;
+                    jobMiscCost.SupplierInvoiceLine = line;
+                    jobMiscCost.CostIncurredDate = copyParams.CostIncurredDate;
+                    jobMiscCost.SortOrder = Job.JobMiscCosts.Select(jmc => jmc.SortOrder).DefaultIfEmpty().Max() + 1;
+                }
+            }
+
+            Job.RaiseMaterialsTotalsChanged();
         }
 
         #endregion

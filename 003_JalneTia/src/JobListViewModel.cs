@@ -26,7 +26,7 @@ public class JobListViewModel : BaseMenuViewModel
     
     public FastObservableCollection<JobEntity> Jobs { get; } = new FastObservableCollection<JobEntity>();
 
-    public override PageNavigationKey? NavigationKey => PageNavigationKey.JobDetail;
+    public override PageNavigationKey? NavigationKey => PageNavigationKey.Jobs;
 
     public object SelectedJobId
     {
@@ -109,12 +109,12 @@ public class JobListViewModel : BaseMenuViewModel
     {
         if (ServiceManager.UserInterfaceService.NewJobBadgeNumber != 0)
         {
-            _settings.Filter = JobListFilter.New;
+            _settings.Filter = JobListFilter.MyNew;
             RaisePropertyChanged("Filter");
         }
-        if (!AppContext.Current.StaffMember.Role.CanDispatchJobs && (_settings.Filter == JobListFilter.Unassigned || _settings.Filter == JobListFilter.AllJobs))
+        if (!AppContext.Current.StaffMember.Role.CanDispatchJobs && (_settings.Filter == JobListFilter.AllActive || _settings.Filter == JobListFilter.All))
         {
-            _settings.Filter = JobListFilter.MyJobs;
+            _settings.Filter = JobListFilter.MyActive;
             RaisePropertyChanged("Filter");
         }
         // Applied to _jobFilters without saving settings, so the forced tab is not persisted here.
@@ -129,9 +129,9 @@ public class JobListViewModel : BaseMenuViewModel
 
     public async void LoadDefaultDataAndAddNewJob()
     {
-        if (!AppContext.Current.StaffMember.Role.CanDispatchJobs && (_settings.Filter == JobListFilter.Unassigned || _settings.Filter == JobListFilter.AllJobs))
+        if (!AppContext.Current.StaffMember.Role.CanDispatchJobs && (_settings.Filter == JobListFilter.AllActive || _settings.Filter == JobListFilter.All))
         {
-            _settings.Filter = JobListFilter.MyJobs;
+            _settings.Filter = JobListFilter.MyActive;
             RaisePropertyChanged("Filter");
         }
         SetJobFiltersFromJobListFilter(_settings.Filter);
@@ -212,7 +212,7 @@ public class JobListViewModel : BaseMenuViewModel
     {
         // TotalJobs is the server count for the New tab, so the badge tracks the
         // unfiltered-by-page total; on failure it becomes 0.
-        if (_settings.Filter == JobListFilter.New)
+        if (_settings.Filter == JobListFilter.MyNew)
         {
             ServiceManager.UserInterfaceService.NewJobBadgeNumber = result.TotalJobs;
         }
@@ -303,7 +303,7 @@ public class JobListViewModel : BaseMenuViewModel
     {
         switch (filter)
         {
-            case JobListFilter.New:
+            case JobListFilter.MyNew:
                 _jobFilters.JobStatusFilter = JobStatusFilter.ActiveJobs;
                 _jobFilters.JobDateFilter = JobDateFilter.ScheduledAnytime;
                 _jobFilters.JobAssignedToFilter = JobAssignedToFilter.MyJobs;
@@ -312,7 +312,7 @@ public class JobListViewModel : BaseMenuViewModel
                 _jobFilters.NewJobsFilter = true;
                 _jobFilters.JobListSort = JobListSort.FromId(2);
                 break;
-            case JobListFilter.MyJobs:
+            case JobListFilter.MyActive:
                 _jobFilters.JobStatusFilter = JobStatusFilter.ActiveJobs;
                 _jobFilters.JobDateFilter = JobDateFilter.ScheduledAnytime;
                 _jobFilters.JobAssignedToFilter = JobAssignedToFilter.MyJobs;
@@ -321,7 +321,7 @@ public class JobListViewModel : BaseMenuViewModel
                 _jobFilters.NewJobsFilter = false;
                 _jobFilters.JobListSort = JobListSort.FromId(2);
                 break;
-            case JobListFilter.Today:
+            case JobListFilter.MyToday:
                 _jobFilters.JobStatusFilter = JobStatusFilter.ActiveJobs;
                 _jobFilters.JobDateFilter = JobDateFilter.Today;
                 _jobFilters.JobAssignedToFilter = JobAssignedToFilter.MyJobs;
@@ -330,7 +330,7 @@ public class JobListViewModel : BaseMenuViewModel
                 _jobFilters.NewJobsFilter = false;
                 _jobFilters.JobListSort = JobListSort.FromId(3);
                 break;
-            case JobListFilter.Unassigned:
+            case JobListFilter.AllActive:
                 _jobFilters.JobStatusFilter = JobStatusFilter.ActiveJobs;
                 _jobFilters.JobDateFilter = JobDateFilter.ScheduledAnytime;
                 _jobFilters.JobAssignedToFilter = JobAssignedToFilter.AssignedToAnyone;
@@ -339,7 +339,7 @@ public class JobListViewModel : BaseMenuViewModel
                 _jobFilters.NewJobsFilter = false;
                 _jobFilters.JobListSort = JobListSort.FromId(2);
                 break;
-            case JobListFilter.AllJobs:
+            case JobListFilter.All:
                 _jobFilters.JobStatusFilter = JobStatusFilter.AllJobs;
                 _jobFilters.JobDateFilter = JobDateFilter.ScheduledAnytime;
                 _jobFilters.JobAssignedToFilter = JobAssignedToFilter.AssignedToAnyone;
@@ -357,7 +357,7 @@ public class JobListViewModel : BaseMenuViewModel
         DateTime? appointmentCaptionDateTo = null;
         // Only the Today tab gives jobs a caption window; other tabs clear it to null on every
         // load, including appended pages.
-        if (_settings.Filter == JobListFilter.Today)
+        if (_settings.Filter == JobListFilter.MyToday)
         {
             appointmentCaptionDateFrom = DateTimeHelper.StartOfDay(AppContext.Current.GetToday());
             appointmentCaptionDateTo = DateTimeHelper.EndOfDay(AppContext.Current.GetToday());
@@ -431,7 +431,7 @@ public class JobListViewModelSettings
     /// </summary>
     public JobListViewModelSettings()
     {
-        Filter = JobListFilter.Today;
+        Filter = JobListFilter.MyToday;
     }
 }
 

@@ -2,7 +2,6 @@ using Mellatra.Core;
 using System.Security.Cryptography;
 using SkiaSharp;
 using PhoneNumbers;
-using Mellatra.Core.Application.Analytics;
 
 namespace JalneTia
 {

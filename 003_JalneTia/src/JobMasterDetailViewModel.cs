@@ -1,3 +1,5 @@
+using Mellatra.Core.Application.Jobs.Enumerations;
+
 namespace JalneTia
 {
     /// <summary>

@@ -136,7 +136,7 @@ namespace JalneTia
         public void Done()
         {
             // Validation is skipped for a deleted entity, since it will not be saved.
-            if (Source is Entity entity && entity.EntityState != EntityState.Deleted && !base.Validator.Validate(entity))
+            if (Source is Entity entity && entity.EntityState != EntityState.Deleted && !Validator.Validate(entity))
             {
                 // An invalid item keeps the page open.
                 return;

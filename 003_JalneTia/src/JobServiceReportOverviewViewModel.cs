@@ -3,6 +3,7 @@ using JalneTia.Common.Application.Utilities.Signature.Interfaces;
 using JalneTia.Common.Application.Utilities.Signature.Models.Requests;
 using JalneTia.Common.Constants;
 using JalneTia.Common.Application.Email.Interfaces;
+using Mellatra.Core.Application.Navigation.Enumerations;
 
 namespace JalneTia;
 
@@ -293,7 +294,7 @@ public class JobServiceReportOverviewViewModel : ViewModel, IDownloadPreview
     /// </summary>
     protected IEnumerable<Entity> GetEntitiesToSave()
     {
-        return MellatraDomainContext.Default.GetRelatedDirtyEntities(JobServiceReport, nameof(JobServiceReport.ReportId)).ToList();
+        return MellatraDomainContext.Default.GetRelatedDirtyEntities(JobServiceReport, nameof(JobServiceReportNoteEntity.ReportId)).ToList();
     }
 
     /// <summary>

@@ -61,7 +61,7 @@ public class JobTemplateDetailViewModel : ItemTemplateDetailViewModel<JobTemplat
 
 	protected override IEnumerable<Entity> GetEntitiesToSave()
 	{
-		var entities = MellatraDomainContext.Default.GetRelatedDirtyEntities(Template, nameof(JobTemplateEntity.JobTemplateId)).ToList();
+		var entities = MellatraDomainContext.Default.GetRelatedDirtyEntities(Template, nameof(JobTemplateTaskEntity.JobTemplateId)).ToList();
 		// Staff members still awaiting connection that were added locally belong to no template,
 		// so they are added to the save set here. Cancel reverts them too.
 		var pendingConnectionStaffMembers = MellatraDomainContext.Default.StaffMembers.Where(s => s.Type == StaffMemberType.PendingConnection && s.EntityState == EntityState.Added).ToList();

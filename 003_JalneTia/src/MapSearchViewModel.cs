@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using JalneTia.Common.Presentation.Views;
 
 namespace JalneTia;
 

@@ -155,7 +155,7 @@ public class MauiView : ContentPage, IView, IDisposable, IBind, IUnbind
 
         if(elementToScrollTo as IVisualElement is not null)
         {
-            (elementToScrollTo as IVisualElement).GetFocus(this);
+            (elementToScrollTo as IVisualElement).GetFocus(this, EventArgs.Empty);
         }
     }
 
@@ -233,7 +233,7 @@ public class MauiView : ContentPage, IView, IDisposable, IBind, IUnbind
     {
         base.OnAppearing();
         RaygunBreadcrumbs.Record(new RaygunNavigationBreadcrumb(ViewModel.ScreenName)); //breadcrumb of nav
-        UserActionLog.Instance.LogAction(UserAction.Create(ViewModel.ScreenName));
+        UserActionLog.Instance.LogAction(UserAction.Create(ViewModel.ScreenName, string.Empty));
 
         if (ObjectToValidate is not null)
         {

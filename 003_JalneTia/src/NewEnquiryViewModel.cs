@@ -16,7 +16,7 @@ namespace JalneTia;
 /// </summary>
 public class NewEnquiryViewModel : DetailBaseViewModel<EnquiryEntity>
 {
-    public override PageNavigationKey? NavigationKey => PageNavigationKey.EnquiryDetailPage;
+    public override PageNavigationKey? NavigationKey => PageNavigationKey.Enquiries;
 
     private readonly EnquiryRequests _enquiryRequests = new EnquiryRequests();
 

@@ -1,4 +1,5 @@
 using Microsoft.Maui.Controls;
+using PhoneNumberField = JalneTia.Common.Views.Common.Controls.Material.MaterialPhoneNumberField;
 
 namespace JalneTia;
 

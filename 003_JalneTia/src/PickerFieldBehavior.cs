@@ -1,5 +1,6 @@
 using System;
 using Microsoft.Maui.Controls;
+using PickerField = JalneTia.Common.Views.Common.Controls.Material.MaterialPickerField;
 
 namespace JalneTia;
 
@@ -12,13 +13,13 @@ public class PickerFieldBehavior : Behavior<PickerField>
 
     protected override void OnAttachedTo(PickerField pickerField)
     {
-        pickerField.OnItemSelected += OnSelectedItemChanged;
+        pickerField.SelectedItemChanged += OnSelectedItemChanged;
         base.OnAttachedTo(pickerField);
     }
 
     protected override void OnDetachingFrom(PickerField pickerField)
     {
-        pickerField.OnItemSelected -= OnSelectedItemChanged;
+        pickerField.SelectedItemChanged -= OnSelectedItemChanged;
         base.OnDetachingFrom(pickerField);
     }
 

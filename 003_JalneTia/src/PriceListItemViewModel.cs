@@ -5,8 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.Input;
-using Mellatra.BusinessFramework;
-using Mellatra.BusinessFramework.EntityFramework;
 
 namespace JalneTia
 {
@@ -80,7 +78,7 @@ namespace JalneTia
                 
                 // The product and its dirty related rows, matched by ProductId, are submitted
                 // together so price changes save with it.
-                var relatedDirtyEntities = MellatraDomainContext.Default.GetRelatedDirtyEntities(Product, nameof(ProductEntity.ProductId));
+                var relatedDirtyEntities = MellatraDomainContext.Default.GetRelatedDirtyEntities(Product, nameof(ProductPriceEntity.ProductId));
                 
                 if (await MellatraDomainContext.Default.SubmitChanges(relatedDirtyEntities))
                 {
@@ -204,7 +202,7 @@ namespace JalneTia
             {
                 // On cancel, the product and every related dirty entity, including prices added at
                 // load, are reverted.
-                MellatraDomainContext.Default.RevertEntities(MellatraDomainContext.Default.GetRelatedDirtyEntities(Product, nameof(ProductEntity.ProductId)));
+                MellatraDomainContext.Default.RevertEntities(MellatraDomainContext.Default.GetRelatedDirtyEntities(Product, nameof(ProductPriceEntity.ProductId)));
             }
 
             Product.PropertyChanged -= ProductOnPropertyChanged;

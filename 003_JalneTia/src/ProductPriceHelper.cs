@@ -23,7 +23,7 @@ namespace JalneTia
 					productPrice = TaxHelper.ConvertToTaxCalculationMethod(product.UnitCost + pricePercentageAddition,
 															   productTaxRate,
 															   destTaxRate,
-															   (int)TaxCalculationMethod.Exclusive,
+															   (int)TaxCalculationMethod.TaxIdExclusive,
 															   taxCalculationMethod);
 					break;
 				case (int)ProductPricingMethod.MarkupAmount:

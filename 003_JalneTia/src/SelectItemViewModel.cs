@@ -127,6 +127,15 @@ namespace JalneTia
         }
 
         /// <summary>
+        /// For subclasses that handle the choice in FinishedSelectedItem: nothing preselected and
+        /// no callback.
+        /// </summary>
+        public void BeginSelectItems(Func<IEnumerable<T>> allEntitiesFunc, string pageTitle)
+        {
+            BeginSelectItems(allEntitiesFunc, null, pageTitle, null, null);
+        }
+
+        /// <summary>
         /// The list is filled before the view is presented. AllEntitiesFunc is kept so that Refresh
         /// can re-query it later.
         /// </summary>

@@ -79,7 +79,7 @@ namespace JalneTia
             }
 
             _supplierInvoiceToCopyParams.SupplierInvoiceLinesToCopy = selectedItems;
-            _ = new SupplierInvoiceCopyToJobMaterialsParamsViewModel
+            new SupplierInvoiceCopyToJobMaterialsParamsViewModel
             {
                 PresentationStyle = ViewPresentationStyle.Workspace,
                 Workspace = Workspace

@@ -1,6 +1,8 @@
 using JalneTia.Common.Application.Company.Models;
+using JalneTia.Common.Application.Company.Extensions;
 using Mellatra.Core.Application.FeatureAccess.Interfaces;
 using JalneTia.Controller;
+using Mellatra.Core.Application.Navigation.Enumerations;
 
 namespace JalneTia;
 
@@ -8,7 +10,7 @@ public class StaffMemberDetailViewModel : ViewModel
 {
     private readonly IFeatureAccessService _featureAccessService;
     public override bool IsDetailView => true;
-    public override PageNavigationKey? NavigationKey => PageNavigationKey.StaffMember;
+    public override PageNavigationKey? NavigationKey => PageNavigationKey.Staff;
     public string Caption { get; private set; } = AppStrings.StaffMember;
 
     private StaffMemberEntity _staffMember;

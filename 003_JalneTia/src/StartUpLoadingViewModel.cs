@@ -1,4 +1,5 @@
 using JalneTia.Common.Application.Cookies.Interfaces;
+using JalneTia.Common.Infrastructure.Network.Exceptions;
 using Mellatra.Core.Application.Messaging.Interfaces;
 using Mellatra.Core.Application.Messaging.Models.Network;
 using Mellatra.Core.Infrastructure.Network.Models.Errors;
@@ -101,8 +102,8 @@ public class StartUpLoadingViewModel : ViewModel
         }
 
         // Load timings are cancelled only on the path where no authentication result was obtained.
-        ServiceManager.Current.AnalyticsService.CancelLoadTime(nameof(PageTimingKeys.JalneTiaStart));
-        ServiceManager.Current.AnalyticsService.CancelLoadTime(nameof(PageTimingKeys.JalneTiaResume));
+        ServiceManager.Current.AnalyticsService.CancelLoadTime(AnalyticEventNames.AppStartTraceName);
+        ServiceManager.Current.AnalyticsService.CancelLoadTime(AnalyticEventNames.AppResumeTraceName);
 
         if (webException is { Reason: WebExceptionReason.UnsupportedClientAppVersion })
         {

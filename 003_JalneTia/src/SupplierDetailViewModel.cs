@@ -18,7 +18,7 @@ namespace JalneTia
 
         public override bool IsDetailView => true;
 
-        public override PageNavigationKey? NavigationKey => PageNavigationKey.PageSupplierDetail;
+        public override PageNavigationKey? NavigationKey => PageNavigationKey.Suppliers;
 
         public SupplierEntity Supplier
         {

@@ -68,7 +68,7 @@ namespace JalneTia {
         public IEnumerable<SystemOptionEntity> SystemOptions {
             get {
                 List<SystemOptionEntity> result = new List<SystemOptionEntity>();
-                EntitySet<SystemOptionEntity> entitySet = this.DomainContext.GetEntitySet<SystemOptionEntity>();
+                DomainContext.EntitySet<SystemOptionEntity> entitySet = this.DomainContext.GetEntitySet<SystemOptionEntity>();
                 foreach(SystemOptionEntity entity0 in entitySet) {
                     // Matches on SystemCurrencyId against this currency's int key.
                     if(entity0.SystemCurrencyId == ((Int32)(this.Key))) {

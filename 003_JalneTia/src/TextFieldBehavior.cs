@@ -1,4 +1,5 @@
 using Microsoft.Maui.Controls;
+using TextField = JalneTia.Common.Views.Common.Controls.Material.MaterialTextField;
 
 namespace JalneTia;
 

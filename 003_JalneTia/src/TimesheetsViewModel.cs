@@ -25,7 +25,7 @@ namespace JalneTia
 
         #region Properties
 
-        public override PageNavigationKey? NavigationKey => PageNavigationKey.TimeSheets;
+        public override PageNavigationKey? NavigationKey => PageNavigationKey.Timesheets;
 
         /// <summary>
         /// False with no workspace; otherwise true only when the workspace holds a view of another

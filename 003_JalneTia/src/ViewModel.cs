@@ -22,6 +22,8 @@ using Mellatra.Core.Application.Sections.QueryHelpers;
 using JalneTia.Common.Application.Company.Extensions;
 using JalneTia.Common.Application.Extensions;
 using JalneTia.Common.Application.StaffMembers.Extensions;
+using JalneTia.Common.Params;
+using JalneTia.Common.Results;
 
 #endregion
 
@@ -349,7 +351,7 @@ namespace JalneTia
             return ServiceManager.UserInterfaceService.DismissModalView(this, animation, callback);
         }
 
-        public async Task DismissModalViewAsync(TransitionAnimation animation)
+        public async Task DismissModalViewAsync(TransitionAnimation animation = TransitionAnimation.Slide)
         {
            await ServiceManager.UserInterfaceService.DismissModalViewAsync(this, animation);
         }

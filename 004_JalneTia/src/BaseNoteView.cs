@@ -19,7 +19,7 @@ namespace JalneTia
         /// <summary>
         /// A note counts as being added while its entity state is still New.
         /// </summary>
-        protected bool IsAdding => ViewModel.Note.EntityState == EntityState.New;
+        protected bool IsAdding => ViewModel.Note.EntityState == EntityState.Added;
 
         protected BaseNoteView(MainActivity mainActivity, TViewModel viewModel) : base(mainActivity, viewModel)
         {
@@ -43,7 +43,7 @@ namespace JalneTia
                 // Without save mode, a note still in the New state gets Cancel when IsNew is set,
                 // or a grey Remove button otherwise; both call CancelAdd. A saved note gets
                 // Cancel.
-                toolBar.LeftView = ViewModel.Note.EntityState == EntityState.New ? ViewModel.IsNew ? new ToolBarButton(Context, SystemButtonType.Cancel, ViewModel.CancelAdd) : new ToolBarButton(Context, SystemButtonType.DefaultGrey, AppStrings.Remove, ViewModel.CancelAdd) : new ToolBarButton(Context, SystemButtonType.Cancel, ViewModel.Cancel);
+                toolBar.LeftView = ViewModel.Note.EntityState == EntityState.Added ? ViewModel.IsNew ? new ToolBarButton(Context, SystemButtonType.Cancel, ViewModel.CancelAdd) : new ToolBarButton(Context, SystemButtonType.DefaultGrey, AppStrings.Remove, ViewModel.CancelAdd) : new ToolBarButton(Context, SystemButtonType.Cancel, ViewModel.Cancel);
             }
         }
 
@@ -159,7 +159,7 @@ namespace JalneTia
         {
             // This repeats the IsAdding check, so the method returns null for new notes even when
             // it is called from somewhere else.
-            if(ViewModel.Note.EntityState == EntityState.New)
+            if(ViewModel.Note.EntityState == EntityState.Added)
             {
                 return null;
             }

@@ -50,7 +50,7 @@ namespace JalneTia
 
         protected override AppCompatEditText CreatePlatformView()
         {
-            var nativeEditText = new MauiAppCompatEditText(Context);
+            var nativeEditText = new MauiAppCompatEditText(MauiContext.Context);
             nativeEditText.SetPadding(0, 0, 0, 0);
 
             SetCursor(nativeEditText);
@@ -63,7 +63,7 @@ namespace JalneTia
             base.PlatformArrange(frame);
             // Runs on every arrange, so the underline drawable is set again after any background
             // mapping applied since the last layout.
-            PlatformView.SetBackgroundResource(Resource.Drawable.Borderless_Entry_Underline_Small);
+            ((AppCompatEditText)PlatformView).SetBackgroundResource(Resource.Drawable.Borderless_Entry_Underline_Small);
         }
 
         private void SetCursor(AppCompatEditText nativeEditText)
@@ -81,8 +81,9 @@ namespace JalneTia
             JNIEnv.SetField(nativeEditText.Handle, fieldID, Resource.Drawable.Borderless_Entry_Cursor);
         }
 
-        protected override void ConnectHandler(AppCompatEditText platformView)
+        protected override void ConnectHandler(object platformViewObject)
         {
+            var platformView = (AppCompatEditText)platformViewObject;
             base.ConnectHandler(platformView);
 
             platformView.EditorAction += OnEditorAction;
@@ -101,8 +102,9 @@ namespace JalneTia
             _set = true;
         }
 
-        protected override void DisconnectHandler(AppCompatEditText platformView)
+        protected override void DisconnectHandler(object platformViewObject)
         {
+            var platformView = (AppCompatEditText)platformViewObject;
             base.DisconnectHandler(platformView);
 
             platformView.EditorAction -= OnEditorAction;
@@ -143,7 +145,7 @@ namespace JalneTia
             Color textColor = entry.IsEnabled ? entry.TextColor : entry.PlaceholderColor;
             if (textColor != null)
             {
-                handler.PlatformView.SetTextColor(textColor.ToAndroid());
+                ((AppCompatEditText)handler.PlatformView).SetTextColor(textColor.ToAndroid());
             }
         }
 
@@ -156,31 +158,31 @@ namespace JalneTia
             if (entry.Keyboard == Microsoft.Maui.Keyboard.Numeric)
             {
                 // Class number alone accepts digits only, with no decimal separator.
-                handler.PlatformView.InputType = InputTypes.ClassNumber;
+                ((AppCompatEditText)handler.PlatformView).InputType = InputTypes.ClassNumber;
             }
         }
 
         private void OnFocusChanged(object sender, Android.Views.View.FocusChangeEventArgs e)
         {
             // Without an input method manager the soft keyboard is left as it is.
-            if (Context?.GetSystemService(Context.InputMethodService) is not InputMethodManager manager)
+            if (MauiContext?.Context?.GetSystemService(Context.InputMethodService) is not InputMethodManager manager)
             {
                 return;
             }
 
             if (e.HasFocus)
             {
-                manager.ShowSoftInput(base.PlatformView, ShowFlags.Implicit);
+                manager.ShowSoftInput((AppCompatEditText)base.PlatformView, ShowFlags.Implicit);
             }
             else
             {
-                manager.HideSoftInputFromWindow(base.PlatformView.WindowToken, HideSoftInputFlags.None);
+                manager.HideSoftInputFromWindow(((AppCompatEditText)base.PlatformView).WindowToken, HideSoftInputFlags.None);
             }
         }
 
         private void OnReturnTypeChanged(IEntryHandler handler, Microsoft.Maui.IEntry entry)
         {
-            var nativeEditText = handler.PlatformView;
+            var nativeEditText = (AppCompatEditText)handler.PlatformView;
 
             switch (entry.ReturnType)
             {

@@ -1,5 +1,6 @@
 using Android.Text;
 using Android.Widget;
+using AndroidX.AppCompat.Widget;
 using Microsoft.Maui.Handlers;
 
 namespace JalneTia
@@ -14,7 +15,7 @@ namespace JalneTia
             if (entry.Keyboard == Microsoft.Maui.Keyboard.Numeric)
             {
                 // Adds the decimal flag, so input such as 12.5 can be typed.
-                handler.PlatformView.InputType = InputTypes.ClassNumber | InputTypes.NumberFlagDecimal;
+                ((AppCompatEditText)handler.PlatformView).InputType = InputTypes.ClassNumber | InputTypes.NumberFlagDecimal;
             }
         }
     }

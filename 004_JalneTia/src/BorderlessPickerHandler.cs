@@ -37,7 +37,7 @@ namespace JalneTia
 
         protected override MauiPicker CreatePlatformView()
         {
-            var nativePicker = base.CreatePlatformView();
+            var nativePicker = (MauiPicker)base.CreatePlatformView();
 
             nativePicker.SetPadding(0, 0, 0, 0);
 
@@ -49,7 +49,7 @@ namespace JalneTia
             base.PlatformArrange(frame);
             // Runs on every arrange, so the underline drawable is set again after any background
             // mapping.
-            PlatformView.SetBackgroundResource(Resource.Drawable.Borderless_Entry_Underline_Small);
+            ((MauiPicker)PlatformView).SetBackgroundResource(Resource.Drawable.Borderless_Entry_Underline_Small);
         }
 
         private void OnTitleColorChanged(IPickerHandler handler, Microsoft.Maui.IPicker picker)
@@ -61,7 +61,7 @@ namespace JalneTia
 
             // The hint colour comes from PlaceholderTextColor, not TitleColor. Pickers that aren't
             // BorderlessPicker are left untouched.
-            handler.PlatformView.SetHintTextColor(borderless.PlaceholderTextColor.ToAndroid());
+            ((MauiPicker)handler.PlatformView).SetHintTextColor(borderless.PlaceholderTextColor.ToAndroid());
         }
 
         private void OnIsEnabledChanged(IPickerHandler handler, Microsoft.Maui.IPicker picker)
@@ -74,7 +74,7 @@ namespace JalneTia
                 return;
             }
 
-            handler.PlatformView.SetTextColor(textColor.ToAndroid());
+            ((MauiPicker)handler.PlatformView).SetTextColor(textColor.ToAndroid());
         }
 
         public async void OnSelectedIndexChanged(IPickerHandler handler, Microsoft.Maui.IPicker picker)

@@ -34,7 +34,7 @@ namespace JalneTia
 
             // Padding is in dips and each side is truncated before conversion, so a left padding
             // of 4.7 becomes 4 dips and is then converted to pixels.
-            handler.PlatformView.SetPadding(
+            ((Android.Views.View)handler.PlatformView).SetPadding(
                 GraphicsHelper.ConvertDipsToPixel((int)padding.Left),
                 GraphicsHelper.ConvertDipsToPixel((int)padding.Top),
                 GraphicsHelper.ConvertDipsToPixel((int)padding.Right),

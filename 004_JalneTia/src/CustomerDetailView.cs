@@ -123,7 +123,7 @@ public class CustomerDetailView
 	/// </summary>
 	private void UpdateToolBarButtons()
 	{
-		var isNewEntity = ViewModel.Customer.EntityState == EntityState.New;
+		var isNewEntity = ViewModel.Customer.EntityState == EntityState.Added;
 
 		// The toolbar is looked up here rather than at initialisation, and UpdateToolBarTitle
 		// depends on this having run.

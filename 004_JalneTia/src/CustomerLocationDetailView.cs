@@ -288,7 +288,7 @@ namespace JalneTia
         {
             ToolBarButton cancelButton, doneButton;
 
-            var isNew = ViewModel.CustomerLocation.EntityState == EntityState.New;
+            var isNew = ViewModel.CustomerLocation.EntityState == EntityState.Added;
             var canUpdateCustomer = ViewModel.CustomerLocation.Customer.CanUpdate;
             var canUpdateCustomerLocation = ViewModel.CustomerLocation.CanUpdate;
             var leftViews = new List<ToolBarButton>();

@@ -179,7 +179,7 @@ namespace JalneTia
 
             // Activity log visibility is set once at bind time rather than bound, so it does not
             // change if a new estimate is saved while this view stays bound.
-            _activityLog.IsVisible = ViewModel.Estimate.EntityState != EntityState.New;
+            _activityLog.IsVisible = ViewModel.Estimate.EntityState != EntityState.Added;
             // The table is notified and scrolled to the top after all bindings and group sections
             // are in place, so it opens at the overview card.
             TableView.NotifyItemsChanged();

@@ -59,7 +59,7 @@ namespace JalneTia
         {
 			// Component lines take unit cost and sell price from their components, so those two
 			// fields are read-only, a component list is shown and the tax rate picker is left out.
-			var isCostTypeComponent = ViewModel.EstimateLine.CostType == CostTypeEnum.Component;
+			var isCostTypeComponent = ViewModel.EstimateLine.CostType == EstimateLineCostType.BOM;
 
 			// Details
 

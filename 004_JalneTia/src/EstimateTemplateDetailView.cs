@@ -112,7 +112,7 @@ namespace JalneTia
             tableView.Sections.Add(SetupAuditSection());
 
             // A template that has never been saved gets no delete button.
-            if (ViewModel.Template.EntityState != JalneTia.Domain.EntityState.New)
+            if (ViewModel.Template.EntityState != EntityState.Added)
             {
                 var deleteButton = new ListButton(Context, SystemButtonType.Delete, async () =>
                 {

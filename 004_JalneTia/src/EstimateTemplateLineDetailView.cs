@@ -38,7 +38,7 @@ namespace JalneTia
         {
             // For BOM-costed lines, cost and price are disabled and parts are listed instead of a
             // tax rate picker.
-            var costingMethodBOM = ViewModel.EstimateTemplateLine.CostType == (int)CostType.CostingBOM;
+            var costingMethodBOM = ViewModel.EstimateTemplateLine.CostType == EstimateLineCostType.BOM;
 
             var itemDetailsSection = new TableViewSection(Context);
             tableView.Sections.Add(itemDetailsSection);
@@ -175,7 +175,7 @@ namespace JalneTia
                 itemDetailsSection.Add(taxRatesPickList);
             }
 
-            if (ViewModel.EstimateTemplateLine.EntityState != Domain.EntityState.New)
+            if (ViewModel.EstimateTemplateLine.EntityState != EntityState.Added)
             {
                 // The delete button sits in the item section normally, but for BOM lines it gets
                 // its own section after the parts list so it stays last.

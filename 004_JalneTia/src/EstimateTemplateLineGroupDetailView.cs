@@ -25,7 +25,7 @@ namespace JalneTia
             toolBar.RightView = new ToolBarButton(Context, SystemButtonType.Done, ViewModel.Done);
             // A new group cancels through CancelAdd and an existing group through Cancel, so
             // abandoning a freshly added group is handled apart from reverting edits.
-            toolBar.LeftView = ViewModel.EstimateTemplateLineGroup.EntityState == JalneTia.Domain.EntityState.New ? new ToolBarButton(Context,SystemButtonType.Cancel, ViewModel.CancelAdd) : new ToolBarButton(Context, SystemButtonType.Cancel, ViewModel.Cancel);
+            toolBar.LeftView = ViewModel.EstimateTemplateLineGroup.EntityState == EntityState.Added ? new ToolBarButton(Context,SystemButtonType.Cancel, ViewModel.CancelAdd) : new ToolBarButton(Context, SystemButtonType.Cancel, ViewModel.Cancel);
         }
 
         protected override void InitializeTableView(TableView tableView)

@@ -1,5 +1,6 @@
 using Android.Content;
 using Android.Net;
+using Uri = Android.Net.Uri;
 using System.Threading.Tasks;
 
 namespace JalneTia

@@ -232,7 +232,7 @@ namespace JalneTia
 
             // This is evaluated once at bind time. A new invoice hides the activity log, and
             // nothing in this view shows it again after the invoice is saved.
-            this._activityLog.IsVisible = this.ViewModel.Invoice.EntityState != EntityState.New;
+            this._activityLog.IsVisible = this.ViewModel.Invoice.EntityState != EntityState.Added;
 
             // The table is refreshed and scrolled to the top once all bindings are in place.
             this.TableView.NotifyItemsChanged();
@@ -254,9 +254,9 @@ namespace JalneTia
         {
             // A new invoice has no overview. The early return below leaves the overview completely
             // unbound, so it never picks up values until the view is bound again.
-            this._overviewControl.Visibility = this.ViewModel.Invoice.EntityState == EntityState.New ? ViewStates.Gone : ViewStates.Visible;
+            this._overviewControl.Visibility = this.ViewModel.Invoice.EntityState == EntityState.Added ? ViewStates.Gone : ViewStates.Visible;
 
-            if (this.ViewModel.Invoice.EntityState == EntityState.New)
+            if (this.ViewModel.Invoice.EntityState == EntityState.Added)
             {
                 return;
             }

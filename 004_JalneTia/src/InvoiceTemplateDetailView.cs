@@ -84,7 +84,7 @@ namespace JalneTia
 
             // Delete is offered only for a template that already exists; a new, unsaved template
             // has nothing to delete.
-            if (ViewModel.Template.EntityState != EntityState.New)
+            if (ViewModel.Template.EntityState != EntityState.Added)
             {
                 var deleteButton = new ListButton(Context, SystemButtonType.Delete,
                     async () => await ViewModel.Delete());

@@ -70,7 +70,7 @@ namespace JalneTia
             section.Add(taxRate);
 
             //add delete button only on edit mode, not on when adding new item
-            if (ViewModel.InvoiceTemplateLine.EntityState != EntityState.New)
+            if (ViewModel.InvoiceTemplateLine.EntityState != EntityState.Added)
                 section.Add(new ListButton(Context, SystemButtonType.Delete, ViewModel.Delete));
         }
     }

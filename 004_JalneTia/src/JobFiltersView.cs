@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Android.Content;
 using JalneTia.Common.Jobs.ViewModels;
 using Mellatra.Core.Application.FeatureAccess.Interfaces;
-using Mellatra.Core.Domain.AppContext;
 
 namespace JalneTia
 {

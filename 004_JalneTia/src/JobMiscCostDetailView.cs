@@ -6,7 +6,6 @@ using JalneTia.Common;
 using JalneTia.Common.Jobs.ViewModels;
 using JalneTia.MonoDroid;
 using Mellatra.Domain;
-using Mellatra.Core.Domain.AppContext;
 
 namespace JalneTia
 {

@@ -1,15 +1,6 @@
 using Android.Database;
 using Android.Widget;
 
-using Mindscape.MobileShared.Platform.Android;
-using Mindscape.MobileShared.Platform.Android.Controls;
-using Mindscape.MobileShared.Planning.Controls;
-using Mindscape.MobileShared.Planning.Model;
-using Mindscape.MobileShared.Planning.Notifications;
-using Mindscape.MobileShared.Planning.Services;
-using Mindscape.MobileShared.Planning.Utilities;
-using Mindscape.MobileShared.Planning.ViewModel;
-using Mindscape.MobileShared.Replication;
 
 using JalneTia.Common;
 using JalneTia.Framework.Controls;

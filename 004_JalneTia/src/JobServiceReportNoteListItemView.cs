@@ -3,10 +3,6 @@ using System;
 using Android.Content;
 using Android.Util;
 
-using Mindscape.MobileShared.Platform.Android;
-using Mindscape.MobileShared.Planning.Model;
-using Mindscape.MobileShared.Planning.ViewModel;
-using Mindscape.MobileShared.Replication;
 
 using JalneTia.Common;
 namespace JalneTia

@@ -200,7 +200,7 @@ namespace JalneTia
 
             tableView.Sections.Add(CreateAuditSection());
 
-            if (ViewModel.Template.EntityState != EntityState.New)
+            if (ViewModel.Template.EntityState != EntityState.Added)
             {
 
                 ListButton deleteButton = new ListButton(Context, SystemButtonType.Delete, async () => await ViewModel.Delete());

@@ -21,7 +21,7 @@ namespace JalneTia
             toolBar.RightView = new ToolBarButton(Context, SystemButtonType.Done, ViewModel.Done);
             // A new line offers Cancel, which discards the add. An existing line offers Back,
             // which leaves the page without saving.
-            toolBar.LeftView = ViewModel.JobTemplateMiscCost.EntityState == EntityState.New
+            toolBar.LeftView = ViewModel.JobTemplateMiscCost.EntityState == EntityState.Added
                 ? new ToolBarButton(Context, SystemButtonType.Cancel, ViewModel.CancelAdd)
                 : new ToolBarButton(Context, SystemButtonType.Back, () => PopFromWorkspace(true));
         }
@@ -138,7 +138,7 @@ namespace JalneTia
             createdOn.LegacyBindings.Add("Text", ViewModel.JobTemplateMiscCost, "CreatedOn", LegacyBindingMode.OneWay, converter: new DateTimeToStringTypeConverter(DateTimeFormat.Short));
             section.Add(createdOn);
 
-            if (ViewModel.JobTemplateMiscCost.EntityState != EntityState.New)
+            if (ViewModel.JobTemplateMiscCost.EntityState != EntityState.Added)
             {
                 section.Add(new ListButton(Context, SystemButtonType.Delete, ViewModel.Delete));
             }

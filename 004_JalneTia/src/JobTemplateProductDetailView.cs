@@ -16,7 +16,7 @@ namespace JalneTia
 			toolBar.RightView = new ToolBarButton(Context, SystemButtonType.Done, this.ViewModel.Done);
 			// A product that has never been saved gets Cancel, which discards the add; an existing
 			// one gets Back, which only pops the screen.
-			toolBar.LeftView = this.ViewModel.JobTemplateProduct.EntityState == Mellatra.Core.EntityState.New ?
+			toolBar.LeftView = this.ViewModel.JobTemplateProduct.EntityState == EntityState.Added ?
 				new ToolBarButton(Context, SystemButtonType.Cancel, this.ViewModel.CancelAdd) :
 				new ToolBarButton(Context, SystemButtonType.Back, () => PopFromWorkspace(true));
 		}
@@ -139,7 +139,7 @@ namespace JalneTia
 
 			// Delete is offered only for products that already exist; new ones are dropped through
 			// Cancel instead.
-			if (this.ViewModel.JobTemplateProduct.EntityState != Mellatra.Core.EntityState.New)
+			if (this.ViewModel.JobTemplateProduct.EntityState != EntityState.Added)
 			{
 				productSection.Add(new ListButton(Context, SystemButtonType.Delete, this.ViewModel.Delete));
 			}

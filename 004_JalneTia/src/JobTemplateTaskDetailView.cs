@@ -16,7 +16,7 @@ namespace JalneTia
 			toolBar.RightView = new ToolBarButton(Context, SystemButtonType.Done, this.ViewModel.Done);
 			// A new task shows Cancel when the view model marks it IsNew, otherwise a grey Remove
 			// button; both call CancelAdd. An existing task gets Cancel.
-			toolBar.LeftView = this.ViewModel.JobTemplateTask.EntityState == Mellatra.Core.EntityState.New ?
+			toolBar.LeftView = this.ViewModel.JobTemplateTask.EntityState == EntityState.Added ?
 				(this.ViewModel.IsNew ?
 					new ToolBarButton(Context, SystemButtonType.Cancel, this.ViewModel.CancelAdd) :
 					new ToolBarButton(Context, SystemButtonType.DefaultGrey, AppStrings.Remove, this.ViewModel.CancelAdd)) :
@@ -128,7 +128,7 @@ namespace JalneTia
 
 			// Delete needs both an existing task and CanDelete, and it sits in its own section
 			// after the details.
-			if (this.ViewModel.JobTemplateTask.EntityState != Mellatra.Core.EntityState.New && this.ViewModel.CanDelete)
+			if (this.ViewModel.JobTemplateTask.EntityState != EntityState.Added && this.ViewModel.CanDelete)
 			{
 				var deleteSection = new TableViewSection(Context)
 				{

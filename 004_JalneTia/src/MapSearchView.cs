@@ -10,11 +10,6 @@ using Android.Content;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 
-using Mindscape.MobileShared.Platform.Android;
-using Mindscape.MobileShared.Planning.Controls;
-using Mindscape.MobileShared.Planning.Model;
-using Mindscape.MobileShared.Planning.Model.StaffOptions;
-using Mindscape.MobileShared.Planning.ViewModel;
 
 using JalneTia.Framework.Controls;
 using JalneTia.Framework.Extensions;
@@ -46,7 +41,7 @@ namespace JalneTia
 			}
 		}
 
-		protected override void OnGetItemView(Mindscape.MobileShared.Planning.ViewModel.GetListItemEventArgs e)
+		protected override void OnGetItemView(GetListItemEventArgs e)
 		{
 			// New views are built only when none is supplied. A type that is not matched leaves
 			// the view null and no click handler is attached.

@@ -8,8 +8,6 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 
-using Mindscape.MobileShared.Planning.Notifications;
-using Mindscape.MobileShared.Planning.ViewModel;
 
 using JalneTia.Common;
 

@@ -120,9 +120,9 @@ public class PurchaseOrderDetailView : ToolBarTableView<PurchaseOrderDetailViewM
     {
         // A new order has no number, status or supplier contact yet, so the card is hidden and
         // none of its bindings are set up.
-        _overviewControl!.Visibility = ViewModel.PurchaseOrder.EntityState == EntityState.New ? ViewStates.Gone : ViewStates.Visible;
+        _overviewControl!.Visibility = ViewModel.PurchaseOrder.EntityState == EntityState.Added ? ViewStates.Gone : ViewStates.Visible;
 
-        if (ViewModel.PurchaseOrder.EntityState == EntityState.New)
+        if (ViewModel.PurchaseOrder.EntityState == EntityState.Added)
         {
             return;
         }

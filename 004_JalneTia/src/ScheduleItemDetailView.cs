@@ -159,7 +159,7 @@ namespace JalneTia
         /// </summary>
         protected override void InitializeTableView(TableView tableView)
         {
-            var isNew = ViewModel.ScheduleItem.EntityState == EntityState.New;
+            var isNew = ViewModel.ScheduleItem.EntityState == EntityState.Added;
 
             var section = new TableViewSection(Context);
             tableView.Sections.Add(section);

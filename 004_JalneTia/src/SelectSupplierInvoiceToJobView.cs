@@ -1,6 +1,5 @@
 using Android.Content;
 
-using Mindscape.MobileShared.Planning.Model;
 
 using JalneTia.Common;
 using JalneTia.ViewModels;
@@ -18,12 +17,12 @@ namespace JalneTia
 		{
 		}
 
-		protected override void OnGetItemView(Mindscape.MobileShared.Planning.ViewModel.GetListItemEventArgs e)
+		protected override void OnGetItemView(GetListItemEventArgs e)
 		{
 			e.View = new JobSupplierInvoiceListStatusView(this.Context);
 		}
 
-		protected override void OnBindItemView(Mindscape.MobileShared.Planning.ViewModel.BindListItemEventArgs e)
+		protected override void OnBindItemView(BindListItemEventArgs e)
 		{
 			var selectionItem = (ItemSelection<SupplierInvoiceEntity>)e.Item;
 			var selectionView = (JobSupplierInvoiceListStatusView)e.View;

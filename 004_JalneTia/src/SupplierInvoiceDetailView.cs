@@ -113,8 +113,8 @@ namespace JalneTia
         /// </summary>
         private void BindDetailOverview()
         {
-            _overviewControl.Visibility = ViewModel.SupplierInvoice.EntityState == EntityState.New ? ViewStates.Gone : ViewStates.Visible;
-            if (ViewModel.SupplierInvoice.EntityState == EntityState.New) return;
+            _overviewControl.Visibility = ViewModel.SupplierInvoice.EntityState == EntityState.Added ? ViewStates.Gone : ViewStates.Visible;
+            if (ViewModel.SupplierInvoice.EntityState == EntityState.Added) return;
             _overviewControl.LeftBadgeProperties = new StatusBadgeProperties(StyleHelper.DuctTape, string.Empty);
             _overviewControl.LegacyBindings.Add("MainTitle", ViewModel.SupplierInvoice, "SupplierContact");
             _overviewControl.LegacyBindings.Add("RightBadgeProperties", ViewModel.SupplierInvoice, "Status", LegacyBindingMode.OneWay, new SupplierInvoiceStatusToBadgePropertiesConverter(() => ViewModel.SupplierInvoice));

@@ -4,9 +4,6 @@ using Android.Views;
 
 using AndroidX.Core.Content;
 
-using Mindscape.MobileShared.Platform.Android;
-using Mindscape.MobileShared.Planning.Model;
-using Mindscape.MobileShared.Replication;
 
 using JalneTia.Common;
 

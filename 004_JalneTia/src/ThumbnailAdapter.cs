@@ -124,7 +124,7 @@ namespace JalneTia
 
                 // Attachments with no preview, or entities still in the New state, never start a
                 // download and just show the placeholder.
-                if (!_attachment.PreviewAvailable || ((_attachment as Entity)?.EntityState == EntityState.New))
+                if (!_attachment.PreviewAvailable || ((_attachment as Entity)?.EntityState == EntityState.Added))
                 {
                     ShowDefaultImage();
                     HideLoadingIndicator();

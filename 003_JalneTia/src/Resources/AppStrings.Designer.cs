@@ -152,6 +152,8 @@ namespace JalneTia
 
         public static string AddNewJobNote => ResourceManager.GetString("AddNewJobNote", Culture);
 
+        public static string AddNewJobNoteAttachment => ResourceManager.GetString("AddNewJobNoteAttachment", Culture);
+
         public static string AddNewJobServiceReport => ResourceManager.GetString("AddNewJobServiceReport", Culture);
 
         public static string AddNewJobServiceReportNoteAttachment => ResourceManager.GetString("AddNewJobServiceReportNoteAttachment", Culture);
@@ -442,6 +444,8 @@ namespace JalneTia
 
         public static string ChangeAccountTitle => ResourceManager.GetString("ChangeAccountTitle", Culture);
 
+        public static string ChangeMobileNumberCurrentNumberText => ResourceManager.GetString("ChangeMobileNumberCurrentNumberText", Culture);
+
         public static string ChangeMobileNumberTitle => ResourceManager.GetString("ChangeMobileNumberTitle", Culture);
 
         public static string ChangePasswordInfoText => ResourceManager.GetString("ChangePasswordInfoText", Culture);
@@ -478,6 +482,8 @@ namespace JalneTia
 
         public static string CompanyInfoName => ResourceManager.GetString("CompanyInfoName", Culture);
 
+        public static string CompanyInfoSavingMessage => ResourceManager.GetString("CompanyInfoSavingMessage", Culture);
+
         public static string CompanyInfoTaxNumber => ResourceManager.GetString("CompanyInfoTaxNumber", Culture);
 
         public static string CompanyInfoTimeZone => ResourceManager.GetString("CompanyInfoTimeZone", Culture);
@@ -511,6 +517,8 @@ namespace JalneTia
         public static string ConfirmDeleteEnquiryMessage => ResourceManager.GetString("ConfirmDeleteEnquiryMessage", Culture);
 
         public static string ConfirmDeleteFormMessage => ResourceManager.GetString("ConfirmDeleteFormMessage", Culture);
+
+        public static string ConfirmDeleteMessage => ResourceManager.GetString("ConfirmDeleteMessage", Culture);
 
         public static string ConfirmDeleteScheduleItem => ResourceManager.GetString("ConfirmDeleteScheduleItem", Culture);
 
@@ -804,6 +812,10 @@ namespace JalneTia
 
         public static string DeleteEnquiry => ResourceManager.GetString("DeleteEnquiry", Culture);
 
+        public static string DeleteTimesheetEntryConfirmMessage => ResourceManager.GetString("DeleteTimesheetEntryConfirmMessage", Culture);
+
+        public static string Deleting => ResourceManager.GetString("Deleting", Culture);
+
         public static string DeletingAccount => ResourceManager.GetString("DeletingAccount", Culture);
 
         public static string DeliveryAddress => ResourceManager.GetString("DeliveryAddress", Culture);
@@ -930,6 +942,8 @@ namespace JalneTia
 
         public static string DueDateScheduleTypeDaysAfterInvoiceDateDescription => ResourceManager.GetString("DueDateScheduleTypeDaysAfterInvoiceDateDescription", Culture);
 
+        public static string DuplicateSupplierInvoiceNumber => ResourceManager.GetString("DuplicateSupplierInvoiceNumber", Culture);
+
         public static string Duration => ResourceManager.GetString("Duration", Culture);
 
         public static string East => ResourceManager.GetString("East", Culture);
@@ -939,6 +953,8 @@ namespace JalneTia
         public static string EditCustomerContactDetails => ResourceManager.GetString("EditCustomerContactDetails", Culture);
 
         public static string EditDocumentTheme => ResourceManager.GetString("EditDocumentTheme", Culture);
+
+        public static string EditPricingLevel => ResourceManager.GetString("EditPricingLevel", Culture);
 
         public static string Email => ResourceManager.GetString("Email", Culture);
 
@@ -1013,6 +1029,8 @@ namespace JalneTia
         public static string EmailTemplateAddButtonCaption => ResourceManager.GetString("EmailTemplateAddButtonCaption", Culture);
 
         public static string EmailTemplateEmailFieldsSection => ResourceManager.GetString("EmailTemplateEmailFieldsSection", Culture);
+
+        public static string EmailTemplateMoreOptionsHint => ResourceManager.GetString("EmailTemplateMoreOptionsHint", Culture);
 
         public static string EmailTemplateSettingsTitle => ResourceManager.GetString("EmailTemplateSettingsTitle", Culture);
 
@@ -1490,11 +1508,15 @@ namespace JalneTia
 
         public static string InvoiceSettingsSMSRemindersVisitWebHint => ResourceManager.GetString("InvoiceSettingsSMSRemindersVisitWebHint", Culture);
 
+        public static string InvoiceSettingsSavingMessage => ResourceManager.GetString("InvoiceSettingsSavingMessage", Culture);
+
         public static string InvoiceSettingsSources => ResourceManager.GetString("InvoiceSettingsSources", Culture);
 
         public static string InvoiceSettingsTitle => ResourceManager.GetString("InvoiceSettingsTitle", Culture);
 
         public static string InvoiceSettingsUseScheduleItems => ResourceManager.GetString("InvoiceSettingsUseScheduleItems", Culture);
+
+        public static string InvoiceSettingsUseScheduleItemsHint => ResourceManager.GetString("InvoiceSettingsUseScheduleItemsHint", Culture);
 
         public static string InvoiceSettingsUseTimesheetNotes => ResourceManager.GetString("InvoiceSettingsUseTimesheetNotes", Culture);
 
@@ -1565,6 +1587,8 @@ namespace JalneTia
         public static string JobCreated => ResourceManager.GetString("JobCreated", Culture);
 
         public static string JobDateFilter => ResourceManager.GetString("JobDateFilter", Culture);
+
+        public static string JobDetailsShared => ResourceManager.GetString("JobDetailsShared", Culture);
 
         public static string JobEmptyStateActiveTitle => ResourceManager.GetString("JobEmptyStateActiveTitle", Culture);
 
@@ -1864,6 +1888,10 @@ namespace JalneTia
 
         public static string LowAccuracy => ResourceManager.GetString("LowAccuracy", Culture);
 
+        public static string MYOBAccountRight => ResourceManager.GetString("MYOBAccountRight", Culture);
+
+        public static string MYOBEssentials => ResourceManager.GetString("MYOBEssentials", Culture);
+
         public static string MakeMobileCall => ResourceManager.GetString("MakeMobileCall", Culture);
 
         public static string MakePhoneCall => ResourceManager.GetString("MakePhoneCall", Culture);
@@ -1897,6 +1925,8 @@ namespace JalneTia
         public static string MarkAsActioned => ResourceManager.GetString("MarkAsActioned", Culture);
 
         public static string MarkAsBilled => ResourceManager.GetString("MarkAsBilled", Culture);
+
+        public static string MarkAsPaid => ResourceManager.GetString("MarkAsPaid", Culture);
 
         public static string MarkAsRejected => ResourceManager.GetString("MarkAsRejected", Culture);
 
@@ -1978,6 +2008,8 @@ namespace JalneTia
 
         public static string NewDocumentTheme => ResourceManager.GetString("NewDocumentTheme", Culture);
 
+        public static string NewEmailTemplate => ResourceManager.GetString("NewEmailTemplate", Culture);
+
         public static string NewItemTemplate => ResourceManager.GetString("NewItemTemplate", Culture);
 
         public static string NewJobNote => ResourceManager.GetString("NewJobNote", Culture);
@@ -1999,6 +2031,8 @@ namespace JalneTia
         public static string NewPriceListCategory => ResourceManager.GetString("NewPriceListCategory", Culture);
 
         public static string NewPriceListItem => ResourceManager.GetString("NewPriceListItem", Culture);
+
+        public static string NewPricingLevel => ResourceManager.GetString("NewPricingLevel", Culture);
 
         public static string NewStaffMember => ResourceManager.GetString("NewStaffMember", Culture);
 
@@ -2266,6 +2300,8 @@ namespace JalneTia
 
         public static string PasswordResetCaption => ResourceManager.GetString("PasswordResetCaption", Culture);
 
+        public static string PasswordResetEmailSentMessage => ResourceManager.GetString("PasswordResetEmailSentMessage", Culture);
+
         public static string PasswordResetTitle => ResourceManager.GetString("PasswordResetTitle", Culture);
 
         public static string PasswordTooCommonError => ResourceManager.GetString("PasswordTooCommonError", Culture);
@@ -2394,9 +2430,13 @@ namespace JalneTia
 
         public static string PricingDetails => ResourceManager.GetString("PricingDetails", Culture);
 
+        public static string PricingLevel => ResourceManager.GetString("PricingLevel", Culture);
+
         public static string PricingLevelMarkup => ResourceManager.GetString("PricingLevelMarkup", Culture);
 
         public static string PricingLevelMarkupHint => ResourceManager.GetString("PricingLevelMarkupHint", Culture);
+
+        public static string PricingLevelMoreOptionsHint => ResourceManager.GetString("PricingLevelMoreOptionsHint", Culture);
 
         public static string PricingLevelsSettingsHelpArticleTitle => ResourceManager.GetString("PricingLevelsSettingsHelpArticleTitle", Culture);
 
@@ -2520,6 +2560,8 @@ namespace JalneTia
 
         public static string Quantity => ResourceManager.GetString("Quantity", Culture);
 
+        public static string QuickBooksOnline => ResourceManager.GetString("QuickBooksOnline", Culture);
+
         public static string QuickNoteActionSheetChooseFiles => ResourceManager.GetString("QuickNoteActionSheetChooseFiles", Culture);
 
         public static string QuickNoteActionSheetChoosePhotos => ResourceManager.GetString("QuickNoteActionSheetChoosePhotos", Culture);
@@ -2527,6 +2569,8 @@ namespace JalneTia
         public static string QuickNoteActionSheetCreateTextNote => ResourceManager.GetString("QuickNoteActionSheetCreateTextNote", Culture);
 
         public static string QuickNoteActionSheetTakePhoto => ResourceManager.GetString("QuickNoteActionSheetTakePhoto", Culture);
+
+        public static string Quote => ResourceManager.GetString("Quote", Culture);
 
         public static string QuoteCreated => ResourceManager.GetString("QuoteCreated", Culture);
 
@@ -2718,6 +2762,8 @@ namespace JalneTia
 
         public static string RunningLateTitle => ResourceManager.GetString("RunningLateTitle", Culture);
 
+        public static string Sage => ResourceManager.GetString("Sage", Culture);
+
         public static string SalesAccount => ResourceManager.GetString("SalesAccount", Culture);
 
         public static string SalesTaxRate => ResourceManager.GetString("SalesTaxRate", Culture);
@@ -2731,6 +2777,8 @@ namespace JalneTia
         public static string SaveComplete => ResourceManager.GetString("SaveComplete", Culture);
 
         public static string SaveLogoInstruction => ResourceManager.GetString("SaveLogoInstruction", Culture);
+
+        public static string Saving => ResourceManager.GetString("Saving", Culture);
 
         public static string SavingNote => ResourceManager.GetString("SavingNote", Culture);
 
@@ -2906,6 +2954,8 @@ namespace JalneTia
 
         public static string SetupPinMessage => ResourceManager.GetString("SetupPinMessage", Culture);
 
+        public static string ShareJobDetails => ResourceManager.GetString("ShareJobDetails", Culture);
+
         public static string ShowExternalCalendars => ResourceManager.GetString("ShowExternalCalendars", Culture);
 
         public static string ShowNext => ResourceManager.GetString("ShowNext", Culture);
@@ -3049,6 +3099,8 @@ namespace JalneTia
         public static string SupplierEmptyStateLearnMoreText => ResourceManager.GetString("SupplierEmptyStateLearnMoreText", Culture);
 
         public static string SupplierInformation => ResourceManager.GetString("SupplierInformation", Culture);
+
+        public static string SupplierInvoice => ResourceManager.GetString("SupplierInvoice", Culture);
 
         public static string SupplierInvoiceDate => ResourceManager.GetString("SupplierInvoiceDate", Culture);
 
@@ -3378,6 +3430,8 @@ namespace JalneTia
 
         public static string Unknown => ResourceManager.GetString("Unknown", Culture);
 
+        public static string Unleashed => ResourceManager.GetString("Unleashed", Culture);
+
         public static string Unpaid => ResourceManager.GetString("Unpaid", Culture);
 
         public static string UnpaidInvoices => ResourceManager.GetString("UnpaidInvoices", Culture);
@@ -3503,5 +3557,7 @@ namespace JalneTia
         public static string YourAppointmentResponseTitle => ResourceManager.GetString("YourAppointmentResponseTitle", Culture);
 
         public static string YourEnquiryEmailSubject => ResourceManager.GetString("YourEnquiryEmailSubject", Culture);
+
+        public static string resx => ResourceManager.GetString("resx", Culture);
     }
 }

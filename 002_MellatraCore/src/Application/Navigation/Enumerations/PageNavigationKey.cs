@@ -27,6 +27,11 @@ public enum PageNavigationKey
     NativeNavigationPanel,
     Staff,
     Notifications,
+    AddCustomer,
+    JobTemplateDetail,
+    AdministrationJobServiceReport,
+    CreateNewQuote,
+    Payroll,
     /// <summary>
     /// Unspecified is last rather than zero, so a default key is Connect.
     /// </summary>

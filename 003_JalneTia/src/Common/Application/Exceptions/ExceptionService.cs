@@ -83,9 +83,9 @@ namespace JalneTia.Common.Application.Exceptions
                 tags.AddRange(predefinedTags);
             }
 
-            // NetworkRequest is always tagged, even when the caller passes no tags or passes it
+            // HandledException is always tagged, even when the caller passes no tags or passes it
             // already; AddTag skips duplicates.
-            tags.AddTag(ExceptionTags.NetworkRequest);
+            tags.AddTag(ExceptionTags.HandledException);
 
             var request = new SubmitExceptionRequest
             {
@@ -160,8 +160,8 @@ namespace JalneTia.Common.Application.Exceptions
                 var isMellatraMail = email.ToLower().Contains("@company-staff.example");
 
                 existingTags.AddTag(isMellatraMail
-                    ? ExceptionTags.MellatraEmails
-                    : ExceptionTags.NonMellatraEmails);
+                    ? ExceptionTags.MellatraStaff
+                    : ExceptionTags.MellatraCustomer);
             }
 
             existingTags.AddTag(GetApplicationState());
@@ -170,7 +170,7 @@ namespace JalneTia.Common.Application.Exceptions
         }
 
         /// <summary>
-        /// If reading the app state throws, the report still gets a tag (AppInDefaultState) rather
+        /// If reading the app state throws, the report still gets a tag (ApplicationStateUnknown) rather
         /// than failing.
         /// </summary>
         private ExceptionTags GetApplicationState()
@@ -179,12 +179,12 @@ namespace JalneTia.Common.Application.Exceptions
             {
                 // A null info service counts as not active, giving AppInBackground.
                 return _applicationInfoService?.IsApplicationActive ?? false
-                    ? ExceptionTags.AppInForeground
-                    : ExceptionTags.AppInBackground;
+                    ? ExceptionTags.ApplicationStateActive
+                    : ExceptionTags.ApplicationStateInactive;
             }
             catch
             {
-                return ExceptionTags.AppInDefaultState;
+                return ExceptionTags.ApplicationStateUnknown;
             }
         }
 

@@ -1,6 +1,7 @@
 using Mellatra.Core;
 using Mellatra.Core.Application.FeatureAccess.Interfaces;
 using Mellatra.Core.Application.Utilities.Messages;
+using Mellatra.Core.Domain.Countries;
 using Mellatra.Core.Domain.FeatureAccess;
 using Mellatra.Core.Domain.FeatureAccess.Constants;
 using Mellatra.Core.Domain.FeatureAccess.Enums;
@@ -178,9 +179,9 @@ namespace JalneTia.Common.Application.FeatureAccess
             // Forms and certificates are limited to these three countries regardless of
             // entitlement. A company in any other country is always denied.
             var isFormsAndCertificatesAvailableForCountry =
-                countryId == (int)MellatraCountry.Australia ||
-                countryId == (int)MellatraCountry.NewZealand ||
-                countryId == (int)MellatraCountry.UnitedStates;
+                countryId == CommonCountries.Australia ||
+                countryId == CommonCountries.NewZealand ||
+                countryId == CommonCountries.UnitedStates;
 
             return isFormsAndCertificatesAvailableForCompany && isFormsAndCertificatesAvailableForCountry;
         }

@@ -79,6 +79,22 @@ namespace JalneTia
         }
 
         /// <summary>
+        /// True when any entity has changes that were not yet committed.
+        /// </summary>
+        public bool HasDirtyEntities => _entitySets.Values.Any(s => s.TrackedEntities.Any(e => e.IsDirty));
+
+        /// <summary>
+        /// Detaches every entity of every set, as when the user signs out or changes company.
+        /// </summary>
+        public void Clear()
+        {
+            foreach (var entitySet in _entitySets.Values.ToList())
+            {
+                entitySet.Clear();
+            }
+        }
+
+        /// <summary>
         /// Gets the copy of the entity as it was loaded or last committed; null for an added or a
         /// detached entity.
         /// </summary>
@@ -161,8 +177,8 @@ namespace JalneTia
         }
 
         /// <summary>
-        /// Gets the dirty entities whose property of the given name holds the key of the given
-        /// entity, such as the changed lines of an invoice through "InvoiceId".
+        /// Gets the entity itself when dirty, then the dirty entities whose property of the given
+        /// name holds its key, such as an invoice and its changed lines through "InvoiceId".
         /// </summary>
         public IEnumerable<Entity> GetRelatedDirtyEntities(Entity entity, string foreignKeyPropertyName)
         {
@@ -172,9 +188,11 @@ namespace JalneTia
 
             return DirtyEntities.Where(e =>
             {
+                if (ReferenceEquals(e, entity))
+                    return true;
                 var property = TypeInfoCache.Default.GetTypeInfo(e.GetType()).PropertyInfo.GetValueOrDefault(foreignKeyPropertyName);
                 return property != null && EntityKey.KeyToText(property.GetValue(e, null)) == keyText;
-            }).ToList();
+            }).OrderBy(e => ReferenceEquals(e, entity) ? 0 : 1).ToList();
         }
 
         private EntitySetBase GetEntitySetBase(Entity entity)

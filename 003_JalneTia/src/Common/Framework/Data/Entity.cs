@@ -65,6 +65,16 @@ namespace JalneTia
         public bool IsDirty => _entityState == EntityState.Added || _entityState == EntityState.Modified || _entityState == EntityState.Deleted;
 
         /// <summary>
+        /// True for a new or changed entity that is not being deleted, i.e. one that needs validating.
+        /// </summary>
+        public bool IsAddedOrModified => _entityState == EntityState.Added || _entityState == EntityState.Modified;
+
+        /// <summary>
+        /// True for a new entity that was not yet saved.
+        /// </summary>
+        public bool IsAdded => _entityState == EntityState.Added;
+
+        /// <summary>
         /// Gets or sets the conflict the server reported on the last submit; null when there was none.
         /// </summary>
         public EntityConflict EntityConflict { get; set; }
@@ -196,6 +206,17 @@ namespace JalneTia
             {
                 EntityState = EntityState.Modified;
             }
+        }
+    }
+
+    public static class EntityExtensions
+    {
+        /// <summary>
+        /// Creates a detached copy of the entity with the same data members (key included).
+        /// </summary>
+        public static T Clone<T>(this T entity) where T : Entity
+        {
+            return (T)entity.CreateSnapshot();
         }
     }
 }

@@ -14,6 +14,19 @@ namespace JalneTia
                 action(item);
         }
 
+        public static T ItemAtIndex<T>(this IEnumerable<T> items, int index)
+        {
+            return items.ElementAt(index);
+        }
+
+        /// <summary>
+        /// Gets the item at the index as a T; default when it is not a T.
+        /// </summary>
+        public static T ItemAtIndex<T>(this System.Collections.IEnumerable items, int index)
+        {
+            return items.Cast<object>().ElementAt(index) is T item ? item : default;
+        }
+
         /// <summary>
         /// Counts the items of an untyped sequence, such as a value under validation.
         /// </summary>

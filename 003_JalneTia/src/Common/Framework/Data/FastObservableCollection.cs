@@ -16,6 +16,8 @@ namespace JalneTia
     /// </summary>
     public class FastObservableCollection<T> : ObservableCollection<T>, IObservableList<T>
     {
+        private bool _notificationSuspended;
+
         public FastObservableCollection()
         {
         }
@@ -31,6 +33,14 @@ namespace JalneTia
                 foreach (var item in items)
                     Items.Add(item);
             });
+        }
+
+        /// <summary>
+        /// Adds the items the collection does not hold yet, each once.
+        /// </summary>
+        public void AddRangeIfNotExists(IEnumerable<T> items)
+        {
+            AddRange(items.Distinct().Where(item => !Contains(item)).ToList());
         }
 
         public void RemoveRange(IEnumerable<T> items)
@@ -56,13 +66,47 @@ namespace JalneTia
             });
         }
 
+        /// <summary>
+        /// Stops change notifications until ResumeCollectionChangeNotification; callers then raise
+        /// one change with RaiseCollectionChanged.
+        /// </summary>
+        public void SuspendCollectionChangeNotification()
+        {
+            _notificationSuspended = true;
+        }
+
+        public void ResumeCollectionChangeNotification()
+        {
+            _notificationSuspended = false;
+        }
+
+        /// <summary>
+        /// Tells observers that the whole content may have changed (a Reset).
+        /// </summary>
+        public void RaiseCollectionChanged()
+        {
+            OnPropertyChanged(new PropertyChangedEventArgs(nameof(Count)));
+            OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
+            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+        }
+
+        protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e)
+        {
+            if (!_notificationSuspended)
+                base.OnCollectionChanged(e);
+        }
+
+        protected override void OnPropertyChanged(PropertyChangedEventArgs e)
+        {
+            if (!_notificationSuspended)
+                base.OnPropertyChanged(e);
+        }
+
         private void ChangeAll(Action change)
         {
             CheckReentrancy();
             change();
-            OnPropertyChanged(new PropertyChangedEventArgs(nameof(Count)));
-            OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
-            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+            RaiseCollectionChanged();
         }
     }
 }

@@ -196,7 +196,7 @@ public partial class WorkshopView : BadgedTabbedPage, IView, IDisposable, IBind,
         // Falls back to Home when the key has no matching tab; if Home is also missing, the tab
         // stays as it is.
         var targetPage = menuItems.FirstOrDefault(page => page.NavigationKey == pageNavigationKey)
-                         ?? menuItems.FirstOrDefault(page => page.NavigationKey == PageNavigationKey.Home);
+                         ?? menuItems.FirstOrDefault(page => page.NavigationKey == PageNavigationKey.Dashboard);
 
         if (targetPage is null)
         {
@@ -271,6 +271,6 @@ public partial class WorkshopView : BadgedTabbedPage, IView, IDisposable, IBind,
     /// </summary>
     private void NavigateToFreemiumTab(NavigateToFreemiumTabMessage message)
     {
-        NavigateToTab(PageNavigationKey.MyList);
+        NavigateToTab(PageNavigationKey.FreemiumTrialPromotional);
     }
 }

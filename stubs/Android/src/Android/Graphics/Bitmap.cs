@@ -53,14 +53,14 @@ namespace Android.Graphics
             {
                 canvas.Clear(SKColors.Transparent);
                 canvas.Translate(-bounds.Left, -bounds.Top);
-                canvas.Concat(matrix);
+                canvas.Concat(ref matrix);
                 canvas.DrawBitmap(source.Sk, new SKRect(x, y, x + width, y + height), new SKRect(0, 0, width, height));
             }
             return new Bitmap(result);
         }
 
         public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter)
-            => new Bitmap(src.Sk.Resize(new SKImageInfo(System.Math.Max(1, dstWidth), System.Math.Max(1, dstHeight)), new SKSamplingOptions(filter ? SKFilterMode.Linear : SKFilterMode.Nearest)));
+            => new Bitmap(src.Sk.Resize(new SKImageInfo(System.Math.Max(1, dstWidth), System.Math.Max(1, dstHeight)), filter ? SKFilterQuality.Medium : SKFilterQuality.None));
 
         public enum CompressFormat { Jpeg, Png, Webp, WebpLossless, WebpLossy }
 
@@ -105,7 +105,7 @@ namespace Android.Graphics
                 if (opts.InJustDecodeBounds)
                     return null;
                 if (opts.InSampleSize > 1)
-                    sk = sk.Resize(new SKImageInfo(System.Math.Max(1, sk.Width / opts.InSampleSize), System.Math.Max(1, sk.Height / opts.InSampleSize)), new SKSamplingOptions(SKFilterMode.Linear));
+                    sk = sk.Resize(new SKImageInfo(System.Math.Max(1, sk.Width / opts.InSampleSize), System.Math.Max(1, sk.Height / opts.InSampleSize)), SKFilterQuality.Medium);
             }
             return new Bitmap(sk);
         }

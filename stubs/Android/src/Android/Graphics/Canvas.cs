@@ -48,7 +48,8 @@ namespace Android.Graphics
             if (_sk == null)
                 return;
             _sk.Save();
-            _sk.Concat(matrix.Value);
+            var m = matrix.Value;
+            _sk.Concat(ref m);
             _sk.DrawBitmap(bitmap.Sk, 0, 0, paint?.Sk());
             _sk.Restore();
         }
@@ -97,11 +98,12 @@ namespace Android.Graphics
         public void SetShadowLayer(float radius, float dx, float dy, Color shadowColor) { }
         public void ClearShadowLayer() { }
 
-        public float MeasureText(string text) => text == null ? 0 : Font().MeasureText(text);
+        public float MeasureText(string text) => text == null ? 0 : TextPaint().MeasureText(text);
 
         public void GetTextBounds(string text, int start, int end, Rect bounds)
         {
-            Font().MeasureText(text.Substring(start, end - start), out var r);
+            var r = new SKRect();
+            TextPaint().MeasureText(text.Substring(start, end - start), ref r);
             bounds.Set((int)System.Math.Floor(r.Left), (int)System.Math.Floor(r.Top), (int)System.Math.Ceiling(r.Right), (int)System.Math.Ceiling(r.Bottom));
         }
 
@@ -115,6 +117,8 @@ namespace Android.Graphics
         public float Descent() => GetFontMetrics().Descent;
 
         internal SKFont Font() => new SKFont(_typeface?.Sk ?? SKTypeface.Default, TextSize);
+
+        private SKPaint TextPaint() => new SKPaint { Typeface = _typeface?.Sk ?? SKTypeface.Default, TextSize = TextSize };
 
         internal SKPaint Sk() => new SKPaint
         {

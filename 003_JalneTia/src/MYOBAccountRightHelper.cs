@@ -1,0 +1,9 @@
+namespace JalneTia;
+
+public class MYOBAccountRightHelper : ConnectedAccountingSoftwareHelper
+{
+    public override string GetAccountingSoftwareName()
+    {
+        return AppStrings.MYOBAccountRight;
+    }
+}

@@ -1,0 +1,9 @@
+namespace JalneTia;
+
+public class MYOBEssentialsHelper : ConnectedAccountingSoftwareHelper
+{
+    public override string GetAccountingSoftwareName()
+    {
+        return AppStrings.MYOBEssentials;
+    }
+}

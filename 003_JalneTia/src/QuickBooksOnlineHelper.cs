@@ -1,0 +1,9 @@
+namespace JalneTia;
+
+public class QuickBooksOnlineHelper : ConnectedAccountingSoftwareHelper
+{
+    public override string GetAccountingSoftwareName()
+    {
+        return AppStrings.QuickBooksOnline;
+    }
+}

@@ -1,0 +1,9 @@
+namespace JalneTia;
+
+public class SageHelper : ConnectedAccountingSoftwareHelper
+{
+    public override string GetAccountingSoftwareName()
+    {
+        return AppStrings.Sage;
+    }
+}

@@ -1,0 +1,9 @@
+namespace JalneTia;
+
+public class XeroHelper : ConnectedAccountingSoftwareHelper
+{
+    public override string GetAccountingSoftwareName()
+    {
+        return AppStrings.Xero;
+    }
+}

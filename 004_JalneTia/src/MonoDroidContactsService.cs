@@ -1,0 +1,24 @@
+using System.Threading.Tasks;
+using Android.Content;
+
+namespace JalneTia
+{
+    /// <summary>
+    /// Stand-in for the device's contact picker: the device has no address book, so picking ends
+    /// with no contact chosen, as when the user backs out of the picker.
+    /// </summary>
+    public class MonoDroidContactsService : IContactsService
+    {
+        private readonly Context _context;
+
+        public MonoDroidContactsService(Context context)
+        {
+            _context = context;
+        }
+
+        public Task<Contact> PickContactAsync()
+        {
+            return Task.FromResult<Contact>(null);
+        }
+    }
+}

@@ -1,0 +1,529 @@
+// Stands in for the API server's data operations: SubmitChanges writes the change sets into the
+// company's store; lists, searches and details read it back with the related entities, in the
+// shapes of the app's *ListData and *DetailData classes (a list property per entity type).
+using System.Text;
+using Newtonsoft.Json.Linq;
+
+namespace ApiServer
+{
+    public partial class Operations
+    {
+        private static readonly string[] AttachmentData = { "DataBase64String", "Data" };
+
+        /// <summary>
+        /// Each "{X}EntityChangeSets" list holds {CurrentEntity, OriginalEntity}; the current entity's
+        /// EntityState says added (2), deleted (3) or modified (4). Files sent with attachments are kept
+        /// apart from the entity.
+        /// </summary>
+        private object SubmitChanges(Call call)
+        {
+            var results = new List<object>();
+            if (call.Body is not JObject body)
+            {
+                return Reply.Error(400);
+            }
+            foreach (var property in body.Properties().Where(p => p.Name.EndsWith("ChangeSets") && p.Value is JArray))
+            {
+                var type = property.Name[..^"ChangeSets".Length];
+                foreach (var changeSet in ((JArray)property.Value).OfType<JObject>())
+                {
+                    if (changeSet["CurrentEntity"] is not JObject entity || Store.KeyOf(entity) is not string key)
+                    {
+                        continue;
+                    }
+                    if (entity.Value<int?>("EntityState") == 3)
+                    {
+                        call.Company.Set(type).Remove(key);
+                        _store.Data.Files.Remove(key);
+                    }
+                    else
+                    {
+                        foreach (var name in AttachmentData)
+                        {
+                            if (entity[name] is JValue { Type: JTokenType.String } data)
+                            {
+                                _store.Data.Files[key] = (string)data;
+                                entity[name] = null;
+                            }
+                        }
+                        if (entity.Value<string>("TemporaryAttachmentId") is string tempId && _store.Data.Files.Remove(tempId, out var uploaded))
+                        {
+                            _store.Data.Files[key] = uploaded;
+                        }
+                        entity.Remove("TemporaryPath");
+                        entity["EntityState"] = 1;
+                        call.Company.Put(type, entity);
+                    }
+                    results.Add(new { EntityClassName = "JalneTia." + type, EntityKey = entity["Id"] });
+                }
+            }
+            call.Changed = true;
+            return results;
+        }
+
+        private IEnumerable<JObject> Matching(Call call, string type)
+        {
+            var entities = call.Company.All(type);
+            var search = (call.Get("SearchText") ?? call.Get("SearchQuery"))?.ToString();
+            if (!string.IsNullOrWhiteSpace(search))
+            {
+                entities = entities.Where(e => e.Properties().Any(p => p.Value.Type == JTokenType.String && p.Name != "Id" && !p.Name.EndsWith("Id")
+                                                                      && ((string)p.Value).Contains(search.Trim(), StringComparison.OrdinalIgnoreCase)));
+            }
+
+            // Customers and suppliers are listed active (0) or archived (1).
+            var filter = call.GetEndingWith("Filter");
+            if (filter != null && (type == "CustomerEntity" || type == "SupplierEntity") && int.TryParse(filter.ToString(), out var archived))
+            {
+                entities = entities.Where(e => (e.Value<bool?>("IsArchived") ?? false) == (archived == 1));
+            }
+
+            // A list asked for one parent's records (an estimate list for a job) names it as {X}Id.
+            if (call.Body is JObject parameters)
+            {
+                var sample = call.Company.All(type).FirstOrDefault();
+                foreach (var parameter in parameters.Properties().Where(p => p.Name.EndsWith("Id", StringComparison.OrdinalIgnoreCase) && Guid.TryParse(p.Value.ToString(), out _)))
+                {
+                    var property = sample?.Properties().FirstOrDefault(p => string.Equals(p.Name, parameter.Name, StringComparison.OrdinalIgnoreCase))?.Name;
+                    if (property != null && property != "Id")
+                    {
+                        var value = parameter.Value.ToString();
+                        entities = entities.Where(e => e.Value<string>(property) == value);
+                    }
+                }
+            }
+
+            if (type == "JobEntity")
+            {
+                entities = FilterJobs(call, entities);
+            }
+            return entities;
+        }
+
+        private IEnumerable<JObject> FilterJobs(Call call, IEnumerable<JObject> jobs)
+        {
+            var company = call.Company;
+            var staff = call.List("AssignedStaffMembers").Concat(call.List("StaffMemberIds")).ToHashSet();
+            var included = call.List("JobStatusFiltersIncluded").ToHashSet();
+            var excluded = call.List("JobStatusFiltersExcluded").ToHashSet();
+            var jobTypes = call.List("JobTypes").ToHashSet();
+            var assigned = company.All("JobStaffMemberEntity").ToList();
+            var active = company.All("JobStatusEntity").Where(s => s.Value<bool?>("IsActiveStatus") == true).Select(s => Store.KeyOf(s)).ToHashSet();
+            var filter = call.Int(call.Get("filter"), -1);
+
+            bool AssignedTo(JObject job, bool onlyNew) => assigned.Any(a => a.Value<string>("JobId") == Store.KeyOf(job)
+                                                                       && staff.Contains(a.Value<string>("StaffMemberId")) && (!onlyNew || a.Value<bool?>("IsNew") == true));
+            if (staff.Count > 0)
+            {
+                jobs = jobs.Where(j => AssignedTo(j, filter == 0 || call.Get("NewJobs")?.Type == JTokenType.Boolean && (bool)call.Get("NewJobs")));
+            }
+            if (included.Count > 0)
+            {
+                jobs = jobs.Where(j => included.Contains(j.Value<string>("JobStatusId")));
+            }
+            if (excluded.Count > 0)
+            {
+                jobs = jobs.Where(j => !excluded.Contains(j.Value<string>("JobStatusId")));
+            }
+            if (jobTypes.Count > 0)
+            {
+                jobs = jobs.Where(j => jobTypes.Contains(j.Value<string>("JobTypeId")));
+            }
+            if (filter is 1 or 2 or 3)
+            {
+                jobs = jobs.Where(j => active.Contains(j.Value<string>("JobStatusId")));
+            }
+            return jobs;
+        }
+
+        /// <summary>
+        /// Names sort by name; documents newest first.
+        /// </summary>
+        private static IEnumerable<JObject> Sorted(IEnumerable<JObject> entities, string type)
+        {
+            var name = type[..^6] + "Name";
+            var sample = entities.FirstOrDefault();
+            if (sample?[name] != null || sample?["Name"] != null)
+            {
+                return entities.OrderBy(e => (e.Value<string>(name) ?? e.Value<string>("Name"))?.ToLowerInvariant());
+            }
+            return entities.OrderByDescending(e => e.Value<string>("CreatedOn")).ThenByDescending(e => e.Value<string>(type[..^6] + "Sequence"));
+        }
+
+        /// <summary>
+        /// A page of the type's entities with the entities they refer to and those that refer to them:
+        /// {"Customers": [...], "TotalCustomers": n, "CustomerLocations": [...], ...}.
+        /// </summary>
+        private JObject List(Call call, string type, int defaultPageSize)
+        {
+            var all = Sorted(Matching(call, type), type).ToList();
+            var pageSize = call.Int(call.GetEndingWith("PageSize"), defaultPageSize);
+            var pageIndex = call.Int(call.GetEndingWith("PageIndex"), 0);
+            var page = pageSize > 0 ? all.Skip(pageIndex * pageSize).Take(pageSize).ToList() : all;
+            var bag = new Bag();
+            bag.AddRange(Store.Parents(call.Company, page));
+            bag.AddRange(Store.Children(call.Company, page.Select(Store.KeyOf).ToHashSet()));
+            var json = bag.ToJson(call.Company, null, false);
+            var plural = Store.Plural(type);
+            SetList(json, plural, new JArray(page));
+            json["Total" + plural] = all.Count;
+            if (type == "EstimateTemplateEntity")
+            {
+                // EstimateTemplateListData reads its total under this name.
+                json["TotalEstimates"] = all.Count;
+            }
+            return json;
+        }
+
+        /// <summary>
+        /// One entity with what refers to it (two levels: a job's notes and their attachments) and
+        /// what those refer to (its customer, staff members, products); null when it is not stored.
+        /// </summary>
+        private object Detail(Call call, string type, string key)
+        {
+            var root = call.Company.Find(type, key);
+            if (root == null)
+            {
+                return null;
+            }
+            var bag = new Bag();
+            var children = Store.Children(call.Company, new HashSet<string> { key }).Where(c => c.Type != type).ToList();
+            var grandChildren = Store.Children(call.Company, children.Select(c => Store.KeyOf(c.Entity)).ToHashSet()).Where(c => c.Type != type);
+            bag.AddRange(children);
+            bag.AddRange(grandChildren);
+            bag.AddRange(Store.Parents(call.Company, bag.Entities.Append(root)));
+            bag.Add(type, root);
+            var json = bag.ToJson(call.Company, NestedLists.GetValueOrDefault(type[..^6]), true);
+            return json;
+        }
+
+        private object Delete(Call call, string type)
+        {
+            var key = call.Id(type[..^6]);
+            if (call.Company.Find(type, key) == null)
+            {
+                return Reply.Error(404);
+            }
+            if (Store.Children(call.Company, new HashSet<string> { key }).Any())
+            {
+                return Reply.Error(403, new { ErrorMessage = "This record is in use and cannot be deleted." });
+            }
+            call.Company.Set(type).Remove(key);
+            call.Changed = true;
+            return true;
+        }
+
+        /// <summary>
+        /// The next number from the system options' {X}Prefix and {X}NextSequence.
+        /// </summary>
+        private object NextNumber(Call call, string name)
+        {
+            var options = call.Company.SystemOptions;
+            var sequence = int.TryParse(options.Value<string>(name + "NextSequence"), out var next) ? next : 1;
+            options[name + "NextSequence"] = (sequence + 1).ToString();
+            call.Changed = true;
+            var number = options.Value<string>(name + "Prefix") + sequence;
+            return name == "Estimate" ? new { Number = number, Sequence = sequence, Version = 1 } : new { Number = number, Sequence = sequence };
+        }
+
+        /// <summary>
+        /// A number given out and not used goes back when it was the last one given.
+        /// </summary>
+        private object ReturnNumber(Call call, string name)
+        {
+            var options = call.Company.SystemOptions;
+            var returned = call.Int(call.Get("sequence") ?? call.GetEndingWith("Sequence") ?? call.Get("sequenceNumber"), -1);
+            if (int.TryParse(options.Value<string>(name + "NextSequence"), out var next) && returned == next - 1)
+            {
+                options[name + "NextSequence"] = returned.ToString();
+                call.Changed = true;
+            }
+            return true;
+        }
+
+        private object NextEstimateVersion(Call call)
+        {
+            var sequence = call.Int(call.Get("estimateSequence"), 0);
+            var version = call.Company.All("EstimateEntity").Where(e => e.Value<int?>("EstimateSequence") == sequence).Select(e => e.Value<int?>("EstimateVersion") ?? 1).DefaultIfEmpty(0).Max() + 1;
+            return new { Number = $"{call.Company.SystemOptions.Value<string>("EstimatePrefix")}{sequence}-{version}", Sequence = sequence, Version = version };
+        }
+
+        /// <summary>
+        /// The latest distinct note texts of the type.
+        /// </summary>
+        private object RecentNotes(Call call, string noteType)
+        {
+            return call.Company.All(noteType).OrderByDescending(n => n.Value<string>("CreatedOn"))
+                .Select(n => n.Value<string>("Note")).Where(n => !string.IsNullOrWhiteSpace(n)).Distinct().Take(10).ToList();
+        }
+
+        private object Dashboard(Call call)
+        {
+            var company = call.Company;
+            var staffId = call.Id();
+            var active = company.All("JobStatusEntity").Where(s => s.Value<bool?>("IsActiveStatus") == true).Select(s => Store.KeyOf(s)).ToHashSet();
+            var mine = company.All("JobStaffMemberEntity").Where(a => a.Value<string>("StaffMemberId") == staffId).ToList();
+            var myJobs = company.All("JobEntity").Where(j => mine.Any(a => a.Value<string>("JobId") == Store.KeyOf(j))).ToList();
+            var today = DateTime.UtcNow.Date.ToString("yyyy-MM-dd");
+            var todays = company.All("ScheduleItemEntity").Where(s => (s.Value<string>("StartDateTime") ?? "").StartsWith(today)).Select(s => s.Value<string>("JobId")).ToHashSet();
+            var invoices = company.All("InvoiceEntity").ToList();
+            var estimates = company.All("EstimateEntity").ToList();
+            var bag = new Bag();
+            bag.AddRange(Store.Parents(company, myJobs));
+            bag.AddRange(Store.Children(company, myJobs.Select(Store.KeyOf).ToHashSet()));
+            var jobs = bag.ToJson(company, null, false);
+            SetList(jobs, "Jobs", new JArray(myJobs.Where(j => active.Contains(j.Value<string>("JobStatusId")))));
+            jobs["TotalJobs"] = ((JArray)jobs["Jobs"]).Count;
+            return new
+            {
+                JobSummaryData = new
+                {
+                    NewJobsTotal = mine.Count(a => a.Value<bool?>("IsNew") == true),
+                    TodaysJobsTotal = myJobs.Count(j => todays.Contains(Store.KeyOf(j))),
+                    ActiveJobsTotal = myJobs.Count(j => active.Contains(j.Value<string>("JobStatusId")))
+                },
+                InvoiceSummaryData = new
+                {
+                    DraftTotal = invoices.Count(i => i.Value<int?>("Status") == 0),
+                    UnpaidTotal = invoices.Count(i => i.Value<int?>("Status") != 0 && i.Value<bool?>("IsFullyPaid") != true),
+                    OverdueTotal = invoices.Count(i => i.Value<int?>("Status") != 0 && i.Value<bool?>("IsFullyPaid") != true && string.CompareOrdinal(i.Value<string>("DueDate"), today) < 0)
+                },
+                EstimateSummaryData = new
+                {
+                    DraftTotal = estimates.Count(e => e.Value<int?>("Status") == 0),
+                    AwaitingAcceptanceTotal = estimates.Count(e => e.Value<int?>("Status") == 1)
+                },
+                EnquirySummaryData = new
+                {
+                    ToDoEnquiriesTotal = company.All("EnquiryEntity").Count(e => e.Value<string>("CompletedOn") == null),
+                    DoneEnquiriesTotal = company.All("EnquiryEntity").Count(e => e.Value<string>("CompletedOn") != null)
+                },
+                Jobs = jobs
+            };
+        }
+
+        // To-do list: TaskItemEntity with its TaskStaffMemberEntity rows and category.
+
+        private object TaskList(Call call)
+        {
+            var company = call.Company;
+            var staffId = company.All("StaffMemberEntity").FirstOrDefault(s => s.Value<string>("LoginId") == call.Session.LoginId.ToString())?.Value<string>("Id");
+            var assignments = company.All("TaskStaffMemberEntity").ToList();
+            var mine = company.All("TaskItemEntity").Where(t => t.Value<string>("CreatedBy") == staffId
+                                                                || assignments.Any(a => a.Value<string>("TaskItemId") == Store.KeyOf(t) && a.Value<string>("StaffMemberId") == staffId)).ToList();
+            var done = call.Int(call.Get("Filter"), 0) == 1;
+            var tasks = mine.Where(t => (t.Value<string>("CompletedOn") != null) == done)
+                .OrderBy(t => t.Value<string>("DueDate") ?? "9999").ThenByDescending(t => t.Value<string>("CreatedOn")).ToList();
+            var pageSize = call.Int(call.Get("PageSize"), 0);
+            var page = pageSize > 0 ? tasks.Skip(call.Int(call.Get("PageIndex"), 0) * pageSize).Take(pageSize) : tasks;
+            return new
+            {
+                TaskItems = page.Select(t => TaskItem(company, t)).ToList(),
+                TotalToDoTasks = mine.Count(t => t.Value<string>("CompletedOn") == null),
+                TotalDoneTasks = mine.Count(t => t.Value<string>("CompletedOn") != null)
+            };
+        }
+
+        private static object TaskItem(CompanyData company, JObject task)
+        {
+            if (task == null)
+            {
+                return null;
+            }
+            var item = (JObject)task.DeepClone();
+            item.Remove("EntityState");
+            item.Remove("TaskCategoryId");
+            item["TaskCategory"] = company.Find("TaskCategoryEntity", task.Value<string>("TaskCategoryId"));
+            item["TaskStaffMembers"] = new JArray(company.All("TaskStaffMemberEntity").Where(a => a.Value<string>("TaskItemId") == Store.KeyOf(task)));
+            return item;
+        }
+
+        private object SetTaskCompleted(Call call, string completedOn)
+        {
+            var task = call.Company.Find("TaskItemEntity", call.Id());
+            if (task == null)
+            {
+                return Reply.Error(404);
+            }
+            task["CompletedOn"] = completedOn;
+            call.Changed = true;
+            return TaskItem(call.Company, task);
+        }
+
+        // Files
+
+        private object UploadTemporaryFile(Call call)
+        {
+            if (call.File == null)
+            {
+                return Reply.Error(400);
+            }
+            using var memory = new MemoryStream();
+            call.File.CopyTo(memory);
+            var id = Guid.NewGuid();
+            _store.Data.Files[id.ToString()] = Convert.ToBase64String(memory.ToArray());
+            call.Changed = true;
+            return new { TemporaryAttachmentId = id };
+        }
+
+        /// <summary>
+        /// The file of an attachment, found by the attachment's id or by its note's id.
+        /// </summary>
+        private object DownloadAttachment(Call call)
+        {
+            var id = call.Text("id");
+            var attachment = call.Company.Entities.Where(s => s.Key.EndsWith("AttachmentEntity")).SelectMany(s => s.Value.Values)
+                .FirstOrDefault(a => Store.KeyOf(a) == id || a.Properties().Any(p => p.Name.EndsWith("NoteId") && (string)p.Value == id));
+            if (attachment == null || !_store.Data.Files.TryGetValue(Store.KeyOf(attachment), out var data))
+            {
+                return Reply.Error(404);
+            }
+            return new Reply { File = Convert.FromBase64String(data), FileName = attachment.Value<string>("FileName") ?? Store.KeyOf(attachment) };
+        }
+
+        /// <summary>
+        /// A printable document (PDF) of the entity and its lines.
+        /// </summary>
+        private object Document(Call call, string type)
+        {
+            var key = call.Id(type[..^6]);
+            var entity = call.Company.Find(type, key);
+            if (entity == null)
+            {
+                return Reply.Error(404);
+            }
+            var lines = new List<string> { call.Company.Info.Value<string>("CompanyName"), "" };
+            lines.AddRange(Fields(entity));
+            foreach (var (childType, child) in Store.Children(call.Company, new HashSet<string> { key }).Where(c => c.Type.Contains("Line")))
+            {
+                lines.Add("");
+                lines.AddRange(Fields(child));
+            }
+            var name = entity.Value<string>(type[..^6] + "Number") ?? key;
+            return new Reply { File = Pdf.Render(lines), FileName = name + ".pdf", ContentType = "application/pdf" };
+        }
+
+        /// <summary>
+        /// Sets a list under the answer's own spelling of its name (JobSubContractors for JobSubcontractors).
+        /// </summary>
+        private static void SetList(JObject json, string name, JToken value)
+        {
+            var existing = json.Properties().FirstOrDefault(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase));
+            json[existing?.Name ?? name] = value;
+        }
+
+        private static IEnumerable<string> Fields(JObject entity) => entity.Properties()
+            .Where(p => p.Value.Type is JTokenType.String or JTokenType.Integer or JTokenType.Float && p.Name != "EntityState" && !p.Name.EndsWith("Id"))
+            .Select(p => $"{p.Name}: {p.Value}");
+
+        /// <summary>
+        /// Entities gathered for an answer, grouped by type.
+        /// </summary>
+        private class Bag
+        {
+            /// <summary>
+            /// The entity lists the app's *Data answers carry; each is sent (empty when nothing is
+            /// related) because the app compares its loaded children with them.
+            /// </summary>
+            private static readonly string[] AnswerLists = (
+                "AccountCodes AppointmentReminderTexts BOMComponents BOMGroups BOMs CustomerLocations CustomerNoteAttachments CustomerNotes Customers DocumentFormats " +
+                "EmailTemplates Enquiries EnquiryAttachments EstimateBOMLines EstimateLineGroups EstimateLines EstimateNoteAttachments EstimateNotes EstimateTaxTotals " +
+                "EstimateTemplateBOMLines EstimateTemplateLineGroups EstimateTemplateLines EstimateTemplateNoteAttachments EstimateTemplateNotes EstimateTemplateTaxTotals " +
+                "EstimateTemplates Estimates Forms InvoiceCreditNoteAllocations InvoiceJobs InvoiceLines InvoiceNoteAttachments InvoiceNotes InvoicePaymentMethods " +
+                "InvoicePayments InvoiceTaxTotals InvoiceTemplateLines InvoiceTemplateNoteAttachments InvoiceTemplateNotes InvoiceTemplateTaxTotals InvoiceTemplates " +
+                "Invoices JobMiscCosts JobNoteAttachments JobNotes JobProducts JobServiceReportCosts JobServiceReportNoteAttachments JobServiceReportNotes " +
+                "JobServiceReportTasks JobServiceReportTimesheets JobServiceReports JobStaffMembers JobStatuses JobSubContractors JobTaskStaffMembers JobTasks " +
+                "JobTemplateMiscCosts JobTemplateNoteAttachments JobTemplateNotes JobTemplateProducts JobTemplateStaffMembers JobTemplateTaskStaffMembers " +
+                "JobTemplateTasks JobTemplates JobTimers JobType2s JobTypes Jobs PriceGroups ProductGroups ProductPrices Products PurchaseOrderLines " +
+                "PurchaseOrderNoteAttachments PurchaseOrderNotes PurchaseOrderTaxTotals PurchaseOrders RecurringInvoices RecurringJobStaffMembers RecurringJobs Roles " +
+                "ScheduleItemSubContractors ScheduleItems StaffMemberPreferences StaffMembers SupplierInvoiceLines SupplierInvoiceNoteAttachments SupplierInvoiceNotes " +
+                "SupplierInvoiceTaxTotals SupplierInvoices SupplierNoteAttachments SupplierNotes Suppliers TaskCategories TaxRates TimesheetEntries WorkTypeRates WorkTypes").Split(' ');
+
+            private readonly Dictionary<string, Dictionary<string, JObject>> _byType = new Dictionary<string, Dictionary<string, JObject>>();
+
+            public IEnumerable<JObject> Entities => _byType.Values.SelectMany(s => s.Values).ToList();
+
+            public void Add(string type, JObject entity)
+            {
+                if (!_byType.TryGetValue(type, out var set))
+                {
+                    _byType[type] = set = new Dictionary<string, JObject>();
+                }
+                set[Store.KeyOf(entity)] = entity;
+            }
+
+            public void AddRange(IEnumerable<(string Type, JObject Entity)> entities)
+            {
+                foreach (var (type, entity) in entities.ToList())
+                {
+                    Add(type, entity);
+                }
+            }
+
+            /// <summary>
+            /// A list per type under its plural name; nested names become {"Xs": [...], "TotalXs": n};
+            /// the system options go as one object in details.
+            /// </summary>
+            public JObject ToJson(CompanyData company, string[] nested, bool withSystemOptions)
+            {
+                var json = new JObject(AnswerLists.Select(name => new JProperty(name, new JArray())));
+                foreach (var name in nested ?? Array.Empty<string>())
+                {
+                    json[name] = new JObject { [name] = new JArray(), ["Total" + name] = 0 };
+                }
+                foreach (var (type, set) in _byType.Where(t => t.Key != "SystemOptionEntity"))
+                {
+                    var plural = Store.Plural(type);
+                    var list = new JArray(set.Values);
+                    SetList(json, plural, nested != null && nested.Contains(plural) ? new JObject { [plural] = list, ["Total" + plural] = list.Count } : list);
+                }
+                if (withSystemOptions)
+                {
+                    json["SystemOptions"] = company.SystemOptions;
+                }
+                return json;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Writes lines of text as a one-page-per-50-lines PDF.
+    /// </summary>
+    public static class Pdf
+    {
+        public static byte[] Render(IList<string> lines)
+        {
+            var pages = lines.Select((l, i) => (l, i)).GroupBy(x => x.i / 50, x => x.l).ToList();
+            var objects = new List<string> { "<< /Type /Catalog /Pages 2 0 R >>", null, "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>" };
+            var kids = new List<int>();
+            foreach (var page in pages)
+            {
+                var text = new StringBuilder("BT /F1 10 Tf 50 800 Td 14 TL\n");
+                foreach (var line in page)
+                {
+                    text.Append('(').Append(new string(line.Where(ch => ch >= 32 && ch < 127).ToArray()).Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)")).Append(") Tj T*\n");
+                }
+                text.Append("ET");
+                objects.Add($"<< /Length {text.Length} >>\nstream\n{text}\nendstream");
+                objects.Add($"<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Resources << /Font << /F1 3 0 R >> >> /Contents {objects.Count} 0 R >>");
+                kids.Add(objects.Count);
+            }
+            objects[1] = $"<< /Type /Pages /Kids [{string.Join(" ", kids.Select(k => k + " 0 R"))}] /Count {kids.Count} >>";
+            var pdf = new StringBuilder("%PDF-1.4\n");
+            var offsets = new List<int>();
+            for (var i = 0; i < objects.Count; i++)
+            {
+                offsets.Add(pdf.Length);
+                pdf.Append($"{i + 1} 0 obj\n{objects[i]}\nendobj\n");
+            }
+            var xref = pdf.Length;
+            pdf.Append($"xref\n0 {objects.Count + 1}\n0000000000 65535 f \n");
+            foreach (var offset in offsets)
+            {
+                pdf.Append($"{offset:D10} 00000 n \n");
+            }
+            pdf.Append($"trailer\n<< /Size {objects.Count + 1} /Root 1 0 R >>\nstartxref\n{xref}\n%%EOF\n");
+            return Encoding.ASCII.GetBytes(pdf.ToString());
+        }
+    }
+}

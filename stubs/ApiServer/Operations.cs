@@ -1,0 +1,487 @@
+// Stands in for the API server's controllers: sign-in and sessions, start-up data, the generic
+// submit-changes store, and the list, search, detail, numbering, recent-notes, delete and file
+// operations of the app's *Requests classes, all answered from the company's stored entities.
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace ApiServer
+{
+    public partial class Operations
+    {
+        private readonly Store _store;
+        private readonly Dictionary<string, Func<Call, object>> _handlers;
+
+        /// <summary>Operations answered before a session exists.</summary>
+        private static readonly HashSet<string> Public = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        {
+            "Login/LoginToCompanyWithStartupData", "Login/LoginWithPinStartupData", "Login/ExtendSessionWithStartupData",
+            "Login/SendPasswordResetEmail", "Signup/GetSignupData", "Signup/CreateTrial"
+        };
+
+        /// <summary>
+        /// Detail answers whose list of these documents is a nested list object ({"Jobs": [...], "TotalJobs": n}).
+        /// </summary>
+        private static readonly Dictionary<string, string[]> NestedLists = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase)
+        {
+            ["Customer"] = new[] { "Jobs", "Invoices", "Estimates" },
+            ["Job"] = new[] { "Invoices", "Estimates", "PurchaseOrders", "SupplierInvoices" },
+            ["Supplier"] = new[] { "PurchaseOrders", "SupplierInvoices" },
+        };
+
+        public Operations(Store store)
+        {
+            _store = store;
+            _handlers = new Dictionary<string, Func<Call, object>>(StringComparer.OrdinalIgnoreCase)
+            {
+                ["Login/LoginToCompanyWithStartupData"] = Login,
+                ["Login/LoginWithPinStartupData"] = LoginWithPin,
+                ["Login/ExtendSessionWithStartupData"] = ExtendSession,
+                ["Login/ConvertToTrialAndExtendSessionWithStartupData"] = ExtendSession,
+                ["Login/RegisterDevice"] = RegisterDevice,
+                ["Login/TrustDevice"] = TrustDevice,
+                ["Login/SendPasswordResetEmail"] = SendPasswordResetEmail,
+                ["Login/SendDeviceAuthenticationCode"] = SendDeviceCode,
+                ["Login/VerifyDeviceAuthenticationCode"] = VerifyDeviceCode,
+                ["System/GetStartupData"] = c => StartupData(c.Company, c.Session.LoginId),
+                ["System/UserAuthenticated"] = c => true,
+                ["System/EndSession"] = EndSession,
+                ["System/ChangeSessionCompany"] = ChangeSessionCompany,
+                ["System/SetPinForLogin"] = SetPin,
+                ["System/ChangePassword"] = ChangePassword,
+                ["System/ChangeCurrentPassword"] = ChangeCurrentPassword,
+                ["System/GetCompanyStaffLocationInfo"] = c => c.Company.Locations.Values.ToList(),
+                ["Mapping/UpdateStaffMemberLocation"] = UpdateLocation,
+                ["System/Currencies"] = c => c.Company.All("SystemCurrencyEntity").ToList(),
+                ["System/TimeZones"] = c => c.Company.All("SystemTimeZoneEntity").ToList(),
+                ["System/GetCanSendCustomEmail"] = c => !IsTrialOver(c.Company),
+                ["Dashboard/GetDashboardData"] = Dashboard,
+                ["SubmitChanges/SubmitChanges"] = SubmitChanges,
+                ["Supplier/SearchSuppliers"] = c => ((JArray)List(c, "SupplierEntity", 50)["Suppliers"]),
+                ["Task/GetTaskList"] = TaskList,
+                ["Task/GetTaskDetail"] = c => TaskItem(c.Company, c.Company.Find("TaskItemEntity", c.Id("task"))),
+                ["Task/CompleteTask"] = c => SetTaskCompleted(c, DateTime.UtcNow.ToString("s")),
+                ["Task/UnCompleteTask"] = c => SetTaskCompleted(c, null),
+                ["Attachment/UploadTemporaryFile"] = UploadTemporaryFile,
+                ["Attachment/DownloadAttachment"] = DownloadAttachment,
+                ["Estimate/GetNextEstimateNumberVersion"] = NextEstimateVersion,
+            };
+        }
+
+        public async Task Handle(HttpContext http)
+        {
+            var call = await Call.Read(http);
+            var name = call.Controller + "/" + call.Operation;
+            object result;
+            lock (_store.Sync)
+            {
+                if (!Public.Contains(name) && !Authenticate(call))
+                {
+                    result = Reply.Error(401);
+                }
+                else
+                {
+                    var handler = _handlers.GetValueOrDefault(name) ?? Generic(call);
+                    if (handler == null)
+                    {
+                        Console.WriteLine($"ApiServer: no handler for {http.Request.Method} {name}");
+                        result = Reply.Error(404, new { ErrorMessage = $"{name} is not served by this stand-in." });
+                    }
+                    else
+                    {
+                        result = handler(call);
+                        if (call.Changed)
+                        {
+                            _store.Save();
+                        }
+                    }
+                }
+            }
+
+            var reply = result as Reply ?? new Reply { Body = result };
+            http.Response.StatusCode = reply.Status;
+            if (call.Session != null && call.SessionId != Guid.Empty)
+            {
+                http.Response.Cookies.Append("SessionId", call.SessionId.ToString(), new CookieOptions { Path = "/", HttpOnly = true });
+            }
+            if (reply.File != null)
+            {
+                http.Response.ContentType = reply.ContentType ?? "application/octet-stream";
+                http.Response.Headers.ContentDisposition = $"attachment; filename=\"{reply.FileName}\"";
+                await http.Response.Body.WriteAsync(reply.File);
+            }
+            else if (reply.Body != null)
+            {
+                http.Response.ContentType = "application/json";
+                await http.Response.WriteAsync(JsonConvert.SerializeObject(reply.Body));
+            }
+        }
+
+        /// <summary>
+        /// The session named by the SessionId cookie, when it has not expired.
+        /// </summary>
+        private bool Authenticate(Call call)
+        {
+            if (!Guid.TryParse(call.Http.Request.Cookies["SessionId"], out var sessionId)
+                || !_store.Data.Sessions.TryGetValue(sessionId, out var session) || session.ExpiresOn < DateTime.UtcNow
+                || !_store.Data.Companies.TryGetValue(session.CompanyId, out var company))
+            {
+                return false;
+            }
+            call.Session = session;
+            call.SessionId = sessionId;
+            call.Company = company;
+            return true;
+        }
+
+        /// <summary>
+        /// Operations named after the entity they serve: Get{X}List, Search{X}s, Get{X}Detail,
+        /// GetNew{X}Number, Return{X}Number, GetRecent{X}Notes, Delete{X}, Print{X}, Preview{X}, MarkAsPrinted.
+        /// </summary>
+        private Func<Call, object> Generic(Call call)
+        {
+            var op = call.Operation;
+            string Between(string prefix, string suffix) =>
+                op.StartsWith(prefix) && op.EndsWith(suffix) && op.Length > prefix.Length + suffix.Length ? op[prefix.Length..^suffix.Length] : null;
+            string Type(string name) => name == null ? null : name == "Kit" ? "BOMEntity" : name + "Entity";
+
+            if (Type(Between("Get", "List")) is string listType)
+            {
+                return c => List(c, listType, 20);
+            }
+            if (Type(Between("Search", "s")) is string searchType)
+            {
+                return c => List(c, searchType, 50);
+            }
+            if (Type(Between("Get", "Detail") ?? Between("Get", "DetailData")) is string detailType)
+            {
+                return c => Detail(c, detailType, c.Id(detailType[..^6]));
+            }
+            if (op == "MarkAsPrinted")
+            {
+                return c => Detail(c, call.Controller + "Entity", c.Id());
+            }
+            if ((Between("GetNew", "Number") ?? (op == "GetReportNumber" ? "JobServiceReport" : null)) is string numbered)
+            {
+                return c => NextNumber(c, numbered);
+            }
+            if ((Between("Return", "Number") ?? (op == "RevertReportNumber" ? "JobServiceReport" : null)) is string returned)
+            {
+                return c => ReturnNumber(c, returned);
+            }
+            if (Between("GetRecent", "Notes") is string noted)
+            {
+                return c => RecentNotes(c, (noted.EndsWith("Note") ? noted : noted + "Note") + "Entity");
+            }
+            if (Type(Between("Delete", "")) is string deleteType)
+            {
+                return c => Delete(c, deleteType);
+            }
+            if (Between("Print", "") is string printed || Between("Preview", "") is string)
+            {
+                return c => Document(c, call.Controller + "Entity");
+            }
+            return null;
+        }
+
+        // Sign-in and sessions
+
+        private object Login(Call call)
+        {
+            var login = _store.FindLogin(call.Text("Username"));
+            if (login == null)
+            {
+                return new { SessionInfo = new { IsAuthenticated = false } };
+            }
+            if (login.LockedUntil > DateTime.UtcNow)
+            {
+                return Locked(login);
+            }
+            if (!_store.CheckPassword(login, call.Text("Password")))
+            {
+                call.Changed = true;
+                if (++login.FailedAttempts >= 5)
+                {
+                    login.FailedAttempts = 0;
+                    login.LockedUntil = DateTime.UtcNow.AddMinutes(5);
+                    return Locked(login);
+                }
+                return new { SessionInfo = new { IsAuthenticated = false } };
+            }
+            login.FailedAttempts = 0;
+            login.LockedUntil = null;
+            var companyId = Guid.TryParse(call.Text("CompanyId"), out var wanted) && login.CompanyIds.Contains(wanted) ? wanted : login.CompanyIds.First();
+            return StartSession(call, login, companyId);
+        }
+
+        private static object Locked(LoginRecord login)
+        {
+            return new { SessionInfo = new { IsAuthenticated = false, IsLockedOut = true, LockoutTime = (int)Math.Ceiling((login.LockedUntil.Value - DateTime.UtcNow).TotalMinutes) } };
+        }
+
+        private object LoginWithPin(Call call)
+        {
+            var login = Guid.TryParse(call.Text("LoginID"), out var loginId) ? _store.Data.Logins.GetValueOrDefault(loginId) : _store.FindLogin(call.Text("UserName"));
+            if (login?.PinHash == null || login.PinHash != Store.HashSecret(login.Salt, call.Text("Pin")))
+            {
+                return new { SessionInfo = new { IsAuthenticated = false } };
+            }
+            var companyId = Guid.TryParse(call.Text("CompanyId"), out var wanted) && login.CompanyIds.Contains(wanted) ? wanted : login.CompanyIds.First();
+            return StartSession(call, login, companyId);
+        }
+
+        private object ExtendSession(Call call)
+        {
+            var sessionText = call.Text("SessionID") ?? call.Http.Request.Cookies["SessionId"];
+            if (!Guid.TryParse(sessionText, out var sessionId) || !_store.Data.Sessions.TryGetValue(sessionId, out var session)
+                || session.ExpiresOn < DateTime.UtcNow || session.LoginId.ToString() != call.Text("LoginID"))
+            {
+                return Reply.Error(401);
+            }
+            session.ExpiresOn = DateTime.UtcNow.AddDays(30);
+            call.Changed = true;
+            call.Session = session;
+            call.SessionId = sessionId;
+            return LoginResult(_store.Data.Logins[session.LoginId], _store.Data.Companies[session.CompanyId], sessionId, session);
+        }
+
+        private object StartSession(Call call, LoginRecord login, Guid companyId)
+        {
+            var sessionId = Guid.NewGuid();
+            var session = new SessionRecord { LoginId = login.Id, CompanyId = companyId, ExpiresOn = DateTime.UtcNow.AddDays(30) };
+            if (Guid.TryParse(call.Http.Request.Cookies["DeviceId"], out var deviceId))
+            {
+                session.DeviceId = deviceId;
+            }
+            _store.Data.Sessions[sessionId] = session;
+            call.Session = session;
+            call.SessionId = sessionId;
+            call.Changed = true;
+            return LoginResult(login, _store.Data.Companies[companyId], sessionId, session);
+        }
+
+        private object LoginResult(LoginRecord login, CompanyData company, Guid sessionId, SessionRecord session)
+        {
+            return new
+            {
+                SessionInfo = new
+                {
+                    IsAuthenticated = true,
+                    LoginId = login.Id,
+                    CompanyId = company.Id,
+                    SessionId = sessionId,
+                    Companies = login.CompanyIds.Select(id => _store.Data.Companies[id].Info).ToList(),
+                    login.ChangePassword,
+                    ExpiresOn = session.ExpiresOn.ToString("s"),
+                    TestsAssigned = new List<object>(),
+                    PaymentRunAttempts = company.Info.Value<int>("PaymentRunAttempts"),
+                    IsBrandNewUser = false,
+                    EnabledFeatures = new Dictionary<string, bool>(),
+                    FeatureEntitlements = Entitlements(company),
+                    DeviceId = session.DeviceId,
+                    IsLockedOut = false,
+                    RequireDeviceAuthentication = false,
+                    DeviceAuthenticationEnrolmentRequired = false,
+                    AllowSkipDeviceAuthenticationEnrolment = true
+                },
+                StartupData = StartupData(company, login.Id)
+            };
+        }
+
+        private static bool IsTrialOver(CompanyData company) => DateTime.Parse(company.Info.Value<string>("TrialExpires")) < DateTime.UtcNow;
+
+        /// <summary>
+        /// The plan's features: a company on its trial has them until the trial ends, then none; no
+        /// company here has paid.
+        /// </summary>
+        private static JObject Entitlements(CompanyData company)
+        {
+            var names = new[]
+            {
+                "AddAttachments", "AppointmentReminders", "BillsOCR", "BulkInvoicing", "ConnectionScheduling", "CostAndBills", "CustomBranding", "CustomJobValues",
+                "Enquiries", "FormsAndCertificates", "JobServiceReports", "JobTasks", "Kits", "OnlineQuoteAcceptance", "PastCustomerCommunications", "ProgressInvoicing",
+                "PurchaseOrders", "QuoteOptions", "QuoteAndPaymentReminders", "RecurringInvoicesAndJobs", "Reporting", "RichTextAssistant", "StaffActivityHistory",
+                "TaskList", "Templates", "Timesheets"
+            };
+            var onTrial = company.Info.Value<int>("SubscriptionType") == 1 && !IsTrialOver(company);
+            return new JObject(names.Select(n => new JProperty(n, onTrial)));
+        }
+
+        private object StartupData(CompanyData company, Guid loginId)
+        {
+            JArray All(string type) => new JArray(company.All(type));
+            var staffMember = company.All("StaffMemberEntity").FirstOrDefault(s => s.Value<string>("LoginId") == loginId.ToString());
+            var newJobs = company.All("JobStaffMemberEntity").Count(j => j.Value<string>("StaffMemberId") == staffMember?.Value<string>("Id") && j.Value<bool?>("IsNew") == true);
+            return new
+            {
+                TimeZoneUtcOffset = 0.0,
+                DefaultMapBounds = new { SouthWest = new { Latitude = 49.9, Longitude = -8.2 }, NorthEast = new { Latitude = 58.7, Longitude = 1.8 } },
+                Country = company.All("CountryEntity").FirstOrDefault(),
+                CompanyProfile = new { CompanySize = company.Info.Value<int?>("CompanySize") ?? 1, IndustryId = company.Info.Value<int?>("IndustryId") },
+                SystemOptions = company.SystemOptions,
+                StaffMembers = All("StaffMemberEntity"),
+                PriceGroups = All("PriceGroupEntity"),
+                DocumentFormats = All("DocumentFormatEntity"),
+                WorkTypes = All("WorkTypeEntity"),
+                WorkTypeRates = All("WorkTypeRateEntity"),
+                TaxRates = All("TaxRateEntity"),
+                JobStatuses = All("JobStatusEntity"),
+                JobTypes = All("JobTypeEntity"),
+                JobType2s = All("JobType2Entity"),
+                AccountCodes = All("AccountCodeEntity"),
+                InvoicePaymentMethods = All("InvoicePaymentMethodEntity"),
+                Roles = All("RoleEntity"),
+                EmailTemplates = All("EmailTemplateEntity"),
+                ConnectedCompanies = new JArray(),
+                Connections = new JArray(),
+                AppointmentReminderTexts = All("AppointmentReminderTextEntity"),
+                StaffMemberPreferences = All("StaffMemberPreferenceEntity"),
+                FormTemplateList = new JArray(),
+                HasCalendarIntegrations = false,
+                BadgeCollection = new { NewJobBadgeNumber = newJobs, NewEnquiryBadgeNumber = company.All("EnquiryEntity").Count(e => e.Value<bool?>("IsNew") == true) },
+                TaskCategories = All("TaskCategoryEntity")
+            };
+        }
+
+        private object EndSession(Call call)
+        {
+            _store.Data.Sessions.Remove(call.SessionId);
+            call.Session = null;
+            call.Changed = true;
+            return true;
+        }
+
+        private object ChangeSessionCompany(Call call)
+        {
+            if (!Guid.TryParse(call.Text("companyId"), out var companyId) || !_store.Data.Logins[call.Session.LoginId].CompanyIds.Contains(companyId))
+            {
+                return Reply.Error(403, new { ErrorMessage = "This login does not belong to that company." });
+            }
+            call.Session.CompanyId = companyId;
+            call.Changed = true;
+            return true;
+        }
+
+        private object SetPin(Call call)
+        {
+            var login = _store.Data.Logins[call.Session.LoginId];
+            var pin = call.Text("pin");
+            login.PinHash = string.IsNullOrEmpty(pin) ? null : Store.HashSecret(login.Salt, pin);
+            call.Changed = true;
+            return true;
+        }
+
+        private object ChangePassword(Call call)
+        {
+            var login = _store.Data.Logins[call.Session.LoginId];
+            login.PasswordHash = Store.HashSecret(login.Salt, call.Text("newPassword"));
+            login.ChangePassword = false;
+            call.Changed = true;
+            return true;
+        }
+
+        private object ChangeCurrentPassword(Call call)
+        {
+            var login = _store.Data.Logins[call.Session.LoginId];
+            if (!_store.CheckPassword(login, call.Text("currentPassword")))
+            {
+                return new { Success = false, ErrorMessage = "The current password is not correct." };
+            }
+            login.PasswordHash = Store.HashSecret(login.Salt, call.Text("newPassword"));
+            call.Changed = true;
+            return new { Success = true };
+        }
+
+        private object RegisterDevice(Call call)
+        {
+            var deviceId = call.Session.DeviceId ?? Guid.NewGuid();
+            call.Session.DeviceId = deviceId;
+            call.Changed = true;
+            return deviceId.ToString();
+        }
+
+        private object TrustDevice(Call call)
+        {
+            var login = _store.Data.Logins[call.Session.LoginId];
+            if (!Guid.TryParse(call.Http.Request.Cookies["DeviceId"], out var deviceId) || !login.TrustedDevices.Contains(deviceId))
+            {
+                return new { Success = false };
+            }
+            call.Session.DeviceId = deviceId;
+            return new { Success = true, LoginWithStartupData = LoginResult(login, call.Company, call.SessionId, call.Session) };
+        }
+
+        private readonly Dictionary<Guid, (string Code, DateTime Expires)> _deviceCodes = new Dictionary<Guid, (string, DateTime)>();
+
+        /// <summary>
+        /// Stands in for the text message: the code is written to this server's console.
+        /// </summary>
+        private object SendDeviceCode(Call call)
+        {
+            var code = Random.Shared.Next(0, 1000000).ToString("D6");
+            _deviceCodes[call.Session.LoginId] = (code, DateTime.UtcNow.AddMinutes(10));
+            var staff = call.Company.All("StaffMemberEntity").FirstOrDefault(s => s.Value<string>("LoginId") == call.Session.LoginId.ToString());
+            var phone = call.Text("PhoneNumber") ?? staff?.Value<string>("Mobile") ?? staff?.Value<string>("Phone");
+            Console.WriteLine($"ApiServer: verification code for {phone}: {code}");
+            return new { MobilePhoneNumber = phone, IsMobilePhoneNumberBlacklisted = false, IsLockedOut = false, LockoutTime = 0 };
+        }
+
+        private object VerifyDeviceCode(Call call)
+        {
+            if (!_deviceCodes.TryGetValue(call.Session.LoginId, out var sent))
+            {
+                return new { Success = false };
+            }
+            if (sent.Expires < DateTime.UtcNow)
+            {
+                return new { Success = false, CodeExpired = true };
+            }
+            if (sent.Code != call.Text("Code"))
+            {
+                return new { Success = false };
+            }
+            _deviceCodes.Remove(call.Session.LoginId);
+            var login = _store.Data.Logins[call.Session.LoginId];
+            var deviceId = call.Session.DeviceId ?? Guid.NewGuid();
+            call.Session.DeviceId = deviceId;
+            if (!login.TrustedDevices.Contains(deviceId))
+            {
+                login.TrustedDevices.Add(deviceId);
+            }
+            call.Changed = true;
+            return new { Success = true, LoginWithStartupData = LoginResult(login, call.Company, call.SessionId, call.Session) };
+        }
+
+        /// <summary>
+        /// Stands in for the reset e-mail: a reset request is recorded and written to the console.
+        /// </summary>
+        private object SendPasswordResetEmail(Call call)
+        {
+            var login = _store.FindLogin(call.Text("emailAddress"));
+            if (login != null)
+            {
+                var company = _store.Data.Companies[login.CompanyIds.First()];
+                company.Put("PasswordResetRequestEntity", Store.ToJson(new { Id = Guid.NewGuid(), LoginId = login.Id.ToString(), CreatedOn = DateTime.UtcNow.ToString("s") }));
+                Console.WriteLine($"ApiServer: password reset requested for {login.UserName}");
+                call.Changed = true;
+            }
+            return true;
+        }
+
+        private object UpdateLocation(Call call)
+        {
+            var location = new JObject
+            {
+                ["LoginId"] = call.Session.LoginId.ToString(),
+                ["Latitude"] = call.Get("Latitude"),
+                ["Longitude"] = call.Get("Longitude"),
+                ["Speed"] = call.Get("Speed"),
+                ["Course"] = call.Get("Course"),
+                ["Accuracy"] = call.Get("Accuracy"),
+                ["LastUpdated"] = DateTime.UtcNow.ToString("s")
+            };
+            call.Company.Locations[call.Session.LoginId] = location;
+            call.Changed = true;
+            return true;
+        }
+    }
+}

@@ -1,0 +1,130 @@
+// Stands in for the API server's company setup: a new company (the seed at first start, or a sign-up's
+// trial) gets its system options, country, roles, one staff member for its login, and the reference
+// lists (price group, tax rates, work type, document format, job statuses and types, payment methods,
+// task category) that the app's start-up data reads.
+using Newtonsoft.Json.Linq;
+
+namespace ApiServer
+{
+    public static class Seed
+    {
+        public const string OwnerEmail = "owner@example.com";
+        public const string OwnerPassword = "Lantern-Harbour-42";
+        public const int TrialDays = 14;
+
+        /// <summary>
+        /// Makes the first company and its owner login when the store holds none; returns the login text.
+        /// </summary>
+        public static string EnsureSeed(Store store)
+        {
+            lock (store.Sync)
+            {
+                if (store.Data.Logins.Count == 0)
+                {
+                    CreateCompany(store, "Example Trades Ltd", "Olivia Owner", OwnerEmail, OwnerPassword, "01234 567890", 2, 1);
+                    store.Save();
+                }
+            }
+            return $"{OwnerEmail} / {OwnerPassword}";
+        }
+
+        /// <summary>
+        /// A company on a trial (SubscriptionType 1, unpaid) that ends TrialDays after it was made.
+        /// </summary>
+        public static (CompanyData Company, LoginRecord Login) CreateCompany(Store store, string companyName, string fullName, string email, string password, string phone, int companySize, int industryId)
+        {
+            var now = DateTime.UtcNow;
+            var companyId = Guid.NewGuid();
+            var login = store.AddLogin(email, password, companyId);
+            var company = new CompanyData
+            {
+                Info = Store.ToJson(new
+                {
+                    Id = companyId,
+                    CompanyName = companyName,
+                    SubscriptionType = 1,
+                    SubscriptionUsers = 1,
+                    SubscriptionNoAccessUsers = 0,
+                    TrialExpires = now.AddDays(TrialDays).ToString("s"),
+                    PaymentRunAttempts = 0,
+                    IndustryId = industryId,
+                    CompanySize = companySize,
+                    PhoneNumber = phone,
+                    SubscriptionSeatsManagementMode = 0,
+                    AccountOwnerLoginId = login.Id
+                })
+            };
+            store.Data.Companies[companyId] = company;
+
+            var taxRate = Add(company, "TaxRateEntity", new { Id = Guid.NewGuid(), Description = "Standard 20%", Rate = 0.2m, IsArchived = false });
+            var noTax = Add(company, "TaxRateEntity", new { Id = Guid.NewGuid(), Description = "No tax", Rate = 0m, IsArchived = false });
+            var priceGroup = Add(company, "PriceGroupEntity", new { Id = Guid.NewGuid(), Description = "Standard", ProductMarkup = 0.25m, IsArchived = false });
+            var workType = Add(company, "WorkTypeEntity", new { Id = Guid.NewGuid(), Name = "Labour", Description = "General labour", UnitCost = 30m, IsNonChargeable = false, IsTaxInclusive = false, IsArchived = false, TaxRateId = taxRate });
+            Add(company, "WorkTypeRateEntity", new { Id = Guid.NewGuid(), WorkTypeId = workType, PriceGroupId = priceGroup, UnitRate = 55m });
+            var documentFormat = Add(company, "DocumentFormatEntity", new
+            {
+                Id = Guid.NewGuid(), Description = "Default", Email = email, PhoneNumber = phone, InvoiceTitle = "Invoice", DraftInvoiceTitle = "Draft Invoice",
+                EstimateTitle = "Quote", DraftEstimateTitle = "Draft Quote", PurchaseOrderTitle = "Purchase Order", DraftPurchaseOrderTitle = "Draft Purchase Order",
+                InvoicePrintLines = true, InvoicePrintQuantityAndUnitPrice = true, InvoicePrintAmount = true, EstimatePrintLines = true, EstimatePrintAmount = true
+            });
+            Add(company, "CountryEntity", new { Id = 1, Code = "GB", DisplayName = "United Kingdom" });
+            Add(company, "SystemOptionEntity", new
+            {
+                Id = 1, CompanyId = companyId, CompanyName = companyName, SystemCurrencyId = 1, SystemTimeZoneId = 1, CountryId = 1, SystemLanguageCode = "en",
+                DefaultPriceGroupId = priceGroup, DefaultDocumentFormatId = documentFormat, DefaultWorkTypeId = workType, DefaultTaxRateId = taxRate, DefaultNoTaxTaxRateId = noTax,
+                DefaultTaxCalculationMethodId = 1, DefaultPurchaseTaxCalculationMethodId = 1, CalcaulteTaxOnLineItems = true,
+                EstimateDefaultExpiryDays = 30, InvoiceDefaultDueDateDays = 14, TimesheetWeekStart = 1, WorkingDayStart = 8.0, WorkingDayEnd = 17.0,
+                JobPrefix = "J", JobNextSequence = "1001", EstimatePrefix = "Q", EstimateNextSequence = "1001", InvoicePrefix = "INV", InvoiceNextSequence = "1001",
+                PurchaseOrderPrefix = "PO", PurchaseOrderNextSequence = "1001", JobServiceReportPrefix = "SR", JobServiceReportNextSequence = "1001",
+                InvoiceTitle = "Invoice", DraftInvoiceTitle = "Draft Invoice", EstimateTitle = "Quote", DraftEstimateTitle = "Draft Quote",
+                JobTypeDisplayName = "Job type", JobType2DisplayName = "Job category", DefaultMiscMarkupPercentage = 0m, EmailMode = 0, NewDocumentThemeTemplateType = 0
+            });
+
+            var roles = new[] { "No Access", "Basic", "Standard", "Advanced", "Office", "Admin" };
+            for (var i = 0; i < roles.Length; i++)
+            {
+                var level = i + 1;
+                Add(company, "RoleEntity", new
+                {
+                    Id = level, Name = roles[i], CanAccessTimesheets = level >= 2, CanAccessJobs = level >= 2, CanAccessInvoices = level >= 4, CanAccessEstimates = level >= 4,
+                    CanAccessPurchases = level >= 4, CanAccessReports = level >= 5, CanDispatchJobs = level >= 4, CanTrackStaff = level >= 5, CanAccessSettings = level >= 5,
+                    CanAccessStaffSettings = level == 6, CanAccessPlanAndBilling = level == 6, CanAccessEnquiries = level >= 3
+                });
+            }
+
+            var staffMember = Add(company, "StaffMemberEntity", new
+            {
+                Id = Guid.NewGuid(), FullName = fullName, Email = email, UserName = email, Phone = phone, LoginId = login.Id, CompanyId = companyId, RoleId = 6,
+                WorkTypeId = workType, UnitCost = 30m, CreatedOn = now.ToString("s"), CreatedBy = fullName, SendNotificationsToMobile = true, SendNotificationsToEmail = true,
+                IsArchived = false, HasAvatar = false, Type = 0, HighlightColourAsInt = -16744448
+            });
+            Add(company, "StaffMemberPreferenceEntity", new { Id = Guid.NewGuid(), StaffMemberId = staffMember });
+
+            var statuses = new[] { ("New", true), ("Scheduled", true), ("In progress", true), ("Completed", false), ("Invoiced", false), ("Cancelled", false) };
+            for (var i = 0; i < statuses.Length; i++)
+            {
+                Add(company, "JobStatusEntity", new { Id = i + 1, Description = statuses[i].Item1, SortOrder = i + 1, HighlightColourAsInt = -16776961, IsActiveStatus = statuses[i].Item2, IsSystemStatus = true, IsArchived = false });
+            }
+            foreach (var (description, index) in new[] { "Installation", "Repair", "Maintenance" }.Select((d, i) => (d, i)))
+            {
+                Add(company, "JobTypeEntity", new { Id = Guid.NewGuid(), Description = description, SortOrder = index + 1, IsArchived = false });
+            }
+            Add(company, "JobType2Entity", new { Id = Guid.NewGuid(), Description = "Residential", SortOrder = 1, IsArchived = false });
+            Add(company, "JobType2Entity", new { Id = Guid.NewGuid(), Description = "Commercial", SortOrder = 2, IsArchived = false });
+            foreach (var (description, isDefault) in new[] { ("Bank transfer", true), ("Cash", false), ("Card", false) })
+            {
+                Add(company, "InvoicePaymentMethodEntity", new { Id = Guid.NewGuid(), Description = description, IsArchived = false, IsSystem = false, DefaultPaymentMethod = isDefault });
+            }
+            Add(company, "TaskCategoryEntity", new { Id = Guid.NewGuid(), SortOrder = 1, HighlightColourAsInt = -16744448 });
+            return (company, login);
+        }
+
+        private static string Add(CompanyData company, string type, object entity)
+        {
+            var json = Store.ToJson(entity);
+            json["EntityState"] = 1;
+            company.Put(type, json);
+            return Store.KeyOf(json);
+        }
+    }
+}
