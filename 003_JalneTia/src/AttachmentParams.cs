@@ -1,4 +1,3 @@
-using Mellatra.Core.Domain.Jobs.Attachments.Enumerations;
 using System;
 using System.Linq;
 

@@ -1,4 +1,3 @@
-using Mellatra.Core.Application.WorkflowEngine.Entities;
 
 namespace JalneTia;
 

@@ -1,6 +1,5 @@
 using Microsoft.Maui.Controls.Xaml;
 
-using JalneTia.Helpers;
 
 namespace JalneTia;
 

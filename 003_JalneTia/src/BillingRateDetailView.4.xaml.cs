@@ -1,4 +1,3 @@
-using JalneTia.CustomUserInterfaceFactory;
 
 namespace JalneTia;
 

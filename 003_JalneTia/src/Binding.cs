@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 using System.Text;
-using Application.Core.Controls.Bindings;
 
 namespace JalneTia
 {

@@ -8,7 +8,6 @@ namespace JalneTia
     using System.Windows.Input;
     using Microsoft.Maui.Controls;
     using JalneTia.Common;
-    using JalneTia.Common.Framework.Output.Analytics;
 
     /// <summary>
     /// Onboarding step asking whether the user works alone or with others; skips itself when the

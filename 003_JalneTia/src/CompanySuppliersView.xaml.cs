@@ -3,7 +3,6 @@ using AutoMapper;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific;
-using Toolbar = JalneTia.Common.Views.Common.Controls.Modern.Toolbar;
 
 namespace JalneTia;
 

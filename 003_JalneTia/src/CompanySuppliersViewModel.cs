@@ -4,7 +4,6 @@ namespace JalneTia
     using System.Linq;
     using System.Threading.Tasks;
     using Mellatra.Core.Presentation.UserInterfaces.BusyIndicators.Interfaces;
-    using JalneTia.Common.Framework.Output.Analytics;
 
     /// <summary>
     /// Offers default supplier price lists to import; skipped entirely when none are available.

@@ -1,6 +1,5 @@
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.Input;
-using JalneTia.Common.Views.Common.Controls.ActionButton;
 using JalneTia.Common.Views.Common.Controls.Modern;
 using Mellatra.Core.Extensions;
 

@@ -1,7 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using MimeSharp;
-using JalneTia.Common.Helpers.AllocationHandlers;
 using Xamarin.Essentials;
 
 namespace JalneTia

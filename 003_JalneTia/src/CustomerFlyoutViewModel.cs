@@ -1,4 +1,3 @@
-using JalneTia.Interfaces;
 
 namespace JalneTia;
 

@@ -7,11 +7,11 @@ namespace JalneTia
     {
         CustomerMasterDetailListViewModel _customerListViewModel;
 
-        public override string NavigationKey
+        public override Mellatra.Core.Application.Navigation.Enumerations.PageNavigationKey? NavigationKey
         {
             get
             {
-                return "Customers";
+                return Mellatra.Core.Application.Navigation.Enumerations.PageNavigationKey.Customers;
             }
         }
 

@@ -42,7 +42,7 @@ namespace JalneTia
         public event EventHandler JobsChanged;
         public event EventHandler SelectedItemChanged;
 
-        public override string NavigationKey => "Dashboard";
+        public override Mellatra.Core.Application.Navigation.Enumerations.PageNavigationKey? NavigationKey => Mellatra.Core.Application.Navigation.Enumerations.PageNavigationKey.Dashboard;
 
         public FastObservableCollection<JobEntity> Jobs => _jobs;
 

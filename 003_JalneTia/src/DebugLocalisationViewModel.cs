@@ -1,4 +1,3 @@
-using JalneTia.Common.Models.UI.SelectionMenu;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;

@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using Mellatra.Core.Application.Core;
 
 namespace JalneTia;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using static JalneTia.DomainContext;
-using JalneTia.Framework.Helpers;
 using Command = Microsoft.Maui.Controls.Command;
 
 namespace JalneTia

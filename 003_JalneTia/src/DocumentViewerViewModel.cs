@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Mellatra.Core.Application.AzureDocumentStorage;
-using Mellatra.Core.Application.RecurringTasks;
 
 namespace JalneTia
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using JalneTia.Common.Application.Database.Repositories;
 
 namespace JalneTia
 {

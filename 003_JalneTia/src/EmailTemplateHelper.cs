@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using JalneTia.Common.Application.Database.Repositories;
 
 namespace JalneTia
 {

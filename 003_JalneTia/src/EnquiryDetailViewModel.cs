@@ -7,10 +7,6 @@ using Mindscape.Raygun4Net;
 using Mellatra.Core.Application.Messaging.Models.Utilities;
 using Mellatra.Core.Application.Navigation.Enumerations;
 using Mellatra.Core.Data;
-using Mellatra.Core.Data.Enumerations;
-using Mellatra.Core.Domain.Models.V2.Enquiries.DetailData;
-using Mellatra.Core.Domain.Models.V2.Enquiries.DetailData.QueryParams;
-using Mellatra.Core.Domain.Models.V2.Utilities;
 using Mellatra.Core.Extensions;
 
 namespace JalneTia

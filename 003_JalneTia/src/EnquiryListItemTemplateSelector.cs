@@ -1,8 +1,4 @@
 using Microsoft.Maui.Controls;
-using Mellatra.Core.Enquiries;
-using Mellatra.Core.Enquiries.Models;
-using Mellatra.Core.Enquiry.Models;
-using JalneTia.Templates.Data;
 
 namespace JalneTia
 {

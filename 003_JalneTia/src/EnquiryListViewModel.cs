@@ -1,11 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using Mellatra.Core.Application.Navigation.Enumerations;
-using Mellatra.Core.Domain.Enumerations.Filters;
 using Mellatra.Core.Domain.Resources;
-using Mellatra.Core.Domain.Models.V2.Enquiries.ListData;
-using Mellatra.Core.Domain.Models.V2.Enquiries.ListData.QueryParams;
-using Mellatra.Core.Domain.Models.V2.Utilities;
 
 namespace JalneTia
 {

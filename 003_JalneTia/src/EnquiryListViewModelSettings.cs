@@ -1,4 +1,3 @@
-using Mellatra.Core.Domain.Enumerations.Filters;
 
 namespace JalneTia
 {

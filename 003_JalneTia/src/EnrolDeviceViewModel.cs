@@ -1,5 +1,4 @@
 using Mellatra.Core.Infrastructure.SharedPreferences.Interfaces;
-using JalneTia.Common.Application.Security.Login.Interfaces;
 
 namespace JalneTia;
 

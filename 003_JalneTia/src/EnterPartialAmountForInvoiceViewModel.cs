@@ -1,6 +1,5 @@
 using System.Linq;
 using Mellatra.Core.Application.FeatureAccess.Interfaces;
-using Mellatra.Core.Data.Models;
 
 namespace JalneTia
 {

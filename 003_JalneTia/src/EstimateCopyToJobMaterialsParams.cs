@@ -1,6 +1,5 @@
 using Mellatra.Core.Infrastructure;
 using Mellatra.Core;
-using Mellatra.Core.ObjectModel;
 
 namespace JalneTia
 {

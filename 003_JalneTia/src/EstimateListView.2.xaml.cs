@@ -3,7 +3,6 @@ namespace JalneTia;
 using Common.Views.Common.Controls.Layouts.FilteredListView;
 using Common.Views.Common.Controls.Layouts.FilteredListView.Specs;
 using Common.Views.Common.Controls.Modern.ListViews;
-using Common.Controls.ListViews.ListItemViews;
 using Common.Pages.Common.Controls.Modern.ListViews.ListItemViews.Abstracts;
 using Common.Pages.Common.Controls.Modern.ListViews.ListItemViews.Estimates;
 

@@ -2,8 +2,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Maui.Controls;
-using Mellatra.Droid;
-using JalneTia.Common.Entities.ViewModels;
 using JalneTia.Common.Views.Common.Controls;
 
 namespace JalneTia;

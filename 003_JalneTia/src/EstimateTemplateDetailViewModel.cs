@@ -6,10 +6,6 @@ using AppStringsLoc.Locales;
 using System.Linq;
 using System.Collections.Generic;
 using Mellatra.Core.Domain;
-using JalneTia.BusyIndicator;
-using JalneTia.MVVM;
-using Mellatra.Core.Requests;
-using JalneTia.Analytics.Enumerations;
 using Mellatra.Core.Application.Navigation.Enumerations;
 
 namespace JalneTia

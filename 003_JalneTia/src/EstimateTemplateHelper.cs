@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Mellatra.Core.Application.Requests.Job.Interfaces;
 using Mellatra.Core.Domain;
-using Mellatra.Core.Requests;
-using JalneTia.Helpers;
 
 namespace JalneTia
 {

@@ -1,4 +1,3 @@
-using JalneTia.Common.Application.Interfaces;
 using System.Collections.ObjectModel;
 using System.Linq;
 

@@ -24,6 +24,7 @@ global using Color = Microsoft.Maui.Graphics.Color;
 global using Colors = Microsoft.Maui.Graphics.Colors;
 global using Point = Microsoft.Maui.Graphics.Point;
 global using Size = Microsoft.Maui.Graphics.Size;
+global using Toolbar = JalneTia.Common.Views.Common.Controls.Modern.Toolbar;
 
 namespace JalneTia;
 

@@ -1,4 +1,3 @@
-using JalneTia.Common.ValueConverters;
 
 namespace JalneTia;
 

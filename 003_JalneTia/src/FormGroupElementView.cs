@@ -1,4 +1,3 @@
-using JalneTia.Common.TemplateElements.Views;
 
 namespace JalneTia
 {

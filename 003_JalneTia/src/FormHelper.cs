@@ -2,7 +2,6 @@ using Microsoft.Maui.ApplicationModel;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using JalneTia.Models.Forms;
-using JalneTia.Models.Forms.Miscellaneous;
 
 namespace JalneTia;
 

@@ -1,17 +1,9 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using JalneTia.Common.Application.Email.Models;
-using JalneTia.Common.Models.Emails;
 using JalneTia.Common.Models.Forms.FormBody.Miscellaneous.Prepopulation;
-using JalneTia.Common.Models.Models.Leads;
 using JalneTia.Models.Forms;
 using JalneTia.Models.Forms.Enumeration;
-using JalneTia.ViewModels;
-using JalneTia.Models.Forms.Versions;
-using JalneTia.Models.Schedule;
-using JalneTia.Page.Common.Extensions;
-using JalneTia.ViewModels.Attachments;
-using JalneTia.ViewModels.JobBoardSearch;
 using JalneTia.Common.Application.Email.Interfaces;
 
 namespace JalneTia

@@ -1,13 +1,6 @@
-using JalneTia.Common.ListValues;
-using JalneTia.Common.ListValues.Enum;
-using JalneTia.Common.Models.Attachments;
 using JalneTia.Extensions;
 using JalneTia.Models.Forms;
 using JalneTia.Models.Forms.Enumeration;
-using JalneTia.Models.Forms.Miscellaneous;
-using JalneTia.ViewModels;
-using JalneTia.Models.Forms.Versions;
-using JalneTia.Page.Common.Extensions;
 
 namespace JalneTia
 {

@@ -1,5 +1,4 @@
 using Mellatra.Core.Presentation.UserInterfaces.BusyIndicators.Interfaces;
-using JalneTia.Shared.Styling;
 
 namespace JalneTia;
 

@@ -1,5 +1,3 @@
-using Mellatra.Common.Facilities;
-using JalneTia.Models.Mapping;
 
 namespace JalneTia
 {

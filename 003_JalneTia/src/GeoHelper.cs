@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using System.Net.Http;
 using Newtonsoft.Json;
-using JalneTia.Helpers;
 
 
 namespace JalneTia

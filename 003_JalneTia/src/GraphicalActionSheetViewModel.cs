@@ -1,7 +1,6 @@
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.Input;
 using Mellatra.Core.Presentation.UserInterfaces.ActionSheets.Models;
-using Mellatra.Core.Presentation.UserInterfaces.Navigation;
 
 namespace JalneTia
 {

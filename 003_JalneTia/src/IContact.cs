@@ -1,5 +1,4 @@
 using System;
-using JalneTia.Common.Extensions;
 
 namespace JalneTia
 {

@@ -1,4 +1,3 @@
-using Mellatra.Core.Application.Company;
 using Mellatra.Core.Presentation.UserInterfaces.BusyIndicators.Interfaces;
 
 namespace JalneTia;

@@ -1,8 +1,6 @@
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.Input;
 using Mellatra.Core.Application.Jobs.Enumerations;
-using JalneTia.Common.Services.Lookup;
-using JalneTia.Common.Util;
 
 namespace JalneTia;
 

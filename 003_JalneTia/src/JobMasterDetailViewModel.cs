@@ -8,7 +8,7 @@ namespace JalneTia
     /// </summary>
     public class JobMasterDetailViewModel : ViewModel
     {
-        public override string NavigationKey => "Jobs";
+        public override Mellatra.Core.Application.Navigation.Enumerations.PageNavigationKey? NavigationKey => Mellatra.Core.Application.Navigation.Enumerations.PageNavigationKey.Jobs;
 
         private JobMasterDetailListViewModel _jobListViewModel;
 

@@ -1,5 +1,3 @@
-using Mellatra.Core.Application.Application;
-using Mellatra.Core.Application.Framework.Base;
 using Mellatra.Core.Application.Navigation.Enumerations;
 
 namespace JalneTia

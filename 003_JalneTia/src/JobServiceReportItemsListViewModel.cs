@@ -1,6 +1,4 @@
 using System.Linq;
-using Mellatra.Core.Application.Application;
-using Mellatra.Core.Application.Framework.Base;
 using Mellatra.Core.Application.Navigation.Enumerations;
 
 namespace JalneTia

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Mellatra.Core.Application.Application;
 
 namespace JalneTia
 {

@@ -1,15 +1,11 @@
 using Mellatra.Core.Application.Navigation.Enumerations;
 using System;
 using System.Linq;
-using Mellatra.Core.Presentation.Common.Mvvm;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using Mellatra.Core.Presentation.UserInterfaces.Toasts.Interfaces;
-using Mellatra.Core.Application.Location.Interfaces;
 using JalneTia.Common.Services;
-using JalneTia.Common.Helpers;
 using JalneTia.Common.Models;
-using JalneTia.Common.ViewModels;
 using JalneTia.Common.ResourcesExtension;
 
 namespace JalneTia

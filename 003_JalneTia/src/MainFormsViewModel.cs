@@ -1,5 +1,4 @@
 using Mellatra.Core;
-using Mellatra.Core.Application.FeatureAccess.Modules;
 using JalneTia.Common;
 
 namespace JalneTia

@@ -123,7 +123,7 @@ public class MainViewModel : ViewModel
 		// duplicate subscriptions.
 		AppContext.Current.UserSettings.PropertyChanged += (sender, e) =>
 		{
-			if (e.PropertyName == nameof(UserSettingsEntity.UseReducedAccuracyLocationTracking))
+			if (e.PropertyName == nameof(UserSettings.UseReducedAccuracyLocationTracking))
 			{
 				LocationService.ConserveBatteryPowerWhenInBackground = AppContext.Current.UserSettings.UseReducedAccuracyLocationTracking;
 			}

@@ -22,7 +22,6 @@ using Mellatra.Core.Application.Messaging.Interfaces;
 using Mellatra.Core.Application.Messaging.Models.Jobs;
 using Mellatra.Core.Application.SystemOptions.Interfaces;
 using Mellatra.Core.Presentation.UserInterfaces.Dialogs.Interfaces;
-using Toolbar = JalneTia.Common.Views.Common.Controls.Modern.Toolbar;
 
 namespace JalneTia;
 

@@ -40,7 +40,7 @@ namespace JalneTia
         private DateTime? _appointmentCaptionDateTo;
         private object _selectedItem;
 
-        public override string NavigationKey => "Map";
+        public override Mellatra.Core.Application.Navigation.Enumerations.PageNavigationKey? NavigationKey => Mellatra.Core.Application.Navigation.Enumerations.PageNavigationKey.Map;
 
         public MapViewModel(IWorkspace workspace) : base(workspace)
         {

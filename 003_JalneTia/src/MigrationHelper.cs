@@ -1,6 +1,4 @@
 using Mellatra.Core;
-using Mellatra.Core.Infrastructure.PushNotification;
-using Mellatra.Core.Infrastructure.PushNotification.Enums;
 using Mellatra.Core.Infrastructure.SecureStorage;
 using Mellatra.Core.Infrastructure.SharedPreferences.Interfaces;
 

@@ -2,20 +2,12 @@ using System;
 using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.Input;
 using JalneTia.Common.Application.Company.Extensions;
-using JalneTia.Common.Application.Staff.Enumaretions;
 using JalneTia.Common.ResourcesExtension;
-using JalneTia.Common.ViewModels;
 using Mellatra.Core.Application.Navigation.Enumerations;
-using Mellatra.Core.Presentation.Common.Mvvm;
-using Mellatra.Core.Presentation.UserInterfaces.Enquiries.Models;
-using Mellatra.Core.Presentation.UserInterfaces.Selectables.Interfaces;
 using Mellatra.Core.Presentation.UserInterfaces.Toasts.Interfaces;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Maui.Controls;
-using JalneTia.Common.Helpers;
-using JalneTia.Common.ActivationKey.Enumerations;
-using JalneTia.Common.Infrastructure.Requests;
 using DomainContext = JalneTia.Data.Services.DataContext.DomainContext;
 
 namespace JalneTia

@@ -1,16 +1,13 @@
 using System;
 using System.Linq;
 using Mellatra.Core.Application.Navigation.Enumerations;
-using JalneTia.Common.Application.Enquiries.Enumerations;
 using JalneTia.Common.Application.Company.Enumerations;
-using Mellatra.Core.Presentation.Common.Mvvm;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using Mellatra.Core.Presentation.UserInterfaces.Toasts.Interfaces;
 using JalneTia.Common.Application.Company.Extensions;
 using Mellatra.Core.Application.FeatureAccess.Interfaces;
 using JalneTia.Common.ResourcesExtension;
-using JalneTia.Common.ViewModels;
 using System.Collections.Generic;
 using DomainContext = JalneTia.Data.Services.DataContext.DomainContext;
 using Microsoft.Maui.Controls;

@@ -1,7 +1,6 @@
 using System.Windows.Input;
 using JalneTia;
 using JalneTia.Common;
-using JalneTia.Controls;
 
 namespace JalneTia;
 

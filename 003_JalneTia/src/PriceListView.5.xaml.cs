@@ -1,13 +1,6 @@
 using CommunityToolkit.Maui.Core;
 using Microsoft.Maui.Controls;
-using JalneTia.ViewModels;
-using JalneTia.Common.Android;
 using JalneTia.Common.Pages.Common.Controls.Modern.CellViews;
-using JalneTia.Common.Pages.Common.Controls.Modern.Headers;
-using JalneTia.Common.Pages.Common.Controls.Views;
-using JalneTia.Common.Pages.CustomControls.Common.Controls.Page;
-using JalneTia.Common.Pages.PriceList;
-using JalneTia.Common.Pages.Procuct;
 
 namespace JalneTia
 {

@@ -1,5 +1,4 @@
 using AutoMapper;
-using FullBuild;
 using SkiaSharp;
 using JalneTia.Common;
 using JalneTia.Resources.Strings;

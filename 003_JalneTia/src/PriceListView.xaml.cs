@@ -1,4 +1,3 @@
-using JalneTia.Common.Helpers;
 using JalneTia.Common.Views.Common.Controls.Modern;
 
 namespace JalneTia;

@@ -1,10 +1,7 @@
 using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.Input;
-using JalneTia.Common.Helpers;
 using JalneTia.Common.ResourcesExtension;
-using JalneTia.Common.ViewModels;
 using Mellatra.Core.Application.Navigation.Enumerations;
-using Mellatra.Core.Presentation.Common.Mvvm;
 using DomainContext = JalneTia.Data.Services.DataContext.DomainContext;
 
 namespace JalneTia

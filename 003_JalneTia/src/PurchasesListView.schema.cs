@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.Input;
 using Mellatra.Core.Extensions;
-using JalneTia.Common.ViewModels.Purchases;
 using JalneTia.Common.Views;
 using JalneTia.Common.Views.Common.Controls.Layouts.FilteredListView;
 using static Mellatra.Core.Enums.Purchases;

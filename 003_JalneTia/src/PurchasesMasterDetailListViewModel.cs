@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Mellatra.Core;
 using Microsoft.Maui.Controls;
-using Mellatra.Core.Application.Analytics;
 
 namespace JalneTia
 {

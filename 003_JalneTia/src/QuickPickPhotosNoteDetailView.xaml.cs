@@ -1,8 +1,6 @@
 using CommunityToolkit.Maui.Markup;
 using CommunityToolkit.Maui.Views;
 using Microsoft.Maui.Media;
-using Mellatra.Core.Api.Utils.Network;
-using Mellatra.Core.Application.Notes.Service;
 
 namespace JalneTia;
 

@@ -4,7 +4,6 @@ using Mellatra.Core.Application.Navigation.Enumerations;
 using Mellatra.Core.Infrastructure.Analytics;
 using Mellatra.Core.Infrastructure.Analytics.Request;
 using Mellatra.Core.Infrastructure.Browser.Interfaces;
-using Mellatra.Core.Presentation.Common.Mvvm;
 using Mellatra.Core.Presentation.UserInterfaces.Toasts.Interfaces;
 using JalneTia.Common.Application.Referrals.Interfaces;
 using JalneTia.Common.Infrastructure.Clipboard.Interfaces;

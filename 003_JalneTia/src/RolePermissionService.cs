@@ -1,7 +1,6 @@
 namespace JalneTia;
 
 using Mellatra.Core;
-using Mellatra.Core.Interfaces;
 
 public class RolePermissionService : IRolePermissionService
 {

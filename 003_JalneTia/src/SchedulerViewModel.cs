@@ -1,7 +1,6 @@
 using System.Windows.Input;
 using Mellatra.Core.Application.FeatureAccess.Interfaces;
 using Mellatra.Core.Application.Navigation.Enumerations;
-using JalneTia.Common.ViewModels.Interface;
 
 namespace JalneTia;
 

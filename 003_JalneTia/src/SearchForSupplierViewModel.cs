@@ -1,5 +1,4 @@
 using CommunityToolkit.Mvvm.Input;
-using Mellatra.Core.Common.Utilities;
 using Mellatra.Core.Presentation.UserInterfaces.BusyIndicators.Interfaces;
 
 namespace JalneTia;

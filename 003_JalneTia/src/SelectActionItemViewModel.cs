@@ -1,4 +1,3 @@
-using Mellatra.Core.Domain.Action;
 
 namespace JalneTia
 {

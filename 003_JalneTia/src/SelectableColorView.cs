@@ -1,8 +1,6 @@
 using System.Windows.Input;
 using CommunityToolkit.Maui.Markup;
 using CommunityToolkit.Mvvm.Input;
-using JalneTia.Common.ViewModels.Controls.System;
-using JalneTia.Common.ViewModels.Pages.Common.Areas;
 using JalneTia.Common.Views.Common.Controls.Modern;
 using static JalneTia.Common.Definitions.Languages.LanguageManager;
 

@@ -5,8 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Maui.ApplicationModel;
-using JalneTia.Common.Application.Feature;
-using JalneTia.Common.Application.Feature.Model;
 
 namespace JalneTia
 {

@@ -1,4 +1,3 @@
-using JalneTia.Views.Common.Layouts;
 
 namespace JalneTia;
 

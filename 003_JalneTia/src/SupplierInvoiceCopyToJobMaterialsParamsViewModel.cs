@@ -1,4 +1,3 @@
-using Mellatra.Core.Application.Framework.Base;
 using JalneTia;
 
 namespace JalneTia

@@ -1,5 +1,3 @@
-using Mellatra.Core.Tax;
-using Mellatra.Core.Cis;
 
 namespace JalneTia;
 public static class TaxHelper

@@ -6,8 +6,6 @@ using JalneTia.Common;
 using JalneTia.Common.Pages.Common;
 using JalneTia.Common.Pages.Common.Controls;
 using JalneTia.Common.Pages.Common.Controls.Interfaces;
-using JalneTia.Common.Pages.Common.Views;
-using JalneTia.Common.Pages.Common.Views.Dialogs;
 
 namespace JalneTia;
 

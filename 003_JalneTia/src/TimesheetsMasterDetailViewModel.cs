@@ -5,7 +5,7 @@ namespace JalneTia
     /// </summary>
     public class TimesheetsMasterDetailViewModel : ViewModel
     {
-        public override string NavigationKey => "Timesheets";
+        public override Mellatra.Core.Application.Navigation.Enumerations.PageNavigationKey? NavigationKey => Mellatra.Core.Application.Navigation.Enumerations.PageNavigationKey.Timesheets;
 
         private TimesheetsMasterDetailListViewModel _timesheetsViewModel;
 

@@ -1,10 +1,3 @@
-using Mellatra.Core.Application.WorkflowEngine.Entities;
-using Mellatra.Core.Application.WorkflowEngine.Interfaces;
-using JalneTia.Common.Application.Taxes.Helpers;
-using JalneTia.Common.Application.Workflows.Configurations;
-using JalneTia.Common.Application.Workflows.Helpers;
-using JalneTia.Common.Extensions;
-using JalneTia.MyTime.Application.Timesheets.Helpers;
 
 namespace JalneTia;
 

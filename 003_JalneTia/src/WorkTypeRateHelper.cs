@@ -1,7 +1,3 @@
-using Mellatra.Core.Common;
-using Mellatra.Core.Application.WorkflowEngine.Entities;
-using JalneTia.Common.Application.Taxes.Helpers;
-using JalneTia.Common.Application.Workflows.Helpers;
 
 namespace JalneTia;
 

@@ -1,7 +1,4 @@
 using System.Linq;
-using JalneTia.Common.Application.Badges;
-using JalneTia.Common.Application.Navigation;
-using JalneTia.Common.Presentation.Views.Workshop;
 using Mellatra.Core.Application.Badges.Messages;
 using Mellatra.Core.Application.Navigation.Enumerations;
 using Mellatra.Core.Application.Navigation.Interfaces;

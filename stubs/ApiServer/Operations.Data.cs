@@ -160,10 +160,7 @@ namespace ApiServer
             var pageSize = call.Int(call.GetEndingWith("PageSize"), defaultPageSize);
             var pageIndex = call.Int(call.GetEndingWith("PageIndex"), 0);
             var page = pageSize > 0 ? all.Skip(pageIndex * pageSize).Take(pageSize).ToList() : all;
-            var bag = new Bag();
-            bag.AddRange(Store.Parents(call.Company, page));
-            bag.AddRange(Store.Children(call.Company, page.Select(Store.KeyOf).ToHashSet()));
-            var json = bag.ToJson(call.Company, null, false);
+            var json = Related(call.Company, page).ToJson(call.Company, null, false);
             var plural = Store.Plural(type);
             SetList(json, plural, new JArray(page));
             json["Total" + plural] = all.Count;
@@ -173,6 +170,17 @@ namespace ApiServer
                 json["TotalEstimates"] = all.Count;
             }
             return json;
+        }
+
+        /// <summary>
+        /// What refers to the listed entities (a job's staff rows) and what they all refer to (its customer, the staff).
+        /// </summary>
+        private static Bag Related(CompanyData company, List<JObject> entities)
+        {
+            var bag = new Bag();
+            bag.AddRange(Store.Children(company, entities.Select(Store.KeyOf).ToHashSet()));
+            bag.AddRange(Store.Parents(company, bag.Entities.Concat(entities)));
+            return bag;
         }
 
         /// <summary>
@@ -268,10 +276,7 @@ namespace ApiServer
             var todays = company.All("ScheduleItemEntity").Where(s => (s.Value<string>("StartDateTime") ?? "").StartsWith(today)).Select(s => s.Value<string>("JobId")).ToHashSet();
             var invoices = company.All("InvoiceEntity").ToList();
             var estimates = company.All("EstimateEntity").ToList();
-            var bag = new Bag();
-            bag.AddRange(Store.Parents(company, myJobs));
-            bag.AddRange(Store.Children(company, myJobs.Select(Store.KeyOf).ToHashSet()));
-            var jobs = bag.ToJson(company, null, false);
+            var jobs = Related(company, myJobs).ToJson(company, null, false);
             SetList(jobs, "Jobs", new JArray(myJobs.Where(j => active.Contains(j.Value<string>("JobStatusId")))));
             jobs["TotalJobs"] = ((JArray)jobs["Jobs"]).Count;
             return new

@@ -1,17 +1,8 @@
 using Mellatra.Core;
 using Mellatra.Core.Application.FeatureAccess.Interfaces;
-using Mellatra.Core.Application.Utilities.Messages;
 using Mellatra.Core.Domain.Countries;
-using Mellatra.Core.Domain.FeatureAccess;
-using Mellatra.Core.Domain.FeatureAccess.Constants;
-using Mellatra.Core.Domain.FeatureAccess.Enums;
-using Mellatra.Core.Domain.FeatureAccess.Models;
-using JalneTia.Common.Domain._Common.Enums;
-using JalneTia.Common.Domain.FeatureAccess;
 using JalneTia.Common.Application.Language;
-using Mellatra.Core.Application.Session.Interfaces;
 using JalneTia.Common.Application.Language.Interfaces;
-using JalneTia.Common.Application.Messaging;
 using JalneTia.Common.Application.Utilities;
 using JalneTia.Common.Application.Company.Extensions;
 

@@ -1,4 +1,3 @@
-using Mellatra.Core.Application.Utilities;
 using JalneTia.Common.Application.Language.Interfaces;
 
 namespace JalneTia.Common.Application.Language;

@@ -3,17 +3,13 @@ using Mellatra.Core.Application.FeatureAccess.Interfaces;
 using Mellatra.Core.Infrastructure.Analytics;
 using Mellatra.Core.Infrastructure.Analytics.Request;
 using Mellatra.Core.Infrastructure.Camera.Interfaces;
-using Mellatra.Core.Infrastructure.Extensions;
 using Mellatra.Core.Infrastructure.FilePickers;
-using Mellatra.Core.Infrastructure.FilePickers.Compression;
 using Mellatra.Core.Infrastructure.FilePickers.Interfaces;
 using Mellatra.Core.Presentation.UserInterfaces.ActionSheets.Enumerations;
 using Mellatra.Core.Presentation.UserInterfaces.ActionSheets.Interfaces;
 using Mellatra.Core.Presentation.UserInterfaces.ActionSheets.Models;
 using Mellatra.Core.Presentation.UserInterfaces.ActionSheets.Request;
 using Mellatra.Core.Presentation.UserInterfaces.Dialogs.Interfaces;
-using Mellatra.Core.Presentation.Views.MVVM.Notes;
-using Mellatra.Core.Presentation.Views.MVVM.Notes.ViewModels;
 using JalneTia.Common.Services.FilePicker;
 
 namespace JalneTia.Common.Application.Notes;

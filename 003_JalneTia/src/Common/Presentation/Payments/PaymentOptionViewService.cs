@@ -1,6 +1,5 @@
 using Mellatra.Core.Application.FeatureAccess.Interfaces;
 using Mellatra.Core.Presentation.Payments.Interfaces;
-using Mellatra.Core.Presentation.UserInterfaces.Controls.EmptyState;
 
 namespace JalneTia.Common.Presentation.Payments;
 

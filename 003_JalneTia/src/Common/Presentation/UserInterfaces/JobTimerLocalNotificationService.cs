@@ -2,7 +2,6 @@ using Mellatra.Core.Application.Jobs.Interfaces;
 using Mellatra.Core.Application.Messaging.Interfaces;
 using Mellatra.Core.Application.Messaging.Models.LocalNotifications;
 using Mellatra.Core.Presentation.UserInterfaces.LocalNotifications;
-using Mellatra.Core.Presentation.UserInterfaces.LocalNotifications.EventArgs;
 
 namespace JalneTia.Common.Presentation.UserInterfaces;
 

@@ -1,6 +1,5 @@
 using JalneTia.Common.Application.Company.Enumerations;
 using System;
-using JalneTia.Common.Application.Models;
 
 namespace JalneTia.Common.Application.Company.Models
 {

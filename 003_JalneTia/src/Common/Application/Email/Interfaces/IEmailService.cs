@@ -1,7 +1,5 @@
 namespace JalneTia.Common.Application.Email.Interfaces;
 
-using Mellatra.Core.Common;
-using Mellatra.Core.Common.Emailing;
 using Models;
 
 /// <summary>

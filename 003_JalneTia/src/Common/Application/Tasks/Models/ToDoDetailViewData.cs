@@ -1,4 +1,3 @@
-using Mellatra.Core.Infrastructure.ViewModels.Attributes;
 
 namespace JalneTia.Common.Application.Tasks.Models;
 

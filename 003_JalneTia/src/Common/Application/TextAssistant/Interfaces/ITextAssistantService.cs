@@ -2,7 +2,6 @@ namespace JalneTia.Common.Application.TextAssistant.Interfaces;
 
 using Enums;
 using Models;
-using Mellatra.Core.Common;
 
 /// <summary>
 /// Both async operations return a TextAssistantResult. The analytics events are separate void

@@ -1,4 +1,3 @@
-using JalneTia.Common.Application.Settings;
 using JalneTia.Common.Application.Utilities.Signature.Interfaces;
 using JalneTia.Common.Application.Utilities.Signature.Models.Requests;
 using JalneTia.Common.Models.Signatures;

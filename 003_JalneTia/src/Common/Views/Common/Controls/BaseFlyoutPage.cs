@@ -55,6 +55,12 @@ namespace JalneTia.Common.Views.Common.Controls
     /// <inheritdoc cref="BaseFlyoutPage" />
     public abstract class BaseFlyoutPage<TViewModel> : BaseFlyoutPage, IMasterDetailWorkspaceContainer where TViewModel : ViewModel
     {
+        /// <inheritdoc/>
+        public IWorkspace MasterWorkspace => Flyout as IWorkspace;
+
+        /// <inheritdoc/>
+        public IWorkspace DetailWorkspace => Detail as IWorkspace;
+
         /// <summary>
         /// FlyoutItem
         /// </summary>

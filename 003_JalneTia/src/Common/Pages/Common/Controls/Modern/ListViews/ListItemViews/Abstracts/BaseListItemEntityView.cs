@@ -1,5 +1,9 @@
 namespace JalneTia.Common.Pages.Common.Controls.Modern.ListViews.ListItemViews.Abstracts;
 
+using System.Collections.ObjectModel;
+using CommunityToolkit.Maui.Markup;
+using Binding = Microsoft.Maui.Controls.Binding;
+
 /// <summary>
 /// Base for entity rows: marks the row selected when its key equals the list's selected key, and
 /// builds labels that hide when empty.

@@ -1,5 +1,8 @@
 namespace JalneTia.Common.Pages.Common.Controls.Modern.ListViews.ListItemViews.Connections;
 
+using CommunityToolkit.Maui.Markup;
+using static CommunityToolkit.Maui.Markup.GridRowsColumns;
+
 using JalneTia.Common.Pages.Common.Controls.Modern.ListViews.ListItemViews.Abstracts;
 
 /// <summary>

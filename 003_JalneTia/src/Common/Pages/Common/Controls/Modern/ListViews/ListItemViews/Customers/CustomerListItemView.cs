@@ -1,5 +1,8 @@
 namespace JalneTia.Common.Pages.Common.Controls.Modern.ListViews.ListItemViews.Customers;
 
+using CommunityToolkit.Maui.Markup;
+using static CommunityToolkit.Maui.Markup.GridRowsColumns;
+
 using JalneTia.Common.Pages.Common.Controls.Modern.ListViews.ListItemViews.Abstracts;
 
 /// <summary>

@@ -11,6 +11,8 @@ using static CommunityToolkit.Maui.Markup.GridRowsColumns;
 
 namespace JalneTia.Common.Pages.Common.Controls.Modern.ListViews.ListItemViews.Enquiries;
 
+using BindingMode = Microsoft.Maui.Controls.BindingMode;
+
 /// <summary>
 /// Compact list row for an enquiry: name, creation date, location, source and a status badge
 /// stacked in a single column.

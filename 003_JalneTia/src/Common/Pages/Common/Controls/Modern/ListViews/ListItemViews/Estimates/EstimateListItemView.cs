@@ -11,6 +11,8 @@ using static CommunityToolkit.Maui.Markup.GridRowsColumns;
 
 namespace JalneTia.Common.Pages.Common.Controls.Modern.ListViews.ListItemViews.Estimates;
 
+using BindingMode = Microsoft.Maui.Controls.BindingMode;
+
 
 /// <summary>
 /// Compact list row for a quote: five stacked text and badge rows on the left, with the total on

@@ -2,6 +2,8 @@ using JalneTia.Common.Pages.Common.Controls.Modern.ListViews.ListItemViews.Abstr
 
 namespace JalneTia.Common.Pages.Common.Controls.Modern.ListViews.ListItemViews.Invoices;
 
+using CommunityToolkit.Maui.Markup;
+
 /// <summary>
 /// Row for one invoice. Same structure as the job row, with a fifth text row and the total on the
 /// right in place of the appointment and timer.

@@ -2,6 +2,8 @@ using JalneTia.Common.Pages.Common.Controls.Modern.ListViews.ListItemViews.Abstr
 
 namespace JalneTia.Common.Pages.Common.Controls.Modern.ListViews.ListItemViews.Jobs;
 
+using CommunityToolkit.Maui.Markup;
+
 /// <summary>
 /// Row for one job. The layout is built once in the constructor; later changes reach the screen
 /// only through the bindings on this view's own bindable properties.

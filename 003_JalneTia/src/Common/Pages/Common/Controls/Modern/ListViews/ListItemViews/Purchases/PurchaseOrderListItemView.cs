@@ -1,7 +1,6 @@
 using CommunityToolkit.Maui.Markup;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Layouts;
-using JalneTia.Common.Core;
 using JalneTia.Common.Pages.Common.Controls.Modern.ListViews.ListItemViews.Abstracts;
 
 using static CommunityToolkit.Maui.Markup.GridRowsColumns;
@@ -160,19 +159,19 @@ public class PurchaseOrderListItemView : BaseListItemEntityView
             .Start()
             .Margins(top: 10)
             .Bind(BadgeView.TextProperty,
-                getter: (StatusBadgeProperties property) => property?.Text,
+                convert: (StatusBadgeProperties property) => property?.Text,
                 source: this,
                 path: StatusBadgePropertiesProperty.PropertyName)
             .Bind(BadgeView.TextColorProperty,
-                getter: (StatusBadgeProperties property) => property?.TextColor ?? StyleHelper.TextColor,
+                convert: (StatusBadgeProperties property) => property?.TextColor ?? StyleHelper.TextColor,
                 source: this,
                 path: StatusBadgePropertiesProperty.PropertyName)
             .Bind(BadgeView.BackgroundColorProperty,
-                getter: (StatusBadgeProperties property) => property?.Color ?? Colors.Transparent,
+                convert: (StatusBadgeProperties property) => property?.Color ?? Colors.Transparent,
                 source: this,
                 path: StatusBadgePropertiesProperty.PropertyName)
             .Bind(IsVisibleProperty,
-                getter: (StatusBadgeProperties property) => property is not null,
+                convert: (StatusBadgeProperties property) => property is not null,
                 source: this,
                 path: StatusBadgePropertiesProperty.PropertyName);
     }

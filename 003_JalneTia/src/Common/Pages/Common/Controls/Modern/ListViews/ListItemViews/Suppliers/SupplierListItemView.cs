@@ -1,11 +1,12 @@
 using CommunityToolkit.Maui.Markup;
 using Microsoft.Maui.Controls;
 using JalneTia.Common.Pages.Common.Controls.Modern.ListViews.ListItemViews.Abstracts;
-using JalneTia.Common.Pages.Common.Extensions;
 using static CommunityToolkit.Maui.Markup.GridRowsColumns;
 
 namespace JalneTia.Common.Pages.Common.Controls.Modern.ListViews.ListItemViews.Suppliers
 {
+    using BindingMode = Microsoft.Maui.Controls.BindingMode;
+
     /// <summary>
     /// Supplier row: name, contact and address are stacked on the left, with the phone number in a
     /// column on the right that sizes to fit.
