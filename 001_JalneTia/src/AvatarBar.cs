@@ -14,6 +14,7 @@ namespace JalneTia
 	{
 		#region Bindings
 		public BindingCollection Bindings { get; private set; }
+		public LegacyBindingCollection LegacyBindings { get; private set; }
 		#endregion
 
 		#region INotifyPropertyChanged
@@ -66,6 +67,7 @@ namespace JalneTia
 		public void Unbind()
 		{
 			Bindings.Dispose();
+			LegacyBindings.Dispose();
 		}
 	}
 }

@@ -30,6 +30,7 @@ namespace JalneTia
 
 		#region Bindings
 		public BindingCollection Bindings { get; private set; }
+		public LegacyBindingCollection LegacyBindings { get; private set; }
 		#endregion
 
 		/// <summary>
@@ -156,6 +157,7 @@ namespace JalneTia
 		private void Initialize()
 		{
 			Bindings = new BindingCollection(this);
+			LegacyBindings = new LegacyBindingCollection(this);
 			// Throttling is on for every button unless a caller turns it off.
 			EnableClickThrottling = true;
 
@@ -172,6 +174,7 @@ namespace JalneTia
 		protected virtual void OnUnbind()
 		{
 			Bindings.Dispose();
+			LegacyBindings.Dispose();
 		}
 		#endregion
 

@@ -11,6 +11,7 @@ namespace JalneTia
 	public class CheckBox : Android.Widget.CheckBox, INotifyPropertyChanged, IBindings, IUnbind
 	{
 		public BindingCollection Bindings { get; private set; }
+		public LegacyBindingCollection LegacyBindings { get; private set; }
         
 		public event PropertyChangedEventHandler PropertyChanged;
 
@@ -37,6 +38,7 @@ namespace JalneTia
 		private void Initialize()
 		{
 			Bindings = new BindingCollection(this);
+			LegacyBindings = new LegacyBindingCollection(this);
 
 			CheckedChange += CheckBox_CheckedChange;
 		}
@@ -49,6 +51,7 @@ namespace JalneTia
 		protected virtual void OnUnbind()
 		{
 			Bindings.Dispose();
+			LegacyBindings.Dispose();
 		}
 
 		protected override void OnTextChanged(Java.Lang.ICharSequence text, int start, int before, int after)

@@ -19,6 +19,7 @@ namespace JalneTia
 		private string _automatedId;
 
 		public BindingCollection Bindings { get; private set; }
+		public LegacyBindingCollection LegacyBindings { get; private set; }
 
 		public View ContentView { get; private set; }
 
@@ -51,6 +52,7 @@ namespace JalneTia
 		private void Initialize()
 		{
 			Bindings = new BindingCollection(this);
+			LegacyBindings = new LegacyBindingCollection(this);
 		}
 
 		public void Unbind()
@@ -61,6 +63,7 @@ namespace JalneTia
 		protected virtual void OnUnbind()
 		{
 			Bindings.Dispose();
+			LegacyBindings.Dispose();
 		}
 
 		protected void RaisePropertyChanged([CallerMemberName]string propertyName = "")

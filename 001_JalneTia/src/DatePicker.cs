@@ -15,6 +15,7 @@ namespace JalneTia
     public class DatePicker : DatePickerWidget, INotifyPropertyChanged, IBindings, IUnbind, DatePickerWidget.IOnDateChangedListener
     {
         public BindingCollection Bindings { get; private set; }
+        public LegacyBindingCollection LegacyBindings { get; private set; }
 
         public event EventHandler DateTimeChanged;
         public event PropertyChangedEventHandler PropertyChanged;
@@ -47,6 +48,7 @@ namespace JalneTia
         private void Initialize()
         {
             Bindings = new BindingCollection(this);
+            LegacyBindings = new LegacyBindingCollection(this);
 
             var dateTime = AppContext.Current.GetToday();
             // Android months are zero-based, so March (3) is passed as 2. Passing this registers
@@ -62,6 +64,7 @@ namespace JalneTia
         protected virtual void OnUnbind()
         {
             Bindings.Dispose();
+            LegacyBindings.Dispose();
         }
 
         protected void RaisePropertyChanged(string propertyName)

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using Android.Content;
 using Android.Util;
 using Android.Views;
-using Binding;
 using Android.Graphics.Drawables;
 
 namespace JalneTia
@@ -15,6 +14,7 @@ namespace JalneTia
 		Drawable _image;
 
 		public BindingCollection Bindings { get; private set; }
+		public LegacyBindingCollection LegacyBindings { get; private set; }
 
 		public event PropertyChangedEventHandler PropertyChanged;
 
@@ -64,6 +64,7 @@ namespace JalneTia
 		void Initialize()
 		{
 			Bindings = new BindingCollection(this);
+			LegacyBindings = new LegacyBindingCollection(this);
 		}
 
 		public void Unbind()
@@ -74,6 +75,7 @@ namespace JalneTia
 		protected virtual void OnUnbind()
 		{
 			Bindings.Dispose();
+			LegacyBindings.Dispose();
 		}
 
 		protected void RaisePropertyChanged(string propertyName)

@@ -38,6 +38,7 @@ namespace JalneTia
 		public LinearLayout InnerButtonLayout;
 
 		public BindingCollection Bindings { get; private set; }
+		public LegacyBindingCollection LegacyBindings { get; private set; }
 
 		public event PropertyChangedEventHandler PropertyChanged;
 
@@ -190,6 +191,7 @@ namespace JalneTia
 		void Initialize()
 		{
 			Bindings = new BindingCollection(this);
+			LegacyBindings = new LegacyBindingCollection(this);
 
 			// Views must be inflated before the text settings read them. The Click subscription is
 			// removed again in OnUnbind.
@@ -220,6 +222,7 @@ namespace JalneTia
 			Click -= OnButtonClicked;
 
 			Bindings.Dispose();
+			LegacyBindings.Dispose();
 		}
 
 		protected void InflateView()

@@ -13,6 +13,7 @@ namespace JalneTia
 	public class NavigationButtonGroup : LinearLayout, INotifyPropertyChanged, IBindings, IUnbind
 	{
 		public BindingCollection Bindings { get; private set; }
+		public LegacyBindingCollection LegacyBindings { get; private set; }
 
 		public event PropertyChangedEventHandler PropertyChanged;
 
@@ -38,6 +39,7 @@ namespace JalneTia
 		void Initialize()
 		{
 			Bindings = new BindingCollection(this);
+			LegacyBindings = new LegacyBindingCollection(this);
 		}
 
 		public void Unbind()
@@ -48,6 +50,7 @@ namespace JalneTia
 		protected virtual void OnUnbind()
 		{
 			Bindings.Dispose();
+			LegacyBindings.Dispose();
 		}
 
 		protected void RaisePropertyChanged(string propertyName)

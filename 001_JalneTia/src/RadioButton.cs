@@ -15,6 +15,7 @@ namespace JalneTia
         INotifyPropertyChanged, IBindings, IUnbind
     {
         public BindingCollection Bindings { get; private set; }
+        public LegacyBindingCollection LegacyBindings { get; private set; }
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -41,6 +42,7 @@ namespace JalneTia
         private void Initialize()
         {
             Bindings = new BindingCollection(this);
+            LegacyBindings = new LegacyBindingCollection(this);
 
             // Listens to its own CheckedChange; OnUnbind removes this handler, so Checked stops
             // raising PropertyChanged after Unbind.
@@ -55,6 +57,7 @@ namespace JalneTia
         protected virtual void OnUnbind()
         {
             Bindings.Dispose();
+            LegacyBindings.Dispose();
 
             CheckedChange -= OnRadioButtonCheckChanged;
         }

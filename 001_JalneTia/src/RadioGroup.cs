@@ -12,6 +12,7 @@ namespace JalneTia
     public class RadioGroup : Android.Widget.RadioGroup, INotifyPropertyChanged, IBindings, IUnbind
     {
         public BindingCollection Bindings { get; private set; }
+        public LegacyBindingCollection LegacyBindings { get; private set; }
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -34,6 +35,7 @@ namespace JalneTia
         private void Initialize()
         {
             Bindings = new BindingCollection(this);
+            LegacyBindings = new LegacyBindingCollection(this);
         }
 
         public void Unbind()
@@ -44,6 +46,7 @@ namespace JalneTia
         protected virtual void OnUnbind()
         {
             Bindings.Dispose();
+            LegacyBindings.Dispose();
         }
 
         protected void RaisePropertyChanged(string propertyName)

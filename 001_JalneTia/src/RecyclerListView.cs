@@ -36,6 +36,7 @@ namespace JalneTia
         private Action<TItemView, TEntity> _bindListItem;
 
         public BindingCollection Bindings { get; private set; }
+        public LegacyBindingCollection LegacyBindings { get; private set; }
 
         public RecyclerAdapter<TEntity, TItemView> Adapter
         {
@@ -238,6 +239,7 @@ namespace JalneTia
         protected void Initialize()
         {
             Bindings = new BindingCollection(this);
+            LegacyBindings = new LegacyBindingCollection(this);
 
             this.SetBackgroundColor(ColorHelper.TableViewBackgroundColor);
 
@@ -386,6 +388,7 @@ namespace JalneTia
             {
                 Unbind();
                 Bindings.Dispose();
+                LegacyBindings.Dispose();
                 Adapter.Bindings.Dispose();
             }
 

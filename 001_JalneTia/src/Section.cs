@@ -212,6 +212,7 @@ namespace JalneTia
             // The context is kept because the header views are created later, on each rebuild.
             _context = context;
             Bindings = new BindingCollection(this);
+            LegacyBindings = new LegacyBindingCollection(this);
             Initialize();
         }
 
@@ -341,9 +342,11 @@ namespace JalneTia
         public void Unbind()
         {
             Bindings.Dispose();
+            LegacyBindings.Dispose();
         }
 
         public BindingCollection Bindings { get; private set; }
+        public LegacyBindingCollection LegacyBindings { get; private set; }
 
         /// <summary>
         /// The adapter calls this factory to build item views for this section. The adapter throws

@@ -54,6 +54,7 @@ namespace JalneTia
         private int _selectedIndex = -1;
 
         public BindingCollection Bindings { get; private set; }
+        public LegacyBindingCollection LegacyBindings { get; private set; }
 
         /// <summary>
         /// Gets or sets whether to show the bottom border.
@@ -350,6 +351,7 @@ namespace JalneTia
             // in the scroll view.
             _buttons = new TabButtonCollection(_radioGroup);
             Bindings = new BindingCollection(this);
+            LegacyBindings = new LegacyBindingCollection(this);
 
             SetBackground(false);
             SetGravity(GravityFlags.CenterVertical);
@@ -465,6 +467,7 @@ namespace JalneTia
         protected virtual void OnUnbind()
         {
             Bindings.Dispose();
+            LegacyBindings.Dispose();
         }
 
         protected override void OnSizeChanged(int w, int h, int oldw, int oldh)

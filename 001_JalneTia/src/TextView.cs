@@ -25,6 +25,7 @@ namespace JalneTia
         /// Gets the bindings for this view.
         /// </summary>
         public BindingCollection Bindings { get; private set; }
+        public LegacyBindingCollection LegacyBindings { get; private set; }
 
         /// <summary>
         /// Gets or sets whether the view is multiline.
@@ -98,6 +99,7 @@ namespace JalneTia
         private void Initialize()
         {
             Bindings = new BindingCollection(this);
+            LegacyBindings = new LegacyBindingCollection(this);
 
             // Stop the audible clicking sound effect when tapping on text fields
             // https://developer.xamarin.com/api/type/Android.Views.SoundEffects/
@@ -115,6 +117,7 @@ namespace JalneTia
         protected virtual void OnUnbind()
         {
             Bindings.Dispose();
+            LegacyBindings.Dispose();
         }
 
         protected override void OnTextChanged(Java.Lang.ICharSequence text, int start, int before, int after)

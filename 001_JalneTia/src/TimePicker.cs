@@ -15,6 +15,7 @@ namespace JalneTia
     public class TimePicker : global::Android.Widget.TimePicker, INotifyPropertyChanged, IBindings, IUnbind
     {
         public BindingCollection Bindings { get; private set; }
+        public LegacyBindingCollection LegacyBindings { get; private set; }
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -89,6 +90,7 @@ namespace JalneTia
         private void Initialize()
         {
             Bindings = new BindingCollection(this);
+            LegacyBindings = new LegacyBindingCollection(this);
 
             SetBackgroundColor(ColorHelper.Paper);
             // Every TimeChanged from the widget is reported as a change to "Time".
@@ -107,6 +109,7 @@ namespace JalneTia
         protected virtual void OnUnbind()
         {
             Bindings.Dispose();
+            LegacyBindings.Dispose();
         }
 
         protected void RaisePropertyChanged(string propertyName)

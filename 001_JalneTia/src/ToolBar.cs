@@ -9,7 +9,6 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using AndroidX.Core.Content;
-using Binding;
 using Color = Android.Graphics.Color;
 
 namespace JalneTia
@@ -46,6 +45,7 @@ namespace JalneTia
 		bool _allowTitleViewToFillRemainingSpace;
 
 		public BindingCollection Bindings { get; private set; }
+		public LegacyBindingCollection LegacyBindings { get; private set; }
 
 		public event PropertyChangedEventHandler PropertyChanged;
 
@@ -305,6 +305,7 @@ namespace JalneTia
 		void Initialize()
 		{
 			Bindings = new BindingCollection(this);
+			LegacyBindings = new LegacyBindingCollection(this);
 
 			_padding = Resources.GetDimensionPixelSize(2131100057);
 
@@ -407,6 +408,7 @@ namespace JalneTia
 		protected virtual void OnUnbind()
 		{
 			Bindings.Dispose();
+			LegacyBindings.Dispose();
 
 			if (LeftViews != null)
 			{

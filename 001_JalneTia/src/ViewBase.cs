@@ -2,7 +2,6 @@ using System.ComponentModel;
 using Android.Content;
 using Android.Util;
 using Android.Views;
-using Binding;
 
 namespace JalneTia
 {
@@ -12,6 +11,7 @@ namespace JalneTia
 	public class ViewBase : View, INotifyPropertyChanged, IBindings, IUnbind
 	{
 		public BindingCollection Bindings { get; private set; }
+		public LegacyBindingCollection LegacyBindings { get; private set; }
 
 		public event PropertyChangedEventHandler PropertyChanged;
 
@@ -42,6 +42,7 @@ namespace JalneTia
 		void Initialize()
 		{
 			Bindings = new BindingCollection(this);
+			LegacyBindings = new LegacyBindingCollection(this);
 		}
 
 		public void Unbind()
@@ -63,6 +64,7 @@ namespace JalneTia
 		protected virtual void OnUnbind()
 		{
 			Bindings.Dispose();
+			LegacyBindings.Dispose();
 		}
 
 		protected void RaisePropertyChanged(string propertyName)

@@ -13,6 +13,7 @@ namespace JalneTia
     public class WebView : Android.Webkit.WebView, INotifyPropertyChanged, IBindings, IUnbind
     {
         public BindingCollection Bindings { get; private set; }
+        public LegacyBindingCollection LegacyBindings { get; private set; }
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -44,6 +45,7 @@ namespace JalneTia
         {
             // Created in every constructor, including the JNI one, so Bindings is never null.
             Bindings = new BindingCollection(this);
+            LegacyBindings = new LegacyBindingCollection(this);
         }
 
         public void Unbind()
@@ -55,6 +57,7 @@ namespace JalneTia
         {
             // Overrides should call this base so the bindings are released.
             Bindings.Dispose();
+            LegacyBindings.Dispose();
         }
 
         protected override void OnVisibilityChanged(View changedView, ViewStates visibility)

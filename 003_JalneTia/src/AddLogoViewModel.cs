@@ -1,7 +1,5 @@
 using SkiaSharp;
-using Mellatra.Core.Helpers;
 using JalneTia.Common.Application.Company.Models;
-using JalneTia.Common.Helpers;
 using JalneTia.Common.Services.FilePicker;
 
 namespace JalneTia;

@@ -1,5 +1,3 @@
-using Mellatra.Core.Application.WorkflowEngine.Entities.Notes;
-using JalneTia.Common.Application.Workflows.Helpers;
 
 namespace JalneTia;
 

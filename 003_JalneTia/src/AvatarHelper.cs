@@ -125,7 +125,7 @@ namespace JalneTia
             canvas.DrawOval(mainRectangle, new SKPaint { Color = background });
             DrawText(mainBitmapWidth, mainBitmapHeight, canvas, text);
 
-            if (type != StaffMemberType.Staff)
+            if (type != StaffMemberType.StaffMember)
             {
                 // The badge runs from 56% of the width to the far corner. For example, at 100 px
                 // it covers 56 to 100, a 44 px circle overlapping the main one.

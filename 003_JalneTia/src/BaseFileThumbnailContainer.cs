@@ -136,9 +136,10 @@ public abstract class BaseFileThumbnailContainer : ContentView
         // failed, including the retry queue after a failure. A null state, meaning none reported
         // yet, is never a failure.
         return processingState == NoteProcessingState.UploadFailed ||
-               processingState == NoteProcessingState.UploadCanceled ||
-               processingState == NoteProcessingState.ProcessingFailed ||
-               processingState == NoteProcessingState.QueuedForProcessingAfterFailure;
+               processingState == NoteProcessingState.FileCouldNotBeLoaded ||
+               processingState == NoteProcessingState.ProcessFailed ||
+               processingState == NoteProcessingState.FileBlacklisted ||
+               processingState == NoteProcessingState.FileOversized;
     }
     #endregion
 }

@@ -93,8 +93,8 @@ public abstract class BaseFreemiumSchedulerView : NativeContentPage, IOverlayNat
         {
             Bindings = new Collection<BindingBase>
             {
-                new Binding(nameof(FreemiumSchedulerViewModel.ShowFreemiumBanner), source: FreemiumSchedulerViewModel),
-                new Binding(nameof(FreemiumSchedulerViewModel.ShouldShowFab), source: FreemiumSchedulerViewModel)
+                new Microsoft.Maui.Controls.Binding(nameof(FreemiumSchedulerViewModel.ShowFreemiumBanner), source: FreemiumSchedulerViewModel),
+                new Microsoft.Maui.Controls.Binding(nameof(FreemiumSchedulerViewModel.ShouldShowFab), source: FreemiumSchedulerViewModel)
             },
             Converter = new AllTrueMultiConverter()
         });

@@ -1,13 +1,5 @@
 using Mellatra.Core.Application.FeatureAccess.Interfaces;
-using Mellatra.Core.Common;
-using Mellatra.Core.Application.WorkflowEngine.Entities;
-using Mellatra.Core.Application.WorkflowEngine.Entities.Notes;
-using Mellatra.Core.Application.WorkflowEngine.Extensions;
-using Mellatra.Core.Application.WorkflowEngine.Interfaces;
-using JalneTia.Common.Application.Files.Helpers;
-using JalneTia.Common.Application.Media.Enums;
 using JalneTia.Common.Application.Utilities.Signature.Interfaces;
-using JalneTia.Common.Extensions;
 using JalneTia.Common.Models.Signatures;
 
 namespace JalneTia;

@@ -88,7 +88,7 @@ public abstract class BaseTaxRateDetailView<TTaxRateDetailViewModel> : MauiView<
             {
                 new ListEntryTextBehavior(),
             }
-        }.Bind(ListEntryText.DetailTextProperty, nameof(ViewModel.Description), BindingMode.TwoWay);
+        }.Bind(ListEntryText.DetailTextProperty, nameof(ViewModel.Description), Microsoft.Maui.Controls.BindingMode.TwoWay);
 
         // Shows the rate as a percentage. The initial text is replaced once the two-way binding to
         // Rate supplies a value.

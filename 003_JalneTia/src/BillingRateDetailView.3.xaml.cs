@@ -5,8 +5,9 @@ namespace JalneTia;
 
 public partial class BillingRateDetailView : MauiView<BillingRateDetailViewModel>
 {
-    public BillingRateDetailView()
+    public BillingRateDetailView(BillingRateDetailViewModel viewModel) : base(viewModel)
     {
+        BindingContext = viewModel;
         InitializeComponent();
     }
 
@@ -17,12 +18,12 @@ public partial class BillingRateDetailView : MauiView<BillingRateDetailViewModel
     private DataTemplate CreateUnitRateTemplate() => new DataTemplate(() =>
     {
         var unitRate = new ListEntryNumeric { StyleId = "UnitRate" };
-        unitRate.SetBinding(BaseListItem.TitleTextProperty, new Binding("PriceGroup.Description"));
+        unitRate.SetBinding(BaseListItem.TitleTextProperty, new Microsoft.Maui.Controls.Binding("PriceGroup.Description"));
         unitRate.SetValue(ListEntryNumeric.ValueTextProperty, "0.00");
-        unitRate.SetBinding(ListEntryNumeric.NumericTextProperty, new Binding("UnitRate", BindingMode.TwoWay));
+        unitRate.SetBinding(ListEntryNumeric.NumericTextProperty, new Microsoft.Maui.Controls.Binding("UnitRate", Microsoft.Maui.Controls.BindingMode.TwoWay));
         // Explicit source is needed because the row's own context is the level item, not the page
         // view model.
-        unitRate.SetBinding(BaseListItem.IsDisabledProperty, new Binding("ViewModel.DisablePricingLevels", source: BillingRateDetailRootView));
+        unitRate.SetBinding(BaseListItem.IsDisabledProperty, new Microsoft.Maui.Controls.Binding("ViewModel.DisablePricingLevels", source: BillingRateDetailRootView));
         unitRate.Behaviors.Add(new ListEntryTextBehavior());
         return unitRate;
     });

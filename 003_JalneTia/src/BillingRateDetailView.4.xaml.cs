@@ -1,8 +1,6 @@
 
 namespace JalneTia;
 
-[XamlFilePath("Pages/BillingRates/BillingRateDetailView.xaml")]
-
 public partial class BillingRateDetailView : MauiView<BillingRateDetailViewModel>
 {
     private sealed partial class BindingGetters

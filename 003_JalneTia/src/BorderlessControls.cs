@@ -5,6 +5,17 @@ namespace JalneTia;
 
 public class BorderlessEntry : Entry
 {
+    public event EventHandler<FocusEventArgs> FocusChanged;
+
+    protected override void OnPropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
+    {
+        base.OnPropertyChanged(propertyName);
+        // Raised on gaining and losing focus alike, carrying the new state, as EditorEx does.
+        if (propertyName == nameof(IsFocused))
+        {
+            FocusChanged?.Invoke(this, new FocusEventArgs(this, IsFocused));
+        }
+    }
 }
 
 public class BorderlessNumericEntry : BorderlessEntry

@@ -1,6 +1,5 @@
 using System;
 using JalneTia;
-using Xamarin.Forms;
 
 namespace JalneTia
 {

@@ -86,7 +86,7 @@ public class ChangeMobileNumberView : MauiView<ChangeMobileNumberViewModel>
     View RenderHint() => new ListInfoHint()
     .FillHorizontal()
     .Top()
-    .Bind(ListInfoHint.TextProperty, nameof(ViewModel.CurrentNumberText), BindingMode.TwoWay, source: ViewModel);
+    .Bind(ListInfoHint.TextProperty, nameof(ViewModel.CurrentNumberText), Microsoft.Maui.Controls.BindingMode.TwoWay, source: ViewModel);
 
     BaseListItem RenderMobileNumber()
     {
@@ -96,7 +96,7 @@ public class ChangeMobileNumberView : MauiView<ChangeMobileNumberViewModel>
             TitleTextColor = StyleHelper.TextColor,
             DetailTextColor = StyleHelper.TextColor,
             ShouldHideBottomDividerLine = true,
-        }.BackgroundColor(StyleHelper.White).Bind(ListPhoneNumberField.FormattedPhoneNumberProperty, nameof(ViewModel.NewMobileNumber), BindingMode.OneWayToSource, source: ViewModel);
+        }.BackgroundColor(StyleHelper.White).Bind(ListPhoneNumberField.FormattedPhoneNumberProperty, nameof(ViewModel.NewMobileNumber), Microsoft.Maui.Controls.BindingMode.OneWayToSource, source: ViewModel);
 
         return NewMobileNumber;
     }

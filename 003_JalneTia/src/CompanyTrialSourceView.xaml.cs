@@ -6,15 +6,8 @@ using CommunityToolkit.Maui.Converters;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Maui.ApplicationModel;
 using JalneTia.Common.Framework.Helpers;
-using Mellatra.Sdk.Helpers;
-using Mellatra.Sdk.Platform.Models.StartUp;
-using JalneTia.Common.Helpers;
 using JalneTia.Common.Pages;
-using JalneTia.Common.Services.Common.Maui;
-using JalneTia.Common.Services.Common.Messaging.Responses;
 using JalneTia.Common.Views.Common.Controls.Material;
-using JalneTia.Views;
-using Color = Microsoft.Maui.Graphics.Color;
 
 namespace JalneTia;
 

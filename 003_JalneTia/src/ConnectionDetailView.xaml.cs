@@ -1,4 +1,3 @@
-using JalneTia.Common.Pages.Common.Controls.Modern.Buttons;
 using JalneTia.Common.Pages.Common.Controls.Modern.CellViews;
 
 namespace JalneTia;

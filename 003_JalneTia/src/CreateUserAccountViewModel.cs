@@ -1,5 +1,4 @@
 using Mellatra.Core.Application.Authentication.Interfaces;
-using Mellatra.Core.Application.Company;
 using Mellatra.Core.Infrastructure.AppAttestation;
 using JalneTia.Common.Application.Cookies.Interfaces;
 

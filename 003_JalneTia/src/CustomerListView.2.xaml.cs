@@ -1,5 +1,4 @@
 using Microsoft.Maui.Controls;
-using JalneTia.Resources.Styles;
 
 namespace JalneTia;
 
@@ -13,10 +12,10 @@ public partial class CustomerListView
     /// </summary>
     public static readonly string[] ResizableListItemPropertyNames =
     {
-        nameof(CustomerInfo.CustomerName),
-        nameof(CustomerInfo.Contact),
-        nameof(CustomerInfo.FormattedPhysicalAddress),
-        nameof(CustomerInfo.PhoneNumber)
+        nameof(CustomerEntity.CustomerName),
+        nameof(CustomerEntity.Contact),
+        nameof(CustomerEntity.FormattedPhysicalAddress),
+        nameof(CustomerEntity.PhoneNumber)
     };
     #endregion Statics
 }

@@ -3,19 +3,8 @@ using CommunityToolkit.Maui.Markup;
 using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.DependencyInjection;
 using System.Windows.Input;
-using JalneTia.Common.Extensions;
-using JalneTia.Common.Reporting;
-using JalneTia.Common.Utilities;
-using JalneTia.Common.Views.Common.Controls.Fields.Entry;
-using JalneTia.Common.Views.Common.Controls.Layouts.BottomSheet;
 using JalneTia.Common.Views.Common.Controls.Layouts.FilteredListView;
-using JalneTia.Common.Views.Common.Controls.Lists;
 using JalneTia.Common.Views.Common.Controls.Modern;
-using JalneTia.Common.Views.Common.Controls.Specialized.EntityListRecord;
-using JalneTia.Common.Views.Common.Controls.Specialized.JoDecisionMaker;
-using JalneTia.Common.Views.Common.Controls.Specialized.WorkAddressEntry;
-using JalneTia.Common.Views.PartialViews.Customers;
-using static JalneTia.Common.Views.Common.Controls.Modern.ToggleOption;
 
 namespace JalneTia;
 
@@ -147,7 +136,7 @@ public partial class CustomerListView : MauiView<CustomerListViewModel>
 
     async Task GoBackAsync()
     {
-        await ViewModel.CloseViewAsync( baseDesign.Share.Extensions.Base.TransitionAnimation.Slide );
+        await ViewModel.CloseViewAsync( TransitionAnimation.Slide );
     }
     #endregion
 }

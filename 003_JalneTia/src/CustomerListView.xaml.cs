@@ -14,6 +14,10 @@ namespace JalneTia;
 
 public partial class CustomerListView : MauiView<CustomerListViewModel>
 {
+    private CustomerListView CustomerListRootView;
+    private FilteredListViewLayout ListView;
+    private ModernToolbar Toolbar;
+
     /// <summary>
     /// Builds the whole screen in code; the no-results and empty states differ only in whether
     /// SearchText has a value, so at most one shows at a time.
@@ -46,18 +50,18 @@ public partial class CustomerListView : MauiView<CustomerListViewModel>
         listView.VerticalOptions = LayoutOptions.Fill;
         listView.SetBinding(FilteredListViewLayout.SelectedFilterKeyProperty, nameof(CustomerListViewModel.Filter));
         listView.SetBinding(FilteredListViewLayout.IsLoadingProperty, nameof(CustomerListViewModel.IsLoading));
-        listView.SetBinding(FilteredListViewLayout.FilterChangedCommandProperty, new Binding { Source = this, Path = "FilterChangedCommand" });
+        listView.SetBinding(FilteredListViewLayout.FilterChangedCommandProperty, new Microsoft.Maui.Controls.Binding { Source = this, Path = "FilterChangedCommand" });
         listView.SetBinding(FilteredListViewLayout.ShowNoResultsStateProperty, new MultiBinding
         {
             Converter = (Resources["AllTrueMultiConverter"] as IMultiValueConverter),
             Bindings = {
-                new Binding
+                new Microsoft.Maui.Controls.Binding
                 {
                     Source = this,
                     Path = $"{nameof(CustomerListView.ViewModel)}.{nameof(CustomerListViewModel.Customers)}.Count",
                     Converter = (Resources["LessOrEqualThanZeroConverter"] as IValueConverter),
                 },
-                new Binding
+                new Microsoft.Maui.Controls.Binding
                 {
                     Source = this,
                     Path = $"{nameof(CustomerListView.ViewModel)}.{nameof(CustomerListViewModel.SearchText)}",
@@ -69,13 +73,13 @@ public partial class CustomerListView : MauiView<CustomerListViewModel>
         {
             Converter = (Resources["AllTrueMultiConverter"] as IMultiValueConverter),
             Bindings = {
-                new Binding
+                new Microsoft.Maui.Controls.Binding
                 {
                     Source = this,
                     Path = $"{nameof(CustomerListView.ViewModel)}.{nameof(CustomerListViewModel.Customers)}.Count",
                     Converter = (Resources["LessOrEqualThanZeroConverter"] as IValueConverter),
                 },
-                new Binding
+                new Microsoft.Maui.Controls.Binding
                 {
                     Source = this,
                     Path = $"{nameof(CustomerListView.ViewModel)}.{nameof(CustomerListViewModel.SearchText)}",
@@ -94,8 +98,8 @@ public partial class CustomerListView : MauiView<CustomerListViewModel>
         toolbar.Title = AppStrings.CustomersNavCaption;
         toolbar.TitleTextColor = StyleHelper.Coal;
         toolbar.LeftButtonImageSource = ImageSourceHelper.DarkBackButton;
-        toolbar.SetBinding(ModernToolbar.LeftButtonCommandProperty, new Binding { Source = this, Path = "CloseCommand" });
-        toolbar.SetBinding(ModernToolbar.LeftButtonVisibleProperty, new Binding { Source = this, Path = $"{nameof(CustomerListView.ViewModel)}.{nameof(CustomerListViewModel.CanGoBack)}" });
+        toolbar.SetBinding(ModernToolbar.LeftButtonCommandProperty, new Microsoft.Maui.Controls.Binding { Source = this, Path = "CloseCommand" });
+        toolbar.SetBinding(ModernToolbar.LeftButtonVisibleProperty, new Microsoft.Maui.Controls.Binding { Source = this, Path = $"{nameof(CustomerListView.ViewModel)}.{nameof(CustomerListViewModel.CanGoBack)}" });
         toolbar.RightButtonVisible = false;
         headerGrid.Children.Add(toolbar);
         listView.HeaderView = headerGrid;
@@ -110,7 +114,7 @@ public partial class CustomerListView : MauiView<CustomerListViewModel>
             LearnMoreCaption = AppStrings.CustomerEmptyStateLearnMoreText,
             ChatBotWindowTitle = AppStrings.CustomerEmptyStateHelpArticleTitle,
         };
-        activeEmptyState.SetBinding(EmptyStateView.LearnMoreLinkProperty, new Binding
+        activeEmptyState.SetBinding(EmptyStateView.LearnMoreLinkProperty, new Microsoft.Maui.Controls.Binding
         {
             Source = new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(CustomerListView)),
             Path = $"{nameof(CustomerListView.ViewModel)}.{nameof(CustomerListViewModel.CustomerHelpLink)}",
@@ -155,8 +159,8 @@ public partial class CustomerListView : MauiView<CustomerListViewModel>
             VerticalOptions = LayoutOptions.Start,
             SearchPlaceholder = AppStrings.SearchCustomers,
         };
-        searchEntry.SetBinding(SearchEntry.SearchTextProperty, new Binding { Source = this, Path = $"{nameof(CustomerListView.ViewModel)}.{nameof(CustomerListViewModel.SearchText)}" });
-        searchEntry.SetBinding(SearchEntry.SearchCommandProperty, new Binding { Source = this, Path = "SearchCustomerCommand" });
+        searchEntry.SetBinding(SearchEntry.SearchTextProperty, new Microsoft.Maui.Controls.Binding { Source = this, Path = $"{nameof(CustomerListView.ViewModel)}.{nameof(CustomerListViewModel.SearchText)}" });
+        searchEntry.SetBinding(SearchEntry.SearchCommandProperty, new Microsoft.Maui.Controls.Binding { Source = this, Path = "SearchCustomerCommand" });
         searchLayout.Children.Add(searchEntry);
 
         var searchButton = new Button
@@ -165,10 +169,10 @@ public partial class CustomerListView : MauiView<CustomerListViewModel>
             VerticalOptions = LayoutOptions.Start,
         };
         searchButton.Style = searchLayout.Resources["PrimaryActionButton"] as Style;
-        searchButton.SetBinding(Button.TextProperty, new Binding { Source = this, Path = $"{nameof(CustomerListView.ViewModel)}.{nameof(CustomerListViewModel.AddNewFromSearchButtonText)}" });
-        searchButton.SetBinding(VisualElement.IsVisibleProperty, new Binding { Source = this, Path = $"{nameof(CustomerListView.ViewModel)}.{nameof(CustomerListViewModel.SearchText)}", Converter = new HasValueConverter() });
-        searchButton.SetBinding(Button.CommandProperty, new Binding { Source = this, Path = "AddNewCustomerCommand" });
-        searchButton.SetBinding(Button.CommandParameterProperty, new Binding { Source = this, Path = $"{nameof(CustomerListView.ViewModel)}.{nameof(CustomerListViewModel.SearchText)}" });
+        searchButton.SetBinding(Button.TextProperty, new Microsoft.Maui.Controls.Binding { Source = this, Path = $"{nameof(CustomerListView.ViewModel)}.{nameof(CustomerListViewModel.AddNewFromSearchButtonText)}" });
+        searchButton.SetBinding(VisualElement.IsVisibleProperty, new Microsoft.Maui.Controls.Binding { Source = this, Path = $"{nameof(CustomerListView.ViewModel)}.{nameof(CustomerListViewModel.SearchText)}", Converter = new HasValueConverter() });
+        searchButton.SetBinding(Button.CommandProperty, new Microsoft.Maui.Controls.Binding { Source = this, Path = "AddNewCustomerCommand" });
+        searchButton.SetBinding(Button.CommandParameterProperty, new Microsoft.Maui.Controls.Binding { Source = this, Path = $"{nameof(CustomerListView.ViewModel)}.{nameof(CustomerListViewModel.SearchText)}" });
         searchLayout.Children.Add(searchButton);
         listView.SearchView = searchLayout;
 
@@ -179,33 +183,33 @@ public partial class CustomerListView : MauiView<CustomerListViewModel>
             HasUnevenRows = true,
             IsPullToRefreshEnabled = true,
         };
-        customListView.SetBinding(Microsoft.Maui.Controls.ListView.IsRefreshingProperty, new Binding { Source = this, Path = $"{nameof(CustomerListView.ViewModel)}.{nameof(CustomerListViewModel.IsLoading)}" });
-        customListView.SetBinding(ItemsView<Cell>.ItemsSourceProperty, new Binding { Source = this, Path = $"{nameof(CustomerListView.ViewModel)}.{nameof(CustomerListViewModel.Customers)}" });
-        customListView.SetBinding(Microsoft.Maui.Controls.ListView.RefreshCommandProperty, new Binding { Source = this, Path = "RefreshCommand" });
-        customListView.SetBinding(CustomListView.TapItemCommandProperty, new Binding { Source = this, Path = "EditCustomerCommand" });
-        customListView.ItemTemplate = new DataTemplate(() => new CustomerItemView());
+        customListView.SetBinding(Microsoft.Maui.Controls.ListView.IsRefreshingProperty, new Microsoft.Maui.Controls.Binding { Source = this, Path = $"{nameof(CustomerListView.ViewModel)}.{nameof(CustomerListViewModel.IsLoading)}" });
+        customListView.SetBinding(ItemsView<Cell>.ItemsSourceProperty, new Microsoft.Maui.Controls.Binding { Source = this, Path = $"{nameof(CustomerListView.ViewModel)}.{nameof(CustomerListViewModel.Customers)}" });
+        customListView.SetBinding(Microsoft.Maui.Controls.ListView.RefreshCommandProperty, new Microsoft.Maui.Controls.Binding { Source = this, Path = "RefreshCommand" });
+        customListView.SetBinding(CustomListView.TapItemCommandProperty, new Microsoft.Maui.Controls.Binding { Source = this, Path = "EditCustomerCommand" });
+        customListView.ItemTemplate = LoadDataTemplate();
 
         var loadMoreView = new ListLoadMoreView()
         {
             HorizontalOptions = LayoutOptions.Fill,
             LoadingText = AppStrings.LoadingCustomers,
         };
-        loadMoreView.SetBinding(ListLoadMoreView.LoadCommandProperty, new Binding
+        loadMoreView.SetBinding(ListLoadMoreView.LoadCommandProperty, new Microsoft.Maui.Controls.Binding
         {
             Source = new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(CustomerListView)),
             Path = "LoadMoreCommand",
         });
-        loadMoreView.SetBinding(ListLoadMoreView.LoadCommandParameterProperty, new Binding
+        loadMoreView.SetBinding(ListLoadMoreView.LoadCommandParameterProperty, new Microsoft.Maui.Controls.Binding
         {
             Source = new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(CustomerListView)),
             Path = $"{nameof(CustomerListView.ViewModel)}.{nameof(CustomerListViewModel.Filter)}",
         });
-        loadMoreView.SetBinding(ListLoadMoreView.LoadTextProperty, new Binding
+        loadMoreView.SetBinding(ListLoadMoreView.LoadTextProperty, new Microsoft.Maui.Controls.Binding
         {
             Source = new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(CustomerListView)),
             Path = $"{nameof(CustomerListView.ViewModel)}.{nameof(CustomerListViewModel.LoadMoreText)}",
         });
-        loadMoreView.SetBinding(VisualElement.IsVisibleProperty, new Binding
+        loadMoreView.SetBinding(VisualElement.IsVisibleProperty, new Microsoft.Maui.Controls.Binding
         {
             Source = new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(CustomerListView)),
             Path = $"{nameof(CustomerListView.ViewModel)}.{nameof(CustomerListViewModel.IsLoadMoreVisible)}",
@@ -227,9 +231,9 @@ public partial class CustomerListView : MauiView<CustomerListViewModel>
             VerticalOptions = LayoutOptions.End,
             Margin = new Thickness(16),
         };
-        floatingActionButton.SetBinding(View.HorizontalOptionsProperty, new Binding { Source = this, Path = "FloatingActionButtonPosition" });
-        floatingActionButton.SetBinding(MauiFloatingActionButton.CommandProperty, new Binding { Source = this, Path = "AddNewCustomerCommand" });
-        floatingActionButton.SetBinding(MauiFloatingActionButton.ParentPageProperty, new Binding { Source = this, Path = "." });
+        floatingActionButton.SetBinding(View.HorizontalOptionsProperty, new Microsoft.Maui.Controls.Binding { Source = this, Path = "FloatingActionButtonPosition" });
+        floatingActionButton.SetBinding(MauiFloatingActionButton.CommandProperty, new Microsoft.Maui.Controls.Binding { Source = this, Path = "AddNewCustomerCommand" });
+        floatingActionButton.SetBinding(MauiFloatingActionButton.ParentPageProperty, new Microsoft.Maui.Controls.Binding { Source = this, Path = "." });
         listView.OverlayViews.Add(floatingActionButton);
 
         this.Content = listView;

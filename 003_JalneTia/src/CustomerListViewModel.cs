@@ -4,7 +4,6 @@ using System.Windows.Input;
 
 using Mellatra.Core.Application.Navigation.Enumerations;
 using Mellatra.Core.Application.Navigation.Interfaces;
-using Mellatra.Core.Application.FeatureFlags.Interfaces;
 
 using Microsoft.Maui.Controls;
 

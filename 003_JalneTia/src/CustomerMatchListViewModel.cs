@@ -3,9 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Mellatra.Core.Application.Logging;
 using Mellatra.Core.Application.Navigation.Enumerations;
-using Mellatra.Core.Domain.Enumerations.Filters;
 using Mellatra.Core.Domain.Resources;
 using Mellatra.Core.Extensions;
 

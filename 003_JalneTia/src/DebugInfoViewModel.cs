@@ -1,17 +1,9 @@
 using JalneTia.Common.Application;
 using JalneTia.Common.Application.Loggers;
-using JalneTia.Common.Settings.Enums;
 using Mellatra.Core.Application.Loggers;
-using JalneTia.Common.Services.Interfaces;
-using JalneTia.Common.Helpers;
-using JalneTia.Common.Helpers.DocumentViewer;
-using JalneTia.Common.Helpers.ImageSlider;
-using JalneTia.Common.Loggers;
 using JalneTia.Common.Services;
-using JalneTia.Features.Public.ViewModels;
 using System.IO;
 using System;
-using JalneTia.Features.TAP.Services.Logging;
 using Mellatra.Core.Application.Loggers.Interfaces;
 
 namespace JalneTia;
@@ -104,7 +96,7 @@ public class DebugInfoViewModel : ViewModel
         // share it.
         File.WriteAllText(logTempPath, MapLogger.ReadLogForExport());
 
-        ServiceManager.Current.DocumentViewerService.PresentDocumentViewerOptionsMenu(logTempPath, showSendOption: false, showLogButton: false);
+        ServiceManager.Current.DocumentViewerService.PresentDocumentViewerOptionsMenu(logTempPath);
     }
 
     private void RefreshMapLogViewModel(DocumentViewerViewModel viewModel)

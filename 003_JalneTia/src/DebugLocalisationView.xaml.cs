@@ -1,5 +1,4 @@
 using System.Globalization;
-using Color = Microsoft.Maui.Graphics.Color;
 
 namespace JalneTia;
 

@@ -9,19 +9,19 @@ public partial class DetailOverviewView : Grid
     /// value equal to the current one raises no callback, so the lines start hidden as set in the
     /// XAML until a non-empty value arrives.
     /// </summary>
-    public static readonly BindableProperty DetailHeaderTextProperty = BindableProperty.Create(nameof(DetailHeaderText), typeof(string), typeof(DetailOverviewView), null, BindingMode.OneWay, null, DetailHeaderTextChanged);
-    public static readonly BindableProperty PersonTextProperty = BindableProperty.Create(nameof(PersonText), typeof(string), typeof(DetailOverviewView), null, BindingMode.OneWay, null, PersonTextChanged);
-    public static readonly BindableProperty AddressTextProperty = BindableProperty.Create(nameof(AddressText), typeof(string), typeof(DetailOverviewView), null, BindingMode.OneWay, null, AddressTextChanged);
-    public static readonly BindableProperty EmailTextProperty = BindableProperty.Create(nameof(EmailText), typeof(string), typeof(DetailOverviewView), null, BindingMode.OneWay, null, EmailTextChanged);
-    public static readonly BindableProperty PhoneTextProperty = BindableProperty.Create(nameof(PhoneText), typeof(string), typeof(DetailOverviewView), null, BindingMode.OneWay, null, PhoneTextChanged);
-    public static readonly BindableProperty DateTextProperty = BindableProperty.Create(nameof(DateText), typeof(string), typeof(DetailOverviewView), null, BindingMode.OneWay, null, DateTextChanged);
+    public static readonly BindableProperty DetailHeaderTextProperty = BindableProperty.Create(nameof(DetailHeaderText), typeof(string), typeof(DetailOverviewView), null, Microsoft.Maui.Controls.BindingMode.OneWay, null, DetailHeaderTextChanged);
+    public static readonly BindableProperty PersonTextProperty = BindableProperty.Create(nameof(PersonText), typeof(string), typeof(DetailOverviewView), null, Microsoft.Maui.Controls.BindingMode.OneWay, null, PersonTextChanged);
+    public static readonly BindableProperty AddressTextProperty = BindableProperty.Create(nameof(AddressText), typeof(string), typeof(DetailOverviewView), null, Microsoft.Maui.Controls.BindingMode.OneWay, null, AddressTextChanged);
+    public static readonly BindableProperty EmailTextProperty = BindableProperty.Create(nameof(EmailText), typeof(string), typeof(DetailOverviewView), null, Microsoft.Maui.Controls.BindingMode.OneWay, null, EmailTextChanged);
+    public static readonly BindableProperty PhoneTextProperty = BindableProperty.Create(nameof(PhoneText), typeof(string), typeof(DetailOverviewView), null, Microsoft.Maui.Controls.BindingMode.OneWay, null, PhoneTextChanged);
+    public static readonly BindableProperty DateTextProperty = BindableProperty.Create(nameof(DateText), typeof(string), typeof(DetailOverviewView), null, Microsoft.Maui.Controls.BindingMode.OneWay, null, DateTextChanged);
     /// <summary>
     /// The three button slots are positional. Their order, not the order they are assigned in,
     /// fixes their place in ActionButtonLayout.
     /// </summary>
-    public static readonly BindableProperty ActionButton1Property = BindableProperty.Create(nameof(ActionButton1), typeof(ActionButton), typeof(DetailOverviewView), null, BindingMode.OneWay, null, ActionButton1Changed);
-    public static readonly BindableProperty ActionButton2Property = BindableProperty.Create(nameof(ActionButton2), typeof(ActionButton), typeof(DetailOverviewView), null, BindingMode.OneWay, null, ActionButton2Changed);
-    public static readonly BindableProperty ActionButton3Property = BindableProperty.Create(nameof(ActionButton3), typeof(ActionButton), typeof(DetailOverviewView), null, BindingMode.OneWay, null, ActionButton3Changed);
+    public static readonly BindableProperty ActionButton1Property = BindableProperty.Create(nameof(ActionButton1), typeof(ActionButton), typeof(DetailOverviewView), null, Microsoft.Maui.Controls.BindingMode.OneWay, null, ActionButton1Changed);
+    public static readonly BindableProperty ActionButton2Property = BindableProperty.Create(nameof(ActionButton2), typeof(ActionButton), typeof(DetailOverviewView), null, Microsoft.Maui.Controls.BindingMode.OneWay, null, ActionButton2Changed);
+    public static readonly BindableProperty ActionButton3Property = BindableProperty.Create(nameof(ActionButton3), typeof(ActionButton), typeof(DetailOverviewView), null, Microsoft.Maui.Controls.BindingMode.OneWay, null, ActionButton3Changed);
 
 
 

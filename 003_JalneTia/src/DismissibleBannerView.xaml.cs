@@ -4,7 +4,7 @@ using CommunityToolkit.Mvvm.Input;
 namespace JalneTia;
 
 [XamlCompilation(XamlCompilationOptions.Compile)]
-public partial class DismissibleBannerView : Frame
+public partial class DismissibleBannerView : Microsoft.Maui.Controls.Frame
 {
 	ICommand _innerDismissCommand;
 	public ICommand InnerDismissCommand

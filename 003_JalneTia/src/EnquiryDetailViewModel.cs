@@ -245,7 +245,7 @@ namespace JalneTia
             if (!enquiryDetailDataLoaded) return;
 
             //setup schedule item
-            var scheduleItemDetailViewModel = new ScheduleItemDetailViewModel();
+            var scheduleItemDetailViewModel = new ScheduleItemDetailViewModel(null, null);
             var scheduleItem = scheduleItemDetailViewModel.CreateDefaultScheduleItem();
             scheduleItem.Notes = CreateScheduledItemNotes();
             scheduleItemDetailViewModel.AddNew(scheduleItem, async (schedulerChanges, action) =>
@@ -254,7 +254,7 @@ namespace JalneTia
                 {
                     case EditAction.Save:
                         //open scheduler with new data
-                        var schedulerViewModel = new SchedulerViewModel(Workspace)
+                        var schedulerViewModel = new SchedulerViewModel(Workspace, null)
                         {
                             WrappedAction =  new ActionableWrapper(BaseEntity, EntityRelatedActions.ScheduleAppointment),
                         };

@@ -215,7 +215,7 @@ namespace JalneTia
                     PushViewOnToWorkspace(TransitionAnimation.Slide);
                     break;
                 case ViewPresentationStyle.Popover:
-                    PresentPopover(animated: true);
+                    PresentPopover(isAnimated: true);
                     break;
                 case ViewPresentationStyle.Modal:
                     PresentModalView(TransitionAnimation.Slide);

@@ -62,6 +62,9 @@ namespace JalneTia
 		PrepaymentDeleted = 523,
 		OverpaymentCreated = 524,
 		OverpaymentDeleted = 525,
+		PaypalWebhookReceived = 530,
+		PaypalWebhookAction = 531,
+		PaypalWebhookError = 532,
 
 		#endregion Payment Events
 		#region Accounting Events

@@ -3,7 +3,7 @@ using CommunityToolkit.Mvvm.Input;
 
 namespace JalneTia;
 
-public partial class EntityListLoadMoreView : Frame
+public partial class EntityListLoadMoreView : Microsoft.Maui.Controls.Frame
 {
     public static readonly BindableProperty LoadMoreTextProperty = BindableProperty.Create(nameof(LoadMoreText), typeof(string), typeof(EntityListLoadMoreView), default(string));
     public static readonly BindableProperty LoadingMoreTextProperty = BindableProperty.Create(nameof(LoadingMoreText), typeof(string), typeof(EntityListLoadMoreView), default(string));

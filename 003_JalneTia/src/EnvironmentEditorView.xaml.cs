@@ -2,12 +2,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Windows.Input;
 using CommunityToolkit.Maui.Markup;
 using CommunityToolkit.Mvvm.Input;
-using JalneTia.Common.Constants;
-using JalneTia.Common.Style;
 using JalneTia.Common.Views.Common.Behaviors.Modern;
-using JalneTia.Common.Views.Common.Controls.Event;
-using JalneTia.Common.Views.Common.Controls.StackLayout;
-using JalneTia.Common.Views.Common.Controls.Templates;
 using JalneTia.Resources.Strings;
 
 namespace JalneTia;

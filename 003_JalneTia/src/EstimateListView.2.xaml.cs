@@ -22,26 +22,26 @@ public partial class EstimateListView : MauiView<EstimateListViewModel>
             // ancestor's ViewModel instead of the row's own context.
             itemView.SetBinding(
                 BaseListItemEntityView.SelectedKeyProperty,
-                new Binding(
+                new Microsoft.Maui.Controls.Binding(
                     "ViewModel.SelectedEstimateId",
                     source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(MauiView))));
             itemView.SetBinding(EstimateListItemView.EstimateNumberProperty, nameof(EstimateEntity.EstimateNumber));
             itemView.SetBinding(EstimateListItemView.CustomerInfoProperty, nameof(EstimateEntity.CustomerAndCustomerLocationCaption));
             itemView.SetBinding(
                 EstimateListItemView.SentStatusProperty,
-                new Binding(nameof(EstimateEntity.LastEmailStatus), converter: FindConverter("EmailStatusConverter")));
+                new Microsoft.Maui.Controls.Binding(nameof(EstimateEntity.LastEmailStatus), converter: FindConverter("EmailStatusConverter")));
             itemView.SetBinding(EstimateListItemView.DescriptionProperty, nameof(EstimateEntity.Description));
             // If the converter applies this as a .NET format string, 1234.5 becomes "1,234.50":
             // group separators, always two decimals.
             itemView.SetBinding(
                 EstimateListItemView.TotalProperty,
-                new Binding(
+                new Microsoft.Maui.Controls.Binding(
                     nameof(EstimateEntity.Total),
                     converter: FindConverter("DecimalStringConverter"),
                     converterParameter: "{0:#,##0.00}"));
             itemView.SetBinding(
                 EstimateListItemView.StatusBadgePropertiesProperty,
-                new Binding(nameof(EstimateEntity.Status), converter: FindConverter("EstimateStatusConverter")));
+                new Microsoft.Maui.Controls.Binding(nameof(EstimateEntity.Status), converter: FindConverter("EstimateStatusConverter")));
 
             itemView.Behaviors.Add(new ResizeListItemBehavior() {ResizablePropertyNames = ResizableListItemPropertyNames});
 

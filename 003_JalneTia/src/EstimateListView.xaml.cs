@@ -78,18 +78,18 @@ public partial class EstimateListView : MauiView<EstimateListViewModel>
         filteredLayout.AutomationId = "EstimateListView";
         filteredLayout.HorizontalOptions = LayoutOptions.Fill;
         filteredLayout.VerticalOptions = LayoutOptions.Fill;
-        filteredLayout.SetBinding(FilteredListViewLayout.SelectedFilterKeyProperty, new Binding("Filter"));
-        filteredLayout.SetBinding(FilteredListViewLayout.IsLoadingProperty, new Binding("IsLoading"));
-        filteredLayout.SetBinding(FilteredListViewLayout.FilterChangedCommandProperty, new Binding("TabChangedCommand", source: this));
+        filteredLayout.SetBinding(FilteredListViewLayout.SelectedFilterKeyProperty, new Microsoft.Maui.Controls.Binding("Filter"));
+        filteredLayout.SetBinding(FilteredListViewLayout.IsLoadingProperty, new Microsoft.Maui.Controls.Binding("IsLoading"));
+        filteredLayout.SetBinding(FilteredListViewLayout.FilterChangedCommandProperty, new Microsoft.Maui.Controls.Binding("TabChangedCommand", source: this));
 
         var noResultsBinding = new MultiBinding { Converter = allTrueConverter };
-        noResultsBinding.Bindings.Add(new Binding("ViewModel.Estimates.Count", converter: lessOrEqualThanZeroConverter, source: this));
-        noResultsBinding.Bindings.Add(new Binding("ViewModel.SearchText", converter: hasValueConverter, source: this));
+        noResultsBinding.Bindings.Add(new Microsoft.Maui.Controls.Binding("ViewModel.Estimates.Count", converter: lessOrEqualThanZeroConverter, source: this));
+        noResultsBinding.Bindings.Add(new Microsoft.Maui.Controls.Binding("ViewModel.SearchText", converter: hasValueConverter, source: this));
         filteredLayout.SetBinding(FilteredListViewLayout.ShowNoResultsStateProperty, noResultsBinding);
 
         var emptyStateBinding = new MultiBinding { Converter = allTrueConverter };
-        emptyStateBinding.Bindings.Add(new Binding("ViewModel.Estimates.Count", converter: lessOrEqualThanZeroConverter, source: this));
-        emptyStateBinding.Bindings.Add(new Binding("ViewModel.SearchText", converter: inverseHasValueConverter, source: this));
+        emptyStateBinding.Bindings.Add(new Microsoft.Maui.Controls.Binding("ViewModel.Estimates.Count", converter: lessOrEqualThanZeroConverter, source: this));
+        emptyStateBinding.Bindings.Add(new Microsoft.Maui.Controls.Binding("ViewModel.SearchText", converter: inverseHasValueConverter, source: this));
         filteredLayout.SetBinding(FilteredListViewLayout.ShowEmptyStateProperty, emptyStateBinding);
 
         headerGrid.HorizontalOptions = LayoutOptions.Fill;
@@ -98,9 +98,9 @@ public partial class EstimateListView : MauiView<EstimateListViewModel>
         toolbar.VerticalOptions = LayoutOptions.Start;
         toolbar.SetValue(JalneTia.Common.Views.Common.Controls.Modern.Toolbar.TitleProperty, AppStrings.EstimatesNavCaption);
         toolbar.SetValue(JalneTia.Common.Views.Common.Controls.Modern.Toolbar.TitleTextColorProperty, StyleHelper.Coal);
-        toolbar.SetBinding(JalneTia.Common.Views.Common.Controls.Modern.Toolbar.LeftButtonImageSourceProperty, new Binding(".", source: ImageSourceHelper.DarkBackButton));
-        toolbar.SetBinding(JalneTia.Common.Views.Common.Controls.Modern.Toolbar.LeftButtonCommandProperty, new Binding("CloseCommand", source: this));
-        toolbar.SetBinding(JalneTia.Common.Views.Common.Controls.Modern.Toolbar.LeftButtonVisibleProperty, new Binding("ViewModel.CanGoBack", source: this));
+        toolbar.SetBinding(JalneTia.Common.Views.Common.Controls.Modern.Toolbar.LeftButtonImageSourceProperty, new Microsoft.Maui.Controls.Binding(".", source: ImageSourceHelper.DarkBackButton));
+        toolbar.SetBinding(JalneTia.Common.Views.Common.Controls.Modern.Toolbar.LeftButtonCommandProperty, new Microsoft.Maui.Controls.Binding("CloseCommand", source: this));
+        toolbar.SetBinding(JalneTia.Common.Views.Common.Controls.Modern.Toolbar.LeftButtonVisibleProperty, new Microsoft.Maui.Controls.Binding("ViewModel.CanGoBack", source: this));
         toolbar.SetValue(JalneTia.Common.Views.Common.Controls.Modern.Toolbar.RightButtonVisibleProperty, false);
         headerGrid.Children.Add(toolbar);
         filteredLayout.SetValue(FilteredListViewLayout.HeaderViewProperty, headerGrid);
@@ -135,7 +135,7 @@ public partial class EstimateListView : MauiView<EstimateListViewModel>
             Margin = new Thickness(0d, 0d, 12d, 0d),
             BackgroundColor = Colors.Transparent
         };
-        optionsButton.SetBinding(Button.CommandProperty, new Binding("ShowOptionsCommand", source: this));
+        optionsButton.SetBinding(Button.CommandProperty, new Microsoft.Maui.Controls.Binding("ShowOptionsCommand", source: this));
         optionsButton.ImageSource = ImageSourceHelper.More;
         filteredLayout.SetValue(FilteredListViewLayout.FilterOptionRightViewProperty, optionsButton);
 
@@ -146,8 +146,8 @@ public partial class EstimateListView : MauiView<EstimateListViewModel>
             Margin = new Thickness(16d, 8d, 16d, 0d)
         };
         searchEntry.SetValue(SearchEntry.SearchPlaceholderProperty, AppStrings.SearchForEstimate);
-        searchEntry.SetBinding(SearchEntry.SearchTextProperty, new Binding("ViewModel.SearchText", source: this));
-        searchEntry.SetBinding(SearchEntry.SearchCommandProperty, new Binding("SearchCommand", source: this));
+        searchEntry.SetBinding(SearchEntry.SearchTextProperty, new Microsoft.Maui.Controls.Binding("ViewModel.SearchText", source: this));
+        searchEntry.SetBinding(SearchEntry.SearchCommandProperty, new Microsoft.Maui.Controls.Binding("SearchCommand", source: this));
         filteredLayout.SetValue(FilteredListViewLayout.SearchViewProperty, searchEntry);
 
         var estimateList = new CustomListView
@@ -157,10 +157,10 @@ public partial class EstimateListView : MauiView<EstimateListViewModel>
         };
         estimateList.SetValue(Microsoft.Maui.Controls.ListView.HasUnevenRowsProperty, true);
         estimateList.SetValue(Microsoft.Maui.Controls.ListView.IsPullToRefreshEnabledProperty, true);
-        estimateList.SetBinding(Microsoft.Maui.Controls.ListView.IsRefreshingProperty, new Binding("ViewModel.IsLoading", source: this));
-        estimateList.SetBinding(Microsoft.Maui.Controls.ListView.ItemsSourceProperty, new Binding("ViewModel.Estimates", source: this));
-        estimateList.SetBinding(Microsoft.Maui.Controls.ListView.RefreshCommandProperty, new Binding("RefreshEstimatesCommand", source: this));
-        estimateList.SetBinding(CustomListView.TapItemCommandProperty, new Binding("EditEstimateCommand", source: this));
+        estimateList.SetBinding(Microsoft.Maui.Controls.ListView.IsRefreshingProperty, new Microsoft.Maui.Controls.Binding("ViewModel.IsLoading", source: this));
+        estimateList.SetBinding(Microsoft.Maui.Controls.ListView.ItemsSourceProperty, new Microsoft.Maui.Controls.Binding("ViewModel.Estimates", source: this));
+        estimateList.SetBinding(Microsoft.Maui.Controls.ListView.RefreshCommandProperty, new Microsoft.Maui.Controls.Binding("RefreshEstimatesCommand", source: this));
+        estimateList.SetBinding(CustomListView.TapItemCommandProperty, new Microsoft.Maui.Controls.Binding("EditEstimateCommand", source: this));
         estimateList.SetValue(Microsoft.Maui.Controls.ListView.ItemTemplateProperty, new DataTemplate(LoadDataTemplate));
 
         var ancestorSource = new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(EstimateListView));
@@ -168,11 +168,11 @@ public partial class EstimateListView : MauiView<EstimateListViewModel>
         {
             HorizontalOptions = LayoutOptions.Fill
         };
-        loadMoreView.SetBinding(ListLoadMoreView.LoadCommandProperty, new Binding("LoadMoreCommand", source: ancestorSource));
-        loadMoreView.SetBinding(ListLoadMoreView.LoadCommandParameterProperty, new Binding("ViewModel.Filter", source: ancestorSource));
-        loadMoreView.SetBinding(ListLoadMoreView.LoadTextProperty, new Binding("ViewModel.LoadMoreText", source: ancestorSource));
+        loadMoreView.SetBinding(ListLoadMoreView.LoadCommandProperty, new Microsoft.Maui.Controls.Binding("LoadMoreCommand", source: ancestorSource));
+        loadMoreView.SetBinding(ListLoadMoreView.LoadCommandParameterProperty, new Microsoft.Maui.Controls.Binding("ViewModel.Filter", source: ancestorSource));
+        loadMoreView.SetBinding(ListLoadMoreView.LoadTextProperty, new Microsoft.Maui.Controls.Binding("ViewModel.LoadMoreText", source: ancestorSource));
         loadMoreView.SetValue(ListLoadMoreView.LoadingTextProperty, AppStrings.LoadingEstimates);
-        loadMoreView.SetBinding(VisualElement.IsVisibleProperty, new Binding("ViewModel.IsLoadMoreVisible", source: ancestorSource));
+        loadMoreView.SetBinding(VisualElement.IsVisibleProperty, new Microsoft.Maui.Controls.Binding("ViewModel.IsLoadMoreVisible", source: ancestorSource));
         estimateList.SetValue(Microsoft.Maui.Controls.ListView.FooterProperty, loadMoreView);
         filteredLayout.SetValue(FilteredListViewLayout.ListViewProperty, estimateList);
 
@@ -187,11 +187,11 @@ public partial class EstimateListView : MauiView<EstimateListViewModel>
         filteredLayout.SetValue(FilteredListViewLayout.NoResultsViewProperty, noResultsLabel);
 
         var addButton = new MauiFloatingActionButton();
-        addButton.SetBinding(View.HorizontalOptionsProperty, new Binding("FloatingActionButtonPosition", source: this));
+        addButton.SetBinding(View.HorizontalOptionsProperty, new Microsoft.Maui.Controls.Binding("FloatingActionButtonPosition", source: this));
         addButton.VerticalOptions = LayoutOptions.End;
         addButton.Margin = new Thickness(16d);
-        addButton.SetBinding(MauiFloatingActionButton.CommandProperty, new Binding("AddNewEstimateCommand", source: this));
-        addButton.SetBinding(MauiFloatingActionButton.ParentPageProperty, new Binding(".", source: this));
+        addButton.SetBinding(MauiFloatingActionButton.CommandProperty, new Microsoft.Maui.Controls.Binding("AddNewEstimateCommand", source: this));
+        addButton.SetBinding(MauiFloatingActionButton.ParentPageProperty, new Microsoft.Maui.Controls.Binding(".", source: this));
         filteredLayout.OverlayViews.Add(addButton);
 
         Content = filteredLayout;
@@ -212,7 +212,7 @@ public partial class EstimateListView : MauiView<EstimateListViewModel>
             HorizontalOptions = LayoutOptions.Fill,
             VerticalOptions = LayoutOptions.Fill
         };
-        emptyState.SetBinding(EmptyStateView.ImageSourceProperty, new Binding(".", source: ImageSourceHelper.EmptyEstimateListImage));
+        emptyState.SetBinding(EmptyStateView.ImageSourceProperty, new Microsoft.Maui.Controls.Binding(".", source: ImageSourceHelper.EmptyEstimateListImage));
         emptyState.SetValue(EmptyStateView.TitleProperty, emptyTitle);
         emptyState.SetValue(EmptyStateView.DescriptionProperty, emptyDescription);
         emptyState.SetValue(EmptyStateView.LearnMoreCaptionProperty, AppStrings.EstimateEmptyStateLearnMoreText);
@@ -220,7 +220,7 @@ public partial class EstimateListView : MauiView<EstimateListViewModel>
         // found by walking up to the enclosing EstimateListView once the view is in the tree.
         emptyState.SetBinding(
             EmptyStateView.LearnMoreLinkProperty,
-            new Binding("ViewModel.EstimateHelpLink", source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(EstimateListView))));
+            new Microsoft.Maui.Controls.Binding("ViewModel.EstimateHelpLink", source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(EstimateListView))));
         emptyState.SetValue(EmptyStateView.ChatBotWindowTitleProperty, AppStrings.EstimateEmptyStateHelpArticleTitle);
 
         spec.SetValue(ContentView.ContentProperty, emptyState);

@@ -5,7 +5,7 @@ namespace JalneTia
 {
     public static class ExceptionHelper
     {
-        public static void HandleException(Exception exception)
+        public static void HandleException(this Exception exception)
         {
             // Reporting must never throw into the caller, so any failure resolving or using the
             // service is swallowed.

@@ -1,7 +1,5 @@
 using JalneTia.Common.Forms;
-using JalneTia.Common.Logs.ActivityLogs.Views;
 using JalneTia.Common.Presentation.Memory;
-using JalneTia.Shared.MellatraCore.Forms.ViewModels;
 
 namespace JalneTia
 {

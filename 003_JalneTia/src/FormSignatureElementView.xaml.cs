@@ -6,17 +6,17 @@ namespace JalneTia;
 
 public partial class FormSignatureElementView : ContentView, IFormEntryElementView
 {
-    public static readonly BindableProperty TitleTextProperty = BindableProperty.Create(nameof(TitleText), typeof(string), typeof(FormSignatureElementView), null, BindingMode.TwoWay);
+    public static readonly BindableProperty TitleTextProperty = BindableProperty.Create(nameof(TitleText), typeof(string), typeof(FormSignatureElementView), null, Microsoft.Maui.Controls.BindingMode.TwoWay);
     /// <summary>
     /// Changes to SignedBy, SignatureData and CanUpdate re-run RefreshSignatureViewState so button
     /// and section visibility stay in step.
     /// </summary>
-    public static readonly BindableProperty SignedByProperty = BindableProperty.Create(nameof(SignedBy), typeof(string), typeof(FormSignatureElementView), null, BindingMode.TwoWay, propertyChanged: OnSignatureComponentPropertyChanged);
-    public static readonly BindableProperty SignatureLoadedProperty = BindableProperty.Create(nameof(SignatureLoaded), typeof(bool), typeof(FormSignatureElementView), null, BindingMode.TwoWay);
-    public static readonly BindableProperty LoadingSignatureProperty = BindableProperty.Create(nameof(LoadingSignature), typeof(bool), typeof(FormSignatureElementView), null, BindingMode.TwoWay);
-    public static readonly BindableProperty SignatureDataProperty = BindableProperty.Create(nameof(SignatureData), typeof(byte[]), typeof(FormSignatureElementView), null, BindingMode.TwoWay, propertyChanged: OnSignatureComponentPropertyChanged);
-    public static readonly BindableProperty SignedDateProperty = BindableProperty.Create(nameof(SignedDate), typeof(DateTime), typeof(FormSignatureElementView), null, BindingMode.TwoWay);
-    public static readonly BindableProperty CanUpdateProperty = BindableProperty.Create(nameof(CanUpdate), typeof(bool), typeof(FormSignatureElementView), null, BindingMode.TwoWay, propertyChanged: OnSignatureComponentPropertyChanged);
+    public static readonly BindableProperty SignedByProperty = BindableProperty.Create(nameof(SignedBy), typeof(string), typeof(FormSignatureElementView), null, Microsoft.Maui.Controls.BindingMode.TwoWay, propertyChanged: OnSignatureComponentPropertyChanged);
+    public static readonly BindableProperty SignatureLoadedProperty = BindableProperty.Create(nameof(SignatureLoaded), typeof(bool), typeof(FormSignatureElementView), null, Microsoft.Maui.Controls.BindingMode.TwoWay);
+    public static readonly BindableProperty LoadingSignatureProperty = BindableProperty.Create(nameof(LoadingSignature), typeof(bool), typeof(FormSignatureElementView), null, Microsoft.Maui.Controls.BindingMode.TwoWay);
+    public static readonly BindableProperty SignatureDataProperty = BindableProperty.Create(nameof(SignatureData), typeof(byte[]), typeof(FormSignatureElementView), null, Microsoft.Maui.Controls.BindingMode.TwoWay, propertyChanged: OnSignatureComponentPropertyChanged);
+    public static readonly BindableProperty SignedDateProperty = BindableProperty.Create(nameof(SignedDate), typeof(DateTime), typeof(FormSignatureElementView), null, Microsoft.Maui.Controls.BindingMode.TwoWay);
+    public static readonly BindableProperty CanUpdateProperty = BindableProperty.Create(nameof(CanUpdate), typeof(bool), typeof(FormSignatureElementView), null, Microsoft.Maui.Controls.BindingMode.TwoWay, propertyChanged: OnSignatureComponentPropertyChanged);
 
     private readonly ISignatureCaptureService _signatureCaptureService;
 

@@ -4,10 +4,10 @@ using Microsoft.Maui.Controls.Xaml;
 namespace JalneTia;
 
 [XamlCompilation(XamlCompilationOptions.Compile)]
-public partial class FreemiumBannerView : Frame
+public partial class FreemiumBannerView : Microsoft.Maui.Controls.Frame
 {
     public static readonly BindableProperty FreemiumDismissedProperty =
-        BindableProperty.Create(nameof(Dismissed), typeof(bool), typeof(FreemiumBannerView), null, BindingMode.OneWay);
+        BindableProperty.Create(nameof(Dismissed), typeof(bool), typeof(FreemiumBannerView), null, Microsoft.Maui.Controls.BindingMode.OneWay);
 
     public bool Dismissed
     {
@@ -20,7 +20,7 @@ public partial class FreemiumBannerView : Frame
     /// </summary>
     public static readonly BindableProperty DismissedCommandProperty =
         BindableProperty.Create(nameof(DismissedCommand), typeof(ICommand), typeof(FreemiumBannerView), null,
-            BindingMode.OneWay);
+            Microsoft.Maui.Controls.BindingMode.OneWay);
 
     public ICommand DismissedCommand
     {
@@ -34,7 +34,7 @@ public partial class FreemiumBannerView : Frame
     /// </summary>
     public static readonly BindableProperty LearnMoreCommandProperty =
         BindableProperty.Create(nameof(LearnMoreCommand), typeof(ICommand), typeof(FreemiumBannerView), null,
-            BindingMode.OneWay);
+            Microsoft.Maui.Controls.BindingMode.OneWay);
 
     public ICommand LearnMoreCommand
     {
@@ -47,7 +47,7 @@ public partial class FreemiumBannerView : Frame
     /// </summary>
     public static readonly BindableProperty RewardAmountProperty =
         BindableProperty.Create(nameof(RewardAmount), typeof(string), typeof(FreemiumBannerView), null,
-            BindingMode.OneWay);
+            Microsoft.Maui.Controls.BindingMode.OneWay);
 
     public string RewardAmount
     {

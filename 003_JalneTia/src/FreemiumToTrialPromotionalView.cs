@@ -1,3 +1,6 @@
+using CommunityToolkit.Maui.Markup;
+using CommunityToolkit.Mvvm.Input;
+
 namespace JalneTia;
 
 /// <summary>

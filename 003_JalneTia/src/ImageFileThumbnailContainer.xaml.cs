@@ -4,8 +4,6 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Shapes;
 using Microsoft.Maui.Graphics;
 using System;
-using JalneTia.Common.Application.Notes.Models.Strings;
-using JalneTia.Common.Application.Utilities.Extensions;
 using Mellatra.Core.Application.Messaging.Models.Notes.Enumerations;
 using Mellatra.Core.Infrastructure.Images.Interfaces;
 using Platform = Microsoft.Maui.ApplicationModel.Platform;

@@ -17,6 +17,10 @@ namespace JalneTia
 
     public partial class InvoiceListView : global::JalneTia.MauiView<global::JalneTia.InvoiceListViewModel>
     {
+        private InvoiceListView InvoiceListRootView;
+        private FilteredListViewLayout ListView;
+        private ModernToolbar Toolbar;
+
         /// <summary>
         /// Builds the page in code. The no-results state needs an empty list while search text is
         /// present, and the per-tab empty state needs an empty list with no search text, so the two
@@ -63,24 +67,24 @@ namespace JalneTia
             MainListView.SetValue(Element.AutomationIdProperty, "InvoiceListView");
             MainListView.SetValue(View.HorizontalOptionsProperty, LayoutOptions.Fill);
             MainListView.SetValue(View.VerticalOptionsProperty, LayoutOptions.Fill);
-            MainListView.SetBinding(FilteredListViewLayout.SelectedFilterKeyProperty, new Binding("Filter"));
-            MainListView.SetBinding(FilteredListViewLayout.IsLoadingProperty, new Binding("IsLoading"));
-            MainListView.SetBinding(FilteredListViewLayout.FilterChangedCommandProperty, new Binding("TabChangedCommand", source: this));
+            MainListView.SetBinding(FilteredListViewLayout.SelectedFilterKeyProperty, new Microsoft.Maui.Controls.Binding("Filter"));
+            MainListView.SetBinding(FilteredListViewLayout.IsLoadingProperty, new Microsoft.Maui.Controls.Binding("IsLoading"));
+            MainListView.SetBinding(FilteredListViewLayout.FilterChangedCommandProperty, new Microsoft.Maui.Controls.Binding("TabChangedCommand", source: this));
 
             var noResultsBinding = new MultiBinding
             {
                 Converter = (IMultiValueConverter)this.Resources["AllTrueMultiConverter"],
             };
-            noResultsBinding.Bindings.Add(new Binding("ViewModel.Invoices.Count", converter: (IValueConverter)this.Resources["LessOrEqualThanZeroConverter"], source: this));
-            noResultsBinding.Bindings.Add(new Binding("ViewModel.SearchText", converter: (IValueConverter)this.Resources["HasValueConverter"], source: this));
+            noResultsBinding.Bindings.Add(new Microsoft.Maui.Controls.Binding("ViewModel.Invoices.Count", converter: (IValueConverter)this.Resources["LessOrEqualThanZeroConverter"], source: this));
+            noResultsBinding.Bindings.Add(new Microsoft.Maui.Controls.Binding("ViewModel.SearchText", converter: (IValueConverter)this.Resources["HasValueConverter"], source: this));
             MainListView.SetBinding(FilteredListViewLayout.ShowNoResultsStateProperty, noResultsBinding);
 
             var emptyStateBinding = new MultiBinding
             {
                 Converter = (IMultiValueConverter)this.Resources["AllTrueMultiConverter"],
             };
-            emptyStateBinding.Bindings.Add(new Binding("ViewModel.Invoices.Count", converter: (IValueConverter)this.Resources["LessOrEqualThanZeroConverter"], source: this));
-            emptyStateBinding.Bindings.Add(new Binding("ViewModel.SearchText", converter: (IValueConverter)this.Resources["InverseHasValueConverter"], source: this));
+            emptyStateBinding.Bindings.Add(new Microsoft.Maui.Controls.Binding("ViewModel.Invoices.Count", converter: (IValueConverter)this.Resources["LessOrEqualThanZeroConverter"], source: this));
+            emptyStateBinding.Bindings.Add(new Microsoft.Maui.Controls.Binding("ViewModel.SearchText", converter: (IValueConverter)this.Resources["InverseHasValueConverter"], source: this));
             MainListView.SetBinding(FilteredListViewLayout.ShowEmptyStateProperty, emptyStateBinding);
 
             headerGrid.SetValue(View.HorizontalOptionsProperty, LayoutOptions.Fill);
@@ -89,9 +93,9 @@ namespace JalneTia
             toolbar.SetValue(View.VerticalOptionsProperty, LayoutOptions.Start);
             toolbar.SetValue(ModernToolbar.TitleProperty, AppStrings.InvoicesNavCaption);
             toolbar.SetValue(ModernToolbar.TitleTextColorProperty, StyleHelper.Coal);
-            toolbar.SetBinding(ModernToolbar.LeftButtonImageSourceProperty, new Binding(".", source: ImageSourceHelper.DarkBackButton));
-            toolbar.SetBinding(ModernToolbar.LeftButtonCommandProperty, new Binding("CloseCommand", source: this));
-            toolbar.SetBinding(ModernToolbar.LeftButtonVisibleProperty, new Binding("ViewModel.CanGoBack", source: this));
+            toolbar.SetBinding(ModernToolbar.LeftButtonImageSourceProperty, new Microsoft.Maui.Controls.Binding(".", source: ImageSourceHelper.DarkBackButton));
+            toolbar.SetBinding(ModernToolbar.LeftButtonCommandProperty, new Microsoft.Maui.Controls.Binding("CloseCommand", source: this));
+            toolbar.SetBinding(ModernToolbar.LeftButtonVisibleProperty, new Microsoft.Maui.Controls.Binding("ViewModel.CanGoBack", source: this));
             toolbar.SetValue(ModernToolbar.RightButtonVisibleProperty, false);
             headerGrid.Children.Add(toolbar);
             MainListView.SetValue(FilteredListViewLayout.HeaderViewProperty, headerGrid);
@@ -113,7 +117,7 @@ namespace JalneTia
             optionsButton.SetValue(Button.PaddingProperty, new Thickness(0d));
             optionsButton.SetValue(View.MarginProperty, new Thickness(0d, 0d, 12d, 0d));
             optionsButton.SetValue(VisualElement.BackgroundColorProperty, Colors.Transparent);
-            optionsButton.SetBinding(Button.CommandProperty, new Binding("ShowOptionsCommand", source: this));
+            optionsButton.SetBinding(Button.CommandProperty, new Microsoft.Maui.Controls.Binding("ShowOptionsCommand", source: this));
             optionsButton.SetValue(Button.ImageSourceProperty, ImageSourceHelper.More);
             MainListView.SetValue(FilteredListViewLayout.FilterOptionRightViewProperty, optionsButton);
 
@@ -122,8 +126,8 @@ namespace JalneTia
             searchEntry.SetValue(View.VerticalOptionsProperty, LayoutOptions.Start);
             searchEntry.SetValue(View.MarginProperty, new Thickness(16d, 8d, 16d, 0d));
             searchEntry.SetValue(SearchEntry.SearchPlaceholderProperty, AppStrings.SearchForInvoice);
-            searchEntry.SetBinding(SearchEntry.SearchTextProperty, new Binding("ViewModel.SearchText", source: this));
-            searchEntry.SetBinding(SearchEntry.SearchCommandProperty, new Binding("SearchCommand", source: this));
+            searchEntry.SetBinding(SearchEntry.SearchTextProperty, new Microsoft.Maui.Controls.Binding("ViewModel.SearchText", source: this));
+            searchEntry.SetBinding(SearchEntry.SearchCommandProperty, new Microsoft.Maui.Controls.Binding("SearchCommand", source: this));
             searchEntry.SetValue(Element.AutomationIdProperty, "SearchForInvoice");
             MainListView.SetValue(FilteredListViewLayout.SearchViewProperty, searchEntry);
 
@@ -132,20 +136,32 @@ namespace JalneTia
             invoicesListView.SetValue(View.VerticalOptionsProperty, LayoutOptions.Fill);
             invoicesListView.SetValue(MauiListView.HasUnevenRowsProperty, true);
             invoicesListView.SetValue(MauiListView.IsPullToRefreshEnabledProperty, true);
-            invoicesListView.SetBinding(MauiListView.IsRefreshingProperty, new Binding("ViewModel.IsLoading", source: this));
-            invoicesListView.SetBinding(ItemsView<Cell>.ItemsSourceProperty, new Binding("ViewModel.Invoices", source: this));
-            invoicesListView.SetBinding(MauiListView.RefreshCommandProperty, new Binding("RefreshInvoicesCommand", source: this));
-            invoicesListView.SetBinding(CustomListView.TapItemCommandProperty, new Binding("EditInvoiceCommand", source: this));
-            var itemTemplate = new DataTemplate(() => new InvoiceListItemView());
+            invoicesListView.SetBinding(MauiListView.IsRefreshingProperty, new Microsoft.Maui.Controls.Binding("ViewModel.IsLoading", source: this));
+            invoicesListView.SetBinding(ItemsView<Cell>.ItemsSourceProperty, new Microsoft.Maui.Controls.Binding("ViewModel.Invoices", source: this));
+            invoicesListView.SetBinding(MauiListView.RefreshCommandProperty, new Microsoft.Maui.Controls.Binding("RefreshInvoicesCommand", source: this));
+            invoicesListView.SetBinding(CustomListView.TapItemCommandProperty, new Microsoft.Maui.Controls.Binding("EditInvoiceCommand", source: this));
+            var itemTemplate = new DataTemplate(() =>
+            {
+                var itemView = new InvoiceListItemView();
+                itemView.SetBinding(InvoiceListItemView.KeyProperty, InvoiceItemBindings.Id);
+                itemView.SetBinding(InvoiceListItemView.SelectedKeyProperty, new Microsoft.Maui.Controls.Binding("ViewModel.SelectedInvoiceId", source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(InvoiceListView))));
+                itemView.SetBinding(InvoiceListItemView.InvoiceNumberProperty, InvoiceItemBindings.InvoiceNumber);
+                itemView.SetBinding(InvoiceListItemView.CustomerInfoProperty, InvoiceItemBindings.CustomerAndCustomerLocationCaption);
+                itemView.SetBinding(InvoiceListItemView.SentStatusProperty, new Microsoft.Maui.Controls.Binding(nameof(InvoiceEntity.LastEmailStatus), converter: (IValueConverter)this.Resources["EmailStatusConverter"]));
+                itemView.SetBinding(InvoiceListItemView.DescriptionProperty, InvoiceItemBindings.Description);
+                itemView.SetBinding(InvoiceListItemView.TotalProperty, new Microsoft.Maui.Controls.Binding(nameof(InvoiceEntity.Total), converter: (IValueConverter)this.Resources["DecimalStringConverter"], converterParameter: "{0:#,##0.00}"));
+                itemView.SetBinding(InvoiceListItemView.StatusBadgePropertiesProperty, InvoiceItemBindings.StatusBadge);
+                return new ViewCell { View = itemView };
+            });
             invoicesListView.SetValue(ItemsView<Cell>.ItemTemplateProperty, itemTemplate);
 
             var loadMoreView = new ListLoadMoreView();
             loadMoreView.SetValue(View.HorizontalOptionsProperty, LayoutOptions.Fill);
-            loadMoreView.SetBinding(ListLoadMoreView.LoadCommandProperty, new Binding("LoadMoreCommand", source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(InvoiceListView))));
-            loadMoreView.SetBinding(ListLoadMoreView.LoadCommandParameterProperty, new Binding("ViewModel.Filter", source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(InvoiceListView))));
-            loadMoreView.SetBinding(ListLoadMoreView.LoadTextProperty, new Binding("ViewModel.LoadMoreText", source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(InvoiceListView))));
+            loadMoreView.SetBinding(ListLoadMoreView.LoadCommandProperty, new Microsoft.Maui.Controls.Binding("LoadMoreCommand", source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(InvoiceListView))));
+            loadMoreView.SetBinding(ListLoadMoreView.LoadCommandParameterProperty, new Microsoft.Maui.Controls.Binding("ViewModel.Filter", source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(InvoiceListView))));
+            loadMoreView.SetBinding(ListLoadMoreView.LoadTextProperty, new Microsoft.Maui.Controls.Binding("ViewModel.LoadMoreText", source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(InvoiceListView))));
             loadMoreView.SetValue(ListLoadMoreView.LoadingTextProperty, AppStrings.LoadingInvoices);
-            loadMoreView.SetBinding(VisualElement.IsVisibleProperty, new Binding("ViewModel.IsLoadMoreVisible", source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(InvoiceListView))));
+            loadMoreView.SetBinding(VisualElement.IsVisibleProperty, new Microsoft.Maui.Controls.Binding("ViewModel.IsLoadMoreVisible", source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(InvoiceListView))));
             invoicesListView.SetValue(MauiListView.FooterProperty, loadMoreView);
             MainListView.SetValue(FilteredListViewLayout.ListViewProperty, invoicesListView);
 
@@ -158,11 +174,11 @@ namespace JalneTia
             MainListView.SetValue(FilteredListViewLayout.NoResultsViewProperty, noResultsLabel);
 
             var floatingActionButton = new MauiFloatingActionButton();
-            floatingActionButton.SetBinding(View.HorizontalOptionsProperty, new Binding("FloatingActionButtonPosition", source: this));
+            floatingActionButton.SetBinding(View.HorizontalOptionsProperty, new Microsoft.Maui.Controls.Binding("FloatingActionButtonPosition", source: this));
             floatingActionButton.SetValue(View.VerticalOptionsProperty, LayoutOptions.End);
             floatingActionButton.SetValue(View.MarginProperty, new Thickness(16d));
-            floatingActionButton.SetBinding(MauiFloatingActionButton.CommandProperty, new Binding("AddNewInvoiceCommand", source: this));
-            floatingActionButton.SetBinding(MauiFloatingActionButton.ParentPageProperty, new Binding(".", source: this));
+            floatingActionButton.SetBinding(MauiFloatingActionButton.CommandProperty, new Microsoft.Maui.Controls.Binding("AddNewInvoiceCommand", source: this));
+            floatingActionButton.SetBinding(MauiFloatingActionButton.ParentPageProperty, new Microsoft.Maui.Controls.Binding(".", source: this));
             floatingActionButton.SetValue(Element.AutomationIdProperty, "FloatingActionButton");
             MainListView.OverlayViews.Add(floatingActionButton);
 
@@ -177,11 +193,11 @@ namespace JalneTia
                 var emptyStateView = new EmptyStateView();
                 emptyStateView.SetValue(View.HorizontalOptionsProperty, LayoutOptions.Fill);
                 emptyStateView.SetValue(View.VerticalOptionsProperty, LayoutOptions.Fill);
-                emptyStateView.SetBinding(EmptyStateView.ImageSourceProperty, new Binding(".", source: ImageSourceHelper.EmptyInvoiceListImage));
+                emptyStateView.SetBinding(EmptyStateView.ImageSourceProperty, new Microsoft.Maui.Controls.Binding(".", source: ImageSourceHelper.EmptyInvoiceListImage));
                 emptyStateView.SetValue(EmptyStateView.TitleProperty, title);
                 emptyStateView.SetValue(EmptyStateView.DescriptionProperty, description);
                 emptyStateView.SetValue(EmptyStateView.LearnMoreCaptionProperty, AppStrings.InvoiceEmptyStateLearnMoreText);
-                emptyStateView.SetBinding(EmptyStateView.LearnMoreLinkProperty, new Binding("ViewModel.InvoiceHelpLink", source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(InvoiceListView))));
+                emptyStateView.SetBinding(EmptyStateView.LearnMoreLinkProperty, new Microsoft.Maui.Controls.Binding("ViewModel.InvoiceHelpLink", source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(InvoiceListView))));
                 emptyStateView.SetValue(EmptyStateView.ChatBotWindowTitleProperty, AppStrings.InvoiceEmptyStateHelpArticleTitle);
 
                 spec.SetValue(ContentView.ContentProperty, emptyStateView);

@@ -129,7 +129,7 @@ namespace JalneTia
         {
             // A missing id or an unknown parent type means this is a new note, so it gets a fresh
             // id and nothing is fetched.
-            if (Id == Guid.Empty || ParentType == NoteType.Unknown)
+            if (Id == Guid.Empty || ParentType == NoteType.Unset)
             {
                 Id = Guid.NewGuid();
                 return;
@@ -291,7 +291,7 @@ namespace JalneTia
 
         public async Task DownloadPreviewAsync()
         {
-            var thumbFilePath = await _noteService.DownloadAttachmentAsync(FileAttachmentViewData.NoteType, FileAttachmentViewData.Id, FileAttachmentViewData.FileName, AttachmentDownloadSize.Thumb);
+            var thumbFilePath = await _noteService.DownloadAttachmentAsync(FileAttachmentViewData.NoteType, FileAttachmentViewData.Id, FileAttachmentViewData.FileName, AttachmentDownloadSize.Thumbnail);
             FileAttachmentViewData.PreviewPath = thumbFilePath;
         }
 
@@ -309,13 +309,13 @@ namespace JalneTia
                 case NoteProcessingState.Processing:
                     IsProcessing = true;
                     break;
-                case NoteProcessingState.ProcessSuccess:
-                case NoteProcessingState.ProcessFailedUnknown:
-                case NoteProcessingState.ProcessFailedNotTrusted:
-                case NoteProcessingState.ProcessFailedUserCancelled:
+                case NoteProcessingState.ProcessCompleted:
+                case NoteProcessingState.ProcessFailed:
+                case NoteProcessingState.FileBlacklisted:
+                case NoteProcessingState.FileOversized:
                     OnProcessCompleted(message);
                     break;
-                case NoteProcessingState.UploadSuccess:
+                case NoteProcessingState.UploadCompleted:
                     OnUploadCompleted(message);
                     IsProcessing = false;
                     break;
@@ -463,7 +463,7 @@ namespace JalneTia
             // Saving is blocked while any attachment failed as unknown, not trusted or cancelled
             // by the user. The screen also needs at least one attachment to save, so an empty list
             // always gives false.
-            var hasFailures      = FileAttachmentsViewData.Any(viewData => viewData.FailedReason is AttachmentProcessingFailedReasons.UnknownError or AttachmentProcessingFailedReasons.NotTrusted or AttachmentProcessingFailedReasons.UserCancelled);
+            var hasFailures      = FileAttachmentsViewData.Any(viewData => viewData.FailedReason is AttachmentProcessingFailedReasons.Unknown or AttachmentProcessingFailedReasons.Blacklisted or AttachmentProcessingFailedReasons.Oversized);
             var hasAttachments   = FileAttachmentsViewData.Any();
 
             return hasAttachments && !hasFailures;
@@ -518,7 +518,7 @@ namespace JalneTia
             FileAttachmentViewData newFileAttachment = new()
             {
                 Id = Guid.NewGuid(),
-                DataState = DataState.Created,
+                DataState = DataState.New,
                 AssetPath = filePath
             };
 
@@ -526,7 +526,7 @@ namespace JalneTia
             // failure reason is set on it, so it does not block saving by itself.
             if (filePath is null)
             {
-                newFileAttachment.LastProcessingState = NoteProcessingState.Failed;
+                newFileAttachment.LastProcessingState = NoteProcessingState.FileCouldNotBeLoaded;
                 return newFileAttachment;
             }
 
@@ -548,7 +548,7 @@ namespace JalneTia
             // wait for it, and it is not awaited here.
             if(processResponse.Success)
             {
-                newFileAttachment.LastProcessingState = NoteProcessingState.ProcessSuccess;
+                newFileAttachment.LastProcessingState = NoteProcessingState.ProcessCompleted;
                 var uploadTask = _noteAttachmentPipeline.RunUploadFileAsync(newFileAttachment.Id, processResponse.FileName, processResponse.MimeType);
                 UploadTasks.Add(uploadTask);
             }
@@ -558,9 +558,9 @@ namespace JalneTia
                 // ones, map to the unknown processing failure.
                 newFileAttachment.LastProcessingState = processResponse.FailedReasons switch
                 {
-                    AttachmentProcessingFailedReasons.NotTrusted       => NoteProcessingState.ProcessFailedNotTrusted,
-                    AttachmentProcessingFailedReasons.UserCancelled    => NoteProcessingState.ProcessFailedUserCancelled,
-                    _                                                  => NoteProcessingState.ProcessFailedUnknown
+                    AttachmentProcessingFailedReasons.Blacklisted      => NoteProcessingState.FileBlacklisted,
+                    AttachmentProcessingFailedReasons.Oversized        => NoteProcessingState.FileOversized,
+                    _                                                  => NoteProcessingState.ProcessFailed
                 };
             }
 
@@ -582,6 +582,19 @@ namespace JalneTia
                 await base.SaveAsync();
 
             _noteAttachmentPipeline.RunAssetsCleanUp();
+        }
+
+        /// <summary>
+        /// The note is saved only when no attachment failed to upload; otherwise the user is told
+        /// and the note stays open.
+        /// </summary>
+        private async Task<bool> EnsureUploadSuccessAsync()
+        {
+            if (!FileAttachmentsViewData.Any(viewData => viewData.LastProcessingState == NoteProcessingState.UploadFailed))
+                return true;
+
+            await _dialogService.AlertAsync(AppStrings.NoteFailedSaveTitle, AppStrings.NoteFailedSaveMessage);
+            return false;
         }
 
         private async Task CompleteRemainingUploadTasksAsync()

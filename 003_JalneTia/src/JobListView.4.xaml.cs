@@ -14,23 +14,23 @@ namespace JalneTia
             {
                 var _view = new JobListItemView();
 
-                _view.SetBinding(BaseListItemEntityView.KeyProperty, new Binding(nameof(JobEntity.Id)));
+                _view.SetBinding(BaseListItemEntityView.KeyProperty, new Microsoft.Maui.Controls.Binding(nameof(JobEntity.Id)));
                 // The selected key comes from the enclosing JobListView's view model, not the
                 // row's JobEntity, so every row compares its own Key against the same
                 // SelectedJobId.
-                _view.SetBinding(BaseListItemEntityView.SelectedKeyProperty, new Binding(
+                _view.SetBinding(BaseListItemEntityView.SelectedKeyProperty, new Microsoft.Maui.Controls.Binding(
                     $"{nameof(ViewModel)}.{nameof(JobListViewModel.SelectedJobId)}",
                     source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(JobListView))));
-                _view.SetBinding(JobListItemView.JobNumberProperty, new Binding(nameof(JobEntity.IsNewCaption)));
-                _view.SetBinding(JobListItemView.CustomerInfoProperty, new Binding(nameof(JobEntity.CustomerAndCustomerLocationCaption)));
-                _view.SetBinding(JobListItemView.DetailProperty, new Binding(nameof(JobEntity.DetailCaption)));
-                _view.SetBinding(JobListItemView.QuickAppointmentDetailProperty, new Binding(nameof(JobEntity.AppointmentCaption)));
+                _view.SetBinding(JobListItemView.JobNumberProperty, new Microsoft.Maui.Controls.Binding(nameof(JobEntity.IsNewCaption)));
+                _view.SetBinding(JobListItemView.CustomerInfoProperty, new Microsoft.Maui.Controls.Binding(nameof(JobEntity.CustomerAndCustomerLocationCaption)));
+                _view.SetBinding(JobListItemView.DetailProperty, new Microsoft.Maui.Controls.Binding(nameof(JobEntity.DetailCaption)));
+                _view.SetBinding(JobListItemView.QuickAppointmentDetailProperty, new Microsoft.Maui.Controls.Binding(nameof(JobEntity.AppointmentCaption)));
                 // If the converter resource is not found, the cast yields null and the binding
                 // passes the raw value through unconverted.
-                _view.SetBinding(JobListItemView.IsJobTimerRunningProperty, new Binding(
+                _view.SetBinding(JobListItemView.IsJobTimerRunningProperty, new Microsoft.Maui.Controls.Binding(
                     nameof(JobEntity.JobTimersRunningForCurrentStaffMember),
                     converter: FindStaticResource("HasRunningJobTimers") as IValueConverter));
-                _view.SetBinding(JobListItemView.StatusBadgePropertiesProperty, new Binding(
+                _view.SetBinding(JobListItemView.StatusBadgePropertiesProperty, new Microsoft.Maui.Controls.Binding(
                     nameof(JobEntity.JobStatus),
                     converter: FindStaticResource("JobStatusConverter") as IValueConverter));
 

@@ -152,7 +152,7 @@ public partial class JobServiceReportItemDetailView : MauiView<JobServiceReportI
                     // Two-way so edits write straight into the source item; Cancel in the view
                     // model is what must undo them.
                     item.SetBinding(BaseListItem.DetailTextProperty,
-                        new Binding(itemPropertyInfo.PropertyNameToBind, BindingMode.TwoWay));
+                        new Microsoft.Maui.Controls.Binding(itemPropertyInfo.PropertyNameToBind, Microsoft.Maui.Controls.BindingMode.TwoWay));
                     
                     // Every row is disabled while JobServiceReport.CanUpdate is false; the
                     // converter flips it because the property is IsDisabled, not IsEnabled.
@@ -172,7 +172,7 @@ public partial class JobServiceReportItemDetailView : MauiView<JobServiceReportI
                         PlaceholderText = itemPropertyInfo.Description
                     };
                     numericItem.SetBinding(ListEntryNumeric.NumericTextProperty,
-                        new Binding(itemPropertyInfo.PropertyNameToBind, BindingMode.TwoWay));
+                        new Microsoft.Maui.Controls.Binding(itemPropertyInfo.PropertyNameToBind, Microsoft.Maui.Controls.BindingMode.TwoWay));
                     numericItem.SetBinding(BaseListItem.IsDisabledProperty,
                         new Binding(itemPropertyInfo.CanUpdatePropertyBinding,
                         converter: new InverseBoolConverter()));
@@ -186,7 +186,7 @@ public partial class JobServiceReportItemDetailView : MauiView<JobServiceReportI
                         TitleText = itemPropertyInfo.Description
                     };
                     dateItem.SetBinding(ListDatePickerView.DateTimeValueProperty,
-                        new Binding(itemPropertyInfo.PropertyNameToBind, BindingMode.TwoWay));
+                        new Microsoft.Maui.Controls.Binding(itemPropertyInfo.PropertyNameToBind, Microsoft.Maui.Controls.BindingMode.TwoWay));
                     dateItem.SetBinding(BaseListItem.IsDisabledProperty,
                         new Binding(itemPropertyInfo.CanUpdatePropertyBinding,
                         converter: new InverseBoolConverter()));
@@ -200,7 +200,7 @@ public partial class JobServiceReportItemDetailView : MauiView<JobServiceReportI
                         TitleText = itemPropertyInfo.Description
                     };
                     timeItem.SetBinding(ListTimePickerView.TimeValueProperty,
-                        new Binding(itemPropertyInfo.PropertyNameToBind, BindingMode.TwoWay));
+                        new Microsoft.Maui.Controls.Binding(itemPropertyInfo.PropertyNameToBind, Microsoft.Maui.Controls.BindingMode.TwoWay));
                     timeItem.SetBinding(BaseListItem.IsDisabledProperty,
                         new Binding(itemPropertyInfo.CanUpdatePropertyBinding,
                         converter: new InverseBoolConverter()));

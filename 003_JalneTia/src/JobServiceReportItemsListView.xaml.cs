@@ -148,7 +148,7 @@ public partial class JobServiceReportItemsListView : MauiView<JobServiceReportIt
             booleanToggle.ShowToggleOnDisable = true;
             // TwoWay so flipping the switch writes the choice back to the report, not just shows
             // it.
-            booleanToggle.SetBinding(ListSwitchCell.IsCellToggledProperty, new Binding(toggleInfo.PropertyNameToBind, BindingMode.TwoWay));
+            booleanToggle.SetBinding(ListSwitchCell.IsCellToggledProperty, new Microsoft.Maui.Controls.Binding(toggleInfo.PropertyNameToBind, Microsoft.Maui.Controls.BindingMode.TwoWay));
             // Every switch is enabled or disabled by the same flag, so a report that can't be
             // updated still shows its settings read-only.
             booleanToggle.SetBinding(ListSwitchCell.IsCellEnabledProperty, toggleInfo.CanUpdatePropertyBinding);

@@ -1,7 +1,5 @@
-using JalneTia.Common.Utilities.Pdf;
 using JalneTia.Common.Application.Utilities.Signature.Interfaces;
 using JalneTia.Common.Application.Utilities.Signature.Models.Requests;
-using JalneTia.Common.Constants;
 using JalneTia.Common.Application.Email.Interfaces;
 using Mellatra.Core.Application.Navigation.Enumerations;
 

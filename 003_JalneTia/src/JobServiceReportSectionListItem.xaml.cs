@@ -4,19 +4,19 @@ namespace JalneTia;
 
 public partial class JobServiceReportSectionListItem : ContentView
 {
-    public static readonly BindableProperty TitleProperty = BindableProperty.Create("Title", typeof(string), typeof(JobServiceReportSectionListItem), null, BindingMode.OneWay);
+    public static readonly BindableProperty TitleProperty = BindableProperty.Create("Title", typeof(string), typeof(JobServiceReportSectionListItem), null, Microsoft.Maui.Controls.BindingMode.OneWay);
 
-    public static readonly BindableProperty SubtitleProperty = BindableProperty.Create("Subtitle", typeof(string), typeof(JobServiceReportSectionListItem), null, BindingMode.OneWay);
+    public static readonly BindableProperty SubtitleProperty = BindableProperty.Create("Subtitle", typeof(string), typeof(JobServiceReportSectionListItem), null, Microsoft.Maui.Controls.BindingMode.OneWay);
 
-    public static readonly BindableProperty DetailTextProperty = BindableProperty.Create("Detail", typeof(string), typeof(JobServiceReportSectionListItem), null, BindingMode.OneWay);
+    public static readonly BindableProperty DetailTextProperty = BindableProperty.Create("Detail", typeof(string), typeof(JobServiceReportSectionListItem), null, Microsoft.Maui.Controls.BindingMode.OneWay);
 
     public static readonly BindableProperty TitleVisibleProperty = BindableProperty.Create("TitleVisible", typeof(bool), typeof(JobServiceReportSectionListItem), false);
 
-    public static readonly BindableProperty SectionVisibleProperty = BindableProperty.Create("SectionVisible", typeof(bool), typeof(JobServiceReportSectionListItem), null, BindingMode.TwoWay, propertyChanged: OnToggledChanged);
+    public static readonly BindableProperty SectionVisibleProperty = BindableProperty.Create("SectionVisible", typeof(bool), typeof(JobServiceReportSectionListItem), null, Microsoft.Maui.Controls.BindingMode.TwoWay, propertyChanged: OnToggledChanged);
 
-    public static readonly BindableProperty EditModeProperty = BindableProperty.Create("EditMode", typeof(bool), typeof(JobServiceReportSectionListItem), false, BindingMode.OneWay, propertyChanged: OnEditModeChanged);
+    public static readonly BindableProperty EditModeProperty = BindableProperty.Create("EditMode", typeof(bool), typeof(JobServiceReportSectionListItem), false, Microsoft.Maui.Controls.BindingMode.OneWay, propertyChanged: OnEditModeChanged);
 
-    public static readonly BindableProperty CountProperty = BindableProperty.Create("Count", typeof(string), typeof(JobServiceReportSectionListItem), null, BindingMode.OneWay);
+    public static readonly BindableProperty CountProperty = BindableProperty.Create("Count", typeof(string), typeof(JobServiceReportSectionListItem), null, Microsoft.Maui.Controls.BindingMode.OneWay);
 
     public string Title
     {

@@ -1,7 +1,5 @@
-using Xamarin.Forms;
-
 namespace JalneTia {
-    public partial class LabelListItem : ViewCell {
+    public partial class LabelListItem : ContentView {
         
         public ImageSource LeftAccessory {
             get { return (ImageSource)GetValue(LeftAccessoryProperty); }
@@ -27,7 +25,7 @@ namespace JalneTia {
         public static BindableProperty TitleProperty = BindableProperty.Create("Title", typeof(string), typeof(LabelListItem));
         public static BindableProperty DetailTextProperty = BindableProperty.Create("DetailText", typeof(string), typeof(LabelListItem));
         public static BindableProperty RightAccessoryTypeProperty = BindableProperty.Create("RightAccessoryType", typeof(string), typeof(LabelListItem), propertyChanged: RightAccessoryTypeChanged);
-        public static BindableProperty BackgroundColorProperty = BindableProperty.Create("BackgroundColor", typeof(Color), typeof(SettingsListItem), defaultBindingMode: BindingMode.OneWay, propertyChanged: BackgroundColorChanged);
+        public static BindableProperty BackgroundColorProperty = BindableProperty.Create("BackgroundColor", typeof(Color), typeof(LabelListItem), defaultBindingMode: Microsoft.Maui.Controls.BindingMode.OneWay, propertyChanged: BackgroundColorChanged);
         static void BackgroundColorChanged(BindableObject bindable, object oldvalue, object newvalue) {
             LabelListItem instance = bindable as LabelListItem;
             // Returns without doing anything if the bindable is not a LabelListItem.

@@ -6,30 +6,30 @@ using Microsoft.Maui.Graphics;
 
 namespace JalneTia
 {
-    public partial class ListInfoHint : Frame
+    public partial class ListInfoHint : Microsoft.Maui.Controls.Frame
     {
-        public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(ListInfoHint), defaultValue: null, propertyChanged: TextChanged, defaultBindingMode: BindingMode.OneWay);
+        public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(ListInfoHint), defaultValue: null, propertyChanged: TextChanged, defaultBindingMode: Microsoft.Maui.Controls.BindingMode.OneWay);
         public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
 
-        public static readonly BindableProperty TextColorProperty = BindableProperty.Create(nameof(TextColor), typeof(Color), typeof(ListInfoHint), defaultBindingMode: BindingMode.OneWay, defaultValue: StyleHelper.InfoBlue, propertyChanged: TextColorChanged);
+        public static readonly BindableProperty TextColorProperty = BindableProperty.Create(nameof(TextColor), typeof(Color), typeof(ListInfoHint), defaultBindingMode: Microsoft.Maui.Controls.BindingMode.OneWay, defaultValue: StyleHelper.InfoBlue, propertyChanged: TextColorChanged);
         public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
 
-        public static readonly BindableProperty BackgroundBehindColorProperty = BindableProperty.Create(nameof(BackgroundBehindColor), typeof(Color), typeof(ListInfoHint), defaultBindingMode: BindingMode.OneWay, defaultValue: StyleHelper.Paper, propertyChanged: BackgroundBehindColorChanged);
+        public static readonly BindableProperty BackgroundBehindColorProperty = BindableProperty.Create(nameof(BackgroundBehindColor), typeof(Color), typeof(ListInfoHint), defaultBindingMode: Microsoft.Maui.Controls.BindingMode.OneWay, defaultValue: StyleHelper.Paper, propertyChanged: BackgroundBehindColorChanged);
         public Color BackgroundBehindColor { get => (Color)GetValue(BackgroundBehindColorProperty); set => SetValue(BackgroundBehindColorProperty, value); }
 
-        public static readonly BindableProperty FrameBorderColorProperty = BindableProperty.Create(nameof(FrameBorderColor), typeof(Color), typeof(ListInfoHint), defaultBindingMode: BindingMode.OneWay, defaultValue: StyleHelper.InfoBlue, propertyChanged: FrameBorderColorChanged);
+        public static readonly BindableProperty FrameBorderColorProperty = BindableProperty.Create(nameof(FrameBorderColor), typeof(Color), typeof(ListInfoHint), defaultBindingMode: Microsoft.Maui.Controls.BindingMode.OneWay, defaultValue: StyleHelper.InfoBlue, propertyChanged: FrameBorderColorChanged);
         public Color FrameBorderColor { get => (Color)GetValue(FrameBorderColorProperty); set => SetValue(FrameBorderColorProperty, value); }
 
-        public static readonly BindableProperty FrameBackgroundColorProperty = BindableProperty.Create(nameof(FrameBackgroundColor), typeof(Color), typeof(ListInfoHint), defaultBindingMode: BindingMode.OneWay, defaultValue: StyleHelper.InfoBlueTint, propertyChanged: FrameBackgroundColorChanged);
+        public static readonly BindableProperty FrameBackgroundColorProperty = BindableProperty.Create(nameof(FrameBackgroundColor), typeof(Color), typeof(ListInfoHint), defaultBindingMode: Microsoft.Maui.Controls.BindingMode.OneWay, defaultValue: StyleHelper.InfoBlueTint, propertyChanged: FrameBackgroundColorChanged);
         public Color FrameBackgroundColor { get => (Color)GetValue(FrameBackgroundColorProperty); set => SetValue(FrameBackgroundColorProperty, value); }
 
-        public static readonly BindableProperty ImageSourceProperty = BindableProperty.Create(nameof(ImageSource), typeof(ImageSource), typeof(ListInfoHint), defaultBindingMode: BindingMode.OneWay, defaultValue: ImageSourceHelper.InfoIcon, propertyChanged: ImageSourceChanged);
+        public static readonly BindableProperty ImageSourceProperty = BindableProperty.Create(nameof(ImageSource), typeof(ImageSource), typeof(ListInfoHint), defaultBindingMode: Microsoft.Maui.Controls.BindingMode.OneWay, defaultValue: ImageSourceHelper.InfoIcon, propertyChanged: ImageSourceChanged);
         public ImageSource ImageSource { get => (ImageSource)GetValue(ImageSourceProperty); set => SetValue(ImageSourceProperty, value); }
 
-        public static readonly BindableProperty ImageTintProperty = BindableProperty.Create(nameof(ImageTint), typeof(Color), typeof(ListInfoHint), defaultBindingMode: BindingMode.OneWay, defaultValue: StyleHelper.InfoBlue, propertyChanged: ImageTintChanged);
+        public static readonly BindableProperty ImageTintProperty = BindableProperty.Create(nameof(ImageTint), typeof(Color), typeof(ListInfoHint), defaultBindingMode: Microsoft.Maui.Controls.BindingMode.OneWay, defaultValue: StyleHelper.InfoBlue, propertyChanged: ImageTintChanged);
         public Color ImageTint { get => (Color)GetValue(ImageTintProperty); set => SetValue(ImageTintProperty, value); }
 
-        public static readonly BindableProperty BottomPaddingProperty = BindableProperty.Create(nameof(BottomPadding), typeof(float), typeof(ListInfoHint), defaultBindingMode: BindingMode.OneWay, defaultValue: 8f, propertyChanged: BottomPaddingChanged);
+        public static readonly BindableProperty BottomPaddingProperty = BindableProperty.Create(nameof(BottomPadding), typeof(float), typeof(ListInfoHint), defaultBindingMode: Microsoft.Maui.Controls.BindingMode.OneWay, defaultValue: 8f, propertyChanged: BottomPaddingChanged);
         /// <summary>
         /// Typed float, so values set from code need the f suffix, such as 12f, because the change
         /// callback unboxes with (float).

@@ -2,7 +2,7 @@ using System.Windows.Input;
 
 namespace JalneTia;
 
-public partial class ListInfoHintWithLink : Frame
+public partial class ListInfoHintWithLink : Microsoft.Maui.Controls.Frame
 {
     /// <summary>
     /// No change callback is needed because the command is read only at tap time, so a late or

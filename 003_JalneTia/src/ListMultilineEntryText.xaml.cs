@@ -5,11 +5,11 @@ namespace JalneTia;
 
 public partial class ListMultilineEntryText : BaseListItem, IValidateView
 {
-    public static readonly BindableProperty PlaceholderTextProperty = BindableProperty.Create(nameof(PlaceholderText), typeof(string), typeof(ListMultilineEntryText), default(string), BindingMode.TwoWay);
+    public static readonly BindableProperty PlaceholderTextProperty = BindableProperty.Create(nameof(PlaceholderText), typeof(string), typeof(ListMultilineEntryText), default(string), Microsoft.Maui.Controls.BindingMode.TwoWay);
 
-    public static readonly BindableProperty IsCellEnabledProperty = BindableProperty.Create(nameof(IsCellEnabled), typeof(bool), typeof(ListMultilineEntryText), true, BindingMode.TwoWay, propertyChanged: IsCellEnabledPropertyChanged);
+    public static readonly BindableProperty IsCellEnabledProperty = BindableProperty.Create(nameof(IsCellEnabled), typeof(bool), typeof(ListMultilineEntryText), true, Microsoft.Maui.Controls.BindingMode.TwoWay, propertyChanged: IsCellEnabledPropertyChanged);
 
-    public static readonly BindableProperty HighlightDisabledViewProperty = BindableProperty.Create(nameof(HighlightDisabledView), typeof(bool), typeof(ListMultilineEntryText), true, BindingMode.TwoWay, propertyChanged: OnHighlightDisabledViewPropertyChanged);
+    public static readonly BindableProperty HighlightDisabledViewProperty = BindableProperty.Create(nameof(HighlightDisabledView), typeof(bool), typeof(ListMultilineEntryText), true, Microsoft.Maui.Controls.BindingMode.TwoWay, propertyChanged: OnHighlightDisabledViewPropertyChanged);
 
     public string PlaceholderText
     {
@@ -35,14 +35,14 @@ public partial class ListMultilineEntryText : BaseListItem, IValidateView
 
     public event EventHandler<FocusEventArgs> FocusChanged;
 
-    public static readonly BindableProperty KeyboardProperty = BindableProperty.Create(nameof(Keyboard), typeof(Keyboard), typeof(Editor), Keyboard.Text, BindingMode.TwoWay, propertyChanged: KeyboardTypeChanged);
+    public static readonly BindableProperty KeyboardProperty = BindableProperty.Create(nameof(Keyboard), typeof(Keyboard), typeof(Editor), Keyboard.Text, Microsoft.Maui.Controls.BindingMode.TwoWay, propertyChanged: KeyboardTypeChanged);
     public Keyboard Keyboard
     {
         get => (Keyboard)GetValue(KeyboardProperty);
         set => SetValue(KeyboardProperty, value);
     }
 
-    static BindableProperty ValidationTextProperty = BindableProperty.Create(nameof(ValidationText), typeof(string), typeof(ListMultilineEntryText), default(string), BindingMode.TwoWay, propertyChanged: ValidationTextPropertyChanged);
+    static BindableProperty ValidationTextProperty = BindableProperty.Create(nameof(ValidationText), typeof(string), typeof(ListMultilineEntryText), default(string), Microsoft.Maui.Controls.BindingMode.TwoWay, propertyChanged: ValidationTextPropertyChanged);
     public string ValidationText
     {
         get => (string)GetValue(ValidationTextProperty);

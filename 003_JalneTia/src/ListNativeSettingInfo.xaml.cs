@@ -3,7 +3,7 @@ using Microsoft.Maui.Platform;
 
 namespace JalneTia;
 
-public partial class ListNativeSettingInfo : Frame
+public partial class ListNativeSettingInfo : Microsoft.Maui.Controls.Frame
 {
     /// <summary>
     /// FrontText fills the span before the underlined settings link and BackText the span after it,

@@ -9,9 +9,9 @@ namespace JalneTia
         #region Fields
         private ICommand _editCommand;
 
-        public static readonly BindableProperty TitleTextProperty = BindableProperty.Create(nameof(TitleText), typeof(string), typeof(ListSectionHeaderWithEditAction), null, BindingMode.OneWay, propertyChanged: TitleTextPropertyChanged);
-        public static readonly BindableProperty EditableSectionElementsProperty = BindableProperty.Create(nameof(EditableSectionElements), typeof(bool), typeof(ListSectionHeaderWithEditAction), false, BindingMode.OneWay, propertyChanged: EditableSectionElementsPropertyChanged);
-        public static readonly BindableProperty IsEditModeProperty = BindableProperty.Create(nameof(IsEditMode), typeof(bool), typeof(ListSectionHeaderWithEditAction), false, BindingMode.OneWay);
+        public static readonly BindableProperty TitleTextProperty = BindableProperty.Create(nameof(TitleText), typeof(string), typeof(ListSectionHeaderWithEditAction), null, Microsoft.Maui.Controls.BindingMode.OneWay, propertyChanged: TitleTextPropertyChanged);
+        public static readonly BindableProperty EditableSectionElementsProperty = BindableProperty.Create(nameof(EditableSectionElements), typeof(bool), typeof(ListSectionHeaderWithEditAction), false, Microsoft.Maui.Controls.BindingMode.OneWay, propertyChanged: EditableSectionElementsPropertyChanged);
+        public static readonly BindableProperty IsEditModeProperty = BindableProperty.Create(nameof(IsEditMode), typeof(bool), typeof(ListSectionHeaderWithEditAction), false, Microsoft.Maui.Controls.BindingMode.OneWay);
 
         #endregion
 

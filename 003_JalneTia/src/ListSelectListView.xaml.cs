@@ -1,7 +1,5 @@
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.Input;
-using Mellatra.Core.Contracts;
-using JalneTia.Pages.ListSelection;
 
 namespace JalneTia;
 
@@ -36,7 +34,7 @@ public partial class ListSelectListView : BaseListItem
         typeof(IEnumerable<Entity>),
         typeof(ListSelectListView),
         null,
-        BindingMode.OneWay,
+        Microsoft.Maui.Controls.BindingMode.OneWay,
         null,
         ItemSourcePropertyChanged
     );
@@ -52,7 +50,7 @@ public partial class ListSelectListView : BaseListItem
         typeof(Entity),
         typeof(ListSelectListView),
         default(Entity),
-        BindingMode.OneWay,
+        Microsoft.Maui.Controls.BindingMode.OneWay,
         null,
         SelectedItemPropertyChanged
     );
@@ -68,7 +66,7 @@ public partial class ListSelectListView : BaseListItem
         typeof(IEnumerable<Entity>),
         typeof(ListSelectListView),
         null,
-        BindingMode.OneWay,
+        Microsoft.Maui.Controls.BindingMode.OneWay,
         null,
         SelectedItemsPropertyChanged
     );
@@ -84,7 +82,7 @@ public partial class ListSelectListView : BaseListItem
         typeof(bool),
         typeof(ListSelectListView),
         false,
-        BindingMode.OneWay
+        Microsoft.Maui.Controls.BindingMode.OneWay
     );
     public bool AllowMultiSelect
     {
@@ -98,7 +96,7 @@ public partial class ListSelectListView : BaseListItem
         typeof(bool),
         typeof(ListSelectListView),
         false,
-        BindingMode.OneWay
+        Microsoft.Maui.Controls.BindingMode.OneWay
     );
     public bool AllowAddNew
     {

@@ -10,7 +10,7 @@ public partial class ListSubtleHint : StackLayout
 	}
 
     public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(ListSubtleHint),
-                null, BindingMode.OneWay, propertyChanged: TextChanged);
+                null, Microsoft.Maui.Controls.BindingMode.OneWay, propertyChanged: TextChanged);
 
     public string Text
     {
@@ -28,7 +28,7 @@ public partial class ListSubtleHint : StackLayout
     }
 
     public static readonly BindableProperty TextColorProperty = BindableProperty.Create(nameof(TextColor), typeof(Color), typeof(ListSubtleHint),
-                StyleHelper.Zinc, BindingMode.OneWay, propertyChanged: TextColorChanged);
+                StyleHelper.Zinc, Microsoft.Maui.Controls.BindingMode.OneWay, propertyChanged: TextColorChanged);
 
     public Color TextColor
     {

@@ -39,7 +39,7 @@ public partial class ListSwitchCell : BaseListItem
     }
 
     public static readonly BindableProperty OnColorProperty = BindableProperty.Create(nameof(OnColor), typeof(Color), typeof(ListSwitchCell),
-            null, BindingMode.TwoWay, propertyChanged: OnColorPropertyChanged);
+            null, Microsoft.Maui.Controls.BindingMode.TwoWay, propertyChanged: OnColorPropertyChanged);
 
     public Color OnColor
     {
@@ -57,7 +57,7 @@ public partial class ListSwitchCell : BaseListItem
         typeof(bool),
         typeof(ListSwitchCell),
         null,
-        BindingMode.OneWay,
+        Microsoft.Maui.Controls.BindingMode.OneWay,
         null,
         ShowToggleOnDisablePropertyChanged);
 
@@ -68,7 +68,7 @@ public partial class ListSwitchCell : BaseListItem
     }
 
     public static readonly BindableProperty IsCellToggledProperty = BindableProperty.Create(nameof(IsCellToggled), typeof(bool), typeof(ListSwitchCell),
-            null, BindingMode.OneWay, propertyChanged: IsToggledPropertyChanged);
+            null, Microsoft.Maui.Controls.BindingMode.OneWay, propertyChanged: IsToggledPropertyChanged);
 
     public bool IsCellToggled
     {
@@ -94,7 +94,7 @@ public partial class ListSwitchCell : BaseListItem
         typeof(bool),
         typeof(ListSwitchCell),
         null,
-        BindingMode.OneWay,
+        Microsoft.Maui.Controls.BindingMode.OneWay,
         propertyChanged: IsCellEnabledPropertyChanged);
 
     public bool IsCellEnabled
@@ -108,7 +108,7 @@ public partial class ListSwitchCell : BaseListItem
         typeof(bool),
         typeof(ListSwitchCell),
         defaultValue: true,
-        BindingMode.OneWay,
+        Microsoft.Maui.Controls.BindingMode.OneWay,
         propertyChanged: OnHighlightDisabledViewPropertyChanged);
 
     public bool HighlightDisabledView

@@ -16,17 +16,17 @@ public class ListTextViewCell : CellViewLayout
 {
 	public static readonly BindableProperty AccessoryViewProperty =
 		BindableProperty.Create(nameof(AccessoryViewType), typeof(AccessoryViewType), typeof(ListTextViewCell),
-				AccessoryViewType.None, BindingMode.TwoWay);
+				AccessoryViewType.None, Microsoft.Maui.Controls.BindingMode.TwoWay);
 
 	public static readonly BindableProperty BadgeContainerProperty =
 		BindableProperty.Create(nameof(BadgeContainer), typeof(View), typeof(ListTextViewCell),
-				null, BindingMode.TwoWay);
+				null, Microsoft.Maui.Controls.BindingMode.TwoWay);
 
 	public static readonly BindableProperty TapCommandProperty =
-		BindableProperty.Create(nameof(TapCommand), typeof(ICommand), typeof(ListTextViewCell), null, BindingMode.TwoWay);
+		BindableProperty.Create(nameof(TapCommand), typeof(ICommand), typeof(ListTextViewCell), null, Microsoft.Maui.Controls.BindingMode.TwoWay);
 
 	public static readonly BindableProperty TapCommandParameterProperty =
-		BindableProperty.Create(nameof(TapCommandParameter), typeof(object), typeof(ListTextViewCell), null, BindingMode.TwoWay);
+		BindableProperty.Create(nameof(TapCommandParameter), typeof(object), typeof(ListTextViewCell), null, Microsoft.Maui.Controls.BindingMode.TwoWay);
 
 	public AccessoryViewType AccessoryViewType
 	{
@@ -133,7 +133,7 @@ public class ListTextViewCell : CellViewLayout
 						.Bind(Text.TextProperty,
 							convert: (bool isRequired) =>
 								isRequired ? " *" : string.Empty,
-							mode: BindingMode.OneWay,
+							mode: Microsoft.Maui.Controls.BindingMode.OneWay,
 							source: this,
 							path: nameof(IsRequired)),
 				}

@@ -1,9 +1,5 @@
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-
 namespace JalneTia
 {
-    [XamlFilePath("Views/System/LoadingView.xaml")]
     public partial class LoadingView : MonoFormsView<LoadingViewModel>
     {
         /// <summary>

@@ -5,10 +5,8 @@ using CommunityToolkit.Mvvm.Input;
 
 using Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific;
 
-using JalneTia.Common.Models.Common;
 using JalneTia.Common.Views.Common.Behaviors.Modern;
 using JalneTia.Common.Views.Common.Controls.Modern;
-using JalneTia.Common.Helpers;
 
 namespace JalneTia;
 

@@ -1,4 +1,3 @@
-using JalneTia.Features.PreSignIn;
 
 namespace JalneTia;
 

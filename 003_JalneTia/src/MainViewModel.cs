@@ -6,24 +6,9 @@ using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Dispatching;
 using Microsoft.Maui.Networking;
 using Microsoft.Maui.Storage;
-using JalneTia.Common.Application.Badges;
-using JalneTia.Common.Application.Connections;
-using JalneTia.Common.Application.Connections.Services;
-using JalneTia.Common.Application.Navigation;
-using JalneTia.Common.Application.Navigation.Services;
-using JalneTia.Common.Interfaces.ApplicationBadges;
-using JalneTia.Common.Presentation.Views;
-using JalneTia.Common.Presentation.Views.Map.V2;
-using Mellatra.Core.Application.Enumerations;
-using Mellatra.Core.Application.Migration.Exceptions;
 using Mellatra.Core.Application.Migration.Interfaces;
 using Mellatra.Core.Application.Navigation.Enumerations;
-using Mellatra.Core.Navigation.Messages;
-using Mellatra.Core.Presentation.EventArguments;
 using Mellatra.Core.Presentation.UserInterfaces.LocalNotifications;
-using Mellatra.Core.Presentation.Utilities.EmailService;
-using Mellatra.PhoneNumber.Core;
-using Mellatra.PhoneNumber.Core.Interfaces;
 using JalneTia.Common.Application.Company.Extensions;
 
 namespace JalneTia;
@@ -696,7 +681,7 @@ public class MainViewModel : ViewModel
 	/// </summary>
 	public async void ShowSchedulerInModal(ScheduleItemEntity appointmentToView = null)
 	{
-		var schedulerViewModel = new SchedulerViewModel(Workspace);
+		var schedulerViewModel = new SchedulerViewModel(Workspace, null);
 
 		if (appointmentToView != null)
 		{
@@ -710,7 +695,7 @@ public class MainViewModel : ViewModel
 
 	public async Task ShowAppointmentInModal(ScheduleItemEntity appointmentToView = null)
 	{
-		var schedulerViewModel = new SchedulerViewModel(Workspace);
+		var schedulerViewModel = new SchedulerViewModel(Workspace, null);
 
 		if (appointmentToView != null)
 		{

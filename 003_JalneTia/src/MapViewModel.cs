@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Mellatra.Core.Application.Jobs.Enumerations;
 
 namespace JalneTia
 {
@@ -105,9 +106,8 @@ namespace JalneTia
 
         public void OpenSchedulerForStaffMember(StaffMemberEntity staffMember)
         {
-            var viewModel = new SchedulerViewModel(CurrentWorkspace);
-            viewModel.OpenForStaffMember(Jobs, staffMember, AppContext.Current.GetToday());
-            viewModel.PushViewOnToWorkspace();
+            var viewModel = new SchedulerViewModel(CurrentWorkspace, null);
+            _ = viewModel.OpenTodayForStaffMemberAsync(staffMember.Id);
         }
 
         public void ZoomToStaffMember(StaffMemberEntity staffMember)
@@ -399,7 +399,7 @@ namespace JalneTia
             if (loginLocationInfos == null) return;
 
             // Merge LoginLocationInfo and sync StaffMembers with new locationInfos
-            var staffMembers = MellatraDomainContext.Default.ActiveStaffMembers.Where(sm => sm.RoleId != (int)StaffMemberRoleType.SuperAdministrator).ToList();
+            var staffMembers = MellatraDomainContext.Default.ActiveStaffMembers.Where(sm => sm.RoleId != (int)Role.NoAccess).ToList();
             foreach (var staffMember in staffMembers)
             {
                 var locationInfo = loginLocationInfos.FirstOrDefault(li => li.LoginId == staffMember.LoginId);

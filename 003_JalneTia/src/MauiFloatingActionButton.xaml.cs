@@ -18,7 +18,7 @@ public partial class MauiFloatingActionButton
 
     public static readonly BindableProperty ParentPageProperty =
         BindableProperty.Create(nameof(ParentPage), typeof(Page), typeof(MauiFloatingActionButton), null,
-            BindingMode.OneWay, null, OnParentPageChanged);
+            Microsoft.Maui.Controls.BindingMode.OneWay, null, OnParentPageChanged);
 
     /// <summary>
     /// Specifies the Command to be executed when this FAB is clicked
@@ -28,7 +28,7 @@ public partial class MauiFloatingActionButton
         typeof(ICommand),
         typeof(MauiFloatingActionButton),
         default(ICommand),
-        BindingMode.OneWay);
+        Microsoft.Maui.Controls.BindingMode.OneWay);
 
     /// <summary>
     /// Specifies the page this FAB is associated with so that we may show/hide the FAB as the page appears/disappears

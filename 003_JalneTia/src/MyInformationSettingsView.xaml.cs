@@ -3,8 +3,6 @@ using CommunityToolkit.Maui.Markup;
 
 namespace JalneTia;
 
-using Mellatra.Core.Services;
-using JalneTia.Common.Pages.Common.Controls.Navigation;
 
 public partial class MyInformationSettingsView : MauiView<MyInformationSettingsViewModel>
 {

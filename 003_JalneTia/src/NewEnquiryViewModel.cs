@@ -4,8 +4,6 @@ using System.Threading.Tasks;
 using Mellatra.Core;
 using Mellatra.Core.Application.Navigation;
 using Mellatra.Core.Application.Navigation.Enumerations;
-using Mellatra.Core.Application.Views;
-using Mellatra.Core.Common.Exceptions;
 using Mellatra.Core.Domain;
 
 namespace JalneTia;

@@ -10,7 +10,7 @@ public partial class NoteAttachmentView : ContentView
     public NoteAttachmentViewModel ViewModel { get; }
     
     public static BindableProperty FileAttachmentProperty = BindableProperty.Create(nameof(FileAttachment), typeof(FileAttachmentViewData),
-        typeof(NoteAttachmentView), defaultBindingMode: BindingMode.OneWay, propertyChanged: FileAttachmentPropertyChanged);
+        typeof(NoteAttachmentView), defaultBindingMode: Microsoft.Maui.Controls.BindingMode.OneWay, propertyChanged: FileAttachmentPropertyChanged);
     
     public FileAttachmentViewData FileAttachment
     {

@@ -1,9 +1,5 @@
 using System.Windows.Input;
-using JalneTia.Utils;
 using JalneTia.Common.Views.Common.Controls.Modern;
-using JalneTia.Features.Common.ViewModel;
-using JalneTia.Services.Common.Settings;
-using JalneTia.Utils.Common.ViewModel;
 
 namespace JalneTia
 {

@@ -8,14 +8,14 @@ namespace JalneTia;
 
 public partial class SearchEntryView : Grid
 {
-    public static BindableProperty IsLoadingProperty = BindableProperty.Create(nameof(IsLoading), typeof(bool), typeof(SearchEntryView), false, BindingMode.OneWay);
+    public static BindableProperty IsLoadingProperty = BindableProperty.Create(nameof(IsLoading), typeof(bool), typeof(SearchEntryView), false, Microsoft.Maui.Controls.BindingMode.OneWay);
 
     public static BindableProperty SearchPlaceholderTextProperty = BindableProperty.Create(
         nameof(SearchPlaceholderText),
         typeof(string),
         typeof(SearchEntryView),
         AppStrings.SearchPlaceholderText,
-        defaultBindingMode: BindingMode.OneWay,
+        defaultBindingMode: Microsoft.Maui.Controls.BindingMode.OneWay,
         propertyChanged: PlaceholderTextChanged);
 
     /// <summary>
@@ -26,7 +26,7 @@ public partial class SearchEntryView : Grid
         typeof(string),
         typeof(SearchEntryView),
         string.Empty,
-        defaultBindingMode: BindingMode.TwoWay,
+        defaultBindingMode: Microsoft.Maui.Controls.BindingMode.TwoWay,
         propertyChanged: SearchTextPropertyChanged);
 
     public bool IsLoading

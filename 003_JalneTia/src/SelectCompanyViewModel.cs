@@ -127,7 +127,7 @@ namespace JalneTia
                     PushViewOnToWorkspace(transitionAnimation);
                     break;
                 case ViewPresentationStyle.Popover:
-                    PresentPopover(setActiveWorkspace: true, animated: false);
+                    PresentPopover(isAnimated: false);
                     break;
                 case ViewPresentationStyle.Modal:
                     PresentModalView(transitionAnimation);

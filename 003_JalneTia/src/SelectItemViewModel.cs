@@ -155,7 +155,7 @@ namespace JalneTia
                     PushViewOnToWorkspace(animation);
                     break;
                 case ViewPresentationStyle.Popover:
-                    PresentPopover(unloadView: true, withAnimation: PresentViewWithAnimation);
+                    PresentPopover(isAnimated: PresentViewWithAnimation);
                     break;
                 case ViewPresentationStyle.Modal:
                     PresentModalView(animation);
@@ -234,7 +234,7 @@ namespace JalneTia
                     PopViewFromWorkspace(animation);
                     break;
                 case ViewPresentationStyle.Popover:
-                    DismissPopover(unloadView: true);
+                    DismissPopover();
                     break;
                 case ViewPresentationStyle.Modal:
                     DismissModalView(animation);
@@ -252,7 +252,7 @@ namespace JalneTia
                     await PopViewFromWorkspaceAsync(animation);
                     break;
                 case ViewPresentationStyle.Popover:
-                    DismissPopover(unloadView: true);
+                    DismissPopover();
                     break;
                 case ViewPresentationStyle.Modal:
                     await DismissModalViewAsync(animation);

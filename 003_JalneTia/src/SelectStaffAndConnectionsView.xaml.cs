@@ -1,4 +1,3 @@
-using JalneTia.Common.Controls.TableSectionListView;
 
 namespace JalneTia;
 

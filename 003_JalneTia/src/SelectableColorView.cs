@@ -2,7 +2,6 @@ using System.Windows.Input;
 using CommunityToolkit.Maui.Markup;
 using CommunityToolkit.Mvvm.Input;
 using JalneTia.Common.Views.Common.Controls.Modern;
-using static JalneTia.Common.Definitions.Languages.LanguageManager;
 
 namespace JalneTia;
 
@@ -21,7 +20,7 @@ public class SelectableColorView : MauiView<SelectableColorViewModel>
 
     public static readonly BindableProperty SelectorDimensionProperty = BindableProperty.Create(
         nameof(SelectorDimension), typeof(double), typeof(SelectableColorView), 30.0d,
-        BindingMode.OneWay);
+        Microsoft.Maui.Controls.BindingMode.OneWay);
 
     public double SelectorDimension
     {

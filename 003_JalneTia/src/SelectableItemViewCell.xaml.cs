@@ -10,7 +10,7 @@ namespace JalneTia
                 typeof(string),
                 typeof(SelectableItemViewCell),
                 null,
-                BindingMode.OneWay,
+                Microsoft.Maui.Controls.BindingMode.OneWay,
                 null,
                 OnTextPropertyChanged);
 
@@ -26,7 +26,7 @@ namespace JalneTia
                 typeof(Color),
                 typeof(SelectableItemViewCell),
                 null,
-                BindingMode.OneWay,
+                Microsoft.Maui.Controls.BindingMode.OneWay,
                 null,
                 OnTextColorPropertyChanged);
 
@@ -42,7 +42,7 @@ namespace JalneTia
                 typeof(bool),
                 typeof(SelectableItemViewCell),
                 null,
-                BindingMode.OneWay,
+                Microsoft.Maui.Controls.BindingMode.OneWay,
                 null,
                 OnIsSelectedPropertyChanged);
 
@@ -58,7 +58,7 @@ namespace JalneTia
                 typeof(byte[]),
                 typeof(SelectableItemViewCell),
                 null,
-                BindingMode.OneWay,
+                Microsoft.Maui.Controls.BindingMode.OneWay,
                 null,
                 RepresentationImagePropertyChanged);
 

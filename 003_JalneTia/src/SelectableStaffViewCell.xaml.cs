@@ -10,7 +10,7 @@ public partial class SelectableStaffViewCell
             typeof(StaffMemberEntity),
             typeof(SelectableStaffViewCell),
             null,
-            BindingMode.OneWay,
+            Microsoft.Maui.Controls.BindingMode.OneWay,
             propertyChanged: OnTextPropertyChanged);
 
     public static readonly BindableProperty IsSelectedProperty =
@@ -19,7 +19,7 @@ public partial class SelectableStaffViewCell
             typeof(bool),
             typeof(SelectableStaffViewCell),
             null,
-            BindingMode.OneWay,
+            Microsoft.Maui.Controls.BindingMode.OneWay,
             propertyChanged: OnIsSelectedPropertyChanged);
 
     public StaffMemberEntity StaffMember

@@ -5,8 +5,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using CommunityToolkit.Mvvm.Input;
 using JalneTia.Common.Framework.Helpers;
-using JalneTia.Common.Services.GooglePlaces;
-using JalneTia.Common.Services.Navigation;
 using JalneTia.Common.Views.Common;
 using Mellatra;
 

@@ -24,7 +24,7 @@ public class SettingsGroupedListView : ListView
         {
             BindingContext = GroupDisplayBinding,
             View = new Label()
-                   .BackgroundColor(DeviceInfo.Platform == DevicePlatform.Android ? StyleHelper.Aluminium : Colors.Transparent)
+                   .BackgroundColor(Microsoft.Maui.Devices.DeviceInfo.Platform == DevicePlatform.Android ? StyleHelper.Aluminium : Colors.Transparent)
                    .FillHorizontal()
                    .CenterVertical()
                    .TextColor(StyleHelper.DuctTape)

@@ -15,7 +15,6 @@ using SkiaSharp;
 using SkiaSharp.Views.Maui;
 using JalneTia.Common.Pages.Common.Controls.Properties.Platforms.iOS;
 using JalneTia.Common.Presentation.DrawingView;
-using Colors = Microsoft.Maui.Graphics.Colors;
 using IDeviceService = Mellatra.Core.Infrastructure.Interfaces.Devices.IDeviceService;
 
 namespace JalneTia;
@@ -186,7 +185,7 @@ public class SignaturePadView : MauiView<SignaturePadViewModel>
         {
             BindingContext = ViewModel,
             TitleText = AppStrings.Name
-        }.Bind(BaseListItem.DetailTextProperty, nameof(ViewModel.Name), BindingMode.TwoWay);
+        }.Bind(BaseListItem.DetailTextProperty, nameof(ViewModel.Name), Microsoft.Maui.Controls.BindingMode.TwoWay);
 
         // Keeps the iOS input accessory bar above the keyboard visible for the name field.
         editText.EntryComponent.On<iOS>().SetInputAccessoryViewHidden(false);

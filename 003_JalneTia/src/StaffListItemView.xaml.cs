@@ -5,15 +5,15 @@ using static JalneTia.StyleHelper;
 namespace JalneTia;
 
 public partial class StaffListItemView : ViewCell {
-    public static readonly BindableProperty EntityIdProperty = BindableProperty.Create(nameof(EntityId), typeof(Guid), typeof(StaffListItemView), null, BindingMode.OneWay);
-    public static readonly BindableProperty PartnerIdProperty = BindableProperty.Create(nameof(PartnerId), typeof(Guid?), typeof(StaffListItemView), null, BindingMode.OneWay, propertyChanged: PartnerIdPropertyChanged);
+    public static readonly BindableProperty EntityIdProperty = BindableProperty.Create(nameof(EntityId), typeof(Guid), typeof(StaffListItemView), null, Microsoft.Maui.Controls.BindingMode.OneWay);
+    public static readonly BindableProperty PartnerIdProperty = BindableProperty.Create(nameof(PartnerId), typeof(Guid?), typeof(StaffListItemView), null, Microsoft.Maui.Controls.BindingMode.OneWay, propertyChanged: PartnerIdPropertyChanged);
 
-    public new static readonly BindableProperty TitleTextProperty = BindableProperty.Create(nameof(TitleText), typeof(string), typeof(StaffListItemView), null, BindingMode.OneWay, propertyChanged: TitleTextPropertyChanged);
-    public static readonly BindableProperty IsArchivedProperty = BindableProperty.Create(nameof(IsArchived), typeof(bool), typeof(StaffListItemView), null, BindingMode.OneWay, propertyChanged: IsArchivedPropertyChanged);
-    public static readonly BindableProperty SubtitleTextProperty = BindableProperty.Create(nameof(SubtitleText), typeof(string), typeof(StaffListItemView), null, BindingMode.OneWay, propertyChanged: SubitleTextPropertyChanged);
-    public static readonly BindableProperty DescriptionTextProperty = BindableProperty.Create(nameof(DescriptionText), typeof(string), typeof(StaffListItemView), null, BindingMode.OneWay, propertyChanged: DescriptionTextPropertyChanged);
-    public static readonly BindableProperty RoleProperty = BindableProperty.Create(nameof(Role), typeof(StatusBadgeProperties), typeof(StaffListItemView), null, BindingMode.OneWay, propertyChanged: RolePropertyChanged);
-    public static readonly BindableProperty AccessoryViewProperty = BindableProperty.Create(nameof(AccessoryViewType), typeof(AccessoryViewType), typeof(ListTextViewCell), AccessoryViewType.None, BindingMode.OneWay, propertyChanged: AccessoryViewTypePropertyChanged);
+    public new static readonly BindableProperty TitleTextProperty = BindableProperty.Create(nameof(TitleText), typeof(string), typeof(StaffListItemView), null, Microsoft.Maui.Controls.BindingMode.OneWay, propertyChanged: TitleTextPropertyChanged);
+    public static readonly BindableProperty IsArchivedProperty = BindableProperty.Create(nameof(IsArchived), typeof(bool), typeof(StaffListItemView), null, Microsoft.Maui.Controls.BindingMode.OneWay, propertyChanged: IsArchivedPropertyChanged);
+    public static readonly BindableProperty SubtitleTextProperty = BindableProperty.Create(nameof(SubtitleText), typeof(string), typeof(StaffListItemView), null, Microsoft.Maui.Controls.BindingMode.OneWay, propertyChanged: SubitleTextPropertyChanged);
+    public static readonly BindableProperty DescriptionTextProperty = BindableProperty.Create(nameof(DescriptionText), typeof(string), typeof(StaffListItemView), null, Microsoft.Maui.Controls.BindingMode.OneWay, propertyChanged: DescriptionTextPropertyChanged);
+    public static readonly BindableProperty RoleProperty = BindableProperty.Create(nameof(Role), typeof(StatusBadgeProperties), typeof(StaffListItemView), null, Microsoft.Maui.Controls.BindingMode.OneWay, propertyChanged: RolePropertyChanged);
+    public static readonly BindableProperty AccessoryViewProperty = BindableProperty.Create(nameof(AccessoryViewType), typeof(AccessoryViewType), typeof(ListTextViewCell), AccessoryViewType.None, Microsoft.Maui.Controls.BindingMode.OneWay, propertyChanged: AccessoryViewTypePropertyChanged);
 
     public Guid EntityId {
         get => (Guid)GetValue(EntityIdProperty);

@@ -1,6 +1,7 @@
 using Mellatra.Core.Application.Loggers.Enumerations;
 using Mellatra.Core.Application.Loggers.Interfaces;
 using JalneTia.Common.Application.Cookies.Interfaces;
+using JalneTia.Common.Application.Loggers;
 
 namespace JalneTia;
 
@@ -146,7 +147,7 @@ public class StaffLocationUpdater
     private void LogLocationUpdates(bool result, GeoLocation location, bool isForegroundUpdater = true)
     {
         MapLogger.LogEvent(location.Latitude, location.Longitude, result);
-        LogCategories category = isForegroundUpdater ? LogCategories.LocationForeground : LogCategories.LocationBackground;
+        LogCategories category = isForegroundUpdater ? LogCategories.LocationForegroundUpdate : LogCategories.LocationBackgroundUpdate;
         string logEvent = $"API UPDATE result: {result} Location: {location.Latitude} {location.Longitude}";
         AppContext.GetService<ILogService>().LogEvent(category, logEvent);
     }

@@ -1,7 +1,6 @@
 using JalneTia.Common.Application.Company.Models;
 using JalneTia.Common.Application.Company.Extensions;
 using Mellatra.Core.Application.FeatureAccess.Interfaces;
-using JalneTia.Controller;
 using Mellatra.Core.Application.Navigation.Enumerations;
 
 namespace JalneTia;

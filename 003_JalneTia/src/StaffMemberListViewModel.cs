@@ -1,5 +1,4 @@
 using CommunityToolkit.Mvvm.Input;
-using JalneTia.Controller;
 
 namespace JalneTia;
 

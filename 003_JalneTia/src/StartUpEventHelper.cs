@@ -1,11 +1,6 @@
-using Mellatra.Core.Application.AuthenticatedUserInfo.Extensions;
-using Mellatra.Core.Application.Update;
 using Mellatra.Core.Infrastructure.AccessPermissions.Interfaces;
 using Mellatra.Core.Infrastructure.AccessPermissions.Models;
 using Mellatra.Core.Presentation.UserInterfaces.LocalNotifications;
-using Mellatra.Core.Presentation.UserInterfaces.UserControls.Api;
-using Mellatra.Core.Presentation.UserInterfaces.UserControls.ViewModels;
-using Mellatra.Core.Presentation.UserInterfaces.UserControls.ViewModels.Settings.MellatraUserProfiles;
 using JalneTia.Common.Application.Company.Extensions;
 
 namespace JalneTia;

@@ -4,7 +4,7 @@ using Microsoft.Maui.Controls.Xaml;
 
 namespace JalneTia;
 
-public partial class StatusBadge : Frame
+public partial class StatusBadge : Microsoft.Maui.Controls.Frame
 {
     public StatusBadgeProperties BadgeProperties
     {

@@ -15,14 +15,14 @@ public partial class TickableCell : BaseListItem, IValidateView
        nameof(IsSelected),
        typeof(bool),
        typeof(TickableCell),
-       defaultBindingMode: BindingMode.TwoWay,
+       defaultBindingMode: Microsoft.Maui.Controls.BindingMode.TwoWay,
        propertyChanged: OnIsSelectedPropertyChanged);
     public bool IsSelected {
         get { return (bool)GetValue(IsSelectedProperty); }
         set { SetValue(IsSelectedProperty, value); }
     }
 
-    static BindableProperty ValidationTextProperty = BindableProperty.Create(nameof(ValidationText), typeof(string), typeof(ListEntryText), default, BindingMode.TwoWay, propertyChanged: ValidationTextPropertyChanged);
+    static BindableProperty ValidationTextProperty = BindableProperty.Create(nameof(ValidationText), typeof(string), typeof(ListEntryText), default, Microsoft.Maui.Controls.BindingMode.TwoWay, propertyChanged: ValidationTextPropertyChanged);
     public string ValidationText {
         get { return (string)GetValue(ValidationTextProperty); }
         set { SetValue(ValidationTextProperty, value); }

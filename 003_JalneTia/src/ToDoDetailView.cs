@@ -1,9 +1,7 @@
 using CommunityToolkit.Maui.Markup;
 using CommunityToolkit.Mvvm.Input;
 using JalneTia.Common.Pages.Common.Controls.Modern.CellViews;
-using JalneTia.Common.Pages.To_Do;
 using JalneTia.Common.Presentation.Components.DatePicker;
-using JalneTia.Common.Presentation.Components.Validation;
 using Mellatra.Core.Presentation.UserInterfaces.BusyIndicators.Interfaces;
 using Mellatra.Core.Presentation.UserInterfaces.Dialogs.Interfaces;
 using Mellatra.Core.Presentation.UserInterfaces.Dialogs.Models;
@@ -24,6 +22,8 @@ public class ToDoDetailView : MauiView<ToDoDetailViewModel>
     private readonly IToastService _toastService;
 
     private bool _isFirstLoad = true;
+
+    private new Common.Application.Tasks.Models.ToDoDetailViewData ObjectToValidate { get => (Common.Application.Tasks.Models.ToDoDetailViewData)base.ObjectToValidate; set => base.ObjectToValidate = value; }
 
     public ListMultilineEntryText Description;
     public ListColorViewCell ColorPicker;
@@ -195,7 +195,7 @@ public class ToDoDetailView : MauiView<ToDoDetailViewModel>
         .Bind(
             BaseListItem.DetailTextProperty,
             nameof(ObjectToValidate.Description),
-            BindingMode.TwoWay,
+            Microsoft.Maui.Controls.BindingMode.TwoWay,
             source: ViewModel.Task
         );
 
@@ -222,7 +222,7 @@ public class ToDoDetailView : MauiView<ToDoDetailViewModel>
         .Bind(
             ModernDatePicker.DateProperty,
             nameof(ObjectToValidate.DueDate),
-            BindingMode.TwoWay,
+            Microsoft.Maui.Controls.BindingMode.TwoWay,
             source: ViewModel.Task
         );
     }
@@ -349,7 +349,7 @@ public class ToDoDetailView : MauiView<ToDoDetailViewModel>
         .Bind(
             ListSwitchCell.IsCellToggledProperty,
             nameof(ObjectToValidate.IsDone),
-            BindingMode.TwoWay,
+            Microsoft.Maui.Controls.BindingMode.TwoWay,
             source: ViewModel.Task
         )
         .Bind

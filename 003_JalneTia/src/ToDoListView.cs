@@ -6,7 +6,6 @@ using Microsoft.Maui.Controls.Shapes;
 using Mellatra.Core.Application.Tasks.Enumerations;
 using Mellatra.Core.Application.Tasks.Models;
 using Mellatra.Core.Presentation.UserInterfaces.BusyIndicators.Interfaces;
-using Color = Microsoft.Maui.Graphics.Color;
 using FontAttributes = Microsoft.Maui.Controls.FontAttributes;
 using HorizontalStackLayout = Microsoft.Maui.Controls.HorizontalStackLayout;
 using View = Microsoft.Maui.Controls.View;
@@ -221,7 +220,7 @@ namespace JalneTia
                     FooterTemplate = new DataTemplate(CreateListViewFooter)
                 }.Fill()
                 .Bind(ItemsView.ItemsSourceProperty, nameof(ViewModel.TaskItems), source: ViewModel)
-                .Bind(StructuredItemsView.FooterProperty, Binding.SelfPath, source: this);
+                .Bind(StructuredItemsView.FooterProperty, Microsoft.Maui.Controls.Binding.SelfPath, source: this);
 
             return new RefreshLayout
                 {
@@ -265,7 +264,7 @@ namespace JalneTia
                             .Margins(12, 12, 6, 0)
                             .Bind(MauiCheckBox.IsCheckedProperty, nameof(TaskItemViewData.IsDone))
                             .Bind(ImageButton.CommandProperty, nameof(CompleteCommand), source: this)
-                            .Bind(ImageButton.CommandParameterProperty, Binding.SelfPath)
+                            .Bind(ImageButton.CommandParameterProperty, Microsoft.Maui.Controls.Binding.SelfPath)
                             .AutomationId("CheckBox"),
                         new Grid
                             {
@@ -320,7 +319,7 @@ namespace JalneTia
                                 }
                             }.Column(1)
                             .Fill()
-                            .BindTapGesture(nameof(EditCommand), commandSource: this, parameterPath: Binding.SelfPath)
+                            .BindTapGesture(nameof(EditCommand), commandSource: this, parameterPath: Microsoft.Maui.Controls.Binding.SelfPath)
                             .Paddings(6, 14, 16, 10),
                         new BoxView()
                             .ColumnSpan(2)

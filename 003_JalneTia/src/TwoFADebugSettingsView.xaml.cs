@@ -1,9 +1,5 @@
 using CommunityToolkit.Maui.Markup;
 
-using JalneTia.UI.CustomViews.BaseList;
-using JalneTia.UI.CustomViews;
-using JalneTia.Workspace;
-using JalneTia.UI.Layout.MarginAndPadding;
 
 namespace JalneTia;
 

@@ -305,7 +305,7 @@ namespace JalneTia
         /// <summary>
         /// async void: exceptions from presentation are not returned to the caller.
         /// </summary>
-        public async void PresentModalView(TransitionAnimation animation)
+        public async void PresentModalView(TransitionAnimation animation = TransitionAnimation.Slide)
         {
             await PresentModalViewAsync(animation);
         }
@@ -330,7 +330,7 @@ namespace JalneTia
             await ServiceManager.UserInterfaceService.PresentSheetModalViewAsync(View, animation);
         }
 
-        public bool DismissModalView(TransitionAnimation animation)
+        public bool DismissModalView(TransitionAnimation animation = TransitionAnimation.Slide)
         {
             return ServiceManager.UserInterfaceService.DismissModalView(this, animation);
         }
@@ -345,13 +345,13 @@ namespace JalneTia
            await ServiceManager.UserInterfaceService.DismissModalViewAsync(this, animation);
         }
 
-        public void PresentPopover(bool showAtLastTouchLocation, bool isAnimated)
+        public void PresentPopover(bool showAtLastTouchLocation = false, bool isAnimated = true)
         {
             PresentationStyle = ViewPresentationStyle.Popover;
             ServiceManager.UserInterfaceService.PresentPopover(View, showAtLastTouchLocation, isAnimated);
         }
 
-        public bool DismissPopover(bool isAnimated)
+        public bool DismissPopover(bool isAnimated = true)
         {
             return ServiceManager.UserInterfaceService.DismissPopover(this, isAnimated);
         }

@@ -1,12 +1,15 @@
 using CommunityToolkit.Maui.Markup;
 using JalneTia.Common.Pages.Common.Controls.HybridWebView;
-using Mellatra.Core.Config;
+using static CommunityToolkit.Maui.Markup.GridRowsColumns;
+using HybridWebView = JalneTia.Common.Pages.Common.Controls.HybridWebView.HybridWebView;
 using Mellatra.Core.Presentation.UserInterfaces.Dialogs.Interfaces;
 
 namespace JalneTia;
 
 public class WebPaymentView : MauiView<WebPaymentViewModel>
 {
+	enum Row { NavBar, WebView, Full = 0, Bar = 0, Line }
+	enum Column { Full }
 	readonly IDialogService _dialogService;
 	AnimationComponent? _loadingView;
 	HybridWebView? _webView;

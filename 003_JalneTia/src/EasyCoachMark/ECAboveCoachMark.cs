@@ -1,4 +1,5 @@
 using System.Drawing;
+using SizeF = System.Drawing.SizeF;
 using System.Linq;
 using SkiaSharp;
 

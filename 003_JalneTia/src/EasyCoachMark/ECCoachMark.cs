@@ -1,5 +1,7 @@
 using System;
 using System.Drawing;
+using SizeF = System.Drawing.SizeF;
+using PointF = System.Drawing.PointF;
 using System.Linq;
 using SkiaSharp;
 using JalneTia;

@@ -1,4 +1,5 @@
 using System.Drawing;
+using PointF = System.Drawing.PointF;
 
 namespace EasyCoachMark
 {

@@ -6,8 +6,6 @@ using Microsoft.Maui.Controls.Shapes;
 using JalneTia.Common.Models.Forms.Miscellaneous;
 using Path = Microsoft.Maui.Controls.Shapes.Path;
 using SectionView = JalneTia.Common.Forms.SectionView;
-using JalneTia.Common.Views.SectionListItems;
-using JalneTia.Models.Forms.Miscellaneous;
 using iOS = Microsoft.Maui.Controls.PlatformConfiguration.iOS;
 using SeparatorStyle = Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific.SeparatorStyle;
 using static Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific.ListView;

@@ -1,6 +1,5 @@
 using Mellatra.Core.Application.Freemium.Interfaces;
 using Mellatra.Core.Infrastructure.SharedPreferences.Interfaces;
-using Mellatra.Core.Infrastructure.Utilities;
 
 namespace JalneTia.Common.Application.Freemium;
 

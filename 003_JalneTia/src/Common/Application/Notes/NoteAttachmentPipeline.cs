@@ -91,7 +91,7 @@ public class NoteAttachmentPipeline : INoteAttachmentPipeline
                     attachmentProcessResponse.MimeType);
 
                 response.ProcessingState = uploadAttachmentResponse.IsSuccess 
-                    ? NoteProcessingState.Processed 
+                    ? NoteProcessingState.UploadCompleted 
                     : NoteProcessingState.UploadFailed;
             }
         }
@@ -125,7 +125,7 @@ public class NoteAttachmentPipeline : INoteAttachmentPipeline
             {
                 AttachmentId = attachmentId,
                 TemporaryAttachmentId = uploadResponse.TemporaryAttachmentId,
-                ProcessingState = NoteProcessingState.Processed
+                ProcessingState = NoteProcessingState.UploadCompleted
             });
         }
         else
@@ -177,7 +177,7 @@ public class NoteAttachmentPipeline : INoteAttachmentPipeline
         message.FileSize = response.FileSize;
         message.FilePath = filePath;
         message.ProcessingState = response.Success 
-            ? NoteProcessingState.Compressed 
+            ? NoteProcessingState.ProcessCompleted 
             : GetFailedNoteProcessingState(response.FailedReasons);
         
         _messagingService.Send(message);
@@ -203,13 +203,13 @@ public class NoteAttachmentPipeline : INoteAttachmentPipeline
         {
             switch (failedReason)
             {
-                case AttachmentProcessingFailedReasons.MaxSize:
-                    return NoteProcessingState.MaxSize;
-                case AttachmentProcessingFailedReasons.MaxSizeAfterCompressing:
-                    return NoteProcessingState.MaxSizeAfterCompressing;
+                case AttachmentProcessingFailedReasons.Oversized:
+                    return NoteProcessingState.FileOversized;
+                case AttachmentProcessingFailedReasons.Blacklisted:
+                    return NoteProcessingState.FileBlacklisted;
             }
         }
         
-        return NoteProcessingState.ProcessingFailed;
+        return NoteProcessingState.ProcessFailed;
     }
 }

@@ -1,5 +1,6 @@
 using System.Linq;
 using AutoMapper;
+using Mellatra.Core.Application.Messaging.Models.Notes.Enumerations;
 using Mellatra.Core.Application.Notes.Enumerations;
 using Mellatra.Core.Application.Notes.Models;
 using JalneTia.Common.Application.Notes.Models;
@@ -53,15 +54,13 @@ public class NoteMapperProfile : Profile
 
     private void CreateViewModelToDataMap()
     {
-        // Only attachments still waiting to be processed are carried into the note data. Those
-        // already uploaded, uploading, marked for deletion or being deleted are left out, so they
-        // are not sent again. For example, of three attachments in states Success, Uploading and
-        // one other state, only the third is kept.
+        // Attachments still uploading, whose upload failed or that processing refused (blacklisted
+        // or oversized) are left out of the note data, since the server has no file for them.
         CreateMap<BaseNoteDetailViewModel, NoteData>()
             .ForMember(dest => dest.NoteType, opt => opt.MapFrom(source => source.ParentType))
-            .ForMember(dest => dest.FileAttachments, opt => opt.MapFrom(source => source.FileAttachmentsViewData.Where(viewData => viewData.LastProcessingState != FileAttachmentOfflineState.Success
-                && viewData.LastProcessingState != FileAttachmentOfflineState.Uploading
-                && viewData.LastProcessingState != FileAttachmentOfflineState.MarkedForDeletion
-                && viewData.LastProcessingState != FileAttachmentOfflineState.DeletingFile).ToArray()));
+            .ForMember(dest => dest.FileAttachments, opt => opt.MapFrom(source => source.FileAttachmentsViewData.Where(viewData => viewData.LastProcessingState != NoteProcessingState.Uploading
+                && viewData.LastProcessingState != NoteProcessingState.UploadFailed
+                && viewData.LastProcessingState != NoteProcessingState.FileBlacklisted
+                && viewData.LastProcessingState != NoteProcessingState.FileOversized).ToArray()));
     }
 }

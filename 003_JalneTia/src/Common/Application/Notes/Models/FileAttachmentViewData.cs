@@ -14,7 +14,7 @@ public class FileAttachmentViewData : ObservableObject
     public FileAttachmentViewData()
     {
         // A new attachment starts as not synchronized until something marks it otherwise.
-        DataState = DataState.NotSynchronized;
+        DataState = DataState.New;
     }
 
     public DataState DataState { get; set; }

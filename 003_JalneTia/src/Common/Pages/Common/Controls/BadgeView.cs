@@ -12,7 +12,7 @@ public class BadgeView : Border
         typeof(BadgeView),
         defaultValue: 14d,
         propertyChanged: null,
-        bindingMode: BindingMode.OneWay);
+        defaultBindingMode: Microsoft.Maui.Controls.BindingMode.OneWay);
 
     public static readonly BindableProperty TextColorProperty = BindableProperty.Create(
         nameof(TextColor),
@@ -20,14 +20,14 @@ public class BadgeView : Border
         typeof(BadgeView),
         defaultValue: StyleHelper.TextColor,
         propertyChanged: null,
-        bindingMode: BindingMode.OneWay);
+        defaultBindingMode: Microsoft.Maui.Controls.BindingMode.OneWay);
 
     public static readonly BindableProperty TextProperty = BindableProperty.Create(
         nameof(Text),
         typeof(string),
         typeof(BadgeView),
         propertyChanged: null,
-        bindingMode: BindingMode.OneWay);
+        defaultBindingMode: Microsoft.Maui.Controls.BindingMode.OneWay);
 
 	[TypeConverter(typeof(FontSizeConverter))]
 	public double FontSize

@@ -2,7 +2,7 @@ using Microsoft.Maui.Controls;
 using CommunityToolkit.Maui.Markup;
 using static CommunityToolkit.Maui.Markup.GridRowsColumns;
 using Microsoft.Maui.Controls.Shapes;
-using static JalneTia.Common.StyleHelper;
+using static JalneTia.StyleHelper;
 using SkiaSharp;
 using SkiaSharp.Views.Maui;
 

@@ -12,7 +12,7 @@ public class MapActionBarStaffMemberView : ContentView
         nameof(PinImage),
         typeof(ImageSource),
         typeof(MapActionBarStaffMemberView), propertyChanged: null,
-        bindingMode: BindingMode.OneWay);
+        defaultBindingMode: Microsoft.Maui.Controls.BindingMode.OneWay);
 
     /// <summary>
     /// Title has no default value, so the title label stays empty until Title is set or bound.
@@ -21,7 +21,7 @@ public class MapActionBarStaffMemberView : ContentView
         nameof(Title),
         typeof(string),
         typeof(MapActionBarStaffMemberView), propertyChanged: null,
-        bindingMode: BindingMode.OneWay);
+        defaultBindingMode: Microsoft.Maui.Controls.BindingMode.OneWay);
 
 	public ImageSource PinImage
     {

@@ -13,7 +13,7 @@ public partial class MaterialRadioGroup : ContentView
     /// OnSelectedItemChanged.
     /// </summary>
     public static readonly BindableProperty SelectedItemProperty = BindableProperty.Create(
-        nameof(SelectedItem), typeof(object), typeof(MaterialRadioGroup), null, BindingMode.TwoWay, null, OnSelectedItemChanged);
+        nameof(SelectedItem), typeof(object), typeof(MaterialRadioGroup), null, Microsoft.Maui.Controls.BindingMode.TwoWay, null, OnSelectedItemChanged);
 
     /// <summary>
     /// Shared by the buttons so only one of them can be checked.
@@ -22,10 +22,10 @@ public partial class MaterialRadioGroup : ContentView
         nameof(GroupName), typeof(string), typeof(MaterialRadioGroup), null);
 
     public static readonly BindableProperty RadioItemsProperty = BindableProperty.Create(
-        nameof(RadioItems), typeof(IEnumerable<RadioItem>), typeof(MaterialRadioGroup), null, BindingMode.OneWay);
+        nameof(RadioItems), typeof(IEnumerable<RadioItem>), typeof(MaterialRadioGroup), null, Microsoft.Maui.Controls.BindingMode.OneWay);
 
     public static readonly BindableProperty CommandProperty = BindableProperty.Create(
-        nameof(Command), typeof(ICommand), typeof(MaterialRadioGroup), null, BindingMode.OneWay);
+        nameof(Command), typeof(ICommand), typeof(MaterialRadioGroup), null, Microsoft.Maui.Controls.BindingMode.OneWay);
 
     public object SelectedItem
     {

@@ -17,14 +17,14 @@ public class BadgedNavigationPage : WorkspaceFacade
         typeof(PageNavigationKey),
         typeof(BadgedNavigationPage),
         propertyChanged: null,
-        bindingMode: BindingMode.OneWay);
+        defaultBindingMode: Microsoft.Maui.Controls.BindingMode.OneWay);
 
     public static BindableProperty BadgeTextProperty = BindableProperty.Create(
         nameof(BadgeText),
         typeof(string),
         typeof(BadgedNavigationPage),
         propertyChanged: null,
-        bindingMode: BindingMode.OneWay);
+        defaultBindingMode: Microsoft.Maui.Controls.BindingMode.OneWay);
 
     /// <summary>
     /// Badge colours fall back to Laser behind the text and White for the text when not set.
@@ -35,7 +35,7 @@ public class BadgedNavigationPage : WorkspaceFacade
         typeof(BadgedNavigationPage),
         StyleHelper.Laser,
         propertyChanged: null,
-        bindingMode: BindingMode.OneWay);
+        defaultBindingMode: Microsoft.Maui.Controls.BindingMode.OneWay);
 
     public static BindableProperty BadgeTextColorProperty = BindableProperty.Create(
         nameof(BadgeTextColor),
@@ -43,7 +43,7 @@ public class BadgedNavigationPage : WorkspaceFacade
         typeof(BadgedNavigationPage),
         StyleHelper.White,
         propertyChanged: null,
-        bindingMode: BindingMode.OneWay);
+        defaultBindingMode: Microsoft.Maui.Controls.BindingMode.OneWay);
 
     public PageNavigationKey? NavigationKey
     {

@@ -14,22 +14,22 @@ public partial class MaterialAutoCompleteTextField : MaterialEntryFieldContainer
     #region "Public properties"
 
     public static readonly BindableProperty TextProperty =
-        BindableProperty.Create(nameof(Text), typeof(string), typeof(MaterialAutoCompleteTextField), null, BindingMode.TwoWay);
+        BindableProperty.Create(nameof(Text), typeof(string), typeof(MaterialAutoCompleteTextField), null, Microsoft.Maui.Controls.BindingMode.TwoWay);
 
     public static readonly BindableProperty KeyboardProperty =
-        BindableProperty.Create(nameof(Keyboard), typeof(Keyboard), typeof(MaterialAutoCompleteTextField), Keyboard.Text, BindingMode.OneWayToSource);
+        BindableProperty.Create(nameof(Keyboard), typeof(Keyboard), typeof(MaterialAutoCompleteTextField), Keyboard.Text, Microsoft.Maui.Controls.BindingMode.OneWayToSource);
 
     public static readonly BindableProperty ReturnTypeProperty =
-        BindableProperty.Create(nameof(ReturnType), typeof(ReturnType), typeof(MaterialAutoCompleteTextField), ReturnType.Done, BindingMode.OneWayToSource);
+        BindableProperty.Create(nameof(ReturnType), typeof(ReturnType), typeof(MaterialAutoCompleteTextField), ReturnType.Done, Microsoft.Maui.Controls.BindingMode.OneWayToSource);
 
     public static readonly BindableProperty ClearButtonVisibilityProperty =
-    BindableProperty.Create(nameof(ClearButtonVisibility), typeof(ClearButtonVisibility), typeof(MaterialAutoCompleteTextField), ClearButtonVisibility.Never, BindingMode.OneWayToSource);
+    BindableProperty.Create(nameof(ClearButtonVisibility), typeof(ClearButtonVisibility), typeof(MaterialAutoCompleteTextField), ClearButtonVisibility.Never, Microsoft.Maui.Controls.BindingMode.OneWayToSource);
 
     public static readonly BindableProperty SearchFuncProperty =
-    BindableProperty.Create(nameof(SearchFunc), typeof(Func<string, Task<string[]>>), typeof(MaterialAutoCompleteTextField), null, BindingMode.OneWayToSource);
+    BindableProperty.Create(nameof(SearchFunc), typeof(Func<string, Task<string[]>>), typeof(MaterialAutoCompleteTextField), null, Microsoft.Maui.Controls.BindingMode.OneWayToSource);
 
     public static readonly BindableProperty ResultItemSourceProperty =
-    BindableProperty.Create(nameof(ResultItemSource), typeof(IEnumerable<string>), typeof(MaterialAutoCompleteTextField), null, BindingMode.OneWayToSource);
+    BindableProperty.Create(nameof(ResultItemSource), typeof(IEnumerable<string>), typeof(MaterialAutoCompleteTextField), null, Microsoft.Maui.Controls.BindingMode.OneWayToSource);
 
     public string? Text
     {

@@ -13,7 +13,7 @@ public partial class MaterialPasswordField : MaterialEntryFieldContainer, IDispo
         propertyName: nameof(Text),
         returnType: typeof(string),
         declaringType: typeof(MaterialPasswordField),
-        defaultBindingMode: BindingMode.TwoWay);
+        defaultBindingMode: Microsoft.Maui.Controls.BindingMode.TwoWay);
 
     /// <summary>Gets or sets Keyboard for the input field.</summary>
     public static readonly BindableProperty KeyboardProperty = BindableProperty.Create(

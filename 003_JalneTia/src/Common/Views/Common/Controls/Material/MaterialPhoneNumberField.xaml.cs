@@ -21,7 +21,7 @@ public partial class MaterialPhoneNumberField
                 BindableProperty.Create(nameof(FormattedPhoneNumber), typeof(string), typeof(MaterialPhoneNumberField), propertyChanged: OnFormattedTextChanged);
 
         public static readonly BindableProperty TextProperty =
-                BindableProperty.Create(nameof(Text), typeof(string), typeof(MaterialPhoneNumberField), defaultBindingMode: BindingMode.TwoWay);
+                BindableProperty.Create(nameof(Text), typeof(string), typeof(MaterialPhoneNumberField), defaultBindingMode: Microsoft.Maui.Controls.BindingMode.TwoWay);
 
         public static readonly BindableProperty KeyboardProperty =
                 BindableProperty.Create(nameof(Keyboard), typeof(Keyboard), typeof(MaterialPhoneNumberField), defaultValue: Keyboard.Telephone);

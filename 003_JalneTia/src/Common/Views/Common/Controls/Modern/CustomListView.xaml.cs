@@ -14,7 +14,7 @@ public partial class CustomListView : ListView
   /// Bound TwoWay. Each tap reaches this command through the EventToCommandBehavior declared in
   /// XAML, which passes the tapped item in.
   /// </summary>
-  public static readonly BindableProperty TapItemCommandProperty = BindableProperty.Create(nameof(TapItemCommand), typeof(ICommand), typeof(CustomListView), null, BindingMode.TwoWay);
+  public static readonly BindableProperty TapItemCommandProperty = BindableProperty.Create(nameof(TapItemCommand), typeof(ICommand), typeof(CustomListView), null, Microsoft.Maui.Controls.BindingMode.TwoWay);
 
   public ICommand TapItemCommand
   {

@@ -1,6 +1,5 @@
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
-using JalneTia.Common.Entities.ViewModels;
 
 namespace JalneTia.Common.Views.Common.Controls.Modern;
 

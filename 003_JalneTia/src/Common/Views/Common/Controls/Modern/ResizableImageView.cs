@@ -11,10 +11,10 @@ public class ResizableImageView : ContentView
   /// </summary>
   public static readonly BindableProperty ScaleVerticallyProperty =
       BindableProperty.Create(nameof(ScaleVertically), typeof(bool),
-      typeof(ResizableImageView), true, BindingMode.TwoWay);
+      typeof(ResizableImageView), true, Microsoft.Maui.Controls.BindingMode.TwoWay);
 
   public static readonly BindableProperty SourceProperty = BindableProperty.Create(
-    nameof(Source), typeof(ImageSource), typeof(ResizableImageView), null, BindingMode.TwoWay, propertyChanged: (bindable, _, _) =>
+    nameof(Source), typeof(ImageSource), typeof(ResizableImageView), null, Microsoft.Maui.Controls.BindingMode.TwoWay, propertyChanged: (bindable, _, _) =>
     {
       if (bindable is ResizableImageView resizableImageView)
       {

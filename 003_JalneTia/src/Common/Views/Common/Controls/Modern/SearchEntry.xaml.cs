@@ -12,7 +12,7 @@ public partial class SearchEntry : Grid
         typeof(string),
         typeof(SearchEntry),
         null,
-        BindingMode.TwoWay,
+        Microsoft.Maui.Controls.BindingMode.TwoWay,
         null,
         OnSearchTextChanged);
 
@@ -21,7 +21,7 @@ public partial class SearchEntry : Grid
         typeof(string),
         typeof(SearchEntry),
         AppStrings.SearchPlaceholderText,
-        BindingMode.OneWay);
+        Microsoft.Maui.Controls.BindingMode.OneWay);
 
     public static readonly BindableProperty SearchCommandProperty = BindableProperty.Create(
         nameof(SearchCommand),

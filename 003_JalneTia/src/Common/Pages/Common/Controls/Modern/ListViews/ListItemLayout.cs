@@ -67,7 +67,7 @@ public class ListItemLayout : Grid
             IsVisible = false,
         };
         this.Add(_bottomBorder, 0, 0);
-        SetColumnSpan(_bottomBorder, 2);
+        this.SetColumnSpan(_bottomBorder, 2);
 
         UpdateBackground();
     }

@@ -4,6 +4,8 @@ using JalneTia.Common.Views.Common.Controls.Layouts.FilteredListView.Specs;
 
 namespace JalneTia.Common.Views.Common.Controls.Layouts.FilteredListView;
 
+using BindingMode = Microsoft.Maui.Controls.BindingMode;
+
 /// <summary>
 /// List page body: header, a row of filter tabs (with optional views left and right of it), a
 /// search view, and then the list. The selected filter's empty-state view replaces the list while
@@ -44,6 +46,11 @@ public class FilteredListViewLayout : Grid
     public View FilterOptionLeftView { get => (View)GetValue(FilterOptionLeftViewProperty); set => SetValue(FilterOptionLeftViewProperty, value); }
     public View FilterOptionRightView { get => (View)GetValue(FilterOptionRightViewProperty); set => SetValue(FilterOptionRightViewProperty, value); }
 
+    /// <summary>
+    /// Views laid over the whole layout (a floating add button, for one), above the list.
+    /// </summary>
+    public System.Collections.ObjectModel.ObservableCollection<View> OverlayViews { get; } = new();
+
     private readonly HorizontalStackLayout _tabs = new() { Spacing = 4, HorizontalOptions = LayoutOptions.Center };
     private readonly ContentView _emptyStateHolder = new();
     private readonly ActivityIndicator _loadingIndicator = new() { IsRunning = true, HorizontalOptions = LayoutOptions.Center, VerticalOptions = LayoutOptions.Center };
@@ -64,8 +71,9 @@ public class FilteredListViewLayout : Grid
             new ColumnDefinition { Width = GridLength.Auto },
         };
 
-        Add(_tabs, 1, 1);
+        this.Add(_tabs, 1, 1);
         AddFullRow(_emptyStateHolder, 3);
+        OverlayViews.CollectionChanged += OnOverlayViewsChanged;
         AddFullRow(_loadingIndicator, 3);
         Refresh();
     }
@@ -85,8 +93,8 @@ public class FilteredListViewLayout : Grid
         {
             case nameof(HeaderView): AddFullRow(newView, 0); break;
             case nameof(SearchView): AddFullRow(newView, 2); break;
-            case nameof(FilterOptionLeftView): Add(newView, 0, 1); break;
-            case nameof(FilterOptionRightView): Add(newView, 2, 1); break;
+            case nameof(FilterOptionLeftView): this.Add(newView, 0, 1); break;
+            case nameof(FilterOptionRightView): this.Add(newView, 2, 1); break;
             default: AddFullRow(newView, 3); break;
         }
 
@@ -98,8 +106,19 @@ public class FilteredListViewLayout : Grid
 
     private void AddFullRow(View view, int row)
     {
-        Add(view, 0, row);
-        SetColumnSpan(view, 3);
+        this.Add(view, 0, row);
+        this.SetColumnSpan(view, 3);
+    }
+
+    private void OnOverlayViewsChanged(object sender, NotifyCollectionChangedEventArgs e)
+    {
+        foreach (View view in e.OldItems ?? Array.Empty<View>())
+            Remove(view);
+        foreach (View view in e.NewItems ?? Array.Empty<View>())
+        {
+            AddFullRow(view, 0);
+            this.SetRowSpan(view, 4);
+        }
     }
 
     private void OnFiltersChanged(IEnumerable<ListViewFilterSpec> oldFilters)
