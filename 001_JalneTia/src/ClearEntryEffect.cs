@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using Android.Views;
 using Android.Widget;
-using Xamarin.Forms.Platform.Android;
+using Microsoft.Maui.Controls.Platform;
 
 namespace JalneTia
 {

@@ -1,8 +1,8 @@
 using System.Threading.Tasks;
 using Android.Content;
-using Xamarin.Forms;
-using Xamarin.Forms.Platform.Android.AppCompat;
-using ViewExtensions = Xamarin.Forms.ViewExtensions;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Compatibility.Platform.Android;
+using ViewExtensions = Microsoft.Maui.Controls.ViewExtensions;
 
 namespace JalneTia
 {
@@ -20,7 +20,7 @@ namespace JalneTia
 		{
 		}
 
-		protected override void OnElementChanged(Xamarin.Forms.Platform.Android.ElementChangedEventArgs<FloatingActionButtonWrapper> e)
+		protected override void OnElementChanged(Microsoft.Maui.Controls.Platform.ElementChangedEventArgs<FloatingActionButtonWrapper> e)
 		{
 			base.OnElementChanged(e);
 

@@ -1,6 +1,7 @@
 using Android.App;
 using System;
 using JalneTia.Common;
+using IExceptionService = Mellatra.Core.IExceptionService;
 
 namespace JalneTia
 {
@@ -107,7 +108,7 @@ namespace JalneTia
             _analyticsService = new MonoDroidGoogleAnalyticsService(mainActivity);
             _placesService = new MonoDroidGooglePlacesService(mainActivity);
             _migrationService = new MonoDroidMigrationService(mainActivity);
-            _exceptionService = new MonoDroidExceptionService(mainActivity);
+            _exceptionService = AppContext.GetService<IExceptionService>();
             _storeInteractionService = new MonoDroidStoreInteractionService(mainActivity);
             _contactsService = new MonoDroidContactsService(mainActivity);
         }

@@ -308,7 +308,7 @@ public class AccessRoleControlViewModel : ViewModel
 
         foreach (var role in MellatraDomainContext.Default.Roles)
         {
-            if (role.Name.Equals(nameof(Role.Custom), StringComparison.OrdinalIgnoreCase) ||
+            if (role.Name.Equals(nameof(JalneTia.Role.Custom), StringComparison.OrdinalIgnoreCase) ||
                 role.Name.Equals("None", StringComparison.OrdinalIgnoreCase)) //don't want 2x None
             {
                 continue;
@@ -329,7 +329,7 @@ public class AccessRoleControlViewModel : ViewModel
     {
         return new RoleEntity
         {
-            Name = nameof(Role.Custom),
+            Name = nameof(JalneTia.Role.Custom),
             CanAccessTimesheets = CanAccessTimesheets,
             CanAccessJobs = CanAccessJobs,
             CanAccessEstimates = CanAccessEstimates,

@@ -34,9 +34,9 @@ namespace JalneTia {
                 var payments = AppContext.Current.SystemOptions.ArePaymentsAvailable();
 
                 var modifiedActivityItems = payments ? value : value
-                    .Where(eeld => eeld.EventType != EntityEventType.PaypalWebhookReceived)
-                    .Where(eeld => eeld.EventType != EntityEventType.PaypalWebhookAction)
-                    .Where(eeld => eeld.EventType != EntityEventType.PaypalWebhookError);
+                    .Where(eeld => eeld.EventTypeEnum != EntityEventType.PaypalWebhookReceived)
+                    .Where(eeld => eeld.EventTypeEnum != EntityEventType.PaypalWebhookAction)
+                    .Where(eeld => eeld.EventTypeEnum != EntityEventType.PaypalWebhookError);
 
                 var events = modifiedActivityItems
                     .OrderByDescending(e => e.CreatedOnUTC)

@@ -99,7 +99,7 @@ namespace JalneTia {
 
         public async Task<bool> AddNewBOM() {
             var result = await SettingsHelper.AddNewKit(Workspace);
-            return result.success;
+            return result.Item1;
         }
     }
 }

@@ -19,7 +19,7 @@ public partial class ChangeCurrentPasswordView : MauiView<ChangeCurrentPasswordV
         return base.OnBackButtonPressed();
     }
 
-    public void NavigationBackButtonPressed(object sender, Microsoft.Maui.Controls.ClickedEventArgs e)
+    public void NavigationBackButtonPressed(object sender, EventArgs e)
     {
         ViewModel.GoBack();
     }

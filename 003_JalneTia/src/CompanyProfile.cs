@@ -59,4 +59,34 @@ public class CompanyProfile
     public CountryInfo Country { get;  set; }
     public string IndustryName { get;  set; }
     #endregion
+
+    #region Methods
+    /// <summary>
+    /// The sign-up company size step is still owed while the size or its mode was never given.
+    /// </summary>
+    public bool ShouldCompleteData()
+    {
+        return CompanySize <= 0 || CompanySizeMode.GetValueOrDefault() == (int)CompanySizeModeEnum.Unknown;
+    }
+
+    public CompanySizeModeEnum CalcCompanySizeMode(bool twoPlusOnTools)
+    {
+        return twoPlusOnTools ? CompanySizeModeEnum.Standard : CompanySizeModeEnum.SoleTrader;
+    }
+
+    public void UpdateCompanyProfile(int companySize, CompanySizeModeEnum companySizeMode)
+    {
+        CompanySize = companySize;
+        CompanySizeMode = (int)companySizeMode;
+    }
+
+    /// <summary>
+    /// A sole trader works alone: the company said so at sign-up and has no second active staff
+    /// member since.
+    /// </summary>
+    public bool IsSoleTrader(IEnumerable<StaffMemberEntity> activeStaffMembers)
+    {
+        return CompanySizeMode == (int)CompanySizeModeEnum.SoleTrader && activeStaffMembers.Count() <= 1;
+    }
+    #endregion
 }

@@ -209,7 +209,7 @@ namespace JalneTia
                 // flags are never both set.
                 bool? canMessageNumber = !IsGdprEnabled && IsSmsDataChargeWarningDisplayed && MellatraCanContactNumber ? MellatraCanContactNumber : null;
 
-                bool isSuccess = await SetAdditionalData(mobile: phone, source: TrialSource?.Id ?? 0, canCallNumber: canCallNumber, canMessageNumber: canMessageNumber);
+                bool isSuccess = await SetAdditionalData(phone: phone, trialSourceId: TrialSource?.Id ?? 0, mellatraCanContactNumber: canCallNumber, smsConsent: canMessageNumber);
                 if (!isSuccess)
                 {
                     return false;

@@ -7,7 +7,6 @@ using JalneTia.Common.Views.Common.Controls;
 using JalneTia.Common.Views.Common.Controls.Layouts.FilteredListView;
 using JalneTia.Common.Views.Common.Controls.Layouts.FilteredListView.Specs;
 using JalneTia.Common.Views.Common.Controls.Modern;
-using StyleHelper = JalneTia.Common.Framework.StyleHelper;
 using static JalneTia.AppStrings;
 
 namespace JalneTia;
@@ -21,11 +20,6 @@ public partial class ConnectionsListView : MauiView<ConnectionsListViewModel>
 	private ConnectionsListView ConnectionsListRootView;
 	private FilteredListViewLayout ListView;
 	private JalneTia.Common.Views.Common.Controls.Modern.Toolbar Toolbar;
-
-	public ConnectionsListView()
-	{
-		InitializeComponent();
-	}
 
 	/// <summary>
 	/// Builds the page in code; converters and templates must exist before the bindings that use
@@ -51,8 +45,8 @@ public partial class ConnectionsListView : MauiView<ConnectionsListViewModel>
 			Comparison = NumberComparisons.LessOrEqualThan,
 			NumberToCompare = 0
 		};
-		var invitedConnectionDataTemplate = new DataTemplate(new InvitedConnectionTemplate { root = this }.LoadDataTemplate);
-		var pendingConnectionDataTemplate = new DataTemplate(new PendingConnectionTemplate { root = this }.LoadDataTemplate);
+		var invitedConnectionDataTemplate = CreateInvitedConnectionItemTemplate();
+		var pendingConnectionDataTemplate = CreatePendingConnectionItemTemplate();
 
 		SetValue(Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific.Page.UseSafeAreaProperty, true);
 		BackgroundColor = StyleHelper.White;
@@ -72,14 +66,14 @@ public partial class ConnectionsListView : MauiView<ConnectionsListViewModel>
 			VerticalOptions = LayoutOptions.Fill
 		};
 		ListView.SetBinding(FilteredListViewLayout.SelectedFilterKeyProperty, nameof(ConnectionsListViewModel.SelectedTab));
-		ListView.SetBinding(FilteredListViewLayout.FilterChangedCommandProperty, new Binding("FilterTabChanged", source: this));
+		ListView.SetBinding(FilteredListViewLayout.FilterChangedCommandProperty, new Microsoft.Maui.Controls.Binding("FilterTabChanged", source: this));
 		ListView.SetBinding(FilteredListViewLayout.IsLoadingProperty, new MultiBinding
 		{
 			Converter = eitherTrueMultiConverter,
 			Bindings =
 			{
-				new Binding("ViewModel.IsLoading", source: this),
-				new Binding("ViewModel.IsRefreshing", source: this)
+				new Microsoft.Maui.Controls.Binding("ViewModel.IsLoading", source: this),
+				new Microsoft.Maui.Controls.Binding("ViewModel.IsRefreshing", source: this)
 			}
 		});
 		ListView.SetBinding(FilteredListViewLayout.ShowNoResultsStateProperty, new MultiBinding
@@ -87,8 +81,8 @@ public partial class ConnectionsListView : MauiView<ConnectionsListViewModel>
 			Converter = allTrueMultiConverter,
 			Bindings =
 			{
-				new Binding("ViewModel.ConnectionsCollection.Count", converter: lessOrEqualThanZeroConverter, source: this),
-				new Binding("ViewModel.SearchText", converter: hasValueConverter, source: this)
+				new Microsoft.Maui.Controls.Binding("ViewModel.ConnectionsCollection.Count", converter: lessOrEqualThanZeroConverter, source: this),
+				new Microsoft.Maui.Controls.Binding("ViewModel.SearchText", converter: hasValueConverter, source: this)
 			}
 		});
 		ListView.SetBinding(FilteredListViewLayout.ShowEmptyStateProperty, new MultiBinding
@@ -96,8 +90,8 @@ public partial class ConnectionsListView : MauiView<ConnectionsListViewModel>
 			Converter = allTrueMultiConverter,
 			Bindings =
 			{
-				new Binding("ViewModel.ConnectionsCollection.Count", converter: lessOrEqualThanZeroConverter, source: this),
-				new Binding("ViewModel.SearchText", converter: inverseHasValueConverter, source: this)
+				new Microsoft.Maui.Controls.Binding("ViewModel.ConnectionsCollection.Count", converter: lessOrEqualThanZeroConverter, source: this),
+				new Microsoft.Maui.Controls.Binding("ViewModel.SearchText", converter: inverseHasValueConverter, source: this)
 			}
 		});
 
@@ -113,9 +107,9 @@ public partial class ConnectionsListView : MauiView<ConnectionsListViewModel>
 		};
 		Toolbar.SetValue(JalneTia.Common.Views.Common.Controls.Modern.Toolbar.TitleProperty, AppStrings.ConnectionsNavCaption);
 		Toolbar.SetValue(JalneTia.Common.Views.Common.Controls.Modern.Toolbar.TitleTextColorProperty, StyleHelper.Coal);
-		Toolbar.SetBinding(JalneTia.Common.Views.Common.Controls.Modern.Toolbar.LeftButtonImageSourceProperty, new Binding { Source = ImageSourceHelper.DarkBackButton });
-		Toolbar.SetBinding(JalneTia.Common.Views.Common.Controls.Modern.Toolbar.LeftButtonCommandProperty, new Binding("GoBackCommand", source: this));
-		Toolbar.SetBinding(JalneTia.Common.Views.Common.Controls.Modern.Toolbar.LeftButtonVisibleProperty, new Binding("ViewModel.CanGoBack", source: this));
+		Toolbar.SetBinding(JalneTia.Common.Views.Common.Controls.Modern.Toolbar.LeftButtonImageSourceProperty, new Microsoft.Maui.Controls.Binding { Source = ImageSourceHelper.DarkBackButton });
+		Toolbar.SetBinding(JalneTia.Common.Views.Common.Controls.Modern.Toolbar.LeftButtonCommandProperty, new Microsoft.Maui.Controls.Binding("GoBackCommand", source: this));
+		Toolbar.SetBinding(JalneTia.Common.Views.Common.Controls.Modern.Toolbar.LeftButtonVisibleProperty, new Microsoft.Maui.Controls.Binding("ViewModel.CanGoBack", source: this));
 		Toolbar.SetValue(JalneTia.Common.Views.Common.Controls.Modern.Toolbar.RightButtonVisibleProperty, false);
 		headerGrid.Children.Add(Toolbar);
 		ListView.SetValue(FilteredListViewLayout.HeaderViewProperty, headerGrid);
@@ -131,11 +125,11 @@ public partial class ConnectionsListView : MauiView<ConnectionsListViewModel>
 				HorizontalOptions = LayoutOptions.Fill,
 				VerticalOptions = LayoutOptions.Fill
 			};
-			emptyState.SetBinding(EmptyStateView.ImageSourceProperty, new Binding { Source = ImageSourceHelper.EmptyConnectionsImage });
+			emptyState.SetBinding(EmptyStateView.ImageSourceProperty, new Microsoft.Maui.Controls.Binding { Source = ImageSourceHelper.EmptyConnectionsImage });
 			emptyState.SetValue(EmptyStateView.TitleProperty, title);
 			emptyState.SetValue(EmptyStateView.DescriptionProperty, description);
 			emptyState.SetValue(EmptyStateView.LearnMoreCaptionProperty, AppStrings.ConnectionsEmptyStateLearnMoreText);
-			emptyState.SetBinding(EmptyStateView.LearnMoreLinkProperty, new Binding("ViewModel.HelpLink",
+			emptyState.SetBinding(EmptyStateView.LearnMoreLinkProperty, new Microsoft.Maui.Controls.Binding("ViewModel.HelpLink",
 				source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(ConnectionsListView))));
 			emptyState.SetValue(EmptyStateView.ChatBotWindowTitleProperty, AppStrings.ConnectionsEmptyStateHelpArticleTitle);
 
@@ -165,23 +159,23 @@ public partial class ConnectionsListView : MauiView<ConnectionsListViewModel>
 			VerticalOptions = LayoutOptions.Start,
 			Margin = new Thickness(16, 8, 16, 0)
 		};
-		searchEntry.SetBinding(VisualElement.IsVisibleProperty, new Binding("ViewModel.ShowSearchBox", source: this));
+		searchEntry.SetBinding(VisualElement.IsVisibleProperty, new Microsoft.Maui.Controls.Binding("ViewModel.ShowSearchBox", source: this));
 		searchEntry.SetValue(SearchEntry.SearchPlaceholderProperty, AppStrings.SearchPlaceholderText);
-		searchEntry.SetBinding(SearchEntry.SearchTextProperty, new Binding("ViewModel.SearchText", source: this));
-		searchEntry.SetBinding(SearchEntry.SearchCommandProperty, new Binding("SearchCommand", source: this));
-		searchEntry.SetBinding(SearchEntry.SearchCommandParameterProperty, new Binding("ViewModel.SearchText", source: this));
+		searchEntry.SetBinding(SearchEntry.SearchTextProperty, new Microsoft.Maui.Controls.Binding("ViewModel.SearchText", source: this));
+		searchEntry.SetBinding(SearchEntry.SearchCommandProperty, new Microsoft.Maui.Controls.Binding("SearchCommand", source: this));
+		searchEntry.SetBinding(SearchEntry.SearchCommandParameterProperty, new Microsoft.Maui.Controls.Binding("ViewModel.SearchText", source: this));
 		searchGrid.Children.Add(searchEntry);
 		ListView.SetValue(FilteredListViewLayout.SearchViewProperty, searchGrid);
 
 		var refreshView = new RefreshView();
-		refreshView.SetBinding(RefreshView.CommandProperty, new Binding("ViewModel.RefreshCommand", source: this));
+		refreshView.SetBinding(RefreshView.CommandProperty, new Microsoft.Maui.Controls.Binding("RefreshCommand", source: this));
 		refreshView.SetBinding(RefreshView.IsRefreshingProperty, new MultiBinding
 		{
 			Converter = eitherTrueMultiConverter,
 			Bindings =
 			{
-				new Binding("ViewModel.IsLoading", source: this),
-				new Binding("ViewModel.IsRefreshing", source: this)
+				new Microsoft.Maui.Controls.Binding("ViewModel.IsLoading", source: this),
+				new Microsoft.Maui.Controls.Binding("ViewModel.IsRefreshing", source: this)
 			}
 		});
 		var collectionView = new CollectionView
@@ -189,7 +183,7 @@ public partial class ConnectionsListView : MauiView<ConnectionsListViewModel>
 			HorizontalOptions = LayoutOptions.Fill,
 			VerticalOptions = LayoutOptions.Fill
 		};
-		collectionView.SetBinding(ItemsView.ItemsSourceProperty, new Binding("ViewModel.ConnectionsCollection", source: this));
+		collectionView.SetBinding(ItemsView.ItemsSourceProperty, new Microsoft.Maui.Controls.Binding("ViewModel.ConnectionsCollection", source: this));
 		collectionView.ItemTemplate = new ConnectionListItemTemplateSelector
 		{
 			InvitedConnection = invitedConnectionDataTemplate,
@@ -214,8 +208,8 @@ public partial class ConnectionsListView : MauiView<ConnectionsListViewModel>
 			VerticalOptions = LayoutOptions.End,
 			Margin = new Thickness(0, 0, 16, 16)
 		};
-		addButton.SetBinding(MauiFloatingActionButton.CommandProperty, new Binding("AddCommand", source: this));
-		addButton.SetBinding(MauiFloatingActionButton.ParentPageProperty, new Binding(".", source: this));
+		addButton.SetBinding(MauiFloatingActionButton.CommandProperty, new Microsoft.Maui.Controls.Binding("AddCommand", source: this));
+		addButton.SetBinding(MauiFloatingActionButton.ParentPageProperty, new Microsoft.Maui.Controls.Binding(".", source: this));
 		ListView.OverlayViews.Add(addButton);
 
 		Content = ListView;

@@ -1,5 +1,3 @@
-using JalneTia.Handlers;
-using JalneTia.Messages;
 
 namespace JalneTia;
 
@@ -11,10 +9,10 @@ public partial class ConnectionsListView : MauiView<ConnectionsListViewModel>
     /// </summary>
     public static readonly string[] InvitedConnectionResizableListItemPropertyNames = new string[]
     {
-        nameof(InvitedConnectionResizableListItem.FullName),
-        nameof(InvitedConnectionResizableListItem.CompanyName),
-        nameof(InvitedConnectionResizableListItem.Email),
-        nameof(InvitedConnectionResizableListItem.Mobile)
+        nameof(StaffMemberEntity.FullName),
+        nameof(ConnectedCompany.CompanyName),
+        nameof(StaffMemberEntity.Email),
+        nameof(StaffMemberEntity.Mobile)
     };
 
     /// <summary>
@@ -22,6 +20,6 @@ public partial class ConnectionsListView : MauiView<ConnectionsListViewModel>
     /// </summary>
     public static readonly string[] PendingConnectionResizableListItemPropertyNames = new string[]
     {
-        nameof(PendingConnectionResizableListItem.Email)
+        nameof(StaffMemberEntity.Email)
     };
 }

@@ -6,24 +6,11 @@ namespace JalneTia;
 [XamlFilePath("Pages/Connections/ConnectionsListView.xaml")]
 public partial class ConnectionsListView : MauiView<ConnectionsListViewModel>
 {
-	public ConnectionsListView()
-	{
-		InitializeComponent();
-		
-		// Changes to these properties on a pending item trigger a resize, so the list is set after
-		// InitializeComponent and before any template is built, since each template captures this
-		// array.
-		PendingConnectionResizableListItemPropertyNames = [
-			PendingConnectionListItemView.KeyProperty.PropertyName,
-			PendingConnectionListItemView.ReferralDataProperty.PropertyName,
-		];
-	}
-
 	private DataTemplate CreatePendingConnectionItemTemplate() => new(() =>
 	{
 		var itemView = new PendingConnectionListItemView();
-		itemView.SetBinding(BaseListItemEntityView.KeyProperty, new Binding(nameof(StaffMemberEntity.Id)));
-		itemView.SetBinding(PendingConnectionListItemView.EmailProperty, new Binding(nameof(StaffMemberEntity.Email)));
+		itemView.SetBinding(BaseListItemEntityView.KeyProperty, new Microsoft.Maui.Controls.Binding(nameof(StaffMemberEntity.Id)));
+		itemView.SetBinding(PendingConnectionListItemView.EmailProperty, new Microsoft.Maui.Controls.Binding(nameof(StaffMemberEntity.Email)));
 		itemView.Behaviors.Add(new ResizeListItemBehavior
 		{
 			ResizablePropertyNames = PendingConnectionResizableListItemPropertyNames,
@@ -32,9 +19,9 @@ public partial class ConnectionsListView : MauiView<ConnectionsListViewModel>
 		var tapGesture = new TapGestureRecognizer();
 		// The command comes from the root view's binding context, not the item's, because each
 		// item's context is its staff member entity.
-		tapGesture.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("EditCommand", source: ConnectionsListRootView));
+		tapGesture.SetBinding(TapGestureRecognizer.CommandProperty, new Microsoft.Maui.Controls.Binding("EditCommand", source: ConnectionsListRootView));
 		// Passes the tapped staff member entity to the edit command.
-		tapGesture.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
+		tapGesture.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Microsoft.Maui.Controls.Binding("."));
 		itemView.GestureRecognizers.Add(tapGesture);
 
 		return itemView;

@@ -25,7 +25,7 @@ public partial class ConnectionsListView : MauiView<ConnectionsListViewModel>
 			invitedConnectionListItemView.Behaviors.Add(resizeListItemBehavior);
 
 			var tapGestureRecognizer = new TapGestureRecognizer();
-			tapGestureRecognizer.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("EditCommand", source: FindByName("ConnectionsListRootView")));
+			tapGestureRecognizer.SetBinding(TapGestureRecognizer.CommandProperty, new Microsoft.Maui.Controls.Binding("EditCommand", source: ConnectionsListRootView));
 			tapGestureRecognizer.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
 			invitedConnectionListItemView.GestureRecognizers.Add(tapGestureRecognizer);
 

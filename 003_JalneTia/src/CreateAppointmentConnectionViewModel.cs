@@ -22,7 +22,7 @@ namespace JalneTia
                 Id = Guid.NewGuid(),
                 RoleId = 1,
                 Type = StaffMemberType.PendingConnection,
-                HighlightColourAsInt = StyleHelper.FromColorHexToColorInt(StyleHelper.Zinc),
+                HighlightColourAsInt = StyleHelper.FromColorHexToColorInt(StyleHelper.Zinc.ToArgbHex()),
                 CreatedOn = AppContext.Current.GetNow(),  
                 CreatedBy = AppStrings.Mellatra,
             };

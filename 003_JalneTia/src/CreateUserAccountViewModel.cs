@@ -28,7 +28,7 @@ public class CreateUserAccountViewModel : ViewModel
     }
 
     [ValueRequired]
-    [Length(min: 2, max: 100)]
+    [Length(minimum: 2, maximum: 100)]
     [Description(typeof(AppStrings), nameof(AppStrings.FullName))]
     public string FullName
     {
@@ -37,7 +37,7 @@ public class CreateUserAccountViewModel : ViewModel
     }
 
     [ValueRequired]
-    [Length(min: 2, max: 35)]
+    [Length(minimum: 2, maximum: 35)]
     [Description(typeof(AppStrings), nameof(AppStrings.CompanyName))]
     public string CompanyName
     {
@@ -161,7 +161,7 @@ public class CreateUserAccountViewModel : ViewModel
         PossibleTestifyTests = signupData?.PossibleTestifyTests?.ToArray() ?? Array.Empty<TestGroup>();
         // Preselects the country whose code matches the device region name. With no match, or an
         // empty list, Country stays null and no state is set.
-        Country = Countries?.FirstOrDefault(c => c.Code == RegionInfo.CurrentRegion.Name);
+        Country = Countries?.FirstOrDefault(c => c.Code == System.Globalization.RegionInfo.CurrentRegion.Name);
 
         HideBusyIndicator();
     }
@@ -266,7 +266,7 @@ public class CreateUserAccountViewModel : ViewModel
             return "Android App";
         }
 
-        return ServiceManager.DeviceService.DeviceType == MellatraDeviceType.Tablet ? "iPad App" : "iOS App";
+        return ServiceManager.DeviceService.DeviceType == DeviceType.Tablet ? "iPad App" : "iOS App";
     }
 
     private async Task<object> ConstructRequestBody()

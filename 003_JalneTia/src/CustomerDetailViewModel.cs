@@ -788,7 +788,7 @@ namespace JalneTia
             var emailParams = new EmailParams(null, Customer);
 
             var to = Customer.Email;
-            emailParams.ToOptions = EmailHelper.GetEmailToOptions(Customer);
+            emailParams.ToOptions = EmailHelper.GetEmailToOptions(Customer, null);
 
             // To is set only when the customer has an email address, so an empty address never
             // goes into the field.
@@ -873,7 +873,7 @@ namespace JalneTia
             // alerted.
             if (!ServiceManager.Current.PhoneService.MakePhoneCall(phoneNumber))
             {
-                await AlertAsync(caption: null, AppStrings.CannotMakePhoneCall);
+                await AlertAsync(null, AppStrings.CannotMakePhoneCall);
             }
         }
 
@@ -881,7 +881,7 @@ namespace JalneTia
         {
             if (!ServiceManager.Current.PhoneService.SendTextMessage(phoneNumber, message))
             {
-                await AlertAsync(caption: null, AppStrings.CannotSendTextMessage);
+                await AlertAsync(null, AppStrings.CannotSendTextMessage);
             }
         }
     }

@@ -49,7 +49,7 @@ namespace JalneTia
 
         public void GetCustomers(CustomerListFilter filter)
         {
-            _customerListViewModel.GetCustomers(filter);
+            _ = _customerListViewModel.GetCustomersAsync(filter);
         }
 
         public void LoadDefaultDataAndAddNewCustomer()

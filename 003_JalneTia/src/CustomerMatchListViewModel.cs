@@ -261,7 +261,7 @@ namespace JalneTia
             var valid = true;
             foreach (var entity in GetEntitiesToSave())
             {
-                if (entity.EntityState == Mellatra.Core.Data.Enumerations.EntityState.Deleted)
+                if (entity.EntityState == EntityState.Deleted)
                 {
                     continue;
                 }
@@ -389,7 +389,7 @@ namespace JalneTia
         {
             if (selectedValue == CustomerMatchListFilter.CreateNewCustomer)
             {
-                if (Customer.EntityState == Mellatra.Core.Data.Enumerations.EntityState.Unchanged)
+                if (Customer.EntityState == EntityState.Unchanged)
                 {
                     MellatraDomainContext.Default.Customers.Add(Customer);
                 }

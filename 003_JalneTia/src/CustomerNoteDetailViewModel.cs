@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using DomainContext = JalneTia.DomainContext;
-using DeploymentServices = Mellatra.Core.Data.Services.DeploymentServices;
 
 
 namespace JalneTia

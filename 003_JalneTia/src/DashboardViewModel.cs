@@ -225,7 +225,7 @@ namespace JalneTia
             if (dashboardData.JobSummaryData != null)
                 newJobCount = dashboardData.JobSummaryData.NewJobsTotal;
 
-            if (dashboardData.EnquirySummaryData != null && FeatureToggleHelper.IsEnquiriesAvailable())
+            if (dashboardData.EnquirySummaryData != null && AppContext.GetService<Mellatra.Core.Application.FeatureAccess.Interfaces.IFeatureAccessService>().IsEnquiriesAvailable())
                 newEnquiryCount = dashboardData.EnquirySummaryData.ToDoEnquiriesTotal;
 
             ServiceManager.UserInterfaceService.NewJobBadgeNumber = newJobCount;
@@ -500,7 +500,7 @@ namespace JalneTia
             else
             {
                 var viewModel = new JobListViewModel(Workspace);
-                viewModel.GetJobs(JobListFilter.MyNew);
+                viewModel.GetJobsByFilter(JobListFilter.MyNew);
                 PopViewFromWorkspace(TransitionAnimation.None);
                 viewModel.PushViewOnToWorkspace(TransitionAnimation.None);
             }
@@ -518,7 +518,7 @@ namespace JalneTia
             else
             {
                 var viewModel = new JobListViewModel(Workspace);
-                viewModel.GetJobs(JobListFilter.MyToday);
+                viewModel.GetJobsByFilter(JobListFilter.MyToday);
                 PopViewFromWorkspace(TransitionAnimation.None);
                 viewModel.PushViewOnToWorkspace(TransitionAnimation.None);
             }
@@ -536,7 +536,7 @@ namespace JalneTia
             else
             {
                 var viewModel = new JobListViewModel(Workspace);
-                viewModel.GetJobs(JobListFilter.MyActive);
+                viewModel.GetJobsByFilter(JobListFilter.MyActive);
                 PopViewFromWorkspace(TransitionAnimation.None);
                 viewModel.PushViewOnToWorkspace(TransitionAnimation.None);
             }
@@ -612,7 +612,7 @@ namespace JalneTia
             else
             {
                 var viewModel = new EstimateListViewModel(Workspace);
-                viewModel.GetEstimates(EstimateListFilter.Draft);
+                _ = viewModel.GetEstimatesAsync(EstimateListFilter.Draft);
                 PopViewFromWorkspace(TransitionAnimation.None);
                 viewModel.PushViewOnToWorkspace(TransitionAnimation.None);
             }
@@ -630,7 +630,7 @@ namespace JalneTia
             else
             {
                 var viewModel = new EstimateListViewModel(Workspace);
-                viewModel.GetEstimates(EstimateListFilter.AwaitingAcceptance);
+                _ = viewModel.GetEstimatesAsync(EstimateListFilter.AwaitingAcceptance);
                 PopViewFromWorkspace(TransitionAnimation.None);
                 viewModel.PushViewOnToWorkspace(TransitionAnimation.None);
             }

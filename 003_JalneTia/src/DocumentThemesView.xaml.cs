@@ -19,7 +19,7 @@ public partial class DocumentThemesView : MauiView<DocumentThemesViewModel>
     {
         if (sender is ListTextViewCell listTextViewCell && listTextViewCell.BindingContext is DocumentFormatEntity theme)
         {
-            _ = await ViewModel.EditDocumentTheme(theme);
+            await ViewModel.EditDocumentTheme(theme);
         }
     }
 

@@ -33,7 +33,7 @@ namespace JalneTia
         {
             // Called after a delete, so an Unchanged state here is taken to mean the entity was
             // removed rather than edited.
-            return enquiryEntity.EntityState == Mellatra.Core.Data.Enumerations.EntityState.Unchanged &&
+            return enquiryEntity.EntityState == EntityState.Unchanged &&
                    enquiryEntity.StateId == DefaultEnquiryStateIds.ToDo;
         }
 

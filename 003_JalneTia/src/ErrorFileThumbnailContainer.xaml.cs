@@ -42,9 +42,9 @@ public partial class ErrorFileThumbnailContainer : BaseFileThumbnailContainer
         // Any other state clears the message.
         ErrorMessageLabel.Text = newViewData.LastProcessingState switch
         {
-            NoteProcessingState.AttachmentOverSized => AppStrings.NoteAttachmentOverSizedMessage,
-            NoteProcessingState.AttachmentNotSupported => AppStrings.NoteAttachmentNotSupportedMessage,
-            NoteProcessingState.AttachmentProcessingError => AppStrings.ErrorProcessingAttachment,
+            NoteProcessingState.FileOversized => AppStrings.NoteAttachmentOverSizedMessage,
+            NoteProcessingState.FileBlacklisted => AppStrings.NoteAttachmentNotSupportedMessage,
+            NoteProcessingState.ProcessFailed => AppStrings.ErrorProcessingAttachment,
             _ => string.Empty
         };
 

@@ -18,11 +18,6 @@ public partial class EstimateListView : MauiView<EstimateListViewModel>
     private FilteredListViewLayout ListView;
     private JalneTia.Common.Views.Common.Controls.Modern.Toolbar Toolbar;
 
-    public EstimateListView()
-    {
-        InitializeComponent();
-    }
-
     /// <summary>
     /// Builds the page in code and registers the root, list and toolbar names so name lookups and
     /// StyleId still find them.
@@ -161,7 +156,7 @@ public partial class EstimateListView : MauiView<EstimateListViewModel>
         estimateList.SetBinding(Microsoft.Maui.Controls.ListView.ItemsSourceProperty, new Microsoft.Maui.Controls.Binding("ViewModel.Estimates", source: this));
         estimateList.SetBinding(Microsoft.Maui.Controls.ListView.RefreshCommandProperty, new Microsoft.Maui.Controls.Binding("RefreshEstimatesCommand", source: this));
         estimateList.SetBinding(CustomListView.TapItemCommandProperty, new Microsoft.Maui.Controls.Binding("EditEstimateCommand", source: this));
-        estimateList.SetValue(Microsoft.Maui.Controls.ListView.ItemTemplateProperty, new DataTemplate(LoadDataTemplate));
+        estimateList.SetValue(Microsoft.Maui.Controls.ListView.ItemTemplateProperty, CreateEstimateItemTemplate());
 
         var ancestorSource = new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(EstimateListView));
         var loadMoreView = new ListLoadMoreView

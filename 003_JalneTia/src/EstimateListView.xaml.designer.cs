@@ -4,10 +4,10 @@ public partial class EstimateListView : MauiView<EstimateListViewModel>
 {
     public static readonly string[] ResizableListItemPropertyNames =
         [
-            nameof(EstimateListItemViewModel.EstimateNumber),
-            nameof(EstimateListItemViewModel.CustomerAndCustomerLocationCaption),
-            nameof(EstimateListItemViewModel.Description),
-            nameof(EstimateListItemViewModel.LastEmailStatus),
-            nameof(EstimateListItemViewModel.Total),
+            nameof(EstimateEntity.EstimateNumber),
+            nameof(EstimateEntity.CustomerAndCustomerLocationCaption),
+            nameof(EstimateEntity.Description),
+            nameof(EstimateEntity.LastEmailStatus),
+            nameof(EstimateEntity.Total),
         ];
 }

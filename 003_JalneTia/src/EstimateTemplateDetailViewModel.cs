@@ -99,7 +99,7 @@ namespace JalneTia
         public async Task<EstimateTemplateEntity> AddNew(string templateName)
         {
             var template = EstimateTemplateHelper.CreateNewEstimateTemplate(templateName, BaseEntity);
-            await Edit(template, initialEdit: true);
+            await Edit(template, isNewTemplate: true);
             return template;
         }
 
@@ -203,7 +203,7 @@ namespace JalneTia
             MellatraDomainContext.Default.EstimateTemplates.Remove(Template);
             TemplateList?.Remove(Template);
 
-            var result = await Save(forceSave:true);
+            var result = await DoSave(true);
             if(result)
             {
                 RaiseDeleted();

@@ -28,7 +28,7 @@ namespace JalneTia
             var results = new List<ValidationResult>();
             // Day-of-month schedules require a day, and after-invoice-date schedules require a
             // number of days. When no schedule is set, nothing is checked.
-            if (financialInformation.DueDateScheduleType?.Id == (int)JalneTia.DueDateScheduleType.DayOfMonth || financialInformation.DueDateScheduleType?.Id == (int)JalneTia.DueDateScheduleType.RecurringDayOfMonth)
+            if (financialInformation.DueDateScheduleType?.Id == DueDateScheduleTypeId.DateOfFollowingMonth || financialInformation.DueDateScheduleType?.Id == DueDateScheduleTypeId.DateOfCurrentMonth)
             {
                 if (financialInformation.RecurringDayOfMonth == null)
                 {
@@ -37,7 +37,7 @@ namespace JalneTia
 
                 }
             }
-            else if (financialInformation.DueDateScheduleType?.Id == (int)JalneTia.DueDateScheduleType.AfterInvoiceDate)
+            else if (financialInformation.DueDateScheduleType?.Id == DueDateScheduleTypeId.DaysAfterInvoiceDate)
             {
                 if (financialInformation.DueDateOrdinal == null)
                 {

@@ -43,10 +43,10 @@ namespace JalneTia
         /// The day-of-month picker applies only to the in-one-month and end-of-month schedules; a
         /// null schedule shows neither it nor the day count.
         /// </summary>
-        public bool IsDayOfMonthVisible => DueDateScheduleType?.Id == (int)JalneTia.DueDateScheduleType.MellatraDueDateScheduleType.InOneMonth
-            || DueDateScheduleType?.Id == (int)JalneTia.DueDateScheduleType.MellatraDueDateScheduleType.EndOfMonth;
+        public bool IsDayOfMonthVisible => DueDateScheduleType?.Id == DueDateScheduleTypeId.DateOfFollowingMonth
+            || DueDateScheduleType?.Id == DueDateScheduleTypeId.DateOfCurrentMonth;
 
-        public bool IsDueDateVisible => DueDateScheduleType?.Id == (int)JalneTia.DueDateScheduleType.MellatraDueDateScheduleType.DaysAfter;
+        public bool IsDueDateVisible => DueDateScheduleType?.Id == DueDateScheduleTypeId.DaysAfterInvoiceDate;
 
         /// <summary>
         /// The construction-tax section stays visible when already enabled, even if it can no
@@ -77,7 +77,7 @@ namespace JalneTia
                 if (!SetProperty(ref _dueDateScheduleType, value))
                     return;
 
-                if (_dueDateScheduleType?.Id == (int)JalneTia.DueDateScheduleType.MellatraDueDateScheduleType.DaysAfter)
+                if (_dueDateScheduleType?.Id == DueDateScheduleTypeId.DaysAfterInvoiceDate)
                     RecurringDayOfMonth = null;
 
                 else

@@ -25,7 +25,7 @@ public static class FormHelper
             return true;
         }
 
-        if (await ServiceManager.Current.UserInterfaceService.ConfirmAsync(AppStrings.UpgradeAppToUseFormTitle, AppStrings.UpgradeAppToUseFormMessage, AppStrings.Close, AppStrings.UpgradeAppToUseFormAction, showCloseButton: false))
+        if (await ServiceManager.Current.UserInterfaceService.ConfirmAsync(AppStrings.UpgradeAppToUseFormTitle, AppStrings.UpgradeAppToUseFormMessage, AppStrings.Close, AppStrings.UpgradeAppToUseFormAction))
         {
             // Navigate to the Google Play Store or Apple App Store
             await Launcher.Default.OpenAsync(new Uri(AppContext.Current.StartUpDataHelper.StartupData.AppVersionData.AppStoreUrl, UriKind.Absolute));

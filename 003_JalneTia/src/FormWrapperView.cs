@@ -1,3 +1,4 @@
+using CommunityToolkit.Maui.Markup;
 using Mellatra.Core.Presentation.UserInterfaces.BusyIndicators.Interfaces;
 
 namespace JalneTia;

@@ -6,13 +6,13 @@ public partial class GridNavigationBar : Grid
 	/// Title goes straight to the label, which sits in the middle 7 of 15 width parts and truncates
 	/// at the tail. A null title clears it.
 	/// </summary>
-	public static BindableProperty TitleProperty = BindableProperty.Create(nameof(Title), typeof(string), typeof(NavigationBar), propertyChanged: TitleTextChanged);
+	public static BindableProperty TitleProperty = BindableProperty.Create(nameof(Title), typeof(string), typeof(GridNavigationBar), propertyChanged: TitleTextChanged);
 	/// <summary>
 	/// The change callback does not run for the default, so the label keeps its XAML colour until
 	/// this is set.
 	/// </summary>
-	public static readonly BindableProperty TitleTextColorProperty = BindableProperty.Create(nameof(TitleTextColor), typeof(Color), typeof(NavigationBar), defaultValue: StyleHelper.TextColor, propertyChanged: TitleTextColorChanged);
-	public static BindableProperty BottomBorderVisibleProperty = BindableProperty.Create(nameof(BottomBorderVisible), typeof(bool), typeof(NavigationBar), propertyChanged: OnBottomBorderChangedPropertyChanged);
+	public static readonly BindableProperty TitleTextColorProperty = BindableProperty.Create(nameof(TitleTextColor), typeof(Color), typeof(GridNavigationBar), defaultValue: StyleHelper.TextColor, propertyChanged: TitleTextColorChanged);
+	public static BindableProperty BottomBorderVisibleProperty = BindableProperty.Create(nameof(BottomBorderVisible), typeof(bool), typeof(GridNavigationBar), propertyChanged: OnBottomBorderChangedPropertyChanged);
 
 	public string Title
 	{

@@ -13,5 +13,10 @@ namespace JalneTia
 		/// current.
 		/// </summary>
 		bool IsVersionCurrent(string requiredVersion);
+
+		/// <summary>
+		/// The keys held in the app's own shared preference file.
+		/// </summary>
+		List<string> GetAllKeys();
 	}
 }

@@ -9,7 +9,7 @@ namespace JalneTia
     /// </summary>
     public interface IGoogleAnalyticsService
 	{
-		void SendEvent( string category, string actionName, string label, float value );
+		void SendEvent( string category, string action, string label, float value = 0 );
         void SendScreen(string screenName);
         /// <summary>
         /// companySize is nullable, so it may be unknown.

@@ -7,6 +7,6 @@ namespace JalneTia
 		/// <summary>
 		/// Uses System.Drawing.Size, not a MAUI size type.
 		/// </summary>
-		Size PreferredSize { get; }
+		System.Drawing.Size PreferredSize { get; }
 	}
 }

@@ -1,4 +1,3 @@
-using ServicesModel = JalneTia.Model;
 namespace JalneTia
 {
     public partial class InvoiceSettingsView : MauiView<InvoiceSettingsViewModel>

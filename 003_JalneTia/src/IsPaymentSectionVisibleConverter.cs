@@ -10,7 +10,8 @@ namespace JalneTia
         {
             if (value is bool isClientVisible)
             {
-                return isClientVisible && AppContext.Current.SystemOptions.IsPayNowOptionAvailable();
+                // Pay now takes the payment online, so it needs payments and online (Stripe) payments on.
+                return isClientVisible && AppContext.Current.SystemOptions.ArePaymentsAvailable() && AppContext.Current.SystemOptions.StripePaymentsEnabled;
             }
 
             return false;

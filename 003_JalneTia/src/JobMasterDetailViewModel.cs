@@ -57,7 +57,7 @@ namespace JalneTia
 
         public void GetJobs(JobListFilter filter)
         {
-            _jobListViewModel.GetJobs(filter);
+            _jobListViewModel.GetJobsByFilter(filter);
         }
 
         public void LoadDefaultDataAndAddNewJob()

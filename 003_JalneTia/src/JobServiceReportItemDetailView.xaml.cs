@@ -157,7 +157,7 @@ public partial class JobServiceReportItemDetailView : MauiView<JobServiceReportI
                     // Every row is disabled while JobServiceReport.CanUpdate is false; the
                     // converter flips it because the property is IsDisabled, not IsEnabled.
                     item.SetBinding(BaseListItem.IsDisabledProperty,
-                        new Binding(itemPropertyInfo.CanUpdatePropertyBinding,
+                        new Microsoft.Maui.Controls.Binding(itemPropertyInfo.CanUpdatePropertyBinding,
                         converter: new InverseBoolConverter()));
                     
                     Details.Children.Add(item);
@@ -174,7 +174,7 @@ public partial class JobServiceReportItemDetailView : MauiView<JobServiceReportI
                     numericItem.SetBinding(ListEntryNumeric.NumericTextProperty,
                         new Microsoft.Maui.Controls.Binding(itemPropertyInfo.PropertyNameToBind, Microsoft.Maui.Controls.BindingMode.TwoWay));
                     numericItem.SetBinding(BaseListItem.IsDisabledProperty,
-                        new Binding(itemPropertyInfo.CanUpdatePropertyBinding,
+                        new Microsoft.Maui.Controls.Binding(itemPropertyInfo.CanUpdatePropertyBinding,
                         converter: new InverseBoolConverter()));
                     Details.Children.Add(numericItem);
                     SetToProperty(itemPropertyInfo.OriginalPropertyName, numericItem);
@@ -188,7 +188,7 @@ public partial class JobServiceReportItemDetailView : MauiView<JobServiceReportI
                     dateItem.SetBinding(ListDatePickerView.DateTimeValueProperty,
                         new Microsoft.Maui.Controls.Binding(itemPropertyInfo.PropertyNameToBind, Microsoft.Maui.Controls.BindingMode.TwoWay));
                     dateItem.SetBinding(BaseListItem.IsDisabledProperty,
-                        new Binding(itemPropertyInfo.CanUpdatePropertyBinding,
+                        new Microsoft.Maui.Controls.Binding(itemPropertyInfo.CanUpdatePropertyBinding,
                         converter: new InverseBoolConverter()));
 
                     Details.Children.Add(dateItem);
@@ -202,7 +202,7 @@ public partial class JobServiceReportItemDetailView : MauiView<JobServiceReportI
                     timeItem.SetBinding(ListTimePickerView.TimeValueProperty,
                         new Microsoft.Maui.Controls.Binding(itemPropertyInfo.PropertyNameToBind, Microsoft.Maui.Controls.BindingMode.TwoWay));
                     timeItem.SetBinding(BaseListItem.IsDisabledProperty,
-                        new Binding(itemPropertyInfo.CanUpdatePropertyBinding,
+                        new Microsoft.Maui.Controls.Binding(itemPropertyInfo.CanUpdatePropertyBinding,
                         converter: new InverseBoolConverter()));
 
                     Details.Children.Add(timeItem);

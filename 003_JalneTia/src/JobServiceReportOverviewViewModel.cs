@@ -1,3 +1,4 @@
+using JalneTia.Common.Application.TextAssistant.Enums;
 using JalneTia.Common.Application.Utilities.Signature.Interfaces;
 using JalneTia.Common.Application.Utilities.Signature.Models.Requests;
 using JalneTia.Common.Application.Email.Interfaces;
@@ -530,20 +531,20 @@ public class JobServiceReportOverviewViewModel : ViewModel, IDownloadPreview
 
     public void NavigateToSection(JobServiceReportSectionType sectionType)
     {
-        if (sectionType == JobServiceReportSectionType.OverallDescription || sectionType == JobServiceReportSectionType.Terms)
+        if (sectionType == JobServiceReportSectionType.Description || sectionType == JobServiceReportSectionType.Terms)
         {
             var textEditor = new RichTextEntryViewModel
             {
                 TextAssistantEntityType = EntityType.JobServiceReport,
                 TextAssistantTaskContext = TaskContext.Description,
-                Text = sectionType == JobServiceReportSectionType.OverallDescription ? JobServiceReport.Description : JobServiceReport.Terms,
-                IsEnabled = sectionType == JobServiceReportSectionType.OverallDescription && JobServiceReport.CanUpdate,
+                Text = sectionType == JobServiceReportSectionType.Description ? JobServiceReport.Description : JobServiceReport.Terms,
+                IsEnabled = sectionType == JobServiceReportSectionType.Description && JobServiceReport.CanUpdate,
                 Workspace = Workspace
             };
             textEditor.PushViewOnToWorkspace();
             textEditor.EditingEnded += (object sender, EventArgs args) =>
             {
-                if (sectionType == JobServiceReportSectionType.OverallDescription)
+                if (sectionType == JobServiceReportSectionType.Description)
                     JobServiceReport.Description = textEditor.Text;
             };
         }
@@ -594,7 +595,7 @@ public class JobServiceReportOverviewViewModel : ViewModel, IDownloadPreview
 
         // On iOS the short wait lets the confirmation dialog close before the signature screen
         // opens.
-        if (Device.RuntimePlatform == DevicePlatform.iOS.Name)
+        if (Device.RuntimePlatform == DevicePlatform.iOS.ToString())
             await Task.Delay(500);
 
         DoSignReport();

@@ -105,10 +105,12 @@ public partial class ListDatePickerView : BaseListItem, IVisualElement, IValidat
         // Focus alone may not open the native dialog on Android, so the platform view is clicked
         // as well. The handler is null until the view is attached, and then only focus is
         // requested.
+#if ANDROID
         if (DatePicker?.Handler is IDatePickerHandler { } handler)
         {
             handler.PlatformView.PerformClick();
         }
+#endif
 
         OnFieldFocused?.Invoke(sender, null);
     }
@@ -168,7 +170,7 @@ public partial class ListDatePickerView : BaseListItem, IVisualElement, IValidat
         var accessoryViewType = (AccessoryViewType)newValue;
         ImageSource imageSource = null;
 
-        if (accessoryViewType == AccessoryViewType.Forward)
+        if (accessoryViewType == AccessoryViewType.Disclosure)
         {
             imageSource = ImageSourceHelper.ForwardButton;
         }

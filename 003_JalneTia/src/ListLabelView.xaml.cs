@@ -4,7 +4,7 @@ public partial class ListLabelView
 {
     public static BindableProperty BottomBorderVisibleProperty = BindableProperty.Create(nameof(BottomBorderVisible),
         typeof(bool),
-        typeof(NavigationBar),
+        typeof(ListLabelView),
         propertyChanged: OnBottomBorderChangedPropertyChanged);
 
     public bool BottomBorderVisible

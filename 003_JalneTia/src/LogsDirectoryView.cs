@@ -158,7 +158,7 @@ public class LogsDirectoryView : MauiView<LogsDirectoryViewModel>
             if (args.Item is not LogDirectoryItem directoryItem)
                 return;
 
-            if (directoryItem.ItemType == LogDirectoryItemType.Directory)
+            if (directoryItem.ItemType == LogDirectoryItemType.Folder)
                 OpenFolder(directoryItem.Path);
             else
                 OpenFile(directoryItem.Path);
@@ -196,7 +196,7 @@ public class LogsDirectoryView : MauiView<LogsDirectoryViewModel>
         }
 
         var title = Path.GetFileName(path);
-        var documentViewerViewModel = new DocumentViewerViewModel(filePath: path, title: title)
+        var documentViewerViewModel = new DocumentViewerViewModel(ViewModel.Workspace, path, title)
         {
             DeleteDocumentOnClose = false
         };
@@ -252,7 +252,7 @@ public class LogsDirectoryView : MauiView<LogsDirectoryViewModel>
                         GlyphFontFamily = FontImageSourceType.FontAwesomeThin,
                     }.Bind(FontImage.GlyphProperty, convert: (LogDirectoryItemType type) => type switch
                     {
-                        LogDirectoryItemType.Directory => FontAwesomeThin.Folder,
+                        LogDirectoryItemType.Folder => FontAwesomeThin.Folder,
                         LogDirectoryItemType.File => FontAwesomeThin.File,
                         _ => "?"
                     }, getter: (LogDirectoryItem item) => item.ItemType).Column(0).Row(0).RowSpan(2),

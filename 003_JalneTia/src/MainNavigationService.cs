@@ -33,7 +33,7 @@ public class MainNavigationService : IMainNavigationService
     /// </summary>
     public IEnumerable<INavigationMenuItem> SubMenuItems => MenuItems.Except(MainMenuItems).Where(mi =>
             mi.CanAccess()
-            && mi.NavigationGroupKey is NavigationGroupKey.Default or NavigationGroupKey.YourCompany).ToList();
+            && mi.NavigationGroupKey is NavigationGroupKey.Default or NavigationGroupKey.More).ToList();
 
     /// <summary>
     /// Call after role, feature or freemium changes so the next read rebuilds the list.
@@ -155,19 +155,19 @@ public class MainNavigationService : IMainNavigationService
         new NavigationMenuItem
         {
             NavigationKey = PageNavigationKey.Enquiries,
-            NavigationGroupKey = NavigationGroupKey.CommercialTasks,
+            NavigationGroupKey = NavigationGroupKey.Sales,
             CanAccess = () => _featureAccessService.CanAccessEnquiries()
         },
         new NavigationMenuItem
         {
             NavigationKey = PageNavigationKey.Quotes,
-            NavigationGroupKey = NavigationGroupKey.CommercialTasks,
+            NavigationGroupKey = NavigationGroupKey.Sales,
             CanAccess = () => _rolePermissionService.CanAccessEstimates()
         },
         new NavigationMenuItem
         {
             NavigationKey = PageNavigationKey.Invoices,
-            NavigationGroupKey = NavigationGroupKey.CommercialTasks,
+            NavigationGroupKey = NavigationGroupKey.Sales,
             CanAccess = () => _rolePermissionService.CanAccessInvoices()
         },
         new NavigationMenuItem
@@ -179,13 +179,13 @@ public class MainNavigationService : IMainNavigationService
         new NavigationMenuItem
         {
             NavigationKey = PageNavigationKey.Settings,
-            NavigationGroupKey = NavigationGroupKey.YourCompany,
+            NavigationGroupKey = NavigationGroupKey.More,
             CanAccess = () => true
         },
         new NavigationMenuItem
         {
             NavigationKey = PageNavigationKey.Help,
-            NavigationGroupKey = NavigationGroupKey.YourCompany,
+            NavigationGroupKey = NavigationGroupKey.More,
             CanAccess = () => _featureFlagService.IsZendeskEnabled() ||
                               _featureFlagService.IsZendeskMessengerEnabled()
         },

@@ -10,6 +10,7 @@ using Mellatra.Core.Application.Migration.Interfaces;
 using Mellatra.Core.Application.Navigation.Enumerations;
 using Mellatra.Core.Presentation.UserInterfaces.LocalNotifications;
 using JalneTia.Common.Application.Company.Extensions;
+using JalneTia.Common.Application.Company.Enumerations;
 
 namespace JalneTia;
 
@@ -296,7 +297,7 @@ public class MainViewModel : ViewModel
 	{
 		string industryType = AppContext.Current.StartUpDataHelper.StartupData?.CompanyProfile?.IndustryName;
 		bool isAdmin = (AppContext.Current.StaffMember?.RoleId).ToRole() == Role.Admin;
-		string subscriptionType = SubscriptionType.GetSubscriptionType(AppContext.Current.CompanyInfo?.SubscriptionType ?? 0);
+		string subscriptionType = ((CompanySubscriptionType)(AppContext.Current.CompanyInfo?.SubscriptionType ?? 0)).ToString();
 		string role = (AppContext.Current.StaffMember?.RoleId).ToRole().ToString();
 		int? companySize = AppContext.Current.CompanyInfo?.CompanySize;
 		SendCustomDimensionAnalytics("Login", industryType, isAdmin, subscriptionType, role, companySize);
@@ -597,8 +598,7 @@ public class MainViewModel : ViewModel
 		AppContext.GetService<Mellatra.Core.Presentation.UserInterfaces.Toasts.Interfaces.IToastService>().Show(
 			Mellatra.Core.Presentation.UserInterfaces.Toasts.Models.Enumerations.ToastType.Success,
 			title,
-			text,
-			Mellatra.Core.Presentation.UserInterfaces.Toasts.Models.Enumerations.ToastPosition.Top);
+			text);
 	}
 
 	public async Task ConvertToTrial(bool needConfirmationDialog = true)

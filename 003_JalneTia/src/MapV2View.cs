@@ -659,7 +659,7 @@ public class MapV2View : MauiView<MapV2ViewModel>
         {
             // The staff member has no pin on the map.
             var message = string.Format(AppStrings.MapStaffMemberOfflineMessage, obj.FullName);
-            await _dialogService.AlertAsync(message: message);
+            await _dialogService.AlertAsync(null, message);
             return;
         }
         

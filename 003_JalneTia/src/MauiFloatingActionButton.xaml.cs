@@ -132,7 +132,7 @@ public partial class MauiFloatingActionButton
 
     private Animation ComposeAnimation(int startingSize, int endingSize)
     {
-        var devicePlatform = DeviceInfo.Platform;
+        var devicePlatform = Microsoft.Maui.Devices.DeviceInfo.Platform;
 
         var animation = new Animation(currentSize =>
         {

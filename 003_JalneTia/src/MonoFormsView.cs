@@ -144,7 +144,7 @@ namespace JalneTia
 			{
 				scrollView.ScrollToAsync(topMostElement, ScrollToPosition.Start, true);
 			}
-			(topMostElement as IVisualElement)?.GetFocus(this);
+			(topMostElement as IVisualElement)?.GetFocus(this, EventArgs.Empty);
 		}
 
 		/// <summary>
@@ -189,7 +189,7 @@ namespace JalneTia
 
 					var control = fieldInfo.GetValue(this);
 					
-					var property = GetPropertyInfo(fieldInfo.FieldType, nameof(ValidationTextLabel.ValidationText));
+					var property = GetPropertyInfo(fieldInfo.FieldType, nameof(IValidationText.ValidationText));
 
 					if (property == null)
 						continue;
@@ -276,7 +276,7 @@ namespace JalneTia
 
 			var control = fieldInfo.GetValue(this);
 
-			var property = GetPropertyInfo(fieldInfo.FieldType, nameof(ValidationTextLabel.IsRequired));
+			var property = GetPropertyInfo(fieldInfo.FieldType, nameof(IRequiredIndicator.IsRequired));
 
 			if (property == null)
 			{ 

@@ -8,7 +8,6 @@ using Mellatra.Core.Presentation.UserInterfaces.Toasts.Interfaces;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Maui.Controls;
-using DomainContext = JalneTia.Data.Services.DataContext.DomainContext;
 
 namespace JalneTia
 {

@@ -51,7 +51,7 @@ public class NewEnquiryViewModel : DetailBaseViewModel<EnquiryEntity>
         if (newEnquiry != null)
         {
             BaseEntity = newEnquiry;
-            BaseEntity.SourceTypeId = (int)EnquirySourceTypeEnum.Internal;
+            BaseEntity.SourceTypeId = (int)SourceTypeId.StaffMember;
             BaseEntity.CreatedBy = AppContext.Current.StaffMember.Id;
             BaseEntity.CreatedOn = AppContext.Current.GetNow();
             BaseEntity.StateId = DefaultEnquiryStateIds.ToDo;

@@ -41,7 +41,7 @@ public partial class NoteAttachmentView : ContentView
         viewModel.FileAttachmentViewData = newValue as FileAttachmentViewData;
         
         // Download preview if fully loaded
-        if (viewModel.FileAttachmentViewData?.DataState == DataState.Full) await viewModel.DownloadPreviewAsync();
+        if (viewModel.FileAttachmentViewData?.DataState == DataState.Existing) await viewModel.DownloadPreviewAsync();
     }
     
     public void OnPreviewLoaded(object sender, EventArgs e)

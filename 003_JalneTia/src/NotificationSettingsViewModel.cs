@@ -9,7 +9,6 @@ using JalneTia.Common.Application.Company.Extensions;
 using Mellatra.Core.Application.FeatureAccess.Interfaces;
 using JalneTia.Common.ResourcesExtension;
 using System.Collections.Generic;
-using DomainContext = JalneTia.Data.Services.DataContext.DomainContext;
 using Microsoft.Maui.Controls;
 
 namespace JalneTia

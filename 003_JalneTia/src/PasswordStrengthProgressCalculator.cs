@@ -38,7 +38,7 @@ namespace JalneTia
                 return strengthProgress;
             }
 
-            var passwordEntropy = Core.EvaluatePassword(password);
+            var passwordEntropy = Zxcvbn.Zxcvbn.MatchPassword(password);
             strengthProgress += CalculateMediumStrengthPercentage(passwordEntropy);
 
             // A score of 0 fails the 0.1 lower bound, so it falls through to the top bracket and

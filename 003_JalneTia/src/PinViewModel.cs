@@ -73,7 +73,7 @@ public class PinViewModel : ViewModel
     /// </summary>
     public void BeginEnterPin(PinMode mode, System.Action<bool, object> callback)
     {
-        if (mode == PinMode.SetupPin)
+        if (mode == PinMode.EnterPin)
         {
             TitleText = AppStrings.SetupPinMessage;
             ScreenName = "Setup Pin";
@@ -202,7 +202,7 @@ public class PinViewModel : ViewModel
                     })
                     {
                         AllowBack = false,
-                        PresentationStyle = Device.RuntimePlatform == "Android" ? ViewPresentationStyle.Embedded : ViewPresentationStyle.FullScreen
+                        PresentationStyle = Device.RuntimePlatform == "Android" ? ViewPresentationStyle.Workspace : ViewPresentationStyle.Modal
                     }.RequestVerificationCode();
 
                     if (!success)
@@ -226,7 +226,7 @@ public class PinViewModel : ViewModel
                         CloseView(TransitionAnimation.None);
                         AppContext.Current.AuthenticationHelper.LogoutAsync(false, null);
                     };
-                    enrolDeviceViewModel.PresentationStyle = Device.RuntimePlatform == "Android" ? ViewPresentationStyle.Embedded : ViewPresentationStyle.FullScreen;
+                    enrolDeviceViewModel.PresentationStyle = Device.RuntimePlatform == "Android" ? ViewPresentationStyle.Workspace : ViewPresentationStyle.Modal;
                     var resultLoginWithStartupData = await enrolDeviceViewModel.StartEnrolmentWithCanSkipSnoozeCheckAsync();
                     if (resultLoginWithStartupData == null)
                     {

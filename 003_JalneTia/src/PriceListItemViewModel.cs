@@ -207,7 +207,7 @@ namespace JalneTia
 
             Product.PropertyChanged -= ProductOnPropertyChanged;
 
-            var transitionAnimation = save ? _popAnimation : TransitionAnimation.Right;
+            var transitionAnimation = save ? _popAnimation : TransitionAnimation.Slide;
             await CloseViewAsync(transitionAnimation);
 
             // The result is set only after the close animation finishes, so awaiting callers

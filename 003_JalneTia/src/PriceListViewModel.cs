@@ -160,14 +160,14 @@ public class PriceListViewModel : ViewModel
         ActionSheetItems actionSheetItems = new ActionSheetItems(Workspace);
 
         actionSheetItems.Add(
-            name: AppStrings.NewPriceListItem,
+            caption: AppStrings.NewPriceListItem,
             action: async void () => await AddProduct(),
-            actionSheetButtonType: ActionSheetButtonType.Other);
+            buttonType: ActionSheetButtonType.Other);
 
         actionSheetItems.Add(
-            name: AppStrings.NewPriceListCategory,
+            caption: AppStrings.NewPriceListCategory,
             action: async void () => await AddCategory(),
-            actionSheetButtonType: ActionSheetButtonType.Other);
+            buttonType: ActionSheetButtonType.Other);
 
         actionSheetItems.AddHelp(ScreenName);
         actionSheetItems.PresentActionSheet();

@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.Input;
 using JalneTia.Common.ResourcesExtension;
 using Mellatra.Core.Application.Navigation.Enumerations;
-using DomainContext = JalneTia.Data.Services.DataContext.DomainContext;
 
 namespace JalneTia
 {

@@ -58,7 +58,7 @@ public class ProductBrowserViewModel : ViewModel
 
     public void SelectProductCompleted(ProductEntity product)
     {
-        PopViewFromWorkspace(animationType: TransitionAnimation.None);
+        PopViewFromWorkspace(TransitionAnimation.None);
         // The view is popped before the callback runs, so the callback sees the previous screen on
         // top.
         _callback(product);

@@ -1,7 +1,6 @@
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Controls.Xaml;
 using System.Linq.Expressions;
-using static JalneTia.ConnectionNotificationController;
 
 namespace JalneTia;
 
@@ -12,11 +11,11 @@ public partial class PurchasesListView : MauiView<PurchasesListViewModel>
     /// </summary>
     public static readonly string[] PurchaseOrderResizableListItemPropertyNames =
     [
-        nameof(PurchaseOrder.PurchaseOrderNumber),
-        nameof(PurchaseOrder.SupplierName),
-        nameof(PurchaseOrder.Description),
-        nameof(PurchaseOrder.IsSentToSupplier),
-        nameof(PurchaseOrder.Total),
+        nameof(PurchaseOrderEntity.PurchaseOrderNumber),
+        nameof(PurchaseOrderEntity.SupplierName),
+        nameof(PurchaseOrderEntity.Description),
+        nameof(PurchaseOrderEntity.IsSentToSupplier),
+        nameof(PurchaseOrderEntity.Total),
     ];
 
     /// <summary>
@@ -25,8 +24,8 @@ public partial class PurchasesListView : MauiView<PurchasesListViewModel>
     /// </summary>
     public static readonly string[] SupplierInvoiceResizableListItemPropertyNames =
     [
-        nameof(PurchaseOrderResizableListItem.InvoiceNumberFallbackCaption),
-        nameof(PurchaseOrderResizableListItem.SupplierName),
-        nameof(PurchaseOrderResizableListItem.Total),
+        nameof(SupplierInvoiceEntity.InvoiceNumberFallbackCaption),
+        nameof(SupplierInvoiceEntity.SupplierName),
+        nameof(SupplierInvoiceEntity.Total),
     ];
 }

@@ -4,7 +4,6 @@ using CommunityToolkit.Mvvm.Input;
 using Mellatra.Core.Extensions;
 using JalneTia.Common.Views;
 using JalneTia.Common.Views.Common.Controls.Layouts.FilteredListView;
-using static Mellatra.Core.Enums.Purchases;
 
 namespace JalneTia
 {

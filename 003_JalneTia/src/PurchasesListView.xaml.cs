@@ -1,17 +1,13 @@
 using System.Collections.ObjectModel;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
-using JalneTia.Common.Application.Formatting;
 using JalneTia.Common.Framework.Binding.Forms.Enumerations;
 using JalneTia.Common.Pages.Common.Controls.Modern.ListViews.ListItemViews.Purchases;
-using JalneTia.Common.Pages.Common.Helpers;
 using JalneTia.Common.Views.Common.Controls.Layouts;
 using JalneTia.Common.Views.Common.Controls.Layouts.FilteredListView;
 using JalneTia.Common.Views.Common.Controls.Layouts.FilteredListView.Specs;
 using JalneTia.Common.Views.Common.Controls.Modern;
 using JalneTia.Common.Views.Common.Controls.Modern.ListViews;
-using JalneTia.Common.Views.Converter;
-using JalneTia.Common.Views.Common.Controls.Modern.BindableMauiFab;
 
 namespace JalneTia;
 
@@ -57,16 +53,16 @@ public partial class PurchasesListView : MauiView<PurchasesListViewModel>
         ListView.AutomationId = "PurchasesListView";
         ListView.HorizontalOptions = LayoutOptions.Fill;
         ListView.VerticalOptions = LayoutOptions.Fill;
-        ListView.SetBinding(FilteredListViewLayout.SelectedFilterKeyProperty, new Binding("Filter"));
-        ListView.SetBinding(FilteredListViewLayout.IsLoadingProperty, new Binding("IsLoading"));
-        ListView.SetBinding(FilteredListViewLayout.FilterChangedCommandProperty, new Binding("TabChangedCommand", source: this));
+        ListView.SetBinding(FilteredListViewLayout.SelectedFilterKeyProperty, new Microsoft.Maui.Controls.Binding("Filter"));
+        ListView.SetBinding(FilteredListViewLayout.IsLoadingProperty, new Microsoft.Maui.Controls.Binding("IsLoading"));
+        ListView.SetBinding(FilteredListViewLayout.FilterChangedCommandProperty, new Microsoft.Maui.Controls.Binding("TabChangedCommand", source: this));
         ListView.SetBinding(FilteredListViewLayout.ShowNoResultsStateProperty, new MultiBinding
         {
             Converter = allTrueConverter,
             Bindings =
             {
-                new Binding("ViewModel.Purchases.Count", converter: lessOrEqualThanZeroConverter, source: this),
-                new Binding("ViewModel.SearchText", converter: hasValueConverter, source: this)
+                new Microsoft.Maui.Controls.Binding("ViewModel.Purchases.Count", converter: lessOrEqualThanZeroConverter, source: this),
+                new Microsoft.Maui.Controls.Binding("ViewModel.SearchText", converter: hasValueConverter, source: this)
             }
         });
         ListView.SetBinding(FilteredListViewLayout.ShowEmptyStateProperty, new MultiBinding
@@ -74,8 +70,8 @@ public partial class PurchasesListView : MauiView<PurchasesListViewModel>
             Converter = allTrueConverter,
             Bindings =
             {
-                new Binding("ViewModel.Purchases.Count", converter: lessOrEqualThanZeroConverter, source: this),
-                new Binding("ViewModel.SearchText", converter: inverseHasValueConverter, source: this)
+                new Microsoft.Maui.Controls.Binding("ViewModel.Purchases.Count", converter: lessOrEqualThanZeroConverter, source: this),
+                new Microsoft.Maui.Controls.Binding("ViewModel.SearchText", converter: inverseHasValueConverter, source: this)
             }
         });
 
@@ -88,9 +84,9 @@ public partial class PurchasesListView : MauiView<PurchasesListViewModel>
         Toolbar.VerticalOptions = LayoutOptions.Start;
         Toolbar.SetValue(JalneTia.Common.Views.Common.Controls.Modern.Toolbar.TitleProperty, AppStrings.PurchasesNavCaption);
         Toolbar.SetValue(JalneTia.Common.Views.Common.Controls.Modern.Toolbar.TitleTextColorProperty, StyleHelper.Coal);
-        Toolbar.SetBinding(JalneTia.Common.Views.Common.Controls.Modern.Toolbar.LeftButtonImageSourceProperty, new Binding(".", source: ImageSourceHelper.DarkBackButton));
-        Toolbar.SetBinding(JalneTia.Common.Views.Common.Controls.Modern.Toolbar.LeftButtonCommandProperty, new Binding("CloseCommand", source: this));
-        Toolbar.SetBinding(JalneTia.Common.Views.Common.Controls.Modern.Toolbar.LeftButtonVisibleProperty, new Binding("ViewModel.CanGoBack", source: this));
+        Toolbar.SetBinding(JalneTia.Common.Views.Common.Controls.Modern.Toolbar.LeftButtonImageSourceProperty, new Microsoft.Maui.Controls.Binding(".", source: ImageSourceHelper.DarkBackButton));
+        Toolbar.SetBinding(JalneTia.Common.Views.Common.Controls.Modern.Toolbar.LeftButtonCommandProperty, new Microsoft.Maui.Controls.Binding("CloseCommand", source: this));
+        Toolbar.SetBinding(JalneTia.Common.Views.Common.Controls.Modern.Toolbar.LeftButtonVisibleProperty, new Microsoft.Maui.Controls.Binding("ViewModel.CanGoBack", source: this));
         Toolbar.SetValue(JalneTia.Common.Views.Common.Controls.Modern.Toolbar.RightButtonVisibleProperty, false);
         header.Children.Add(Toolbar);
         ListView.SetValue(FilteredListViewLayout.HeaderViewProperty, header);
@@ -146,20 +142,20 @@ public partial class PurchasesListView : MauiView<PurchasesListViewModel>
             VerticalOptions = LayoutOptions.Start,
             Margin = new Thickness(16, 8, 16, 0)
         };
-        searchEntry.SetBinding(SearchEntry.SearchPlaceholderProperty, new Binding("ViewModel.SearchCaption", source: this));
-        searchEntry.SetBinding(SearchEntry.SearchTextProperty, new Binding("ViewModel.SearchText", source: this));
-        searchEntry.SetBinding(SearchEntry.SearchCommandProperty, new Binding("SearchCommand", source: this));
+        searchEntry.SetBinding(SearchEntry.SearchPlaceholderProperty, new Microsoft.Maui.Controls.Binding("ViewModel.SearchCaption", source: this));
+        searchEntry.SetBinding(SearchEntry.SearchTextProperty, new Microsoft.Maui.Controls.Binding("ViewModel.SearchText", source: this));
+        searchEntry.SetBinding(SearchEntry.SearchCommandProperty, new Microsoft.Maui.Controls.Binding("SearchCommand", source: this));
         ListView.SetValue(FilteredListViewLayout.SearchViewProperty, searchEntry);
 
         var refreshLayout = new RefreshLayout();
-        refreshLayout.SetBinding(RefreshLayout.RefreshCommandProperty, new Binding("RefreshPurchasesCommand", source: this));
+        refreshLayout.SetBinding(RefreshLayout.RefreshCommandProperty, new Microsoft.Maui.Controls.Binding("RefreshPurchasesCommand", source: this));
 
         var collectionView = new CollectionView
         {
             HorizontalOptions = LayoutOptions.Fill,
             VerticalOptions = LayoutOptions.Fill
         };
-        collectionView.SetBinding(ItemsView.ItemsSourceProperty, new Binding("ViewModel.Purchases", source: this));
+        collectionView.SetBinding(ItemsView.ItemsSourceProperty, new Microsoft.Maui.Controls.Binding("ViewModel.Purchases", source: this));
         collectionView.ItemTemplate = new PurchasesEntityTemplateSelector
         {
             PurchaseOrderItemDataTemplate = purchaseOrderTemplate,
@@ -170,11 +166,11 @@ public partial class PurchasesListView : MauiView<PurchasesListViewModel>
         {
             HorizontalOptions = LayoutOptions.Fill
         };
-        loadMoreView.SetBinding(ListLoadMoreView.LoadCommandProperty, new Binding("LoadMoreCommand", source: this));
-        loadMoreView.SetBinding(ListLoadMoreView.LoadCommandParameterProperty, new Binding("ViewModel.Filter", source: this));
-        loadMoreView.SetBinding(ListLoadMoreView.LoadTextProperty, new Binding("ViewModel.LoadMoreText", source: this));
-        loadMoreView.SetBinding(ListLoadMoreView.LoadingTextProperty, new Binding("ViewModel.LoadingMoreText", source: this));
-        loadMoreView.SetBinding(VisualElement.IsVisibleProperty, new Binding("ViewModel.IsLoadMoreVisible", source: this));
+        loadMoreView.SetBinding(ListLoadMoreView.LoadCommandProperty, new Microsoft.Maui.Controls.Binding("LoadMoreCommand", source: this));
+        loadMoreView.SetBinding(ListLoadMoreView.LoadCommandParameterProperty, new Microsoft.Maui.Controls.Binding("ViewModel.Filter", source: this));
+        loadMoreView.SetBinding(ListLoadMoreView.LoadTextProperty, new Microsoft.Maui.Controls.Binding("ViewModel.LoadMoreText", source: this));
+        loadMoreView.SetBinding(ListLoadMoreView.LoadingTextProperty, new Microsoft.Maui.Controls.Binding("ViewModel.LoadingMoreText", source: this));
+        loadMoreView.SetBinding(VisualElement.IsVisibleProperty, new Microsoft.Maui.Controls.Binding("ViewModel.IsLoadMoreVisible", source: this));
         collectionView.Footer = loadMoreView;
 
         refreshLayout.Content = collectionView;
@@ -187,7 +183,7 @@ public partial class PurchasesListView : MauiView<PurchasesListViewModel>
             FontSize = 17,
             TextColor = StyleHelper.Concrete
         };
-        noResultsLabel.SetBinding(Label.TextProperty, new Binding("ViewModel.NoItemsCaption", source: this));
+        noResultsLabel.SetBinding(Label.TextProperty, new Microsoft.Maui.Controls.Binding("ViewModel.NoItemsCaption", source: this));
         ListView.SetValue(FilteredListViewLayout.NoResultsViewProperty, noResultsLabel);
 
         var addButton = new MauiFloatingActionButton
@@ -195,9 +191,9 @@ public partial class PurchasesListView : MauiView<PurchasesListViewModel>
             VerticalOptions = LayoutOptions.End,
             Margin = new Thickness(16)
         };
-        addButton.SetBinding(View.HorizontalOptionsProperty, new Binding("FloatingActionButtonPosition", source: this));
-        addButton.SetBinding(MauiFloatingActionButton.CommandProperty, new Binding("AddNewPurchaseOrderCommand", source: this));
-        addButton.SetBinding(MauiFloatingActionButton.ParentPageProperty, new Binding(".", source: this));
+        addButton.SetBinding(View.HorizontalOptionsProperty, new Microsoft.Maui.Controls.Binding("FloatingActionButtonPosition", source: this));
+        addButton.SetBinding(MauiFloatingActionButton.CommandProperty, new Microsoft.Maui.Controls.Binding("AddNewPurchaseOrderCommand", source: this));
+        addButton.SetBinding(MauiFloatingActionButton.ParentPageProperty, new Microsoft.Maui.Controls.Binding(".", source: this));
         ListView.OverlayViews.Add(addButton);
 
         Content = ListView;
@@ -223,7 +219,7 @@ public partial class PurchasesListView : MauiView<PurchasesListViewModel>
         filterSpec.SetValue(ListViewFilterSpec.FilterKeyProperty, filterKey);
         // Access is bound per tab, so each tab's visibility follows the view model's access flags
         // for purchase orders or for costs and bills.
-        filterSpec.SetBinding(ListViewFilterSpec.CanAccessProperty, new Binding(canAccessPath, source: this));
+        filterSpec.SetBinding(ListViewFilterSpec.CanAccessProperty, new Microsoft.Maui.Controls.Binding(canAccessPath, source: this));
 
         var emptyState = new EmptyStateView
         {
@@ -231,14 +227,14 @@ public partial class PurchasesListView : MauiView<PurchasesListViewModel>
             VerticalOptions = LayoutOptions.Fill
         };
         // The image is bound with "." against a fixed source, which yields the image itself.
-        emptyState.SetBinding(EmptyStateView.ImageSourceProperty, new Binding(".", source: emptyStateImage));
+        emptyState.SetBinding(EmptyStateView.ImageSourceProperty, new Microsoft.Maui.Controls.Binding(".", source: emptyStateImage));
         emptyState.SetValue(EmptyStateView.TitleProperty, emptyStateTitle);
         emptyState.SetValue(EmptyStateView.DescriptionProperty, emptyStateDescription);
         emptyState.SetValue(EmptyStateView.LearnMoreCaptionProperty, learnMoreCaption);
         // The empty state view sits inside the layout tree, so the help link binds through the
         // ancestor PurchasesListView rather than through this filter spec's source, and resolves
         // only once the view is attached under the page.
-        emptyState.SetBinding(EmptyStateView.LearnMoreLinkProperty, new Binding(helpLinkPath, source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(PurchasesListView))));
+        emptyState.SetBinding(EmptyStateView.LearnMoreLinkProperty, new Microsoft.Maui.Controls.Binding(helpLinkPath, source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(PurchasesListView))));
         emptyState.SetValue(EmptyStateView.ChatBotWindowTitleProperty, helpArticleTitle);
 
         filterSpec.Content = emptyState;

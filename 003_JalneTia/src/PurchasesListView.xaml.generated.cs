@@ -20,6 +20,32 @@ using JalneTia.Common.Views.Common.Controls.Modern.ListViews;
 
 public partial class PurchasesListView
 {
+    private object LoadSupplierInvoiceListItemView() => new SupplierInvoiceItemTemplate().LoadDataTemplate();
+
+    /// <summary>
+    /// Purchase order row, bound as the purchase order item template of PurchasesListView.xaml
+    /// binds it; a tap hands the whole order to EditPurchaseCommand.
+    /// </summary>
+    private object LoadPurchaseOrderListItemView()
+    {
+        var itemView = new PurchaseOrderListItemView();
+        itemView.SetBinding(BaseListItemEntityView.KeyProperty, new Microsoft.Maui.Controls.Binding("Id"));
+        itemView.SetBinding(PurchaseOrderListItemView.PurchaseOrderNumberProperty, new Microsoft.Maui.Controls.Binding("PurchaseOrderNumber"));
+        itemView.SetBinding(BaseListItemEntityView.SelectedKeyProperty, new Microsoft.Maui.Controls.Binding("ViewModel.SelectedEntityId", source: this));
+        itemView.SetBinding(PurchaseOrderListItemView.SentStatusProperty, new Microsoft.Maui.Controls.Binding("IsSentToSupplier", converter: (IValueConverter)Resources["IsSentStatus"]));
+        itemView.SetBinding(PurchaseOrderListItemView.SupplierNameProperty, new Microsoft.Maui.Controls.Binding("SupplierName"));
+        itemView.SetBinding(PurchaseOrderListItemView.DescriptionProperty, new Microsoft.Maui.Controls.Binding("Description"));
+        itemView.SetBinding(PurchaseOrderListItemView.TotalProperty, new Microsoft.Maui.Controls.Binding("Total", converter: (IValueConverter)Resources["DecimalStringConverter"], converterParameter: "{0:#,##0.00}"));
+        itemView.SetBinding(PurchaseOrderListItemView.StatusBadgePropertiesProperty, new Microsoft.Maui.Controls.Binding("Status", converter: (IValueConverter)Resources["PurchaseOrderStatusConverter"]));
+        itemView.Behaviors.Add(new ResizeListItemBehavior { ResizablePropertyNames = PurchaseOrderResizableListItemPropertyNames });
+
+        var tapGesture = new TapGestureRecognizer();
+        tapGesture.SetBinding(TapGestureRecognizer.CommandProperty, new Microsoft.Maui.Controls.Binding("EditPurchaseCommand", source: this));
+        tapGesture.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Microsoft.Maui.Controls.Binding("."));
+        itemView.GestureRecognizers.Add(tapGesture);
+        return itemView;
+    }
+
     private sealed partial class SupplierInvoiceItemTemplate
     {
         /// <summary>
@@ -29,14 +55,14 @@ public partial class PurchasesListView
         internal object LoadDataTemplate()
         {
             var itemView = new SupplierInvoiceListItemView();
-            var rootViewSource = new RelativeSource(RelativeSourceMode.FindAncestor, typeof(PurchasesListView));
+            var rootViewSource = new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(PurchasesListView));
 
-            itemView.SetBinding(BaseListItemEntityView.KeyProperty, new Binding("Id"));
+            itemView.SetBinding(BaseListItemEntityView.KeyProperty, new Microsoft.Maui.Controls.Binding("Id"));
             // Binds to the enclosing PurchasesListView rather than the row's item, so every row
             // reads the same selected id to compare against its own key.
-            itemView.SetBinding(BaseListItemEntityView.SelectedKeyProperty, new Binding("ViewModel.SelectedEntityId", source: rootViewSource));
-            itemView.SetBinding(SupplierInvoiceListItemView.InvoiceNumberProperty, new Binding("FullInvoiceNumberFallbackCaption"));
-            itemView.SetBinding(SupplierInvoiceListItemView.SupplierNameProperty, new Binding("SupplierName"));
+            itemView.SetBinding(BaseListItemEntityView.SelectedKeyProperty, new Microsoft.Maui.Controls.Binding("ViewModel.SelectedEntityId", source: rootViewSource));
+            itemView.SetBinding(SupplierInvoiceListItemView.InvoiceNumberProperty, new Microsoft.Maui.Controls.Binding("FullInvoiceNumberFallbackCaption"));
+            itemView.SetBinding(SupplierInvoiceListItemView.SupplierNameProperty, new Microsoft.Maui.Controls.Binding("SupplierName"));
 
             object decimalStringConverter = null;
             // With no current application or no such resource, the converter stays null and the
@@ -44,9 +70,9 @@ public partial class PurchasesListView
             Application.Current?.Resources.TryGetValue("DecimalStringConverter", out decimalStringConverter);
             // The format uses thousands separators and two decimals, so 1234.5 is shown as
             // 1,234.50.
-            itemView.SetBinding(SupplierInvoiceListItemView.TotalProperty, new Binding("Total", converter: decimalStringConverter as IValueConverter, converterParameter: "{0:#,##0.00}"));
+            itemView.SetBinding(SupplierInvoiceListItemView.TotalProperty, new Microsoft.Maui.Controls.Binding("Total", converter: decimalStringConverter as IValueConverter, converterParameter: "{0:#,##0.00}"));
 
-            itemView.SetBinding(SupplierInvoiceListItemView.StatusBadgePropertiesProperty, new Binding("StatusBadge"));
+            itemView.SetBinding(SupplierInvoiceListItemView.StatusBadgePropertiesProperty, new Microsoft.Maui.Controls.Binding("StatusBadge"));
 
             var resizeBehavior = new ResizeListItemBehavior
             {
@@ -55,9 +81,9 @@ public partial class PurchasesListView
             itemView.Behaviors.Add(resizeBehavior);
 
             var tapGesture = new TapGestureRecognizer();
-            tapGesture.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("EditPurchaseCommand", source: rootViewSource));
+            tapGesture.SetBinding(TapGestureRecognizer.CommandProperty, new Microsoft.Maui.Controls.Binding("EditPurchaseCommand", source: rootViewSource));
             // "." passes the whole row item, not just its id, to the edit command.
-            tapGesture.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
+            tapGesture.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Microsoft.Maui.Controls.Binding("."));
             itemView.GestureRecognizers.Add(tapGesture);
 
             return itemView;

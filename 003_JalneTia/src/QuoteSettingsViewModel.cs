@@ -3,7 +3,6 @@ using Microsoft.Maui.Controls;
 using System.Windows.Input;
 using JalneTia.Common.ResourcesExtension;
 using Mellatra.Core.Application.Navigation.Enumerations;
-using DomainContext = JalneTia.Data.Services.DataContext.DomainContext;
 using Mellatra.Core.Application.FeatureAccess.Interfaces;
 using JalneTia.Common.Application.Company.Extensions;
 

@@ -18,19 +18,19 @@ namespace JalneTia
 
 			switch (recurringScheduleTypeId)
 			{
-				case (int)RecurringScheduleType.Daily:
+				case RecurringScheduleTypeId.Daily:
 					result = CalculateNextDailyOccurrence(scheduleInterval, lastOccurrence);
 					break;
 
-				case (int)RecurringScheduleType.Weekly:
+				case RecurringScheduleTypeId.DayOfWeek:
 					result = CalculateNextDayOfWeekOccurrence(scheduleInterval, scheduleOrdinal, lastOccurrence);
 					break;
 
-				case (int)RecurringScheduleType.Monthly:
+				case RecurringScheduleTypeId.DayOfMonth:
 					result = CalculateNextDayOfMonthOccurrence(scheduleInterval, scheduleOrdinal, lastOccurrence);
 					break;
 
-				case (int)RecurringScheduleType.DayOfWeekInMonthOccurrence:
+				case RecurringScheduleTypeId.DayOfWeekInMonth:
 					result = CalculateNextDayOfWeekInMonthOccurrence(scheduleInterval, scheduleOrdinal, lastOccurrence);
 					break;
 
@@ -85,7 +85,7 @@ namespace JalneTia
 			var result = lastOccurrence.AddDays(weekInterval);
 
 			// Force scheduled day of week.
-			var day = DayOfTheWeek.GetDayOfTheWeek(scheduleOrdinal);
+			var day = RecurringDayOfWeekId.GetDayOfWeekFromId(scheduleOrdinal);
 			// Moves forward at most six days, so the result can land up to six days after the
 			// whole-week step.
 			while (result.DayOfWeek != day)
@@ -140,7 +140,7 @@ namespace JalneTia
 			int week;
 			int day;
 			RecurringDayOfWeekInMonth.GetWeekAndDayFromId(scheduleOrdinal, out week, out day);
-			var dayOfWeek = DayOfTheWeek.GetDayOfTheWeek(day);
+			var dayOfWeek = RecurringDayOfWeekId.GetDayOfWeekFromId(day);
 			while (result.DayOfWeek != dayOfWeek)
 			{
 				result = result.AddDays(1);

@@ -119,7 +119,7 @@ public class ResizeListItemBehavior : Behavior<View>
         }
 
         // The resize applies only on iOS, and only when the view sits directly inside a Cell.
-        if (DeviceInfo.Current.Platform != DevicePlatform.iOS || !(_listItemView?.Parent is Cell cell))
+        if (Microsoft.Maui.Devices.DeviceInfo.Current.Platform != DevicePlatform.iOS || !(_listItemView?.Parent is Cell cell))
         {
             return;
         }

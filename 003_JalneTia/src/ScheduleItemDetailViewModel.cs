@@ -799,7 +799,7 @@ namespace JalneTia
                         Caption = AppStrings.Reload,
                         Action = () => ReloadScheduleItem(scheduleItem)
                     };
-                    ServiceManager.Current.UserInterfaceService.Alert(null, AppStrings.AppointmentTimeHasBeenUpdatedMessage, reloadButton);
+                    ServiceManager.Current.UserInterfaceService.Alert(null, AppStrings.AppointmentTimeHasBeenUpdatedMessage, reloadButton, null);
                     return true;
                 }
             }

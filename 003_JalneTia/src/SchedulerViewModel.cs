@@ -476,8 +476,8 @@ public class SchedulerViewModel : ViewModel, IActionableHolder, IRefreshableView
         {
             // Week view loads the whole week plus one week either side, which covers three weeks
             // in all.
-            dateFrom = CurrentDate.GetFirstDayOfWeek().AddDays(-7).StartOfDay();
-            dateTo = CurrentDate.GetLastDayOfWeek().AddDays(7).EndOfDay();
+            dateFrom = DateTimeHelper.GetFirstDayOfWeek(CurrentDate).AddDays(-7).StartOfDay();
+            dateTo = DateTimeHelper.GetLastDayOfWeek(CurrentDate).AddDays(7).EndOfDay();
         }
 
         return await LoadAppointmentsForDateRangeAsync(dateFrom, dateTo, forceReload);
@@ -658,7 +658,7 @@ public class SchedulerViewModel : ViewModel, IActionableHolder, IRefreshableView
             // Schedule items, recurring job occurrences and external events are merged into one
             // list of mixed types. Each group stays sorted by start time on its own, but the
             // groups are not interleaved.
-            var appointmentsToDisplay = new List<object>();
+            var appointmentsToDisplay = new List<IAppointment>();
             appointmentsToDisplay.AddRange(scheduleItemsToDisplay);
             appointmentsToDisplay.AddRange(recurringJobsOccurrencesToDisplay);
             appointmentsToDisplay.AddRange(ExternalEventsToDisplay);

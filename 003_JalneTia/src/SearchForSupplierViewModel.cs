@@ -127,7 +127,7 @@ public class SearchForSupplierViewModel : ViewModel
         IsLoading = true;
         // The page index is not sent, so every load asks for the same results and a later page
         // would repeat them; Load More is therefore always hidden below.
-        var suppliers = await SearchRequests.SearchForSupplier(SearchText);
+        var suppliers = (await SearchRequests.SearchForSupplier(SearchText))?.Cast<SupplierEntity>().ToList();
 
         if (suppliers is not null)
         {

@@ -34,7 +34,7 @@ public class SectionView : ContentView
 
     public VerticalStackLayout InnerLayout => _innerLayout ??= RenderInnerLayout();
 
-    public IList<IView> Children => InnerLayout.Children;
+    public IList<Microsoft.Maui.IView> Children => InnerLayout.Children;
 
     public string TitleText
     {

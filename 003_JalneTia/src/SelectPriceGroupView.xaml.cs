@@ -31,7 +31,7 @@ public partial class SelectPriceGroupView : MauiView<SelectPriceGroupViewModel>
         return true;
     }
 
-    public void AddButtonPressed(object sender, ClickedEventArgs e)
+    public void AddButtonPressed(object sender, EventArgs e)
     {
         ViewModel.AddButtonPressed();
     }

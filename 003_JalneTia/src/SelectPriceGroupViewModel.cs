@@ -19,7 +19,7 @@ namespace JalneTia
             AllowUnselect = false;
             HasAddOption = AppContext.Current.StaffMember.Role.CanAccessSettings;
             Caption = AppStrings.PriceGroup;
-            DisplayNameReference = nameof(PriceGroup.Description);
+            DisplayNameReference = nameof(PriceGroupEntity.Description);
             EmptyStateInfo = new ListViewEmptyStateInfo
             {
                 EmptyStateText = AppStrings.PricingLevelsSettingsInfoText,

@@ -1,3 +1,4 @@
+using JalneTia.Common.Application.Company.Extensions;
 using Mellatra.Core.Application.FeatureAccess.Interfaces;
 
 namespace JalneTia;

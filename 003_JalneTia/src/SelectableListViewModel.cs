@@ -88,7 +88,7 @@ namespace JalneTia
             // event.
             await FeatureToggleHelper.IfFeatureEnabled(
                 feature: Feature.ZendeskEnabledMobile,
-                enabled: async () =>
+                enabledFunc: async () =>
                 {
                     if (string.IsNullOrWhiteSpace(EmptyStateInfo.EmptyStateLearnMoreHelpTitle))
                     {
@@ -101,7 +101,7 @@ namespace JalneTia
                     var zendesk = new ZendeskViewModel(Workspace, EmptyStateInfo.EmptyStateLearnMoreHelpTitle);
                     await zendesk.PresentModalViewAsync(TransitionAnimation.Slide);
                 },
-                disabled: async () =>
+                disabledFunc: async () =>
                 {
                     if (string.IsNullOrWhiteSpace(EmptyStateInfo.EmptyStateLearnMoreLink))
                     {

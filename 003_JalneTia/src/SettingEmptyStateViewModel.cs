@@ -56,6 +56,7 @@ namespace JalneTia
         public string HeaderLinkUrl { get; set; }
         public TextType InfoTextStyle { get; set; }
 
+        public SettingEmptyStateViewModel() { }
         public SettingEmptyStateViewModel(IWorkspace workspace) : base(workspace) { }
 
         public void ShowSetting()
@@ -152,7 +153,7 @@ namespace JalneTia
                 {
                     // On iOS every non-external link only shows an alert and never opens the web
                     // setting.
-                    if (DeviceInfo.Current.Platform == DevicePlatform.iOS)
+                    if (Microsoft.Maui.Devices.DeviceInfo.Current.Platform == DevicePlatform.iOS)
                     {
                         await AlertAsync(AppStrings.VisitWebSettingAlertText);
                     }

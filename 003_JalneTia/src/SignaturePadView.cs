@@ -15,7 +15,7 @@ using SkiaSharp;
 using SkiaSharp.Views.Maui;
 using JalneTia.Common.Pages.Common.Controls.Properties.Platforms.iOS;
 using JalneTia.Common.Presentation.DrawingView;
-using IDeviceService = Mellatra.Core.Infrastructure.Interfaces.Devices.IDeviceService;
+using IDeviceService = JalneTia.IDeviceService;
 
 namespace JalneTia;
 

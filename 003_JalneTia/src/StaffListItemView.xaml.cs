@@ -146,7 +146,7 @@ public partial class StaffListItemView : ViewCell {
         ImageSource? accessoryViewImgSource = null;
         // Only Checkmark shows an image, and that image is the forward arrow; every other value,
         // including None, hides the view.
-        if (newAccessoryViewType == AccessoryViewType.Checkmark)
+        if (newAccessoryViewType == AccessoryViewType.Disclosure)
             accessoryViewImgSource = ImageSourceHelper.ForwardButton;
         
         typeViewCell.AccessoryView.IsVisible = accessoryViewImgSource != null;

@@ -11,6 +11,21 @@ namespace JalneTia
         }
         
         /// <summary>
+        /// All of the company's staff members with their roles and preferences, not attached to a
+        /// domain context; null when the request failed.
+        /// </summary>
+        public static Task<StaffMemberListData> GetStaffMembersList()
+        {
+            var networkRequest = new NetworkRequest()
+            {
+                ControllerName = "StaffMember",
+                OperationName = OperationNames.GetStaffMembersList
+            };
+
+            return JalneTiaServiceClient.InvokeRequest<StaffMemberListData>(networkRequest);
+        }
+
+        /// <summary>
         /// Returns the raw detail data without attaching it to a domain context. The result is null
         /// if the service returns nothing.
         /// </summary>

@@ -2,6 +2,7 @@ using Mellatra.Core.Infrastructure.AccessPermissions.Interfaces;
 using Mellatra.Core.Infrastructure.AccessPermissions.Models;
 using Mellatra.Core.Presentation.UserInterfaces.LocalNotifications;
 using JalneTia.Common.Application.Company.Extensions;
+using JalneTia.Common.Application.Company.Enumerations;
 
 namespace JalneTia;
 
@@ -39,7 +40,7 @@ public class StartUpEventHelper
     /// </summary>
     private static bool IsUserAdminAndTrialist =>
         (AppContext.Current.StaffMember?.RoleId).ToRole() == Role.Admin &&
-        AppContext.Current.CompanyInfo?.SubscriptionType == CompanySubscriptionType.Trial;
+        AppContext.Current.CompanyInfo?.SubscriptionType == (int)CompanySubscriptionType.Trial;
     
     /// <summary>
     /// Onboarding screens run in this order; for other users the queue is empty and nothing is
@@ -230,7 +231,7 @@ public class StartUpEventHelper
     { 
         var currentBackgroundPermissionStatus = await _permissionManager.CheckLocationPermissionStatusAsync();
         // Android asks only when the status is Unknown, other platforms only when Disabled.
-        if (DeviceInfo.Current.Platform == DevicePlatform.Android
+        if (Microsoft.Maui.Devices.DeviceInfo.Current.Platform == DevicePlatform.Android
                 ? currentBackgroundPermissionStatus == PermissionStatusType.Unknown
                 : currentBackgroundPermissionStatus == PermissionStatusType.Disabled)
         {
@@ -247,7 +248,7 @@ public class StartUpEventHelper
     private async void RequestNotificationPermission(Action? callback)
     {
         var currentNotificationPermissionStatus = await _permissionManager.CheckNotificationPermissionStatusAsync();
-        if (DeviceInfo.Current.Platform == DevicePlatform.Android
+        if (Microsoft.Maui.Devices.DeviceInfo.Current.Platform == DevicePlatform.Android
                 ? currentNotificationPermissionStatus == PermissionStatusType.Unknown
                 : currentNotificationPermissionStatus == PermissionStatusType.Disabled)
         {

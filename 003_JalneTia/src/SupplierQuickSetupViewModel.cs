@@ -112,7 +112,7 @@ namespace JalneTia
 
         public async Task<bool> AddNewDocumentFormat()
         {
-            return await SettingsHelper.GoToDocumentThemes("SupplierQuickSetup", Workspace);
+            return (await SettingsHelper.AddNewDocumentTheme(Workspace)).Item1;
         }
 
         private void RaiseValidationFailed()

@@ -41,13 +41,13 @@ namespace JalneTia
         /// </summary>
         public List<PickListItem> DaysOfTheWeek => new()
         {
-            new PickListItem(1, DayOfTheWeek.GetDescription(1)),
-            new PickListItem(2, DayOfTheWeek.GetDescription(2)),
-            new PickListItem(3, DayOfTheWeek.GetDescription(3)),
-            new PickListItem(4, DayOfTheWeek.GetDescription(4)),
-            new PickListItem(5, DayOfTheWeek.GetDescription(5)),
-            new PickListItem(6, DayOfTheWeek.GetDescription(6)),
-            new PickListItem(7, DayOfTheWeek.GetDescription(7))
+            new PickListItem(1, RecurringDayOfWeekId.GetDescriptionFromId(1)),
+            new PickListItem(2, RecurringDayOfWeekId.GetDescriptionFromId(2)),
+            new PickListItem(3, RecurringDayOfWeekId.GetDescriptionFromId(3)),
+            new PickListItem(4, RecurringDayOfWeekId.GetDescriptionFromId(4)),
+            new PickListItem(5, RecurringDayOfWeekId.GetDescriptionFromId(5)),
+            new PickListItem(6, RecurringDayOfWeekId.GetDescriptionFromId(6)),
+            new PickListItem(7, RecurringDayOfWeekId.GetDescriptionFromId(7))
         };
 
         /// <summary>

@@ -41,7 +41,7 @@ namespace JalneTia
 
         public FastObservableCollection<TimesheetDaySummary> Days => _weekSummary?.Days;
 
-        public bool ShowFab => DeviceType != DeviceType.Horizontal;
+        public bool ShowFab => DeviceType != DeviceType.Tablet;
 
         #endregion
 

@@ -29,6 +29,8 @@ namespace JalneTia
         private bool _disablePromptForReview;
         private bool _shouldPromptForReview;
         private int _numberOfSessions;
+        private bool _areCoachMarkStatusesProcessed;
+        private UserCoachMarkSettings _coachMarkSettings;
 
         public string LoginID
         {
@@ -340,6 +342,37 @@ namespace JalneTia
             }
         }
 
+        public bool AreCoachMarkStatusesProcessed
+        {
+            get
+            {
+                return _areCoachMarkStatusesProcessed;
+            }
+            set
+            {
+                if (SetProperty(ref _areCoachMarkStatusesProcessed, value))
+                {
+                    UserSettingsHelper.SetValue("AreCoachMarkStatusesProcessed", AreCoachMarkStatusesProcessed);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Kept as XML under the settings type's name; null clears what was stored.
+        /// </summary>
+        public UserCoachMarkSettings CoachMarkSettings
+        {
+            get
+            {
+                return _coachMarkSettings;
+            }
+            set
+            {
+                _coachMarkSettings = value;
+                UserSettingsHelper.SetValue(typeof(UserCoachMarkSettings).FullName, value == null ? null : XmlSerializationHelper.XmlSerializeToString(value));
+            }
+        }
+
         /// <summary>
         /// With an empty login the key would be ".DeviceId"; callers check for an empty LoginID
         /// before using it.
@@ -405,6 +438,13 @@ namespace JalneTia
             if (UserSettingsHelper.HasValue("ShouldPromptForReview"))
             {
                 ShouldPromptForReview = UserSettingsHelper.GetValue<bool>("ShouldPromptForReview");
+            }
+
+            _areCoachMarkStatusesProcessed = UserSettingsHelper.GetValue<bool>("AreCoachMarkStatusesProcessed");
+
+            if (UserSettingsHelper.HasValue(typeof(UserCoachMarkSettings).FullName))
+            {
+                _coachMarkSettings = UserSettingsHelper.LoadSettings<UserCoachMarkSettings>();
             }
         }
 

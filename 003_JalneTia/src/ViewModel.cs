@@ -368,7 +368,7 @@ namespace JalneTia
 
         protected void Alert(string title, string message, bool isCancelableOutsideMessageBox)
         {
-            ServiceManager.UserInterfaceService.Alert(title, message, isCancelableOutsideMessageBox);
+            ServiceManager.UserInterfaceService.Alert(title, message, isCancelableOutsideMessageBox, null);
         }
 
         protected void Alert(string title, string message, bool isCancelableOutsideMessageBox, Action callback)

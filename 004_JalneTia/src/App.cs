@@ -1,3 +1,35 @@
+using System.IO;
+using Android.App;
+using JalneTia.Common.Application.Exceptions;
+using JalneTia.Common.Pages.Common.Controls.HybridWebView;
+using JalneTia.Common.Pages.Main;
+using JalneTia.Common.Presentation.Components.Map;
+using JalneTia.Common.Presentation.DrawingView;
+using JalneTia.Common.Presentation.UserInterfaces.Interfaces;
+using JalneTia.Framework.Controls.Handlers;
+using JalneTia.Presentation.LocalNotifications;
+using JalneTia.Presentation.UserInterfaces.Interfaces;
+using Mellatra.Core;
+using Mellatra.Core.Application.Attachments.Images.Interfaces;
+using Mellatra.Core.Application.Migration.Steps.Interfaces;
+using Mellatra.Core.Infrastructure.AccessPermissions.Interfaces;
+using Mellatra.Core.Infrastructure.AppAttestation;
+using Mellatra.Core.Infrastructure.Devices.Interfaces;
+using Mellatra.Core.Infrastructure.Exceptions.Extensions;
+using Mellatra.Core.Infrastructure.FilePickers.Interfaces;
+using Mellatra.Core.Infrastructure.Images.Interfaces;
+using Mellatra.Core.Infrastructure.Network.Interfaces;
+using Mellatra.Core.Infrastructure.SecureStorage;
+using Mellatra.Core.Presentation.UserInterfaces.ActionSheets.Interfaces;
+using Mellatra.Core.Presentation.UserInterfaces.BusyIndicators.Interfaces;
+using Mellatra.Core.Presentation.UserInterfaces.Dialogs.Interfaces;
+using Mellatra.Core.Presentation.UserInterfaces.LocalNotifications;
+using Mellatra.Core.Presentation.UserInterfaces.Toasts.Interfaces;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Compatibility.Hosting;
+using HybridWebView = JalneTia.Common.Pages.Common.Controls.HybridWebView.HybridWebView;
+using IExceptionService = Mellatra.Core.IExceptionService;
+
 namespace JalneTia;
 
 /// <summary>
@@ -49,11 +81,11 @@ public class App : MauiApplication
 
     private static void SetupNativeRenderers(IMauiHandlersCollection collection)
     {
-        collection.AddHandler<BorderlessDatePicker, BorderlessDatePickerHandler>();
+        collection.AddCompatibilityRenderer(typeof(BorderlessDatePicker), typeof(BorderlessDatePickerRenderer));
         collection.AddHandler<BorderlessEntry, BorderlessEntryHandler>();
         collection.AddHandler<BorderlessNumericEntry, BorderlessNumericEntryHandler>();
         collection.AddHandler<BorderlessPicker, BorderlessPickerHandler>();
-        collection.AddHandler<BorderlessTimePicker, BorderlessTimePickerHandler>();
+        collection.AddCompatibilityRenderer(typeof(BorderlessTimePicker), typeof(BorderlessTimePickerRenderer));
         collection.AddHandler<CompactButton, CompactButtonHandler>();
         collection.AddHandler<FlyoutPage, CustomFlyoutHandler>();
         collection.AddHandler<HybridWebView, HybridWebViewHandler>();

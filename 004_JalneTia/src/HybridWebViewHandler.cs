@@ -11,9 +11,9 @@ public class HybridWebViewHandler : WebViewHandler
 {
     private HybridJSInterface _javascriptInterface;
 
-    protected override WebView CreatePlatformView()
+    protected override object CreatePlatformView()
     {
-        var webView = base.CreatePlatformView();
+        var webView = (global::Android.Webkit.WebView)base.CreatePlatformView();
 
         _javascriptInterface = new HybridJSInterface();
         // Page scripts reach the bridge under this global name, as
@@ -23,14 +23,14 @@ public class HybridWebViewHandler : WebViewHandler
         return webView;
     }
 
-    protected override void ConnectHandler(global::Android.Webkit.WebView platformView)
+    protected override void ConnectHandler(object platformView)
     {
         // CreatePlatformView runs before ConnectHandler, so the interface already exists here.
         _javascriptInterface.OnJSMethodTriggered += HandleJSCommand;
         base.ConnectHandler(platformView);
     }
     
-    protected override void DisconnectHandler(global::Android.Webkit.WebView platformView)
+    protected override void DisconnectHandler(object platformView)
     {
         _javascriptInterface.OnJSMethodTriggered -= HandleJSCommand;
         base.DisconnectHandler(platformView);

@@ -37,6 +37,11 @@ namespace JalneTia
             return runningVersion >= requiredVersionParsed;
         }
 
+        public List<string> GetAllKeys()
+        {
+            return _mainActivity.GetSharedPreferences(MainActivity.Instance.SharedPreferenceFileName, FileCreationMode.Private).All.Keys.ToList();
+        }
+
         private Android.Content.PM.PackageInfo GetPackageInfo()
         {
             var appPackageName = _mainActivity.PackageName;

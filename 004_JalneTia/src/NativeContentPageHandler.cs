@@ -70,7 +70,7 @@ namespace JalneTia
             }
 
             ClearMauiViews();
-            var nativeView = view.ToPlatform(MauiContext);
+            var nativeView = (Android.Views.View)view.ToPlatform(MauiContext);
             relativeLayout.AddView(nativeView, new ViewGroup.LayoutParams(-1, -1));
         }
         

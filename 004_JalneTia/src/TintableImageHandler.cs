@@ -46,7 +46,7 @@ public class TintableImageHandler : ImageHandler
 
     void SetTint(IImageHandler handler, IImage image)
     {
-        var imageView = handler.PlatformView;
+        var imageView = (Android.Widget.ImageView)handler.PlatformView;
 
         if (image is TintableImage tintableImage)
         {

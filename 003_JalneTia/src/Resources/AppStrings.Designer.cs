@@ -1024,6 +1024,12 @@ namespace JalneTia
 
         public static string EmailSingleErrorHeading => ResourceManager.GetString("EmailSingleErrorHeading", Culture);
 
+        public static string EmailStatusFailed => ResourceManager.GetString("EmailStatusFailed", Culture);
+
+        public static string EmailStatusSent => ResourceManager.GetString("EmailStatusSent", Culture);
+
+        public static string EmailStatusViewed => ResourceManager.GetString("EmailStatusViewed", Culture);
+
         public static string EmailTemplate => ResourceManager.GetString("EmailTemplate", Culture);
 
         public static string EmailTemplateAddButtonCaption => ResourceManager.GetString("EmailTemplateAddButtonCaption", Culture);
@@ -1936,6 +1942,10 @@ namespace JalneTia
 
         public static string MarkFormAsSentPrompt => ResourceManager.GetString("MarkFormAsSentPrompt", Culture);
 
+        public static string MarkupAmount => ResourceManager.GetString("MarkupAmount", Culture);
+
+        public static string MarkupPercent => ResourceManager.GetString("MarkupPercent", Culture);
+
         public static string Materials => ResourceManager.GetString("Materials", Culture);
 
         public static string MaterialsGrossProfit => ResourceManager.GetString("MaterialsGrossProfit", Culture);
@@ -2191,6 +2201,8 @@ namespace JalneTia
         public static string NorthWest => ResourceManager.GetString("NorthWest", Culture);
 
         public static string NotApplicableShort => ResourceManager.GetString("NotApplicableShort", Culture);
+
+        public static string NotSentToSupplier => ResourceManager.GetString("NotSentToSupplier", Culture);
 
         public static string NotWorking => ResourceManager.GetString("NotWorking", Culture);
 
@@ -2933,6 +2945,8 @@ namespace JalneTia
         public static string SentOn => ResourceManager.GetString("SentOn", Culture);
 
         public static string SentToAccountingSoftware => ResourceManager.GetString("SentToAccountingSoftware", Culture);
+
+        public static string SentToSupplier => ResourceManager.GetString("SentToSupplier", Culture);
 
         public static string SerialNumber => ResourceManager.GetString("SerialNumber", Culture);
 

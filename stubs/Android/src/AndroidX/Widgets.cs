@@ -143,9 +143,20 @@ namespace AndroidX.DrawerLayout.Widget
         public DrawerLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
         protected DrawerLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
-        public void OpenDrawer(int gravity) => _open.Add(gravity);
-        public void CloseDrawer(int gravity) => _open.Remove(gravity);
-        public void CloseDrawers() => _open.Clear();
+        public event EventHandler<DrawerStateChangedEventArgs> DrawerStateChanged;
+
+        public void OpenDrawer(int gravity) { if (_open.Add(gravity)) RaiseDrawerStateChanged(); }
+        public void CloseDrawer(int gravity) { if (_open.Remove(gravity)) RaiseDrawerStateChanged(); }
+        public void CloseDrawers() { if (_open.Count > 0) { _open.Clear(); RaiseDrawerStateChanged(); } }
+
+        /// <summary>A drawer settles at once here (no dragging): the state reported is idle (0).</summary>
+        void RaiseDrawerStateChanged() => DrawerStateChanged?.Invoke(this, new DrawerStateChangedEventArgs(0));
+
+        public class DrawerStateChangedEventArgs : EventArgs
+        {
+            public DrawerStateChangedEventArgs(int newState) => NewState = newState;
+            public int NewState { get; }
+        }
         public bool IsDrawerOpen(int gravity) => _open.Contains(gravity);
         protected override void OnLayout(bool changed, int l, int t, int r, int b) { }
     }

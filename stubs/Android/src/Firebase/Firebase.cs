@@ -34,6 +34,16 @@ namespace Firebase.AppCheck
         public static FirebaseAppCheck Instance { get; } = new FirebaseAppCheck();
         public IAppCheckProviderFactory ProviderFactory { get; private set; }
         public void InstallAppCheckProviderFactory(IAppCheckProviderFactory factory) => ProviderFactory = factory;
+
+        /// <summary>No attestation exists on this device: the request fails as it does without a provider.</summary>
+        public Android.Gms.Tasks.Task GetAppCheckToken(bool forceRefresh) =>
+            new Android.Gms.Tasks.Task(null, new Java.Lang.Exception(ProviderFactory == null ? "No App Check provider installed" : "Device attestation is not available"));
+    }
+
+    public class AppCheckTokenResult : Java.Lang.Object
+    {
+        public string Token { get; set; }
+        public long ExpireTimeMillis { get; set; }
     }
 }
 

@@ -20,6 +20,7 @@ namespace Google.Android.Material.FloatingActionButton
         public global::Android.Content.Res.ColorStateList BackgroundTintList { get; set; }
         public int Size { get; set; }
         public bool IsShown => Visibility == ViewStates.Visible;
+        public bool Visible => Visibility == ViewStates.Visible;
         public void Show() => Visibility = ViewStates.Visible;
         public void Hide() => Visibility = ViewStates.Gone;
     }

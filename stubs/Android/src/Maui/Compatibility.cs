@@ -322,3 +322,22 @@ namespace Microsoft.Maui
         }
     }
 }
+
+namespace Microsoft.Maui.Controls.Compatibility.Hosting
+{
+    /// <summary>
+    /// Compatibility renderers registered for MAUI controls: the control type maps to the renderer type that draws it.
+    /// </summary>
+    public static class MauiHandlersCollectionExtensions
+    {
+        public static IReadOnlyDictionary<Type, Type> CompatibilityRenderers => Renderers;
+
+        static readonly Dictionary<Type, Type> Renderers = new Dictionary<Type, Type>();
+
+        public static IMauiHandlersCollection AddCompatibilityRenderer(this IMauiHandlersCollection handlersCollection, Type controlType, Type rendererType)
+        {
+            Renderers[controlType] = rendererType;
+            return handlersCollection;
+        }
+    }
+}

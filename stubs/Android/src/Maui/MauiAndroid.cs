@@ -36,17 +36,29 @@ namespace Microsoft.Maui
         public MauiAppCompatActivity() { }
         protected MauiAppCompatActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
+        /// <summary>The MAUI window this activity shows (made from the application on create, as MAUI's Android layer does).</summary>
+        public IWindow MauiWindow { get; private set; }
+
         protected override void OnCreate(Bundle savedInstanceState)
         {
             ApplicationModel.PlatformAndroid.Current = this;
+            MauiWindow ??= MauiApplication.Current?.Application?.CreateWindow(null);
             base.OnCreate(savedInstanceState);
         }
+
+        protected override void OnPostCreate(Bundle savedInstanceState) { base.OnPostCreate(savedInstanceState); MauiWindow?.Created(); }
 
         protected override void OnResume()
         {
             ApplicationModel.PlatformAndroid.Current = this;
             base.OnResume();
+            MauiWindow?.Activated();
         }
+
+        protected override void OnRestart() { base.OnRestart(); MauiWindow?.Resumed(); }
+        protected override void OnPause() { MauiWindow?.Deactivated(); base.OnPause(); }
+        protected override void OnStop() { MauiWindow?.Stopped(); base.OnStop(); }
+        protected override void OnDestroy() { MauiWindow?.Destroying(); base.OnDestroy(); }
     }
 }
 

@@ -76,7 +76,7 @@ public class BillOcrService : IBillOcrService
         // A null or empty path means nothing was captured or picked. This is reported as
         // abandonment, not as an error.
         if (string.IsNullOrEmpty(filePath))
-            return new BillOcrResponse { ResultStatus = BillOcrStatus.UserAbandonedUpload };
+            return new BillOcrResponse { ResultStatus = BillOcrStatus.Cancelled };
 
         string fileName;
         string localFilePath;
@@ -89,12 +89,12 @@ public class BillOcrService : IBillOcrService
 
             // An empty local path means no cached copy was written, so there is nothing to upload.
             if (string.IsNullOrEmpty(localFilePath))
-                return new BillOcrResponse { ResultStatus = BillOcrStatus.ProcessingError };
+                return new BillOcrResponse { ResultStatus = BillOcrStatus.Failed };
         }
         catch (Exception e)
         {
             _exceptionService.SendExceptionInBackground(e, new List<string>() {nameof(BillOcrService)});
-            return new BillOcrResponse { ResultStatus = BillOcrStatus.ProcessingError };
+            return new BillOcrResponse { ResultStatus = BillOcrStatus.Failed };
         }
 
         return await UploadFileForProcessing(fileName, localFilePath, mimeType, supplierId, jobId);
@@ -147,7 +147,7 @@ public class BillOcrService : IBillOcrService
         // A failed status and a body that is not a Guid both end as ProcessingError, so no bill is
         // loaded.
         if (!response.IsSuccessStatusCode || !Guid.TryParse(response.ResponseBody, out var supplierInvoiceId))
-            return new BillOcrResponse { ResultStatus = BillOcrStatus.ProcessingError };
+            return new BillOcrResponse { ResultStatus = BillOcrStatus.Failed };
 
         return await LoadBillAndRefreshPrices(supplierInvoiceId);
     }
@@ -157,7 +157,7 @@ public class BillOcrService : IBillOcrService
         var invoiceDetail = await PurchasesRequests.GetSupplierInvoiceDetail(supplierInvoiceId);
 
         if (invoiceDetail == null)
-            return new BillOcrResponse { ResultStatus = BillOcrStatus.ProcessingError };
+            return new BillOcrResponse { ResultStatus = BillOcrStatus.Failed };
 
         // Attaching must come before the lookup below, which reads only from the Default context.
         invoiceDetail.AttachToDomainContext(MellatraDomainContext.Default);

@@ -1,5 +1,6 @@
 using Mellatra.Core.Application.Freemium.Interfaces;
 using Mellatra.Core.Infrastructure.SharedPreferences.Interfaces;
+using JalneTia.Common.Application.Company.Enumerations;
 
 namespace JalneTia.Common.Application.Freemium;
 
@@ -14,7 +15,7 @@ public class FreemiumService : IFreemiumService
         {
             if (_showPromotionalBanner is null)
             {
-                _showPromotionalBanner = _sharedPreferencesService.GetBoolean(ShowPromotionalBannerPreferenceKey, PreferenceSection.Promotional) ?? true;
+                _showPromotionalBanner = _sharedPreferencesService.GetBoolean(ShowPromotionalBannerPreferenceKey, "Promotional") ?? true;
             }
 
             return _showPromotionalBanner.Value;
@@ -25,14 +26,14 @@ public class FreemiumService : IFreemiumService
             // The cache and the stored preference are updated together, so later reads do not hit
             // storage.
             _showPromotionalBanner = value;
-            _sharedPreferencesService.SetBoolean(ShowPromotionalBannerPreferenceKey, value, PreferenceSection.Promotional);
+            _sharedPreferencesService.SetBoolean(ShowPromotionalBannerPreferenceKey, value, "Promotional");
         }
     }
 
     /// <summary>
     /// False when CompanyInfo is null.
     /// </summary>
-    public bool IsFreemium => AppContext.Current.CompanyInfo?.SubscriptionType == Mellatra.Core.Infrastructure.Enumerations.SubscriptionType.Freemium;
+    public bool IsFreemium => AppContext.Current.CompanyInfo?.SubscriptionType == (int)CompanySubscriptionType.Freemium;
     public string ReferralRewardAmount => AppContext.Current.ReferralReward;
 
     private const string ShowPromotionalBannerPreferenceKey = "ShowPromotionalBanner";

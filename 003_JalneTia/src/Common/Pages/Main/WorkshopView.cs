@@ -6,6 +6,10 @@ using Mellatra.Core.Application.Navigation.Enumerations;
 using Mellatra.Core.Application.Navigation.Interfaces;
 using Mellatra.Core.Infrastructure.SharedPreferences.Interfaces;
 using JalneTia.Common.Framework.Helpers;
+using JalneTia.Common.Pages.Common.Controls.TabbedPage;
+using JalneTia.Common.Presentation.UserInterfaces.Interfaces;
+using Mellatra.Core.Application.Messaging.Interfaces;
+using Mellatra.Core.Application.Messaging.Models.Freemium;
 
 #endregion
 
@@ -169,7 +173,7 @@ public partial class WorkshopView : BadgedTabbedPage, IView, IDisposable, IBind,
     /// </summary>
     private async void SetInitialTab(PageNavigationKey? pageNavigationKey = null)
     {
-        var deviceInfo = DeviceInfo.Current;
+        var deviceInfo = Microsoft.Maui.Devices.DeviceInfo.Current;
 
         // When using a tablet in portrait mode and then changing the orientation using the keyboard,
         // the delay avoids incorrectly setting the secondary pane transition position after the Tabs page is shown. 

@@ -146,8 +146,8 @@ public class NetworkErrorHandler : INetworkErrorHandler
 			// Null custom data becomes empty. A missing key leaves message or storeUrl null.
 			var customData = unsupportedClientAppVersionError.CustomData ?? [];
 			// iOS reads the Apple keys; every other operating system reads the Google ones.
-			customData.TryGetValue(clientOperatingSystem == OperatingSystems.IOS ? "UnsupportedClientAppVersionAppleMessage" : "UnsupportedClientAppVersionGoogleMessage", out var message);
-			customData.TryGetValue(clientOperatingSystem == OperatingSystems.IOS ? "UpgradeViaAppleAppStoreUrl" : "UpgradeViaGooglePlayUrl", out var storeUrl);
+			customData.TryGetValue(clientOperatingSystem == OperatingSystems.iOS ? "UnsupportedClientAppVersionAppleMessage" : "UnsupportedClientAppVersionGoogleMessage", out var message);
+			customData.TryGetValue(clientOperatingSystem == OperatingSystems.iOS ? "UpgradeViaAppleAppStoreUrl" : "UpgradeViaGooglePlayUrl", out var storeUrl);
 
 			// Logout happens before the dialog, so the user is signed out whatever they choose.
 			await AppContext.Current.AuthenticationHelper.LogoutAsync();

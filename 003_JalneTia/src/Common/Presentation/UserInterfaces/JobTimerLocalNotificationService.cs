@@ -61,7 +61,7 @@ public class JobTimerLocalNotificationService : IJobTimerLocalNotificationServic
 
     private void SendTimerLocalNotification(Guid jobId, string jobNumber, string customerName, DateTime start)
     {
-        var localNotification = _localNotificationService.SendLocalNotification(LocalNotificationType.TimerRunning,
+        var localNotification = _localNotificationService.SendLocalNotification(LocalNotificationType.JobTimer,
             jobNumber + " (" + customerName + ")",
             string.Format(AppStrings.JobTimerRunningLocalNotification, DateTimeHelper.FormatRelativeDateTime(start, true, true)));
         // Replaces any existing entry for the same job, so restarting a timer leaves only the
@@ -143,7 +143,7 @@ public class JobTimerLocalNotificationService : IJobTimerLocalNotificationServic
 
     private async Task OnLocalNotificationTappedAsync(LocalNotificationTappedMessage message)
     {
-        if (message.Type != LocalNotificationType.TimerRunning)
+        if (message.Type != LocalNotificationType.JobTimer)
         {
             return;
         }

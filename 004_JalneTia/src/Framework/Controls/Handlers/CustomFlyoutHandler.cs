@@ -35,7 +35,7 @@ namespace JalneTia.Framework.Controls.Handlers
             Mapper.AppendToMapping(nameof(Microsoft.Maui.IFlyoutView.IsPresented), OnIsPresentedChanged);
         }
 
-        protected override void ConnectHandler(Android.Views.View platformView)
+        protected override void ConnectHandler(object platformView)
         {
             // Drawer events are hooked only when the platform view is a DrawerLayout; any other
             // view gets no layout updates.
@@ -48,7 +48,7 @@ namespace JalneTia.Framework.Controls.Handlers
             }
         }
 
-        protected override void DisconnectHandler(Android.Views.View platformView)
+        protected override void DisconnectHandler(object platformView)
         {
             if (platformView is AndroidX.DrawerLayout.Widget.DrawerLayout drawerLayout)
             {
@@ -71,7 +71,7 @@ namespace JalneTia.Framework.Controls.Handlers
         {
             // Looks the view up by its numeric resource id. Once it has been removed it is no
             // longer found, so repeat calls do nothing.
-            var flyoutContentView = PlatformView.FindViewById<Android.Views.View>(2131231146);
+            var flyoutContentView = ((Android.Views.View)PlatformView).FindViewById<Android.Views.View>(2131231146);
 
             if (flyoutContentView is not null)
             {

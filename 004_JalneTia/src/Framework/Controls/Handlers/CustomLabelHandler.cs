@@ -34,7 +34,7 @@ namespace JalneTia.Framework.Controls.Handlers
                 // rather than passing it on.
                 if (label.MaxLines > 0)
                 {
-                    handler.PlatformView.SetMaxLines(label.MaxLines);
+                    ((TextView)handler.PlatformView).SetMaxLines(label.MaxLines);
                 }
             }
         }

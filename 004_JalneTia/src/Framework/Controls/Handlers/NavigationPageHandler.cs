@@ -65,7 +65,7 @@ namespace JalneTia.Framework.Controls.Handlers
             }
         }
 
-        protected override void ConnectHandler(Android.Views.View platformView)
+        protected override void ConnectHandler(object platformView)
         {
             base.ConnectHandler(platformView);
             // Hooks resume so requests held while the activity was destroyed are replayed. The
@@ -73,7 +73,7 @@ namespace JalneTia.Framework.Controls.Handlers
             MainActivity.Instance.OnResumed += OnActivityResumed;
         }
 
-        protected override void DisconnectHandler(Android.Views.View platformView)
+        protected override void DisconnectHandler(object platformView)
         {
             base.DisconnectHandler(platformView);
             MainActivity.Instance.OnResumed -= OnActivityResumed;

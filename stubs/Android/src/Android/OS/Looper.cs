@@ -105,6 +105,7 @@ namespace Android.OS
                         return wait;
                     _queue.Remove(next);
                 }
+                Interlocked.Increment(ref _runCount);
                 next.Work();
             }
         }
@@ -119,6 +120,10 @@ namespace Android.OS
         }
 
         public int PendingCount { get { lock (_queue) return _queue.Count; } }
+
+        /// <summary>How many work items this looper has run (a host waits for it to stand still).</summary>
+        public long RunCount => Interlocked.Read(ref _runCount);
+        long _runCount;
     }
 
     public sealed class MessageQueue : Java.Lang.Object

@@ -1,3 +1,6 @@
+using CommunityToolkit.Maui.Markup;
+using Microsoft.Maui.Controls.Shapes;
+
 namespace JalneTia.Common.Pages.Common.Controls;
 
 /// <summary>

@@ -1,3 +1,4 @@
+using CommunityToolkit.Maui.Markup;
 using JalneTia.Common.Pages.Common.Controls;
 
 namespace JalneTia.Common.Pages.Map.MapActionBar;

@@ -59,7 +59,7 @@ public class MapComponent : Microsoft.Maui.Controls.Maps.Map
                 Mellatra.Core.Application.Map.Enumerations.MapPinType.Job,
                 jobData.Status.Color),
             Mellatra.Core.Application.Map.Models.StaffMemberMapData _ => _mapPinService.GetPinImagePath(
-                Mellatra.Core.Application.Map.Enumerations.MapPinType.Staff),
+                Mellatra.Core.Application.Map.Enumerations.MapPinType.StaffMember),
             Mellatra.Core.Application.Map.Models.AddressMapData _ => _mapPinService.GetPinImagePath(
                 Mellatra.Core.Application.Map.Enumerations.MapPinType.Address),
             _ => null

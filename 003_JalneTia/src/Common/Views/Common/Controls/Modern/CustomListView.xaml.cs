@@ -8,7 +8,7 @@ using Mellatra.Core.Infrastructure.Exceptions.RaygunBreadcrumbs;
 
 namespace JalneTia.Common.Views.Common.Controls.Modern;
 
-public partial class CustomListView : ListView
+public partial class CustomListView : Microsoft.Maui.Controls.ListView
 {
   /// <summary>
   /// Bound TwoWay. Each tap reaches this command through the EventToCommandBehavior declared in

@@ -1,4 +1,4 @@
-using System.Drawing;
+using SizeF = System.Drawing.SizeF;
 using CommunityToolkit.Maui.Markup;
 using SkiaSharp;
 

@@ -1,0 +1,319 @@
+// The host's device: does what Android does to start the app and no more. It reads the manifest, creates the
+// Application class it names and calls OnCreate, starts the launcher activity through its lifecycle (OnCreate, OnStart,
+// OnResume) and the activities the app starts, runs the main looper on its own UI thread, and plays the user's taps,
+// typing and Back. Everything a caller does runs on that UI thread; each command waits until the app is idle again.
+using System.Diagnostics;
+using System.Reflection;
+using System.Xml.Linq;
+using Android.App;
+using Android.Content;
+using Android.Content.Res;
+using Android.OS;
+using Android.Views;
+using Android.Widget;
+using Microsoft.Maui.Dispatching;
+using Activity = Android.App.Activity;
+
+namespace Host
+{
+    public sealed class DeviceOptions
+    {
+        /// <summary>The app's API server (ConfigurationHelper.ApiUrl).</summary>
+        public string ApiUrl { get; set; } = Environment.GetEnvironmentVariable("JALNETIA_API_URL") ?? "http://127.0.0.1:5077";
+        /// <summary>The device's storage for the app (preferences, secure storage, files, cache).</summary>
+        public string DataDir { get; set; } = Environment.GetEnvironmentVariable("JALNETIA_HOST_DATA") ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "JalneTia.Host");
+        /// <summary>The manifest; by default the one shipped beside the app.</summary>
+        public string ManifestPath { get; set; } = Path.Combine(System.AppContext.BaseDirectory, "AndroidManifest.xml");
+        /// <summary>The assembly holding the app's Application and activity classes.</summary>
+        public string AppAssembly { get; set; } = "JalneTia.Android";
+        /// <summary>How long the app must do nothing to count as idle, and the longest wait for it.</summary>
+        public int QuietMillis { get; set; } = 400;
+        public int MaxWaitMillis { get; set; } = 30000;
+    }
+
+    /// <summary>What the manifest says: package, version, label, the Application class and the launcher activity.</summary>
+    public sealed record AppManifest(string Package, string VersionName, string VersionCode, string Label, string ApplicationClass, string LauncherActivity)
+    {
+        static readonly XNamespace A = "http://schemas.android.com/apk/res/android";
+
+        public static AppManifest Load(string path)
+        {
+            var root = XDocument.Load(path).Root;
+            var package = (string)root.Attribute("package");
+            var app = root.Element("application");
+            string Name(XElement e) => (string)e?.Attribute(A + "name") is string n && n.StartsWith('.') ? package + n : (string)e?.Attribute(A + "name");
+            var launcher = app?.Elements("activity").FirstOrDefault(a => a.Elements("intent-filter").Any(f =>
+                f.Elements("action").Any(x => (string)x.Attribute(A + "name") == Intent.ActionMain) && f.Elements("category").Any(x => (string)x.Attribute(A + "name") == Intent.CategoryLauncher)));
+            var label = (string)app?.Attribute(A + "label");
+            if (label?.StartsWith("@string/") == true)
+                label = ResourceTable.Value("string", label.Substring(8)) ?? label;
+            return new AppManifest(package, (string)root.Attribute(A + "versionName"), (string)root.Attribute(A + "versionCode"), label, Name(app), Name(launcher));
+        }
+    }
+
+    public sealed class Device
+    {
+        readonly DeviceOptions _options;
+        readonly ScreenReader _reader = new ScreenReader();
+        readonly List<string> _messages = new List<string>();
+        Thread _ui;
+        Looper _looper;
+        Handler _handler;
+        int _toastsShown;
+        static int _httpInFlight;
+
+        Device(DeviceOptions options) { _options = options; }
+
+        public AppManifest Manifest { get; private set; }
+        public Android.App.Application Application { get; private set; }
+        public Activity CurrentActivity => ActivityThread.Top;
+        /// <summary>The lines of the screen as last read (what Screen printed).</summary>
+        public IReadOnlyList<ScreenItem> Items => _reader.Items;
+        /// <summary>Errors the app threw on the UI thread and what the device did outside the app (toasts, other apps).</summary>
+        public IReadOnlyList<string> Messages { get { lock (_messages) return _messages.ToList(); } }
+
+        /// <summary>Starts the app as a device would, waits until it is idle and returns the device. One per process.</summary>
+        public static Device Start(DeviceOptions options = null)
+        {
+            var device = new Device(options ?? new DeviceOptions());
+            using var ready = new ManualResetEventSlim();
+            device._ui = new Thread(() => device.UiLoop(ready)) { Name = "main", IsBackground = true };
+            device._ui.Start();
+            ready.Wait();
+            device.Run(device.Boot);
+            device.WaitForIdle();
+            return device;
+        }
+
+        void UiLoop(ManualResetEventSlim ready)
+        {
+            Looper.PrepareMainLooper();
+            _looper = Looper.MainLooper;
+            _handler = new Handler(_looper);
+            SynchronizationContext.SetSynchronizationContext(new LooperSynchronizationContext(_looper));
+            ready.Set();
+            while (true)
+            {
+                long wait;
+                try
+                {
+                    wait = _looper.RunPending();
+                }
+                catch (Exception e)
+                {
+                    Note("app error: " + e);
+                    continue;
+                }
+                Thread.Sleep(wait < 0 ? 5 : (int)Math.Min(wait, 5));
+            }
+        }
+
+        void Boot()
+        {
+            DispatcherProvider.SetCurrent(new LooperDispatcherProvider());
+            TrackHttp();
+            Manifest = AppManifest.Load(_options.ManifestPath);
+            DeviceContext.Instance.SetPackageName(Manifest.Package);
+            DeviceContext.Instance.DataDir = Path.Combine(_options.DataDir, Manifest.Package);
+            DeviceContext.Instance.ActivityStarting += OnActivityStarting;
+            Essentials.Install(Manifest);
+
+            var assembly = Assembly.Load(new AssemblyName(_options.AppAssembly));
+            foreach (var reference in assembly.GetReferencedAssemblies())
+                try { Assembly.Load(reference); } catch (IOException) { }
+            ResourceTable.Assemblies.Add(assembly);
+            ResourceTable.Reset();
+
+            var settings = FindType("JalneTia.ConfigurationHelper") ?? throw new InvalidOperationException("ConfigurationHelper not found");
+            settings.GetProperty("ApiUrl").SetValue(null, _options.ApiUrl);
+
+            var applicationType = FindType(Manifest.ApplicationClass) ?? assembly.GetTypes().First(t => t.IsSubclassOf(typeof(Android.App.Application)) && t.GetCustomAttribute<ApplicationAttribute>() != null);
+            Application = ActivityThread.StartApplication(applicationType);
+
+            var launcherType = FindType(Manifest.LauncherActivity) ?? assembly.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
+            var intent = new Intent(Application, launcherType);
+            intent.SetAction(Intent.ActionMain);
+            intent.AddCategory(Intent.CategoryLauncher);
+            ActivityThread.Launch(intent);
+        }
+
+        static Type FindType(string name) => name == null ? null : AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null);
+
+        /// <summary>An activity the app starts: its own activities are launched; another app's intent is only noted.</summary>
+        void OnActivityStarting(Intent intent)
+        {
+            if (intent.ComponentType is Type type && typeof(Activity).IsAssignableFrom(type))
+                _handler.Post(() => ActivityThread.Launch(intent));
+            else
+                Note($"device: intent for another app ({intent.Action} {intent.Data})");
+        }
+
+        void Note(string message)
+        {
+            lock (_messages)
+                _messages.Add(message);
+            Console.Error.WriteLine(message);
+        }
+
+        /// <summary>Runs the action on the UI thread and waits for it; its exception is thrown here.</summary>
+        public T Run<T>(Func<T> action)
+        {
+            if (_looper.IsCurrentThread)
+                return action();
+            var done = new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
+            _handler.Post(() =>
+            {
+                try { done.SetResult(action()); }
+                catch (Exception e) { done.SetException(e); }
+            });
+            return done.Task.GetAwaiter().GetResult();
+        }
+
+        public void Run(Action action) => Run(() => { action(); return true; });
+
+        /// <summary>Waits until the app has been idle for QuietMillis: no UI-thread work, no HTTP request, no queued pool work.</summary>
+        public void WaitForIdle()
+        {
+            var clock = Stopwatch.StartNew();
+            var quietSince = 0L;
+            var last = _looper.RunCount;
+            while (clock.ElapsedMilliseconds < _options.MaxWaitMillis)
+            {
+                Thread.Sleep(10);
+                var count = _looper.RunCount;
+                if (count != last || Volatile.Read(ref _httpInFlight) > 0 || ThreadPool.PendingWorkItemCount > 0)
+                {
+                    last = count;
+                    quietSince = clock.ElapsedMilliseconds;
+                }
+                else if (clock.ElapsedMilliseconds - quietSince >= _options.QuietMillis)
+                {
+                    // The page on screen shows its native view in the activity, as MAUI's handler does on a device.
+                    if (!Run(Present))
+                        return;
+                    quietSince = clock.ElapsedMilliseconds;
+                }
+            }
+        }
+
+        bool Present()
+        {
+            var activity = ActivityThread.Top;
+            var native = ScreenReader.NativeViewOf(ScreenReader.CurrentPage(activity, out _));
+            if (native == null || native.IsAttachedToWindow || activity == null)
+                return false;
+            (native.Parent as ViewGroup)?.RemoveView(native);
+            activity.SetContentView(native);
+            return true;
+        }
+
+        /// <summary>Reads the screen (after the app is idle) and returns it as text, one numbered line per view.</summary>
+        public string Screen()
+        {
+            WaitForIdle();
+            return Run(() =>
+            {
+                _reader.Read(ActivityThread.Top);
+                var text = _reader.Format();
+                lock (Toast.ShownToasts)
+                {
+                    foreach (var toast in Toast.ShownToasts.Skip(_toastsShown))
+                        text += $"toast \"{toast.Text}\"\n";
+                    _toastsShown = Toast.ShownToasts.Count;
+                }
+                return text;
+            });
+        }
+
+        /// <summary>Finds a line of the last screen by index, id or text (exact first, then contained).</summary>
+        public ScreenItem Find(string target, bool editable = false)
+        {
+            var items = Items.Where(i => !editable || i.Editable).ToList();
+            if (int.TryParse(target, out var index))
+                return Items.FirstOrDefault(i => i.Index == index);
+            return items.FirstOrDefault(i => string.Equals(i.Id, target, StringComparison.OrdinalIgnoreCase))
+                ?? items.FirstOrDefault(i => string.Equals(i.Text?.Trim(), target, StringComparison.OrdinalIgnoreCase))
+                ?? items.FirstOrDefault(i => i.Text?.Contains(target, StringComparison.OrdinalIgnoreCase) == true)
+                ?? items.FirstOrDefault(i => i.Id?.Contains(target, StringComparison.OrdinalIgnoreCase) == true);
+        }
+
+        public string Tap(string target) => Act(target, false, item => ScreenReader.Tap(item));
+        public string Type(string target, string text) => Act(target, true, item => ScreenReader.Type(item, text));
+
+        /// <summary>The Back key: a showing dialog is cancelled, else the top activity gets OnBackPressed.</summary>
+        public string Back()
+        {
+            Run(() =>
+            {
+                if (Dialog.Showing.LastOrDefault() is Dialog dialog)
+                {
+                    if (dialog.Cancelable)
+                        dialog.Cancel();
+                }
+                else
+                {
+                    ActivityThread.Back();
+                }
+            });
+            return Screen();
+        }
+
+        string Act(string target, bool editable, Func<ScreenItem, string> action)
+        {
+            if (Items.Count == 0)
+                Screen();
+            var item = Find(target, editable);
+            if (item == null)
+                return $"no \"{target}\" on the screen\n";
+            var problem = Run(() => action(item));
+            return (problem == null ? "" : problem + "\n") + Screen();
+        }
+
+        /// <summary>Runs one typed command: tap &lt;text|id|index&gt;, type &lt;id|index&gt; &lt;text&gt;, back, show.</summary>
+        public string Execute(string line)
+        {
+            var parts = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            var arg = parts.Length > 1 ? parts[1].Trim() : "";
+            switch (parts.FirstOrDefault()?.ToLowerInvariant())
+            {
+                case "tap" when arg.Length > 0:
+                    return Tap(Unquote(arg));
+                case "type" when arg.Length > 0:
+                    var field = arg.Split(' ', 2);
+                    return Type(Unquote(field[0]), field.Length > 1 ? Unquote(field[1]) : "");
+                case "back":
+                    return Back();
+                case "show":
+                    return Screen();
+                case null:
+                    return "";
+                default:
+                    return "commands: tap <text|id|index>, type <id|index> <text>, back, show, quit\n";
+            }
+        }
+
+        static string Unquote(string s) => s.Length >= 2 && s[0] == '"' && s[^1] == '"' ? s[1..^1] : s;
+
+        /// <summary>Counts HTTP requests in flight (through the HTTP handler's diagnostics), so idle waits for replies.</summary>
+        static void TrackHttp() => DiagnosticListener.AllListeners.Subscribe(new Observer<DiagnosticListener>(listener =>
+        {
+            if (listener.Name == "HttpHandlerDiagnosticListener")
+                listener.Subscribe(new Observer<KeyValuePair<string, object>>(e =>
+                {
+                    if (e.Key == "System.Net.Http.HttpRequestOut.Start")
+                        Interlocked.Increment(ref _httpInFlight);
+                    else if (e.Key == "System.Net.Http.HttpRequestOut.Stop")
+                        Interlocked.Decrement(ref _httpInFlight);
+                }), (Predicate<string>)(_ => true));
+        }));
+
+        sealed class Observer<T> : IObserver<T>
+        {
+            readonly Action<T> _next;
+            public Observer(Action<T> next) { _next = next; }
+            public void OnNext(T value) => _next(value);
+            public void OnError(Exception error) { }
+            public void OnCompleted() { }
+        }
+    }
+}

@@ -1,0 +1,494 @@
+// Part of the host (the device's part): reads what is on the screen (the top activity's MAUI page or view tree, the
+// dialogs over it) as numbered lines, and plays a user's tap or typing on one of them.
+using System.Collections;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Text;
+using Android.App;
+using Android.Views;
+using Android.Widget;
+using AndroidX.RecyclerView.Widget;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Internals;
+using AView = Android.Views.View;
+using AButton = Android.Widget.Button;
+using ASwitch = Android.Widget.Switch;
+using AListView = Android.Widget.ListView;
+using MButton = Microsoft.Maui.Controls.Button;
+using MPage = Microsoft.Maui.Controls.Page;
+using MSwitch = Microsoft.Maui.Controls.Switch;
+using MListView = Microsoft.Maui.Controls.ListView;
+
+namespace Host
+{
+    /// <summary>One line of the screen: a text, field, button, list row ... that a command can name by index, id or text.</summary>
+    public sealed class ScreenItem
+    {
+        public int Index { get; internal set; }
+        public int Depth { get; internal set; }
+        public string Kind { get; internal set; }
+        public string Id { get; internal set; }
+        public string Text { get; internal set; }
+        public string Value { get; internal set; }
+        public string Hint { get; internal set; }
+        public bool Enabled { get; internal set; } = true;
+        public bool Editable { get; internal set; }
+        public object Target { get; internal set; }
+
+        public override string ToString()
+        {
+            var s = new StringBuilder().Append(' ', Depth * 2).Append('[').Append(Index).Append("] ").Append(Kind);
+            if (!string.IsNullOrEmpty(Id))
+                s.Append(" #").Append(Id);
+            if (!string.IsNullOrEmpty(Text))
+                s.Append(" \"").Append(Text.Replace("\n", "\\n")).Append('"');
+            if (Value != null)
+                s.Append(" = \"").Append(Value.Replace("\n", "\\n")).Append('"');
+            if (!string.IsNullOrEmpty(Hint))
+                s.Append(" (hint: ").Append(Hint).Append(')');
+            if (!Enabled)
+                s.Append(" (disabled)");
+            return s.ToString();
+        }
+    }
+
+    /// <summary>A row of a MAUI list (ListView / CollectionView) made from its item template.</summary>
+    sealed class ListRow
+    {
+        public ItemsView Owner;
+        public object Item;
+        public int Group;
+        public int Index;
+        public Cell Cell;
+        public Element View;
+    }
+
+    /// <summary>An AndroidX AlertDialog button (that dialog keeps its buttons as handlers, not views).</summary>
+    sealed record DialogButton(AndroidX.AppCompat.App.AlertDialog Dialog, int Which);
+
+    sealed class ScreenReader
+    {
+        readonly List<ScreenItem> _items = new List<ScreenItem>();
+        readonly Dictionary<object, string> _names = new Dictionary<object, string>();
+        static readonly ConditionalWeakTable<Element, List<ListRow>> Rows = new ConditionalWeakTable<Element, List<ListRow>>();
+        static readonly ConditionalWeakTable<Element, ListRow> RowOf = new ConditionalWeakTable<Element, ListRow>();
+
+        public IReadOnlyList<ScreenItem> Items => _items;
+        public string Title { get; private set; }
+
+        /// <summary>The page the activity's MAUI window shows: the top modal, else the main page, down through
+        /// navigation, flyout and tab pages.</summary>
+        public static MPage CurrentPage(Activity activity, out FlyoutPage openFlyout)
+        {
+            openFlyout = null;
+            var page = ((activity as Microsoft.Maui.MauiAppCompatActivity)?.MauiWindow as Microsoft.Maui.Controls.Window)?.Page;
+            if (page == null)
+                return null;
+            page = page.Navigation.ModalStack.LastOrDefault() ?? page;
+            while (true)
+            {
+                switch (page)
+                {
+                    case NavigationPage n when n.CurrentPage != null: page = n.CurrentPage; continue;
+                    case FlyoutPage f when f.Detail != null: if (f.IsPresented) openFlyout = f; page = f.Detail; continue;
+                    case TabbedPage t when t.CurrentPage != null: page = t.CurrentPage; continue;
+                    case Shell s when s.CurrentPage != null: page = s.CurrentPage; continue;
+                }
+                return page;
+            }
+        }
+
+        /// <summary>The native (Android) view a page hosts (the program's NativeContentPage), if any.</summary>
+        public static AView NativeViewOf(MPage page) => page?.GetType().GetProperty("NativeView")?.GetValue(page) as AView;
+
+        public void Read(Activity activity)
+        {
+            _items.Clear();
+            _names.Clear();
+            if (activity == null)
+            {
+                Title = "(no activity)";
+                return;
+            }
+            var page = CurrentPage(activity, out var flyout);
+            Title = activity.GetType().Name + (page == null ? "" : " | " + page.GetType().Name + (string.IsNullOrEmpty(page.Title) ? "" : ": " + page.Title));
+            if (page == null)
+            {
+                WalkAndroid(activity.Window.DecorView, 0);
+            }
+            else
+            {
+                if (flyout != null)
+                {
+                    Add(new ScreenItem { Kind = "menu" }, 0);
+                    WalkMaui(flyout.Flyout, 1);
+                }
+                foreach (var tool in page.ToolbarItems.Where(t => t.IsEnabled || true))
+                    Add(new ScreenItem { Kind = "toolbar", Text = tool.Text, Enabled = tool.IsEnabled, Target = tool }, 0);
+                if (NativeViewOf(page) is AView native)
+                    WalkAndroid(native, 0);
+                WalkMaui(page, 0);
+            }
+            foreach (var dialog in Dialog.Showing.ToList())
+            {
+                Add(new ScreenItem { Kind = "dialog", Text = dialog.Title }, 0);
+                if (dialog is AndroidX.AppCompat.App.AlertDialog x)
+                {
+                    if (!string.IsNullOrEmpty(x.Message))
+                        Add(new ScreenItem { Kind = "text", Text = x.Message }, 1);
+                    if (x.View != null)
+                        WalkAndroid(x.View, 1);
+                    foreach (var b in x.Buttons.OrderBy(b => b.Key))
+                        Add(new ScreenItem { Kind = "button", Text = b.Value.Text, Target = new DialogButton(x, b.Key) }, 1);
+                }
+                else
+                {
+                    WalkAndroid(dialog.Window.DecorView, 1);
+                }
+            }
+        }
+
+        public string Format()
+        {
+            var s = new StringBuilder("== ").Append(Title).Append(" ==\n");
+            foreach (var item in _items)
+                s.Append(item).Append('\n');
+            return s.ToString();
+        }
+
+        void Add(ScreenItem item, int depth)
+        {
+            item.Depth = depth;
+            item.Index = _items.Count + 1;
+            _items.Add(item);
+        }
+
+        // ---- Android views
+
+        static string IdName(AView v) => v.Id > 0 ? Android.Content.Res.ResourceTable.NameOf(v.Id)?.Name : null;
+
+        void WalkAndroid(AView v, int depth)
+        {
+            if (v == null || v.Visibility != ViewStates.Visible)
+                return;
+            if (Describe(v) is ScreenItem item)
+            {
+                Add(item, depth);
+                depth++;
+            }
+            if (v is ViewGroup g)
+                for (var i = 0; i < g.ChildCount; i++)
+                    WalkAndroid(g.GetChildAt(i), depth);
+        }
+
+        static ScreenItem Describe(AView v)
+        {
+            var clickable = v.Clickable || v.HasOnClickListeners;
+            var item = new ScreenItem { Id = IdName(v), Enabled = v.Enabled, Target = v };
+            switch (v)
+            {
+                case EditText e:
+                    item.Kind = "field";
+                    item.Editable = true;
+                    item.Value = e.InputType.HasFlag(Android.Text.InputTypes.TextVariationPassword) ? new string('*', e.Text.Length) : e.Text;
+                    item.Hint = e.Hint;
+                    return item;
+                case CompoundButton c:
+                    item.Kind = (c is ASwitch ? "switch" : c is RadioButton ? "radio" : "checkbox") + (c.Checked ? " [x]" : " [ ]");
+                    item.Text = c.Text;
+                    return item;
+                case AButton b:
+                    item.Kind = "button";
+                    item.Text = b.Text;
+                    return item;
+                case TextView t when clickable || !string.IsNullOrEmpty(t.Text):
+                    item.Kind = clickable ? "button" : "text";
+                    item.Text = t.Text;
+                    return item;
+                case ImageView i when clickable:
+                    item.Kind = "button";
+                    item.Text = i.ContentDescription;
+                    return item;
+            }
+            if (v.Parent is AdapterView || v.Parent is RecyclerView)
+                item.Kind = "row";
+            else if (clickable)
+                item.Kind = "tappable";
+            else
+                return null;
+            return item;
+        }
+
+        // ---- MAUI elements
+
+        void LearnNames(Element e)
+        {
+            if (NameScope.GetNameScope(e) is NameScope scope
+                && typeof(NameScope).GetField("_values", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(scope) is IDictionary names)
+                foreach (DictionaryEntry n in names)
+                    _names.TryAdd(n.Key, (string)n.Value);
+        }
+
+        string NameOf(Element e) => _names.TryGetValue(e, out var n) ? n : !string.IsNullOrEmpty(e.AutomationId) ? e.AutomationId : e.StyleId;
+
+        void WalkMaui(Element e, int depth)
+        {
+            if (e == null || (e is VisualElement ve && !ve.IsVisible))
+                return;
+            LearnNames(e);
+            if (Describe(e) is ScreenItem item)
+            {
+                item.Id ??= NameOf(e);
+                Add(item, depth);
+                depth++;
+            }
+            switch (e)
+            {
+                case ItemsView<Cell> or ItemsView:
+                    foreach (var row in RowsOf(e))
+                    {
+                        Add(new ScreenItem { Kind = "row", Text = row.Cell is TextCell tc ? tc.Text : null, Value = row.Cell is TextCell d && !string.IsNullOrEmpty(d.Detail) ? d.Detail : null, Target = row }, depth);
+                        WalkMaui(row.View, depth + 1);
+                    }
+                    return;
+                case TableView table:
+                    foreach (var section in table.Root)
+                    {
+                        if (!string.IsNullOrEmpty(section.Title))
+                            Add(new ScreenItem { Kind = "text", Text = section.Title }, depth);
+                        foreach (var cell in section)
+                            WalkCell(cell, depth);
+                    }
+                    return;
+            }
+            foreach (var child in ((Microsoft.Maui.IVisualTreeElement)e).GetVisualChildren().OfType<Element>())
+                WalkMaui(child, depth);
+        }
+
+        void WalkCell(Cell cell, int depth)
+        {
+            switch (cell)
+            {
+                case ViewCell vc: WalkMaui(vc.View, depth); break;
+                case SwitchCell sc: Add(new ScreenItem { Kind = "switch" + (sc.On ? " [x]" : " [ ]"), Text = sc.Text, Target = sc }, depth); break;
+                case EntryCell ec: Add(new ScreenItem { Kind = "field", Text = ec.Label, Value = ec.Text, Hint = ec.Placeholder, Editable = true, Target = ec }, depth); break;
+                case TextCell tc: Add(new ScreenItem { Kind = "row", Text = tc.Text, Value = string.IsNullOrEmpty(tc.Detail) ? null : tc.Detail, Target = cell }, depth); break;
+            }
+        }
+
+        static ScreenItem Describe(Element e)
+        {
+            var item = new ScreenItem { Target = e, Enabled = (e as VisualElement)?.IsEnabled ?? true };
+            switch (e)
+            {
+                case Label l:
+                    item.Kind = "text";
+                    item.Text = l.Text ?? (l.FormattedText == null ? null : string.Concat(l.FormattedText.Spans.Select(s => s.Text)));
+                    return string.IsNullOrEmpty(item.Text) && !HasTap(e) ? null : item;
+                case MButton b: item.Kind = "button"; item.Text = b.Text; return item;
+                case ImageButton: item.Kind = "button"; return item;
+                case Entry en:
+                    item.Kind = "field";
+                    item.Editable = true;
+                    item.Value = en.IsPassword ? new string('*', en.Text?.Length ?? 0) : en.Text ?? "";
+                    item.Hint = en.Placeholder;
+                    return item;
+                case SearchBar sb: item.Kind = "search"; item.Editable = true; item.Value = sb.Text ?? ""; item.Hint = sb.Placeholder; return item;
+                case InputView iv: item.Kind = "field"; item.Editable = true; item.Value = iv.Text ?? ""; item.Hint = iv.Placeholder; return item;
+                case Picker p: item.Kind = "picker"; item.Editable = true; item.Value = p.SelectedIndex >= 0 && p.SelectedIndex < p.Items.Count ? p.Items[p.SelectedIndex] : ""; item.Hint = p.Title; return item;
+                case DatePicker dp: item.Kind = "date"; item.Editable = true; item.Value = dp.Date?.ToString("yyyy-MM-dd"); return item;
+                case TimePicker tp: item.Kind = "time"; item.Editable = true; item.Value = tp.Time?.ToString(@"hh\:mm"); return item;
+                case MSwitch sw: item.Kind = "switch" + (sw.IsToggled ? " [x]" : " [ ]"); return item;
+                case CheckBox cb: item.Kind = "checkbox" + (cb.IsChecked ? " [x]" : " [ ]"); return item;
+                case RadioButton rb: item.Kind = "radio" + (rb.IsChecked ? " [x]" : " [ ]"); item.Text = rb.Content?.ToString(); return item;
+                case ActivityIndicator ai when ai.IsRunning: item.Kind = "busy"; return item;
+            }
+            if (!HasTap(e))
+                return null;
+            item.Kind = "tappable";
+            return item;
+        }
+
+        static bool HasTap(Element e) => e is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
+
+        /// <summary>The rows of a list, made from its item template and kept while its items stay the same.</summary>
+        static List<ListRow> RowsOf(Element list)
+        {
+            var (source, template, grouped) = list switch
+            {
+                MListView lv => (lv.ItemsSource, lv.ItemTemplate, lv.IsGroupingEnabled),
+                GroupableItemsView g => (g.ItemsSource, g.ItemTemplate, g.IsGrouped),
+                ItemsView iv => (iv.ItemsSource, iv.ItemTemplate, false),
+                _ => (null, null, false),
+            };
+            var items = new List<(int Group, int Index, object Item)>();
+            var groupIndex = 0;
+            foreach (var entry in source ?? Array.Empty<object>())
+            {
+                if (grouped && entry is IEnumerable group && entry is not string)
+                {
+                    var i = 0;
+                    foreach (var inner in group)
+                        items.Add((groupIndex, i++, inner));
+                    groupIndex++;
+                }
+                else
+                {
+                    items.Add((0, items.Count, entry));
+                }
+            }
+            if (Rows.TryGetValue(list, out var rows) && rows.Select(r => r.Item).SequenceEqual(items.Select(i => i.Item)))
+                return rows;
+            rows = new List<ListRow>();
+            foreach (var (group, index, item) in items)
+            {
+                var chosen = template is DataTemplateSelector selector ? selector.SelectTemplate(item, list) : template;
+                var content = chosen?.CreateContent();
+                var row = new ListRow { Owner = list as ItemsView, Item = item, Group = group, Index = index };
+                if (content is Cell cell)
+                {
+                    cell.BindingContext = item;
+                    cell.Parent = list;
+                    row.Cell = cell;
+                    row.View = (cell as ViewCell)?.View;
+                }
+                else if (content is Element view)
+                {
+                    view.BindingContext = item;
+                    view.Parent = list;
+                    row.View = view;
+                }
+                row.Cell ??= new TextCell { Text = item?.ToString(), BindingContext = item };
+                if (row.View != null)
+                    RowOf.AddOrUpdate(row.View, row);
+                rows.Add(row);
+            }
+            Rows.AddOrUpdate(list, rows);
+            return rows;
+        }
+
+        // ---- acting on an item
+
+        /// <summary>Plays a tap on the item (as a finger on it would: the tap goes to the nearest thing that takes taps).</summary>
+        public static string Tap(ScreenItem item)
+        {
+            switch (item.Target)
+            {
+                case DialogButton b:
+                    b.Dialog.PerformButtonClick(b.Which);
+                    return null;
+                case ListRow row:
+                    return TapRow(row);
+                case ToolbarItem tool:
+                    ((IMenuItemController)tool).Activate();
+                    return null;
+                case SwitchCell sc:
+                    sc.On = !sc.On;
+                    return null;
+                case Cell cell:
+                    typeof(Cell).GetMethod("OnTapped", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(cell, null);
+                    return null;
+                case AView v:
+                    return TapAndroid(v);
+                case Element e:
+                    return TapMaui(e);
+            }
+            return "nothing to tap";
+        }
+
+        static string TapAndroid(AView v)
+        {
+            for (var x = v; x != null; x = x.Parent as AView)
+            {
+                if (!x.Enabled)
+                    return "disabled";
+                if (x.Parent is AdapterView list)
+                {
+                    var position = ((ViewGroup)list).IndexOfChild(x) - ((list as AListView)?.HeaderViewsCount ?? 0);
+                    list.PerformItemClick(x, position, position);
+                    return null;
+                }
+                if (x.Clickable || x.HasOnClickListeners)
+                {
+                    x.PerformClick();
+                    return null;
+                }
+            }
+            return "nothing there takes a tap";
+        }
+
+        static string TapMaui(Element e)
+        {
+            for (var x = e; x != null; x = x.Parent)
+            {
+                if (x is VisualElement ve && !ve.IsEnabled)
+                    return "disabled";
+                switch (x)
+                {
+                    case MButton or ImageButton:
+                        ((Microsoft.Maui.IButton)x).Pressed();
+                        ((Microsoft.Maui.IButton)x).Released();
+                        ((Microsoft.Maui.IButton)x).Clicked();
+                        return null;
+                    case MSwitch sw: sw.IsToggled = !sw.IsToggled; return null;
+                    case CheckBox cb: cb.IsChecked = !cb.IsChecked; return null;
+                    case RadioButton rb: rb.IsChecked = true; return null;
+                    case InputView or Picker or DatePicker or TimePicker: ((VisualElement)x).Focus(); return null;
+                }
+                if (x is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().Where(t => t.NumberOfTapsRequired <= 1).ToList() is { Count: > 0 } taps)
+                {
+                    foreach (var tap in taps)
+                        typeof(TapGestureRecognizer).GetMethod("SendTapped", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(tap, new object[] { v, null });
+                    return null;
+                }
+                if (RowOf.TryGetValue(x, out var row))
+                    return TapRow(row);
+                if (x is ItemsView or MListView or Page)
+                    break;
+            }
+            return "nothing there takes a tap";
+        }
+
+        static string TapRow(ListRow row)
+        {
+            if (row.View != null && row.View is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
+                return TapMaui(row.View);
+            switch (row.Owner)
+            {
+                case MListView lv when lv.IsGroupingEnabled: lv.NotifyRowTapped(row.Group, row.Index, row.Cell); return null;
+                case MListView lv: lv.NotifyRowTapped(row.Index, row.Cell); return null;
+                case SelectableItemsView s when s.SelectionMode != SelectionMode.None:
+                    if (s.SelectionMode == SelectionMode.Multiple)
+                        s.SelectedItems.Add(row.Item);
+                    else
+                        s.SelectedItem = row.Item;
+                    return null;
+            }
+            return "the list takes no taps";
+        }
+
+        /// <summary>Plays typing into a field: its text becomes the given text (a picker picks the item of that text).</summary>
+        public static string Type(ScreenItem item, string text)
+        {
+            switch (item.Target)
+            {
+                case EditText e:
+                    e.RequestFocus();
+                    e.SelectAll();
+                    e.Type(text);
+                    return null;
+                case InputView iv: iv.Text = text; return null;
+                case EntryCell ec: ec.Text = text; return null;
+                case Picker p:
+                    var index = p.Items.IndexOf(p.Items.FirstOrDefault(i => string.Equals(i, text, StringComparison.OrdinalIgnoreCase)));
+                    if (index < 0)
+                        return "no such choice; choices: " + string.Join(", ", p.Items);
+                    p.SelectedIndex = index;
+                    return null;
+                case DatePicker dp: dp.Date = DateTime.Parse(text); return null;
+                case TimePicker tp: tp.Time = TimeSpan.Parse(text); return null;
+            }
+            return "not a field";
+        }
+    }
+}
