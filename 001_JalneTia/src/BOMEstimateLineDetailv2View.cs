@@ -22,7 +22,7 @@ namespace JalneTia
 			// The title is centered across the space left by the cancel button and the two right
 			// buttons.
 			toolBar.AllowTitleViewToFillRemainingSpace = true;
-			toolBar.TitleView.TextAlignment = TextAlignment.Center;
+			toolBar.TitleView.TextAlignment = global::Android.Views.TextAlignment.Center;
 
 			var cancelButton = new ToolBarButton(Context, Construction.Controls.SystemButtonType.Cancel, () => ViewModel.Cancel());
 			toolBar.LeftView = cancelButton;
@@ -127,7 +127,7 @@ namespace JalneTia
 			if (!AppContext.Current.UserSettings.IsCustomerMode)
 			{
 				priceGrossProfit.IsEnabled = false;
-				priceGrossProfit.Bindings.Add("Text", ViewModel.EstimateLine, "GrossProfit", Converters.BindingMode.OneWay, new Converters.CurrencyToStringTypeConverter());
+				priceGrossProfit.Bindings.Add("Text", ViewModel.EstimateLine, "GrossProfit", BindingMode.OneWay, new CurrencyToStringTypeConverter());
 				pricingSection.Add(priceGrossProfit);
 			}
 			var priceLineTotal = new ListLabelledTextView(Context);
@@ -135,14 +135,14 @@ namespace JalneTia
 			// rebuilding the view.
 			priceLineTotal.Bindings.Add("LabelText", ViewModel, "AmountLabelText");
 			priceLineTotal.IsEnabled = false;
-			priceLineTotal.Bindings.Add("Text", ViewModel.EstimateLine, "Amount", Converters.BindingMode.OneWay, new Converters.CurrencyToStringTypeConverter());
+			priceLineTotal.Bindings.Add("Text", ViewModel.EstimateLine, "Amount", BindingMode.OneWay, new CurrencyToStringTypeConverter());
 			pricingSection.Add(priceLineTotal);
 
 			// BOM Line Grid
 			var bomComponentsSection = new TableViewListSection(Context, AppStrings.BOMComponents, true);
 			tableView.Sections.Add(bomComponentsSection);
 			bomComponentsSection.NoItemsHint = AppStrings.BOMLineNoItems;
-			bomComponentsSection.Bindings.Add("IsNoItemsHintVisible", ViewModel, "IsNoItemsHintVisible", Converters.BindingMode.OneWay);
+			bomComponentsSection.Bindings.Add("IsNoItemsHintVisible", ViewModel, "IsNoItemsHintVisible", BindingMode.OneWay);
 			// Every component row uses the same item view type.
 			bomComponentsSection.GetItemViewType += (s, e) =>
 			{
@@ -157,7 +157,7 @@ namespace JalneTia
 				ViewModel.EditEstimateBOMLine(entity);
 			};
 
-			bomComponentsSection.Bindings.Add("ItemsSource", ViewModel.EstimateLine, "EstimateBOMLines", Converters.BindingMode.OneWay);
+			bomComponentsSection.Bindings.Add("ItemsSource", ViewModel.EstimateLine, "EstimateBOMLines", BindingMode.OneWay);
 
 			var groupingSection = new TableViewSection(Context, AppStrings.MoreOptions);
 			tableView.Sections.Add(groupingSection);

@@ -6,7 +6,6 @@ using Android.Views;
 
 using AndroidX.Core.Content;
 
-using Mellatra.Mobile.Common.Services;
 using JalneTia.Common;
 
 namespace JalneTia
@@ -525,7 +524,7 @@ namespace JalneTia
 			// Coach marks are placed again whenever the workspace layout changes, because their
 			// position depends on where the views are laid out. This handler is paired with its
 			// removal in OnHide.
-			Workspace.LayoutChange += OnWorkspaceLayoutChange;
+			(Workspace as global::Android.Views.View)?.LayoutChange += OnWorkspaceLayoutChange;
 
 			if (_tabBar.SelectedValue is ViewGroup view)
 			{
@@ -537,7 +536,7 @@ namespace JalneTia
 
 		protected override void OnHide()
 		{
-			Workspace.LayoutChange -= OnWorkspaceLayoutChange;
+			(Workspace as global::Android.Views.View)?.LayoutChange -= OnWorkspaceLayoutChange;
 
 			CoachMarkViewManager.UpdatesEnabled = false;
 			CoachMarkViewManager.CleanCoachMarks();

@@ -2,7 +2,6 @@ using Android.Views;
 using System;
 using System.Linq;
 
-using JalneTia.Helpers;
 
 namespace JalneTia
 {

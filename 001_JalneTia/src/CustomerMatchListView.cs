@@ -6,7 +6,6 @@ using System.Collections;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 
-using JalneTia.Helpers;
 
 namespace JalneTia
 {

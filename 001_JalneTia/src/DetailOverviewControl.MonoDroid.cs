@@ -34,6 +34,7 @@ namespace JalneTia
         public Action FourthButtonTapped;
 
 		public BindingCollection Bindings { get; private set; }
+		public LegacyBindingCollection LegacyBindings { get; private set; }
         
 		#region Property
         
@@ -73,7 +74,7 @@ namespace JalneTia
 				(_leftBadge.Background as GradientDrawable)?.SetColor(ColorHelper.FromHexString(_leftBadgeProperties.Color).ToArgb());
 				_leftBadge.Visibility = string.IsNullOrWhiteSpace(_leftBadgeProperties.Text) ? ViewStates.Gone : ViewStates.Visible;
 
-				_leftBadge.TextAlignment = TextAlignment.Center;
+				_leftBadge.TextAlignment = global::Android.Views.TextAlignment.Center;
 				_leftBadge.SetPadding(20, _leftBadge.PaddingTop, 20, _leftBadge.PaddingBottom);
 			}
 		}
@@ -109,7 +110,7 @@ namespace JalneTia
 				(_rightBadge.Background as GradientDrawable)?.SetColor(ColorHelper.FromHexString(_rightBadgeProperties.Color).ToArgb());
 				_rightBadge.Visibility = string.IsNullOrWhiteSpace(_rightBadgeProperties.Text) ? ViewStates.Gone : ViewStates.Visible;
 
-				_rightBadge.TextAlignment = TextAlignment.Center;
+				_rightBadge.TextAlignment = global::Android.Views.TextAlignment.Center;
 				_rightBadge.SetPadding(20, _rightBadge.PaddingTop, 20, _rightBadge.PaddingBottom);
 			}
 		}
@@ -220,6 +221,7 @@ namespace JalneTia
 		public DetailOverviewControl(Context context) : base(context)
 		{
 			Bindings = new BindingCollection(this);
+			LegacyBindings = new LegacyBindingCollection(this);
 
             var view = LoadLayout(Resource.Layout.DetailOverviewControl);
 			AddView(view);

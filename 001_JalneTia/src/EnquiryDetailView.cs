@@ -6,7 +6,6 @@ using Android.Gms.Maps.Model;
 using Android.OS;
 using Android.Views;
 using AndroidX.Core.Content;
-using EasyCoachMark.Droid;
 
 namespace JalneTia
 {
@@ -193,7 +192,7 @@ namespace JalneTia
         {
             ViewModel.SendScreenData();
             CoachMarkViewManager.UpdatesEnabled = true;
-            Workspace.LayoutChange += OnWorkspaceLayoutChange;
+            (Workspace as global::Android.Views.View)?.LayoutChange += OnWorkspaceLayoutChange;
             SetupCoachMarks();
 
             base.OnShow();
@@ -210,7 +209,7 @@ namespace JalneTia
 
         protected override void OnHide()
         {
-            Workspace.LayoutChange -= OnWorkspaceLayoutChange;
+            (Workspace as global::Android.Views.View)?.LayoutChange -= OnWorkspaceLayoutChange;
             CoachMarkViewManager.UpdatesEnabled = false;
             CoachMarkViewManager.CleanCoachMarks();
 

@@ -20,7 +20,7 @@ namespace JalneTia
 			toolBar.Title = AppStrings.EstimateBOMLine;
 
 			toolBar.AllowTitleViewToFillRemainingSpace = true;
-			toolBar.TitleView.TextAlignment = TextAlignment.Center;
+			toolBar.TitleView.TextAlignment = global::Android.Views.TextAlignment.Center;
 
 			var leftButton = new ToolBarButton(Context, Construction.Controls.SystemButtonType.Back, () =>
 			{
@@ -99,14 +99,14 @@ namespace JalneTia
 			{
 				var priceGrossProfit = new ListLabelledTextView(Context, AppStrings.GrossProfit);
 				priceGrossProfit.IsEnabled = false;
-				priceGrossProfit.Bindings.Add("Text", ViewModel, "EstimateBOMLine.GrossProfit", Converters.BindingMode.OneWay, new Converters.CurrencyToStringTypeConverter());
+				priceGrossProfit.Bindings.Add("Text", ViewModel, "EstimateBOMLine.GrossProfit", BindingMode.OneWay, new CurrencyToStringTypeConverter());
 				pricingSection.Add(priceGrossProfit);
 			}
 
 			var priceLineTotal = new ListLabelledTextView(Context);
 			priceLineTotal.Bindings.Add("LabelText", ViewModel, "AmountLabelText");
 			priceLineTotal.IsEnabled = false;
-			priceLineTotal.Bindings.Add("Text", ViewModel, "EstimateBOMLine.Amount", Converters.BindingMode.OneWay, new Converters.CurrencyToStringTypeConverter());
+			priceLineTotal.Bindings.Add("Text", ViewModel, "EstimateBOMLine.Amount", BindingMode.OneWay, new CurrencyToStringTypeConverter());
 			pricingSection.Add(priceLineTotal);
 
 			var groupingSection = new TableViewSection(Context, AppStrings.MoreOptions);

@@ -4,7 +4,6 @@ using EasyCoachMark;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Mellatra.iOS.Extensions;
 using Xamarin.Forms;
 
 namespace JalneTia
@@ -30,7 +29,7 @@ namespace JalneTia
         Stack<EstimateLinesHeaderSection> _cachedEstimateLinesHeaderSections = new Stack<EstimateLinesHeaderSection>();
         Stack<EstimateLinesTotalsSection> _cachedEstimateLinesTotalsSections = new Stack<EstimateLinesTotalsSection>();
 
-        CustomerSearchablePickList _customer;
+        ListSearchablePickListV2 _customer;
         ListPickList _customerLocation;
         ListPickList _priceGroup;
         ListDatePicker _date;
@@ -224,7 +223,7 @@ namespace JalneTia
 
             var infoSection = new TableViewSection(Context);
             tableView.Sections.Add(infoSection);
-            _customer = new CustomerSearchablePickList(Context, AppStrings.Customer)
+            _customer = new ListSearchablePickListV2(Context, AppStrings.Customer)
             {
                 DisplayPath = "CustomerName",
                 Hint = AppStrings.Required,

@@ -1,4 +1,3 @@
-using GridualElfKey;
 using System;
 using JalneTia;
 
@@ -139,7 +138,7 @@ namespace JalneTia
 		protected override void OnShow()
 		{
 			base.OnShow();
-			Workspace.LayoutChange += WorkspaceLayoutChange;
+			(Workspace as global::Android.Views.View)?.LayoutChange += WorkspaceLayoutChange;
 			CoachMarkViewManager.UpdatesEnabled = true;
 			SetupAddQuoteCoachMark();
 
@@ -148,7 +147,7 @@ namespace JalneTia
 
 		protected override void OnHide()
 		{
-			Workspace.LayoutChange -= WorkspaceLayoutChange;
+			(Workspace as global::Android.Views.View)?.LayoutChange -= WorkspaceLayoutChange;
 
 			CoachMarkViewManager.UpdatesEnabled = false;
 

@@ -22,7 +22,7 @@ namespace JalneTia
         /// header is not hidden behind the bottom of the screen.
         /// </summary>
         const int NavAdjustment = 110;
-        private CustomerSearchablePickList _customer;
+        private ListSearchablePickListV2 _customer;
         private ListPickList _customerLocation;
         private ListPickList _priceGroup;
         private ListDatePicker _date;
@@ -250,7 +250,7 @@ namespace JalneTia
             var invoiceDetailSection = new TableViewSection(Context);
             tableView.Sections.Add(invoiceDetailSection);
 
-            _customer = new CustomerSearchablePickList(Context, AppStrings.Customer);
+            _customer = new ListSearchablePickListV2(Context, AppStrings.Customer);
             _customer.DisplayPath = "CustomerName";
             _customer.Hint = AppStrings.Required;
             _customer.SearchHint = AppStrings.SearchForCustomer;

@@ -4,7 +4,6 @@ using Android.Widget;
 using System;
 using System.Linq;
 using JalneTia.Common;
-using JalneTia.Common.Login.Contexts;
 namespace JalneTia
 {
     /// <summary>

@@ -1,8 +1,6 @@
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using Mindscape.Raygun4Net.Builders;
-using DrasaTix.JobSafety;
 
 namespace JalneTia
 {

@@ -3,7 +3,6 @@ using Android.Content;
 using Android.Runtime;
 using Android.Util;
 using Android.Widget;
-using Mellatra.Client.Framework;
 
 namespace JalneTia
 {

@@ -34,7 +34,7 @@ namespace JalneTia
 
 		protected EditText EditText { get; set; }
 
-		protected ImageButton ImageButtonClear { get; set; }
+		protected global::Android.Widget.ImageButton ImageButtonClear { get; set; }
 
 		#region - Public Interface -
 
@@ -361,7 +361,7 @@ namespace JalneTia
 			LabelTextView = FindViewById<TextView>(Resource.Id.label_text_view);
 			EditText = FindViewById<EditText>(Resource.Id.edit_text);
 			EditText.TextLocale = Locale.ForLanguageTag(LanguageHelper.CurrentLanguage);
-			ImageButtonClear = FindViewById<ImageButton>(Resource.Id.image_button_clear);
+			ImageButtonClear = FindViewById<global::Android.Widget.ImageButton>(Resource.Id.image_button_clear);
 			ImageButtonClear.Visibility = ViewStates.Gone;
 
 			CreateErrorView();

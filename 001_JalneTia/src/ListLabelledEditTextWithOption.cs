@@ -105,7 +105,7 @@ namespace JalneTia
             RightAccessoryViewHolder = this.FindViewById<ContentHolder>(Resource.Id.contentHolder_rightAccessoryView);
             LabelTextView = this.FindViewById<TextView>(Resource.Id.textView_label);
             EditText = this.FindViewById<EditText>(Resource.Id.editText_value);
-            ImageButtonClear = this.FindViewById<ImageButton>(Resource.Id.imageButton_clear);
+            ImageButtonClear = this.FindViewById<global::Android.Widget.ImageButton>(Resource.Id.imageButton_clear);
             _selectionOptionBar = this.FindViewById<OptionChipsBar>(Resource.Id.optionChipBar_selectionOption);
         }
 

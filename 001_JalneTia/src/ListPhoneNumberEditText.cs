@@ -53,7 +53,7 @@ namespace JalneTia
 		private void Initialize()
 		{
 			InputType = Android.Text.InputTypes.ClassPhone;
-			var imageButton = new ImageButton(Context);
+			var imageButton = new global::Android.Widget.ImageButton(Context);
 			imageButton.SetImageDrawable(ContextCompat.GetDrawable(Context, Resource.Drawable.arrow_down));
 			imageButton.SetBackgroundColor(Color.Transparent);
 			imageButton.Click += (s, e) => ShowPhoneNumberOptions();

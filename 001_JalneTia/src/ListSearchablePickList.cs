@@ -456,10 +456,10 @@ namespace JalneTia
             SetListItemsSource(items);
         }
 
-        protected override void OnPushOnToWorkspace(MonoDroidWorkspace workspace)
+        protected override void OnPushOnToWorkspace(IWorkspace workspace)
         {
             _coachMarkViewManager.UpdatesEnabled = true;
-            Workspace.LayoutChange += WorkspaceLayoutChange;
+            (Workspace as global::Android.Views.View)?.LayoutChange += WorkspaceLayoutChange;
             // Focus is posted rather than requested directly, because the search view may not be
             // attached yet at this point.
             ServiceManager.ThreadingService.BeginInvokeOnMainThread(() =>
@@ -469,11 +469,11 @@ namespace JalneTia
             base.OnPushOnToWorkspace(workspace);
         }
 
-        protected override void OnPopFromWorkspace(MonoDroidWorkspace workspace)
+        protected override void OnPopFromWorkspace(IWorkspace workspace)
         {
             // Unsubscribes the handler added on push, so repeated push and pop cycles never stack
             // handlers.
-            workspace.LayoutChange -= WorkspaceLayoutChange;
+            (workspace as global::Android.Views.View)?.LayoutChange -= WorkspaceLayoutChange;
             _coachMarkViewManager.UpdatesEnabled = false;
             _coachMarkViewManager.CleanCoachMarks();
             _searchView.ClearFocus();
@@ -554,7 +554,7 @@ namespace JalneTia
             // All offsets are in dp and scaled by density. At density 2 on a 1080 px wide
             // workspace the frame is x 980, y 54, 40 by 40 px.
             var displayDensity = this.Context.Resources.DisplayMetrics.Density;
-            float coachMarkViewX = Workspace.Width - 50f * displayDensity;
+            float coachMarkViewX = ((global::Android.Views.View)Workspace).Width - 50f * displayDensity;
             float coachMarkViewY = 27 * displayDensity;
             float coachMarkViewWidth = 20f * displayDensity;
             float coachMarkViewHeight = 20f * displayDensity;

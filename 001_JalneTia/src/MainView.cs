@@ -21,7 +21,6 @@ using Lottie.Forms.Droid;
 using Xamarin.Forms.Internals;
 
 using Rectangle = System.Drawing.Rectangle;
-using BannerPopup = JalneTia.Native.BannerPopup;
 
 namespace JalneTia
 {

@@ -9,7 +9,6 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using JalneTia.Framework.Extensions;
-using JalneTia.Services;
 using JalneTia.Views.Map;
 
 namespace JalneTia
@@ -22,7 +21,7 @@ namespace JalneTia
         private readonly bool _hideToolBar;
         private bool _isZoomToCurrentLocation;
         private readonly MapControl _mapControl;
-        private ImageButton _searchButton;
+        private global::Android.Widget.ImageButton _searchButton;
 
         public event EventHandler OnHamburgerClick;
         public event EventHandler OnMapReady;
@@ -164,7 +163,7 @@ namespace JalneTia
             ViewModel.PropertyChanged += HandleMapModePropertyChanged;
             centreViews.Add(radioBar);
 
-            var legendButton = new ImageButton(Context) {Background = null};
+            var legendButton = new global::Android.Widget.ImageButton(Context) {Background = null};
             legendButton.SetImageResource(Resource.Drawable.map_legend_icon);
             legendButton.Touch += (s, e) =>
             {
@@ -180,7 +179,7 @@ namespace JalneTia
                 });
             };
 
-            _searchButton = new ImageButton(Context) {Background = null};
+            _searchButton = new global::Android.Widget.ImageButton(Context) {Background = null};
             _searchButton.SetImageResource(Resource.Drawable.map_search_icon);
             _searchButton.Touch += (s, e) =>
             {
@@ -313,7 +312,7 @@ namespace JalneTia
 
         private void AddHamburgerButton(System.Collections.Generic.List<View> leftButtons)
         {
-            var hamburgerButton = new ImageButton(Context) {Background = null};
+            var hamburgerButton = new global::Android.Widget.ImageButton(Context) {Background = null};
             hamburgerButton.SetImageResource(Resource.Drawable.ic_menu_white);
             hamburgerButton.Touch += (s, e) => { CallTouchActionUp(e, () => { OnHamburgerClick?.Invoke(this, EventArgs.Empty); }); };
             leftButtons.Add(hamburgerButton);

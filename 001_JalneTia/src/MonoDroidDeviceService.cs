@@ -3,8 +3,6 @@ using Android.Content;
 using Android.OS;
 using ME.Leolin.Shortcutbadger;
 using JalneTia.Common;
-using JalneTia.Common.Helpers;
-using JalneTia.Common.ServiceInterfaces;
 using JalneTia.Implementations;
 
 namespace JalneTia

@@ -1,7 +1,5 @@
 using Android.Content;
 using JalneTia.Common;
-using JalneTia.Common.Helpers;
-using JalneTia.Common.ServiceInterfaces;
 
 namespace JalneTia
 {

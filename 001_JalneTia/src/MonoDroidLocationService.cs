@@ -2,8 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Android.Content;
 using JalneTia.Common;
-using JalneTia.Common.ServiceInterfaces;
-using JalneTia.Common.UI.ViewModels;
 using JalneTia.Implementations;
 using Xamarin.Essentials;
 

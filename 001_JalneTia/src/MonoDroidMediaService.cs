@@ -6,8 +6,6 @@ using Android.App;
 using Android.Content;
 using Android.Content.Res;
 using Android.OS;
-using JalneTia.Common.Helpers;
-using JalneTia.Common.ServiceInterfaces;
 
 namespace JalneTia
 {

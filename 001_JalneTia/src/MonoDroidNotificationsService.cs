@@ -2,8 +2,6 @@ using Android.App;
 using Android.Content;
 using AndroidX.Core.App;
 using ME.Leolin.Shortcutbadger;
-using JalneTia.Common.Helpers;
-using JalneTia.Common.ServiceInterfaces;
 
 namespace JalneTia
 {

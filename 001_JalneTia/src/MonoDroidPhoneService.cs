@@ -1,6 +1,4 @@
 using Android.Content;
-using JalneTia.Common.Helpers;
-using JalneTia.Common.ServiceInterfaces;
 
 namespace JalneTia
 {

@@ -1,6 +1,5 @@
 using System;
 using Android.Content;
-using JalneTia.Common.ServiceInterfaces;
 
 namespace JalneTia
 {

@@ -32,7 +32,7 @@ namespace JalneTia
         private MonoDroidPrintService _printService;
         private MonoDroidThreadingService _threadingService;
         private MonoDroidGoogleAnalyticsService _analyticsService;
-        private MonoDroidGooglePlacesService _placesService;
+        private IGooglePlacesService _placesService;
         private MonoDroidMigrationService _migrationService;
         /// <summary>
         /// This field is public, unlike the others, so code outside this class can replace the
@@ -106,7 +106,7 @@ namespace JalneTia
             _printService = new MonoDroidPrintService(mainActivity);
             _threadingService = new MonoDroidThreadingService(mainActivity);
             _analyticsService = new MonoDroidGoogleAnalyticsService(mainActivity);
-            _placesService = new MonoDroidGooglePlacesService(mainActivity);
+            _placesService = AppContext.GetService<IGooglePlacesService>();
             _migrationService = new MonoDroidMigrationService(mainActivity);
             _exceptionService = AppContext.GetService<IExceptionService>();
             _storeInteractionService = new MonoDroidStoreInteractionService(mainActivity);

@@ -182,7 +182,7 @@ namespace JalneTia
 			int padding = GraphicsHelper.ConvertDipsToPixel(15);
 			layoutParams.SetMargins(padding, padding, padding, padding);
 
-			var imageButton = new ImageButton(Context) {
+			var imageButton = new global::Android.Widget.ImageButton(Context) {
 				LayoutParameters = layoutParams,
                 Focusable = false
             };

@@ -7,7 +7,6 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using AndroidX.AppCompat.App;
-using Mellatra.Extensions;
 
 namespace JalneTia
 {
@@ -113,7 +112,7 @@ namespace JalneTia
 			}
 
 			//setup backspace button
-			var backSpaceImageButton = FindViewById<ImageButton>(Resource.Id.backSpaceImageButton);
+			var backSpaceImageButton = FindViewById<global::Android.Widget.ImageButton>(Resource.Id.backSpaceImageButton);
 			backSpaceImageButton.EnableClickThrottling = false;
 
 			backSpaceImageButton.Click += (a, b) => 

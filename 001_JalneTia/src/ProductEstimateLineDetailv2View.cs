@@ -53,7 +53,7 @@ namespace JalneTia
 			// The product is chosen on a separate screen; this row only displays the product code
 			// and opens the picker.
 			product.ItemClick += (s, e) => { ViewModel.SelectProduct(); };
-			product.DisplayPath = nameof(GridualElfKey.ProductKey.ProductCode);
+			product.DisplayPath = nameof(ProductEntity.ProductCode);
 			product.Bindings.Add(nameof(product.SelectedItem), ViewModel, nameof(ViewModel.EstimateLine) + "." + nameof(ViewModel.EstimateLine.Product));
 			descriptionSection.Add(product);
 
@@ -122,14 +122,14 @@ namespace JalneTia
 
 			var taxRate = new ListPickList(Context, AppStrings.TaxRate);
 			taxRate.ItemsSource = MellatraDomainContext.Default.ActiveTaxRates;
-			taxRate.DisplayPath = nameof(GSTypes.LocalTaxTypeKey.Description);
+			taxRate.DisplayPath = nameof(TaxRateEntity.Description);
 			taxRate.Bindings.Add(nameof(taxRate.SelectedItem), ViewModel, nameof(ViewModel.EstimateLine) + "." + nameof(ViewModel.EstimateLine.TaxRate));
 			// Tax rate can only be picked when the estimate has tax; the converter flips HasNoTax.
 			taxRate.Bindings.Add(nameof(taxRate.IsEnabled), ViewModel, nameof(ViewModel.EstimateLine) + "." + nameof(ViewModel.EstimateLine.Estimate) + "." + nameof(ViewModel.EstimateLine.Estimate.HasNoTax), BindingMode.OneWay, new InvertedBooleanConverter());
 			moreOptionsSection.Add(taxRate);
 
 			var estimateLineGroup = new ListPickList(Context, AppStrings.EstimateLineGroup);
-			estimateLineGroup.DisplayPath = nameof(GridualElfKey.EstimateLineGroupKey.DisplayName);
+			estimateLineGroup.DisplayPath = nameof(EstimateLineGroupEntity.DisplayName);
 			estimateLineGroup.ItemsSource = ViewModel.EstimateLine.Estimate.EstimateLineGroups;
 			estimateLineGroup.Bindings.Add(nameof(estimateLineGroup.SelectedItem), ViewModel, nameof(ViewModel.EstimateLine) + "." + nameof(ViewModel.EstimateLine.EstimateLineGroup));
 			// The group becomes read-only once the estimate reports it cannot be updated.

@@ -20,7 +20,7 @@ namespace JalneTia
     {
       toolBar.Title = AppStrings.InvoiceLine;
       toolBar.AllowTitleViewToFillRemainingSpace = true;
-      toolBar.TitleView.TextAlignment = TextAlignment.Center;
+      toolBar.TitleView.TextAlignment = global::Android.Views.TextAlignment.Center;
       ToolBarButton toolBarButton1 = new ToolBarButton(this.Context, SystemButtonType.Cancel, (Action) (() => this.ViewModel.Cancel()));
       toolBar.LeftView = (ToolBarButton) toolBarButton1;
       // Add another saves through the view model and starts a new line, next to Done.

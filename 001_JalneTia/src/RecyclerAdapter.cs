@@ -12,7 +12,6 @@ using Android.Util;
 using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
-using JalneTia.Android.Utilities;
 using Java.Interop;
 using AndroidX.RecyclerView.Widget;
 
@@ -29,6 +28,7 @@ namespace JalneTia
     where TItemView : ListItemView
     {
         public readonly BindingCollection Bindings;
+        public readonly LegacyBindingCollection LegacyBindings;
         private bool _showHeader;
         private bool _showFooter;
         private ContentHolder _header;
@@ -145,6 +145,7 @@ namespace JalneTia
         public RecyclerAdapter(IEnumerable<TEntity> items)
         {
             Bindings = new BindingCollection(this);
+            LegacyBindings = new LegacyBindingCollection(this);
             // A null list becomes an empty one, so Count() and Any() have something to run on.
             _items = items ?? new List<TEntity>();
         }

@@ -7,7 +7,6 @@ using Android.Runtime;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using JalneTia.Android;
 using AndroidX.RecyclerView.Widget;
 using Math = System.Math;
 
@@ -47,6 +46,8 @@ namespace JalneTia
                 SetAdapter(_adapter);
             }
         }
+
+        public System.Collections.Generic.IEnumerable<TEntity> Items { get => Adapter.Items; set => Adapter.Items = value; }
 
         public event Action AddButtonClick;
         public event Action SecondaryButtonClick;

@@ -26,7 +26,7 @@ namespace JalneTia
 
         protected EditText EditText { get; set; }
         protected ImageView ImageViewSearch { get; set; }
-        protected ImageButton ImageButtonClear { get; set; }
+        protected global::Android.Widget.ImageButton ImageButtonClear { get; set; }
         protected ProgressBar ProgressBar { get; set; }
 
         public string Text
@@ -128,7 +128,7 @@ namespace JalneTia
             EditText.FocusChange += EditText_FocusChange;
 
             ImageViewSearch = FindViewById<ImageView>(Resource.Id.imageViewSearch);
-            ImageButtonClear = FindViewById<ImageButton>(Resource.Id.imageButtonClear);
+            ImageButtonClear = FindViewById<global::Android.Widget.ImageButton>(Resource.Id.imageButtonClear);
             ImageButtonClear.Click += ImageButtonClear_Click;
 
             ProgressBar = FindViewById<ProgressBar>(Resource.Id.progressBar1);

@@ -5,7 +5,6 @@ using Android.Runtime;
 using Android.Util;
 using Android.Widget;
 using AndroidX.Core.Content;
-using JalneTia.Utils;
 
 namespace JalneTia
 {

@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Radix.Controls;
-using Radix.Controls.Fluent.Binding;
-using Radix.Data;
 using JalneTia.Common;
 using Color = Android.Graphics.Color;
 using Context = Android.Content.Context;

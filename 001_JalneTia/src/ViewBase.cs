@@ -67,7 +67,7 @@ namespace JalneTia
 			LegacyBindings.Dispose();
 		}
 
-		protected void RaisePropertyChanged(string propertyName)
+		protected void RaisePropertyChanged([System.Runtime.CompilerServices.CallerMemberName] string propertyName = "")
 		{
 			if (PropertyChanged != null)
 				PropertyChanged(this, new PropertyChangedEventArgs(propertyName));

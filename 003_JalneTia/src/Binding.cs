@@ -66,7 +66,7 @@ namespace JalneTia
             // Default and OneWay listen only on the source, and TwoWay listens only on the target.
             // A TwoWay binding therefore never refreshes the target on its own after this first
             // push.
-            if (mode == BindingMode.Default || mode == BindingMode.OneWay)
+            if (mode == BindingMode.Default || mode == BindingMode.OneWay || mode == BindingMode.OneWayToSource)
             {
                 AttachChangedHandlers(source, sourcePropertyPath, SourcePropertyChanged, _sourceNotifiers);
             }

@@ -19,7 +19,10 @@ namespace JalneTia
         /// <summary>
         /// The owner is always the target, so elementPropertyName is a path on the owner.
         /// </summary>
-        public Binding Add(string elementPropertyName, object source, string sourcePath, BindingMode mode = BindingMode.TwoWay, ITypeConverter typeConverter = null, object nullValue = null, bool setAsAutomationId = false)
+        /// <remarks>
+        /// "converter" names the same thing as "typeConverter", and twoWay: true asks for TwoWay.
+        /// </remarks>
+        public Binding Add(string elementPropertyName, object source, string sourcePath, BindingMode mode = BindingMode.TwoWay, ITypeConverter typeConverter = null, object nullValue = null, bool setAsAutomationId = false, ITypeConverter converter = null, bool twoWay = false)
         {
 			Binding binding;
 
@@ -31,7 +34,7 @@ namespace JalneTia
             }
 			 
             // Constructing the binding already writes the source value into the owner.
-            binding = new Binding(source, sourcePath, _owner, elementPropertyName, mode, typeConverter, nullValue);
+            binding = new Binding(source, sourcePath, _owner, elementPropertyName, twoWay ? BindingMode.TwoWay : mode, typeConverter ?? converter, nullValue);
             Add(binding);
             return binding;
         }

@@ -7,6 +7,11 @@ namespace JalneTia
   {
     TwoWay,
     OneWay,
-    OneTime
+    OneTime,
+    /// <summary>
+    /// Default listens on the source as OneWay does, and so does OneWayToSource as the views use it.
+    /// </summary>
+    Default,
+    OneWayToSource
   }
 }

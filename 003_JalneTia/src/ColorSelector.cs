@@ -47,14 +47,14 @@ namespace JalneTia
                     StrokeShape = new Ellipse()
                 }
                 .Center()
-                .Bind(Border.StrokeProperty, nameof(IsChecked), BindingMode.Default,
+                .Bind(Border.StrokeProperty, nameof(IsChecked), Microsoft.Maui.Controls.BindingMode.Default,
                     convert: (bool isChecked) => isChecked ? StyleHelper.Coal : Colors.Transparent, source: this)
                 .Content(new Ellipse()
                     .Center()
                     .Bind(HeightRequestProperty, nameof(Dimension), 
-                        BindingMode.Default, convert: (double dimension) => dimension - 4 - 4, source: this)
+                        Microsoft.Maui.Controls.BindingMode.Default, convert: (double dimension) => dimension - 4 - 4, source: this)
                     .Bind(WidthRequestProperty, nameof(Dimension), 
-                        BindingMode.Default, convert: (double dimension) => dimension - 4 - 4, source: this)
+                        Microsoft.Maui.Controls.BindingMode.Default, convert: (double dimension) => dimension - 4 - 4, source: this)
                     .Bind(BackgroundColorProperty, nameof(Color), source: this));
             });
         }

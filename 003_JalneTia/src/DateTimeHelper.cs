@@ -189,7 +189,7 @@ namespace JalneTia
 		/// <summary>
 		/// Gets the name of the month of a date.
 		/// </summary>
-		public static string GetMonthName(DateTime date)
+		public static string GetMonthName(this DateTime date)
 		{
 			return CurrentFormatter.ToLongMonth(date);
 		}
@@ -197,7 +197,7 @@ namespace JalneTia
 		/// <summary>
 		/// Gets the short name of the month of a date.
 		/// </summary>
-		public static string GetShortMonthName(DateTime date)
+		public static string GetShortMonthName(this DateTime date)
 		{
 			return LanguageHelper.CurrentCulture.DateTimeFormat.GetAbbreviatedMonthName(date.Month); 
 		}
@@ -213,7 +213,7 @@ namespace JalneTia
 		/// <summary>
 		/// Gets the short day of the month.
 		/// </summary>
-		public static string GetShortDayOfMonth(DateTime date)
+		public static string GetShortDayOfMonth(this DateTime date)
 		{
 			return CurrentFormatter.ToShortDayOfMonth(date);
 		}
@@ -247,6 +247,50 @@ namespace JalneTia
 					return FormatRelativeDateTimeAgo(dateTime);
                 case DateTimeFormat.MonthYear:
                     return FormatMonthYear(dateTime);
+				case DateTimeFormat.Short:
+				case DateTimeFormat.ShortDate:
+				case DateTimeFormat.ShortDateText:
+				case DateTimeFormat.DateShort:
+				case DateTimeFormat.NoDayDate:
+				case DateTimeFormat.Normal:
+				case DateTimeFormat.MonthDayYear:
+					return FormatDate(dateTime);
+				case DateTimeFormat.DateLong:
+					return CurrentFormatter.ToLongDate(dateTime);
+				case DateTimeFormat.Full:
+				case DateTimeFormat.DateWithWeekday:
+					return FormatLongDate(dateTime);
+				case DateTimeFormat.FullDateTime:
+				case DateTimeFormat.DateWithWeekdayAndDefaultTime:
+					return FormatLongDateTime(dateTime);
+				case DateTimeFormat.ShortDateTime:
+				case DateTimeFormat.DateWithTime:
+				case DateTimeFormat.DateAndTimeToMinutes:
+				case DateTimeFormat.TimeAndDateFormat:
+				case DateTimeFormat.MediumMellatraDateTime:
+				case DateTimeFormat.TimeDayMonthYear:
+					return CurrentFormatter.ToShortDateTime(dateTime);
+				case DateTimeFormat.TimeDayMonth:
+					return CurrentFormatter.ToShortDayOfMonthTime(dateTime);
+				case DateTimeFormat.DateLongTime:
+				case DateTimeFormat.DateTimeWord:
+					return FormatDateTime(dateTime);
+				case DateTimeFormat.Millisecond:
+					return FormatDate(dateTime) + " " + dateTime.ToString("HH:mm:ss.fff");
+				case DateTimeFormat.TimeOfDay:
+					return FormatTime(dateTime);
+				case DateTimeFormat.TimeNoMinutes:
+					return FormatSchedulerHourLabel(dateTime);
+				case DateTimeFormat.HoursAndMinutes:
+					// An amount of time on the 24-hour clock, e.g. 1h30 shows as 01:30.
+					return dateTime.ToString("HH:mm");
+				case DateTimeFormat.TimeAgoString:
+				case DateTimeFormat.RelativeVeryShort:
+					return FormatRelativeDateTimeAgo(dateTime);
+				case DateTimeFormat.SummaryDateShortRelativeFormat:
+					return FormatRelativeDateTime(dateTime, false);
+				case DateTimeFormat.LongDateCompactTimeRelative:
+					return FormatRelativeDateTime(dateTime, true, true);
                 default:
 					// Any DateTimeFormat value not listed here throws, so a new enum member needs
 					// its own case.

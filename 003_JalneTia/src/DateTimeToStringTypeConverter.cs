@@ -10,6 +10,15 @@ public class DateTimeToStringTypeConverter : IValueConverter, ITypeConverter
 {
     public DateTimeFormat Format { get; set; } = DateTimeFormat.Date;
 
+    public DateTimeToStringTypeConverter()
+    {
+    }
+
+    public DateTimeToStringTypeConverter(DateTimeFormat format)
+    {
+        Format = format;
+    }
+
     public object Convert(object value) => Convert(value, Format);
 
     public object ConvertBack(object value) => throw new NotSupportedException();

@@ -7,7 +7,6 @@ using Microsoft.Maui.Controls.Xaml;
 
 namespace JalneTia;
 
-[XamlFilePath("Pages/Login/DeviceVerificationView.xaml")]
 public partial class DeviceVerificationView : MauiView<DeviceVerificationViewModel>
 {
     

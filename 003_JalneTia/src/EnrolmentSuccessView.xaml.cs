@@ -4,7 +4,6 @@ using Microsoft.Maui.Controls.Xaml;
 
 namespace JalneTia
 {
-	[XamlFilePath("Pages/Login/EnrolmentSuccessView.xaml")]
 	public partial class EnrolmentSuccessView : MauiView<EnrolmentSuccessViewModel>
 	{
 		#region Commands

@@ -25,5 +25,17 @@ namespace JalneTia
 		ZendeskMessagingMobile,
 		BetterMobile,
 		CoachMarks,
+		// toggles the Android head's screens check; like every toggle, off unless both the local and the API list enable them
+		DescriptionMaxCharCount,
+		EMT_131,
+		EstimateFormattedDescription,
+		IfsRebrand,
+		InvoiceFormattedText,
+		Materials,
+		MigrationJobTemplates,
+		MultilineRichTextEditor,
+		SmsManagement,
+		ZenithTableListView,
+		ImprovedMobileNavigation,
 	}
 }

@@ -48,5 +48,10 @@ namespace JalneTia
         {
             return FeatureToggleHelper.IsFeatureEnabled(Feature.ReferralOffersWeb);
         }
+
+        public bool IsImprovedMobileNavigationEnabled()
+        {
+            return FeatureToggleHelper.IsFeatureEnabled(Feature.ImprovedMobileNavigation);
+        }
     }
 }

@@ -175,7 +175,7 @@ namespace JalneTia
 
 		private bool CanPrepopulateEntryElement(FormEntryElement formEntryElement)
 		{
-			return (formEntryElement.FormEntryTypeEnum == FormEntryType.SingleLineFreeText
+			return (formEntryElement.FormEntryTypeEnum == FormEntryType.FreeText
 			        || formEntryElement.FormEntryTypeEnum == FormEntryType.MultiLineFreeText
 			        || formEntryElement.FormEntryTypeEnum == FormEntryType.Address
 			        || formEntryElement.FormEntryTypeEnum == FormEntryType.DatePicker

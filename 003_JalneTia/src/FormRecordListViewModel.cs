@@ -1,4 +1,5 @@
 using JalneTia.Models.Forms;
+using JalneTia.Models.Forms.Enumeration;
 
 namespace JalneTia;
 

@@ -13,5 +13,6 @@ namespace JalneTia
 		bool IsTaskListEnabled();
 		bool IsRichTextAssistantEnabled();
 		bool IsReferralOffersEnabled();
+		bool IsImprovedMobileNavigationEnabled();
 	}
 }

@@ -91,12 +91,12 @@ public class LegacyBinding : IDisposable
         // any change happens.
         AttachDataErrorInfoHandlers();
 
-        if (mode == LegacyBindingMode.TwoWay || mode == LegacyBindingMode.OneWay)
+        if (mode != LegacyBindingMode.OneTime)
         {
             AttachChangedHandlers(source, sourcePropertyPath, SourcePropertyChanged, _sourceNotifiers);
         }
 
-        if (mode == LegacyBindingMode.TwoWay)
+        if (mode == LegacyBindingMode.TwoWay || mode == LegacyBindingMode.AggressiveTargetToSource)
         {
             AttachChangedHandlers(target, targetPropertyPath, TargetPropertyChanged, _targetNotifiers);
         }

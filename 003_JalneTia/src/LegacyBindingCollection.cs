@@ -16,14 +16,23 @@ public class LegacyBindingCollection : Collection<LegacyBinding>, IDisposable
         _owner = owner;
     }
 
+    /// <summary>
+    /// Callers name the converter "typeConverter" or "converter" and the mode "mode" or
+    /// "bindingMode"; either name does the same.
+    /// </summary>
     public LegacyBinding Add(string elementPropertyName, object source, string sourcePath, LegacyBindingMode mode = LegacyBindingMode.TwoWay,
-        ITypeConverter typeConverter = null, object nullValue = null)
+        ITypeConverter typeConverter = null, object nullValue = null, ITypeConverter converter = null, LegacyBindingMode? bindingMode = null)
     {
-        var binding = new LegacyBinding(source, sourcePath, _owner, elementPropertyName, mode, typeConverter, nullValue, null);
+        var binding = new LegacyBinding(source, sourcePath, _owner, elementPropertyName, bindingMode ?? mode, typeConverter ?? converter, nullValue, null);
 
         Add(binding);
 
         return binding;
+    }
+
+    public LegacyBinding Add(string elementPropertyName, object source, string sourcePath, ITypeConverter converter)
+    {
+        return Add(elementPropertyName, source, sourcePath, LegacyBindingMode.TwoWay, converter);
     }
 
     public LegacyBinding AddWithUpdateCallback(string elementPropertyName, object source, string sourcePath, Action onUpdateAction)

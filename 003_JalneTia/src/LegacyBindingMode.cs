@@ -7,5 +7,13 @@ public enum LegacyBindingMode
 {
 	TwoWay,
 	OneWay,
-	OneTime
+	OneTime,
+
+	/// <summary>
+	/// The head's views use these three for values that flow from the source to the target, as
+	/// OneWay does; AggressiveTargetToSource also writes target changes back, as TwoWay does.
+	/// </summary>
+	OneWayToSource,
+	AggressiveTargetToSource,
+	FromSource
 }

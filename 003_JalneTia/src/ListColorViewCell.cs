@@ -30,6 +30,15 @@ public class ListColorViewCell : ListTextViewCell
         set => SetValue(IsColorProperProperty, value);
     }
 
+    /// <summary>
+    /// A disabled row ignores taps and shows its title in the disabled colour.
+    /// </summary>
+    public bool IsDisabled
+    {
+        get => !IsEnabled;
+        set => IsEnabled = !value;
+    }
+
     private void UpdateSwatch()
     {
         var color = IsColorProper ? StyleHelper.FromColorAsIntProperToSKColor(ColorAsInt) : StyleHelper.FromColorAsIntToSKColor(ColorAsInt);

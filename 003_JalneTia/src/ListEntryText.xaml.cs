@@ -44,7 +44,7 @@ public partial class ListEntryText : BaseListItem, IValidateView
     public static readonly BindableProperty KeyboardProperty = BindableProperty.Create(
         nameof(Keyboard),
         typeof(Keyboard),
-        typeof(TextField),
+        typeof(ListEntryText),
         Keyboard.Text,
         propertyChanged: KeyboardTypeChanged);
 

@@ -26,7 +26,7 @@ public class ListViewSegmentedControl : View
         set => SetValue(SelectedSegmentProperty, value);
     }
 
-    public static readonly BindableProperty SelectedSegmentValueProperty = BindableProperty.Create(nameof(SelectedSegmentValue), typeof(object), typeof(ListViewSegmentedControl), null, BindingMode.TwoWay);
+    public static readonly BindableProperty SelectedSegmentValueProperty = BindableProperty.Create(nameof(SelectedSegmentValue), typeof(object), typeof(ListViewSegmentedControl), null, Microsoft.Maui.Controls.BindingMode.TwoWay);
 
     public object SelectedSegmentValue
     {

@@ -138,10 +138,10 @@ public class MapV2View : MauiView<MapV2ViewModel>
                             .Bind(VisualElement.BackgroundColorProperty, nameof(ViewModel.JobFilter),
                                 convert: (JobListFilter filter) => filter switch
                                 {
-                                    JobListFilter.HasDispatchedStaff => StyleHelper.Blueprint,
-                                    JobListFilter.WorkInProgress => StyleHelper.Blueprint,
-                                    JobListFilter.Completed => StyleHelper.Blueprint,
-                                    JobListFilter.ReadyToComplete => StyleHelper.Aluminium,
+                                    JobListFilter.AllActive => StyleHelper.Blueprint,
+                                    JobListFilter.MyActive => StyleHelper.Blueprint,
+                                    JobListFilter.MyToday => StyleHelper.Blueprint,
+                                    JobListFilter.MyNew => StyleHelper.Aluminium,
                                     _ => StyleHelper.Aluminium,
                                 },
                                 source: ViewModel)
@@ -149,10 +149,10 @@ public class MapV2View : MauiView<MapV2ViewModel>
                             .Bind(Button.TextColorProperty, nameof(ViewModel.JobFilter),
                                 convert: (JobListFilter filter) => filter switch
                                 {
-                                    JobListFilter.HasDispatchedStaff => StyleHelper.TextColorOnDark,
-                                    JobListFilter.WorkInProgress => StyleHelper.TextColorOnDark,
-                                    JobListFilter.Completed => StyleHelper.TextColorOnDark,
-                                    JobListFilter.ReadyToComplete => StyleHelper.TextColor,
+                                    JobListFilter.AllActive => StyleHelper.TextColorOnDark,
+                                    JobListFilter.MyActive => StyleHelper.TextColorOnDark,
+                                    JobListFilter.MyToday => StyleHelper.TextColorOnDark,
+                                    JobListFilter.MyNew => StyleHelper.TextColor,
                                     _ => StyleHelper.TextColor,
                                 },
                                 source: ViewModel),

@@ -6,7 +6,7 @@ namespace JalneTia;
 public partial class MessageView : Frame, IValidateView
 {
     public static BindableProperty ValidationTextProperty =
-         BindableProperty.Create(nameof(ValidationText), typeof(string), typeof(TextField), defaultValue: null, BindingMode.OneWay,
+         BindableProperty.Create(nameof(ValidationText), typeof(string), typeof(MessageView), defaultValue: null, Microsoft.Maui.Controls.BindingMode.OneWay,
              propertyChanged: (bindable, oldVal, newVal) =>
              {
                  var control = (MessageView)bindable;

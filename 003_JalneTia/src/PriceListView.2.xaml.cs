@@ -8,6 +8,14 @@ namespace JalneTia;
 
 public partial class PriceListView : MauiView<PriceListViewModel>
 {
+    private GridNavigationBar NavigationBar;
+    private SearchEntryView SearchProductList;
+    private SearchEntryView SearchCategoryList;
+    private SearchEntryView SearchArchivedList;
+    private CustomListView ProductListView;
+    private CustomListView CategoryListView;
+    private CustomListView ArchivedListView;
+
     /// <summary>
     /// Builds the whole page in code; the seven fields assigned here are the ones MemberNotNull
     /// promises are non-null after this call.
@@ -74,7 +82,7 @@ public partial class PriceListView : MauiView<PriceListViewModel>
         navigationBar.SetValue(Grid.ColumnProperty, 0);
         navigationBar.SetValue(Grid.RowProperty, 0);
         navigationBar.SetValue(GridNavigationBar.BottomBorderVisibleProperty, true);
-        navigationBar.SetBinding(GridNavigationBar.TitleProperty, new Binding { Source = AppStrings.PriceListTitle });
+        navigationBar.SetBinding(GridNavigationBar.TitleProperty, new Microsoft.Maui.Controls.Binding { Source = AppStrings.PriceListTitle });
         navigationBar.SetValue(VisualElement.BackgroundColorProperty, StyleHelper.White);
         navigationBar.SetValue(GridNavigationBar.TitleTextColorProperty, StyleHelper.TextColor);
         backButton.SetValue(Element.AutomationIdProperty, "Back");
@@ -84,7 +92,7 @@ public partial class PriceListView : MauiView<PriceListViewModel>
         backButton.SetValue(View.VerticalOptionsProperty, LayoutOptions.Center);
         backButton.SetValue(VisualElement.HeightRequestProperty, 28D);
         backButton.SetValue(VisualElement.WidthRequestProperty, 60D);
-        backButton.SetBinding(ImageButton.ImageSourceProperty, new Binding { Source = ImageSourceHelper.DarkBackButton });
+        backButton.SetBinding(ImageButton.ImageSourceProperty, new Microsoft.Maui.Controls.Binding { Source = ImageSourceHelper.DarkBackButton });
         backButton.SetValue(VisualElement.IsVisibleProperty, true);
         backButton.OnClicked += OnBackButtonTapped;
         backButton.SetValue(View.MarginProperty, new Microsoft.Maui.Thickness(12D, 0D, 0D, 0D));
@@ -98,7 +106,7 @@ public partial class PriceListView : MauiView<PriceListViewModel>
         addButton.SetValue(VisualElement.BackgroundColorProperty, StyleHelper.Blueprint);
         addButton.SetValue(Button.TextProperty, AppStrings.AddPriceListItemButtonCaption);
         addButton.SetValue(View.MarginProperty, new Microsoft.Maui.Thickness(0D, 0D, 12D, 0D));
-        addButton.SetBinding(Button.CommandProperty, new Binding("AddCommand"));
+        addButton.SetBinding(Button.CommandProperty, new Microsoft.Maui.Controls.Binding("AddCommand"));
         navigationBar.Children.Add(addButton);
         root.Children.Add(navigationBar);
         mainStack.SetValue(Grid.ColumnProperty, 0);
@@ -113,7 +121,7 @@ public partial class PriceListView : MauiView<PriceListViewModel>
         listViewSegmentedControl.SetValue(View.VerticalOptionsProperty, LayoutOptions.Center);
         listViewSegmentedControl.SetValue(ListViewSegmentedControl.SelectedTextColorProperty, StyleHelper.SegmentSelectionColor);
         listViewSegmentedControl.SetValue(ListViewSegmentedControl.TintColorProperty, StyleHelper.DuctTape);
-        listViewSegmentedControl.SetBinding(ListViewSegmentedControl.SelectedSegmentValueProperty, new Binding("SelectedTab", BindingMode.TwoWay));
+        listViewSegmentedControl.SetBinding(ListViewSegmentedControl.SelectedSegmentValueProperty, new Microsoft.Maui.Controls.Binding("SelectedTab", Microsoft.Maui.Controls.BindingMode.TwoWay));
         var entityListTab_0 = new EntityListTab();
         entityListTab_0.SetValue(EntityListTab.TabTitleProperty, AppStrings.ItemsCaption);
         entityListTab_0.TabValue = PriceListTab.Items;
@@ -130,23 +138,23 @@ public partial class PriceListView : MauiView<PriceListViewModel>
         searchProductList.SetValue(Grid.ColumnProperty, 0);
         searchProductList.SetValue(Grid.RowProperty, 3);
         searchProductList.SetValue(View.MarginProperty, new Microsoft.Maui.Thickness(12D, 6D, 6D, 12D));
-        searchProductList.SetBinding(SearchEntryView.SearchTextProperty, new Binding("SearchProductText", BindingMode.OneWayToSource));
+        searchProductList.SetBinding(SearchEntryView.SearchTextProperty, new Microsoft.Maui.Controls.Binding("SearchProductText", Microsoft.Maui.Controls.BindingMode.OneWayToSource));
         searchProductList.SearchTextChanged += OnSearchProductTextChanged;
-        searchProductList.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsProductListVisible"));
+        searchProductList.SetBinding(VisualElement.IsVisibleProperty, new Microsoft.Maui.Controls.Binding("IsProductListVisible"));
         root.Children.Add(searchProductList);
         searchCategoryList.SetValue(Grid.ColumnProperty, 0);
         searchCategoryList.SetValue(Grid.RowProperty, 3);
         searchCategoryList.SetValue(View.MarginProperty, new Microsoft.Maui.Thickness(12D, 6D, 6D, 12D));
-        searchCategoryList.SetBinding(SearchEntryView.SearchTextProperty, new Binding("SearchCategoryText", BindingMode.OneWayToSource));
+        searchCategoryList.SetBinding(SearchEntryView.SearchTextProperty, new Microsoft.Maui.Controls.Binding("SearchCategoryText", Microsoft.Maui.Controls.BindingMode.OneWayToSource));
         searchCategoryList.SearchTextChanged += OnSearchCategoryTextChanged;
-        searchCategoryList.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsCategoryListVisible"));
+        searchCategoryList.SetBinding(VisualElement.IsVisibleProperty, new Microsoft.Maui.Controls.Binding("IsCategoryListVisible"));
         root.Children.Add(searchCategoryList);
         searchArchivedList.SetValue(Grid.ColumnProperty, 0);
         searchArchivedList.SetValue(Grid.RowProperty, 3);
         searchArchivedList.SetValue(View.MarginProperty, new Microsoft.Maui.Thickness(12D, 6D, 6D, 12D));
-        searchArchivedList.SetBinding(SearchEntryView.SearchTextProperty, new Binding("SearchArchivedText", BindingMode.OneWayToSource));
+        searchArchivedList.SetBinding(SearchEntryView.SearchTextProperty, new Microsoft.Maui.Controls.Binding("SearchArchivedText", Microsoft.Maui.Controls.BindingMode.OneWayToSource));
         searchArchivedList.SearchTextChanged += OnSearchArchivedTextChanged;
-        searchArchivedList.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsArchivedListVisible"));
+        searchArchivedList.SetBinding(VisualElement.IsVisibleProperty, new Microsoft.Maui.Controls.Binding("IsArchivedListVisible"));
         root.Children.Add(searchArchivedList);
         archivedListInfoHint.SetValue(Grid.ColumnProperty, 0);
         archivedListInfoHint.SetValue(Grid.RowProperty, 4);
@@ -154,12 +162,12 @@ public partial class PriceListView : MauiView<PriceListViewModel>
         archivedListInfoHint.SetValue(View.VerticalOptionsProperty, LayoutOptions.Start);
         archivedListInfoHint.SetValue(View.MarginProperty, new Microsoft.Maui.Thickness(0D, 0D, 0D, -8D));
         archivedListInfoHint.SetValue(ListInfoHint.TextProperty, AppStrings.ArchivedPriceListHint);
-        archivedListInfoHint.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsArchivedListVisible"));
+        archivedListInfoHint.SetBinding(VisualElement.IsVisibleProperty, new Microsoft.Maui.Controls.Binding("IsArchivedListVisible"));
         root.Children.Add(archivedListInfoHint);
         loadingMore.SetValue(Grid.ColumnProperty, 0);
         loadingMore.SetValue(Grid.RowProperty, 5);
-        loadingMore.SetBinding(ActivityIndicator.IsRunningProperty, new Binding("IsLoading"));
-        loadingMore.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsLoading"));
+        loadingMore.SetBinding(ActivityIndicator.IsRunningProperty, new Microsoft.Maui.Controls.Binding("IsLoading"));
+        loadingMore.SetBinding(VisualElement.IsVisibleProperty, new Microsoft.Maui.Controls.Binding("IsLoading"));
         loadingMore.SetValue(ActivityIndicator.ColorProperty, StyleHelper.Concrete);
         loadingMore.SetValue(VisualElement.HeightRequestProperty, 30.0);
         root.Children.Add(loadingMore);
@@ -170,76 +178,76 @@ public partial class PriceListView : MauiView<PriceListViewModel>
         productListView.SetValue(View.HorizontalOptionsProperty, LayoutOptions.Fill);
         productListView.SetValue(View.VerticalOptionsProperty, LayoutOptions.Fill);
         productListView.SetValue(ListView.SelectionModeProperty, Microsoft.Maui.Controls.ListViewSelectionMode.None);
-        productListView.SetBinding(ListView.FooterProperty, new Binding("."));
+        productListView.SetBinding(ListView.FooterProperty, new Microsoft.Maui.Controls.Binding("."));
         productListView.SetValue(ListView.IsPullToRefreshEnabledProperty, false);
-        productListView.SetBinding(ListView.ItemsSourceProperty, new Binding("PriceListItems"));
+        productListView.SetBinding(ListView.ItemsSourceProperty, new Microsoft.Maui.Controls.Binding("PriceListItems"));
         productListView.SetValue(VisualElement.BackgroundColorProperty, StyleHelper.Paper);
         productListView.SetValue(ListView.SeparatorColorProperty, StyleHelper.Aluminium);
         productListView.SetValue(ListView.RowHeightProperty, 60);
-        productListView.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsProductListVisible"));
-        var template0 = new DataTemplate(() => new ProductListViewCellView());
+        productListView.SetBinding(VisualElement.IsVisibleProperty, new Microsoft.Maui.Controls.Binding("IsProductListVisible"));
+        var template0 = CreatePriceListItemTemplate();
         productListView.SetValue(ListView.ItemTemplateProperty, template0);
         var template1 = new DataTemplate(() =>
         {
             var productFooter = new ActivityIndicator();
             productFooter.SetValue(Grid.ColumnProperty, 0);
-            productFooter.SetBinding(ActivityIndicator.IsRunningProperty, new Binding("IsLoadingNextPage"));
+            productFooter.SetBinding(ActivityIndicator.IsRunningProperty, new Microsoft.Maui.Controls.Binding("IsLoadingNextPage"));
             productFooter.SetValue(ActivityIndicator.ColorProperty, StyleHelper.Paper);
             productFooter.SetValue(VisualElement.HeightRequestProperty, 30.0);
             productFooter.SetValue(VisualElement.BackgroundColorProperty, StyleHelper.Aluminium);
-            productFooter.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsProductListVisible"));
+            productFooter.SetBinding(VisualElement.IsVisibleProperty, new Microsoft.Maui.Controls.Binding("IsProductListVisible"));
             return productFooter;
         });
-        productListView.SetValue(ListView.FooterTemplateProperty, template1);
+        productListView.SetValue(ListView.FooterTemplateProperty, new DataTemplate(LoadDataTemplate));
         loadingMoreContainer.Children.Add(productListView);
         categoryListView.SetValue(View.HorizontalOptionsProperty, LayoutOptions.Fill);
         categoryListView.SetValue(View.VerticalOptionsProperty, LayoutOptions.Fill);
         categoryListView.SetValue(ListView.SelectionModeProperty, Microsoft.Maui.Controls.ListViewSelectionMode.None);
-        categoryListView.SetBinding(ListView.FooterProperty, new Binding("."));
+        categoryListView.SetBinding(ListView.FooterProperty, new Microsoft.Maui.Controls.Binding("."));
         categoryListView.SetValue(ListView.IsPullToRefreshEnabledProperty, false);
-        categoryListView.SetBinding(ListView.ItemsSourceProperty, new Binding("CategoryListItems"));
+        categoryListView.SetBinding(ListView.ItemsSourceProperty, new Microsoft.Maui.Controls.Binding("CategoryListItems"));
         categoryListView.SetValue(VisualElement.BackgroundColorProperty, StyleHelper.Paper);
         categoryListView.SetValue(ListView.SeparatorColorProperty, StyleHelper.Aluminium);
-        categoryListView.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsCategoryListVisible"));
-        var template2 = new DataTemplate(() => new PriceListCategoryListViewCellView());
+        categoryListView.SetBinding(VisualElement.IsVisibleProperty, new Microsoft.Maui.Controls.Binding("IsCategoryListVisible"));
+        var template2 = CreateCategoryTemplate();
         categoryListView.SetValue(ListView.ItemTemplateProperty, template2);
         var template3 = new DataTemplate(() =>
         {
             var categoryFooter = new ActivityIndicator();
             categoryFooter.SetValue(Grid.ColumnProperty, 0);
-            categoryFooter.SetBinding(ActivityIndicator.IsRunningProperty, new Binding("IsLoadingNextPage"));
+            categoryFooter.SetBinding(ActivityIndicator.IsRunningProperty, new Microsoft.Maui.Controls.Binding("IsLoadingNextPage"));
             categoryFooter.SetValue(ActivityIndicator.ColorProperty, StyleHelper.Paper);
             categoryFooter.SetValue(VisualElement.HeightRequestProperty, 30.0);
             categoryFooter.SetValue(VisualElement.BackgroundColorProperty, StyleHelper.Aluminium);
-            categoryFooter.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsCategoryListVisible"));
+            categoryFooter.SetBinding(VisualElement.IsVisibleProperty, new Microsoft.Maui.Controls.Binding("IsCategoryListVisible"));
             return categoryFooter;
         });
-        categoryListView.SetValue(ListView.FooterTemplateProperty, template3);
+        categoryListView.SetValue(ListView.FooterTemplateProperty, CreateLoadMoreCategoriesTemplate());
         loadingMoreContainer.Children.Add(categoryListView);
         archivedListView.SetValue(View.HorizontalOptionsProperty, LayoutOptions.Fill);
         archivedListView.SetValue(View.VerticalOptionsProperty, LayoutOptions.Fill);
         archivedListView.SetValue(ListView.SelectionModeProperty, Microsoft.Maui.Controls.ListViewSelectionMode.None);
-        archivedListView.SetBinding(ListView.FooterProperty, new Binding("."));
+        archivedListView.SetBinding(ListView.FooterProperty, new Microsoft.Maui.Controls.Binding("."));
         archivedListView.SetValue(ListView.IsPullToRefreshEnabledProperty, false);
-        archivedListView.SetBinding(ListView.ItemsSourceProperty, new Binding("ArchivedPriceList"));
+        archivedListView.SetBinding(ListView.ItemsSourceProperty, new Microsoft.Maui.Controls.Binding("ArchivedPriceList"));
         archivedListView.SetValue(VisualElement.BackgroundColorProperty, StyleHelper.Paper);
         archivedListView.SetValue(ListView.SeparatorColorProperty, StyleHelper.Aluminium);
         archivedListView.SetValue(ListView.RowHeightProperty, 60);
-        archivedListView.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsArchivedListVisible"));
-        var template4 = new DataTemplate(() => new ProductListViewCellView());
+        archivedListView.SetBinding(VisualElement.IsVisibleProperty, new Microsoft.Maui.Controls.Binding("IsArchivedListVisible"));
+        var template4 = CreatePriceListItemTemplate();
         archivedListView.SetValue(ListView.ItemTemplateProperty, template4);
         var template5 = new DataTemplate(() =>
         {
             var archivedFooter = new ActivityIndicator();
             archivedFooter.SetValue(Grid.ColumnProperty, 0);
-            archivedFooter.SetBinding(ActivityIndicator.IsRunningProperty, new Binding("IsLoadingNextPage"));
+            archivedFooter.SetBinding(ActivityIndicator.IsRunningProperty, new Microsoft.Maui.Controls.Binding("IsLoadingNextPage"));
             archivedFooter.SetValue(ActivityIndicator.ColorProperty, StyleHelper.Paper);
             archivedFooter.SetValue(VisualElement.HeightRequestProperty, 30.0);
             archivedFooter.SetValue(VisualElement.BackgroundColorProperty, StyleHelper.Aluminium);
-            archivedFooter.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsArchivedListVisible"));
+            archivedFooter.SetBinding(VisualElement.IsVisibleProperty, new Microsoft.Maui.Controls.Binding("IsArchivedListVisible"));
             return archivedFooter;
         });
-        archivedListView.SetValue(ListView.FooterTemplateProperty, template5);
+        archivedListView.SetValue(ListView.FooterTemplateProperty, CreateArchivedFooterTemplate());
         loadingMoreContainer.Children.Add(archivedListView);
         root.Children.Add(loadingMoreContainer);
         parent.SetValue(ContentPage.ContentProperty, root);

@@ -19,10 +19,10 @@ namespace JalneTia
                 // Every cell the template creates subscribes its own handler, so tapping any row
                 // reaches OnCategoryTapped with that row's context.
                 category.OnTapped += OnCategoryTapped;
-                category.SetBinding(CellViewLayout.TitleTextProperty, new Binding(nameof(ProductGroupEntity.Description)));
+                category.SetBinding(CellViewLayout.TitleTextProperty, new Microsoft.Maui.Controls.Binding(nameof(ProductGroupEntity.Description)));
                 // Rows bind IsEnabled to CanUpdate, so a category the user may not update is shown
                 // but disabled.
-                category.SetBinding(VisualElement.IsEnabledProperty, new Binding(nameof(ProductGroupEntity.CanUpdate)));
+                category.SetBinding(VisualElement.IsEnabledProperty, new Microsoft.Maui.Controls.Binding(nameof(ProductGroupEntity.CanUpdate)));
 
                 // The cell view is wrapped in a ViewCell so it can serve as a list row.
                 return new ViewCell { View = category };

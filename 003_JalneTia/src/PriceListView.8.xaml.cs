@@ -11,7 +11,7 @@ public partial class PriceListView : MauiView<PriceListViewModel>
 		{
 			var cell = new PriceListItemViewCell();
 			// "." binds the cell to the whole list item, not a property.
-			cell.SetBinding(PriceListItemViewCell.PriceListItemProperty, new Binding("."));
+			cell.SetBinding(PriceListItemViewCell.PriceListItemProperty, new Microsoft.Maui.Controls.Binding("."));
 			cell.Tapped += ItemTapped;
 			return cell;
 		});

@@ -14,11 +14,6 @@ namespace JalneTia;
 [XamlFilePath("Pages/PriceList/PriceListView.xaml")]
 public partial class PriceListView : MauiView<PriceListViewModel>
 {
-	public PriceListView()
-	{
-        InitializeComponent();
-    }
-
     private static DataTemplate CreateArchivedFooterTemplate()
     {
         // The factory runs for every footer the template creates, so each call builds a new grid
@@ -62,8 +57,8 @@ public partial class PriceListView : MauiView<PriceListViewModel>
             Grid.SetRow(loadMoreArchivedButton, 0);
             // These bindings have no source, so they resolve against the footer's inherited
             // BindingContext, which must expose the PriceListViewModel property names used here.
-            loadMoreArchivedButton.SetBinding(VisualElement.IsVisibleProperty, new Binding(nameof(PriceListViewModel.IsLoadMoreArchivedVisible)));
-            loadMoreArchivedButton.SetBinding(Button.CommandProperty, new Binding(nameof(PriceListViewModel.LoadMoreArchivedCommand)));
+            loadMoreArchivedButton.SetBinding(VisualElement.IsVisibleProperty, new Microsoft.Maui.Controls.Binding(nameof(PriceListViewModel.IsLoadMoreArchivedVisible)));
+            loadMoreArchivedButton.SetBinding(Button.CommandProperty, new Microsoft.Maui.Controls.Binding(nameof(PriceListViewModel.LoadMoreArchivedCommand)));
             footerGrid.Children.Add(loadMoreArchivedButton);
 
             var noItemsFoundLabel = new Label
@@ -78,8 +73,8 @@ public partial class PriceListView : MauiView<PriceListViewModel>
             };
             Grid.SetColumn(noItemsFoundLabel, 0);
             Grid.SetRow(noItemsFoundLabel, 1);
-            noItemsFoundLabel.SetBinding(Label.TextProperty, new Binding(nameof(PriceListViewModel.ArchivedEmptyOrNoMatch)));
-            noItemsFoundLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding(nameof(PriceListViewModel.ShowArchivedNoMatchMessage)));
+            noItemsFoundLabel.SetBinding(Label.TextProperty, new Microsoft.Maui.Controls.Binding(nameof(PriceListViewModel.ArchivedEmptyOrNoMatch)));
+            noItemsFoundLabel.SetBinding(VisualElement.IsVisibleProperty, new Microsoft.Maui.Controls.Binding(nameof(PriceListViewModel.ShowArchivedNoMatchMessage)));
             footerGrid.Children.Add(noItemsFoundLabel);
 
             return footerGrid;

@@ -11,6 +11,10 @@ namespace JalneTia;
 
 public partial class SupplierListView : MauiView<SupplierListViewModel>
 {
+    private SupplierListView RootView;
+    private FilteredListViewLayout ListView;
+    private JalneTia.Common.Views.Common.Controls.Modern.Toolbar Toolbar;
+
     /// <summary>
     /// Builds the page in code; the two empty-state flags split on SearchText so an empty list
     /// shows "no results" while searching, otherwise the filter's empty view.
@@ -180,7 +184,7 @@ public partial class SupplierListView : MauiView<SupplierListViewModel>
         listView.SetBinding(Microsoft.Maui.Controls.ListView.RefreshCommandProperty, new Microsoft.Maui.Controls.Binding("RefreshSuppliersCommand", source: this));
         listView.SetBinding(CustomListView.TapItemCommandProperty, new Microsoft.Maui.Controls.Binding("EditSupplierCommand", source: this));
 
-        var dataTemplate = new Microsoft.Maui.Controls.DataTemplate(() => new SupplierListItemView());
+        var dataTemplate = CreateSupplierItemTemplate();
         listView.ItemTemplate = dataTemplate;
 
         var footerView = new ListLoadMoreView

@@ -1,5 +1,4 @@
 using Microsoft.Maui.Controls;
-using Shared.Common.Pages.Forms.Common.Pages;
 using JalneTia.Common.Pages.Common.Controls.Modern.ListViews.ListItemViews.Abstracts;
 using JalneTia.Common.Pages.Common.Controls.Modern.ListViews.ListItemViews.Suppliers;
 
@@ -7,15 +6,6 @@ namespace JalneTia;
 
 public partial class SupplierListView : MauiView<SupplierListViewModel>
 {
-    public SupplierListView (SupplierEntity[]? suppliers = null)
-    {
-        InitializeComponent();
-
-        // Registers the same property names each row's ResizeListItemBehavior uses, so page and
-        // rows resize the same properties.
-        Responsive.RegisterResizableProperties(this, ResizableListItemPropertyNames);
-    }
-
     /// <summary>
     /// Builds the row template for the supplier list; each row wraps a SupplierListItemView in a
     /// ViewCell so the list can host it.
@@ -26,17 +16,17 @@ public partial class SupplierListView : MauiView<SupplierListViewModel>
         {
             var itemView = new SupplierListItemView();
 
-            itemView.SetBinding(BaseListItemEntityView.KeyProperty, new Binding(nameof(SupplierEntity.Id)));
+            itemView.SetBinding(BaseListItemEntityView.KeyProperty, new Microsoft.Maui.Controls.Binding(nameof(SupplierEntity.Id)));
             // Binds to the enclosing SupplierListView's ViewModel, not the row's supplier, so
             // every row compares its Key against one shared SelectedSupplierId to decide
             // highlighting.
-            itemView.SetBinding(BaseListItemEntityView.SelectedKeyProperty, new Binding(
+            itemView.SetBinding(BaseListItemEntityView.SelectedKeyProperty, new Microsoft.Maui.Controls.Binding(
                 "ViewModel.SelectedSupplierId",
                 source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(SupplierListView))));
-            itemView.SetBinding(SupplierListItemView.NameProperty, new Binding(nameof(SupplierEntity.SupplierName)));
-            itemView.SetBinding(SupplierListItemView.ContactNameProperty, new Binding(nameof(SupplierEntity.Contact)));
-            itemView.SetBinding(SupplierListItemView.PhysicalAddressProperty, new Binding(nameof(SupplierEntity.FormattedPhysicalAddress), BindingMode.OneWay));
-            itemView.SetBinding(SupplierListItemView.PhoneNumberProperty, new Binding(nameof(SupplierEntity.PhoneNumber)));
+            itemView.SetBinding(SupplierListItemView.NameProperty, new Microsoft.Maui.Controls.Binding(nameof(SupplierEntity.SupplierName)));
+            itemView.SetBinding(SupplierListItemView.ContactNameProperty, new Microsoft.Maui.Controls.Binding(nameof(SupplierEntity.Contact)));
+            itemView.SetBinding(SupplierListItemView.PhysicalAddressProperty, new Microsoft.Maui.Controls.Binding(nameof(SupplierEntity.FormattedPhysicalAddress), Microsoft.Maui.Controls.BindingMode.OneWay));
+            itemView.SetBinding(SupplierListItemView.PhoneNumberProperty, new Microsoft.Maui.Controls.Binding(nameof(SupplierEntity.PhoneNumber)));
 
             itemView.Behaviors.Add(new ResizeListItemBehavior
             {

@@ -88,5 +88,10 @@ public class WorkshopViewModel : ViewModel
     /// </summary>
     protected override bool ShouldSendScreenData() => false;
 
+    /// <summary>
+    /// The page stands in JalneTia.Common.Pages.Main, where the lookup by name does not reach.
+    /// </summary>
+    protected override IView CreateView() => new Common.Pages.Main.WorkshopView(this);
+
     #endregion
 }

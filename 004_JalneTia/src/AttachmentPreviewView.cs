@@ -7,9 +7,6 @@ using Android.Widget;
 using Mellatra.Core;
 using Mellatra.Core.Application.Files;
 using Mellatra.Core.Extensions;
-using Entities;
-using Mellatra.Core.Persistence.Entities.Attachments.Interfaces;
-using ViewModels;
 
 namespace JalneTia
 {

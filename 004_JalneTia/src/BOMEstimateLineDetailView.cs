@@ -2,7 +2,6 @@ using System;
 using Android.Content;
 using Android.Views;
 using Android.Widget;
-using Mellatra.Core.DomainContexts;
 
 namespace JalneTia
 {
@@ -23,7 +22,7 @@ namespace JalneTia
             toolBar.Title = AppStrings.EstimateLine;
 
             toolBar.AllowTitleViewToFillRemainingSpace = true;
-            toolBar.TitleView.TextAlignment = TextAlignment.Center;
+            toolBar.TitleView.TextAlignment = global::Android.Views.TextAlignment.Center;
 
             var leftButton = new ToolBarButton(Context, SystemButtonType.Cancel, () =>
             {

@@ -5,6 +5,8 @@ namespace JalneTia
 {
 	public class BindableObject : DisposableObject, IBindings, IUnbind
 	{
+		public BindingCollection Bindings { get; private set; }
+
 		public LegacyBindingCollection LegacyBindings
 		{
 			get; private set;
@@ -14,6 +16,7 @@ namespace JalneTia
 
 		public BindableObject()
 		{
+			this.Bindings = new BindingCollection(this);
 			this.LegacyBindings = new LegacyBindingCollection(this);
 		}
 
@@ -27,6 +30,7 @@ namespace JalneTia
 		/// </summary>
 		protected virtual void OnUnbind()
 		{
+			this.Bindings.Dispose();
 			this.LegacyBindings.Dispose();
 		}
 

@@ -1,6 +1,5 @@
 using Android.Graphics;
 using Microsoft.Maui.Controls.Compatibility.Platform.Android;
-using StyleHelper = Mellatra.Theming.StyleHelper;
 
 namespace JalneTia;
 

@@ -7,6 +7,7 @@ using Android.Text;
 using Android.Text.Method;
 using Android.Views;
 using Mellatra.Core.Application.FeatureAccess.Interfaces;
+using CustomerDetailModel = JalneTia.CustomerEntity;
 
 namespace JalneTia
 {

@@ -6,10 +6,6 @@ using AndroidX.Core.Widget;
 using AndroidX.RecyclerView.Widget;
 using AndroidX.SwipeRefreshLayout.Widget;
 using Google.Android.Material.Chip;
-using Mellatra.Core.Contracts.Entities;
-using Mellatra.Core.Models.Json;
-using Mellatra.Services.MessageEvents;
-using JalneTia.Events;
 
 namespace JalneTia;
 

@@ -4,7 +4,6 @@ using Android.Graphics.Drawables;
 using Android.Util;
 using Android.Widget;
 using AndroidX.Core.Content;
-using JalneTia.Listeners;
 
 namespace JalneTia;
 

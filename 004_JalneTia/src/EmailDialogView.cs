@@ -6,7 +6,6 @@ using Android.Text;
 using Android.Views;
 using Android.Widget;
 using JalneTia.Common;
-using JalneTia.Common.Entities.Enums;
 using JalneTia;
 
 namespace JalneTia

@@ -2,9 +2,7 @@ using System;
 using Android.Content;
 using Android.Graphics.Drawables;
 using Android.Graphics.Drawables.Shapes;
-using Maui.MonoDroid;
 using JalneTia.Common;
-using JalneTia.Common.Entities.Enums;
 using JalneTia;
 
 namespace JalneTia

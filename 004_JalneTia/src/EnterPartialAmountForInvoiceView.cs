@@ -3,8 +3,6 @@ using Android.Content;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using Controls;
-using Controls.TypeConverters.DotNet;
 
 namespace JalneTia
 {

@@ -6,7 +6,6 @@ using Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using Mellatra.Core.Application.Messaging.Interfaces;
 using Mellatra.Core.Application.Messaging.Models.Settings;
-using Mellatra.Core.DomainContexts;
 using JalneTia.Common.Services.Settings;
 
 namespace JalneTia
@@ -42,7 +41,7 @@ namespace JalneTia
             toolBar.Title = AppStrings.EstimateBOMLine;
 
             toolBar.AllowTitleViewToFillRemainingSpace = true;
-            toolBar.TitleView.TextAlignment = TextAlignment.Center;
+            toolBar.TitleView.TextAlignment = global::Android.Views.TextAlignment.Center;
 
             var leftButton = new ToolBarButton(Context, SystemButtonType.Back, () =>
             {

@@ -8,8 +8,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using JalneTia.Common.Application.TextAssistant.Enums;
-using JalneTia.Common.Domain.Enumerations;
-using JalneTia.Common.Presentation.Formatters;
 
 namespace JalneTia
 {

@@ -5,8 +5,6 @@ using NativeMedia;
 using System;
 using System.ComponentModel;
 using JalneTia.Common.Application.TextAssistant.Enums;
-using JalneTia.Common.Domain.Enumerations;
-using JalneTia.Common.Presentation.Formatters;
 
 namespace JalneTia
 {

@@ -14,6 +14,7 @@ namespace JalneTia
     public interface IMultilineTextEditor : IBindings, IUnbind
     {
         // defintion
+        BindingCollection Bindings { get; }
         TextView LabelTextView { get; set; }
         string Text { get; set; }
         string Hint { get; set; }

@@ -55,7 +55,7 @@ public class ImageLabel : TextView
         var dimSpacing = Resources.GetDimensionPixelSize(Resource.Dimension.sizing_md);
 
         SetPadding(dimPadding, dimSpacing, dimPadding, 0);
-        TextAlignment = TextAlignment.Center;
+        TextAlignment = global::Android.Views.TextAlignment.Center;
     }
 
     void SetContent(Bitmap bitmap, string caption)

@@ -2,7 +2,6 @@ using Android.Content;
 using Android.Runtime;
 using Android.Webkit;
 using System;
-using Mellatra.Core.Responses;
 using JalneTia.Framework.Controls.InAppBrowser;
 using Uri = System.Uri;
 

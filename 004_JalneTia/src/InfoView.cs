@@ -29,7 +29,7 @@ public class InfoView : ContentHolder
     private View _bottomBorder;
     private ImageView _infoIcon;
     private LinearLayout _hostView;
-    private ImageButton _closeButton;
+    private global::Android.Widget.ImageButton _closeButton;
     private string _infoText;
     private bool _isHtmlInfoText;
     private string _infoLinkText;
@@ -308,7 +308,7 @@ public class InfoView : ContentHolder
         _infoTextView.LayoutParameters = textViewLayoutParameters;
         ll1.AddView(_infoTextView);
 
-        _closeButton = new ImageButton(Context);
+        _closeButton = new global::Android.Widget.ImageButton(Context);
         var closeButtonLayoutParams = new LinearLayout.LayoutParams(closeIconPixelSize, closeIconPixelSize);
         closeButtonLayoutParams.SetMargins(0, 5, 0, 5);
         _closeButton.LayoutParameters = closeButtonLayoutParams;

@@ -2,7 +2,6 @@ using System;
 
 using Android.Content;
 using Android.Util;
-using Controls;
 
 namespace JalneTia;
 
@@ -34,8 +33,8 @@ public class InvoiceCreditNoteListItemView : ListMessageView
                 LegacyBindings.Add(nameof(TitleText), value, nameof(InvoiceCreditNoteAllocationEntity.CreditTypeCaption), LegacyBindingMode.OneWay);
                 // The date is shown in short format, and the amount below is formatted as
                 // currency.
-                LegacyBindings.Add(nameof(SubTitleText), value, nameof(InvoiceCreditNoteAllocationEntity.CreditNoteDate), LegacyBindingMode.OneWay, new Controls.TypeConverters.DotNet.DateTimeToStringTypeConverter(Controls.DateTimeFormat.ShortDate));
-                LegacyBindings.Add(nameof(CountText), value, nameof(InvoiceCreditNoteAllocationEntity.Amount), LegacyBindingMode.OneWay, new Controls.TypeConverters.DotNet.CurrencyToStringTypeConverter());
+                LegacyBindings.Add(nameof(SubTitleText), value, nameof(InvoiceCreditNoteAllocationEntity.CreditNoteDate), LegacyBindingMode.OneWay, new DateTimeToStringTypeConverter(DateTimeFormat.ShortDate));
+                LegacyBindings.Add(nameof(CountText), value, nameof(InvoiceCreditNoteAllocationEntity.Amount), LegacyBindingMode.OneWay, new CurrencyToStringTypeConverter());
                 LegacyBindings.Add(nameof(DetailText), value, nameof(InvoiceCreditNoteAllocationEntity.CreditNoteNumber), LegacyBindingMode.OneWay);
             }
             RaisePropertyChanged(nameof(InvoiceCreditNote));

@@ -9,9 +9,7 @@ namespace JalneTia
     using Android.Views;
     using Android.Widget;
     using JalneTia.Common.Application.TextAssistant.Enums;
-    using Mellatra.Core.Configuration;
     using Mellatra.Core.Presentation.UserInterfaces.Dialogs.Interfaces;
-    using JalneTia.Helpers;
     using JalneTia.ViewModel.Sales.InvoiceDetail;
     using View = Android.Views.View;
 

@@ -2,9 +2,7 @@ using Android.Content;
 using Microsoft.Maui.Controls.Compatibility.Platform.Android;
 using Mellatra.Core.Application.Messaging.Interfaces;
 using Mellatra.Core.Application.Messaging.Models.Settings;
-using JalneTia.Common.Converters;
 using JalneTia.Common.Services.Settings;
-using JalneTia.Common.ViewModels.Invoices;
 
 namespace JalneTia
 {

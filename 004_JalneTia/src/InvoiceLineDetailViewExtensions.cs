@@ -1,10 +1,6 @@
 using Android.Content;
 using Android.Views;
-using JalneTia.Common.Converters;
 using JalneTia.Common.Services.Settings;
-using JalneTia.Common.ViewModels.Base;
-using JalneTia.Common.ViewModels.Invoices;
-using JalneTia.Helpers;
 
 namespace JalneTia
 {

@@ -1,7 +1,6 @@
 using Android.Content;
 using Android.Util;
 using Microsoft.Maui.Controls.Internals;
-using JalneTia.Common.Converters;
 
 namespace JalneTia
 {

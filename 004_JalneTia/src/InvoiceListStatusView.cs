@@ -1,6 +1,5 @@
 using Android.Content;
 using Android.Util;
-using JalneTia.Common.Converters;
 
 namespace JalneTia
 {
@@ -33,7 +32,7 @@ namespace JalneTia
         {
             LegacyBindings.Add(nameof(TitleText), item, nameof(InvoiceEntity.InvoiceNumber), LegacyBindingMode.OneWay);
             LegacyBindings.Add(nameof(SubTitleText), item, nameof(InvoiceEntity.CustomerAndCustomerLocationCaption), LegacyBindingMode.OneWay);
-            LegacyBindings.Add(nameof(DetailText), item, nameof(InvoiceEntity.LastEmailStatus), LegacyBindingMode.OneWay, new Converters.EmailStatusToStringConverter());
+            LegacyBindings.Add(nameof(DetailText), item, nameof(InvoiceEntity.LastEmailStatus), LegacyBindingMode.OneWay, new EmailStatusToStringConverter());
             LegacyBindings.Add(nameof(ExtraDetailText), item, nameof(InvoiceEntity.Description), LegacyBindingMode.OneWay);
             LegacyBindings.Add(nameof(CountText), item, nameof(InvoiceEntity.Total), LegacyBindingMode.OneWay, new CurrencyToStringTypeConverter());
             // The converter receives a lambda that returns the invoice, so the badge can draw on

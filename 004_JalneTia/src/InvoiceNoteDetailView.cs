@@ -1,4 +1,3 @@
-using JalneTia.Common.ViewModels.Invoices;
 
 namespace JalneTia
 {

@@ -34,7 +34,7 @@ namespace JalneTia
                     LegacyBindings.Add(nameof(TitleText), value, nameof(InvoiceNoteEntity.CreatedBy), LegacyBindingMode.OneWay);
                     LegacyBindings.Add(nameof(SubTitleText), value, nameof(InvoiceNoteEntity.Description), LegacyBindingMode.OneWay);
                     // The creation date is shown as a short date in the count slot.
-                    LegacyBindings.Add(nameof(CountText), value, nameof(InvoiceNoteEntity.CreatedOn), LegacyBindingMode.OneWay, new Converters.DateTimeToStringTypeConverter(DateTimeFormat.ShortDate));
+                    LegacyBindings.Add(nameof(CountText), value, nameof(InvoiceNoteEntity.CreatedOn), LegacyBindingMode.OneWay, new DateTimeToStringTypeConverter(DateTimeFormat.ShortDate));
                 }
 
                 RaisePropertyChanged(nameof(InvoiceNote));

@@ -1,6 +1,3 @@
-using JalneTia.Common.ViewModels;
-using JalneTia.Common.ViewModels.Invoices;
-using JalneTia.Common.Converters;
 using Android.Views;
 
 namespace JalneTia

@@ -30,13 +30,13 @@ namespace JalneTia
 
                 if (value != null)
                 {
-                    LegacyBindings.Add(nameof(TitleText), value, nameof(InvoicePaymentEntity.PaymentDate), LegacyBindingMode.OneWay, new Converters.DateTimeToStringTypeConverter());
+                    LegacyBindings.Add(nameof(TitleText), value, nameof(InvoicePaymentEntity.PaymentDate), LegacyBindingMode.OneWay, new DateTimeToStringTypeConverter());
                     // Nested path: the subtitle follows the method's description, including when
                     // the payment's method changes.
                     var invoicePaymentMethodBinding = $"{nameof(InvoicePaymentEntity.InvoicePaymentMethod)}.{nameof(InvoicePaymentMethodEntity.Description)}";
                     LegacyBindings.Add(nameof(SubTitleText), value, invoicePaymentMethodBinding, LegacyBindingMode.OneWay);
                     LegacyBindings.Add(nameof(DetailText), value, nameof(InvoicePaymentEntity.PaymentRef), LegacyBindingMode.OneWay);
-                    LegacyBindings.Add(nameof(CountText), value, nameof(InvoicePaymentEntity.Amount), LegacyBindingMode.OneWay, new Converters.CurrencyToStringTypeConverter());
+                    LegacyBindings.Add(nameof(CountText), value, nameof(InvoicePaymentEntity.Amount), LegacyBindingMode.OneWay, new CurrencyToStringTypeConverter());
                 }
 
                 RaisePropertyChanged(nameof(InvoicePayment));

@@ -1,8 +1,6 @@
 using Android.Content;
 using Android.Util;
 using System;
-using Mellatra.Core.Domain.DataEntity.Suppliers;
-using Mellatra.Core.Utils;
 
 namespace JalneTia
 {

@@ -4,8 +4,6 @@ using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Graphics.Drawables.Shapes;
 using Microsoft.Maui.Controls.Compatibility.Platform.Android;
-using JalneTia.Common.Converters;
-using JalneTia.Common.ViewModels.Base;
 using ColorExtensions = Microsoft.Maui.Controls.Compatibility.Platform.Android.ColorExtensions;
 
 namespace JalneTia

@@ -5,7 +5,6 @@ using Android.Views.InputMethods;
 using Mellatra.Core;
 using JalneTia;
 using JalneTia.Common;
-using JalneTia.Common.Snackbar;
 
 namespace JalneTia
 {

@@ -1,6 +1,7 @@
+using AndroidX.Core.Content;
+
 namespace JalneTia
 {
-	using SmartDateTime;
     
     /// <summary>
     /// Screen for one job, split into tabs. Each optional tab's list view is created, bound,

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Android.Content;
-using JalneTia.Common.Jobs.ViewModels;
 using Mellatra.Core.Application.FeatureAccess.Interfaces;
 
 namespace JalneTia

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Android.Content;
 using JalneTia.Common;
-using JalneTia.Common.Jobs.ViewModels;
-using JalneTia.MonoDroid;
-using Mellatra.Domain;
 
 namespace JalneTia
 {

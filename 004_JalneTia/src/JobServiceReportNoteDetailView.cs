@@ -4,7 +4,6 @@ using Android.Widget;
 
 using JalneTia.Common;
 using JalneTia.Framework.Controls;
-using JalneTia.ViewModels;
 namespace JalneTia
 {
 	/// <summary>

@@ -1,5 +1,4 @@
 using Android.Content;
-using JalneTia.Contracts;
 
 namespace JalneTia
 {

@@ -1,8 +1,6 @@
 using Android.Widget;
 using Mellatra.Core.Application.Messaging.Models.Settings;
-using JalneTia.Common.Services.Security;
 using JalneTia.Common.Services.Settings;
-using JalneTia.Common.ViewModels;
 
 namespace JalneTia
 {

@@ -18,6 +18,7 @@ namespace JalneTia
 
         public event EventHandler IsEnabledChanged;
         public event EventHandler IsVisibleChanged;
+        public event EventHandler ItemClick;
 
         protected ErrorView ErrorView { get; set; }
 
@@ -43,7 +44,11 @@ namespace JalneTia
 
         void Initialize()
         {
-            Click += (sender, e) => OnItemClick();
+            Click += (sender, e) =>
+            {
+                OnItemClick();
+                ItemClick?.Invoke(this, EventArgs.Empty);
+            };
         }
 
         public virtual bool IsEnabled

@@ -45,6 +45,7 @@ namespace JalneTia
         public event CancelEventHandler SelectedItemChanging;
         public event PropertyChangedEventHandler PropertyChanged;
 
+        public BindingCollection Bindings { get; private set; }
         public LegacyBindingCollection LegacyBindings { get; private set; }
         
         public bool EnableClickThrottling { get; set; }
@@ -279,6 +280,7 @@ namespace JalneTia
         /// </summary>
         void Initialize ()
         {
+            Bindings = new BindingCollection(this);
             LegacyBindings = new LegacyBindingCollection(this);
             EnableClickThrottling = false;
 
@@ -305,6 +307,7 @@ namespace JalneTia
             }
             
             ItemsSource = null;
+            Bindings.Dispose();
             LegacyBindings.Dispose();
         }
 

@@ -2,7 +2,6 @@ using Android.Content;
 using Android.OS;
 using Android.Provider;
 using Java.IO;
-using Mellatra.Core.Application.Client.Application;
 using Mellatra.Core.Presentation.UserInterfaces.BusyIndicators.Interfaces;
 using Mellatra.Core.Presentation.UserInterfaces.Dialogs.Interfaces;
 using AppStrings = Mellatra.Core.Data.Resources.AppStrings;

@@ -1,7 +1,6 @@
 using Android.Graphics.Drawables;
 using Android.Views;
 using Android.Widget;
-using Com.RubyQ.Currency;
 using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Maui.Markup;
 using Microsoft.Maui.Converters;
@@ -12,26 +11,9 @@ using Mellatra.Core;
 using Mellatra.Core.Application.Messaging;
 using Mellatra.Core.Application.Messaging.Interfaces;
 using Mellatra.Core.Application.Messaging.Models.Settings;
-using Mellatra.Core.Constants;
-using Mellatra.Core.Models.Data.Contexts;
-using Mellatra.Core.Models.Data.Entities;
-using Mellatra.Core.Models.Data.Entities.Enumerations;
-using JalneTia.BindingConverters;
 using JalneTia.Common.Services.Settings;
-using JalneTia.Controls;
-using JalneTia.Droid.Controls;
-using JalneTia.Droid.Extensions;
-using JalneTia.Droid.Utils;
 using JalneTia.Extensions;
-using JalneTia.Services.Roles;
-using JalneTia.ViewModels.Estimates;
 using Color = Android.Graphics.Color;
-using ListLabelledEditText = JalneTia.Droid.Controls.ListLabelledEditText;
-using ListLabelledNumberEdit = JalneTia.Droid.Controls.ListLabelledNumberEdit;
-using ListLabelledPercentageEdit = JalneTia.Droid.Controls.ListLabelledPercentageEdit;
-using MultilineEntrySize = JalneTia.Droid.Controls.MultilineEntrySize;
-using ToolBar = JalneTia.Droid.Controls.ToolBar;
-using ToolBarButton = JalneTia.Droid.Controls.ToolBarButton;
 
 namespace JalneTia;
 
@@ -80,7 +62,7 @@ public class MiscEstimateLineDetailView : ToolBarTableView<MiscEstimateLineDetai
         // Setup Toolbar
         toolBar.Title = AppStrings.EstimateLine;
         toolBar.AllowTitleViewToFillRemainingSpace = true;
-        toolBar.TitleView.TextAlignment = TextAlignment.Center;
+        toolBar.TitleView.TextAlignment = global::Android.Views.TextAlignment.Center;
 
         // Add cancel & done buttons
         ToolBarButton cancelButton = new ToolBarButton(Context, SystemButtonType.Cancel, () => ViewModel.Cancel()).SetAutomationIdForView("Cancel");

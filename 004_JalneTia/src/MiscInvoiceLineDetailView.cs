@@ -1,6 +1,5 @@
 using Android.Widget;
 using Mellatra.Core.Application.Messaging.Models.Settings;
-using JalneTia.Common.Services.Security;
 using JalneTia.Common.Services.Settings;
 
 namespace JalneTia

@@ -1,6 +1,5 @@
 using Com.CaldeTra;
 using System;
-using Mellatra.Core.MellatraGroups;
 
 namespace JalneTia
 {

@@ -4,10 +4,7 @@ using System.Xml.Linq;
 using System.Collections.Generic;
 using Android.Content;
 using Java.IO;
-using Mellatra.Core.Services.ApplicationServices;
-using Mellatra.Core.Services;
 using JalneTia.Common;
-using Mellatra.Core.Exceptions;
 
 namespace JalneTia
 {

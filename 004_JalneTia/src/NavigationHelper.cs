@@ -1,7 +1,6 @@
 using System.Web;
 using Android.Content;
 using Android.Net;
-using Mellatra.Core.Data.Models;
 
 namespace JalneTia;
 

@@ -8,7 +8,6 @@ using Android.Util;
 using AndroidX.Core.App;
 using AndroidX.Core.Content;
 using ME.Leolin.Shortcutbadger;
-using Mellatra.Core.Infrastructure.Services.Notifications;
 
 namespace JalneTia;
 

@@ -2,7 +2,6 @@ using Android;
 using Android.Content.PM;
 using AndroidX.Core.App;
 using AndroidX.Core.Content;
-using Mellatra.Core.Data.Models;
 
 namespace JalneTia;
 

@@ -1,6 +1,4 @@
 using System;
-using JalneTia.Common.Application.Product.Models;
-using JalneTia.Common.UX;
 using Mellatra.Core.Extensions;
 
 namespace JalneTia

@@ -128,14 +128,14 @@ public class ProductEstimateLineDetailView:ToolBarTableView<ProductEstimateLineD
         {
             ListLabelledTextView grossProfitItem = new ListLabelledTextView(Context, JalneTia.AppStrings.GrossProfit).SetAutomationIdForView("GrossProfit");
             grossProfitItem.IsEnabled = false;
-            grossProfitItem.LegacyBindings.Add("Text", ViewModel, "EstimateLine.GrossProfit", LegacyBindingMode.OneWay, new Controls.TypeConverters.DotNet.CurrencyToStringTypeConverter());
+            grossProfitItem.LegacyBindings.Add("Text", ViewModel, "EstimateLine.GrossProfit", LegacyBindingMode.OneWay, new CurrencyToStringTypeConverter());
             pricingDetailsSection.Add(grossProfitItem);
         }
 
         ListLabelledTextView amountItem = new ListLabelledTextView(Context).SetAutomationIdForView("Amount");
         amountItem.LegacyBindings.Add("LabelText", ViewModel, nameof(ProductEstimateLineDetailViewModel.AmountLabelText));
         amountItem.IsEnabled = false;
-        amountItem.LegacyBindings.Add("Text", ViewModel, "EstimateLine.Amount", LegacyBindingMode.OneWay, new Controls.TypeConverters.DotNet.CurrencyToStringTypeConverter());
+        amountItem.LegacyBindings.Add("Text", ViewModel, "EstimateLine.Amount", LegacyBindingMode.OneWay, new CurrencyToStringTypeConverter());
         pricingDetailsSection.Add(amountItem);
 
         TableViewSection moreSection = new TableViewSection(Context, JalneTia.AppStrings.MoreOptions);
@@ -164,7 +164,7 @@ public class ProductEstimateLineDetailView:ToolBarTableView<ProductEstimateLineD
             });
         }
         taxRateListItem.LegacyBindings.Add("SelectedItem", ViewModel, "EstimateLine.TaxRate");
-        taxRateListItem.LegacyBindings.Add("IsEnabled", ViewModel, "EstimateLine.Estimate.HasNoTax", LegacyBindingMode.OneWay, new Controls.TypeConverters.DotNet.InvertedBooleanConverter());
+        taxRateListItem.LegacyBindings.Add("IsEnabled", ViewModel, "EstimateLine.Estimate.HasNoTax", LegacyBindingMode.OneWay, new InvertedBooleanConverter());
         moreSection.Add(taxRateListItem);
 
         ListPickList quoteSectionListItem = new ListPickList(Context, JalneTia.AppStrings.EstimateLineGroup).SetAutomationIdForView("QuoteSection");

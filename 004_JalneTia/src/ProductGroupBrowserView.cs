@@ -4,7 +4,6 @@ using Android.OS;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using JalneTia.Common.Application.ProductGroup.Models;
 
 namespace JalneTia
 {

@@ -8,7 +8,6 @@ using Android.Runtime;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using JalneTia.Common.Application.ProductGroup.Models;
 
 namespace JalneTia
 {

@@ -1,7 +1,5 @@
-using JalneTia.Common.Services.Security;
 using JalneTia.Common.Services.Settings;
 using Mellatra.Core.Application.Messaging.Models.Settings;
-using JalneTia.Common.ViewModels;
 
 namespace JalneTia
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.CompilerServices;
-using JalneTia.Common.Application.Product.Models;
 using Android.Content;
 using Android.OS;
 using Android.Runtime;

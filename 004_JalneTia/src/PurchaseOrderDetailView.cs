@@ -1,8 +1,6 @@
 using Android.Content;
 using Mellatra.Core.Application.FeatureAccess.Interfaces;
 using JalneTia.Common.Application.TextAssistant.Enums;
-using Mellatra.Core.DomainLayer.Entities.OfficeDocuments;
-using JalneTia.Common.Settings;
 
 namespace JalneTia;
 

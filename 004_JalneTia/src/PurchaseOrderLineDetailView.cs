@@ -1,7 +1,4 @@
 using Android.Content;
-using CoreGraphics;
-using JalneTia.ViewModels;
-using Entity = Mellatra.Core.Entity;
 
 #nullable enable
 namespace JalneTia;

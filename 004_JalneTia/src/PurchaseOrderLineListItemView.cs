@@ -1,5 +1,4 @@
 using Android.Content;
-using Entity = Mellatra.Core.Entity;
 
 #nullable enable
 namespace JalneTia;

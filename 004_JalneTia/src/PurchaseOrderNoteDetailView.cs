@@ -3,8 +3,6 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using CoreGraphics;
-using JalneTia.ViewModels;
 
 #nullable enable
 namespace JalneTia;

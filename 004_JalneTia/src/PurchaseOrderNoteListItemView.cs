@@ -1,6 +1,5 @@
 using Android.Content;
 using Android.Widget;
-using Entity = Mellatra.Core.Entity;
 
 #nullable enable
 namespace JalneTia;

@@ -4,7 +4,6 @@ using Android.Graphics;
 using Android.Runtime;
 using Android.Util;
 using Android.Views;
-using MellatraCommon.Extensions;
 
 namespace JalneTia
 {

@@ -6,7 +6,6 @@ using Android.Media;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using Mellatra.Core.Enums;
 
 namespace JalneTia
 {

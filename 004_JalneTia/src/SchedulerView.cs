@@ -11,10 +11,7 @@ using System.Collections.Generic;
 using Mellatra.Core.Extensions;
 using Mellatra.Core.Infrastructure.Exceptions.RaygunBreadcrumbs;
 using Mellatra.Core.Application.FeatureAccess.Interfaces;
-using Mellatra.Core.Application.OnlineOnly.Interfaces;
-using JalneTia.Common.Application.CalendarIntegration.Enum;
 using JalneTia.Common.Application.Company.Extensions;
-using JalneTia.Common.Application.UserCalendar.Enums;
 
 namespace JalneTia
 {

@@ -2,7 +2,6 @@ using AndroidX.Core.Content;
 using Android.Content;
 using Android.Views;
 using Android.Widget;
-using JalneTia.Common.UX;
 using Microsoft.Maui.Controls.Compatibility.Platform.Android;
 
 namespace JalneTia

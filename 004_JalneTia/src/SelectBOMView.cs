@@ -6,7 +6,6 @@ using Android.OS;
 using Android.Content.PM;
 using Android.Util;
 using Android.Runtime;
-using JalneTia.Common.Application.BillOfMaterial.Models;
 using System.Collections.Generic;
 using Mellatra.Core.Extensions;
 

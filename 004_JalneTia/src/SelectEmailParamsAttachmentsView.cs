@@ -8,7 +8,6 @@ using Android.OS;
 using Android.Text;
 using Android.Views;
 using Android.Widget;
-using JalneTia.Controllers.Presentations;
 
 namespace JalneTia
 {

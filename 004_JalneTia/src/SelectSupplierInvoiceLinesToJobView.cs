@@ -2,7 +2,6 @@ using Android.Content;
 
 
 using JalneTia.Common;
-using JalneTia.ViewModels;
 
 namespace JalneTia
 {

@@ -2,7 +2,6 @@ using Android.Content;
 using Android.Text;
 using Android.Views;
 using AndroidX.AppCompat.Widget;
-using Mellatra.Core.BusinessObjects.DataEntities;
 
 
 namespace JalneTia

@@ -1,5 +1,4 @@
 using Android.Views;
-using Mellatra.Core.BusinessObjects.DataEntities;
 
 namespace JalneTia
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Android.Content.Res;
 using Android.Runtime;
 using Android.Views;
-using JalneTia.Common.ViewModel.SupplierInvoices;
 using Mellatra.Core;
 using Mellatra.Core.Application;
 using Mellatra.Core.Application.FeatureAccess;

@@ -2,7 +2,6 @@ using System;
 using Android.Runtime;
 using JalneTia.Common;
 using Mellatra.Core;
-using JalneTia.Common.ViewModel.SupplierInvoices;
 
 namespace JalneTia
 {

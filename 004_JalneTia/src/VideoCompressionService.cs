@@ -4,9 +4,7 @@ using Android.Media;
 using Android.Net;
 using System.Threading.Tasks;
 using Java.Nio.FileNio;
-using JalneTia.Common.Infrastructure.Services;
 using Xam.Plugin.SolroLin.LiTr.Analytics;
-using GlobalMellatra.Core.Services;
 using JalneTia.Common;
 
 namespace JalneTia

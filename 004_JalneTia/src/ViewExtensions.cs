@@ -8,7 +8,6 @@ using Android.Widget;
 
 using AndroidX.RecyclerView.Widget;
 
-using JalneTia.Common.Platform.Views;
 
 using static Android.Views.View;
 

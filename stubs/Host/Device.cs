@@ -13,6 +13,7 @@ using Android.Views;
 using Android.Widget;
 using Microsoft.Maui.Dispatching;
 using Activity = Android.App.Activity;
+using Environment = System.Environment;
 
 namespace Host
 {
@@ -225,7 +226,7 @@ namespace Host
             });
         }
 
-        /// <summary>Finds a line of the last screen by index, id or text (exact first, then contained).</summary>
+        /// <summary>Finds a line of the last screen by index, id, text or a field's hint (exact first, then contained).</summary>
         public ScreenItem Find(string target, bool editable = false)
         {
             var items = Items.Where(i => !editable || i.Editable).ToList();
@@ -234,6 +235,7 @@ namespace Host
             return items.FirstOrDefault(i => string.Equals(i.Id, target, StringComparison.OrdinalIgnoreCase))
                 ?? items.FirstOrDefault(i => string.Equals(i.Text?.Trim(), target, StringComparison.OrdinalIgnoreCase))
                 ?? items.FirstOrDefault(i => i.Text?.Contains(target, StringComparison.OrdinalIgnoreCase) == true)
+                ?? items.FirstOrDefault(i => string.Equals(i.Hint, target, StringComparison.OrdinalIgnoreCase))
                 ?? items.FirstOrDefault(i => i.Id?.Contains(target, StringComparison.OrdinalIgnoreCase) == true);
         }
 

@@ -5,15 +5,22 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
 using Android.App;
-using Android.Views;
-using Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Internals;
 using AView = Android.Views.View;
+using ViewGroup = Android.Views.ViewGroup;
+using ViewStates = Android.Views.ViewStates;
+using AdapterView = Android.Widget.AdapterView;
+using AbsListView = Android.Widget.AbsListView;
 using AButton = Android.Widget.Button;
 using ASwitch = Android.Widget.Switch;
+using ARadioButton = Android.Widget.RadioButton;
 using AListView = Android.Widget.ListView;
+using CompoundButton = Android.Widget.CompoundButton;
+using EditText = Android.Widget.EditText;
+using ImageView = Android.Widget.ImageView;
+using TextView = Android.Widget.TextView;
 using MButton = Microsoft.Maui.Controls.Button;
 using MPage = Microsoft.Maui.Controls.Page;
 using MSwitch = Microsoft.Maui.Controls.Switch;
@@ -55,7 +62,7 @@ namespace Host
     /// <summary>A row of a MAUI list (ListView / CollectionView) made from its item template.</summary>
     sealed class ListRow
     {
-        public ItemsView Owner;
+        public Element Owner;
         public object Item;
         public int Group;
         public int Index;
@@ -194,7 +201,7 @@ namespace Host
                     item.Hint = e.Hint;
                     return item;
                 case CompoundButton c:
-                    item.Kind = (c is ASwitch ? "switch" : c is RadioButton ? "radio" : "checkbox") + (c.Checked ? " [x]" : " [ ]");
+                    item.Kind = (c is ASwitch ? "switch" : c is ARadioButton ? "radio" : "checkbox") + (c.Checked ? " [x]" : " [ ]");
                     item.Text = c.Text;
                     return item;
                 case AButton b:
@@ -247,7 +254,7 @@ namespace Host
                 case ItemsView<Cell> or ItemsView:
                     foreach (var row in RowsOf(e))
                     {
-                        Add(new ScreenItem { Kind = "row", Text = row.Cell is TextCell tc ? tc.Text : null, Value = row.Cell is TextCell d && !string.IsNullOrEmpty(d.Detail) ? d.Detail : null, Target = row }, depth);
+                        Add(new ScreenItem { Kind = "row", Text = row.View == null ? (row.Cell as TextCell)?.Text : null, Value = row.View == null && row.Cell is TextCell d && !string.IsNullOrEmpty(d.Detail) ? d.Detail : null, Target = row }, depth);
                         WalkMaui(row.View, depth + 1);
                     }
                     return;
@@ -344,7 +351,7 @@ namespace Host
             {
                 var chosen = template is DataTemplateSelector selector ? selector.SelectTemplate(item, list) : template;
                 var content = chosen?.CreateContent();
-                var row = new ListRow { Owner = list as ItemsView, Item = item, Group = group, Index = index };
+                var row = new ListRow { Owner = list, Item = item, Group = group, Index = index };
                 if (content is Cell cell)
                 {
                     cell.BindingContext = item;
@@ -402,10 +409,10 @@ namespace Host
             {
                 if (!x.Enabled)
                     return "disabled";
-                if (x.Parent is AdapterView list)
+                if (x.Parent is AbsListView list)
                 {
-                    var position = ((ViewGroup)list).IndexOfChild(x) - ((list as AListView)?.HeaderViewsCount ?? 0);
-                    list.PerformItemClick(x, position, position);
+                    var position = list.IndexOfChild(x) - ((list as AListView)?.HeaderViewsCount ?? 0);
+                    list.PerformItemClick(x, position, list.Adapter?.GetItemId(position) ?? position);
                     return null;
                 }
                 if (x.Clickable || x.HasOnClickListeners)

@@ -23,4 +23,8 @@ public class SettingsItem
     public Action ClickAction { get; set; }
     public Func<bool> CanView { get; set; } = () => true;
     public string AutomatedId { get; set; }
+    /// <summary>
+    /// Names the row template that ListTemplateSelector picks for this item.
+    /// </summary>
+    public string ViewType { get; set; }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using JalneTia.Annotations;
-using JalneTia.Native.Extensions;
 using AndroidX.Core.Content;
 using Android.Content;
 using Android.Util;

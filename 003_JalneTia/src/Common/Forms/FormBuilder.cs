@@ -5,7 +5,7 @@ using JalneTia.Models.Forms.Enumeration;
 using Microsoft.Maui.Controls.Shapes;
 using JalneTia.Common.Models.Forms.Miscellaneous;
 using Path = Microsoft.Maui.Controls.Shapes.Path;
-using SectionView = JalneTia.Common.Forms.SectionView;
+using SectionView = JalneTia.SectionView;
 using iOS = Microsoft.Maui.Controls.PlatformConfiguration.iOS;
 using SeparatorStyle = Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific.SeparatorStyle;
 using static Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific.ListView;
@@ -271,7 +271,7 @@ public static class FormBuilder
 
         // Not wrapped in a scroll view because the ListView scrolls itself; nesting it in a
         // ScrollView would give two competing scroll regions.
-        var formView = new FormWrapperView(navBar, wrapInScrollView: false);
+        var formView = new FormWrapperView(navBar, addScrollView: false);
 
         // Row 0 sizes to the add button and row 1 takes the remaining height. The list and the
         // empty placeholder both sit in row 1.
@@ -561,7 +561,7 @@ public static class FormBuilder
         {
             // Group types other than Group and RecordList are silently skipped and produce no
             // view.
-            if (group.FormGroupTypeEnum == FormGroupType.Group)
+            if (group.FormGroupTypeEnum == FormGroupType.Default)
             {
                 var groupView = new FormGroupElementView(group.Label);
                 foreach (var element in group.Elements)
@@ -604,7 +604,7 @@ public static class FormBuilder
         };
         // The binding is one way, so the displayed text follows the model but edits made in the
         // field are not written back through this binding.
-        freeTextElement.SetBinding(BaseListItem.DetailTextProperty, path: bindPath, BindingMode.OneWay,
+        freeTextElement.SetBinding(BaseListItem.DetailTextProperty, path: bindPath, Microsoft.Maui.Controls.BindingMode.OneWay,
             stringFormat: stringFormat);
         freeTextElement.Behaviors.Add(new ListEntryTextBehavior());
         freeTextElement.AutomationId = StringHelper.RemoveSpaces(label);

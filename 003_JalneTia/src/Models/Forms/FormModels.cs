@@ -11,6 +11,13 @@ public class FormBody
 {
 	public int SchemaVersion { get; set; }
 
+	public int FormTemplateVersion { get; set; }
+
+	/// <summary>
+	/// A help article on filling in this form, linked from the form's first section when set.
+	/// </summary>
+	public string KnowledgeBaseArticleUrl { get; set; }
+
 	public List<FormSectionElement> Sections { get; set; } = new();
 }
 
@@ -65,6 +72,18 @@ public class FormGroupElement : IFormElement
 	/// </summary>
 	public bool IsInlineSectionRecordList { get; set; }
 
+	public int FormLayoutMode { get; set; }
+
+	/// <summary>
+	/// Typed view of FormLayoutMode; it is not serialized.
+	/// </summary>
+	[Newtonsoft.Json.JsonIgnore]
+	public FormLayoutMode FormLayoutModeEnum
+	{
+		get => (FormLayoutMode)FormLayoutMode;
+		set => FormLayoutMode = (int)value;
+	}
+
 	public List<FormEntryElement> Elements { get; set; } = new();
 
 	public FormRecordListElement RecordList { get; set; }
@@ -72,6 +91,20 @@ public class FormGroupElement : IFormElement
 
 public class FormRecordListElement
 {
+	public string Label { get; set; }
+
+	public string AddButtonLabel { get; set; }
+
+	/// <summary>
+	/// A negative number means no limit.
+	/// </summary>
+	public int MaximumNumberOfRecords { get; set; }
+
+	/// <summary>
+	/// The elements whose values label each record in the list, in display order.
+	/// </summary>
+	public List<FormRecordLabel> Labels { get; set; } = new();
+
 	/// <summary>
 	/// The blank record every new record is cloned from.
 	/// </summary>
@@ -130,4 +163,9 @@ public class FormOption : IFormOption
 	public object Value { get; set; }
 
 	public int SortOrder { get; set; }
+}
+
+public class FormRecordLabel
+{
+	public string BindingKey { get; set; }
 }
