@@ -177,7 +177,7 @@ namespace JalneTia
 			estimateLineGroup.AddButtonClick += (s, e) =>
 			{
 				// close list picker first, then add new group.  This way the change group part doesn't include add group choice
-				estimateLineGroup.PopFromWorkspace();
+				estimateLineGroup.PopFromWorkspace(false);
 
 				ViewModel.AddNewEstimateLineGroup();
 			};

@@ -41,7 +41,7 @@ namespace JalneTia
                 {
                     return _locationService.TrackingMethod;
                 }
-                return GeoLocationTrackingMethod.None;
+                return GeoLocationTrackingMethod.Unknown;
             }
             set
             {
@@ -101,7 +101,7 @@ namespace JalneTia
             LocationService.LogToAndroidMonitor( $"Stop {_serviceIdentifier}" );
             StopFusedLocationProviderClient();
             // Tracking is reset to None only on stop; starting does not set it.
-            TrackingMethod = GeoLocationTrackingMethod.None;
+            TrackingMethod = GeoLocationTrackingMethod.Unknown;
             IsLocationServiceRunning = false;
         }
 

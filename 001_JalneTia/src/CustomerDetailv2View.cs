@@ -28,7 +28,7 @@ namespace JalneTia
 
 		#region Properties
 
-		public override bool IsCacheable => true;
+		public bool IsCacheable => true;
 
 		#endregion
 

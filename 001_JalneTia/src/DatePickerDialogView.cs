@@ -86,7 +86,7 @@ namespace JalneTia
 		/// </summary>
 		protected override void ConfigureDialog(ViewPresentationStyle viewPresentationStyle, ToolBar toolBar, ContentHolder contentHolder)
 		{
-			if (viewPresentationStyle == ViewPresentationStyle.Push)
+			if (viewPresentationStyle == ViewPresentationStyle.Workspace)
 			{
 				var backButton = new ToolBarButton(Context, SystemButtonType.Back, () =>
 				{

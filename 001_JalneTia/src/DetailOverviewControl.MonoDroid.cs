@@ -71,7 +71,7 @@ namespace JalneTia
 				_leftBadgeProperties = value;
 
 				_leftBadge.Text = _leftBadgeProperties.Text;
-				(_leftBadge.Background as GradientDrawable)?.SetColor(ColorHelper.FromHexString(_leftBadgeProperties.Color).ToArgb());
+				(_leftBadge.Background as GradientDrawable)?.SetColor(ColorHelper.FromHexString(_leftBadgeProperties.Color.ToArgbHex()).ToArgb());
 				_leftBadge.Visibility = string.IsNullOrWhiteSpace(_leftBadgeProperties.Text) ? ViewStates.Gone : ViewStates.Visible;
 
 				_leftBadge.TextAlignment = global::Android.Views.TextAlignment.Center;
@@ -107,7 +107,7 @@ namespace JalneTia
 				_rightBadgeProperties = value;
 
 				_rightBadge.Text = _rightBadgeProperties.Text;
-				(_rightBadge.Background as GradientDrawable)?.SetColor(ColorHelper.FromHexString(_rightBadgeProperties.Color).ToArgb());
+				(_rightBadge.Background as GradientDrawable)?.SetColor(ColorHelper.FromHexString(_rightBadgeProperties.Color.ToArgbHex()).ToArgb());
 				_rightBadge.Visibility = string.IsNullOrWhiteSpace(_rightBadgeProperties.Text) ? ViewStates.Gone : ViewStates.Visible;
 
 				_rightBadge.TextAlignment = global::Android.Views.TextAlignment.Center;

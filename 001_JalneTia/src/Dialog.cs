@@ -82,7 +82,7 @@ namespace JalneTia
                 // If there is more than one view on the workspace, just pop the current one
                 if (workspace.Views.Length > 1)
                 {
-                    workspace.PopView(this, TransitionAnimation.Normal);
+                    workspace.PopView(this, TransitionAnimation.Slide);
                     return;
                 }
             }

@@ -60,7 +60,7 @@ namespace JalneTia
 		/// </summary>
 		public void PushOnToWorkspace(MonoDroidWorkspace workspace)
 		{
-			ViewModel = CreateDialogViewModel(ViewPresentationStyle.NormalView);
+			ViewModel = CreateDialogViewModel(ViewPresentationStyle.Workspace);
 			ViewModel.Workspace = workspace;
 			ViewModel.PushViewOnToWorkspace();
 		}

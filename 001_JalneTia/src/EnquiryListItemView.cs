@@ -13,17 +13,17 @@ namespace JalneTia
 		/// </summary>
 		protected override void Bind(EnquiryEntity item)
 		{
-			Bindings.Add(nameof(TitleText), item, nameof(item.Name), convertValue: false);
-			Bindings.Add(nameof(SubTitleText), item, nameof(item.CreatedOn), BindingMode.OneWay, convertValue: false, typeConverter: new DateTimeToStringTypeConverter(DateTimeFormat.TimeAgoString));
+			Bindings.Add(nameof(TitleText), item, nameof(item.Name));
+			Bindings.Add(nameof(SubTitleText), item, nameof(item.CreatedOn), BindingMode.OneWay, typeConverter: new DateTimeToStringTypeConverter(DateTimeFormat.TimeAgoString));
 
-			Bindings.Add(nameof(DetailText), item, nameof(item.Location), convertValue: false);
+			Bindings.Add(nameof(DetailText), item, nameof(item.Location));
 			// The converter receives the item itself, so the text may depend on fields other than
 			// SourceTypeId.
-			Bindings.Add(nameof(ExtraDetailText), item, nameof(item.SourceTypeId), BindingMode.OneWay, convertValue: false, typeConverter: new EnquirySourceTypeToStringConverter(item));
+			Bindings.Add(nameof(ExtraDetailText), item, nameof(item.SourceTypeId), BindingMode.OneWay, typeConverter: new EnquirySourceTypeToStringConverter(item));
 
 			if (item.StateId != DefaultEnquiryStateIds.ToDo)
 			{
-				Bindings.Add(nameof(StatusBadge), item, nameof(item.StateId), BindingMode.OneWay, convertValue: false, typeConverter: new EnquiryStatusToStringConverter());
+				Bindings.Add(nameof(StatusBadge), item, nameof(item.StateId), BindingMode.OneWay, typeConverter: new EnquiryStatusToStringConverter());
 			}
 		}
 

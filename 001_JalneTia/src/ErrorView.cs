@@ -104,7 +104,7 @@ namespace JalneTia
             if (_useWebStyleBackground)
             {
                 _textViewErrors.Gravity = GravityFlags.Center;
-                _textViewErrors.TextAlignment = TextAlignment.ViewStart;
+                _textViewErrors.TextAlignment = Android.Views.TextAlignment.ViewStart;
                 _textViewErrors.SetTextColor(ColorHelper.LightTextColor);
                 _textViewErrors.SetBackgroundColor(ColorHelper.Laser);
             }

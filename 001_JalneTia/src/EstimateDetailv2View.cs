@@ -50,7 +50,7 @@ namespace JalneTia
         TableViewSection _addLineItemSection;
         DetailOverviewControl _overviewControl;
 
-        public override bool IsCacheable => true;
+        public bool IsCacheable => true;
 
         /// <summary>
         /// OnBind uses the fields created in InitializeTableView, so the table must already be
@@ -272,7 +272,7 @@ namespace JalneTia
 
             _customerLocation.AddButtonClick += (s, e) => 
             {
-                _customerLocation.PopFromWorkspace();
+                _customerLocation.PopFromWorkspace(false);
                 ViewModel.AddNewCustomerLocation();
             };
             infoSection.Add(_customerLocation);

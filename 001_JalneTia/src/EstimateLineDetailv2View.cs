@@ -108,7 +108,7 @@ namespace JalneTia
             {
                 var grossProfitTextView = new ListLabelledTextView(Context, AppStrings.GrossProfit);
                 grossProfitTextView.IsEnabled = false;
-                grossProfitTextView.Bindings.Add("Text", this.ViewModel, "EstimateLine.GrossProfit", System.ComponentModel.BindingMode.OneWay, new CurrencyToStringTypeConverter());
+                grossProfitTextView.Bindings.Add("Text", this.ViewModel, "EstimateLine.GrossProfit", BindingMode.OneWay, new CurrencyToStringTypeConverter());
                 pricingDetailsSection.Add(grossProfitTextView);
             }
 
@@ -117,7 +117,7 @@ namespace JalneTia
             // rebuilding the row.
             totalTextView.Bindings.Add("LabelText", this.ViewModel, "AmountLabelText");
             totalTextView.IsEnabled = false;
-            totalTextView.Bindings.Add("Text", this.ViewModel, "EstimateLine.Amount", System.ComponentModel.BindingMode.OneWay, new CurrencyToStringTypeConverter());
+            totalTextView.Bindings.Add("Text", this.ViewModel, "EstimateLine.Amount", BindingMode.OneWay, new CurrencyToStringTypeConverter());
             pricingDetailsSection.Add(totalTextView);
 
             // Components are listed only for BOM lines; tapping one hands it to the view model for
@@ -130,7 +130,7 @@ namespace JalneTia
                     var estimateBOMLine = (EstimateBOMLineEntity)e.Item;
                     this.ViewModel.EditEstimateBOMLine(estimateBOMLine);
                 };
-                estimateBOMLinesSection.Bindings.Add("ItemsSource", this.ViewModel, "EstimateLine.EstimateBOMLines", System.ComponentModel.BindingMode.OneWay);
+                estimateBOMLinesSection.Bindings.Add("ItemsSource", this.ViewModel, "EstimateLine.EstimateBOMLines", BindingMode.OneWay);
                 tableView.Sections.Add(estimateBOMLinesSection);
             }
 

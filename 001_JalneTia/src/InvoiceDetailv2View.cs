@@ -44,7 +44,7 @@ namespace JalneTia
         private DetailOverviewControl _overviewControl;
         private InfoView _surchargeInfoBox;
 
-        public override bool IsCacheable => true;
+        public bool IsCacheable => true;
 
         public InvoiceDetailv2View(MainActivity mainActivity, InvoiceDetailv2ViewModel viewModel)
             : base(mainActivity, viewModel)
@@ -292,7 +292,7 @@ namespace JalneTia
             _customerLocation.IsMultiline = true;
             _customerLocation.AllowUnselect = true;
             _customerLocation.AddButtonClick += (s, e) => {
-                _customerLocation.PopFromWorkspace();
+                _customerLocation.PopFromWorkspace(false);
                 ViewModel.AddNewCustomerLocation();
             };
             invoiceDetailSection.Add(_customerLocation);

@@ -31,7 +31,7 @@ namespace JalneTia
 
                 if (value != null)
                 {
-                    Bindings.Add<string>("Text", () => value, () => value.FileName, BindingMode.OneWay);
+                    Bindings.Add("Text", value, nameof(value.FileName), BindingMode.OneWay);
                 }
 
                 RaisePropertyChanged();

@@ -28,7 +28,7 @@ namespace JalneTia
                 {
                     Bindings.Add("Text", value, "FileName", BindingMode.OneWay);
                 }
-                RaisePropertyChanged(() => JobTemplateNoteAttachment);
+                RaisePropertyChanged(nameof(JobTemplateNoteAttachment));
             }
         }
 

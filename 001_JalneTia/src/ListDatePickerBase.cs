@@ -109,7 +109,7 @@ namespace JalneTia
         {
             // The disclosure indicator shows only while enabled. OnEnabledStateChanged recomputes
             // it.
-            RightItemAccessoryType = IsEnabled ? ListItemAccessoryType.DisclosureIndicator : ListItemAccessoryType.None;
+            RightItemAccessoryType = IsEnabled ? ListItemAccessoryType.Arrow : ListItemAccessoryType.Gone;
         }
 
         protected override void OnItemClick()

@@ -131,7 +131,7 @@ namespace JalneTia
 				var drawable = StatusBadgeView.Background as GradientDrawable;
 				if ( drawable != null )
 				{
-					drawable.SetColor( ColorHelper.FromHexString( value.Color ).ToArgb() );
+					drawable.SetColor( ColorHelper.FromHexString( value.Color.ToArgbHex() ).ToArgb() );
 				}
 				RaisePropertyChanged( nameof( StatusBadge ) );
 			}

@@ -360,7 +360,7 @@ namespace JalneTia
 			RightAccessoryViewHolder = FindViewById<ContentHolder>(Resource.Id.right_accessory_view_holder);
 			LabelTextView = FindViewById<TextView>(Resource.Id.label_text_view);
 			EditText = FindViewById<EditText>(Resource.Id.edit_text);
-			EditText.TextLocale = Locale.ForLanguageTag(LanguageHelper.CurrentLanguage);
+			EditText.TextLocale = Java.Util.Locale.ForLanguageTag(LanguageHelper.CurrentLanguage);
 			ImageButtonClear = FindViewById<global::Android.Widget.ImageButton>(Resource.Id.image_button_clear);
 			ImageButtonClear.Visibility = ViewStates.Gone;
 

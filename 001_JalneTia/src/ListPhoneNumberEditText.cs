@@ -92,7 +92,7 @@ namespace JalneTia
 			var templateOptions = GetTemplateOptions?.Invoke();
 			if (templateOptions != null)
 			{
-				actionSheetItems.AddRange(templateOptions.Select(templateOption => new ActionSheetItem(templateOption.Title, ActionSheetButtonType.Default,
+				actionSheetItems.AddRange(templateOptions.Select(templateOption => new ActionSheetItem(templateOption.Title, ActionSheetButtonType.Other,
 						  async () =>
 						  {
 							  var message = templateOption.message;
@@ -111,12 +111,12 @@ namespace JalneTia
 
 			actionSheetItems.AddRange(new[]
 			{
-				new ActionSheetItem(AppStrings.SendTextMessage, ActionSheetButtonType.Default, () => SendTextMessage()),
-				new ActionSheetItem(AppStrings.MakePhoneCall, ActionSheetButtonType.Default, MakePhoneCall),
+				new ActionSheetItem(AppStrings.SendTextMessage, ActionSheetButtonType.Other, () => SendTextMessage()),
+				new ActionSheetItem(AppStrings.MakePhoneCall, ActionSheetButtonType.Other, MakePhoneCall),
 				new ActionSheetItem(AppStrings.Cancel, ActionSheetButtonType.Cancel, null)
 			});
 
-			ServiceManager.UserInterfaceService.PresentActionSheet(title: null, actionSheetItems: actionSheetItems, sort: true, displayAsList: true);
+			ServiceManager.UserInterfaceService.PresentActionSheet(title: null, items: actionSheetItems, presentAtLastTouchLocation: false, isAnimated: true);
 		}
 
 		private void SendTextMessage(string message = null)

@@ -176,7 +176,7 @@ namespace JalneTia
                     // Recolouring works only when the badge background is a GradientDrawable; any
                     // other background keeps its colour. The colour is parsed from a hex string.
                     if (this.StatusBadgeView.Background is GradientDrawable gradientDrawable)
-                        gradientDrawable.SetColor(ColorHelper.FromHexString(value.Color).ToArgb());
+                        gradientDrawable.SetColor(ColorHelper.FromHexString(value.Color.ToArgbHex()).ToArgb());
                 }
 
                 this.RaisePropertyChanged("StatusBadge");

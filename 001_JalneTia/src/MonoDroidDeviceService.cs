@@ -21,7 +21,7 @@ namespace JalneTia
                 var size = Math.Min(_mainActivity.WindowManager.DefaultDisplay.Width, _mainActivity.WindowManager.DefaultDisplay.Height);
                 var minSizeForTablet = _mainActivity.Resources.GetDimensionPixelSize(Resource.Dimension.minsize_for_tablet);
                 var isTablet = size >= minSizeForTablet;
-                return isTablet ? DeviceType.iPad : DeviceType.iPhone;
+                return isTablet ? DeviceType.Tablet : DeviceType.Phone;
             }
         }
 

@@ -22,7 +22,7 @@ namespace JalneTia
             return true;
         }
 
-        public bool PresentDocumentViewerPreview(string filePath, bool isAnimated)
+        public bool PresentDocumentViewerPreview(string filePath, bool isAnimated, System.Action callback = null)
         {
             _defaultAppHelper.LaunchDefaultAppForFile(filePath);
             return true;

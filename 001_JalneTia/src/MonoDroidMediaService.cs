@@ -26,7 +26,7 @@ namespace JalneTia
             _storagePermissionHelper = new PermissionsRequestor(_mainActivity, Manifest.Permission.WriteExternalStorage);
         }
 
-        public void TakePhoto(bool presentAtLastTouchLocation, bool isAnimated, Action<string, byte[]> callback)
+        public void TakePhoto(Action<string, byte[]> callback)
         {
             CheckForPermissions(() =>
             {
@@ -34,7 +34,7 @@ namespace JalneTia
             });
         }
 
-        public void TakeVideo(bool presentAtLastTouchLocation, bool isAnimated, Action<string, byte[]> callback)
+        public void TakeVideo(Action<string, byte[]> callback)
         {
             CheckForPermissions(() =>
             {
@@ -42,7 +42,7 @@ namespace JalneTia
             });
         }
 
-        public void PickPhotoFromLibrary(bool presentAtLastTouchLocation, bool isAnimated, Action<string, byte[]> callback)
+        public void PickPhotoFromLibrary(Action<string, byte[]> callback)
         {
             CheckForStoragePermissions(() =>
             {

@@ -21,7 +21,7 @@ namespace JalneTia
 	/// </summary>
 	public class NavigationBarButton : FrameLayout, INotifyPropertyChanged, IBindings, IUnbind, IUserActionView
 	{
-		NavigationKey _navigationKey = NavigationKey.None;
+		NavigationKey _navigationKey = NavigationKey.Unspecified;
 		bool _uniformWidthButton;
 		int _buttonWidth;
 		Drawable _image;

@@ -48,7 +48,7 @@ namespace JalneTia
             _doneImageview.Visibility = ViewStates.Gone;
             _toDoImageview.Visibility = ViewStates.Gone;
 
-            if (listFilter == EnquiryListFilter.Completed)
+            if (listFilter == EnquiryListFilter.Done)
             {
                 _doneImageview.Visibility = ViewStates.Visible;
                 _titleLabel.Text = AppStrings.YouHaveNoDoneEnquiries;

@@ -245,7 +245,7 @@ namespace JalneTia
 
 			// A preview is downloaded only when one is available and the entity is not
 			// Synchronized. Otherwise the default icon is shown.
-			if (!_attachment.PreviewAvailable || (_attachment as Entity)?.EntityState == EntityState.Synchronized)
+			if (!_attachment.PreviewAvailable || (_attachment as Entity)?.EntityState == EntityState.Added)
 			{
 				ShowDefaultImage();
 				HideLoadingIndicator();
@@ -254,7 +254,7 @@ namespace JalneTia
 
 			// If the download fails, the row falls back to the default icon. Every exit path hides
 			// the spinner.
-			if (!await AttachmentHelper.DownloadAttachmentPreview(_attachment.Id.ToString(), documentPath, DownloadSize.Small))
+			if (!await AttachmentHelper.DownloadAttachmentPreview(_attachment.Id.ToString(), documentPath, DownloadSize.Thumbnail))
 			{
 				ShowDefaultImage();
 				HideLoadingIndicator();

@@ -113,7 +113,6 @@ namespace JalneTia
 
 			//setup backspace button
 			var backSpaceImageButton = FindViewById<global::Android.Widget.ImageButton>(Resource.Id.backSpaceImageButton);
-			backSpaceImageButton.EnableClickThrottling = false;
 
 			backSpaceImageButton.Click += (a, b) => 
 			{

@@ -139,7 +139,7 @@ namespace JalneTia
 			estimateLineGroup.AddButtonClick += (s, e) =>
 			{
 				// The picker leaves the workspace before the view model opens the new-group flow.
-				estimateLineGroup.PopFromWorkspace();
+				estimateLineGroup.PopFromWorkspace(false);
 				ViewModel.AddNewEstimateLineGroup();
 			};
 			moreOptionsSection.Add(estimateLineGroup);

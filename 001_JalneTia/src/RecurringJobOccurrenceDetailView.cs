@@ -102,7 +102,7 @@ namespace JalneTia
       {
         IsEnabled = false,
         IsMultiline = true,
-        EntrySize = MultilineEntrySize.Huge,
+        EntrySize = MultilineEntrySize.ExtraLarge,
         Orientation = Orientation.Vertical
       };
       // The Notes row shows the recurring job's description, not a field on the occurrence itself.

@@ -312,12 +312,12 @@ namespace JalneTia
             Adapter.ItemClick += InvokeItemClick;
             // Each pair links an adapter property (first name) to this view's property (second
             // name). This keeps the adapter's header, footer and hint state following this view.
-            Adapter.Bindings.Add(nameof(RecyclerAdapter<TEntity, TItemView>.ShowHeader), this, nameof(RecyclerListView<TEntity, TItemView>.ShouldShowHeader), BindingMode.TWO_WAY);
-            Adapter.Bindings.Add(nameof(RecyclerAdapter<TEntity, TItemView>.ShowFooter), this, nameof(RecyclerListView<TEntity, TItemView>.ShouldShowFooter), BindingMode.TWO_WAY);
-            Adapter.Bindings.Add(nameof(RecyclerAdapter<TEntity, TItemView>.ShowNoItemsHintIfNoItems), this, nameof(RecyclerListView<TEntity, TItemView>.ShowNoItemsHintIfNoItems), BindingMode.TWO_WAY);
-            Adapter.Bindings.Add(nameof(RecyclerAdapter<TEntity, TItemView>.NoItemsHint), this, nameof(RecyclerListView<TEntity, TItemView>.NoItemsHint), BindingMode.TWO_WAY);
-            Adapter.Bindings.Add(nameof(RecyclerAdapter<TEntity, TItemView>.Header), this, nameof(RecyclerListView<TEntity, TItemView>.HeaderView), BindingMode.TWO_WAY);
-            Adapter.Bindings.Add(nameof(RecyclerAdapter<TEntity, TItemView>.Footer), this, nameof(RecyclerListView<TEntity, TItemView>.FooterView), BindingMode.TWO_WAY);
+            Adapter.Bindings.Add(nameof(RecyclerAdapter<TEntity, TItemView>.ShowHeader), this, nameof(RecyclerListView<TEntity, TItemView>.ShouldShowHeader), BindingMode.TwoWay);
+            Adapter.Bindings.Add(nameof(RecyclerAdapter<TEntity, TItemView>.ShowFooter), this, nameof(RecyclerListView<TEntity, TItemView>.ShouldShowFooter), BindingMode.TwoWay);
+            Adapter.Bindings.Add(nameof(RecyclerAdapter<TEntity, TItemView>.ShowNoItemsHintIfNoItems), this, nameof(RecyclerListView<TEntity, TItemView>.ShowNoItemsHintIfNoItems), BindingMode.TwoWay);
+            Adapter.Bindings.Add(nameof(RecyclerAdapter<TEntity, TItemView>.NoItemsHint), this, nameof(RecyclerListView<TEntity, TItemView>.NoItemsHint), BindingMode.TwoWay);
+            Adapter.Bindings.Add(nameof(RecyclerAdapter<TEntity, TItemView>.Header), this, nameof(RecyclerListView<TEntity, TItemView>.HeaderView), BindingMode.TwoWay);
+            Adapter.Bindings.Add(nameof(RecyclerAdapter<TEntity, TItemView>.Footer), this, nameof(RecyclerListView<TEntity, TItemView>.FooterView), BindingMode.TwoWay);
         }
 
         void BindPrimaryButton()
@@ -330,7 +330,7 @@ namespace JalneTia
             _primaryButton.Bindings.Add(nameof(Button.Text), this, nameof(RecyclerListView<TEntity, TItemView>.AddButtonText));
             // The bool is turned into ViewStates by the converter, so the button hides when
             // ShowAddButton is false.
-            _primaryButton.Bindings.Add(nameof(Button.Visibility), this, nameof(RecyclerListView<TEntity, TItemView>.ShowAddButton), BindingMode.DEFAULT, new ViewStatesFromBooleanConverter());
+            _primaryButton.Bindings.Add(nameof(Button.Visibility), this, nameof(RecyclerListView<TEntity, TItemView>.ShowAddButton), BindingMode.Default, new ViewStatesFromBooleanConverter());
             _primaryButton.SystemButtonType = SystemButtonType.AddItem;
             _primaryButton.Click += RaiseAddButtonClick;
         }
@@ -343,7 +343,7 @@ namespace JalneTia
             }
 
             _secondaryButton.Bindings.Add(nameof(Button.Text), this, nameof(RecyclerListView<TEntity, TItemView>.SecondaryButtonText));
-            _secondaryButton.Bindings.Add(nameof(Button.Visibility), this, nameof(RecyclerListView<TEntity, TItemView>.ShowSecondaryButton), BindingMode.DEFAULT, new ViewStatesFromBooleanConverter());
+            _secondaryButton.Bindings.Add(nameof(Button.Visibility), this, nameof(RecyclerListView<TEntity, TItemView>.ShowSecondaryButton), BindingMode.Default, new ViewStatesFromBooleanConverter());
             _secondaryButton.SystemButtonType = SystemButtonType.AddItem;
             _secondaryButton.Click += RaiseSecondaryButtonClick;
         }
@@ -356,7 +356,7 @@ namespace JalneTia
             }
             
             // The divider shows only when both buttons are visible.
-            _buttonDivider.Bindings.Add(nameof(_buttonDivider.Visibility), this, nameof(RecyclerListView<TEntity, TItemView>.ShouldShowButtonDivider), BindingMode.DEFAULT, new ViewStatesFromBooleanConverter());
+            _buttonDivider.Bindings.Add(nameof(_buttonDivider.Visibility), this, nameof(RecyclerListView<TEntity, TItemView>.ShouldShowButtonDivider), BindingMode.Default, new ViewStatesFromBooleanConverter());
         }
 
         /// <summary>

@@ -83,7 +83,7 @@ namespace JalneTia
         {
             _callback = callback;
             _listLabelledEditText.Text = name;
-            Show(TransitionAnimation.Normal);
+            Show(TransitionAnimation.Slide);
         }
 
         // Event handler of Cancel button action

@@ -35,15 +35,15 @@ namespace JalneTia
             var state = (SupplierInvoiceCopiedToCostsState)value;
 
             var parentSupplierInvoice = _getParentSupplierInvoiceFunc?.Invoke();
-            // Invoices created before the cutoff that never reached SuccessfulBound are always
+            // Invoices created before the cutoff that never reached FullyCopied are always
             // shown as not linked, whatever the line's own state.
             if (
                 parentSupplierInvoice != null
                 && parentSupplierInvoice.CreatedOn < AppContext.Current.UTCDateTimeToDatabaseDateTime(new DateTime(2021, 3, 7, 18, 30, 0, DateTimeKind.Utc))
-                && parentSupplierInvoice.CopiedToCost != SupplierInvoiceCopiedToCostsState.SuccessfulBound
+                && parentSupplierInvoice.CopiedToCost != SupplierInvoiceCopiedToCostsState.FullyCopied
             )
             {
-                state = SupplierInvoiceCopiedToCostsState.NotBound;
+                state = SupplierInvoiceCopiedToCostsState.NotCopied;
             }
 
             // Icons are created once per state and then reused, so a later change in colour or
@@ -73,24 +73,19 @@ namespace JalneTia
 
             switch (state)
             {
-                case SupplierInvoiceCopiedToCostsState.Processing:
+                case SupplierInvoiceCopiedToCostsState.PartiallyCopied:
                     if (shapeDrawable.Paint != null)
                         shapeDrawable.Paint.Color = ColorHelper.Laser;
 
                     return shapeDrawable;
 
-                case SupplierInvoiceCopiedToCostsState.Error:
-                    // Errors show an info icon from resources instead of a dot, so it keeps that
-                    // drawable's own size.
-                    return AndroidX.Core.Content.ContextCompat.GetDrawable(_context, Resource.Drawable.svg_info_circle);
-
-                case SupplierInvoiceCopiedToCostsState.SuccessfulBound:
+                case SupplierInvoiceCopiedToCostsState.FullyCopied:
                     if (shapeDrawable.Paint != null)
                         shapeDrawable.Paint.Color = ColorHelper.LunchBox;
 
                     return shapeDrawable;
 
-                // NotBound and any other state get an invisible dot, which keeps the row's layout
+                // NotCopied and any other state get an invisible dot, which keeps the row's layout
                 // aligned.
                 default:
                     if (shapeDrawable.Paint != null)

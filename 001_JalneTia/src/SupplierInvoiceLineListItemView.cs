@@ -44,7 +44,7 @@ namespace JalneTia
 					{
 						// This uses the same job and cutoff rule as the line detail screen; if one
 						// changes, the other must change with it.
-						if (value.SupplierInvoice.CreatedOn > AppContext.Current.UTCDateTimeToDatabaseDateTime(new DateTime(2021, 03, 07, 18, 30, 00, DateTimeKind.Utc)) || value.SupplierInvoice.CopiedToCost == SupplierInvoiceCopiedToCostsState.Costed)
+						if (value.SupplierInvoice.CreatedOn > AppContext.Current.UTCDateTimeToDatabaseDateTime(new DateTime(2021, 03, 07, 18, 30, 00, DateTimeKind.Utc)) || value.SupplierInvoice.CopiedToCost == SupplierInvoiceCopiedToCostsState.FullyCopied)
 						{
 							Bindings.Add("LeftAccessoryImage", value, "CopiedToCost", BindingMode.OneWay, new SupplierInvoiceLineCopiedToJobStatusConverter(Context));
 						}

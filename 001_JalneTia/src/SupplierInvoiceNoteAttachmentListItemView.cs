@@ -2,7 +2,6 @@ using Android.Content;
 using Android.Util;
 using Android.Views;
 using JalneTia.Common;
-using Xamarin.Forms.Platform.Android;
 using R = Android.Resource;
 using Path = System.IO.Path;
 using JavaObject = Java.Lang.Object;

@@ -3,7 +3,6 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using JalneTia.Common;
-using Xamarin.Forms.Platform.Android;
 using Path = System.IO.Path;
 using JavaInteger = Java.Lang.Integer;
 using JavaObject = Java.Lang.Object;

@@ -47,7 +47,7 @@ namespace JalneTia
 		
 		#endregion
 
-		public override bool IsCacheable => true;
+		public bool IsCacheable => true;
 
 		#region Constructors
 
@@ -114,12 +114,12 @@ namespace JalneTia
 			
 			// These bind to ViewModel.Supplier itself, not to a path through the view model, so
 			// replacing Supplier later would leave them on the old instance.
-			_cisEnabled.Bindings.Add("Visibility", ViewModel.Supplier, nameof(Supplier.CISEnabled), BindingMode.OneWay, new ViewStatesFromBooleanConverter());
-			_cisEnabled.Bindings.Add("Text", ViewModel.Supplier, nameof(Supplier.CISEnabled), BindingMode.OneWay, new BooleanToStringConverter());
+			_cisEnabled.Bindings.Add("Visibility", ViewModel.Supplier, nameof(ViewModel.Supplier.CISEnabled), BindingMode.OneWay, new ViewStatesFromBooleanConverter());
+			_cisEnabled.Bindings.Add("Text", ViewModel.Supplier, nameof(ViewModel.Supplier.CISEnabled), BindingMode.OneWay, new BooleanToStringConverter());
 			
 			// The rate row is hidden while CISRate is null.
-			_cisRate.Bindings.Add("Visibility", ViewModel.Supplier, nameof(Supplier.CISRate), BindingMode.OneWay, new IsNullToViewStatesConverter());
-			_cisRate.Bindings.Add("Text", ViewModel.Supplier, nameof(Supplier.CISRate), BindingMode.OneWay, new NullableDecimalToPercentageTextConverter());
+			_cisRate.Bindings.Add("Visibility", ViewModel.Supplier, nameof(ViewModel.Supplier.CISRate), BindingMode.OneWay, new IsNullToViewStatesConverter());
+			_cisRate.Bindings.Add("Text", ViewModel.Supplier, nameof(ViewModel.Supplier.CISRate), BindingMode.OneWay, new NullableDecimalToPercentageTextConverter());
 
 			// Refresh and reset the scroll after binding, since the view is cacheable and may be
 			// shown again with earlier scroll state.

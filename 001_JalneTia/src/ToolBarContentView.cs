@@ -2,7 +2,6 @@ using Android.Content;
 using Android.Graphics;
 using Android.Views;
 using Android.Widget;
-using Xamarin.Forms.Platform.Android;
 using AndroidView = Android.Views.View;
 
 namespace JalneTia

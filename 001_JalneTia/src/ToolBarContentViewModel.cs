@@ -1,6 +1,5 @@
 using Android.Content;
 using Android.Graphics;
-using Xamarin.Forms.Platform.Android;
 using AndroidView = Android.Views.View;
 
 namespace JalneTia

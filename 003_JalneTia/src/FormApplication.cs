@@ -36,6 +36,8 @@ public partial class FormApplication : Application
     /// </summary>
     public FormApplication(MainFormsView mainFormsView)
     {
+        InitializeComponent();
+
         // This page is set in the constructor, so it is in place before the application's first
         // window is created.
         MainPage = mainFormsView;

@@ -25,7 +25,7 @@ public class ListStatusItem : Grid
         this.Add(TitleLabel, 0, 0);
         this.Add(DetailLabel, 0, 1);
         this.Add(Badge, 1, 0);
-        SetRowSpan(Badge, 2);
+        SetRowSpan((BindableObject)Badge, 2);
     }
 
     public object Key

@@ -118,9 +118,9 @@ public class ListTextViewCell : CellViewLayout
 							source: this,
 							path: nameof(TitleText))
 						.Bind(Text.TextColorProperty,
-							convert: parameter =>
+							convert: ((Color, Color, bool, bool) parameter) =>
 								parameter.Item3 && parameter.Item4 ? parameter.Item1 : parameter.Item2,
-							mode: BindingMode.OneWay,
+							mode: Microsoft.Maui.Controls.BindingMode.OneWay,
 							source: this,
 							paths: new[]
 							{
@@ -164,9 +164,9 @@ public class ListTextViewCell : CellViewLayout
 			path: nameof(DetailText),
 			source: this)
 		.Bind(Label.TextColorProperty,
-			convert: parameter =>
+			convert: ((Color, Color, bool, bool) parameter) =>
 				parameter.Item3 && parameter.Item4 ? parameter.Item1 : parameter.Item2,
-			mode: BindingMode.OneWay,
+			mode: Microsoft.Maui.Controls.BindingMode.OneWay,
 			source: this,
 			paths: new[]
 			{

@@ -84,7 +84,7 @@ namespace JalneTia
             var noteTextEntry = new ListLabelledEditText(Context, AppStrings.Note)
             {
                 IsMultiline = true,
-                EntrySize = MultilineEntrySize.XXLarge,
+                EntrySize = MultilineEntrySize.ExtraLarge,
                 Orientation = Orientation.Vertical,
                 IsEnabled = true
             };

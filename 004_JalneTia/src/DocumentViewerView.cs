@@ -42,7 +42,7 @@ namespace JalneTia
         protected override void InitializeToolBar(ToolBar toolBar)
         {
             // left
-            var backButton = new ToolBarButton(Context, SystemButtonType.Back, () => ViewModel.CloseView(TransitionAnimation.CrossDissolve));
+            var backButton = new ToolBarButton(Context, SystemButtonType.Back, () => ViewModel.CloseView(TransitionAnimation.Slide));
             toolBar.LeftView = backButton;
 
             // right

@@ -192,7 +192,7 @@ namespace JalneTia
                 TextAssistantEntityType  = ViewModel.TextAssistantEntityType,
                 TextAssistantTaskContext = Common.Application.TextAssistant.Enums.TaskContext.EmailMessage,
                 IsMultiline = true,
-                EntrySize = MultilineEntrySize.Big,
+                EntrySize = MultilineEntrySize.Large,
                 IsEmail = true,
                 UseErrorView = false,
                 Orientation = Orientation.Vertical

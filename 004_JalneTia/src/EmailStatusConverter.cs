@@ -40,12 +40,11 @@ namespace JalneTia
             // A non-null value that is not an EntityEventType throws InvalidCastException.
             switch ((EntityEventType)value)
             {
-                case EntityEventType.Sent:
-                // Scheduled, sent and plain Sent all share the sent icon.
-                case EntityEventType.EmailSendScheduled:
+                case EntityEventType.EmailDelivered:
+                // Delivered and sent share the sent icon.
                 case EntityEventType.EmailSent:
                     return _sentImage;
-                case EntityEventType.EmailViewed:
+                case EntityEventType.EmailOpened:
                     return _viewedImage;
                 case EntityEventType.EmailFailed:
                     return _failedImage;

@@ -77,7 +77,7 @@ namespace JalneTia
 			descriptionListLabelledEditText.SetAutomationIdForView("Description");
 			descriptionListLabelledEditText.Orientation = Android.Widget.Orientation.Vertical;
 			descriptionListLabelledEditText.IsMultiline = true;
-            descriptionListLabelledEditText.EntrySize = MultilineEntrySize.Xxlarge;
+            descriptionListLabelledEditText.EntrySize = MultilineEntrySize.ExtraLarge;
 
 			descriptionListLabelledEditText.LegacyBindings.Add
 					("Text", ViewModel, "EstimateLine.Description");

@@ -77,7 +77,7 @@ namespace JalneTia
 			descriptionListLabelledEditText.SetAutomationIdForView("Description");
 			descriptionListLabelledEditText.Hint = AppStrings.Optional;
 			descriptionListLabelledEditText.IsMultiline = true;
-			descriptionListLabelledEditText.EntrySize = MultilineEntrySize.Xxxlarge;
+			descriptionListLabelledEditText.EntrySize = MultilineEntrySize.ExtraLarge;
 			descriptionListLabelledEditText.Orientation = Android.Widget.Orientation.Vertical;
 
 			descriptionListLabelledEditText.LegacyBindings.Add

@@ -137,7 +137,7 @@ namespace JalneTia
                 TextAssistantEntityType = EntityType.EstimateTemplate,
                 TextAssistantTaskContext = TaskContext.Description,
                 IsMultiline = true,
-                EntrySize = MultilineEntrySize.SixLines,
+                EntrySize = MultilineEntrySize.Large,
                 Orientation = Orientation.Vertical,
                 IsEnabled = true
             };

@@ -53,7 +53,7 @@ namespace JalneTia
                 Orientation = Orientation.Vertical,
                 IsEnabled = true,
                 IsMultiline = true,
-                EntrySize = MultilineEntrySize.ThreeLines,
+                EntrySize = MultilineEntrySize.Medium,
             };
             description.LegacyBindings.Add("Text", ViewModel.EstimateTemplateLine, "Description");
             itemDetailsSection.Add(description);

@@ -44,7 +44,7 @@ namespace JalneTia
             {
                 Hint = AppStrings.Optional,
                 IsMultiline = true,
-                EntrySize = MultilineEntrySize.SixLines,
+                EntrySize = MultilineEntrySize.Large,
                 Orientation = Orientation.Vertical,
             };
             multilineEditTextDescription.LegacyBindings.Add("Text", ViewModel.EstimateTemplateLineGroup, "Description");

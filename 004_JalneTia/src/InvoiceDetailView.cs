@@ -417,7 +417,7 @@ namespace JalneTia
                 TextAssistantEntityType = EntityType.Invoice,
                 TextAssistantTaskContext = TaskContext.Description,
                 IsMultiline = true,
-                EntrySize = MultilineEntrySize.TenLine,
+                EntrySize = MultilineEntrySize.ExtraLarge,
                 Orientation = Orientation.Vertical,
             };
             // The editor is added and tagged through its Android view, because the field type is
@@ -553,7 +553,7 @@ namespace JalneTia
             this._terms = new ListLabelledRichTextCompactEditor(this.Context, string.Empty, AppStrings.Optional)
             {
                 IsMultiline = true,
-                EntrySize = MultilineEntrySize.TenLine,
+                EntrySize = MultilineEntrySize.ExtraLarge,
                 Orientation = Orientation.Vertical,
             };
 

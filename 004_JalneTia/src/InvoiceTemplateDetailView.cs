@@ -107,7 +107,7 @@ namespace JalneTia
             _description.TextAssistantEntityType = EntityType.Default;
             _description.TextAssistantTaskContext = TaskContext.LongHand;
             _description.IsMultiline = true;
-            _description.EntrySize = MultilineEntrySize.Smallest;
+            _description.EntrySize = MultilineEntrySize.Small;
             _description.Orientation = Android.Widget.Orientation.Vertical;
             _description.IsEnabled = true;
 

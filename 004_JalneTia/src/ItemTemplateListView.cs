@@ -41,7 +41,7 @@ namespace JalneTia
         {
             // Layout is suspended so setting the button and title triggers a single layout pass.
             toolBar.SuspendLayout();
-            toolBar.LeftView = new ToolBarButton(Context, SystemButtonType.Back, () => ViewModel.CloseView(TransitionAnimation.PushRight));
+            toolBar.LeftView = new ToolBarButton(Context, SystemButtonType.Back, () => ViewModel.CloseView(TransitionAnimation.Slide));
             toolBar.Title = this.PageTitle;
             toolBar.ResumeLayout();
         }

@@ -565,7 +565,7 @@ namespace JalneTia
             {
                 IsMultiline = true
             };
-            Description.EntrySize = MultilineEntrySize.Short;
+            Description.EntrySize = MultilineEntrySize.Small;
             Description.Orientation = Orientation.Vertical;
 
             return new TableViewSection(Context)

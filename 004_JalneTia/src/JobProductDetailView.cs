@@ -97,7 +97,7 @@ namespace JalneTia
 
             var descriptionItem = new ListLabelledEditText(this.Context, AppStrings.Description);
             descriptionItem.IsMultiline = true;
-            descriptionItem.EntrySize = MultilineEntrySize.Tall;
+            descriptionItem.EntrySize = MultilineEntrySize.Large;
             descriptionItem.Orientation = Android.Widget.Orientation.Vertical;
             descriptionItem.IsEnabled = canUpdate;
             descriptionItem.LegacyBindings.Add("Text", this.ViewModel, "JobProduct.Description");

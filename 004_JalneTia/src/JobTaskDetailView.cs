@@ -95,7 +95,7 @@ namespace JalneTia
             var descriptionItem = new ListLabelledEditText(this.Context, AppStrings.Description);
             descriptionItem.Hint = AppStrings.Optional;
             descriptionItem.IsMultiline = true;
-            descriptionItem.EntrySize = MultilineEntrySize.Tall;
+            descriptionItem.EntrySize = MultilineEntrySize.Large;
             descriptionItem.Orientation = Android.Widget.Orientation.Vertical;
             descriptionItem.LegacyBindings.Add("Text", this.ViewModel.JobTask, "Description");
             descriptionItem.LegacyBindings.Add("IsEnabled", this.ViewModel.JobTask.Job, "CanUpdateTasks", mode: LegacyBindingMode.OneWay);

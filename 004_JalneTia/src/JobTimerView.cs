@@ -79,7 +79,7 @@ namespace JalneTia
 			{
 				Hint = AppStrings.Optional,
 				IsMultiline = true,
-				EntrySize = MultilineEntrySize.Three,
+				EntrySize = MultilineEntrySize.Medium,
 				Orientation = Orientation.Vertical,
 			};
 			notesLabelEditText.LegacyBindings.Add("Text", this.ViewModel, "JobTimer.Notes");

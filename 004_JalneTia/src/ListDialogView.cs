@@ -90,7 +90,7 @@ namespace JalneTia
 
 			ViewModel = CreateDialogViewModel();
 
-			Workspace.PushView(ViewModel.View, TransitionAnimation.Swap);
+			Workspace.PushView(ViewModel.View, TransitionAnimation.Slide);
 			OnPushOnToWorkspace(workspace);
 			// Subscribed only after the push, so a change raised by the push itself is not seen.
 			Workspace.ViewsChanged += Workspace_ViewsChanged;
@@ -98,7 +98,7 @@ namespace JalneTia
 
 		public virtual void PopFromWorkspace(bool isAnimated)
 		{
-			TransitionAnimation transitionAnimation = isAnimated ? TransitionAnimation.Swap : TransitionAnimation.None;
+			TransitionAnimation transitionAnimation = isAnimated ? TransitionAnimation.Slide : TransitionAnimation.None;
 			Workspace.PopView(this, transitionAnimation);
 			Workspace = null;
 
@@ -107,7 +107,7 @@ namespace JalneTia
 
 		public virtual async Task PopFromWorkspaceAsync(bool isAnimated)
 		{
-			TransitionAnimation transitionAnimation = isAnimated ? TransitionAnimation.Swap : TransitionAnimation.None;
+			TransitionAnimation transitionAnimation = isAnimated ? TransitionAnimation.Slide : TransitionAnimation.None;
 			await Workspace.PopViewAsync(this, transitionAnimation);
 			Workspace = null;
 

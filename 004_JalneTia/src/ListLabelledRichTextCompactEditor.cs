@@ -43,7 +43,7 @@ namespace JalneTia
 
                     // If its compact then set the height to the height of the row rather than the default height of the 
                     // control
-                    if (_entrySize == MultilineEntrySize.Compact)
+                    if (_entrySize == MultilineEntrySize.Small)
                     {
                         // If there's no text in the box then don't show it, otherwise there just is a big gap showing
                         // it next to the hint text

@@ -40,7 +40,7 @@ public class MapControl : Java.Lang.Object,
 
             if (_map != null)
             {
-                _map.MapType = _mode == MapMode.Standard
+                _map.MapType = _mode == MapMode.Road
                     ? GoogleMap.MapTypeNormal
                     : GoogleMap.MapTypeHybrid;
             }
@@ -342,7 +342,7 @@ public class MapControl : Java.Lang.Object,
         _map.SetOnMapLoadedCallback(_mapLoadedCallback);
 
         // Applies a Mode set before the map existed.
-        _map.MapType = _mode == MapMode.Standard ? GoogleMap.MapTypeNormal : GoogleMap.MapTypeHybrid;
+        _map.MapType = _mode == MapMode.Road ? GoogleMap.MapTypeNormal : GoogleMap.MapTypeHybrid;
 
         InvokeOnMapReadyHandlers();
         InvokeOnMapReadyForMarkersHandlers();

@@ -30,7 +30,7 @@ namespace JalneTia
 			{
 				// Existing right views are kept and Done is appended after them.
 				var rightViews = this.ToolBar?.RightViews?.ToList() ?? new List<Android.Views.View>();
-				rightViews.Add(new ToolBarButton(this.Context, SystemButtonType.Done, AppStrings.Done, () => ViewModel.DismissModalView(TransitionAnimation.CrossDissolve)));
+				rightViews.Add(new ToolBarButton(this.Context, SystemButtonType.Done, AppStrings.Done, () => ViewModel.DismissModalView(TransitionAnimation.Slide)));
 				this.ToolBar!.RightViews = rightViews;
 			}
 

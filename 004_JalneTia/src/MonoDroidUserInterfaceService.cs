@@ -162,12 +162,12 @@ namespace JalneTia
         }
 
         /// <summary>
-        /// Only Curl counts as animated; every other transition value shows the page without
+        /// Only Slide counts as animated; every other transition value shows the page without
         /// animation.
         /// </summary>
         public async Task PresentModalViewAsync(IView view, TransitionAnimation animation)
         {
-            var isAnimated = animation == TransitionAnimation.Curl;
+            var isAnimated = animation == TransitionAnimation.Slide;
             var page = view as Page ?? new NativeContentPage(view);
 
             await _modalService.ShowAsync(page, isAnimated: isAnimated);
@@ -186,7 +186,7 @@ namespace JalneTia
         /// </summary>
         public bool DismissModalView(object requestor, TransitionAnimation animation)
         {
-            var isAnimated = animation == TransitionAnimation.Curl;
+            var isAnimated = animation == TransitionAnimation.Slide;
             var currentModal = CurrentModalView;
 
             if (currentModal == null || !currentModal.ViewModel.DismissViewRequested(requestor))
@@ -213,7 +213,7 @@ namespace JalneTia
 
         public async Task<bool> DismissModalViewAsync(object requestor, TransitionAnimation animation)
         {
-            var isAnimated = animation == TransitionAnimation.Curl;
+            var isAnimated = animation == TransitionAnimation.Slide;
             var currentModal = CurrentModalView;
 
             if (currentModal == null || !currentModal.ViewModel.DismissViewRequested(requestor))
@@ -341,14 +341,14 @@ namespace JalneTia
         /// </summary>
         public void PresentPopover(IView view, bool presentAtLastTouchLocation, bool isAnimated)
         {
-            var animation = isAnimated ? TransitionAnimation.Curl : TransitionAnimation.None;
+            var animation = isAnimated ? TransitionAnimation.Slide : TransitionAnimation.None;
 
             PresentModalView(view, animation);
         }
 
         public bool DismissPopover(object requestor, bool isAnimated)
         {
-            var animation = isAnimated ? TransitionAnimation.Curl : TransitionAnimation.None;
+            var animation = isAnimated ? TransitionAnimation.Slide : TransitionAnimation.None;
             return DismissModalView(requestor, animation);
         }
 

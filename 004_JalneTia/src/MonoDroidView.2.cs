@@ -34,6 +34,7 @@ namespace JalneTia
         public ModalDialogPresentationStyle ModalDialogStyle { get; set; } = ModalDialogPresentationStyle.Centred;
         public System.Drawing.Size SizeInDialog { get; set; }
         public System.Drawing.Size SizeInPopover { get; set; }
+        public EasyCoachMark.Toolbox.AndroidECViewManager CoachMarkViewManager { get; protected set; }
 
         public IWorkspace Workspace => ViewModel.Workspace;
 
@@ -49,6 +50,7 @@ namespace JalneTia
         {
             MainActivity = mainActivity;
             ViewModel = viewModel;
+            CoachMarkViewManager = new EasyCoachMark.Toolbox.AndroidECViewManager(mainActivity);
             IsDisposed = false;
 
             // Default modal and popover sizes come from the dimension resources in pixels; callers
@@ -63,7 +65,7 @@ namespace JalneTia
 
         public bool PopFromWorkspace(bool isAnimated)
         {
-            var animation = isAnimated ? TransitionAnimation.Curl : TransitionAnimation.None;
+            var animation = isAnimated ? TransitionAnimation.Slide : TransitionAnimation.None;
             
             return CurrentWorkspace!.PopView(this, animation);
         }
@@ -118,7 +120,7 @@ namespace JalneTia
         {
             // Asks to dismiss the top modal with this view as requestor; its view model may
             // refuse.
-            ServiceManager.UserInterfaceService.DismissModalView(this, TransitionAnimation.Curl);
+            ServiceManager.UserInterfaceService.DismissModalView(this, TransitionAnimation.Slide);
         }
     }
 }

@@ -62,6 +62,10 @@ namespace JalneTia
         public MonoDroidView(MainActivity mainActivity, TViewModel viewModel) : base(mainActivity, viewModel)
         {
             ViewModel = viewModel;
+            // Services are resolved during base construction, before any subclass builds its content.
+            InitializeServices();
         }
+
+        protected virtual void InitializeServices() { }
     }
 }

@@ -43,12 +43,12 @@ namespace JalneTia
 
         public void ShowWebView()
         {
-            _viewModel.PushViewOnToWorkspace(TransitionAnimation.Fade);
+            _viewModel.PushViewOnToWorkspace(TransitionAnimation.Slide);
         }
 
         public void Close()
         {
-            _viewModel.PopViewFromWorkspace(TransitionAnimation.Fade);
+            _viewModel.PopViewFromWorkspace(TransitionAnimation.Slide);
             // The closed event fires after the view is popped.
             OnWebViewClosed?.Invoke();
         }

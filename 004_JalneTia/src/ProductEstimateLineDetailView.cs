@@ -87,7 +87,7 @@ public class ProductEstimateLineDetailView:ToolBarTableView<ProductEstimateLineD
         descriptionItem.Hint = JalneTia.AppStrings.Required;
         descriptionItem.Orientation = Orientation.Vertical;
         descriptionItem.IsMultiline = true;
-        descriptionItem.EntrySize = Controls.MultilineEntrySize.QuarterScreen;
+        descriptionItem.EntrySize = MultilineEntrySize.Large;
         descriptionItem.LegacyBindings.Add("Text", ViewModel, "EstimateLine.Description");
         mainSection.Add(descriptionItem);
 

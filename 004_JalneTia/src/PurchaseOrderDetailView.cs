@@ -301,14 +301,14 @@ public class PurchaseOrderDetailView : ToolBarTableView<PurchaseOrderDetailViewM
         _deliveryAddress = new ListLabelledEditText(Context!, AppStrings.DeliveryAddress)
             .SetAutomationIdForView("DeliveryAddress");
         _deliveryAddress.IsMultiline = true;
-        _deliveryAddress.EntrySize = MultilineEntrySize.Tall;
+        _deliveryAddress.EntrySize = MultilineEntrySize.Large;
         _deliveryAddress.Orientation = Orientation.Vertical;
         deliveryDetailsSection.Add(_deliveryAddress);
 
         _deliveryInstructions = new ListLabelledEditText(Context!, AppStrings.DeliveryInstructions)
             .SetAutomationIdForView("DeliveryInstructions");
         _deliveryInstructions.IsMultiline = true;
-        _deliveryInstructions.EntrySize = MultilineEntrySize.Tall;
+        _deliveryInstructions.EntrySize = MultilineEntrySize.Large;
         _deliveryInstructions.Orientation = Orientation.Vertical;
 
         deliveryDetailsSection.Add(_deliveryInstructions);

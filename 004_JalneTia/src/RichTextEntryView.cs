@@ -623,23 +623,23 @@ namespace JalneTia
             if (ViewModel.CanGenerateDescription)
             {
                 options.Add(new ActionSheetOption(AppStrings.TextAssistantGenerateDescription, async () =>
-                    await GenerateDescription(), ActionSheetOptionType.Default));
+                    await GenerateDescription(), ActionSheetOptionType.Other));
             }
 
             if (ViewModel.HasText)
             {  
                 options.Add(new ActionSheetOption(AppStrings.TextAssistantImproveWriting, async () =>
-                    await ImproveWriting(ImproveWritingShortcut.ImproveWriting), ActionSheetOptionType.Default));
+                    await ImproveWriting(ImproveWritingShortcut.ImproveWriting), ActionSheetOptionType.Other));
                 options.Add(new ActionSheetOption(AppStrings.TextAssistantFixSpellingGrammar, async () =>
-                    await ImproveWriting(ImproveWritingShortcut.FixSpellingGrammar), ActionSheetOptionType.Default));
+                    await ImproveWriting(ImproveWritingShortcut.FixSpellingGrammar), ActionSheetOptionType.Other));
                 options.Add(new ActionSheetOption(AppStrings.TextAssistantImproveFormat, async () =>
-                    await ImproveWriting(ImproveWritingShortcut.ImproveFormat), ActionSheetOptionType.Default));
+                    await ImproveWriting(ImproveWritingShortcut.ImproveFormat), ActionSheetOptionType.Other));
                 options.Add(new ActionSheetOption(AppStrings.TextAssistantSummarise, async () =>
-                    await ImproveWriting(ImproveWritingShortcut.Summarise), ActionSheetOptionType.Default));                
+                    await ImproveWriting(ImproveWritingShortcut.Summarise), ActionSheetOptionType.Other));                
                 options.Add(new ActionSheetOption(AppStrings.TextAssistantElaborate, async () =>
-                    await ImproveWriting(ImproveWritingShortcut.Elaborate), ActionSheetOptionType.Default));                
+                    await ImproveWriting(ImproveWritingShortcut.Elaborate), ActionSheetOptionType.Other));                
                 options.Add(new ActionSheetOption(AppStrings.TextAssistantChangeToneToProfessional, async () =>
-                    await ImproveWriting(ImproveWritingShortcut.ChangeToneToProfessional), ActionSheetOptionType.Default));   
+                    await ImproveWriting(ImproveWritingShortcut.ChangeToneToProfessional), ActionSheetOptionType.Other));   
             }
 
             return options;

@@ -312,7 +312,7 @@ namespace JalneTia
             }
             else if (Workspace.Views.Length > 0)
             {
-                leftViews.Add(new ToolBarButton(Context, SystemButtonType.Back, () => ViewModel.CloseView(TransitionAnimation.Up))
+                leftViews.Add(new ToolBarButton(Context, SystemButtonType.Back, () => ViewModel.CloseView(TransitionAnimation.Slide))
                     .SetAutomationIdForView("Back"));
             }
 

@@ -28,7 +28,7 @@ namespace JalneTia
                 toolBar.Title = AppStrings.TimesheetsTitle;
                 toolBar.LeftView = new ToolBarButton(Context, SystemButtonType.Back, () =>
                 {
-                    ViewModel.CloseView(TransitionAnimation.SlideLeft);
+                    ViewModel.CloseView(TransitionAnimation.Slide);
                 }).SetAutomationIdForView("Back");
             }
             else
@@ -129,7 +129,7 @@ namespace JalneTia
 
         void CloseViewCommand()
         {
-            ViewModel.CloseView(TransitionAnimation.SlideLeft);
+            ViewModel.CloseView(TransitionAnimation.Slide);
         }
 
         private async void OnRefresh(object s, System.EventArgs e)

@@ -79,6 +79,21 @@ namespace CommunityToolkit.Maui.Markup
             return bindable.Bind(targetProperty, PathOf(getter.Body), mode, null, null, stringFormat, source);
         }
 
+        /// <summary>
+        /// Multi-binding: one binding per path (all on source); their values reach convert as one
+        /// value tuple, in path order.
+        /// </summary>
+        public static TBindable Bind<TBindable, TSource, TDest>(this TBindable bindable, BindableProperty targetProperty,
+            Func<TSource, TDest> convert, string[] paths, BindingMode mode = BindingMode.Default, object source = null)
+            where TBindable : BindableObject
+        {
+            var multiBinding = new MultiBinding { Mode = mode, Converter = new TupleConverter<TSource, TDest>(convert) };
+            foreach (var path in paths)
+                multiBinding.Bindings.Add(new Binding(path, source: source));
+            bindable.SetBinding(targetProperty, multiBinding);
+            return bindable;
+        }
+
         public static TBindable BindCommand<TBindable>(this TBindable bindable, string path = bindingContextPath,
             object source = null, string parameterPath = bindingContextPath, object parameterSource = null)
             where TBindable : BindableObject
@@ -116,6 +131,26 @@ namespace CommunityToolkit.Maui.Markup
                 return PathOf(unary.Operand);
             return parts.Count == 0 ? bindingContextPath : string.Join(".", parts);
         }
+    }
+
+    /// <summary>Multi-value converter that packs the values into the value tuple TSource.</summary>
+    public class TupleConverter<TSource, TDest> : IMultiValueConverter
+    {
+        readonly Func<TSource, TDest> _convert;
+
+        public TupleConverter(Func<TSource, TDest> convert) => _convert = convert;
+
+        public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
+        {
+            var types = typeof(TSource).GetGenericArguments();
+            var items = types.Select((type, i) => i < values.Length && type.IsInstanceOfType(values[i])
+                ? values[i]
+                : type.IsValueType ? Activator.CreateInstance(type) : null).ToArray();
+            return _convert((TSource)Activator.CreateInstance(typeof(TSource), items));
+        }
+
+        public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture) =>
+            throw new NotSupportedException();
     }
 
     /// <summary>Value converter made of the lambdas handed to Bind.</summary>

@@ -30,7 +30,7 @@ namespace CommunityToolkit.Maui.Markup
         public static TElement Width<TElement>(this TElement element, double request) where TElement : VisualElement { element.WidthRequest = request; return element; }
         public static TElement MinHeight<TElement>(this TElement element, double request) where TElement : VisualElement { element.MinimumHeightRequest = request; return element; }
         public static TElement MinWidth<TElement>(this TElement element, double request) where TElement : VisualElement { element.MinimumWidthRequest = request; return element; }
-        public static TElement Size<TElement>(this TElement element, double widthRequest, double heightRequest) where TElement : VisualElement => element.Width(widthRequest).Height(heightRequest);
+        public static TElement Size<TElement>(this TElement element, double width, double height) where TElement : VisualElement => element.Width(width).Height(height);
         public static TElement Size<TElement>(this TElement element, double sizeRequest) where TElement : VisualElement => element.Size(sizeRequest, sizeRequest);
         public static TElement BackgroundColor<TElement>(this TElement element, Color color) where TElement : VisualElement { element.BackgroundColor = color; return element; }
         public static TElement IsEnabled<TElement>(this TElement element, bool isEnabled) where TElement : VisualElement { element.IsEnabled = isEnabled; return element; }

@@ -464,7 +464,7 @@ namespace JalneTia.Native
             // and arrow state are set.
             HideButtons();
 
-            int totalNaturalWidth = _buttons.Sum(button => Context.DipsToPixels(button.NavigationKey.GetNavigationControlWidth()));
+            int totalNaturalWidth = _buttons.Sum(button => Context.DipsToPixels(NavigationBarControlDimensionHelper.GetNavigationControlWidth(button.NavigationKey)));
             var isPhone = ServiceManager.Current.DeviceService.DeviceType == JalneTiaCore.Enumerations.DeviceType.Phone;
             var currentOrientation = ServiceManager.Current.DeviceService.DeviceOrientation;
 
@@ -481,7 +481,7 @@ namespace JalneTia.Native
             _buttonsWidth = 0;
             foreach (var button in _buttons)
             {
-                var naturalButtonWidthInPixels = Context.DipsToPixels(button.NavigationKey.GetNavigationControlWidth());
+                var naturalButtonWidthInPixels = Context.DipsToPixels(NavigationBarControlDimensionHelper.GetNavigationControlWidth(button.NavigationKey));
                 // A button whose natural width exceeds the equal share keeps its natural width, so
                 // the total can exceed Width even on a phone.
                 var buttonWidthInPixels = Math.Max(uniformButtonWidth, naturalButtonWidthInPixels);

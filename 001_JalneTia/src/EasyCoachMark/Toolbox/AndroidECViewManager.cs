@@ -35,7 +35,7 @@ namespace EasyCoachMark.Toolbox
 
 		private void SetColors()
 		{
-			_pastelGreen = SKColor.Parse(StyleHelper.PastelGreen);
+			_pastelGreen = SKColor.Parse(StyleHelper.PastelGreen.ToArgbHex());
 			_transparent = SKColors.Transparent;
 		}
 
@@ -304,7 +304,7 @@ namespace EasyCoachMark.Toolbox
 				{
 					switch (userCoachMark.CoachMarkType)
 					{
-						case CoachMarkType.Hint:
+						case CoachMarkType.Tooltip:
 							AddOrBringForwardTooltipInViewGroup(userCoachMark.FieldName, userCoachMark.Text, parent, viewToAttachTo,
 								(ECCoachMark coachmark) =>
 								{
@@ -312,14 +312,14 @@ namespace EasyCoachMark.Toolbox
 									CoachMarkTapped(coachmark, userCoachMark);
 								});
 							break;
-						// ArrowBelow draws the arrow unflipped and ArrowAbove draws it flipped.
-						case CoachMarkType.ArrowBelow:
+						// LeftPointingArrow draws the arrow unflipped and RightPointingArrow draws it flipped.
+						case CoachMarkType.LeftPointingArrow:
 							AddOrBringForwardArrowInViewGroup(userCoachMark.FieldName, viewToAttachTo, parent, tappedAction, offset);
 							break;
-						case CoachMarkType.ArrowAbove:
+						case CoachMarkType.RightPointingArrow:
 							AddOrBringForwardArrowInViewGroup(userCoachMark.FieldName, viewToAttachTo, parent, tappedAction, offset, true);
 							break;
-						case CoachMarkType.Highlight:
+						case CoachMarkType.Hightlight:
 							AddOrBringForwardHighlightInViewGroup(userCoachMark.FieldName, viewToAttachTo, parent, tappedAction);
 							break;
 						case CoachMarkType.Snacktip:
@@ -349,16 +349,16 @@ namespace EasyCoachMark.Toolbox
 				{
 					switch (userCoachMark.CoachMarkType)
 					{
-						case CoachMarkType.Hint:
+						case CoachMarkType.Tooltip:
 							AddOrBringForwardTooltipInViewGroup(userCoachMark.FieldName, userCoachMark.Text, parent, frameToAttachTo, (obj) => { CoachMarkTapped(obj, userCoachMark); });
 							break;
-						case CoachMarkType.ArrowBelow:
+						case CoachMarkType.LeftPointingArrow:
 							// Frame-based arrows get no tapped action.
 							AddOrBringForwardArrowInViewGroup(userCoachMark.FieldName, parent, frameToAttachTo, null, offset);
 							break;
 						// For frames, Highlight is drawn as a flipped arrow because a plain
 						// rectangle has no text to highlight.
-						case CoachMarkType.Highlight:
+						case CoachMarkType.Hightlight:
 							AddOrBringForwardArrowInViewGroup(userCoachMark.FieldName, parent, frameToAttachTo, null, offset, true);
 							break;
 						default:

@@ -1,4 +1,4 @@
-// Stands in for Android.Content Intent, IntentFilter, ComponentName, BroadcastReceiver and ClipData (Mono.Android): intents keep action, data, type, flags, categories and extras.
+// Stands in for Android.Content Intent, IntentFilter, ComponentName, BroadcastReceiver, ClipData and ActivityNotFoundException (Mono.Android): intents keep action, data, type, flags, categories and extras.
 using Android.OS;
 using Android.Runtime;
 
@@ -245,5 +245,12 @@ namespace Android.Content
         public ClipData PrimaryClip { get; set; }
         public bool HasPrimaryClip => PrimaryClip != null;
         public string Text { get => PrimaryClip?.GetItemAt(0).Text; set => PrimaryClip = ClipData.NewPlainText(null, value); }
+    }
+
+    /// <summary>Thrown by StartActivity when no activity handles the intent (a host's ActivityStarting may throw it).</summary>
+    public class ActivityNotFoundException : Java.Lang.RuntimeException
+    {
+        public ActivityNotFoundException() { }
+        public ActivityNotFoundException(string message) : base(message) { }
     }
 }

@@ -3,6 +3,7 @@ using CommunityToolkit.Maui.Markup;
 using Microsoft.Maui.Handlers;
 using static CommunityToolkit.Maui.Markup.GridRowsColumns;
 namespace JalneTia.Common.Presentation.Components.DatePicker;
+using BindingMode = Microsoft.Maui.Controls.BindingMode;
 /// <summary>
 /// Represents a modern date picker control with customized appearance and behavior.
 /// Inherits from ContentView and implements IDisposable for resource cleanup.
@@ -149,7 +150,7 @@ public class ModernDatePicker : ContentView, IDisposable, IValidateView
         }.Fill().Paddings(12, 5, 12, 5);
 
     private Label CreateTitleLabel() =>
-        new()
+        new Label()
         {
             FormattedText = new FormattedString
             {
@@ -204,7 +205,7 @@ public class ModernDatePicker : ContentView, IDisposable, IValidateView
             })
             .Margins(left: 10)
             .Bind(Image.IsVisibleProperty, nameof(Date), source: this, convert: (DateTime? date) => date.HasValue)
-            .BindTapGesture(nameof(InternalImageCommand), source: this);
+            .BindTapGesture(nameof(InternalImageCommand), commandSource: this);
 
     private View RenderError()
     {
@@ -246,10 +247,12 @@ public class ModernDatePicker : ContentView, IDisposable, IValidateView
 
         // Focus alone may not open the dialog on every platform; the native view is clicked as
         // well when the handler exposes one.
+#if ANDROID
         if (BorderlessDatePicker?.Handler is IDatePickerHandler platformHandler)
         {
             platformHandler.PlatformView?.PerformClick();
         }
+#endif
     }
 
     private void OnImageTapped()

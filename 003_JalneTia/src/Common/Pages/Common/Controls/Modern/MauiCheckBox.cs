@@ -1,4 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
+using CommunityToolkit.Maui.Markup;
 
 namespace JalneTia.Common.Pages.Common.Controls.Modern;
 
@@ -14,7 +15,7 @@ public class MauiCheckBox : ImageButton
         typeof(MauiCheckBox),
         defaultValue: false,
         propertyChanged: null,
-        bindingMode: BindingMode.OneWay);
+        defaultBindingMode: Microsoft.Maui.Controls.BindingMode.OneWay);
 
     public bool IsChecked
     {
