@@ -24,11 +24,11 @@ namespace JalneTia
 			toolBar.AllowTitleViewToFillRemainingSpace = true;
 			toolBar.TitleView.TextAlignment = global::Android.Views.TextAlignment.Center;
 
-			var cancelButton = new ToolBarButton(Context, Construction.Controls.SystemButtonType.Cancel, () => ViewModel.Cancel());
+			var cancelButton = new ToolBarButton(Context, SystemButtonType.Cancel, () => ViewModel.Cancel());
 			toolBar.LeftView = cancelButton;
 
-			var doneButton = new ToolBarButton(Context, Construction.Controls.SystemButtonType.Done, () => ViewModel.Done());
-			var addAnotherButton = new ToolBarButton(Context, Construction.Controls.SystemButtonType.Success, AppStrings.AddAnotherCaption, () => ViewModel.AddAnother());
+			var doneButton = new ToolBarButton(Context, SystemButtonType.Done, () => ViewModel.Done());
+			var addAnotherButton = new ToolBarButton(Context, SystemButtonType.Success, AppStrings.AddAnotherCaption, () => ViewModel.AddAnother());
 			// Done and Add Another both sit on the right; the order of this array sets their order
 			// on screen.
 			toolBar.RightViews = new ToolBarButton[] { doneButton, addAnotherButton };

@@ -170,7 +170,7 @@ namespace JalneTia
 				// Skips the null selection raised while buttons are removed and re-added, so the
 				// content holder is never given a null view.
 				if (_tabBar.SelectedValue == null) return;
-				SetActiveView(_tabBar.SelectedValue);
+				SetActiveView((Android.Views.View)_tabBar.SelectedValue);
 			};
 		}
 
@@ -561,7 +561,7 @@ namespace JalneTia
 		private void SetupCustomerNameCoachMark()
 		{
 			var coachMark = ViewModel.CreateHighLightCoachMark();
-			coachMark.FieldName = UserCoachMarkNames.Customer;
+			coachMark.FieldName = UserCoachMarkNames.CustomerName;
 			// The highlight is anchored to the customer name label inside the detail table's frame
 			// layout, so these views must exist before this is called.
 			CoachMarkViewManager.SetupCoachMarkForView(coachMark, _customerDetailTableView.FrameLayoutView, _customerDetailTableView.CustomerName.LabelTextView);

@@ -66,20 +66,8 @@ namespace JalneTia
             // match handles the press; if none matches, back does nothing.
             if (workspace != null)
             {
-                // On MonoDroidFormsView, provide the opportunity to handle the back button event as the platform
-                // doesn't automatically forward this notification with push navigation
-                if (workspace.Views.Length > 1)
-                {
-                    // A Forms view on a stacked workspace handles back itself; other views are
-                    // popped. A workspace with one view falls through to the checks below.
-                    if (workspace.CurrentView is MonoDroidFormsView monoDroidFormsView)
-                    {
-                        monoDroidFormsView.OnBackButtonPressedOnWorkspace();
-                        return;
-                    }
-                }
-                
-                // If there is more than one view on the workspace, just pop the current one
+                // Only native views are pushed on a workspace here, so no Forms view handles back
+                // itself. If there is more than one view on the workspace, just pop the current one
                 if (workspace.Views.Length > 1)
                 {
                     workspace.PopView(this, TransitionAnimation.Slide);
@@ -87,15 +75,7 @@ namespace JalneTia
                 }
             }
 
-            // On popover content, dismiss the popover
-            var popoverLayout = ContentView as PopoverLayout;
-
-            if (popoverLayout != null)
-            {
-                popoverLayout.Popover.Dismiss();
-                return;
-            }
-
+            // Popovers are modal pages on this platform, so no popover content reaches a dialog.
             // On viewgroup, search for any MonoDroidView child view, and find the most recently added to capture the request first
             var viewGroup = ContentView as ViewGroup;
 

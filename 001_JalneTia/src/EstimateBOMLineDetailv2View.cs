@@ -22,7 +22,7 @@ namespace JalneTia
 			toolBar.AllowTitleViewToFillRemainingSpace = true;
 			toolBar.TitleView.TextAlignment = global::Android.Views.TextAlignment.Center;
 
-			var leftButton = new ToolBarButton(Context, Construction.Controls.SystemButtonType.Back, () =>
+			var leftButton = new ToolBarButton(Context, SystemButtonType.Back, () =>
 			{
 				// Back returns to the owning line editor; there is no cancel or done here, so
 				// changes go straight onto the bound entity.

@@ -103,10 +103,10 @@ namespace JalneTia
             // re-runs the coach-mark setup whenever the text changes, because the editor's size
             // and the label's position can change with it.
             _description.Bindings.AddWithUpdateCallback(Entry.TextProperty.PropertyName, ViewModel.Estimate, GetEstimateDescriptionBinding(), SetupCoachMarks);
-            _description.Bindings.Add(TextEditorBase.IsEnabledProperty.PropertyName, ViewModel, "Estimate.CanUpdate");
+            _description.Bindings.Add("IsEnabled", ViewModel, "Estimate.CanUpdate");
             // The entry size follows whether Description has content, even when the text is bound
             // to FormattedDescription.
-            _description.Bindings.Add(MultilineEditorBase.EntrySizeProperty.PropertyName, ViewModel, "Estimate.Description", BindingMode.OneWay, new StringHasContentToMultilineEntrySizeTypeConverter());
+            _description.Bindings.Add("EntrySize", ViewModel, "Estimate.Description", BindingMode.OneWay, new StringHasContentToMultilineEntrySizeTypeConverter());
 
             _taxCalculationMethod.ItemsSource = ViewModel.TaxCalculationMethods;
             _taxCalculationMethod.Bindings.Add("SelectedItem", ViewModel, "Estimate.TaxCalculationMethod");
@@ -631,7 +631,7 @@ namespace JalneTia
         void SetupCustomerCoachMark()
         { 
             var coachMarkModel = ViewModel.CreateHighLightCoachMark();
-            coachMarkModel.FieldName = UserCoachMarkNames.CustomerButton;            
+            coachMarkModel.FieldName = UserCoachMarkNames.QuoteCustomer;            
             // Coach marks are anchored to a view's current position, which is why they are set up
             // again after layout changes, saves and description edits.
             CoachMarkViewManager.SetupCoachMarkForView(coachMarkModel, TableView.FrameLayoutView, _customer.LabelTextView);
@@ -640,7 +640,7 @@ namespace JalneTia
         void SetupDescriptionCoachMark()
         { 
             var coachMarkModel = ViewModel.CreateHighLightCoachMark();
-            coachMarkModel.FieldName = UserCoachMarkNames.Description;            
+            coachMarkModel.FieldName = UserCoachMarkNames.QuoteDescription;            
             CoachMarkViewManager.SetupCoachMarkForView(coachMarkModel, TableView.FrameLayoutView, _description.LabelTextView);
         }
 
@@ -649,7 +649,7 @@ namespace JalneTia
             // Offset of the hint text from the add-line button, passed through unchanged.
             var coachMarkTextOffset = new System.Drawing.PointF(85, 11);
             var coachMarkModel = ViewModel.CreateLeftArrowCoachMark();
-            coachMarkModel.FieldName = UserCoachMarkNames.AddLineItemButton;            
+            coachMarkModel.FieldName = UserCoachMarkNames.QuoteAddLineItem;            
             CoachMarkViewManager.SetupCoachMarkForView(coachMarkModel, TableView.FrameLayoutView, _estimateLinesNoGroupSection.AddButton, coachMarkTextOffset);
         }
 

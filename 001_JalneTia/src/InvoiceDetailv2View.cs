@@ -493,7 +493,7 @@ namespace JalneTia
                 );
                 leftButtons.Add(sendButton);
             }
-            else if (ViewModel.Invoice.Status == InvoiceStatus.Submitted)
+            else if (ViewModel.Invoice.Status == InvoiceStatus.Approved)
             {
                 sendButton = new ToolBarButton(
                     Context,
@@ -508,7 +508,7 @@ namespace JalneTia
             leftButtons.Add(actionButton);
 
             // Void invoices get no preview button.
-            if (ViewModel.Invoice.Status != InvoiceStatus.Void)
+            if (ViewModel.Invoice.Status != InvoiceStatus.Cancelled)
             {
                 leftButtons.Add(new ToolBarButton(Context, SystemButtonType.Preview, () => ViewModel.Print()));
             }

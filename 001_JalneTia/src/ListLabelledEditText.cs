@@ -27,6 +27,9 @@ namespace JalneTia
 		private int _minLines = 1;
 		private bool _showErrorBorder;
 		private bool _useErrorView = true;
+		private Color _hintColour;
+		private Microsoft.Maui.Controls.ImageSource _hintImage;
+		private Color _hintImageColour;
 
 		protected LinearLayout LinearLayoutContent { get; set; }
 
@@ -69,6 +72,47 @@ namespace JalneTia
 				RaisePropertyChanged(nameof(Hint));
 			}
 		}
+
+		public Color HintColour
+		{
+			get { return _hintColour; }
+			set
+			{
+				_hintColour = value;
+				EditText.SetHintTextColor(value);
+			}
+		}
+
+		/// <summary>
+		/// Shown at the start of the field, tinted with HintImageColour.
+		/// </summary>
+		public Microsoft.Maui.Controls.ImageSource HintImage
+		{
+			get { return _hintImage; }
+			set
+			{
+				_hintImage = value;
+				SetHintImage();
+			}
+		}
+
+		public Color HintImageColour
+		{
+			get { return _hintImageColour; }
+			set
+			{
+				_hintImageColour = value;
+				SetHintImage();
+			}
+		}
+
+		public bool IsEmail { get; set; }
+
+		public EntityType? TextAssistantEntityType { get; set; }
+
+		public Common.Application.TextAssistant.Enums.TaskContext? TextAssistantTaskContext { get; set; }
+
+		public Common.Application.TextAssistant.Interfaces.ITextAssistantDescriptionGenerator TextAssistantDescriptionGenerator { get; set; }
 
 		public virtual GravityFlags Gravity
 		{
@@ -381,6 +425,14 @@ namespace JalneTia
 			EditText.Touch += OnEditTextTouched;
 			ImageButtonClear.Click += OnClearButtonClicked;
 			Click += OnListLabelledEditTextClicked;
+		}
+
+		private void SetHintImage()
+		{
+			var drawable = _hintImage?.ToBitmapDrawable(Context);
+			if (drawable != null && _hintImageColour != default(Color))
+				drawable.SetColorFilter(_hintImageColour, PorterDuff.Mode.SrcIn);
+			EditText.SetCompoundDrawablesWithIntrinsicBounds(drawable, null, null, null);
 		}
 
 		private void SetViewBackgroundColor(Color color)

@@ -87,6 +87,50 @@ namespace JalneTia
             }
         }
 
+        private Color _hintColour;
+        public Color HintColour
+        {
+            get { return _hintColour; }
+            set
+            {
+                _hintColour = value;
+                TextViewHint?.SetTextColor(value);
+            }
+        }
+
+        private Microsoft.Maui.Controls.ImageSource _hintImage;
+        /// <summary>
+        /// Shown before the hint text, tinted with HintImageColour.
+        /// </summary>
+        public Microsoft.Maui.Controls.ImageSource HintImage
+        {
+            get { return _hintImage; }
+            set
+            {
+                _hintImage = value;
+                SetHintImage();
+            }
+        }
+
+        private Color _hintImageColour;
+        public Color HintImageColour
+        {
+            get { return _hintImageColour; }
+            set
+            {
+                _hintImageColour = value;
+                SetHintImage();
+            }
+        }
+
+        public bool IsEmail { get; set; }
+
+        public EntityType? TextAssistantEntityType { get; set; }
+
+        public Common.Application.TextAssistant.Enums.TaskContext? TextAssistantTaskContext { get; set; }
+
+        public Common.Application.TextAssistant.Interfaces.ITextAssistantDescriptionGenerator TextAssistantDescriptionGenerator { get; set; }
+
         public GravityFlags Gravity { get; set; }
 
         private Color _titleColor = Color.Black;
@@ -338,6 +382,14 @@ namespace JalneTia
 
         #region Color Methods
 
+        private void SetHintImage()
+        {
+            var drawable = _hintImage?.ToBitmapDrawable(Context);
+            if (drawable != null && _hintImageColour != default(Color))
+                drawable.SetColorFilter(_hintImageColour, PorterDuff.Mode.SrcIn);
+            TextViewHint?.SetCompoundDrawablesWithIntrinsicBounds(drawable, null, null, null);
+        }
+
         protected void SetHintVisibility()
         {
             if (this.TextViewHint != null)
@@ -387,6 +439,10 @@ namespace JalneTia
             var richTextEntryViewModel = new RichTextEntryViewModel();
             richTextEntryViewModel.Text = _text;
             richTextEntryViewModel.IsEnabled = IsEnabled;
+            richTextEntryViewModel.IsEmail = IsEmail;
+            richTextEntryViewModel.TextAssistantEntityType = TextAssistantEntityType;
+            richTextEntryViewModel.TextAssistantTaskContext = TextAssistantTaskContext;
+            richTextEntryViewModel.TextAssistantDescriptionGenerator = TextAssistantDescriptionGenerator;
             richTextEntryViewModel.Workspace = MonoDroidWorkspace.FindParentWorkspace(this);
             // Writing through Text, not _text, refreshes the preview and raises a change, but only
             // when the edited text differs.

@@ -25,6 +25,11 @@ namespace JalneTia
 		
         protected TextView TextView { get; set; }
 
+		/// <summary>
+		/// The item the row stands for, read back by its click handler.
+		/// </summary>
+		public object Data { get; set; }
+
 		public virtual string Text
 		{
 			get { return TextView.Text; }

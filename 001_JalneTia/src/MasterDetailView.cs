@@ -46,7 +46,7 @@ namespace JalneTia
             }
             else
             {
-                MasterDetailWorkspace.MasterWorkspace.CurrentView?.RequestFocus();
+                (MasterDetailWorkspace.MasterWorkspace.CurrentView as View)?.RequestFocus();
             }
         }
 

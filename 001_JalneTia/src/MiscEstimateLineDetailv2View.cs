@@ -178,7 +178,7 @@ namespace JalneTia
             // A fresh hint mark is created on every call, so setup runs on each layout and text
             // change.
             UserCoachMark userCoachMark = ViewModel.CreateHighLightCoachMark();
-            userCoachMark.FieldName = UserCoachMarkNames.EstimateDescription;
+            userCoachMark.FieldName = UserCoachMarkNames.QuoteMiscLineDescription;
             CoachMarkViewManager.SetupCoachMarkForView(userCoachMark, TableView.FrameLayoutView, _description.LabelTextView);
         }
 

@@ -57,6 +57,10 @@ namespace JalneTia
 
 		public IMasterDetailWorkspaceContainer WorkspaceContainerView {get;set;}
 
+		public bool IsRestoredWorkspace { get; set; }
+
+		public ITabbedViewModel TabbedViewModel { get; set; }
+
 		private Stack<IView> _views = new Stack<IView>();
 
 		public MonoDroidWorkspace(Context context)
@@ -121,13 +125,10 @@ namespace JalneTia
 
 			RaiseAfterPopView();
 
-			// After the pop, the newly exposed view is shown again and, for Forms views, restored.
+			// After the pop, the newly exposed view is shown again. Only native views are pushed
+			// here (DoPushView), so there is no Forms view to restore.
 			var nextView = CurrentView;
 			nextView?.ViewModel.ShowView();
-			if (nextView is MonoDroidFormsView mdfv)
-			{
-				mdfv.Restore();
-			}
 			RaiseViewsChanged();
 
 			return true;
@@ -163,16 +164,18 @@ namespace JalneTia
 			return true;
 		}
 		
+		/// <summary>
+		/// Popovers are shown as modal pages on this platform (MonoDroidUserInterfaceService.PresentPopover),
+		/// so a native workspace never sits inside a popover view.
+		/// </summary>
 		public bool IsPopoverChild()
 		{
-			var popoverParent = this.FindParentOfType<Popover>();
-
-			return popoverParent != null;
+			return false;
 		}
 
 		private void DoPushView(IView view, TransitionAnimation animation)
 		{
-			ClearCurrentFocus();
+			this.ClearCurrentFocus();
 
 			// Throws if the view is not a MonoDroidView.
 			View viewAsView = (MonoDroidView)view;
@@ -183,17 +186,15 @@ namespace JalneTia
 			SetContentView(viewAsView);
 			_views.Push(view);
 
-			AppContext.Current.ViewModelStack.PushToViewModelStack(view.ViewModel);
 			ReloadStatusBar(viewAsView);
 		}
 
 		private void DoPopView(TransitionAnimation animation)
 		{
-			ClearCurrentFocus();
+			this.ClearCurrentFocus();
 
 			ClearContentView();
 			var viewToRemove = _views.Pop();
-			AppContext.Current.ViewModelStack.PopFromViewModelStack(viewToRemove?.ViewModel);
 
 			// The previous view is reattached as content; with an empty stack the workspace stays
 			// blank.
@@ -208,7 +209,7 @@ namespace JalneTia
 
 		private void ReloadStatusBar(View currentView)
 		{
-			((MonoDroidUserInterfaceService)ServiceManager.Current.UserInterfaceService).SetStatusBarColor(MainActivity.Instance, MainActivity.Instance.Window, currentView);
+			((MonoDroidUserInterfaceService)ServiceManager.Current.UserInterfaceService).SetStatusBarColor(MainActivity.Instance, MainActivity.Instance.Window, currentView, false);
 		}
 
 		private void RaiseViewsChanged()
@@ -259,6 +260,17 @@ namespace JalneTia
 			throw new Exception("Cannot find Workspace in view tree");
 		}
 
+		public Task PushViewAsync(IView view, TransitionAnimation animation)
+		{
+			PushView(view, animation);
+			return Task.CompletedTask;
+		}
+
+		public Task<bool> PopViewAsync(object requestor, TransitionAnimation animation)
+		{
+			return Task.FromResult(PopView(requestor, animation));
+		}
+
 		public async Task TriggerFinaliseCurrentView()
 		{
 			if (FinaliseCurrentView != null)
@@ -302,8 +314,6 @@ namespace JalneTia
 					_views.Push(itemToBeReplaced);
 				}
 			}
-
-			AppContext.Current.ViewModelStack.RemoveViewModelFromStack(view.ViewModel);
 		}
 	}
 }

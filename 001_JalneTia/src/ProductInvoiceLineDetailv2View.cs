@@ -48,14 +48,14 @@ namespace JalneTia
         (View) invoiceLine.CreateQuantityView(this.Context), 
         (View) invoiceLine.CreateUnitPriceView(this.Context), 
         (View) invoiceLine.CreateDiscountView(this.Context), 
-        (View) invoiceLine.CreateAmountView(this.Context, (ViewModel) this.ViewModel)
+        (View) invoiceLine.CreateAmountView(this.Context, this.ViewModel)
       };
       ((System.Collections.ObjectModel.Collection<TableViewSection>) tableView.Sections).Add(tableViewSection2);
       TableViewSection tableViewSection3 = new TableViewSection(this.Context, AppStrings.MoreOptions);
       // Account code sits above tax rate in more options, and only when account codes are visible.
       if (this.ViewModel.IsAccountCodesVisible)
         tableViewSection3.Add(this.CreateAccountCodePicker("InvoiceLine.AccountCode", "InvoiceLine.Invoice.CanUpdate", this.ViewModel.AccountCodesToSelect));
-      tableViewSection3.Add((View) invoiceLine.CreateTaxRateView(this.Context));
+      tableViewSection3.Add((View) invoiceLine.CreateTaxRateView(this.Context, AppContext.GetService<Common.Services.Settings.ITaxRateSettingsService>(), AppContext.GetService<IRolePermissionService>()));
       ((System.Collections.ObjectModel.Collection<TableViewSection>) tableView.Sections).Add(tableViewSection3);
     }
 

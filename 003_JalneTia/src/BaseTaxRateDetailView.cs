@@ -101,7 +101,7 @@ public abstract class BaseTaxRateDetailView<TTaxRateDetailViewModel> : MauiView<
             {
                 new ListEntryTextBehavior(),
             }
-        }.Bind(ListEntryNumeric.NumericTextProperty, nameof(ViewModel.Rate), BindingMode.TwoWay);
+        }.Bind(ListEntryNumeric.NumericTextProperty, nameof(ViewModel.Rate), Microsoft.Maui.Controls.BindingMode.TwoWay);
 
         var body = new StackLayout
         {

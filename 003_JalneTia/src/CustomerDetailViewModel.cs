@@ -884,5 +884,15 @@ namespace JalneTia
                 await AlertAsync(null, AppStrings.CannotSendTextMessage);
             }
         }
+
+        /// <summary>
+        /// Tip for a first customer; the view sets which field it points at.
+        /// </summary>
+        public UserCoachMark CreateHighLightCoachMark() => new UserCoachMark
+        {
+            CoachMarkType = EasyCoachMark.CoachMarkType.Hightlight,
+            ScreenName = ScreenName,
+            SurpressionKey = UserCoachmarkKeys.FirstNewCustomer
+        };
     }
 }

@@ -2,6 +2,7 @@ using Microsoft.Maui.Controls;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using JalneTia.Common.Pages.Common.Controls;
 using JalneTia.Common.Pages.Common.Controls.Interfaces;
 
 namespace JalneTia;

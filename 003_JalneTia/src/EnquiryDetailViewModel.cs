@@ -383,5 +383,22 @@ namespace JalneTia
             _messagingService.Send(new RefreshListMessage());
             base.CloseView(transitionAnimation);
         }
+
+        public UserCoachMark CreateEnquiryActionsButtonCoachMark() => new UserCoachMark
+        {
+            CoachMarkType = EasyCoachMark.CoachMarkType.Tooltip,
+            FieldName = UserCoachMarkNames.EnquiryDetailEnquiryActionButton,
+            ScreenName = ScreenName,
+            Text = AppStrings.EnquiryActions,
+            SurpressionKey = UserCoachmarkKeys.EnquiryActionsButton
+        };
+
+        /// <summary>
+        /// Once tapped, the enquiry actions tip is not shown again.
+        /// </summary>
+        public void MarkEnquiryActionsTooltipAsUsed()
+        {
+            UserCoachMarkManager.Instance.UpdateCoachMarkStatus(UserCoachmarkKeys.EnquiryActionsButton);
+        }
     }
 }

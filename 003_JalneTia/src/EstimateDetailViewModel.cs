@@ -49,6 +49,10 @@ namespace JalneTia
 
         public bool AllowAccept => Estimate != null && Estimate.Status == EstimateStatus.Approved;
 
+        public bool AllowRevise => Estimate != null && Estimate.Status == EstimateStatus.Approved;
+
+        public string SaveCaption => Estimate?.EntityState == EntityState.Added ? AppStrings.CreateAQuote : AppStrings.Save;
+
         public bool EstimateIsCancelledOrDeclined => Estimate != null && (Estimate.Status == EstimateStatus.Cancelled || Estimate.Status == EstimateStatus.Declined);
 
         public bool ShouldShowInvoiceSection => Estimate != null && Estimate.Invoices.Any();
@@ -256,6 +260,13 @@ namespace JalneTia
             _ = new CustomerDetailViewModel(CurrentWorkspace, new FastObservableCollection<CustomerEntity>()).Edit(Estimate.Customer);
         }
 
+        public void AddNewCustomerLocation()
+        {
+            if (Estimate.Customer == null)
+                return;
+            new CustomerLocationDetailViewModel(CurrentWorkspace, false, Estimate.Customer).AddNew();
+        }
+
         public void SelectCustomerSite()
         {
             var sites = Estimate.Customer?.CustomerLocations?.Where(cl => !cl.IsArchived).ToList();
@@ -426,6 +437,14 @@ namespace JalneTia
         }
 
         /// <summary>
+        /// An approved quote goes back to draft so it can be changed again.
+        /// </summary>
+        public async void Revise()
+        {
+            await ChangeStatus(EstimateStatus.Draft, AppStrings.SaveComplete);
+        }
+
+        /// <summary>
         /// The new status is saved straight away; a failed save puts the old one back.
         /// </summary>
         private async Task ChangeStatus(int status, string savedMessage)
@@ -552,5 +571,22 @@ namespace JalneTia
         }
 
         #endregion
+
+        /// <summary>
+        /// Tips for a first quote; the view sets which field each one points at.
+        /// </summary>
+        public UserCoachMark CreateHighLightCoachMark() => new UserCoachMark
+        {
+            CoachMarkType = EasyCoachMark.CoachMarkType.Hightlight,
+            ScreenName = ScreenName,
+            SurpressionKey = UserCoachmarkKeys.FirstNewQuote
+        };
+
+        public UserCoachMark CreateLeftArrowCoachMark() => new UserCoachMark
+        {
+            CoachMarkType = EasyCoachMark.CoachMarkType.LeftPointingArrow,
+            ScreenName = ScreenName,
+            SurpressionKey = UserCoachmarkKeys.FirstNewQuote
+        };
     }
 }

@@ -14,6 +14,17 @@ namespace JalneTia
             private set => SetProperty(ref _estimateLine, value);
         }
 
+        /// <summary>
+        /// The amount label follows the quote's tax calculation method.
+        /// </summary>
+        public string AmountLabelText => EstimateLine?.Estimate?.TaxCalculationMethodId switch
+        {
+            (int)TaxCalculationMethod.TaxIdExclusive => AppStrings.AmountTaxExclusive,
+            (int)TaxCalculationMethod.TaxIdInclusive => AppStrings.AmountTaxInclusive,
+            (int)TaxCalculationMethod.NoTaxIdNoTax => AppStrings.AmountNoTax,
+            _ => AppStrings.Amount
+        };
+
         private EstimateLineDetailCallback _callback;
 
         public event EventHandler AfterCloseView;

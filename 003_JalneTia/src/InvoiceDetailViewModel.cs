@@ -315,7 +315,7 @@ namespace JalneTia
             return await SearchRequests.SearchForCustomer(searchText);
         }
 
-        public void AddNewCustomer(string customerName)
+        public void AddNewCustomer(string customerName = null)
         {
             new CustomerQuickSetupViewModel(CurrentWorkspace).AddNew(customer =>
             {
@@ -494,7 +494,7 @@ namespace JalneTia
             ShowInfoBar(AppStrings.Approved);
         }
 
-        public async void Email(bool closeOnSuccess)
+        public async void Email(bool closeOnSuccess = false)
         {
             if (!await Save(false, AppStrings.SaveComplete))
                 return;

@@ -16,5 +16,15 @@ namespace JalneTia
         }
 
         #endregion
+
+        /// <summary>
+        /// Tip for the first quote's line; the view sets which field it points at.
+        /// </summary>
+        public UserCoachMark CreateHighLightCoachMark() => new UserCoachMark
+        {
+            CoachMarkType = EasyCoachMark.CoachMarkType.Hightlight,
+            ScreenName = ScreenName,
+            SurpressionKey = UserCoachmarkKeys.FirstNewQuote
+        };
     }
 }

@@ -9,10 +9,10 @@ public partial class PriceListItemView : MauiView<PriceListItemViewModel>
     private static object LoadPriceEntryTemplate()
     {
         var priceEntry = new ListEntryNumeric();
-        priceEntry.SetBinding(BaseListItem.TitleTextProperty, new Binding("PriceGroup.Description"));
+        priceEntry.SetBinding(BaseListItem.TitleTextProperty, new Microsoft.Maui.Controls.Binding("PriceGroup.Description"));
         // TwoWay so edits in the numeric field write back to the row's UnitPrice.
-        priceEntry.SetBinding(ListEntryNumeric.NumericTextProperty, new Binding("UnitPrice", BindingMode.TwoWay));
-        priceEntry.SetBinding(BaseListItem.IsDisabledProperty, new Binding("Product.IsArchived"));
+        priceEntry.SetBinding(ListEntryNumeric.NumericTextProperty, new Microsoft.Maui.Controls.Binding("UnitPrice", Microsoft.Maui.Controls.BindingMode.TwoWay));
+        priceEntry.SetBinding(BaseListItem.IsDisabledProperty, new Microsoft.Maui.Controls.Binding("Product.IsArchived"));
         priceEntry.Behaviors.Add(new ListEntryTextBehavior());
         return priceEntry;
     }

@@ -11,6 +11,17 @@ namespace JalneTia
     {
         private sealed partial class PriceGroupTemplate
         {
+            /// <summary>
+            /// The page's own name scope holds it under "PriceListItem"; the nested scopes stay
+            /// empty, as this template sits straight on the page.
+            /// </summary>
+            internal PriceListItemView root
+            {
+                init { _scope0 = new NameScope(); _scope0.RegisterName("PriceListItem", value); }
+            }
+
+            private INameScope _scope0, _scope7, _scope47, _scope53, _scope211, _scope231;
+
             internal object LoadDataTemplate()
             {
                 var grid = new Grid
@@ -42,7 +53,7 @@ namespace JalneTia
                     TextColor = StyleHelper.TextColor,
                     FontSize = 18
                 };
-                descriptionLabel.SetBinding(Label.TextProperty, new Binding(nameof(PriceGroupEntity.Description)));
+                descriptionLabel.SetBinding(Label.TextProperty, new Microsoft.Maui.Controls.Binding(nameof(PriceGroupEntity.Description)));
                 grid.Children.Add(descriptionLabel);
 
                 var markupLabel = new Label
@@ -50,9 +61,9 @@ namespace JalneTia
                     StyleClass = new List<string> { "DetailText" }
                 };
                 Grid.SetRow(markupLabel, 1);
-                markupLabel.SetBinding(Label.TextProperty, new Binding(
+                markupLabel.SetBinding(Label.TextProperty, new Microsoft.Maui.Controls.Binding(
                     nameof(PriceGroupEntity.ProductMarkup),
-                    BindingMode.OneWay,
+                    Microsoft.Maui.Controls.BindingMode.OneWay,
                     new DecimalToStringConverter(),
                     AppStrings.PercentageMarkupFormat));
                 grid.Children.Add(markupLabel);
@@ -77,9 +88,9 @@ namespace JalneTia
                 // Binding to "." hands the converter the whole source object rather than one
                 // property, so the sell price is computed from the page-level "PriceListItem"
                 // element, not from the row's price group.
-                priceLabel.SetBinding(Label.TextProperty, new Binding(
+                priceLabel.SetBinding(Label.TextProperty, new Microsoft.Maui.Controls.Binding(
                     ".",
-                    BindingMode.OneWay,
+                    Microsoft.Maui.Controls.BindingMode.OneWay,
                     new ProductMarkupPriceConverter(),
                     priceListItem));
                 grid.Children.Add(priceLabel);

@@ -31,10 +31,11 @@ public partial class PriceListItemView : MauiView<PriceListItemViewModel>
     private ListEntryText PurchasesAccount;
     private ListSwitchCell Archive;
 
-    public PriceListItemView() : base()
+    public PriceListItemView(PriceListItemViewModel viewModel) : base(viewModel)
     {
         // Mandatory
         InitializeComponent();
+        BindingContext = viewModel;
     }
 
     private void InitializeComponent()
@@ -60,7 +61,7 @@ public partial class PriceListItemView : MauiView<PriceListItemViewModel>
         NavigationBar = new GridNavigationBar { StyleId = "NavigationBar" };
         Grid.SetRow(NavigationBar, 0);
         NavigationBar.SetValue(GridNavigationBar.BottomBorderVisibleProperty, true);
-        NavigationBar.SetBinding(GridNavigationBar.TitleProperty, new Binding(Binding.SelfPath, source: AppStrings.PriceListItemTitle));
+        NavigationBar.SetBinding(GridNavigationBar.TitleProperty, new Microsoft.Maui.Controls.Binding(Microsoft.Maui.Controls.Binding.SelfPath, source: AppStrings.PriceListItemTitle));
         NavigationBar.SetValue(GridNavigationBar.TitleTextColorProperty, StyleHelper.TextColor);
 
         var cancelButton = new ToolbarButton
@@ -125,14 +126,14 @@ public partial class PriceListItemView : MauiView<PriceListItemViewModel>
 
         ProductCode = new ListEntryText { StyleId = "ProductCode", AutomationId = "ItemCode" };
         ProductCode.SetValue(BaseListItem.TitleTextProperty, AppStrings.ItemCode);
-        ProductCode.SetBinding(BaseListItem.DetailTextProperty, "Product.ProductCode", BindingMode.TwoWay);
+        ProductCode.SetBinding(BaseListItem.DetailTextProperty, "Product.ProductCode", Microsoft.Maui.Controls.BindingMode.TwoWay);
         ProductCode.SetBinding(BaseListItem.IsDisabledProperty, "Product.IsArchived");
         ProductCode.Behaviors.Add(new ListEntryTextBehavior());
         detailsStack.Children.Add(ProductCode);
 
         Description = new ListMultilineEntryText { StyleId = "Description", AutomationId = "Description" };
         Description.SetValue(BaseListItem.TitleTextProperty, AppStrings.Description);
-        Description.SetBinding(BaseListItem.DetailTextProperty, "Product.Description", BindingMode.TwoWay);
+        Description.SetBinding(BaseListItem.DetailTextProperty, "Product.Description", Microsoft.Maui.Controls.BindingMode.TwoWay);
         Description.SetValue(BaseListItem.IsRequiredProperty, true);
         Description.SetBinding(BaseListItem.IsDisabledProperty, "Product.IsArchived");
         Description.Behaviors.Add(new ListEntryTextBehavior());
@@ -141,14 +142,14 @@ public partial class PriceListItemView : MauiView<PriceListItemViewModel>
         Supplier = new ListTextViewCell { StyleId = "Supplier", AutomationId = "Supplier" };
         Supplier.OnTapped += OnSupplierCellTapped;
         Supplier.SetValue(CellViewLayout.TitleTextProperty, AppStrings.Supplier);
-        Supplier.SetBinding(CellViewLayout.DetailTextProperty, "Product.Supplier.SupplierName", BindingMode.TwoWay);
+        Supplier.SetBinding(CellViewLayout.DetailTextProperty, "Product.Supplier.SupplierName", Microsoft.Maui.Controls.BindingMode.TwoWay);
         Supplier.SetBinding(VisualElement.IsEnabledProperty, "Product.IsArchived", converter: new InverseBoolConverter());
         Supplier.AccessoryViewType = AccessoryViewType.Disclosure;
         detailsStack.Children.Add(Supplier);
 
         UnitCost = new ListEntryNumeric { StyleId = "UnitCost", AutomationId = "BuyPrice" };
         UnitCost.SetValue(BaseListItem.TitleTextProperty, AppStrings.BuyPrice);
-        UnitCost.SetBinding(ListEntryNumeric.NumericTextProperty, "Product.UnitCost", BindingMode.TwoWay);
+        UnitCost.SetBinding(ListEntryNumeric.NumericTextProperty, "Product.UnitCost", Microsoft.Maui.Controls.BindingMode.TwoWay);
         UnitCost.SetBinding(BaseListItem.IsDisabledProperty, "Product.IsArchived");
         UnitCost.Behaviors.Add(new ListEntryTextBehavior());
         detailsStack.Children.Add(UnitCost);
@@ -164,7 +165,7 @@ public partial class PriceListItemView : MauiView<PriceListItemViewModel>
         PricingMethod = new ListTextViewCell { StyleId = "PricingMethod", AutomationId = "PricingMethod" };
         PricingMethod.OnTapped += OnPricingMethodCellTapped;
         PricingMethod.SetValue(CellViewLayout.TitleTextProperty, AppStrings.PricingMethod);
-        PricingMethod.SetBinding(CellViewLayout.DetailTextProperty, "Product.PricingMethod", BindingMode.OneWay, new PricingMethodConverter());
+        PricingMethod.SetBinding(CellViewLayout.DetailTextProperty, "Product.PricingMethod", Microsoft.Maui.Controls.BindingMode.OneWay, new PricingMethodConverter());
         PricingMethod.SetBinding(VisualElement.IsEnabledProperty, "Product.IsArchived", converter: new InverseBoolConverter());
         PricingMethod.AccessoryViewType = AccessoryViewType.Disclosure;
         detailsStack.Children.Add(PricingMethod);
@@ -177,13 +178,13 @@ public partial class PriceListItemView : MauiView<PriceListItemViewModel>
             IsVisible = false,
         };
         taxInclusiveToggle.SetValue(BaseListItem.TitleTextProperty, AppStrings.AmountsAreTaxInclusive);
-        taxInclusiveToggle.SetBinding(ListSwitchCell.IsCellToggledProperty, "Product.IsTaxInclusive", BindingMode.TwoWay);
+        taxInclusiveToggle.SetBinding(ListSwitchCell.IsCellToggledProperty, "Product.IsTaxInclusive", Microsoft.Maui.Controls.BindingMode.TwoWay);
         taxInclusiveToggle.SetBinding(ListSwitchCell.IsCellEnabledProperty, "Product.IsArchived", converter: new InverseBoolConverter());
         taxInclusiveToggle.SetValue(ListSwitchCell.HighlightDisabledViewProperty, false);
         taxInclusiveToggle.SetBinding(VisualElement.IsEnabledProperty, "Product.IsArchived", converter: new InverseBoolConverter());
         taxInclusiveToggle.Triggers.Add(new DataTrigger(typeof(ListSwitchCell))
         {
-            Binding = new Binding("Product.PricingMethod", BindingMode.OneWay),
+            Binding = new Microsoft.Maui.Controls.Binding("Product.PricingMethod", Microsoft.Maui.Controls.BindingMode.OneWay),
             Value = "1",
             Setters = { new Setter { Property = VisualElement.IsVisibleProperty, Value = true } },
         });
@@ -201,7 +202,7 @@ public partial class PriceListItemView : MauiView<PriceListItemViewModel>
         pricingLevelsHeader.SetValue(ListSectionHeader.TitleTextProperty, AppStrings.PricingLevelsTitle);
         pricingLevelsHeader.Triggers.Add(new DataTrigger(typeof(ListSectionHeader))
         {
-            Binding = new Binding("Product.PricingMethod", BindingMode.OneWay),
+            Binding = new Microsoft.Maui.Controls.Binding("Product.PricingMethod", Microsoft.Maui.Controls.BindingMode.OneWay),
             Value = "3",
             Setters = { new Setter { Property = VisualElement.IsVisibleProperty, Value = false } },
         });
@@ -220,12 +221,11 @@ public partial class PriceListItemView : MauiView<PriceListItemViewModel>
         FixedPricing.SetBinding(BindableLayout.ItemsSourceProperty, "ProductPrices");
         FixedPricing.Triggers.Add(new DataTrigger(typeof(StackLayout))
         {
-            Binding = new Binding("Product.PricingMethod", BindingMode.OneWay),
+            Binding = new Microsoft.Maui.Controls.Binding("Product.PricingMethod", Microsoft.Maui.Controls.BindingMode.OneWay),
             Value = "2",
             Setters = { new Setter { Property = VisualElement.IsVisibleProperty, Value = true } },
         });
-        var fixedPricingTemplate = new FixedPricingItemTemplate { root = this };
-        FixedPricing.SetValue(BindableLayout.ItemTemplateProperty, new DataTemplate(fixedPricingTemplate.LoadDataTemplate));
+        FixedPricing.SetValue(BindableLayout.ItemTemplateProperty, new DataTemplate(LoadPriceEntryTemplate));
         contentGrid.Children.Add(FixedPricing);
 
         MarkupPricing = new StackLayout
@@ -241,11 +241,11 @@ public partial class PriceListItemView : MauiView<PriceListItemViewModel>
         MarkupPricing.SetBinding(BindableLayout.ItemsSourceProperty, "PricingLevels");
         MarkupPricing.Triggers.Add(new DataTrigger(typeof(StackLayout))
         {
-            Binding = new Binding("Product.PricingMethod", BindingMode.OneWay),
+            Binding = new Microsoft.Maui.Controls.Binding("Product.PricingMethod", Microsoft.Maui.Controls.BindingMode.OneWay),
             Value = "1",
             Setters = { new Setter { Property = VisualElement.IsVisibleProperty, Value = true } },
         });
-        var markupPricingTemplate = new MarkupPricingItemTemplate { root = this };
+        var markupPricingTemplate = new PriceGroupTemplate { root = this };
         MarkupPricing.SetValue(BindableLayout.ItemTemplateProperty, new DataTemplate(markupPricingTemplate.LoadDataTemplate));
         contentGrid.Children.Add(MarkupPricing);
 
@@ -262,7 +262,7 @@ public partial class PriceListItemView : MauiView<PriceListItemViewModel>
         UnitOfMeasure = new ListEntryText { StyleId = "UnitOfMeasure", AutomationId = "UnitOfMeasure" };
         Grid.SetRow(UnitOfMeasure, 5);
         UnitOfMeasure.SetValue(BaseListItem.TitleTextProperty, AppStrings.UnitOfMeasure);
-        UnitOfMeasure.SetBinding(BaseListItem.DetailTextProperty, "Product.UnitOfMeasure", BindingMode.TwoWay);
+        UnitOfMeasure.SetBinding(BaseListItem.DetailTextProperty, "Product.UnitOfMeasure", Microsoft.Maui.Controls.BindingMode.TwoWay);
         UnitOfMeasure.SetBinding(BaseListItem.IsDisabledProperty, "Product.IsArchived");
         UnitOfMeasure.Behaviors.Add(new ListEntryTextBehavior());
         contentGrid.Children.Add(UnitOfMeasure);
@@ -271,7 +271,7 @@ public partial class PriceListItemView : MauiView<PriceListItemViewModel>
         Grid.SetRow(Category, 6);
         Category.OnTapped += OnCategoryCellTapped;
         Category.SetValue(CellViewLayout.TitleTextProperty, AppStrings.Category);
-        Category.SetBinding(CellViewLayout.DetailTextProperty, "Product.ProductGroup.Description", BindingMode.TwoWay);
+        Category.SetBinding(CellViewLayout.DetailTextProperty, "Product.ProductGroup.Description", Microsoft.Maui.Controls.BindingMode.TwoWay);
         Category.SetBinding(VisualElement.IsEnabledProperty, "Product.IsArchived", converter: new InverseBoolConverter());
         Category.AccessoryViewType = AccessoryViewType.Disclosure;
         contentGrid.Children.Add(Category);
@@ -280,7 +280,7 @@ public partial class PriceListItemView : MauiView<PriceListItemViewModel>
         Grid.SetRow(SalesTaxRate, 7);
         SalesTaxRate.OnTapped += OnTaxRateCellTapped;
         SalesTaxRate.SetValue(CellViewLayout.TitleTextProperty, AppStrings.SalesTaxRate);
-        SalesTaxRate.SetBinding(CellViewLayout.DetailTextProperty, "Product.TaxRate.Description", BindingMode.TwoWay);
+        SalesTaxRate.SetBinding(CellViewLayout.DetailTextProperty, "Product.TaxRate.Description", Microsoft.Maui.Controls.BindingMode.TwoWay);
         SalesTaxRate.SetBinding(VisualElement.IsEnabledProperty, "Product.IsArchived", converter: new InverseBoolConverter());
         SalesTaxRate.AccessoryViewType = AccessoryViewType.Disclosure;
         contentGrid.Children.Add(SalesTaxRate);
@@ -289,7 +289,7 @@ public partial class PriceListItemView : MauiView<PriceListItemViewModel>
         Grid.SetRow(PurchasesTaxRate, 8);
         PurchasesTaxRate.OnTapped += OnPurchasesTaxRateCellTapped;
         PurchasesTaxRate.SetValue(CellViewLayout.TitleTextProperty, AppStrings.PurchasesTaxRate);
-        PurchasesTaxRate.SetBinding(CellViewLayout.DetailTextProperty, "Product.PurchaseTaxRate.Description", BindingMode.TwoWay);
+        PurchasesTaxRate.SetBinding(CellViewLayout.DetailTextProperty, "Product.PurchaseTaxRate.Description", Microsoft.Maui.Controls.BindingMode.TwoWay);
         PurchasesTaxRate.SetBinding(VisualElement.IsEnabledProperty, "Product.IsArchived", converter: new InverseBoolConverter());
         PurchasesTaxRate.AccessoryViewType = AccessoryViewType.Disclosure;
         contentGrid.Children.Add(PurchasesTaxRate);
@@ -297,7 +297,7 @@ public partial class PriceListItemView : MauiView<PriceListItemViewModel>
         SalesAccount = new ListEntryText { StyleId = "SalesAccount", AutomationId = "SalesAccount" };
         Grid.SetRow(SalesAccount, 9);
         SalesAccount.SetValue(BaseListItem.TitleTextProperty, AppStrings.SalesAccount);
-        SalesAccount.SetBinding(BaseListItem.DetailTextProperty, "Product.AccountingCode", BindingMode.TwoWay);
+        SalesAccount.SetBinding(BaseListItem.DetailTextProperty, "Product.AccountingCode", Microsoft.Maui.Controls.BindingMode.TwoWay);
         SalesAccount.SetBinding(VisualElement.IsVisibleProperty, "ShowAccounts");
         SalesAccount.SetBinding(BaseListItem.IsDisabledProperty, "Product.IsArchived");
         SalesAccount.Behaviors.Add(new ListEntryTextBehavior());
@@ -306,7 +306,7 @@ public partial class PriceListItemView : MauiView<PriceListItemViewModel>
         PurchasesAccount = new ListEntryText { StyleId = "PurchasesAccount", AutomationId = "PurchasesAccount" };
         Grid.SetRow(PurchasesAccount, 10);
         PurchasesAccount.SetValue(BaseListItem.TitleTextProperty, AppStrings.PurchasesAccount);
-        PurchasesAccount.SetBinding(BaseListItem.DetailTextProperty, "Product.PurchaseAccountingCode", BindingMode.TwoWay);
+        PurchasesAccount.SetBinding(BaseListItem.DetailTextProperty, "Product.PurchaseAccountingCode", Microsoft.Maui.Controls.BindingMode.TwoWay);
         PurchasesAccount.SetBinding(VisualElement.IsVisibleProperty, "ShowAccounts");
         PurchasesAccount.SetBinding(BaseListItem.IsDisabledProperty, "Product.IsArchived");
         PurchasesAccount.Behaviors.Add(new ListEntryTextBehavior());
@@ -322,7 +322,7 @@ public partial class PriceListItemView : MauiView<PriceListItemViewModel>
         Grid.SetRow(Archive, 11);
         Archive.SetValue(ListSwitchCell.ShowToggleOnDisableProperty, true);
         Archive.SetValue(BaseListItem.TitleTextProperty, AppStrings.ArchiveItem);
-        Archive.SetBinding(ListSwitchCell.IsCellToggledProperty, "Product.IsArchived", BindingMode.TwoWay);
+        Archive.SetBinding(ListSwitchCell.IsCellToggledProperty, "Product.IsArchived", Microsoft.Maui.Controls.BindingMode.TwoWay);
         Archive.SetBinding(VisualElement.IsVisibleProperty, "Product.IsAdded", converter: new InverseBoolConverter());
         contentGrid.Children.Add(Archive);
 
@@ -345,26 +345,26 @@ public partial class PriceListItemView : MauiView<PriceListItemViewModel>
 
     private void OnSupplierCellTapped(object sender, EventArgs e)
     {
-        BindingContext.SelectSupplierCommand.Execute(null);
+        ViewModel.FindSupplier();
     }
 
     private void OnPricingMethodCellTapped(object sender, EventArgs e)
     {
-        BindingContext.SelectPricingMethodCommand.Execute(null);
+        ViewModel.SelectPricingMethod();
     }
 
     private void OnCategoryCellTapped(object sender, EventArgs e)
     {
-        BindingContext.SelectProductGroupCommand.Execute(null);
+        ViewModel.FindCategory();
     }
 
     private void OnTaxRateCellTapped(object sender, EventArgs e)
     {
-        BindingContext.SelectSalesTaxRateCommand.Execute(null);
+        ViewModel.SelectSalesTaxRate();
     }
 
     private void OnPurchasesTaxRateCellTapped(object sender, EventArgs e)
     {
-        BindingContext.SelectPurchaseTaxRateCommand.Execute(null);
+        ViewModel.SelectPurchaseTaxRate();
     }
 }

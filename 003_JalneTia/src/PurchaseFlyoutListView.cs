@@ -1,3 +1,4 @@
+using JalneTia.Common.Pages.Common.Controls;
 using JalneTia.Common.Pages.Common.Controls.Interfaces;
 
 namespace JalneTia;

@@ -2614,6 +2614,14 @@ namespace JalneTia
             return LanguageHelper.FeatureAvailableForLanguages();
         }
 
+        /// <summary>
+        /// Whether the company may use quote reminders (the shared quote and invoice reminder gate).
+        /// </summary>
+        public bool IsEstimateReminderAvailable()
+        {
+            return AppContext.GetService<Mellatra.Core.Application.FeatureAccess.Interfaces.IFeatureAccessService>().IsQuoteAndInvoiceRemindersAvailable();
+        }
+
         #endregion
 
         #region Partial Methods

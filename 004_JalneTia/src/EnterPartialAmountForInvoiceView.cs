@@ -68,7 +68,7 @@ namespace JalneTia
 
         protected override void OnDialogBackPressed()
         {
-            PopFromWorkspace(show: true);
+            PopFromWorkspace(isAnimated: true);
         }
 
       

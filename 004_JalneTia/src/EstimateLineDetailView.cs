@@ -283,7 +283,7 @@ namespace JalneTia
 			{
 				// The picker is closed without animation before the group editor is pushed, so the
 				// new screen opens over this one and not over the list.
-				estimateLinegroupListPickList.PopFromWorkspace(animate: false);
+				estimateLinegroupListPickList.PopFromWorkspace(isAnimated: false);
 				ViewModel.AddNewEstimateLineGroup();
 			};
 

@@ -1,4 +1,6 @@
 using Android.Graphics;
+using Mellatra.Core.Application.Attachments.Images.Interfaces;
+using MemoryStream = System.IO.MemoryStream;
 
 namespace JalneTia;
 

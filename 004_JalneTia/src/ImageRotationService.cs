@@ -1,5 +1,11 @@
 using Android.Graphics;
+using Mellatra.Core.Application.Attachments.Images;
+using Mellatra.Core.Application.Attachments.Images.Interfaces;
+using Microsoft.Maui.Graphics;
+using Microsoft.Maui.Graphics.Platform;
 using Matrix = Android.Graphics.Matrix;
+using IImage = Microsoft.Maui.Graphics.IImage;
+using MemoryStream = System.IO.MemoryStream;
 
 namespace JalneTia;
 
@@ -15,18 +21,18 @@ public class ImageRotationService : IImageRotationService
         var exif = new AndroidX.ExifInterface.Media.ExifInterface(stream);
         int orientation = exif.GetAttributeInt(AndroidX.ExifInterface.Media.ExifInterface.TagOrientation, defaultValue: 1);
 
-        var imageRotation = ImageRotation.Rotation0;
+        var imageRotation = ImageRotation.OrientationRotate0;
 
         switch (orientation)
         {
             case 6:
-                imageRotation = ImageRotation.Rotation90;
+                imageRotation = ImageRotation.OrientationRotate90;
                 break;
             case 3:
-                imageRotation = ImageRotation.Rotation180;
+                imageRotation = ImageRotation.OrientationRotate180;
                 break;
             case 8:
-                imageRotation = ImageRotation.Rotation270;
+                imageRotation = ImageRotation.OrientationRotate270;
                 break;
         }
 
@@ -49,7 +55,10 @@ public class ImageRotationService : IImageRotationService
         var orientation = ConvertFromImageRotationToAngle(rotation.Value);
         var matrix = CreateMatrix(orientation);
         // Filtering is enabled for smoother results; a 90 or 270 rotation swaps width and height.
-        return new PlatformImage(Bitmap.CreateBitmap(nativeImage, 0, 0, nativeImage.Width, nativeImage.Height, matrix, true));
+        // The rotated bitmap is encoded in the image's own format, as a platform image holds encoded bytes.
+        using var stream = new MemoryStream();
+        Bitmap.CreateBitmap(nativeImage, 0, 0, nativeImage.Width, nativeImage.Height, matrix, true).Compress(imageFormat == ImageFormat.Jpeg ? Bitmap.CompressFormat.Jpeg : Bitmap.CompressFormat.Png, 100, stream);
+        return new PlatformImage(stream.ToArray(), imageFormat);
     }
 
     private Matrix CreateMatrix(int orientation)
@@ -63,9 +72,9 @@ public class ImageRotationService : IImageRotationService
     {
         return imageRotation switch
         {
-            ImageRotation.Rotation90 => 90,
-            ImageRotation.Rotation180 => 180,
-            ImageRotation.Rotation270 => 270,
+            ImageRotation.OrientationRotate90 => 90,
+            ImageRotation.OrientationRotate180 => 180,
+            ImageRotation.OrientationRotate270 => 270,
             _ => 0
         };
     }

@@ -96,7 +96,7 @@ namespace JalneTia
 			Workspace.ViewsChanged += Workspace_ViewsChanged;
 		}
 
-		public virtual void PopFromWorkspace(bool isAnimated)
+		public virtual void PopFromWorkspace(bool isAnimated = true)
 		{
 			TransitionAnimation transitionAnimation = isAnimated ? TransitionAnimation.Slide : TransitionAnimation.None;
 			Workspace.PopView(this, transitionAnimation);

@@ -13,11 +13,17 @@ using Java.Lang;
 using Mindscape.Raygun4Net.Breadcrumbs;
 using Newtonsoft.Json;
 using Mellatra.Core.Infrastructure.Exceptions.RaygunBreadcrumbs;
+using Mellatra.Core.Infrastructure.Lifecycle.Interfaces;
+using JalneTia.Common.Pages.Common.Controls.Interfaces;
+using JalneTia.Common.Pages.Main;
+using JalneTia.Common.Presentation.UserInterfaces.Interfaces;
 using Mellatra.Core.Presentation.Network.Interfaces;
 using Mellatra.Core.Presentation.UserInterfaces.LocalNotifications;
 using static Microsoft.Maui.ApplicationModel.Platform;
 using Application = Android.App.Application;
 using Uri = Android.Net.Uri;
+using Page = Microsoft.Maui.Controls.Page;
+using FlyoutPage = Microsoft.Maui.Controls.FlyoutPage;
 
 namespace JalneTia;
 
@@ -408,7 +414,7 @@ public class MainActivity : MauiAppCompatActivity, IFilePickerActivity
             return workspaceToPop?.CurrentView is not Page page || HandleBackPressed(page, true);
         }
 
-        await ServiceManager.Current.UserInterfaceService.DismissModalViewAsync(this).ConfigureAwait(true);
+        await ServiceManager.Current.UserInterfaceService.DismissModalViewAsync(this, TransitionAnimation.Slide).ConfigureAwait(true);
         return true;
     }
 
@@ -422,7 +428,7 @@ public class MainActivity : MauiAppCompatActivity, IFilePickerActivity
         {
             if (currentPage is NativeContentPage nativeContentPage && nativeContentPage.ViewModel?.Workspace != null)
             {
-                return nativeContentPage.ViewModel.Workspace.PopView(this);
+                return nativeContentPage.ViewModel.Workspace.PopView(this, TransitionAnimation.Slide);
             }
 
             return currentPage?.SendBackButtonPressed() ?? false;
@@ -441,7 +447,7 @@ public class MainActivity : MauiAppCompatActivity, IFilePickerActivity
             return topView.SendBackButtonPressed();
         }
 
-        workspace.PopView(this);
+        workspace.PopView(this, TransitionAnimation.Slide);
         return true;
     }
 

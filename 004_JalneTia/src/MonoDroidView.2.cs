@@ -13,7 +13,6 @@ using Android.Widget;
 using Encoding = System.Text.Encoding;
 using System.Diagnostics.CodeAnalysis;
 using AndroidX.Fragment.App;
-using Google.Android.Material.TextField;
 using AndroidX.RecyclerView.Widget;
 
 namespace JalneTia
@@ -63,7 +62,7 @@ namespace JalneTia
             FocusableInTouchMode = true;
         }
 
-        public bool PopFromWorkspace(bool isAnimated)
+        public bool PopFromWorkspace(bool isAnimated = true)
         {
             var animation = isAnimated ? TransitionAnimation.Slide : TransitionAnimation.None;
             

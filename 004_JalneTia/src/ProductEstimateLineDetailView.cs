@@ -176,7 +176,7 @@ public class ProductEstimateLineDetailView:ToolBarTableView<ProductEstimateLineD
         quoteSectionListItem.IsAddButtonVisible = true;
         quoteSectionListItem.AddButtonClick += (s, e) =>
         {
-            quoteSectionListItem.PopFromWorkspace(showAnimation: false);
+            quoteSectionListItem.PopFromWorkspace(isAnimated: false);
             ViewModel.AddNewEstimateLineGroup();
         };
         moreSection.Add(quoteSectionListItem);

@@ -1,4 +1,7 @@
 using System.Linq;
+using Android.Content;
+using Mellatra.Core.Application.Migration.Steps.Base;
+using Mellatra.Core.Infrastructure.SharedPreferences.Interfaces;
 
 namespace JalneTia;
 

@@ -2,6 +2,7 @@ using Android.Views;
 using AndroidX.ViewPager2.Widget;
 using Google.Android.Material.BottomNavigation;
 using Google.Android.Material.Navigation;
+using JalneTia.Common.Pages.Main;
 using JalneTia.Framework.Controls.Handlers;
 using Microsoft.Maui.Controls;
 using Mellatra.Core.Application.Messaging.Interfaces;

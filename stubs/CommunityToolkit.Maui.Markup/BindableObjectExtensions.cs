@@ -10,12 +10,12 @@ namespace CommunityToolkit.Maui.Markup
     {
         const string bindingContextPath = Binding.SelfPath;
 
-        public static TBindable Bind<TBindable>(this TBindable bindable, BindableProperty targetProperty,
+        public static TBindable Bind<TBindable>(this TBindable bindable, BindableProperty property,
             string path = bindingContextPath, BindingMode mode = BindingMode.Default, IValueConverter converter = null,
             object converterParameter = null, string stringFormat = null, object source = null,
             object targetNullValue = null, object fallbackValue = null) where TBindable : BindableObject
         {
-            bindable.SetBinding(targetProperty, new Binding(path, mode, converter, converterParameter, stringFormat, source)
+            bindable.SetBinding(property, new Binding(path, mode, converter, converterParameter, stringFormat, source)
             {
                 TargetNullValue = targetNullValue,
                 FallbackValue = fallbackValue
@@ -23,22 +23,22 @@ namespace CommunityToolkit.Maui.Markup
             return bindable;
         }
 
-        public static TBindable Bind<TBindable, TSource, TDest>(this TBindable bindable, BindableProperty targetProperty,
+        public static TBindable Bind<TBindable, TSource, TDest>(this TBindable bindable, BindableProperty property,
             string path = bindingContextPath, BindingMode mode = BindingMode.Default, Func<TSource, TDest> convert = null,
             Func<TDest, TSource> convertBack = null, string stringFormat = null, object source = null,
             TDest targetNullValue = default, TDest fallbackValue = default) where TBindable : BindableObject
         {
             var converter = new FuncConverter<TSource, TDest, object>(convert, convertBack);
-            return bindable.Bind(targetProperty, path, mode, converter, null, stringFormat, source, targetNullValue, fallbackValue);
+            return bindable.Bind(property, path, mode, converter, null, stringFormat, source, targetNullValue, fallbackValue);
         }
 
-        public static TBindable Bind<TBindable, TSource, TParam, TDest>(this TBindable bindable, BindableProperty targetProperty,
+        public static TBindable Bind<TBindable, TSource, TParam, TDest>(this TBindable bindable, BindableProperty property,
             string path = bindingContextPath, BindingMode mode = BindingMode.Default, Func<TSource, TParam, TDest> convert = null,
             Func<TDest, TParam, TSource> convertBack = null, TParam converterParameter = default, string stringFormat = null,
             object source = null, TDest targetNullValue = default, TDest fallbackValue = default) where TBindable : BindableObject
         {
             var converter = new FuncConverter<TSource, TDest, TParam>(convert, convertBack);
-            return bindable.Bind(targetProperty, path, mode, converter, converterParameter, stringFormat, source, targetNullValue, fallbackValue);
+            return bindable.Bind(property, path, mode, converter, converterParameter, stringFormat, source, targetNullValue, fallbackValue);
         }
 
         /// <summary>Binds the object's default property (see DefaultBindableProperties).</summary>
@@ -61,36 +61,36 @@ namespace CommunityToolkit.Maui.Markup
         }
 
         /// <summary>Typed binding: the getter's member path becomes the binding path.</summary>
-        public static TBindable Bind<TBindable, TBindingContext, TSource, TDest>(this TBindable bindable, BindableProperty targetProperty,
+        public static TBindable Bind<TBindable, TBindingContext, TSource, TDest>(this TBindable bindable, BindableProperty property,
             Expression<Func<TBindingContext, TSource>> getter, Action<TBindingContext, TSource> setter = null,
             BindingMode mode = BindingMode.Default, Func<TSource, TDest> convert = null, Func<TDest, TSource> convertBack = null,
             string stringFormat = null, TBindingContext source = default, TDest targetNullValue = default, TDest fallbackValue = default)
             where TBindable : BindableObject
         {
-            return bindable.Bind(targetProperty, PathOf(getter.Body), mode, convert, convertBack, stringFormat,
+            return bindable.Bind(property, PathOf(getter.Body), mode, convert, convertBack, stringFormat,
                 source, targetNullValue, fallbackValue);
         }
 
-        public static TBindable Bind<TBindable, TBindingContext, TSource>(this TBindable bindable, BindableProperty targetProperty,
+        public static TBindable Bind<TBindable, TBindingContext, TSource>(this TBindable bindable, BindableProperty property,
             Expression<Func<TBindingContext, TSource>> getter, Action<TBindingContext, TSource> setter = null,
             BindingMode mode = BindingMode.Default, string stringFormat = null, TBindingContext source = default)
             where TBindable : BindableObject
         {
-            return bindable.Bind(targetProperty, PathOf(getter.Body), mode, null, null, stringFormat, source);
+            return bindable.Bind(property, PathOf(getter.Body), mode, null, null, stringFormat, source);
         }
 
         /// <summary>
         /// Multi-binding: one binding per path (all on source); their values reach convert as one
         /// value tuple, in path order.
         /// </summary>
-        public static TBindable Bind<TBindable, TSource, TDest>(this TBindable bindable, BindableProperty targetProperty,
+        public static TBindable Bind<TBindable, TSource, TDest>(this TBindable bindable, BindableProperty property,
             Func<TSource, TDest> convert, string[] paths, BindingMode mode = BindingMode.Default, object source = null)
             where TBindable : BindableObject
         {
             var multiBinding = new MultiBinding { Mode = mode, Converter = new TupleConverter<TSource, TDest>(convert) };
             foreach (var path in paths)
                 multiBinding.Bindings.Add(new Binding(path, source: source));
-            bindable.SetBinding(targetProperty, multiBinding);
+            bindable.SetBinding(property, multiBinding);
             return bindable;
         }
 

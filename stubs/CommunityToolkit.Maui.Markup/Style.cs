@@ -1,5 +1,6 @@
 // Stand-in for CommunityToolkit.Maui.Markup's Style<T> (a typed wrapper that builds a MAUI Style
-// from property/value pairs) and its element extensions Style, BindingContext, Source and Aspect.
+// from property/value pairs) and its element extensions Style, BindingContext, Source, Content and
+// Aspect.
 using Microsoft.Maui.Controls;
 
 namespace CommunityToolkit.Maui.Markup
@@ -36,6 +37,12 @@ namespace CommunityToolkit.Maui.Markup
         {
             image.Source = source;
             return image;
+        }
+
+        public static TBorder Content<TBorder>(this TBorder border, View content) where TBorder : Border
+        {
+            border.Content = content;
+            return border;
         }
 
         public static TImage Aspect<TImage>(this TImage image, Aspect aspect) where TImage : Image

@@ -1,4 +1,4 @@
-// Stands in for AndroidX AppCompat, CardView, SwipeRefreshLayout and DrawerLayout widgets (Xamarin.AndroidX.*):
+// Stands in for AndroidX AppCompat, CardView, SwipeRefreshLayout, DrawerLayout and ViewPager2 widgets (Xamarin.AndroidX.*):
 // each is its platform widget with the few extra members the code sets, kept on the view; nothing is drawn.
 using Android.Content;
 using Android.Graphics;
@@ -159,5 +159,26 @@ namespace AndroidX.DrawerLayout.Widget
         }
         public bool IsDrawerOpen(int gravity) => _open.Contains(gravity);
         protected override void OnLayout(bool changed, int l, int t, int r, int b) { }
+    }
+}
+
+namespace AndroidX.ViewPager2.Widget
+{
+    /// <summary>A pager that shows one page at a time: keeps the current item, orientation and swipe setting.</summary>
+    public class ViewPager2 : FrameLayout
+    {
+        public const int OrientationHorizontal = 0;
+        public const int OrientationVertical = 1;
+
+        public ViewPager2(Context context) : base(context) { }
+        public ViewPager2(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        protected ViewPager2(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+
+        public int CurrentItem { get; set; }
+        public int Orientation { get; set; }
+        public bool UserInputEnabled { get; set; } = true;
+        public int OffscreenPageLimit { get; set; } = -1;
+
+        public void SetCurrentItem(int item, bool smoothScroll) => CurrentItem = item;
     }
 }

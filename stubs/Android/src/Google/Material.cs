@@ -1,5 +1,5 @@
 // Stands in for Google.Android.Material (Xamarin.Google.Android.Material): FloatingActionButton, BottomSheetDialog
-// with its behaviour, BottomNavigationView and Chip, as plain views that keep what is set on them.
+// with its behaviour, BottomNavigationView (NavigationBarView) with its badges, and Chip, as plain views that keep what is set on them.
 using Android.Content;
 using Android.Graphics.Drawables;
 using Android.Runtime;
@@ -51,15 +51,91 @@ namespace Google.Android.Material.BottomSheet
 
 namespace Google.Android.Material.BottomNavigation
 {
-    public class BottomNavigationView : FrameLayout
+    public class BottomNavigationView : Google.Android.Material.Navigation.NavigationBarView
     {
         public BottomNavigationView(Context context) : base(context) { }
         public BottomNavigationView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         protected BottomNavigationView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+    }
+}
 
-        public int SelectedItemId { get; set; }
+namespace Google.Android.Material.Navigation
+{
+    /// <summary>A bar of menu items; setting SelectedItemId raises ItemSelected, or ItemReselected when it is
+    /// already the selected item, as a tap does. Badges are kept per item id.</summary>
+    public class NavigationBarView : FrameLayout
+    {
+        readonly Dictionary<int, Google.Android.Material.Badge.BadgeDrawable> _badges = new Dictionary<int, Google.Android.Material.Badge.BadgeDrawable>();
+        int _selectedItemId;
+
+        public NavigationBarView(Context context) : base(context) { }
+        public NavigationBarView(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        protected NavigationBarView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+
+        public event EventHandler<ItemSelectedEventArgs> ItemSelected;
+        public event EventHandler<ItemReselectedEventArgs> ItemReselected;
+
+        public IMenu Menu { get; } = new global::Android.Views.Menu();
         public global::Android.Content.Res.ColorStateList ItemIconTintList { get; set; }
         public global::Android.Content.Res.ColorStateList ItemTextColor { get; set; }
+
+        public int SelectedItemId
+        {
+            get => _selectedItemId;
+            set
+            {
+                var item = Menu.FindItem(value);
+                if (value == _selectedItemId && item != null)
+                {
+                    ItemReselected?.Invoke(this, new ItemReselectedEventArgs(item));
+                    return;
+                }
+                _selectedItemId = value;
+                if (item != null)
+                    ItemSelected?.Invoke(this, new ItemSelectedEventArgs(true, item));
+            }
+        }
+
+        public Google.Android.Material.Badge.BadgeDrawable GetBadge(int menuItemId) => _badges.TryGetValue(menuItemId, out var badge) ? badge : null;
+
+        public Google.Android.Material.Badge.BadgeDrawable GetOrCreateBadge(int menuItemId)
+            => GetBadge(menuItemId) ?? (_badges[menuItemId] = new Google.Android.Material.Badge.BadgeDrawable());
+
+        public void RemoveBadge(int menuItemId) => _badges.Remove(menuItemId);
+
+        public class ItemSelectedEventArgs : EventArgs
+        {
+            public ItemSelectedEventArgs(bool handled, IMenuItem item) { Handled = handled; Item = item; }
+            public bool Handled { get; set; }
+            public IMenuItem Item { get; }
+        }
+
+        public class ItemReselectedEventArgs : EventArgs
+        {
+            public ItemReselectedEventArgs(IMenuItem item) { Item = item; }
+            public IMenuItem Item { get; }
+        }
+    }
+}
+
+namespace Google.Android.Material.Badge
+{
+    /// <summary>A badge on a navigation item: keeps its number or text, colours and visibility.</summary>
+    public class BadgeDrawable : Drawable
+    {
+        public int Number { get; set; } = -1;
+        public bool HasNumber => Number >= 0;
+        public string Text { get; set; }
+        public bool HasText => Text != null;
+        public int BackgroundColor { get; set; }
+        public int BadgeTextColor { get; set; }
+        public bool IsVisible { get; private set; } = true;
+
+        public void ClearNumber() => Number = -1;
+        public void ClearText() => Text = null;
+        public void SetVisible(bool visible) => IsVisible = visible;
+        public override bool SetVisible(bool visible, bool restart) { IsVisible = visible; return true; }
+        public override void Draw(global::Android.Graphics.Canvas canvas) { }
     }
 }
 

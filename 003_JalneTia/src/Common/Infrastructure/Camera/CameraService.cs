@@ -1,3 +1,4 @@
+using NativeMedia;
 using Mellatra.Core;
 using Mellatra.Core.Infrastructure.AccessPermissions.Interfaces;
 using Mellatra.Core.Infrastructure.AccessPermissions.Models;

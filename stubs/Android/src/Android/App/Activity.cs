@@ -32,6 +32,7 @@ namespace Android.App
         public bool IsFinishing { get; private set; }
         public bool IsDestroyed { get; internal set; }
         public bool IsChangingConfigurations => false;
+        public bool IsInMultiWindowMode { get; set; }
         public bool HasWindowFocus => State == ActivityState.Resumed;
         public virtual ScreenOrientation RequestedOrientation { get; set; } = ScreenOrientation.Unspecified;
         public ActionBar ActionBar { get; } = new ActionBar();

@@ -7,6 +7,8 @@ using JalneTia.Common.Pages.Common.Extensions;
 
 namespace JalneTia.Common.Pages.Common.Controls.Modern
 {
+    using BindingMode = Microsoft.Maui.Controls.BindingMode;
+
     public class SegmentControl : ContentView
     {
         public static readonly BindableProperty SelectedItemProperty =

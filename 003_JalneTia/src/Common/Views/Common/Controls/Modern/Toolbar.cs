@@ -1,6 +1,7 @@
 using System.Windows.Input;
 
 namespace JalneTia.Common.Views.Common.Controls.Modern;
+using Binding = Microsoft.Maui.Controls.Binding;
 
 /// <summary>
 /// Top bar of the modern pages: an image button on the left, the title in the middle and a text
@@ -94,10 +95,10 @@ public class Toolbar : Grid
         var bottomBorder = new BoxView { Color = StyleHelper.Aluminium, HeightRequest = 1 };
         bottomBorder.SetBinding(IsVisibleProperty, new Binding(nameof(BottomBorderVisible), source: this));
 
-        Add(leftButton, 0, 0);
-        Add(titleLabel, 1, 0);
-        Add(rightButton, 2, 0);
-        Add(bottomBorder, 0, 1);
-        SetColumnSpan(bottomBorder, 3);
+        this.Add(leftButton, 0, 0);
+        this.Add(titleLabel, 1, 0);
+        this.Add(rightButton, 2, 0);
+        this.Add(bottomBorder, 0, 1);
+        SetColumnSpan((BindableObject)bottomBorder, 3);
     }
 }
