@@ -26,7 +26,7 @@ namespace JalneTia
             {
                 return;
             }
-            if (!(Control is EditText editText))
+            if (!(Control is global::Android.Widget.EditText editText))
             {
                 return;
             }
@@ -60,7 +60,7 @@ namespace JalneTia
         {
             // Only the Up event acts, so one tap clears once; returning false leaves other events
             // to normal handling.
-            if (!(v is EditText editText) || e.Action != MotionEventActions.Up)
+            if (!(v is global::Android.Widget.EditText editText) || e.Action != MotionEventActions.Up)
             {
                 return false;
             }
@@ -73,7 +73,7 @@ namespace JalneTia
             return false;
         }
         
-        private bool OnClearIconTouched(EditText editText, MotionEvent e)
+        private bool OnClearIconTouched(global::Android.Widget.EditText editText, MotionEvent e)
         {
             if (editText == null)
             {

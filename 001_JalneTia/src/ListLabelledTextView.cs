@@ -272,7 +272,9 @@ namespace JalneTia
 		}
 		#endregion
 
-		void Initialize()
+		void Initialize() => InitializeView();
+
+		protected virtual void InitializeView()
 		{
 			SetContentView(Resource.Layout.listLabelledTextView);
 

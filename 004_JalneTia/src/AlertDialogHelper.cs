@@ -144,7 +144,7 @@ namespace JalneTia
                 case MessageBoxButtons.ApproveCancel:
                     positiveButtonText = AppStrings.Approve;
                     break;
-                case MessageBoxButtons.EmailInvoiceCaptionCancel:
+                case MessageBoxButtons.EmailInvoiceNoThanks:
                     positiveButtonText = AppStrings.EmailInvoiceCaption;
                     break;
                 default:
@@ -168,7 +168,7 @@ namespace JalneTia
                 case MessageBoxButtons.YesNo:
                     negativeButtonText = AppStrings.No;
                     break;
-                case MessageBoxButtons.EmailInvoiceCaptionCancel:
+                case MessageBoxButtons.EmailInvoiceNoThanks:
                     negativeButtonText = AppStrings.NoThanks;
                     break;
                 default:
@@ -313,9 +313,9 @@ namespace JalneTia
                     return await ConfirmAsync(title, message, AppStrings.Cancel, AppStrings.Continue, false);
                 case MessageBoxButtons.ApproveCancel:
                     return await ConfirmAsync(title, message, AppStrings.Cancel, AppStrings.Approve, false);
-                case MessageBoxButtons.OpenSettingsCancel:
+                case MessageBoxButtons.CancelSetting:
                     return await ConfirmAsync(title, message, AppStrings.Cancel, AppStrings.OpenSettings, false);
-                case MessageBoxButtons.EmailInvoiceCaptionCancel:
+                case MessageBoxButtons.EmailInvoiceNoThanks:
                     return await ConfirmAsync(title, message, AppStrings.NoThanks, AppStrings.EmailInvoiceCaption, false);
                 default:
                     return await ConfirmAsync(title, message, AppStrings.Cancel, AppStrings.OK, false);

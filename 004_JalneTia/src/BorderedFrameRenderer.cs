@@ -28,8 +28,8 @@ public class BorderedFrameRenderer : FrameRenderer
         Paint borderPaint = new Paint() { AntiAlias = true };
         using Paint borderPaint2 = borderPaint;
         using Path path = new Path();
-        using Path.Direction direction = Path.Direction.Cw;
-        using Paint.Style style = Paint.Style.Stroke;
+        Path.Direction direction = Path.Direction.Cw;
+        Paint.Style style = Paint.Style.Stroke;
         using RectF roundRect = new RectF(0,
                                           0,
                                           canvas.Width,

@@ -21,7 +21,7 @@ public class BorderlessDatePickerRenderer : DatePickerRenderer
 
     #region Overrides
 
-    protected override void OnElementChanged(ElementChangedEventArgs<DatePicker> e)
+    protected override void OnElementChanged(ElementChangedEventArgs<Microsoft.Maui.Controls.DatePicker> e)
     {
         base.OnElementChanged(e);
 
@@ -48,7 +48,7 @@ public class BorderlessDatePickerRenderer : DatePickerRenderer
         // Picking a date also clears focus on the element, closing its focused state.
         DatePickerDialog dialog = new DatePickerDialog(Context, resourceId, (o, e) => {
             datePicker.Date = e.Date;
-            ((IElementController)datePicker).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+            ((Microsoft.Maui.Controls.IElementController)datePicker).SetValueFromRenderer(Microsoft.Maui.Controls.VisualElement.IsFocusedPropertyKey, false);
         }, year, month, day);
         if (Android.OS.Build.VERSION.SdkInt <= Android.OS.BuildVersionCodes.M)
         {

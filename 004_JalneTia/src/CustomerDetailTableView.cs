@@ -296,20 +296,20 @@ namespace JalneTia
             
             // The label text is bound to the address through a converter given the add-address
             // caption.
-            _findPhysicalAddress.LegacyBindings.Add(nameof(SearchablePickList.LabelText), _viewModel.Customer, nameof(CustomerDetailModel.PhysicalGeoAddress),
+            _findPhysicalAddress.LegacyBindings.Add(nameof(ListSearchablePickList.LabelText), _viewModel.Customer, nameof(CustomerDetailModel.PhysicalGeoAddress),
                 LegacyBindingMode.OneWay, new InvertedHasValueToStringTypeConverter(AppStrings.AddPhysicalAddress));
-            _findPhysicalAddress.LegacyBindings.Add(nameof(SearchablePickList.SelectedItem), _viewModel.Customer, nameof(CustomerDetailModel.PhysicalGeoAddress));
-            _findPhysicalAddress.LegacyBindings.Add(nameof(SearchablePickList.IsEnabled), _viewModel.Customer, nameof(CustomerDetailModel.CanUpdate));
+            _findPhysicalAddress.LegacyBindings.Add(nameof(ListSearchablePickList.SelectedItem), _viewModel.Customer, nameof(CustomerDetailModel.PhysicalGeoAddress));
+            _findPhysicalAddress.LegacyBindings.Add(nameof(ListSearchablePickList.IsEnabled), _viewModel.Customer, nameof(CustomerDetailModel.CanUpdate));
             // The copy-from-postal button is shown only when there is a postal address, and each
             // picker's copy button depends on the other address.
             _findPhysicalAddress.LegacyBindings.Add(nameof(AddressSearchablePickList.IsSecondaryButtonVisible), _viewModel.Customer, nameof(CustomerDetailModel.PostalGeoAddress),
                 LegacyBindingMode.OneWay, new ObjectToBooleanTypeConverter());
             _findPhysicalAddress.SetAutomationId("FindPhysicalAddress");
             
-            _findPostalAddress.LegacyBindings.Add(nameof(SearchablePickList.LabelText), _viewModel.Customer, nameof(CustomerDetailModel.PostalGeoAddress),
+            _findPostalAddress.LegacyBindings.Add(nameof(ListSearchablePickList.LabelText), _viewModel.Customer, nameof(CustomerDetailModel.PostalGeoAddress),
                 LegacyBindingMode.OneWay, new InvertedHasValueToStringTypeConverter(AppStrings.AddPostalAddress));
-            _findPostalAddress.LegacyBindings.Add(nameof(SearchablePickList.SelectedItem), _viewModel.Customer, nameof(CustomerDetailModel.PostalGeoAddress));
-            _findPostalAddress.LegacyBindings.Add(nameof(SearchablePickList.IsEnabled), _viewModel.Customer, nameof(CustomerDetailModel.CanUpdate));
+            _findPostalAddress.LegacyBindings.Add(nameof(ListSearchablePickList.SelectedItem), _viewModel.Customer, nameof(CustomerDetailModel.PostalGeoAddress));
+            _findPostalAddress.LegacyBindings.Add(nameof(ListSearchablePickList.IsEnabled), _viewModel.Customer, nameof(CustomerDetailModel.CanUpdate));
             _findPostalAddress.LegacyBindings.Add(nameof(AddressSearchablePickList.IsSecondaryButtonVisible), _viewModel.Customer, nameof(CustomerDetailModel.PhysicalGeoAddress),
                 LegacyBindingMode.OneWay, new ObjectToBooleanTypeConverter());
             _findPostalAddress.SetAutomationId("FindPostalAddress");

@@ -175,7 +175,7 @@ public class CustomerDetailView
 	private void InitializeTabBar()
 	{
 		_tabBar = FindViewById<TabBar>(Resource.Id.tabBar);
-		_tabBar.SetThemeColour(isTintView: false);
+		_tabBar.SetThemeColour(false);
 		_tabBar.ShowBottomBorder = true;
 
 		// SelectedValue holds the View that was passed to AddButton, so a selection change swaps

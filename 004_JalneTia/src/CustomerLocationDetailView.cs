@@ -305,7 +305,7 @@ namespace JalneTia
 
                 SystemButtonType systemButtonType;
 
-                systemButtonType = ViewModel.SaveChanges ? SystemButtonType.DefaultGreen : SystemButtonType.DefaultGreenDisabled;
+                systemButtonType = ViewModel.SaveChanges ? SystemButtonType.Save : SystemButtonType.Done;
                 doneButton = new ToolBarButton(Context, systemButtonType, () => ViewModel.Save());
                 rightViews.Add(doneButton);
             }

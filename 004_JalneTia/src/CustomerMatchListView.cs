@@ -43,8 +43,8 @@ namespace JalneTia
         protected override void InitializeToolBar(ToolBar toolBar)
         {
             _radioBarFilter = new RadioBar(Context);
-            _radioBarFilter.AddButton(AppStrings.UseExistingCustomer, null, CustomerMatchListFilter.Customer);
-            _radioBarFilter.AddButton(AppStrings.CreateNewCustomer, null, CustomerMatchListFilter.NewCustomer);
+            _radioBarFilter.AddButton(AppStrings.UseExistingCustomer, null, CustomerMatchListFilter.UsingExistingCustomer);
+            _radioBarFilter.AddButton(AppStrings.CreateNewCustomer, null, CustomerMatchListFilter.CreateNewCustomer);
             _radioBarFilter.Touch += OnFilterChanged;
             _radioBarFilter.LegacyBindings.Add("SelectedValue", ViewModel, "Filter");
 
@@ -138,7 +138,7 @@ namespace JalneTia
         /// </summary>
         private void SetupScreenElementsVisibility()
         {
-            if ((CustomerMatchListFilter)_radioBarFilter.SelectedValue == CustomerMatchListFilter.Customer)
+            if ((CustomerMatchListFilter)_radioBarFilter.SelectedValue == CustomerMatchListFilter.UsingExistingCustomer)
             {
                 SwipeRefreshLayout.Visibility = ViewStates.Visible;
                 SearchViewToolBar.Visibility = ViewStates.Visible;

@@ -1,5 +1,4 @@
 using Android.Views;
-using Google.Android.Material.AppBar;
 
 namespace JalneTia
 {

@@ -136,7 +136,7 @@ namespace JalneTia
             {
                 ItemsSourceFunc = () => MellatraDomainContext.Default.ActiveEmailTemplates,
                 
-                DisplayPath = nameof(EmailTemplate.Description),
+                DisplayPath = nameof(EmailTemplateEntity.Description),
             };
             emailTemplate.LegacyBindings.Add("SelectedItem", ViewModel.EmailParams, nameof(EmailDialogViewModel.EmailParams.EmailTemplate));
             emailTemplate.LegacyBindings.Add("IsVisible", ViewModel, nameof(ViewModel.AllowSelectEmailTemplate));
@@ -190,7 +190,7 @@ namespace JalneTia
             _message = new ListLabelledRichTextEditor(Context, AppStrings.Message)
             {
                 TextAssistantEntityType  = ViewModel.TextAssistantEntityType,
-                TextAssistantTaskContext = Common.Application.TextAssistant.Enums.TaskContext.EmailMessage,
+                TextAssistantTaskContext = Common.Application.TextAssistant.Enums.TaskContext.Email,
                 IsMultiline = true,
                 EntrySize = MultilineEntrySize.Large,
                 IsEmail = true,
@@ -314,7 +314,7 @@ namespace JalneTia
         {
             switch (field)
             {
-                case EmailValidationFields.From:
+                case EmailValidationFields.Sender:
                     return _sender;
                 case EmailValidationFields.To:
                     return _to;

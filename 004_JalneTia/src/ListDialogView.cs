@@ -69,7 +69,7 @@ namespace JalneTia
 		protected virtual void UpdateRightItemAccessoryType()
 		{
 			// Only an enabled row shows the disclosure indicator.
-			RightItemAccessoryType = IsEnabled ? ListItemAccessoryType.DisclosureIndicator : ListItemAccessoryType.None;
+			RightItemAccessoryType = IsEnabled ? ListItemAccessoryType.Arrow : ListItemAccessoryType.Gone;
 		}
 
 		protected override void OnItemClick()

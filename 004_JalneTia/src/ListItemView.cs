@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Android.Content;
+using Android.Graphics;
 using Android.Util;
 using Android.Views;
 
@@ -11,11 +12,21 @@ namespace JalneTia
     /// Base of every list row: binds to an item (Bind calls OnBind), reports taps through
     /// OnItemClick, carries enabled and visible state with change events, and holds the data
     /// errors that bindings pass on from the bound source (shown in ErrorView when a row has one).
+    /// A row that is not clickable, or tapped again within DoubleClickInterval while
+    /// ShouldPreventDoubleClick is on, ignores the tap. The background shows BackgroundColor while
+    /// enabled and DisabledBackgroundColor while disabled, once either is set.
     /// </summary>
     public class ListItemView : ContentHolder, IBind, IEnable, IVisibile, IDataErrorInfoState, IUserActionView
     {
-        List<string> _dataErrors = new List<string>();
+        static readonly TimeSpan DoubleClickInterval = TimeSpan.FromMilliseconds(500);
 
+        List<string> _dataErrors = new List<string>();
+        bool _isClickable = true;
+        DateTime _lastClickTime;
+        Color? _backgroundColor;
+        Color? _disabledBackgroundColor;
+
+        public event EventHandler IsClickableChanged;
         public event EventHandler IsEnabledChanged;
         public event EventHandler IsVisibleChanged;
         public event EventHandler ItemClick;
@@ -46,6 +57,10 @@ namespace JalneTia
         {
             Click += (sender, e) =>
             {
+                if (!IsClickable || (ShouldPreventDoubleClick && DateTime.UtcNow - _lastClickTime < DoubleClickInterval))
+                    return;
+
+                _lastClickTime = DateTime.UtcNow;
                 OnItemClick();
                 ItemClick?.Invoke(this, EventArgs.Empty);
             };
@@ -79,6 +94,48 @@ namespace JalneTia
             }
         }
 
+        public bool IsClickable
+        {
+            get { return _isClickable; }
+            set
+            {
+                if (_isClickable == value)
+                    return;
+
+                _isClickable = value;
+                IsClickableChanged?.Invoke(this, EventArgs.Empty);
+                RaisePropertyChanged(nameof(IsClickable));
+            }
+        }
+
+        public bool ShouldPreventDoubleClick { get; set; } = true;
+
+        /// <summary>
+        /// Type of the item last bound; list adapters make a new row when the next item's type differs.
+        /// </summary>
+        public Type DataType { get; private set; }
+
+        public Color BackgroundColor
+        {
+            get { return _backgroundColor ?? Color.Transparent; }
+            set
+            {
+                _backgroundColor = value;
+                UpdateBackgroundColor();
+                RaisePropertyChanged(nameof(BackgroundColor));
+            }
+        }
+
+        public Color DisabledBackgroundColor
+        {
+            get { return _disabledBackgroundColor ?? BackgroundColor; }
+            set
+            {
+                _disabledBackgroundColor = value;
+                UpdateBackgroundColor();
+            }
+        }
+
         public bool HasErrors
         {
             get { return _dataErrors.Count > 0; }
@@ -91,6 +148,7 @@ namespace JalneTia
 
         public void Bind(object item)
         {
+            DataType = item?.GetType();
             OnBind(item);
         }
 
@@ -104,7 +162,14 @@ namespace JalneTia
 
         protected virtual void OnEnabledStateChanged()
         {
+            UpdateBackgroundColor();
             IsEnabledChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        void UpdateBackgroundColor()
+        {
+            if (_backgroundColor != null || _disabledBackgroundColor != null)
+                SetBackgroundColor(IsEnabled ? BackgroundColor : DisabledBackgroundColor);
         }
 
         public void SetDataErrors(IEnumerable<string> errors)

@@ -155,7 +155,7 @@ namespace JalneTia
             _currentLocationService?.StopLocationTracking();
             // Stopping resets TrackingMethod to None, so fixes converted after a stop are tagged
             // None.
-            TrackingMethod = GeoLocationTrackingMethod.None;
+            TrackingMethod = GeoLocationTrackingMethod.Unknown;
         }
 
         public void RestartService()
@@ -236,10 +236,10 @@ namespace JalneTia
             {
                 // The passive provider is reported whenever GPS tracking is not chosen, matching
                 // the balanced priority used by GetGpsPriority.
-                return GeoLocationTrackingMethod.PassiveProvider;
+                return GeoLocationTrackingMethod.CellTowers;
             }
 
-            return GeoLocationTrackingMethod.GpsProvider;
+            return GeoLocationTrackingMethod.GPS;
         }
 
         // Determines when to use fine location or coarse location based on Application state

@@ -15,6 +15,7 @@ using JalneTia.Common.Presentation.UserInterfaces.Interfaces;
 using Android.Views;
 using Android.Content;
 using PermissionStatus = Microsoft.Maui.ApplicationModel.PermissionStatus;
+using Page = Microsoft.Maui.Controls.Page;
 using Android.Content.PM;
 using ME.Leolin.Shortcutbadger;
 
@@ -239,12 +240,12 @@ namespace JalneTia
 
         public void Alert(string? title, string message)
         {
-            _alertDialogHelper.Alert(title, message);
+            _alertDialogHelper.Alert(title, message, null);
         }
 
         public void Alert(string? message)
         {
-            _alertDialogHelper.Alert(null, message);
+            _alertDialogHelper.Alert(null, message, null);
         }
 
         public void Alert(string? title, string message, AlertCustomButton okButton, AlertCustomButton customButton)
@@ -292,7 +293,7 @@ namespace JalneTia
             return await _alertDialogHelper.ConfirmAsync(title, message, dismissButtonText, confirmButtonText, isConfirmDestructive);
         }
 
-        public async Task<(bool confirmed, bool? suppressed)> ConfirmWithSuppression(string? title, string? message, string dismissButtonText, string confirmButtonText, string suppressionMessage, bool isTwoStepProcess = false)
+        public async Task<(bool, bool?)> ConfirmWithSuppression(string? title, string? message, string dismissButtonText, string confirmButtonText, string suppressionMessage, bool isTwoStepProcess = false)
         {
             // isTwoStepProcess is accepted but not passed on.
             return await _alertDialogHelper.ConfirmWithSuppression(title, message, dismissButtonText, confirmButtonText, suppressionMessage);
@@ -303,7 +304,7 @@ namespace JalneTia
             return await _alertDialogHelper.TypeToConfirm(title, message, keyword, dismissButtonText, confirmButtonText, isConfirmDestructive);
         }
 
-        public async Task<(bool confirmed, string input)> ConfirmWithInput(string? title, string? message, string dismissButtonText, string confirmButtonText, bool isConfirmDestructive = false)
+        public async Task<(bool, string)> ConfirmWithInput(string? title, string? message, string dismissButtonText, string confirmButtonText, bool isConfirmDestructive = false)
         {
             return await _alertDialogHelper.ConfirmWithInput(title, message, dismissButtonText, confirmButtonText, isConfirmDestructive);
         }

@@ -103,8 +103,8 @@ namespace JalneTia
             var sharedPreferencesService = AppContext.GetService<ISharedPreferencesService>();
             var samsungKeyboardInfoDismissed = sharedPreferencesService.GetBoolean("SamsungKeyboardInfoDismissed", "UserPreferences") ?? false;
 
-            var manufacturer = DeviceInfo.Manufacturer;
-            var androidVersion = DeviceInfo.Version;
+            var manufacturer = Microsoft.Maui.Devices.DeviceInfo.Manufacturer;
+            var androidVersion = Microsoft.Maui.Devices.DeviceInfo.Version;
             var inputMethodManager = (InputMethodManager)MainActivity.GetSystemService(Context.InputMethodService);
             var isManufacturerSamsung = manufacturer.Equals("samsung", StringComparison.OrdinalIgnoreCase);
             // Despite the name, this check includes 13 itself, because it uses >=.
@@ -631,15 +631,15 @@ namespace JalneTia
                 options.Add(new ActionSheetOption(AppStrings.TextAssistantImproveWriting, async () =>
                     await ImproveWriting(ImproveWritingShortcut.ImproveWriting), ActionSheetOptionType.Other));
                 options.Add(new ActionSheetOption(AppStrings.TextAssistantFixSpellingGrammar, async () =>
-                    await ImproveWriting(ImproveWritingShortcut.FixSpellingGrammar), ActionSheetOptionType.Other));
+                    await ImproveWriting(ImproveWritingShortcut.SpellingGrammar), ActionSheetOptionType.Other));
                 options.Add(new ActionSheetOption(AppStrings.TextAssistantImproveFormat, async () =>
-                    await ImproveWriting(ImproveWritingShortcut.ImproveFormat), ActionSheetOptionType.Other));
+                    await ImproveWriting(ImproveWritingShortcut.Format), ActionSheetOptionType.Other));
                 options.Add(new ActionSheetOption(AppStrings.TextAssistantSummarise, async () =>
                     await ImproveWriting(ImproveWritingShortcut.Summarise), ActionSheetOptionType.Other));                
                 options.Add(new ActionSheetOption(AppStrings.TextAssistantElaborate, async () =>
                     await ImproveWriting(ImproveWritingShortcut.Elaborate), ActionSheetOptionType.Other));                
                 options.Add(new ActionSheetOption(AppStrings.TextAssistantChangeToneToProfessional, async () =>
-                    await ImproveWriting(ImproveWritingShortcut.ChangeToneToProfessional), ActionSheetOptionType.Other));   
+                    await ImproveWriting(ImproveWritingShortcut.ToneProfessional), ActionSheetOptionType.Other));   
             }
 
             return options;

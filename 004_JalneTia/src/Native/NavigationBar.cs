@@ -465,7 +465,7 @@ namespace JalneTia.Native
             HideButtons();
 
             int totalNaturalWidth = _buttons.Sum(button => Context.DipsToPixels(NavigationBarControlDimensionHelper.GetNavigationControlWidth(button.NavigationKey)));
-            var isPhone = ServiceManager.Current.DeviceService.DeviceType == JalneTiaCore.Enumerations.DeviceType.Phone;
+            var isPhone = ServiceManager.Current.DeviceService.DeviceType == DeviceType.Phone;
             var currentOrientation = ServiceManager.Current.DeviceService.DeviceOrientation;
 
             var uniformButtonWidth = 0;

@@ -77,7 +77,7 @@ namespace JalneTia.Framework.Controls
             toolBar.SuspendLayout();
             try
             {
-                var editText = new EditText(this.Context)
+                var editText = new JalneTia.EditText(this.Context)
                 {
                     Text = this.Text,
                     IsMultiline = true,

@@ -66,6 +66,7 @@ namespace Android.Gms.Location
         public long IntervalMillis { get; private set; }
         public long MinUpdateIntervalMillis { get; private set; }
         public float MinUpdateDistanceMeters { get; private set; }
+        public long MaxUpdateDelayMillis { get; private set; }
 
         public class Builder : Java.Lang.Object
         {
@@ -75,6 +76,8 @@ namespace Android.Gms.Location
             public Builder SetPriority(int priority) { _request.Priority = priority; return this; }
             public Builder SetMinUpdateIntervalMillis(long millis) { _request.MinUpdateIntervalMillis = millis; return this; }
             public Builder SetMinUpdateDistanceMeters(float meters) { _request.MinUpdateDistanceMeters = meters; return this; }
+            public Builder SetIntervalMillis(long millis) { _request.IntervalMillis = millis; return this; }
+            public Builder SetMaxUpdateDelayMillis(long millis) { _request.MaxUpdateDelayMillis = millis; return this; }
             public LocationRequest Build() => _request;
         }
     }
@@ -89,9 +92,18 @@ namespace Android.Gms.Location
         internal const string ExtraKey = "com.google.android.gms.location.EXTRA_LOCATION_RESULT";
     }
 
+    /// <summary>Each fix reaches OnLocationResult, which raises LocationResult unless a subclass overrides it.</summary>
     public class LocationCallback : Java.Lang.Object
     {
-        public virtual void OnLocationResult(LocationResult result) { }
+        public event EventHandler<LocationCallbackResultEventArgs> LocationResult;
+
+        public virtual void OnLocationResult(LocationResult result) => LocationResult?.Invoke(this, new LocationCallbackResultEventArgs(result));
+    }
+
+    public class LocationCallbackResultEventArgs : EventArgs
+    {
+        public LocationCallbackResultEventArgs(LocationResult result) { Result = result; }
+        public LocationResult Result { get; }
     }
 
     public static class LocationServices
@@ -99,8 +111,22 @@ namespace Android.Gms.Location
         public static FusedLocationProviderClient GetFusedLocationProviderClient(Context context) => new FusedLocationProviderClient(context);
     }
 
+    public interface IFusedLocationProviderClient : IJavaObject
+    {
+        Android.Gms.Tasks.Task LastLocation { get; }
+        Task<global::Android.Locations.Location> GetLastLocationAsync();
+        Android.Gms.Tasks.Task RequestLocationUpdates(LocationRequest request, LocationCallback callback, Looper looper);
+        Android.Gms.Tasks.Task RequestLocationUpdates(LocationRequest request, Android.App.PendingIntent intent);
+        Android.Gms.Tasks.Task RemoveLocationUpdates(LocationCallback callback);
+        Android.Gms.Tasks.Task RemoveLocationUpdates(Android.App.PendingIntent intent);
+        System.Threading.Tasks.Task RequestLocationUpdatesAsync(LocationRequest request, LocationCallback callback, Looper looper);
+        System.Threading.Tasks.Task RequestLocationUpdatesAsync(LocationRequest request, Android.App.PendingIntent intent);
+        System.Threading.Tasks.Task RemoveLocationUpdatesAsync(LocationCallback callback);
+        System.Threading.Tasks.Task RemoveLocationUpdatesAsync(Android.App.PendingIntent intent);
+    }
+
     /// <summary>Answers with the last known location the device stand-in's LocationManager holds.</summary>
-    public class FusedLocationProviderClient : Java.Lang.Object
+    public class FusedLocationProviderClient : Java.Lang.Object, IFusedLocationProviderClient
     {
         readonly Context _context;
         readonly List<(LocationRequest Request, object Target)> _requests = new List<(LocationRequest, object)>();
@@ -126,6 +152,11 @@ namespace Android.Gms.Location
 
         public System.Threading.Tasks.Task RemoveLocationUpdatesAsync(LocationCallback callback) { _requests.RemoveAll(r => r.Target == callback); return System.Threading.Tasks.Task.CompletedTask; }
         public System.Threading.Tasks.Task RemoveLocationUpdatesAsync(Android.App.PendingIntent intent) { _requests.RemoveAll(r => r.Target == intent); return System.Threading.Tasks.Task.CompletedTask; }
+
+        public Android.Gms.Tasks.Task RequestLocationUpdates(LocationRequest request, LocationCallback callback, Looper looper) { _requests.Add((request, callback)); return new Android.Gms.Tasks.Task(null); }
+        public Android.Gms.Tasks.Task RequestLocationUpdates(LocationRequest request, Android.App.PendingIntent intent) { _requests.Add((request, intent)); return new Android.Gms.Tasks.Task(null); }
+        public Android.Gms.Tasks.Task RemoveLocationUpdates(LocationCallback callback) { _requests.RemoveAll(r => r.Target == callback); return new Android.Gms.Tasks.Task(null); }
+        public Android.Gms.Tasks.Task RemoveLocationUpdates(Android.App.PendingIntent intent) { _requests.RemoveAll(r => r.Target == intent); return new Android.Gms.Tasks.Task(null); }
     }
 }
 

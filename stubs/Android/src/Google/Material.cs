@@ -1,5 +1,5 @@
 // Stands in for Google.Android.Material (Xamarin.Google.Android.Material): FloatingActionButton, BottomSheetDialog
-// with its behaviour, BottomNavigationView (NavigationBarView) with its badges, and Chip, as plain views that keep what is set on them.
+// with its behaviour, BottomNavigationView (NavigationBarView) with its badges, and Chip, as plain views that keep what is set on them; the floating button also keeps the normal, pressed, ripple and border colours the head sets.
 using Android.Content;
 using Android.Graphics.Drawables;
 using Android.Runtime;
@@ -23,6 +23,14 @@ namespace Google.Android.Material.FloatingActionButton
         public bool Visible => Visibility == ViewStates.Visible;
         public void Show() => Visibility = ViewStates.Visible;
         public void Hide() => Visibility = ViewStates.Gone;
+
+        // The colour-and-border members the head's colour pickers set: UpdateColors makes the normal colour the tint.
+        public int ColorNormal { get; set; }
+        public int ColorPressed { get; set; }
+        public int ColorRipple { get; set; }
+        public int BorderWidth { get; set; }
+        public int BorderColor { get; set; }
+        public void UpdateColors() => BackgroundTintList = global::Android.Content.Res.ColorStateList.ValueOf(new global::Android.Graphics.Color(ColorNormal));
     }
 }
 

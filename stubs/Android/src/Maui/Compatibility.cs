@@ -1,6 +1,6 @@
 // Stands in for MAUI's Android compatibility layer that the net10.0 Microsoft.Maui.Controls package leaves out
 // (Microsoft.Maui.Controls.Compatibility.Platform.Android and its AppCompat and FastRenderers namespaces), and for the
-// Android members of Microsoft.Maui.Platform (MauiPicker, Color.ToPlatform) and IMauiContext.Context.
+// Android members of Microsoft.Maui.Platform (MauiPicker, Color.ToPlatform, Context.ToPixels) and IMauiContext.Context.
 // A renderer is an Android view that holds its MAUI element and one native control: SetElement raises
 // OnElementChanged, the element's property changes reach OnElementPropertyChanged, SetNativeControl adds the control.
 using System.ComponentModel;
@@ -51,6 +51,9 @@ namespace Microsoft.Maui.Controls.Compatibility.Platform.Android
         protected ViewRenderer(Context context) : base(context) { }
 
         public TPlatformView Control { get; private set; }
+
+        /// <summary>The native control a renderer makes for its element when it makes none itself.</summary>
+        protected virtual TPlatformView CreateNativeControl() => (TPlatformView)Activator.CreateInstance(typeof(TPlatformView), Context);
 
         protected void SetNativeControl(TPlatformView control)
         {
@@ -110,7 +113,7 @@ namespace Microsoft.Maui.Controls.Compatibility.Platform.Android
         }
     }
 
-    /// <summary>Creates an edit text showing the date in the element's format.</summary>
+    /// <summary>Creates an edit text showing the date in the element's format; a tap on it opens the date dialog.</summary>
     public class DatePickerRenderer : ViewRenderer<DatePicker, EditText>
     {
         public DatePickerRenderer(Context context) : base(context) { }
@@ -121,9 +124,19 @@ namespace Microsoft.Maui.Controls.Compatibility.Platform.Android
             if (e.NewElement == null)
                 return;
             if (Control == null)
+            {
                 SetNativeControl(new EditText(Context) { Focusable = false });
+                Control.Click += (s, a) =>
+                {
+                    var date = Element.Date ?? System.DateTime.Today;
+                    CreateDatePickerDialog(date.Year, date.Month - 1, date.Day).Show();
+                };
+            }
             UpdateDate();
         }
+
+        protected virtual global::Android.App.DatePickerDialog CreateDatePickerDialog(int year, int month, int day)
+            => new global::Android.App.DatePickerDialog(Context, (o, e) => Element.Date = e.Date, year, month, day);
 
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
@@ -135,7 +148,7 @@ namespace Microsoft.Maui.Controls.Compatibility.Platform.Android
         void UpdateDate() => Control.Text = Element.Date?.ToString(Element.Format);
     }
 
-    /// <summary>Creates an edit text showing the time in the element's format.</summary>
+    /// <summary>Creates an edit text showing the time in the element's format; a tap on it opens the time dialog.</summary>
     public class TimePickerRenderer : ViewRenderer<TimePicker, EditText>
     {
         public TimePickerRenderer(Context context) : base(context) { }
@@ -146,9 +159,19 @@ namespace Microsoft.Maui.Controls.Compatibility.Platform.Android
             if (e.NewElement == null)
                 return;
             if (Control == null)
+            {
                 SetNativeControl(new EditText(Context) { Focusable = false });
+                Control.Click += (s, a) =>
+                {
+                    var time = Element.Time ?? System.TimeSpan.Zero;
+                    CreateTimePickerDialog(time.Hours, time.Minutes).Show();
+                };
+            }
             UpdateTime();
         }
+
+        protected virtual global::Android.App.TimePickerDialog CreateTimePickerDialog(int hours, int minutes)
+            => new global::Android.App.TimePickerDialog(Context, (o, e) => Element.Time = new System.TimeSpan(e.HourOfDay, e.Minute, 0), hours, minutes, false);
 
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
@@ -308,6 +331,12 @@ namespace Microsoft.Maui.Platform
     public static class ColorExtensions
     {
         public static AColor ToPlatform(this MColor color) => Controls.Compatibility.Platform.Android.ColorExtensions.ToAndroid(color);
+    }
+
+    public static class ContextExtensions
+    {
+        /// <summary>Device-independent units to pixels at the display's density, rounded up as MAUI does.</summary>
+        public static float ToPixels(this Context context, double dp) => (float)System.Math.Ceiling(dp * (context?.Resources?.DisplayMetrics?.Density ?? 1f));
     }
 }
 

@@ -227,6 +227,8 @@ namespace Android.Content
         public const int ButtonNeutral = -3;
     }
 
+    public enum DialogButtonType { Neutral = -3, Negative = -2, Positive = -1 }
+
     public class DialogClickEventArgs : EventArgs
     {
         public DialogClickEventArgs(int which) { Which = which; }

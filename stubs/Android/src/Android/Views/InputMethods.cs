@@ -1,4 +1,4 @@
-// Stands in for Android.Views.InputMethods (Mono.Android): the soft keyboard manager records whether the keyboard is shown and for which view; IME action ids.
+// Stands in for Android.Views.InputMethods (Mono.Android): the soft keyboard manager records whether the keyboard is shown and for which view, and lists the installed keyboards; IME action ids.
 using Android.OS;
 
 namespace Android.Views.InputMethods
@@ -15,6 +15,12 @@ namespace Android.Views.InputMethods
     [Flags]
     public enum ShowSoftInputFlags { None = 0, Implicit = 1, Forced = 2 }
 
+    public class InputMethodInfo : Java.Lang.Object
+    {
+        public InputMethodInfo(string packageName) { PackageName = packageName; }
+        public string PackageName { get; }
+    }
+
     public class InputMethodManager : Java.Lang.Object
     {
         /// <summary>Whether the soft keyboard is up, and the view it types into.</summary>
@@ -22,6 +28,9 @@ namespace Android.Views.InputMethods
         public View ServedView { get; private set; }
         public bool IsActive => IsSoftInputShown;
         public bool IsAcceptingText => IsSoftInputShown;
+
+        /// <summary>The keyboards installed on the device; a host adds them.</summary>
+        public IList<InputMethodInfo> InputMethodList { get; } = new List<InputMethodInfo>();
 
         public bool ShowSoftInput(View view, ShowFlags flags)
         {

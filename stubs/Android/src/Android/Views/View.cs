@@ -204,7 +204,7 @@ namespace Android.Views
         }
         public void BuildDrawingCache() { }
         public void DestroyDrawingCache() { }
-        public SystemUiFlags SystemUiVisibility { get; set; }
+        public StatusBarVisibility SystemUiVisibility { get; set; }
         public int ScrollX { get; private set; }
         public int ScrollY { get; private set; }
         public bool VerticalScrollBarEnabled { get; set; } = true;

@@ -1,8 +1,11 @@
 using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Maui.Markup;
 using JalneTia.Presentation.UserInterfaces.Toast.View.Models;
+using Microsoft.Maui.Controls;
 
 namespace JalneTia.Presentation.UserInterfaces.Toast.View;
+
+using View = Microsoft.Maui.Controls.View;
 
 /// <summary>
 /// Lays out a toast as an optional icon in an auto-width left column and the title and message

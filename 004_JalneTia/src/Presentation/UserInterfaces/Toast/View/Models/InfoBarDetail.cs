@@ -1,3 +1,5 @@
+using Microsoft.Maui.Controls;
+
 namespace JalneTia.Presentation.UserInterfaces.Toast.View.Models;
 
 public class InfoBarDetail
