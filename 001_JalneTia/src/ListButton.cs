@@ -45,6 +45,18 @@ namespace JalneTia
 			}
 		}
 
+		public int MaxLines
+		{
+			get => Button.MaxLines;
+			set => Button.SetMaxLines(value);
+		}
+
+		public Android.Text.TextUtils.TruncateAt Ellipsize
+		{
+			get => Button.Ellipsize;
+			set => Button.Ellipsize = value;
+		}
+
         #endregion
 
         #region Constructors

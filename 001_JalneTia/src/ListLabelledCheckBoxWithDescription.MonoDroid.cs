@@ -12,6 +12,7 @@ namespace JalneTia
 	public class ListLabelledCheckBoxWithDescription : ListLabelledItemView
 	{
 		private string _description;
+		private Android.Content.Res.ColorStateList _descriptionTextColors;
 
         protected CheckBox CheckBox { get; set; }
         protected TextView DescriptionTextView { get; set; }
@@ -50,6 +51,31 @@ namespace JalneTia
 				_description = value;
 
 				DescriptionTextView.Text = _description;
+			}
+		}
+
+		/// <summary>
+		/// While set, the description shows in the error colour; cleared, it takes back the layout's colours.
+		/// </summary>
+		public bool IsDescriptionErrorColour
+		{
+			get { return _descriptionTextColors != null; }
+			set
+			{
+				if (value == IsDescriptionErrorColour)
+					return;
+
+				if (value)
+				{
+					_descriptionTextColors = DescriptionTextView.TextColors;
+					DescriptionTextView.SetTextColor(ColorHelper.ErrorTextColor);
+				}
+				else
+				{
+					DescriptionTextView.SetTextColor(_descriptionTextColors);
+					_descriptionTextColors = null;
+				}
+				RaisePropertyChanged(nameof(IsDescriptionErrorColour));
 			}
 		}
 

@@ -68,6 +68,13 @@ namespace JalneTia
 			get; set; 
 		}
 
+		/// <summary>
+		/// Whether the list shows a hint row (NoItemsCaption, or the list's default) when it has no items.
+		/// </summary>
+		public bool ShowNoItemsElementIfEmpty { get; set; }
+
+		public string NoItemsCaption { get; set; }
+
 		#endregion
 
 		#region Constructors
@@ -121,6 +128,9 @@ namespace JalneTia
 
 			_listView = new ListView(Context);
 			_listView.LayoutParameters = new ViewGroup.LayoutParams( -1, -1);
+			_listView.IsNoItemsHintVisible = ShowNoItemsElementIfEmpty;
+			if (NoItemsCaption != null)
+				_listView.NoItemsHint = NoItemsCaption;
 
 			_listView.GetItemViewType += (s, e) =>
 			{

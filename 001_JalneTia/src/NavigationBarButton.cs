@@ -21,7 +21,7 @@ namespace JalneTia
 	/// </summary>
 	public class NavigationBarButton : FrameLayout, INotifyPropertyChanged, IBindings, IUnbind, IUserActionView
 	{
-		NavigationKey _navigationKey = NavigationKey.Unspecified;
+		Mellatra.Core.Application.Navigation.Enumerations.PageNavigationKey _navigationKey = Mellatra.Core.Application.Navigation.Enumerations.PageNavigationKey.Unspecified;
 		bool _uniformWidthButton;
 		int _buttonWidth;
 		Drawable _image;
@@ -44,7 +44,7 @@ namespace JalneTia
 
 		public object Value { get; set; }
 
-		public NavigationKey NavigationKey
+		public Mellatra.Core.Application.Navigation.Enumerations.PageNavigationKey NavigationKey
 		{
 			get => _navigationKey;
 			set => _navigationKey = value;

@@ -152,6 +152,12 @@ namespace JalneTia
             _nextCanvas.Update();
         }
 
+        // Drops the selection of the current canvas, the only one that can select
+        public void ClearSelectedAppointment()
+        {
+            _currentCanvas.ClearSelectedAppointment();
+        }
+
         // Called when we have the chance to intercept the touch event
         public override bool OnInterceptTouchEvent(MotionEvent e)
         {

@@ -65,6 +65,16 @@ namespace JalneTia
         }
 
         /// <summary>
+        /// While set, the view takes no touches, so they reach neither its listeners nor its movement method.
+        /// </summary>
+        public bool IgnoreTouches { get; set; }
+
+        public override bool DispatchTouchEvent(MotionEvent e)
+        {
+            return !IgnoreTouches && base.DispatchTouchEvent(e);
+        }
+
+        /// <summary>
         /// Pass-through; Visibility notifications come from OnVisibilityChanged, not from this
         /// setter.
         /// </summary>

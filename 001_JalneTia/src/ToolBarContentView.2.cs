@@ -106,7 +106,7 @@ namespace JalneTia
 		{
 			if (UseFloatingActionButton)
 			{
-				await FloatingActionButton.Show(true);
+				FloatingActionButton.Show();
 			}
 
 			if (ContentHolder.ContentView is ViewGroup viewGroup)
@@ -136,7 +136,7 @@ namespace JalneTia
 				return;
 			}
 
-			await FloatingActionButton.Hide();
+			FloatingActionButton.Hide();
 		}
 	}
 }

@@ -1,7 +1,7 @@
 namespace JalneTia;
 
 // Input controls drawn without their platform border or underline; the platform handlers (004)
-// remove the border, the controls themselves add nothing to their base.
+// remove the border; the controls add only what those handlers read (focus changes, the picker's hint colour and completion).
 
 public class BorderlessEntry : Entry
 {
@@ -36,4 +36,17 @@ public class BorderlessTimePicker : TimePicker
 
 public class BorderlessPicker : Picker
 {
+    public static readonly BindableProperty PlaceholderTextColorProperty = BindableProperty.Create(nameof(PlaceholderTextColor), typeof(Color), typeof(BorderlessPicker), StyleHelper.PlaceholderTextColor);
+
+    /// <summary>Raised by the platform handler once a choice made while focused has closed the picker.</summary>
+    public event EventHandler Completed;
+
+    /// <summary>The hint colour shown while nothing is chosen.</summary>
+    public Color PlaceholderTextColor
+    {
+        get => (Color)GetValue(PlaceholderTextColorProperty);
+        set => SetValue(PlaceholderTextColorProperty, value);
+    }
+
+    public void SetCompleted() => Completed?.Invoke(this, EventArgs.Empty);
 }

@@ -1,5 +1,8 @@
 using System.Collections;
 using JalneTia.Common.Application.Email.Interfaces;
+using JalneTia.Common.Application.TextAssistant.Enums;
+using JalneTia.Common.Application.TextAssistant.Interfaces;
+using JalneTia.Common.Application.TextAssistant.Models;
 using Mellatra.Core.Application.Navigation.Enumerations;
 
 namespace JalneTia
@@ -10,7 +13,7 @@ namespace JalneTia
     /// through approval, acceptance and decline, and saves everything related by EstimateId as
     /// one unit.
     /// </summary>
-    public class EstimateDetailViewModel : DetailBaseViewModel<EstimateEntity>, IEstimateDetail, IDownloadPreview
+    public class EstimateDetailViewModel : DetailBaseViewModel<EstimateEntity>, IEstimateDetail, IDownloadPreview, ITextAssistantDescriptionGenerator
     {
         private readonly Entity _parent;
         private readonly IActionable _wrappedAction;
@@ -61,6 +64,20 @@ namespace JalneTia
         /// Optional sections are left out of the total, which the view warns about.
         /// </summary>
         public bool ShowOptionsTotalWarning => Estimate != null && Estimate.HasOptionalSections;
+
+        #region Text assistant
+
+        // The description editor asks the server to describe the saved quote from its lines.
+        public bool CanGenerateDescription => AllowSave;
+
+        bool ITextAssistantDescriptionGenerator.Validate() => Estimate.EstimateLines.Any();
+
+        Task<bool> ITextAssistantDescriptionGenerator.Save() => Save(false, AppStrings.SaveComplete);
+
+        Task<TextAssistantResult> ITextAssistantDescriptionGenerator.GenerateDescription() =>
+            AppContext.GetService<ITextAssistantService>().GenerateEstimateDescriptionAsync(new EstimateDescriptionRequest { TaskContext = TaskContext.Description, EntityType = EntityType.Quote, EntityId = Estimate.Id });
+
+        #endregion
 
         #region Reminders
 

@@ -208,9 +208,9 @@ namespace JalneTia
             ShowSupplier(PurchaseOrder.Supplier);
         }
 
-        public void AddNewSupplier()
+        public void AddNewSupplier(string supplierName = null)
         {
-            new SupplierQuickSetupViewModel(CurrentWorkspace).AddNew((saved, supplier) =>
+            new SupplierQuickSetupViewModel(CurrentWorkspace).AddNew(supplierName, (saved, supplier) =>
             {
                 if (saved && supplier != null)
                     PurchaseOrder.Supplier = supplier;

@@ -136,9 +136,9 @@ namespace JalneTia
             ShowSupplier(SupplierInvoice.Supplier);
         }
 
-        public void AddNewSupplier()
+        public void AddNewSupplier(string supplierName = null)
         {
-            new SupplierQuickSetupViewModel(CurrentWorkspace).AddNew((saved, supplier) =>
+            new SupplierQuickSetupViewModel(CurrentWorkspace).AddNew(supplierName, (saved, supplier) =>
             {
                 if (saved && supplier != null)
                     SupplierInvoice.Supplier = supplier;

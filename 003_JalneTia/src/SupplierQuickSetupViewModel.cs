@@ -40,7 +40,10 @@ namespace JalneTia
             DismissViewWithAnimation = true;
         }
 
-        public void AddNew(Action<bool, SupplierEntity> callback)
+        /// <summary>
+        /// A supplierName (such as text typed into a supplier search) becomes the new supplier's name.
+        /// </summary>
+        public void AddNew(string supplierName, Action<bool, SupplierEntity> callback)
         {
             _callback = callback;
 
@@ -51,6 +54,7 @@ namespace JalneTia
             MellatraDomainContext.Default.Suppliers.Add(newSupplier);
 
             SupplierHelper.InitNewSupplier(newSupplier);
+            newSupplier.SupplierName = supplierName;
 
             Supplier = newSupplier;
 

@@ -88,7 +88,7 @@ public class ActionSheet : ContentHolder
 
         switch (item.ButtonType)
         {
-            case ActionSheetButtonType.PrimaryAction:
+            case ActionSheetButtonType.Other:
                 {
                     button.StyleTextButton(ColorHelper.Paper, ColorHelper.TextColor, item.Caption);
                 }
@@ -98,7 +98,7 @@ public class ActionSheet : ContentHolder
                     button.StyleTextButton(ColorHelper.Coal, ColorHelper.TextColorOnDark, item.Caption);
                 }
                 break;
-            case ActionSheetButtonType.Destruct:
+            case ActionSheetButtonType.Destructive:
                 {
                     button.SystemButtonType = SystemButtonType.Danger;
                     button.Text = item.Caption;

@@ -196,7 +196,7 @@ namespace JalneTia
             
             // Decoded from the file written to local storage by the download step, using the same
             // document path.
-            var photo = BitmapFactory.DecodeFile(FileHelper.GetLocalStorageFileName(documentPath));
+            var photo = BitmapFactory.DecodeFile(Mellatra.Core.Application.Files.FileHelper.GetLocalStorageFileName(documentPath));
             _image.SetImageBitmap(photo);
 
             _image.Visibility = ViewStates.Visible;

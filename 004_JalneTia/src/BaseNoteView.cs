@@ -51,7 +51,7 @@ namespace JalneTia
         {
             // Detail and attachment sections always come first, so subclass extra sections appear
             // after them.
-            tableView.Sections.Add(SetupDetailSection(), SetupAttachmentSection());
+            tableView.Sections.Add(new[] { SetupDetailSection(), SetupAttachmentSection() });
 
             var extraSections = GetExtraSections();
             if (extraSections != null)

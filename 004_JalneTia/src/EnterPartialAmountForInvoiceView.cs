@@ -58,7 +58,7 @@ namespace JalneTia
 
             // The section built here sets _editableTextField, which OnShow later focuses.
             invoiceCreationTableView.Sections.Add(CreateInvoiceCalculationSection(ViewModel.InvoiceType));
-            if (ViewModel.InvoiceType == Common.Models.InvoiceType.Percentage)
+            if (ViewModel.InvoiceType == InvoiceType.Percentage)
             {
                 invoiceCreationTableView.Sections.Add(CreateInvoiceCreationOptionsSection());
             }
@@ -104,16 +104,16 @@ namespace JalneTia
         /// The editable entry always comes first, followed by four read-only totals. If invoiceType
         /// matches neither case, only the totals are shown.
         /// </summary>
-        private TableViewSection CreateInvoiceCalculationSection(Common.Models.InvoiceType invoiceType)
+        private TableViewSection CreateInvoiceCalculationSection(InvoiceType invoiceType)
         {
             var invoiceCalculationsTableViewSection = new TableViewSection(Context);
             switch (invoiceType)
             {
-                case Common.Models.InvoiceType.Percentage:
+                case InvoiceType.Percentage:
                     _editableTextField = CreateEditablePercentageControl();
                     invoiceCalculationsTableViewSection.Add(_editableTextField);
                     break;
-                case Common.Models.InvoiceType.FixedAmount:
+                case InvoiceType.FixAmount:
                     _editableTextField = CreateEditableFixedAmountControl();
                     invoiceCalculationsTableViewSection.Add(_editableTextField);
                     break;

@@ -18,13 +18,13 @@ namespace JalneTia
         {
             toolBar.Title = AppStrings.CopyToInvoice;
 
-            var leftButton = new Common.Widgets.Controls.ToolBarButton(Context, SystemButtonType.Cancel, () =>
+            var leftButton = new ToolBarButton(Context, SystemButtonType.Cancel, () =>
             {
                 ViewModel.Cancel();
             });
             toolBar.LeftView = leftButton;
 
-            var rightButton = new Common.Widgets.Controls.ToolBarButton(Context, SystemButtonType.Done, () =>
+            var rightButton = new ToolBarButton(Context, SystemButtonType.Done, () =>
             {
                 ViewModel.Done();
             });

@@ -18,13 +18,13 @@ namespace JalneTia
         {
             toolBar.Title = AppStrings.CopyToPurchaseOrder;
 
-            var leftButton = new Common.Widgets.Controls.ToolBarButton(Context, SystemButtonType.Cancel, () =>
+            var leftButton = new ToolBarButton(Context, SystemButtonType.Cancel, () =>
             {
                 ViewModel.Cancel();
             });
             toolBar.LeftView = leftButton;
 
-            var rightButton = new Common.Widgets.Controls.ToolBarButton(Context, SystemButtonType.Done, () =>
+            var rightButton = new ToolBarButton(Context, SystemButtonType.Done, () =>
             {
                 ViewModel.Done();
             });
@@ -76,7 +76,7 @@ namespace JalneTia
 
 			// showSelectAll lets the user tick every line at once. That writes through each row's
 			// two-way IsSelected binding.
-			var purchaseOrderLineSection = new TableViewListSection(Context, showSelectAll: true);
+			var purchaseOrderLineSection = new TableViewListSection(Context, true);
 			tableView.Sections.Add(purchaseOrderLineSection);
 
 			purchaseOrderLineSection.GetItemViewType += (s, e) =>

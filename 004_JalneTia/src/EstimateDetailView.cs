@@ -299,8 +299,8 @@ namespace JalneTia
             estimateSection.Add(_customerRef);
 
             _description = new ListLabelledRichTextCompactEditor(Context, AppStrings.Description, AppStrings.Optional).SetAutomationIdForView("Description");
-            _description.TextAssistantEntityType = EntityType.Estimate;
-            _description.TextAssistantTaskContext = TaskContext.QuoteDescription;
+            _description.TextAssistantEntityType = EntityType.Quote;
+            _description.TextAssistantTaskContext = TaskContext.Description;
             _description.IsMultiline = true;
             _description.EntrySize = MultilineEntrySize.Large;
             _description.Orientation = Orientation.Vertical;
@@ -516,7 +516,7 @@ namespace JalneTia
                     }
                     else
                     {
-                        headerView.Status = QuoteLineGroupSectionStatus.New;
+                        headerView.Status = QuoteLineGroupSectionStatus.Option;
                     }
                 }
             }
@@ -642,7 +642,7 @@ namespace JalneTia
             ToolBar.Title = null;
 
             // On phones in landscape, the title follows the estimate number and status caption.
-            if (ServiceManager.DeviceService.DeviceOrientation == Mellatra.Core.Presentation.UserInterfaces.DeviceOrientation.Landscape)
+            if (ServiceManager.DeviceService.DeviceOrientation == DeviceOrientation.Landscape)
             {
                 ToolBar.LegacyBindings.Add(nameof(ToolBar.Title), ViewModel, $"{nameof(ViewModel.Estimate)}.{nameof(ViewModel.Estimate.EstimateNumberAndStatusCaption)}", LegacyBindingMode.OneWay);
             }

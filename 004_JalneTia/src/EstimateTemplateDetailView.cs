@@ -134,7 +134,7 @@ namespace JalneTia
 
             _description = new ListLabelledRichTextEditor(Context, AppStrings.Description)
             {
-                TextAssistantEntityType = EntityType.EstimateTemplate,
+                TextAssistantEntityType = EntityType.Quote,
                 TextAssistantTaskContext = TaskContext.Description,
                 IsMultiline = true,
                 EntrySize = MultilineEntrySize.Large,
@@ -417,7 +417,7 @@ namespace JalneTia
         private void UpdateToolBarTitle()
         {
             //NOTE: Only bind the title on large devices, since a small device uses a different home view
-            if (DeviceType != DeviceType.Large)
+            if (DeviceType != DeviceType.Tablet)
             {
                 return;
             }
@@ -454,12 +454,12 @@ namespace JalneTia
         private void ViewModel_Cancelled(object sender, EventArgs e)
         {
             //NOTE: Small devices are redirected to a home view.
-            if (DeviceType == DeviceType.Small)
+            if (DeviceType == DeviceType.Phone)
             {
                 return;
             }
 
-            if (ViewModel.Template.EntityState == JalneTia.Domain.EntityState.Unchanged)
+            if (ViewModel.Template.EntityState == EntityState.Unchanged)
             {
                 return;
             }

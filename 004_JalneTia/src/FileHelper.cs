@@ -178,9 +178,9 @@ using File = Java.IO.File;
                 }
 
                 // The content resolver is used for file-scheme URIs too.
-                using (Stream stream = contentResolver.OpenInputStream(fileUri))
+                using (System.IO.Stream stream = contentResolver.OpenInputStream(fileUri))
                 {             
-                    using (var memoryStream = new MemoryStream())
+                    using (var memoryStream = new System.IO.MemoryStream())
                     {
                         stream.CopyTo(memoryStream);
 

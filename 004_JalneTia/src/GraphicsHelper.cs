@@ -6,6 +6,8 @@ using SkiaSharp;
 
 namespace JalneTia;
 
+using SizeF = System.Drawing.SizeF;
+
 public static class GraphicsHelper
 {
     /// <summary>
@@ -153,7 +155,7 @@ public static class GraphicsHelper
     /// </summary>
     public static int ConvertDipsToPixel(this float number)
     {
-        return (int)((number * Resources.System.DisplayMetrics.Density) + 0.5);
+        return (int)((number * Android.Content.Res.Resources.System.DisplayMetrics.Density) + 0.5);
     }
 
         

@@ -29,4 +29,12 @@ public static class ImageSourceExtensions
             return bitmapDrawable;
         });
     }
+
+    /// <summary>
+    /// The drawable resource with this id, decoded as a bitmap.
+    /// </summary>
+    public static BitmapDrawable ToBitmapDrawable(this int resourceId, Context context)
+    {
+        return new BitmapDrawable(context.Resources, Android.Graphics.BitmapFactory.DecodeResource(context.Resources, resourceId));
+    }
 }

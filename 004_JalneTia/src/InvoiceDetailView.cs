@@ -10,7 +10,6 @@ namespace JalneTia
     using Android.Widget;
     using JalneTia.Common.Application.TextAssistant.Enums;
     using Mellatra.Core.Presentation.UserInterfaces.Dialogs.Interfaces;
-    using JalneTia.ViewModel.Sales.InvoiceDetail;
     using View = Android.Views.View;
 
     /// <summary>
@@ -92,7 +91,7 @@ namespace JalneTia
             this._customer.LegacyBindings.Add("IsAddButtonVisible", this.ViewModel, nameof(this.ViewModel.Invoice) + "." + nameof(InvoiceEntity.CanUpdate));
             this._customer.SetAutomationId("Customer");
 
-            this._customerLocation.LegacyBindings.Add("Text", this.ViewModel, nameof(this.ViewModel.Invoice) + "." + nameof(InvoiceEntity.CustomerLocation) + "." + nameof(LocationAggregateEntity.LocationName));
+            this._customerLocation.LegacyBindings.Add("Text", this.ViewModel, nameof(this.ViewModel.Invoice) + "." + nameof(InvoiceEntity.CustomerLocation) + "." + nameof(CustomerLocationEntity.LocationName));
             // Bindings whose source is ViewModel.Invoice attach to the invoice instance present at
             // bind time. Bindings given as a path from ViewModel, like the one above, follow the
             // Invoice property instead.
@@ -211,7 +210,7 @@ namespace JalneTia
                 this._invoicePayments.SecondaryButton.SetAutomationReference("TakeOnsitePayment");
                 // This is bound only when payments are available, because the secondary button
                 // belongs to the payments section.
-                this._invoicePayments.SecondaryButton?.LegacyBindings.Add("IsEnabled", this.ViewModel, nameof(InvoicePaymentEntity.CanTakeOnsitePayment));
+                this._invoicePayments.SecondaryButton?.LegacyBindings.Add("IsEnabled", this.ViewModel, nameof(InvoiceDetailViewModel.IsOnsitePaymentButtonAvailable));
 
                 this._invoicePaymentAmountInfoBox.LegacyBindings.Add("InfoText", this.ViewModel, nameof(InvoiceDetailViewModel.InvoicePaymentInfoText));
             }
@@ -518,7 +517,7 @@ namespace JalneTia
 
             this._taxCalculationMethod = new ListPickList(this.Context, AppStrings.TaxCalculationMethodId)
             {
-                DisplayPath = nameof(ITaxCalculationMethod.Description),
+                DisplayPath = nameof(TaxCalculationMethod.Description),
             };
             detailOther.Add(this._taxCalculationMethod);
 
@@ -730,7 +729,7 @@ namespace JalneTia
             this.ToolBar.LegacyBindings.Clear();
             this.ToolBar.Title = null;
 
-            if (ServiceManager.DeviceService.DeviceOrientation == DeviceOrientation.Vertical)
+            if (ServiceManager.DeviceService.DeviceOrientation == DeviceOrientation.Portrait)
             {
                 this.ToolBar.LegacyBindings.Add("Title", this.ViewModel, nameof(this.ViewModel.Invoice) + "." + nameof(this.ViewModel.Invoice.InvoiceNumberAndStatusCaption), LegacyBindingMode.AggressiveTargetToSource);
             }

@@ -104,8 +104,8 @@ namespace JalneTia
 
             section.Add(_templateName);
             _description = new ListLabelledRichTextEditor(Context, AppStrings.Description);
-            _description.TextAssistantEntityType = EntityType.Default;
-            _description.TextAssistantTaskContext = TaskContext.LongHand;
+            _description.TextAssistantEntityType = EntityType.Invoice;
+            _description.TextAssistantTaskContext = TaskContext.Description;
             _description.IsMultiline = true;
             _description.EntrySize = MultilineEntrySize.Small;
             _description.Orientation = Android.Widget.Orientation.Vertical;

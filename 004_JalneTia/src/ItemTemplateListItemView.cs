@@ -33,8 +33,8 @@ namespace JalneTia
                 // puts it in.
                 if (value is not null)
                 {
-                    LegacyBindings.Add("TitleText", value, nameof(IItemTemplate.TemplateName), Core.Foundation.LegacyBindingMode.OneWay);
-                    LegacyBindings.Add("DetailText", value, nameof(IItemTemplate.Description), Core.Foundation.LegacyBindingMode.OneWay);
+                    LegacyBindings.Add("TitleText", value, nameof(IItemTemplate.TemplateName), LegacyBindingMode.OneWay);
+                    LegacyBindings.Add("DetailText", value, nameof(IItemTemplate.Description), LegacyBindingMode.OneWay);
                 }
                 RaisePropertyChanged(nameof(Template));
             }

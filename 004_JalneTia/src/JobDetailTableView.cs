@@ -82,7 +82,7 @@ namespace JalneTia
                         Sections.Add(CreateTimerAndNewNoteSection());
                     }
 
-                    Sections.AddRange(new[]
+                    Sections.Add(new[]
                     {
                         CreateCustomerInfoSection(),
                         CreateJobAddressSection(),
@@ -241,14 +241,14 @@ namespace JalneTia
             if (_featureAccessService.IsJobTasksAvailable())
             {
                 // Tasks            
-                _tasksSection.LegacyBindings.Add(nameof(ListBase.IsAddButtonVisible), _viewModel.Job, nameof(JobEntity.CanUpdateTasks),
+                _tasksSection.LegacyBindings.Add(nameof(TableViewListSection.IsAddButtonVisible), _viewModel.Job, nameof(JobEntity.CanUpdateTasks),
                     LegacyBindingMode.OneWay);
                 // The hint shows only when tasks cannot be updated. When they can be updated, the
                 // add button is visible instead. For example, CanUpdateTasks true gives an add
                 // button and no hint.
-                _tasksSection.LegacyBindings.Add(nameof(ListBase.IsNoItemsHintVisible), _viewModel.Job, nameof(JobEntity.CanUpdateTasks),
+                _tasksSection.LegacyBindings.Add(nameof(TableViewListSection.IsNoItemsHintVisible), _viewModel.Job, nameof(JobEntity.CanUpdateTasks),
                     LegacyBindingMode.OneWay, new InvertedBooleanConverter());
-                _tasksSection.LegacyBindings.Add(nameof(ListBase.ItemsSource), _viewModel.Job, nameof(JobEntity.JobTasks),
+                _tasksSection.LegacyBindings.Add(nameof(TableViewListSection.ItemsSource), _viewModel.Job, nameof(JobEntity.JobTasks),
                     LegacyBindingMode.OneWay);
                 // Copying tasks from an estimate needs the estimates role as well as
                 // CanUpdateTasks. Without the role, the button stays hidden whatever the job
@@ -335,7 +335,7 @@ namespace JalneTia
                 // Only staff who can dispatch jobs get an editable staff row. For them it follows
                 // CanUpdate, and the right arrow follows CanUpdate too.
                 _staff.LegacyBindings.Add(nameof(ListButton.IsEnabled), _viewModel.Job, nameof(JobEntity.CanUpdate));
-                _staff.LegacyBindings.Add(nameof(ListButton.RightItemAccessoryType), _viewModel.Job, nameof(JobEntity.CanUpdate),
+                _staff.LegacyBindings.Add(nameof(ListTextView.RightItemAccessoryType), _viewModel.Job, nameof(JobEntity.CanUpdate),
                     LegacyBindingMode.OneWay, new BooleanToListItemAccessoryTypeConverter());
                 _staff.SetAutomationId("Staff");
             }
@@ -645,7 +645,7 @@ namespace JalneTia
             _copyTasksFromEstimateSection = new TableViewSection(Context);
             _copyTasksFromEstimateSection.IsHeaderVisible = false;
             _copyTasksFromEstimateButton = new ListButton(Context, SystemButtonType.Default,
-                text: AppStrings.CopyJobTasksFromEstimate, onButtonClick: () => _viewModel.SelectEstimateAndCopyToTasks());
+                text: AppStrings.CopyJobTasksFromEstimate, click: () => _viewModel.SelectEstimateAndCopyToTasks());
             _copyTasksFromEstimateSection.Add(_copyTasksFromEstimateButton);
             return _copyTasksFromEstimateSection;
         }

@@ -332,7 +332,7 @@ namespace JalneTia
 				if (_tabBar.SelectedValue == null)
 					return;
 
-				SetActiveView(_tabBar.SelectedValue);
+				SetActiveView((View)_tabBar.SelectedValue);
 			};
 		}
 

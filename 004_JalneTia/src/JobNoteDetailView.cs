@@ -31,7 +31,7 @@ namespace JalneTia
             bool showAddButton = this.ViewModel.CanUpdate;
             // When adding is allowed, the add button itself serves as the header, so the title is
             // null; read-only users see a "Notified staff" heading instead.
-            var staffToNotifySection = new TableViewListSection(Context, showAddButton ? null : AppStrings.NotifiedStaff, expandableSection: true)
+            var staffToNotifySection = new TableViewListSection(Context, showAddButton ? null : AppStrings.NotifiedStaff, true)
             {
                 IsAddButtonVisible = showAddButton,
                 AddButtonText = AppStrings.ChooseStaffMembersToNotify

@@ -169,7 +169,7 @@ namespace JalneTia
         /// </summary>
         private void UpdateToolBarTitle()
         {
-            if (DeviceType != DeviceType.Mobile)
+            if (DeviceType != DeviceType.Phone)
                 return;
 
             ToolBar.LegacyBindings.Clear();
@@ -242,8 +242,8 @@ namespace JalneTia
 
             _description = new ListLabelledRichTextEditor(Context, AppStrings.Description);
             // The text assistant context is set to the quote template values.
-            _description.TextAssistantEntityType = EntityType.QuoteTemplate;
-            _description.TextAssistantTaskContext = TaskContext.QuoteTemplateDescription;
+            _description.TextAssistantEntityType = EntityType.Quote;
+            _description.TextAssistantTaskContext = TaskContext.Description;
             _description.IsMultiline = true;
             _description.EntrySize = MultilineEntrySize.Medium;
             _description.Orientation = Orientation.Vertical;

@@ -55,7 +55,7 @@ namespace JalneTia
 			// disabled field.
 			if (AppContext.Current.StaffMember.Role.CanDispatchJobs)
 			{
-				assignedToView.LegacyBindings.Add("RightItemAccessoryType", this.ViewModel.JobTemplateTask.JobTemplate, "CanUpdateTasks", mode: LegacyBindingMode.OneWay, typeConverter: new BooleanToListItemAccessoryTypeConverter(hideElement: ListItemAccessoryType.Gone));
+				assignedToView.LegacyBindings.Add("RightItemAccessoryType", this.ViewModel.JobTemplateTask.JobTemplate, "CanUpdateTasks", mode: LegacyBindingMode.OneWay, typeConverter: new BooleanToListItemAccessoryTypeConverter(ListItemAccessoryType.Arrow, ListItemAccessoryType.Gone));
 
 				assignedToView.ItemClick += (s, e) => this.ViewModel.SelectStaff();
 			}

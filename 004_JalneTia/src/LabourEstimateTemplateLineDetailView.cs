@@ -7,7 +7,6 @@ using Android.OS;
 using Android.Widget;
 
 using Android.Content.Res;
-using Android.Opengl;
 
 namespace JalneTia
 {
@@ -64,7 +63,7 @@ namespace JalneTia
 			var descriptionListEntry = new ListLabelledEditText(Context, AppStrings.Description)
 			{
 				Hint = AppStrings.Required,
-				Orientation = Orientation.Vertical,
+				Orientation = global::Android.Widget.Orientation.Vertical,
 				IsMultiline = true,
 				EntrySize = MultilineEntrySize.Medium
 			};

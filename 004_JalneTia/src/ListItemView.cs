@@ -16,7 +16,7 @@ namespace JalneTia
     /// ShouldPreventDoubleClick is on, ignores the tap. The background shows BackgroundColor while
     /// enabled and DisabledBackgroundColor while disabled, once either is set.
     /// </summary>
-    public class ListItemView : ContentHolder, IBind, IEnable, IVisibile, IDataErrorInfoState, IUserActionView
+    public class ListItemView : ContentHolder, IBind, IEnable, IVisibile, IDataErrorInfoState, IUserActionView, IPerformItemClick
     {
         static readonly TimeSpan DoubleClickInterval = TimeSpan.FromMilliseconds(500);
 
@@ -55,15 +55,7 @@ namespace JalneTia
 
         void Initialize()
         {
-            Click += (sender, e) =>
-            {
-                if (!IsClickable || (ShouldPreventDoubleClick && DateTime.UtcNow - _lastClickTime < DoubleClickInterval))
-                    return;
-
-                _lastClickTime = DateTime.UtcNow;
-                OnItemClick();
-                ItemClick?.Invoke(this, EventArgs.Empty);
-            };
+            Click += (sender, e) => PerformItemClick();
         }
 
         public virtual bool IsEnabled
@@ -154,6 +146,16 @@ namespace JalneTia
 
         protected virtual void OnBind(object item)
         {
+        }
+
+        public void PerformItemClick()
+        {
+            if (!IsClickable || (ShouldPreventDoubleClick && DateTime.UtcNow - _lastClickTime < DoubleClickInterval))
+                return;
+
+            _lastClickTime = DateTime.UtcNow;
+            OnItemClick();
+            ItemClick?.Invoke(this, EventArgs.Empty);
         }
 
         protected virtual void OnItemClick()

@@ -133,7 +133,7 @@ namespace JalneTia
         {
             Gravity = Android.Views.GravityFlags.CenterVertical | Android.Views.GravityFlags.Right;
             SetInputFormat();
-            EditText = FindViewById<EditText>(Resource.Id.listLabelledEditText_editText);
+            EditText = FindViewById<EditText>(Resource.Id.edit_text);
             EditText.SetSelectAllOnFocus(true);
         }
 

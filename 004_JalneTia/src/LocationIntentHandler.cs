@@ -122,7 +122,7 @@ namespace JalneTia
             }
             // ToGeolocation tags the result with the current TrackingMethod, so the method in use
             // at delivery time is reported.
-            await locationService.StaffLocationUpdater.UpdateLocationAsync(geoLocation);
+            await locationService.StaffLocationUpdater.UpdateLocationAsync(geoLocation, null);
         }
         
         private static void ShowLocationUpdate(Context context, Location upToDateLocation)

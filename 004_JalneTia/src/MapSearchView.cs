@@ -4,7 +4,6 @@ using System.Linq;
 
 using Android.Widget;
 
-using AndroidX.AppCompat.Graphics.Drawable;
 using AndroidX.Core.Content;
 using Android.Content;
 using Android.Graphics;

@@ -166,6 +166,19 @@ public class MediaHelper
     }
 
 
+    public void PickLogoFromLibrary(Action<string, byte[]> callback)
+    {
+        var intent = new Intent(Intent.ActionPick, MediaStore.Images.Media.ExternalContentUri);
+        intent.SetType("image/*");
+        intent.SetFlags(ActivityFlags.ClearTop);
+        intent.PutExtra(Intent.ExtraAllowMultiple, false);
+
+        var mimetypes = new[] { "image/*" };
+        intent.PutExtra(Intent.ExtraMimeTypes, mimetypes);
+
+        PickFileFromLibrary(intent, callback);
+    }
+
     /// <summary>
     /// The callback runs once for each file that processed successfully, so a multiple selection
     /// gives several calls.

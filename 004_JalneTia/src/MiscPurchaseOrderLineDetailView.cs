@@ -37,7 +37,7 @@ public class MiscPurchaseOrderLineDetailView : ToolBarTableView<MiscPurchaseOrde
         description.Orientation = Orientation.Vertical;
         description.IsMultiline = true;
         description.EntrySize = MultilineEntrySize.Medium;
-        description.LegacyBindings.Add(nameof(description.Text), ViewModel, $"{nameof(ViewModel.PurchaseOrderLine)}.{nameof(ITableObject.Description)}");
+        description.LegacyBindings.Add(nameof(description.Text), ViewModel, $"{nameof(ViewModel.PurchaseOrderLine)}.{nameof(PurchaseOrderLineEntity.Description)}");
         mainSection.Add(description);
         ListLabelledNumberEdit quantity = new ListLabelledNumberEdit(Context, AppStrings.Quantity).SetAutomationIdForView("Quantity");
         quantity.DecimalFormat = DecimalFormat.Quantity;
@@ -67,7 +67,7 @@ public class MiscPurchaseOrderLineDetailView : ToolBarTableView<MiscPurchaseOrde
         mainSection.Add(amount);
         ListPickList taxRate = new ListPickList(Context, AppStrings.TaxRate).SetAutomationIdForView("TaxRate");
         taxRate.ItemsSource = MellatraDomainContext.Default.ActiveTaxRates;
-        taxRate.DisplayPath = nameof(TaxRateBusinessEntity.Description);
+        taxRate.DisplayPath = nameof(TaxRateEntity.Description);
         taxRate.LegacyBindings.Add(nameof(taxRate.SelectedItem), ViewModel, $"{nameof(ViewModel.PurchaseOrderLine)}.{nameof(PurchaseOrderLineEntity.TaxRate)}");
         // Inverted binding: when the parent order HasNoTax is true the tax picker is disabled, and
         // it turns back on when that flag clears.

@@ -33,7 +33,7 @@ public class MiscSupplierInvoiceLineDetailView : ToolBarTableView<MiscSupplierIn
         description.Orientation = Orientation.Vertical;
         description.IsMultiline = true;
         description.EntrySize = MultilineEntrySize.Medium;
-        description.LegacyBindings.Add(nameof(description.Text), ViewModel, $"{nameof(ViewModel.SupplierInvoiceLine)}.{nameof(ITableObject.Description)}");
+        description.LegacyBindings.Add(nameof(description.Text), ViewModel, $"{nameof(ViewModel.SupplierInvoiceLine)}.{nameof(SupplierInvoiceLineEntity.Description)}");
         mainSection.Add(description);
         ListLabelledNumberEdit quantity = new ListLabelledNumberEdit(Context, AppStrings.Quantity).SetAutomationIdForView("Quantity");
         quantity.DecimalFormat = DecimalFormat.Quantity;
@@ -61,7 +61,7 @@ public class MiscSupplierInvoiceLineDetailView : ToolBarTableView<MiscSupplierIn
         mainSection.Add(amount);
         ListPickList taxRate = new ListPickList(Context, AppStrings.TaxRate).SetAutomationIdForView("TaxRate");
         taxRate.ItemsSource = MellatraDomainContext.Default.ActiveTaxRates;
-        taxRate.DisplayPath = nameof(TaxRateBusinessEntity.Description);
+        taxRate.DisplayPath = nameof(TaxRateEntity.Description);
         taxRate.LegacyBindings.Add(nameof(taxRate.SelectedItem), ViewModel, $"{nameof(ViewModel.SupplierInvoiceLine)}.{nameof(SupplierInvoiceLineEntity.TaxRate)}");
         // Tax picker is enabled only while the parent invoice HasNoTax is false, through the
         // inverted converter.

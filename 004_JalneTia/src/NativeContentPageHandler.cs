@@ -98,17 +98,17 @@ namespace JalneTia
 
         protected override Android.Views.View CreatePlatformView()
         {
-            var relativeLayout = new RelativeLayout(Context);
+            var relativeLayout = new RelativeLayout(MauiContext.Context);
 
             var layoutParameters = new ViewGroup.LayoutParams(-1, -1);
-            var contentView = new ContentHolder(Context)
+            var contentView = new ContentHolder(MauiContext.Context)
             {
                 LayoutParameters = layoutParameters
             };
 
             // Uses the page's own native view if it has one, otherwise an empty FrameLayout; it is
             // detached first because a view can have only one parent.
-            var frameLayout = VirtualView?.NativeView as MonoDroidView ?? new FrameLayout(Context);
+            var frameLayout = VirtualView?.NativeView as MonoDroidView ?? new FrameLayout(MauiContext.Context);
             frameLayout.RemoveFromParent();
             contentView.SetContentView(frameLayout);
             relativeLayout.AddView(contentView, new ViewGroup.LayoutParams(-1, -1));

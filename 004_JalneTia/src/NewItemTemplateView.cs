@@ -2,7 +2,7 @@ using Android.Widget;
 
 namespace JalneTia
 {
-	public sealed class NewItemTemplateView<TTemplateType, TEntity> : MonoDroidView<NewItemTemplateViewModel<TTemplateType, TEntity>> where TTemplateType : Mellatra.Core.Entity, JalneTia.IItemTemplate where TEntity : Mellatra.Core.Entity
+	public sealed class NewItemTemplateView<TTemplateType, TEntity> : MonoDroidView<NewItemTemplateViewModel<TTemplateType, TEntity>> where TTemplateType : Entity, JalneTia.IItemTemplate where TEntity : Entity
 	{
 		private ToolBar _toolBar;
 		private ListLabelledEditText _templateName;

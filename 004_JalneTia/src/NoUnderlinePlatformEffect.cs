@@ -13,7 +13,7 @@ namespace JalneTia
 
         protected override void OnAttached()
         {
-            if (Control is not EditText editText)
+            if (Control is not global::Android.Widget.EditText editText)
                 return;
 
             _originalBackground = editText.Background;
@@ -22,7 +22,7 @@ namespace JalneTia
 
         protected override void OnDetached()
         {
-            if (Control is EditText editText && _originalBackground != null)
+            if (Control is global::Android.Widget.EditText editText && _originalBackground != null)
                 editText.Background = _originalBackground;
         }
     }

@@ -37,6 +37,6 @@ namespace JalneTia
         /// <summary>
         /// Defaults to the general channel unless the type sets its own.
         /// </summary>
-        public string ChannelId { get; set; } = NotificationHelper.DefaultNotification;
+        public string ChannelId { get; set; } = NotificationHelper.DefaultChannelId;
     }
 }

@@ -217,7 +217,7 @@ public class NotificationHelper
         notificationBuilder.SetSmallIcon(JalneTia.Resource.Drawable.notification_bell);
         notificationBuilder.SetColor((int)ColorHelper.Blueprint);
         notificationBuilder.SetContentIntent(pendingIntent);
-        notificationBuilder.SetDefaults((int)DefaultNotificationFlags.All);
+        notificationBuilder.SetDefaults((int)NotificationDefaults.All);
 
         // Badge count is applied only for positive numbers; null or 0 leaves the badge as it is.
         if (notificationData.BadgeNumber is > 0)

@@ -194,7 +194,7 @@ namespace JalneTia
             if (type.Equals("NewEnquiry", System.StringComparison.OrdinalIgnoreCase))
             {
                 title = Resources.GetString(Resource.String.notification_title_new_enquiry);
-                channelId = NotificationHelper.EnquiryNotification;
+                channelId = NotificationHelper.EnquiryChannelId;
                 category = "enquiry";
             }
             else if (type.Equals("JobNoteAdded", System.StringComparison.OrdinalIgnoreCase))
@@ -206,7 +206,7 @@ namespace JalneTia
                 }
 
                 title = Resources.GetString(Resource.String.notification_title_new_note);
-                channelId = NotificationHelper.JobNotification;
+                channelId = NotificationHelper.JobChannelId;
                 category = "job";
             }
             else if (type.Equals("JobAssigned", System.StringComparison.OrdinalIgnoreCase) ||
@@ -215,7 +215,7 @@ namespace JalneTia
             {
                 // Job assignment reuses the new note title string.
                 title = Resources.GetString(Resource.String.notification_title_new_note);
-                channelId = NotificationHelper.JobNotification;
+                channelId = NotificationHelper.JobChannelId;
                 category = "job";
             }
             else if (ScheduleItemNotification.NotificationTypes.Any(t =>
@@ -224,7 +224,7 @@ namespace JalneTia
                 newScheduleItemStartTime = NotificationPayloadConstant.GetValueFromDictionary("starttime", customData);
                 newScheduleItemEndTime = NotificationPayloadConstant.GetValueFromDictionary("endtime", customData);
                 title = Resources.GetString(Resource.String.notification_title_new_schedule);
-                channelId = NotificationHelper.JobNotification;
+                channelId = NotificationHelper.JobChannelId;
                 category = type;
                 // Schedule items key on the schedule item id with the job id as the list to open.
                 subIdentifierId = scheduleItemId;
@@ -233,7 +233,7 @@ namespace JalneTia
             else if (type.Equals("TaskItemAssigned", System.StringComparison.OrdinalIgnoreCase))
             {
                 title = Resources.GetString(Resource.String.notification_title_new_task);
-                channelId = NotificationHelper.JobNotification;
+                channelId = NotificationHelper.JobChannelId;
                 category = type;
             }
             else if(NotificationProcessor.IsActivationNotification(type))

@@ -98,7 +98,7 @@ public class PermissionsRequestor
 
     void ConfirmationToNavigateToNativeSetting(string title, string message)
     {
-        ServiceManager.Current.UserInterfaceService.Confirm(title, message, MessageBoxButtons.SettingsCancel, selection =>
+        ServiceManager.Current.UserInterfaceService.Confirm(title, message, MessageBoxButtons.CancelSetting, selection =>
         {
             if (selection)
             {

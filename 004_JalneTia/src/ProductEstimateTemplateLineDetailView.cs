@@ -50,7 +50,7 @@ namespace JalneTia
 			var descriptionListEntry = new ListLabelledEditText(Context, AppStrings.Description)
 			{
 				Hint = AppStrings.Required,
-				Orientation = Orientation.Vertical,
+				Orientation = global::Android.Widget.Orientation.Vertical,
 				IsMultiline = true,
 				EntrySize = MultilineEntrySize.Medium
 			};

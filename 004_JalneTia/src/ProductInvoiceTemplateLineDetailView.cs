@@ -46,7 +46,7 @@ namespace JalneTia
             listProduct.ItemClick += (s, e) => this.ViewModel.SelectProduct();
             // Binding to the line itself rather than the view model means edits land straight on
             // the template line being edited.
-            listProduct.LegacyBindings.Add("SelectedItem", this.ViewModel.InvoiceTemplateLine, nameof(InvoiceTemplateLine.Product));
+            listProduct.LegacyBindings.Add("SelectedItem", this.ViewModel.InvoiceTemplateLine, nameof(InvoiceTemplateLineEntity.Product));
             section.Add(listProduct);
 
             var listDescription = new ListLabelledEditText(Context, AppStrings.Description)
@@ -56,7 +56,7 @@ namespace JalneTia
                 IsMultiline = true,
                 EntrySize = MultilineEntrySize.Small,
             };
-            listDescription.LegacyBindings.Add(nameof(ListLabelledEditText.Text), this.ViewModel.InvoiceTemplateLine, nameof(InvoiceTemplateLine.Description));
+            listDescription.LegacyBindings.Add(nameof(ListLabelledEditText.Text), this.ViewModel.InvoiceTemplateLine, nameof(InvoiceTemplateLineEntity.Description));
             section.Add(listDescription);
 
             // Quantity rejects negatives and keeps zero visible rather than clearing it, so an
@@ -97,7 +97,7 @@ namespace JalneTia
             // The label comes from the view model so it can change with how the amount is
             // expressed.
             listAmount.LegacyBindings.Add("LabelText", this.ViewModel, "AmountLabelText");
-            listAmount.LegacyBindings.Add("Text", this.ViewModel.InvoiceTemplateLine, "Amount", Core.Foundation.LegacyBindingMode.OneWay, typeConverter: new CurrencyToStringTypeConverter());
+            listAmount.LegacyBindings.Add("Text", this.ViewModel.InvoiceTemplateLine, "Amount", LegacyBindingMode.OneWay, typeConverter: new CurrencyToStringTypeConverter());
             section.Add(listAmount);
 
             // Only active tax rates are offered, so a line holding an inactive rate may not match
@@ -110,7 +110,7 @@ namespace JalneTia
             listTaxRates.LegacyBindings.Add("SelectedItem", this.ViewModel.InvoiceTemplateLine, "TaxRate");
             // The tax picker is disabled whenever the parent invoice template is marked as having
             // no tax, via the inverted flag.
-            listTaxRates.LegacyBindings.Add("IsEnabled", this.ViewModel.InvoiceTemplateLine.InvoiceTemplate, "HasNoTax", Core.Foundation.LegacyBindingMode.OneWay, typeConverter: new InvertedBooleanConverter());
+            listTaxRates.LegacyBindings.Add("IsEnabled", this.ViewModel.InvoiceTemplateLine.InvoiceTemplate, "HasNoTax", LegacyBindingMode.OneWay, typeConverter: new InvertedBooleanConverter());
             section.Add(listTaxRates);
         }
     }

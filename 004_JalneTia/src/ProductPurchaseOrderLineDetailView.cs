@@ -46,7 +46,7 @@ public class ProductPurchaseOrderLineDetailView : ToolBarTableView<ProductPurcha
         description.Orientation = Orientation.Vertical;
         description.IsMultiline = true;
         description.EntrySize = MultilineEntrySize.Medium;
-        description.LegacyBindings.Add(nameof(description.Text), ViewModel, $"{nameof(ViewModel.PurchaseOrderLine)}.{nameof(ITableObject.Description)}");
+        description.LegacyBindings.Add(nameof(description.Text), ViewModel, $"{nameof(ViewModel.PurchaseOrderLine)}.{nameof(PurchaseOrderLineEntity.Description)}");
         mainSection.Add(description);
         ListLabelledNumberEdit quantity = new ListLabelledNumberEdit(Context, AppStrings.Quantity).SetAutomationIdForView("Quantity");
         quantity.DecimalFormat = DecimalFormat.Quantity;
@@ -73,7 +73,7 @@ public class ProductPurchaseOrderLineDetailView : ToolBarTableView<ProductPurcha
         mainSection.Add(amount);
         ListPickList taxRate = new ListPickList(Context, AppStrings.TaxRate).SetAutomationIdForView("TaxRate");
         taxRate.ItemsSource = MellatraDomainContext.Default.ActiveTaxRates;
-        taxRate.DisplayPath = nameof(TaxRateBusinessEntity.Description);
+        taxRate.DisplayPath = nameof(TaxRateEntity.Description);
         taxRate.LegacyBindings.Add(nameof(taxRate.SelectedItem), ViewModel, $"{nameof(ViewModel.PurchaseOrderLine)}.{nameof(PurchaseOrderLineEntity.TaxRate)}");
         // Disabled while the parent purchase order HasNoTax is true, via the inverted converter.
         taxRate.LegacyBindings.Add(nameof(taxRate.IsEnabled), ViewModel, $"{nameof(ViewModel.PurchaseOrderLine)}.{nameof(PurchaseOrderLineEntity.PurchaseOrder)}.{nameof(PurchaseOrderEntity.HasNoTax)}", LegacyBindingMode.OneWay, new InvertedBooleanConverter());

@@ -45,7 +45,7 @@ public class ProductSupplierInvoiceLineDetailView : ToolBarTableView<ProductSupp
         description.Orientation = Orientation.Vertical;
         description.IsMultiline = true;
         description.EntrySize = MultilineEntrySize.Medium;
-        description.LegacyBindings.Add(nameof(description.Text), ViewModel, $"{nameof(ViewModel.SupplierInvoiceLine)}.{nameof(ITableObject.Description)}");
+        description.LegacyBindings.Add(nameof(description.Text), ViewModel, $"{nameof(ViewModel.SupplierInvoiceLine)}.{nameof(SupplierInvoiceLineEntity.Description)}");
         mainSection.Add(description);
         ListLabelledNumberEdit quantity = new ListLabelledNumberEdit(Context, AppStrings.Quantity).SetAutomationIdForView("Quantity");
         quantity.DecimalFormat = DecimalFormat.Quantity;
@@ -72,7 +72,7 @@ public class ProductSupplierInvoiceLineDetailView : ToolBarTableView<ProductSupp
         mainSection.Add(amount);
         ListPickList taxRate = new ListPickList(Context, AppStrings.TaxRate).SetAutomationIdForView("TaxRate");
         taxRate.ItemsSource = MellatraDomainContext.Default.ActiveTaxRates;
-        taxRate.DisplayPath = nameof(TaxRateBusinessEntity.Description);
+        taxRate.DisplayPath = nameof(TaxRateEntity.Description);
         taxRate.LegacyBindings.Add(nameof(taxRate.SelectedItem), ViewModel, $"{nameof(ViewModel.SupplierInvoiceLine)}.{nameof(SupplierInvoiceLineEntity.TaxRate)}");
         // Tax picker follows the parent invoice HasNoTax flag inverted, so it is enabled only when
         // the invoice carries tax.

@@ -265,8 +265,8 @@ public class PurchaseOrderDetailView : ToolBarTableView<PurchaseOrderDetailViewM
 
         _description = new ListLabelledRichTextEditor(Context!, AppStrings.Description)
             .SetAutomationIdForView("Description");
-        _description.TextAssistantEntityType = EntityType.OfficeDocument;
-        _description.TextAssistantTaskContext = TaskContext.PartialDocumentProperty;
+        _description.TextAssistantEntityType = EntityType.PurchaseOrder;
+        _description.TextAssistantTaskContext = TaskContext.Description;
         _description.Orientation = Orientation.Vertical;
 
         // The rich text editor is reached through an interface, so its view is added rather than

@@ -178,7 +178,7 @@ namespace JalneTia
         class JavaScriptWebViewClient : WebViewClient
         {
             public event EventHandler PageFinishedLoading;
-            public override void OnPageFinished(WebView view, string url)
+            public override void OnPageFinished(global::Android.Webkit.WebView view, string url)
             {
                 base.OnPageFinished(view, url);
                 PageFinishedLoading?.Invoke(this, null);

@@ -126,7 +126,7 @@ namespace JalneTia
 
                 // Pending shows both accept and decline, and Accepted shows only decline. Any
                 // other status shows no right-hand button, only Close.
-                if (ViewModel.ScheduleItem.Status == ScheduleItemStatus.Pending)
+                if (ViewModel.ScheduleItem.Status == ScheduleItemStatus.Unconfirmed)
                 {
                     toolBar.RightViews = new[] {acceptButton, declineButton};
                 }
@@ -196,7 +196,7 @@ namespace JalneTia
 
             // Delete is shown for a saved, editable appointment, or so a recipient can remove a
             // shared appointment that has been cancelled.
-            if ((!isNew && ViewModel.CanEdit) || (ViewModel.ScheduleItem.Status == Domain.ScheduleItemStatus.Cancelled && !ViewModel.ScheduleItem.IsOwner))
+            if ((!isNew && ViewModel.CanEdit) || (ViewModel.ScheduleItem.Status == ScheduleItemStatus.Cancelled && !ViewModel.ScheduleItem.IsOwner))
             {
                 var deleteButton = new ListButton(Context, SystemButtonType.Delete, () =>
                 {
@@ -360,7 +360,7 @@ namespace JalneTia
                 return;
             }
 
-            if (!ViewModel.ScheduleItem.IsOwner && ViewModel.ScheduleItem.Status == Domain.ScheduleItemStatus.Cancelled)
+            if (!ViewModel.ScheduleItem.IsOwner && ViewModel.ScheduleItem.Status == ScheduleItemStatus.Cancelled)
             {
                 var cancelView = new InfoView(Context) { InfoText = AppStrings.AppointmentHasBeenCancelledText };
 

@@ -111,7 +111,7 @@ public class SchedulerControlAppointment
             if (Source is ScheduleItemEntity scheduleItem)
                 return scheduleItem.Status;
 
-            return ScheduleItemStatus.Scheduled;
+            return ScheduleItemStatus.Accepted;
         }
     }
 
@@ -135,7 +135,7 @@ public class SchedulerControlAppointment
 
             return scheduleItem.ConnectedCompanyId != null
                 || scheduleItem.ConnectedScheduleItemId != null
-                || scheduleItem.StaffMember?.Type == StaffMemberType.External;
+                || scheduleItem.StaffMember?.Type == StaffMemberType.Connection;
         }
     }
 

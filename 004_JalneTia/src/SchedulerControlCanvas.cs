@@ -285,17 +285,17 @@ namespace JalneTia
 
 			switch (appointment.AppointmentStatus)
 			{
-				case ScheduleItemStatus.Scheduled:
+				case ScheduleItemStatus.Accepted:
 					canvas.DrawRoundRect(bounds.ToRectF(), margin, margin, appointmentPaint);
 					break;
-				case ScheduleItemStatus.Proposed:
+				case ScheduleItemStatus.Unconfirmed:
 				case ScheduleItemStatus.Cancelled:
 					var solidBackgroundPaint = GraphicsHelper.CreateFillPaint(Color.White);
 					canvas.DrawRoundRect(bounds.ToRectF(), margin, margin, solidBackgroundPaint);
 					var tintStrokePaint = GraphicsHelper.CreateStrokePaint(appointment.BackgroundColor, GraphicsHelper.ConvertDipsToPixel(2f));
 					canvas.DrawRoundRect(bounds.ToRectF(), margin, margin, tintStrokePaint);
 					break;
-				case ScheduleItemStatus.Laser:
+				case ScheduleItemStatus.Declined:
 					// Laser appointments that the user does not own are not drawn at all,
 					// including no caption or handles.
 					if (!appointment.IsOwner)
@@ -343,7 +343,7 @@ namespace JalneTia
 			var hourIconSize = GraphicsHelper.ConvertDipsToPixel(15);
 			// The icon row is reserved only when it fits horizontally. It pushes the caption down
 			// by icon size plus padding.
-			if (appointment.AppointmentStatus == ScheduleItemStatus.Laser &&
+			if (appointment.AppointmentStatus == ScheduleItemStatus.Declined &&
 				captionBounds.Width >= hourIconSize + _appointmentTextPadding)
 			{
 				captionBounds.Y += hourIconSize + _appointmentTextPadding;
@@ -360,10 +360,10 @@ namespace JalneTia
 			// text size, so there is no text to draw.
 			if (captionBounds.Width >= dip.Width)
 			{
-				var textPaint = GraphicsHelper.CreateTextPaint((appointment.IsConnectionAppointment && (appointment.AppointmentStatus == ScheduleItemStatus.Laser || appointment.AppointmentStatus == ScheduleItemStatus.Proposed || appointment.AppointmentStatus == ScheduleItemStatus.Cancelled)) ? Color.Black : ColorHelper.TextColorContrast(appointmentBackColor), _appointmentDescriptionTextSize, false);
+				var textPaint = GraphicsHelper.CreateTextPaint((appointment.IsConnectionAppointment && (appointment.AppointmentStatus == ScheduleItemStatus.Declined || appointment.AppointmentStatus == ScheduleItemStatus.Unconfirmed || appointment.AppointmentStatus == ScheduleItemStatus.Cancelled)) ? Color.Black : ColorHelper.TextColorContrast(appointmentBackColor), _appointmentDescriptionTextSize, false);
 				textPaint.TextAlign = Paint.Align.Left;
 				textPaint.StrikeThruText = appointment.AppointmentStatus == ScheduleItemStatus.Cancelled;
-				canvas.DrawText(appointment.Caption, captionBounds.ToRectF(), Layout.Alignment.AlignNormal, textPaint, false);
+				canvas.DrawText(appointment.Caption, captionBounds.ToRectF(), Android.Text.Layout.Alignment.AlignNormal, textPaint, false);
 			}
 
 			if (showCategory)
@@ -381,7 +381,7 @@ namespace JalneTia
 					if (categoryTextBounds.Width >= dip2.Width)
 					{
 						var textPaint = GraphicsHelper.CreateTextPaint(ColorHelper.TextColorContrast(appointment.CategoryColor.Value), _appointmentCategoryTextSize, false);
-						canvas.DrawText(appointment.CategoryCaption, categoryTextBounds.ToRectF(), Layout.Alignment.AlignCenter, textPaint, true);
+						canvas.DrawText(appointment.CategoryCaption, categoryTextBounds.ToRectF(), Android.Text.Layout.Alignment.AlignCenter, textPaint, true);
 					}
 				}
 			}

@@ -42,7 +42,7 @@ namespace JalneTia
 
         protected override void InitializeTableView(TableView tableView)
         {
-            tableView.Sections.AddRange(CreateAttachmentSections());
+            tableView.Sections.Add(CreateAttachmentSections());
         }
 
         TableViewSectionCollection CreateAttachmentSections()

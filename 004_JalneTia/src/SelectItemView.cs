@@ -27,7 +27,7 @@ namespace JalneTia
                 var button = new ToolBarButton(Context, ViewModel.AllowCancel ? SystemButtonType.Cancel : SystemButtonType.Back, () => OnCancelButtonClicked());
                 toolBar.LeftView = button;
 			}
-			else if (ViewModel.PresentationStyle == ViewPresentationStyle.Slide)
+			else if (ViewModel.PresentationStyle == ViewPresentationStyle.Workspace)
 			{
                 var button = new ToolBarButton(Context, SystemButtonType.Back, () => OnBackButtonClicked());
                 toolBar.LeftView = button;
@@ -39,7 +39,7 @@ namespace JalneTia
 			{
 				// Multi-select needs Done or Forward to finish. A slide presentation with no
 				// Cancel or Back gets no finish button.
-				if (ViewModel.PresentationStyle != ViewPresentationStyle.Slide || ViewModel.AllowCancel || ViewModel.AllowBack)
+				if (ViewModel.PresentationStyle != ViewPresentationStyle.Workspace || ViewModel.AllowCancel || ViewModel.AllowBack)
 				{
 				    var buttonType = ViewModel.HasNextStep ? SystemButtonType.Forward : SystemButtonType.Done;
 

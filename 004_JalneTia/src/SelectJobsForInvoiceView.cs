@@ -1,5 +1,4 @@
 using Android.Content;
-using Android.Preferences;
 using Android.Views;
 using Android.Widget;
 using System.Linq.Expressions;

@@ -90,7 +90,7 @@ namespace JalneTia
 				{
 					LegacyBindings.Add("Text", value, "FullName");
                     // Non-administrators get an empty detail, which hides the detail line.
-                    DetailText = value.Type == StaffMemberType.Administrator ? value.Company?.CompanyName : string.Empty;
+                    DetailText = value.Type == StaffMemberType.Connection ? value.Company?.CompanyName : string.Empty;
 
                     var avatarText = AvatarHelper.GetAvatarText(value);
 
@@ -100,7 +100,7 @@ namespace JalneTia
                                                        avatarText,
                                                        250,
                                                        250,
-                                                       value.HighlightColourAsInt.FromColorAsIntToSKColor(),
+                                                       ColorHelper.FromColorAsIntToSKColor(value.HighlightColourAsInt),
                                                        value.Type);
                 
                     _avatarView.Image = new BitmapDrawable(Resources, BitmapFactory.DecodeByteArray(data,

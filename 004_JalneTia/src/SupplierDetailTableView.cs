@@ -114,7 +114,7 @@ namespace JalneTia
                     // and is shown only once a postal address exists.
                     _findPhysicalAddress = new AddressSearchablePickList(Context, AppStrings.AddPhysicalAddress)
                     {
-                        DisplayPath = nameof(Address.FormattedAddress),
+                        DisplayPath = nameof(GeoAddress.FormattedAddress),
                         UseAsync = true,
                         SearchHint = AppStrings.FindAddress,
                         NoItemsHint = AppStrings.AddressNotFound,
@@ -144,7 +144,7 @@ namespace JalneTia
                     // the two in step when changing either.
                     _findPostalAddress = new AddressSearchablePickList(Context, AppStrings.AddPostalAddress)
                     {
-                        DisplayPath = nameof(Address.FormattedAddress),
+                        DisplayPath = nameof(GeoAddress.FormattedAddress),
                         UseAsync = true,
                         SearchHint = AppStrings.FindAddress,
                         NoItemsHint = AppStrings.AddressNotFound,

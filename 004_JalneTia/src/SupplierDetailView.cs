@@ -244,7 +244,7 @@ namespace JalneTia
         private void BindNotesListView()
         {
             _notesListView.Bind();
-            _notesListView.Adapter.LegacyBindings.Add(nameof(RecyclerListAdapter<SupplierNoteEntity,
+            _notesListView.Adapter.LegacyBindings.Add(nameof(RecyclerAdapter<SupplierNoteEntity,
                     SupplierNoteListItemView>.Items),
                 ViewModel.Supplier,
                 nameof(SupplierEntity.SupplierNotes),
@@ -299,7 +299,7 @@ namespace JalneTia
         private void BindPurchaseOrdersListView()
         {
             _purchaseOrdersListView.Bind();
-            _purchaseOrdersListView.Adapter.LegacyBindings.Add(nameof(RecyclerListAdapter<PurchaseOrderEntity,
+            _purchaseOrdersListView.Adapter.LegacyBindings.Add(nameof(RecyclerAdapter<PurchaseOrderEntity,
                     PurchaseListStatusView>.Items),
                 ViewModel.Supplier,
                 nameof(SupplierEntity.PurchaseOrders),
@@ -342,7 +342,7 @@ namespace JalneTia
         private void BindSupplierInvoicesListView()
         {
             _supplierInvoicesListView.Bind();
-            _supplierInvoicesListView.Adapter.LegacyBindings.Add(nameof(RecyclerListAdapter<SupplierInvoiceEntity,
+            _supplierInvoicesListView.Adapter.LegacyBindings.Add(nameof(RecyclerAdapter<SupplierInvoiceEntity,
                     SupplierInvoiceListStatusView>.Items),
                 ViewModel.Supplier,
                 nameof(SupplierEntity.SupplierInvoices),

@@ -37,7 +37,7 @@ namespace JalneTia
 			toolBar.RightView = toolBarDone;
 		}
 
-		protected override void InitializeTableView(Android.Widget.TableView tableView)
+		protected override void InitializeTableView(TableView tableView)
 		{
 			var section1 = new TableViewSection(Context);
 			tableView.Sections.Add(section1);

@@ -100,7 +100,7 @@ namespace JalneTia
                 // database time before comparing, or for older ones whose costs were already
                 // copied.
                 if (ViewModel.SupplierInvoiceLine.SupplierInvoice.CreatedOn > AppContext.Current.UTCDateTimeToDatabaseDateTime(new DateTime(2021, 3, 7, 18, 30, 00, DateTimeKind.Utc)) ||
-                    ViewModel.SupplierInvoiceLine.SupplierInvoice.CopiedToCost == SupplierInvoiceCopiedToCostsState.CostsCopied)
+                    ViewModel.SupplierInvoiceLine.SupplierInvoice.CopiedToCost == SupplierInvoiceCopiedToCostsState.FullyCopied)
                 {
                     var costed = new ListLabelledStatusTextView(Context, AppStrings.Invoiced).SetAutomationIdForView("Costed");
                     costed.LegacyBindings.Add("Text", ViewModel.SupplierInvoiceLine, "CostedText");

@@ -70,6 +70,11 @@ namespace JalneTia
             Initialize();
         }
 
+        public TableView(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle)
+        {
+            Initialize();
+        }
+
         private void Initialize()
         {
             LegacyBindings = new LegacyBindingCollection(this);

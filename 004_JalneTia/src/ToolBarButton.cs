@@ -18,6 +18,10 @@ namespace JalneTia
         {
         }
 
+        public ToolBarButton(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle)
+        {
+        }
+
         protected ToolBarButton(IntPtr javaReference, global::Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer)
         {
         }

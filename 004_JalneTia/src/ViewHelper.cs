@@ -20,7 +20,7 @@ namespace JalneTia
         public static void ClearFocusOnTouchOutsideEditText(Window window, MotionEvent ev)
         {
             var view = window?.CurrentFocus;
-            if (!(view is EditText || view is FormsEditText))
+            if (!(view is global::Android.Widget.EditText || view is FormsEditText))
                 return;
 
             var touchIsInsideOfView = IsTouchPositionInsideOfView(view, ev);

@@ -29,14 +29,14 @@ public class WebBrowserView : WebViewClient
     /// Reloads the requested URL in the same WebView and returns false, so navigation stays in this
     /// view rather than an external app.
     /// </summary>
-    public override bool ShouldOverrideUrlLoading(WebView view,
+    public override bool ShouldOverrideUrlLoading(Android.Webkit.WebView view,
         IWebResourceRequest request)
     {
         view.LoadUrl(request.Url.ToString());
         return false;
     }
 
-    public override void OnPageStarted(WebView view,
+    public override void OnPageStarted(Android.Webkit.WebView view,
         string url,
         Android.Graphics.Bitmap favicon)
     {
@@ -50,7 +50,7 @@ public class WebBrowserView : WebViewClient
     /// <summary>
     /// Raised for any failed request, not only the main frame.
     /// </summary>
-    public override void OnReceivedError(WebView view,
+    public override void OnReceivedError(Android.Webkit.WebView view,
         IWebResourceRequest request,
         WebResourceError error)
     {
@@ -63,7 +63,7 @@ public class WebBrowserView : WebViewClient
     /// <summary>
     /// Also fires after an error, which is why the view model checks its error flag.
     /// </summary>
-    public override void OnPageFinished(WebView view,
+    public override void OnPageFinished(Android.Webkit.WebView view,
         string url)
     {
         base.OnPageFinished(view,

@@ -281,8 +281,10 @@ namespace Host
                 case "tap" when arg.Length > 0:
                     return Tap(Unquote(arg));
                 case "type" when arg.Length > 0:
-                    var field = arg.Split(' ', 2);
-                    return Type(Unquote(field[0]), field.Length > 1 ? Unquote(field[1]) : "");
+                    // The field is one word or "quoted words"; the rest of the line is the text.
+                    var end = arg[0] == '"' ? arg.IndexOf('"', 1) + 1 : arg.IndexOf(' ');
+                    end = end <= 0 ? arg.Length : end;
+                    return Type(Unquote(arg[..end]), Unquote(arg[end..].Trim()));
                 case "back":
                     return Back();
                 case "show":

@@ -1,6 +1,7 @@
 using System.Net;
 using System.Net.Sockets;
 using Host;
+using Device = Host.Device;
 using Xunit;
 
 namespace JalneTia.Tests;

@@ -68,7 +68,15 @@ namespace AndroidX.Core.App
             public Builder SetColor(int argb) { _builder.SetColor(argb); return this; }
             public Builder SetDefaults(int defaults) { _builder.SetDefaults((NotificationDefaults)defaults); return this; }
             public Builder SetBadgeIconType(int type) { BadgeIconType = type; return this; }
-            public Notification Build() => _builder.Build();
+            public Builder SetSilent(bool silent) { _silent = silent; return this; }
+            bool _silent;
+
+            public Notification Build()
+            {
+                var notification = _builder.Build();
+                notification.Silent = _silent;
+                return notification;
+            }
         }
     }
 
@@ -142,5 +150,33 @@ namespace AndroidX.Core.Widget
         public NestedScrollView(Context context) : base(context) { }
         public NestedScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         protected NestedScrollView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+    }
+}
+
+namespace AndroidX.Core.OS
+{
+    public class ConfigurationCompat : Java.Lang.Object
+    {
+        public static LocaleListCompat GetLocales(Configuration configuration)
+            => new LocaleListCompat(configuration?.Locale ?? Java.Util.Locale.Default);
+    }
+
+    /// <summary>The user's locales, most preferred first; the stand-in device has one.</summary>
+    public class LocaleListCompat : Java.Lang.Object
+    {
+        readonly Java.Util.Locale[] _locales;
+
+        internal LocaleListCompat(params Java.Util.Locale[] locales) { _locales = locales; }
+
+        public int Size() => _locales.Length;
+        public Java.Util.Locale Get(int index) => index >= 0 && index < _locales.Length ? _locales[index] : null;
+    }
+}
+
+namespace AndroidX.Core.Location
+{
+    public class LocationManagerCompat : Java.Lang.Object
+    {
+        public static bool IsLocationEnabled(Android.Locations.LocationManager locationManager) => locationManager.IsLocationEnabled;
     }
 }

@@ -18,6 +18,7 @@ namespace AndroidX.RecyclerView.Widget
 
         public RecyclerView(Context context) : base(context) { }
         public RecyclerView(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        public RecyclerView(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle) { }
         protected RecyclerView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public LayoutManager GetLayoutManager() => Layout;
@@ -100,7 +101,7 @@ namespace AndroidX.RecyclerView.Widget
             protected ViewHolder(View itemView) { ItemView = itemView; }
             protected ViewHolder(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
-            public View ItemView { get; }
+            public View ItemView { get; set; }
             internal int Position { get; set; } = -1;
             public int AdapterPosition => Position;
             public int BindingAdapterPosition => Position;

@@ -1,5 +1,5 @@
 // Stands in for Google Play services (Xamarin.GooglePlayServices.Maps, .Location, .Tasks, .Basement): a map that keeps
-// its markers and camera, a fused location client that answers with the device stand-in's last known location, and
+// its markers, camera and start options, a fused location client that answers with the device stand-in's last known location, and
 // tasks that complete at once. Play services count as available.
 using Android.Content;
 using Android.Graphics;
@@ -175,6 +175,7 @@ namespace Android.Gms.Maps.Model
         public LatLng Southwest { get; }
         public LatLng Northeast { get; }
         public LatLng Center => new LatLng((Southwest.Latitude + Northeast.Latitude) / 2, (Southwest.Longitude + Northeast.Longitude) / 2);
+        public LatLngBounds Including(LatLng p) => new LatLngBounds(new LatLng(System.Math.Min(Southwest.Latitude, p.Latitude), System.Math.Min(Southwest.Longitude, p.Longitude)), new LatLng(System.Math.Max(Northeast.Latitude, p.Latitude), System.Math.Max(Northeast.Longitude, p.Longitude)));
         public bool Contains(LatLng p) => p.Latitude >= Southwest.Latitude && p.Latitude <= Northeast.Latitude && p.Longitude >= Southwest.Longitude && p.Longitude <= Northeast.Longitude;
 
         public class Builder : Java.Lang.Object
@@ -330,6 +331,19 @@ namespace Android.Gms.Maps
 
         public void AnimateCamera(CameraUpdate update) => MoveCamera(update);
 
+        /// <summary>The camera arrives at once, so the callback hears the animation finish.</summary>
+        public void AnimateCamera(CameraUpdate update, int durationMs, ICancelableCallback callback)
+        {
+            MoveCamera(update);
+            callback?.OnFinish();
+        }
+
+        public interface ICancelableCallback : IJavaObject
+        {
+            void OnCancel();
+            void OnFinish();
+        }
+
         public bool PerformMarkerClick(Marker marker)
         {
             var args = new MarkerClickEventArgs(marker);
@@ -382,11 +396,28 @@ namespace Android.Gms.Maps
         public void OnLowMemory() { }
     }
 
+    /// <summary>How a map starts: its type and whether it shows zoom controls.</summary>
+    public class GoogleMapOptions : Java.Lang.Object
+    {
+        public int MapType { get; private set; } = GoogleMap.MapTypeNormal;
+        public bool ZoomControlsEnabled { get; private set; } = true;
+        public GoogleMapOptions InvokeMapType(int mapType) { MapType = mapType; return this; }
+        public GoogleMapOptions InvokeZoomControlsEnabled(bool enabled) { ZoomControlsEnabled = enabled; return this; }
+    }
+
     public class SupportMapFragment : AndroidX.Fragment.App.Fragment
     {
         readonly GoogleMap _map = new GoogleMap();
 
         public static SupportMapFragment NewInstance() => new SupportMapFragment();
+
+        public static SupportMapFragment NewInstance(GoogleMapOptions options)
+        {
+            var fragment = new SupportMapFragment();
+            fragment._map.MapType = options.MapType;
+            fragment._map.UiSettings.ZoomControlsEnabled = options.ZoomControlsEnabled;
+            return fragment;
+        }
         public void GetMapAsync(IOnMapReadyCallback callback) => callback.OnMapReady(_map);
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => new Android.Widget.FrameLayout(inflater.Context);
     }

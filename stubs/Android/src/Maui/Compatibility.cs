@@ -1,5 +1,5 @@
 // Stands in for MAUI's Android compatibility layer that the net10.0 Microsoft.Maui.Controls package leaves out
-// (Microsoft.Maui.Controls.Compatibility.Platform.Android and its AppCompat and FastRenderers namespaces), and for the
+// (Microsoft.Maui.Controls.Compatibility.Platform.Android with its FileImageSourceHandler, and its AppCompat and FastRenderers namespaces), and for the
 // Android members of Microsoft.Maui.Platform (MauiPicker, Color.ToPlatform, Context.ToPixels) and IMauiContext.Context.
 // A renderer is an Android view that holds its MAUI element and one native control: SetElement raises
 // OnElementChanged, the element's property changes reach OnElementPropertyChanged, SetNativeControl adds the control.
@@ -197,6 +197,21 @@ namespace Microsoft.Maui.Controls.Compatibility.Platform.Android
                 SetNativeControl(new global::Android.Webkit.WebView(Context));
             if (e.NewElement.Source is UrlWebViewSource url)
                 Control.LoadUrl(url.Url);
+        }
+    }
+
+    /// <summary>Loads a file image source: the file on disk, else the drawable resource of that name.</summary>
+    public sealed class FileImageSourceHandler
+    {
+        public Task<global::Android.Graphics.Bitmap> LoadImageAsync(ImageSource imagesource, Context context, CancellationToken cancelationToken = default)
+        {
+            var file = (imagesource as FileImageSource)?.File;
+            if (string.IsNullOrEmpty(file))
+                return Task.FromResult<global::Android.Graphics.Bitmap>(null);
+            if (System.IO.File.Exists(file))
+                return Task.FromResult(global::Android.Graphics.BitmapFactory.DecodeFile(file));
+            var id = context.Resources.GetIdentifier(System.IO.Path.GetFileNameWithoutExtension(file).ToLowerInvariant(), "drawable", context.PackageName);
+            return Task.FromResult(id == 0 ? null : global::Android.Graphics.BitmapFactory.DecodeResource(context.Resources, id));
         }
     }
 }

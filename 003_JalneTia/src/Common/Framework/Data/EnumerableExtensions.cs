@@ -20,6 +20,14 @@ namespace JalneTia
         }
 
         /// <summary>
+        /// Gets the item at the index of an untyped sequence, such as a list's items source.
+        /// </summary>
+        public static object ItemAtIndex(this System.Collections.IEnumerable items, int index)
+        {
+            return items.Cast<object>().ElementAt(index);
+        }
+
+        /// <summary>
         /// Gets the item at the index as a T; default when it is not a T.
         /// </summary>
         public static T ItemAtIndex<T>(this System.Collections.IEnumerable items, int index)

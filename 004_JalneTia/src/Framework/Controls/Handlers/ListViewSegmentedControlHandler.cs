@@ -5,6 +5,8 @@ using JalneTia.Framework.Controls.Handlers.Views.SegmentedControls;
 
 namespace JalneTia.Framework.Controls.Handlers
 {
+    using IView = Microsoft.Maui.IView;
+
     /// <summary>
     /// Shows the list tabs as a segmented selector and keeps the selected index in step both ways.
     /// </summary>
@@ -76,7 +78,7 @@ namespace JalneTia.Framework.Controls.Handlers
 
         protected override SegmentedControl CreatePlatformView()
         {
-            var segmentedControl = new SegmentedControl(Context)
+            var segmentedControl = new SegmentedControl(MauiContext.Context)
             {
                 LayoutParameters = new RadioGroup.LayoutParams(Android.Views.ViewGroup.LayoutParams.MatchParent, Android.Views.ViewGroup.LayoutParams.WrapContent)
             };
@@ -90,7 +92,7 @@ namespace JalneTia.Framework.Controls.Handlers
                 // is added.
                 tab.TabIndex = i;
 
-                var button = new SegmentedControlButton(Context)
+                var button = new SegmentedControlButton(MauiContext.Context)
                 {
                     Text = tab.TabTitle,
                     Value = tab.TabValue,
@@ -110,7 +112,7 @@ namespace JalneTia.Framework.Controls.Handlers
                     button.CanAccess = tab.CanAccessTab;
                 };
 
-                _ = segmentedControl.AddButton(button);
+                segmentedControl.AddButton(button);
             }
 
             return segmentedControl;

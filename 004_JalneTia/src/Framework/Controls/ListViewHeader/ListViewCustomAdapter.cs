@@ -72,7 +72,7 @@ namespace JalneTia.Framework.Controls.ListViewHeader
 
         public override Java.Lang.Object GetItem(int position)
         {
-            return (Java.Lang.Object)_items.ItemAtIndex(position);
+            return (Java.Lang.Object)(object)_items.ItemAtIndex(position);
         }
 
         public override long GetItemId(int position)

@@ -98,6 +98,7 @@ namespace Android.App
         public string DataHost { get; set; }
         public string[] DataHosts { get; set; }
         public string DataPath { get; set; }
+        public string[] DataPaths { get; set; }
         public string DataPathPrefix { get; set; }
         public string[] DataPathPrefixes { get; set; }
         public string DataPathPattern { get; set; }
@@ -160,6 +161,8 @@ namespace Android.App
         public NotificationVisibility Visibility { get; set; }
         public NotificationBadgeIconType BadgeIconType { get; set; }
         public Android.Net.Uri Sound { get; set; }
+        /// <summary>Shown without sound or vibration (NotificationCompat's SetSilent).</summary>
+        public bool Silent { get; set; }
         public Bundle Extras { get; set; } = new Bundle();
 
         public const string ExtraTitle = "android.title";

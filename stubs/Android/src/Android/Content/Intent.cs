@@ -183,7 +183,16 @@ namespace Android.Content
 
         public int ResultCode { get; set; }
         public string ResultData { get; set; }
+        public Bundle ResultExtras { get; set; }
         public bool IsOrderedBroadcast => false;
+
+        /// <summary>Keeps the result; as on Android, a non-ordered broadcast carries it back to no one.</summary>
+        public void SetResult(Android.App.Result code, string data, Bundle extras)
+        {
+            ResultCode = (int)code;
+            ResultData = data;
+            ResultExtras = extras;
+        }
         public PendingResult GoAsync() => new PendingResult();
         public void AbortBroadcast() { }
 

@@ -205,6 +205,16 @@ namespace Android.Graphics
         internal override SKColorFilter Sk() => SKColorFilter.CreateBlendMode((SKColor)(uint)Color.ToArgb(), Mode == PorterDuff.Mode.SrcAtop ? SKBlendMode.SrcATop : Mode == PorterDuff.Mode.Clear ? SKBlendMode.Clear : SKBlendMode.SrcIn);
     }
 
+    public enum BlendMode { Clear, Src, Dst, SrcOver, DstOver, SrcIn, DstIn, SrcOut, DstOut, SrcAtop, DstAtop, Xor, Plus, Modulate, Screen, Overlay, Darken, Lighten, Multiply }
+
+    public class BlendModeColorFilter : ColorFilter
+    {
+        public BlendModeColorFilter(int color, BlendMode mode) { Color = new Color(color); Mode = mode; }
+        public Color Color { get; }
+        public BlendMode Mode { get; }
+        internal override SKColorFilter Sk() => SKColorFilter.CreateBlendMode((SKColor)(uint)Color.ToArgb(), Mode == BlendMode.SrcAtop ? SKBlendMode.SrcATop : Mode == BlendMode.Clear ? SKBlendMode.Clear : SKBlendMode.SrcIn);
+    }
+
     public class Shader : Java.Lang.Object
     {
         internal virtual SKShader Sk() => null;

@@ -18,8 +18,8 @@ namespace Android.Graphics
 
         public int ToArgb() => _argb;
 
-        public static int Argb(int alpha, int red, int green, int blue) => (alpha & 0xFF) << 24 | (red & 0xFF) << 16 | (green & 0xFF) << 8 | (blue & 0xFF);
-        public static int Rgb(int red, int green, int blue) => Argb(255, red, green, blue);
+        public static Color Argb(int alpha, int red, int green, int blue) => new Color((alpha & 0xFF) << 24 | (red & 0xFF) << 16 | (green & 0xFF) << 8 | (blue & 0xFF));
+        public static Color Rgb(int red, int green, int blue) => Argb(255, red, green, blue);
         public static int GetAlphaComponent(int color) => (color >> 24) & 0xFF;
         public static int GetRedComponent(int color) => (color >> 16) & 0xFF;
         public static int GetGreenComponent(int color) => (color >> 8) & 0xFF;

@@ -25,6 +25,9 @@ namespace Android.Views
         public DescendantFocusability DescendantFocusability { get; set; } = DescendantFocusability.BeforeDescendants;
         public bool ClipChildren { get; set; } = true;
         public bool ClipToPadding { get; set; } = true;
+        bool _addStatesFromChildren;
+        public bool AddStatesFromChildren() => _addStatesFromChildren;
+        public void SetAddStatesFromChildren(bool addsStates) => _addStatesFromChildren = addsStates;
         public bool MotionEventSplittingEnabled { get; set; }
         public LayoutTransition LayoutTransition { get; set; }
         public event EventHandler<ChildViewAddedEventArgs> ChildViewAdded;

@@ -276,11 +276,12 @@ namespace Android.Widget
 
         public ProgressBar(Context context) : base(context) { }
         public ProgressBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public ProgressBar(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { Indeterminate = defStyleAttr != Android.Resource.Attribute.ProgressBarStyleHorizontal; }
+        public ProgressBar(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { _indeterminate = defStyleAttr != Android.Resource.Attribute.ProgressBarStyleHorizontal; }
         public ProgressBar(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs, defStyleAttr, defStyleRes) { }
         protected ProgressBar(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
-        public bool Indeterminate { get; set; } = true;
+        bool _indeterminate = true;
+        public virtual bool Indeterminate { get => _indeterminate; set => _indeterminate = value; }
         public int Max { get; set; } = 100;
         public int Min { get; set; }
         public virtual int Progress { get => _progress; set => SetProgress(value, false); }
@@ -364,13 +365,19 @@ namespace Android.Widget
     {
         public DatePicker(Context context) : base(context) { }
         public DatePicker(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        public DatePicker(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
+        public DatePicker(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs, defStyleAttr, defStyleRes) { }
         protected DatePicker(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public int Year { get; private set; } = DateTime.Today.Year;
         /// <summary>Zero-based month, as Android's.</summary>
         public int Month { get; private set; } = DateTime.Today.Month - 1;
         public int DayOfMonth { get; private set; } = DateTime.Today.Day;
-        public DateTime DateTime => new DateTime(Year, Month + 1, DayOfMonth);
+        public DateTime DateTime
+        {
+            get => new DateTime(Year, Month + 1, DayOfMonth);
+            set => UpdateDate(value.Year, value.Month - 1, value.Day);
+        }
         public long MinDate { get; set; }
         public long MaxDate { get; set; }
         public bool CalendarViewShown { get; set; }
@@ -410,6 +417,7 @@ namespace Android.Widget
 
         public TimePicker(Context context) : base(context) { }
         public TimePicker(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        public TimePicker(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
         protected TimePicker(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public event EventHandler<TimeChangedEventArgs> TimeChanged;
@@ -417,8 +425,9 @@ namespace Android.Widget
         public int Minute { get => _minute; set { _minute = value; TimeChanged?.Invoke(this, new TimeChangedEventArgs(_hour, _minute)); } }
         [Obsolete] public Java.Lang.Integer CurrentHour { get => new Java.Lang.Integer(Hour); set => Hour = value.IntValue(); }
         [Obsolete] public Java.Lang.Integer CurrentMinute { get => new Java.Lang.Integer(Minute); set => Minute = value.IntValue(); }
-        public bool Is24HourView { get; private set; }
-        public void SetIs24HourView(Java.Lang.Boolean is24HourView) => Is24HourView = is24HourView.BooleanValue();
+        bool _is24HourView;
+        public bool Is24HourView() => _is24HourView;
+        public void SetIs24HourView(Java.Lang.Boolean is24HourView) => _is24HourView = is24HourView.BooleanValue();
 
         public class TimeChangedEventArgs : EventArgs
         {

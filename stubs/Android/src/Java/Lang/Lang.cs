@@ -1,5 +1,5 @@
 // Stand-in for Mono.Android's Java.Lang runtime classes the code calls: Class, Enum, IRunnable,
-// Runnable, Thread, JavaSystem, Math and Java.Lang.Ref.WeakReference.
+// Runnable, Thread, JavaSystem, Runtime, Math and Java.Lang.Ref.WeakReference.
 using Android.Runtime;
 using Java.Interop;
 
@@ -94,6 +94,15 @@ namespace Java.Lang
         public static long NanoTime() => System.Diagnostics.Stopwatch.GetTimestamp() * (1_000_000_000L / System.Diagnostics.Stopwatch.Frequency);
         public static string GetProperty(string name) => Environment.GetEnvironmentVariable(name);
         public static string LineSeparator() => "\n";
+    }
+
+    /// <summary>The process's runtime: its memory figures are the managed heap's.</summary>
+    public partial class Runtime : Object
+    {
+        static readonly Runtime Current = new Runtime();
+
+        public static Runtime GetRuntime() => Current;
+        public long MaxMemory() => GC.GetGCMemoryInfo().TotalAvailableMemoryBytes;
     }
 
     public static partial class Math

@@ -143,6 +143,9 @@ namespace Android.Graphics.Drawables
     public class DrawableContainer : Drawable
     {
         protected readonly List<Drawable> Children = new List<Drawable>();
+
+        public DrawableContainer() { }
+        protected DrawableContainer(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
         int _index = -1;
 
         public override Drawable Current => _index >= 0 && _index < Children.Count ? Children[_index] : null;
@@ -155,6 +158,7 @@ namespace Android.Graphics.Drawables
         readonly List<int[]> _states = new List<int[]>();
 
         public StateListDrawable() { }
+        protected StateListDrawable(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public override bool IsStateful => true;
         public int StateCount => _states.Count;
