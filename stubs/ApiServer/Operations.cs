@@ -316,7 +316,7 @@ namespace ApiServer
                 TimeZoneUtcOffset = 0.0,
                 DefaultMapBounds = new { SouthWest = new { Latitude = 49.9, Longitude = -8.2 }, NorthEast = new { Latitude = 58.7, Longitude = 1.8 } },
                 Country = company.All("CountryEntity").FirstOrDefault(),
-                CompanyProfile = new { CompanySize = company.Info.Value<int?>("CompanySize") ?? 1, IndustryId = company.Info.Value<int?>("IndustryId") },
+                CompanyProfile = new { CompanySize = company.Info.Value<int?>("CompanySize") ?? 1, CompanySizeMode = company.Info.Value<int?>("CompanySizeMode"), IndustryId = company.Info.Value<int?>("IndustryId") },
                 SystemOptions = company.SystemOptions,
                 StaffMembers = All("StaffMemberEntity"),
                 PriceGroups = All("PriceGroupEntity"),

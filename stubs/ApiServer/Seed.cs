@@ -49,6 +49,7 @@ namespace ApiServer
                     PaymentRunAttempts = 0,
                     IndustryId = industryId,
                     CompanySize = companySize,
+                    CompanySizeMode = 1,
                     PhoneNumber = phone,
                     SubscriptionSeatsManagementMode = 0,
                     AccountOwnerLoginId = login.Id

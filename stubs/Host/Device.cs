@@ -128,10 +128,12 @@ namespace Host
             var settings = FindType("JalneTia.ConfigurationHelper") ?? throw new InvalidOperationException("ConfigurationHelper not found");
             settings.GetProperty("ApiUrl").SetValue(null, _options.ApiUrl);
 
-            var applicationType = FindType(Manifest.ApplicationClass) ?? assembly.GetTypes().First(t => t.IsSubclassOf(typeof(Android.App.Application)) && t.GetCustomAttribute<ApplicationAttribute>() != null);
+            var applicationType = FindType(Manifest.ApplicationClass) ?? assembly.GetTypes().FirstOrDefault(t => t.IsSubclassOf(typeof(Android.App.Application)) && t.GetCustomAttribute<ApplicationAttribute>() != null)
+                ?? throw new InvalidOperationException($"The application class {Manifest.ApplicationClass} is not in {_options.AppAssembly}");
             Application = ActivityThread.StartApplication(applicationType);
 
-            var launcherType = FindType(Manifest.LauncherActivity) ?? assembly.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
+            var launcherType = FindType(Manifest.LauncherActivity) ?? assembly.GetTypes().FirstOrDefault(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true)
+                ?? throw new InvalidOperationException($"The launcher activity {Manifest.LauncherActivity} is not in {_options.AppAssembly}");
             var intent = new Intent(Application, launcherType);
             intent.SetAction(Intent.ActionMain);
             intent.AddCategory(Intent.CategoryLauncher);
