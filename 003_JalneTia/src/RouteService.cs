@@ -45,7 +45,13 @@ namespace JalneTia
             }
 
             var serviceProvider = AppContext.ServiceProvider;
-            return (ViewModel)(serviceProvider.GetService(viewModelType) ?? ActivatorUtilities.CreateInstance(serviceProvider, viewModelType));
+            // A view model that takes a workspace starts in the main one (as MainViewModel's own "new XViewModel(Workspace)" do),
+            // also when the container builds it with none; the tab or page that shows it may hand it another.
+            var workspace = AppContext.Current.MainViewModel?.Workspace;
+            var arguments = workspace != null && viewModelType.GetConstructors().Any(c => c.GetParameters().Any(p => p.ParameterType == typeof(IWorkspace))) ? new object[] { workspace } : Array.Empty<object>();
+            var viewModel = (ViewModel)(serviceProvider.GetService(viewModelType) ?? ActivatorUtilities.CreateInstance(serviceProvider, viewModelType, arguments));
+            viewModel.Workspace ??= workspace;
+            return viewModel;
         }
     }
 }

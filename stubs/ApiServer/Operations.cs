@@ -64,6 +64,15 @@ namespace ApiServer
                 ["Attachment/UploadTemporaryFile"] = UploadTemporaryFile,
                 ["Attachment/DownloadAttachment"] = DownloadAttachment,
                 ["Estimate/GetNextEstimateNumberVersion"] = NextEstimateVersion,
+                ["Schedule/GetScheduleItems"] = ScheduleItems,
+                ["Job/GetRecurringJobsForScheduler"] = RecurringJobsForScheduler,
+                ["Timesheets/GetTimesheetDataForStaffMemberAndDateRange"] = TimesheetEntries,
+                ["Invoice/GetPaymentLinks"] = PaymentLinks,
+                ["Signup/GetSignupData"] = SignupData,
+                ["Signup/CreateTrial"] = CreateTrial,
+                ["Signup/GetGDPRConsentInfo"] = GdprConsentInfo,
+                ["Signup/UpdateGDPRConsentInfo"] = UpdateGdprConsentInfo,
+                ["System/SetAdditionalData"] = SetAdditionalData,
             };
         }
 
@@ -314,9 +323,15 @@ namespace ApiServer
             return new
             {
                 TimeZoneUtcOffset = 0.0,
-                DefaultMapBounds = new { SouthWest = new { Latitude = 49.9, Longitude = -8.2 }, NorthEast = new { Latitude = 58.7, Longitude = 1.8 } },
+                DefaultMapBounds = new
+                {
+                    SouthWest = new { Latitude = 49.9, Longitude = -8.2 }, NorthEast = new { Latitude = 58.7, Longitude = 1.8 },
+                    SouthEast = new { Latitude = 49.9, Longitude = 1.8 }, NorthWest = new { Latitude = 58.7, Longitude = -8.2 },
+                },
+                // The oldest app version this server still serves: older ones are asked to update.
+                AppVersionData = new { AppVersion = "1.0", AppUpdateMessageSnoozeTime = TimeSpan.FromDays(7), AppStoreUrl = "market://details?id=com.mellatrahq.jalnetia", AppVersionUpgradeMessage = "A new version of the app is available." },
                 Country = company.All("CountryEntity").FirstOrDefault(),
-                CompanyProfile = new { CompanySize = company.Info.Value<int?>("CompanySize") ?? 1, CompanySizeMode = company.Info.Value<int?>("CompanySizeMode"), IndustryId = company.Info.Value<int?>("IndustryId") },
+                CompanyProfile = new { CompanySize = company.Info.Value<int?>("CompanySize") ?? 1, CompanySizeMode = company.Info.Value<int?>("CompanySizeMode"), IndustryId = company.Info.Value<int?>("IndustryId"), ProblemOptionId = company.Info.Value<int?>("ProblemOptionId") },
                 SystemOptions = company.SystemOptions,
                 StaffMembers = All("StaffMemberEntity"),
                 PriceGroups = All("PriceGroupEntity"),

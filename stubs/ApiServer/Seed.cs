@@ -21,7 +21,10 @@ namespace ApiServer
             {
                 if (store.Data.Logins.Count == 0)
                 {
-                    CreateCompany(store, "Example Trades Ltd", "Olivia Owner", OwnerEmail, OwnerPassword, "01234 567890", 2, 1);
+                    var (company, _) = CreateCompany(store, "Example Trades Ltd", "Olivia Owner", OwnerEmail, OwnerPassword, "01234 567890", 2, 1);
+                    // The seed company has been through onboarding: it said how it found the trial and what it came for (jobs).
+                    company.Info["SourceId"] = 1;
+                    company.Info["ProblemOptionId"] = 3;
                     store.Save();
                 }
             }

@@ -68,6 +68,8 @@ namespace Host
         public AppManifest Manifest { get; private set; }
         public Android.App.Application Application { get; private set; }
         public Activity CurrentActivity => ActivityThread.Top;
+        /// <summary>The MAUI page the current activity shows (the top modal, else down through its navigation).</summary>
+        public Microsoft.Maui.Controls.Page CurrentPage => ScreenReader.CurrentPage(CurrentActivity, out _);
         /// <summary>The lines of the screen as last read (what Screen printed).</summary>
         public IReadOnlyList<ScreenItem> Items => _reader.Items;
         /// <summary>Errors the app threw on the UI thread and what the device did outside the app (toasts, other apps).</summary>
@@ -116,12 +118,25 @@ namespace Host
             Manifest = AppManifest.Load(_options.ManifestPath);
             DeviceContext.Instance.SetPackageName(Manifest.Package);
             DeviceContext.Instance.DataDir = Path.Combine(_options.DataDir, Manifest.Package);
+            // As on Android, the personal (documents) folder is the app's files directory.
+            Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", DeviceContext.Instance.FilesDir.AbsolutePath);
             DeviceContext.Instance.ActivityStarting += OnActivityStarting;
             Essentials.Install(Manifest);
 
             var assembly = Assembly.Load(new AssemblyName(_options.AppAssembly));
-            foreach (var reference in assembly.GetReferencedAssemblies())
-                try { Assembly.Load(reference); } catch (IOException) { }
+            // The app's assemblies and what they reference are loaded at start, as the app's package loads them (the
+            // XAML loader finds its xmlns definitions among the loaded assemblies).
+            var pending = new Queue<Assembly>(new[] { assembly });
+            var loaded = new HashSet<string>();
+            while (pending.Count > 0)
+                foreach (var reference in pending.Dequeue().GetReferencedAssemblies())
+                    if (loaded.Add(reference.Name))
+                        try { pending.Enqueue(Assembly.Load(reference)); } catch (IOException) { }
+            // As in the app's debug build (where the runtime takes metadata updates), the XAML runtime lets code load a
+            // ResourceDictionary by its Source.
+            var setAndLoadSource = typeof(Microsoft.Maui.Controls.ResourceDictionary).GetField("s_setAndLoadSource", BindingFlags.NonPublic | BindingFlags.Static);
+            setAndLoadSource.SetValue(null, typeof(Microsoft.Maui.Controls.Xaml.ResourceDictionaryHelpers)
+                .GetMethod("SetAndLoadSource", BindingFlags.NonPublic | BindingFlags.Static).CreateDelegate(setAndLoadSource.FieldType));
             ResourceTable.Assemblies.Add(assembly);
             ResourceTable.Reset();
 

@@ -40,15 +40,27 @@ public sealed class ProgramFixture : IDisposable
     {
         if (Device.Run(() => AppContext.Current.SessionInfo?.IsAuthenticated == true))
             return;
-        Device.Run(() => AppContext.GetViewModel<LoginViewModel>().BeginLogin(null));
-        Device.WaitForIdle();
-        Device.Run(() =>
-        {
-            var login = AppContext.GetViewModel<LoginViewModel>();
-            login.UserName = Email;
-            login.Password = Password;
-        });
-        Device.Run(() => AppContext.GetViewModel<LoginViewModel>().ProcessLoginRequest()).Wait();
+        Login(Email, Password);
+        if (!Device.Run(() => AppContext.Current.SessionInfo?.IsAuthenticated == true))
+            throw new InvalidOperationException("sign-in failed:\n" + Device.Screen() + string.Join("\n", Device.Messages));
+    }
+
+    /// <summary>Types the login into the login screen (opened from the first screen when it shows) and taps Next.</summary>
+    public string Login(string email, string password)
+    {
+        Device.Screen();
+        if (Device.Find("LoginButton") != null)
+            Device.Tap("LoginButton");
+        Device.Type("User name", email);
+        Device.Type("Password", password);
+        return Device.Tap("Next");
+    }
+
+    /// <summary>Signs out through the program's own logout, back to the first screen.</summary>
+    public void SignOut()
+    {
+        if (Device.Run(() => AppContext.Current.SessionInfo?.IsAuthenticated == true))
+            Device.Run(() => AppContext.Current.AuthenticationHelper.LogoutAsync(false, null)).Wait();
         Device.WaitForIdle();
     }
 

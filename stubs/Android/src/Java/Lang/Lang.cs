@@ -20,7 +20,7 @@ namespace Java.Lang
         /// <summary>The Java class of a managed type: its registered name, else the name its Java
         /// callable wrapper would get (the managed full name in lower case).</summary>
         public static Class FromType(Type type) =>
-            new Class(JavaSide.RegisteredName(type) ?? (type.Namespace?.ToLowerInvariant().Replace('.', '/') + "/" + type.Name));
+            new Class(type.GetCustomAttributes(typeof(RegisterAttribute), false).OfType<RegisterAttribute>().FirstOrDefault()?.Name ?? (type.Namespace?.ToLowerInvariant().Replace('.', '/') + "/" + type.Name));
 
         public static Class ForName(string className) =>
             JavaSide.HasClass(className.Replace('.', '/')) ? new Class(className) : throw JavaSide.ClassNotFound(className.Replace('.', '/'));

@@ -208,6 +208,9 @@ namespace Android.Content.Res
                     };
                     values.TryAdd(Key(type, name), e);
                 }
+                // The framework's own colours (android.R.color), which no app file holds.
+                foreach (var (name, argb) in new[] { ("transparent", "#00000000"), ("white", "#ffffffff"), ("black", "#ff000000") })
+                    values.TryAdd(Key("color", name), new XElement("color", new XAttribute("name", name), argb));
                 return _values = values;
             }
         }

@@ -71,7 +71,7 @@ namespace Android.Content.Res
         public ColorStateList GetColorStateList(int id, Theme theme)
         {
             var n = ResourceTable.NameOf(id) ?? throw new NotFoundException("Resource ID #0x" + id.ToString("x"));
-            var value = ResourceTable.Value("color", n.Name);
+            var value = ResourceTable.Value(n.Type, n.Name);
             return value != null ? ColorStateList.ValueOf(ParseColor(value)) : ColorStateList.FromResource(n.Name) ?? throw new NotFoundException(n.Name);
         }
 

@@ -1,0 +1,74 @@
+// Stands in for the API server's scheduler, timesheet and payment-link operations: schedule items and a
+// staff member's timesheet entries within a date range, recurring jobs due by a date (each with the
+// entities they refer to), and an invoice's online invoice and payment links on this server.
+using System.Globalization;
+using Newtonsoft.Json.Linq;
+
+namespace ApiServer
+{
+    public partial class Operations
+    {
+        /// <summary>
+        /// A date as the app sends it: ISO text or "/Date(milliseconds)/" (wall-clock time, no zone).
+        /// </summary>
+        private static DateTime? When(JToken token)
+        {
+            var text = token?.ToString();
+            if (string.IsNullOrEmpty(text))
+            {
+                return null;
+            }
+            if (text.StartsWith("/Date("))
+            {
+                var digits = new string(text[6..].TakeWhile((c, i) => char.IsDigit(c) || (i == 0 && c == '-')).ToArray());
+                return DateTime.UnixEpoch.AddMilliseconds(long.Parse(digits));
+            }
+            return DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out var date) ? DateTime.SpecifyKind(date, DateTimeKind.Unspecified) : null;
+        }
+
+        /// <summary>
+        /// The entities with the ones related to them, as a *Data answer: {"ScheduleItems": [...], "Jobs": [...], ...}.
+        /// </summary>
+        private JObject Answer(Call call, string type, List<JObject> entities)
+        {
+            var json = Related(call.Company, entities).ToJson(call.Company, null, false);
+            SetList(json, Store.Plural(type), new JArray(entities));
+            json["Total" + Store.Plural(type)] = entities.Count;
+            return json;
+        }
+
+        /// <summary>
+        /// The entities whose [start, end] overlaps [from, to]; a missing bound is open.
+        /// </summary>
+        private List<JObject> Overlapping(IEnumerable<JObject> entities, DateTime? from, DateTime? to, string start, string end) =>
+            entities.Where(e => (to == null || When(e[start]) <= to) && (from == null || (When(e[end]) ?? When(e[start])) >= from))
+                .OrderBy(e => When(e[start])).ToList();
+
+        private object ScheduleItems(Call call) =>
+            Answer(call, "ScheduleItemEntity", Overlapping(call.Company.All("ScheduleItemEntity"), When(call.Get("DateTimeFrom")), When(call.Get("DateTimeTo")), "StartTime", "EndTime"));
+
+        private object TimesheetEntries(Call call) =>
+            Answer(call, "TimesheetEntryEntity", Overlapping(call.Company.All("TimesheetEntryEntity").Where(t => t.Value<string>("StaffMemberId") == call.Text("staffMemberId")),
+                When(call.Get("weekStart")), When(call.Get("weekEnd")), "StartTime", "StartTime"));
+
+        private object RecurringJobsForScheduler(Call call)
+        {
+            var to = When(call.Get("DateTimeTo"));
+            return Answer(call, "RecurringJobEntity", call.Company.All("RecurringJobEntity").Where(r => to == null || When(r["NextOccurrenceOn"]) <= to).ToList());
+        }
+
+        /// <summary>
+        /// The links of a stored invoice; an unknown invoice has none.
+        /// </summary>
+        private object PaymentLinks(Call call)
+        {
+            var id = call.Id("invoice");
+            if (call.Company.Find("InvoiceEntity", id) == null)
+            {
+                return Reply.Error(404);
+            }
+            var site = $"{call.Http.Request.Scheme}://{call.Http.Request.Host}";
+            return new { InvoiceId = id, InvoiceUrl = $"{site}/invoice/{id}", PaymentUrl = $"{site}/pay/{id}" };
+        }
+    }
+}

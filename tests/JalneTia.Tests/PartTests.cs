@@ -1,0 +1,91 @@
+using Android.Views;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace JalneTia.Tests;
+
+/// <summary>The parts joined to the program: the data framework (issue 3), MAUI XAML pages (issue 6), the head's native views (issue 11).</summary>
+[Collection(ProgramCollection.Name)]
+public class PartTests(ProgramFixture fixture)
+{
+    private Host.Device Device => fixture.Device;
+
+    private T Run<T>(Func<Task<T>> action)
+    {
+        var result = Device.Run(action).GetAwaiter().GetResult();
+        Device.WaitForIdle();
+        return result;
+    }
+
+    private string StoredCustomerName(Guid id) =>
+        ((JObject)JObject.Parse(File.ReadAllText(Path.Combine(fixture.DataDir, "api-server.json")))["Companies"]).Properties()
+        .Select(c => c.Value["Entities"]?["CustomerEntity"]?[id.ToString()]).FirstOrDefault(e => e != null)?.Value<string>("CustomerName");
+
+    private CustomerDetailViewModel NewCustomerDetail()
+    {
+        fixture.SignIn();
+        return Device.Run(() => new CustomerDetailViewModel(AppContext.Current.MainViewModel.Workspace, new FastObservableCollection<CustomerEntity>()));
+    }
+
+    private static IEnumerable<Android.Views.View> Descendants(Android.Views.View view) =>
+        new[] { view }.Concat(view is ViewGroup group ? Enumerable.Range(0, group.ChildCount).SelectMany(i => Descendants(group.GetChildAt(i))) : []);
+
+    [Fact]
+    public void Issue03_DomainContext_CustomerChangeIsTrackedAndSubmittedAndAnInvalidOneRefused()
+    {
+        var detail = NewCustomerDetail();
+        var customer = Run(() => detail.AddNew("Issue3 Plumbing"));
+        Assert.Equal(EntityState.Added, customer.EntityState);
+        Assert.True(Run(() => detail.Save(false)));
+        Assert.Equal(EntityState.Unchanged, customer.EntityState);
+        Assert.Equal("Issue3 Plumbing", StoredCustomerName(customer.Id));
+
+        Device.Run(() => customer.CustomerName = "");
+        Assert.Equal(EntityState.Modified, customer.EntityState);
+        Assert.False(Run(() => detail.Save(false)));
+        Assert.Equal("Issue3 Plumbing", StoredCustomerName(customer.Id));
+
+        Device.Run(() => customer.CustomerName = "Issue3 Plumbing and Gas");
+        Assert.True(Run(() => detail.Save(true)));
+        Assert.Equal("Issue3 Plumbing and Gas", StoredCustomerName(customer.Id));
+        Assert.False(Device.Run(() => MellatraDomainContext.Default.HasDirtyEntities));
+    }
+
+    [Fact]
+    public void Issue06_MauiXamlPage_ShowsItsViewModelsValueAndWritesBackTheUsersText()
+    {
+        Device.Run(() =>
+        {
+            var viewModel = new CreateUserAccountViewModel { FullName = "Ada Lovelace" };
+            var page = new CreateUserAccountView(viewModel);
+            var field = page.FindByName<Microsoft.Maui.Controls.View>("FullName");
+            var text = field.GetType().GetProperty("Text");
+            Assert.Equal("Ada Lovelace", text.GetValue(field));
+            text.SetValue(field, "Grace Hopper");
+            Assert.Equal("Grace Hopper", viewModel.FullName);
+        });
+    }
+
+    [Fact(Skip = "WIP")]
+    public void Issue11_NativeView_CustomerDetailViewShowsTheCustomersName()
+    {
+        var detail = NewCustomerDetail();
+        var customer = Run(() => detail.AddNew("Issue11 Roofing"));
+        try
+        {
+            Device.Run(() =>
+            {
+                var view = new CustomerDetailView(MainActivity.Instance, detail);
+                var table = Descendants(view).OfType<CustomerDetailTableView>().Single();
+                Assert.Equal("Issue11 Roofing", table.CustomerName.Text);
+                customer.CustomerName = "Issue11 Roofing and Gutters";
+                Assert.Equal("Issue11 Roofing and Gutters", table.CustomerName.Text);
+            });
+        }
+        finally
+        {
+            Device.Run(() => detail.Cancel());
+            Device.WaitForIdle();
+        }
+    }
+}
