@@ -73,6 +73,9 @@ namespace Host
     /// <summary>An AndroidX AlertDialog button (that dialog keeps its buttons as handlers, not views).</summary>
     sealed record DialogButton(AndroidX.AppCompat.App.AlertDialog Dialog, int Which);
 
+    /// <summary>A tab of a MAUI TabbedPage.</summary>
+    sealed record TabOf(TabbedPage Tabs, MPage Page);
+
     sealed class ScreenReader
     {
         readonly List<ScreenItem> _items = new List<ScreenItem>();
@@ -85,9 +88,12 @@ namespace Host
 
         /// <summary>The page the activity's MAUI window shows: the top modal, else the main page, down through
         /// navigation, flyout and tab pages.</summary>
-        public static MPage CurrentPage(Activity activity, out FlyoutPage openFlyout)
+        public static MPage CurrentPage(Activity activity, out FlyoutPage openFlyout) => CurrentPage(activity, out openFlyout, out _);
+
+        static MPage CurrentPage(Activity activity, out FlyoutPage openFlyout, out TabbedPage tabs)
         {
             openFlyout = null;
+            tabs = null;
             var page = ((activity as Microsoft.Maui.MauiAppCompatActivity)?.MauiWindow as Microsoft.Maui.Controls.Window)?.Page;
             if (page == null)
                 return null;
@@ -98,7 +104,7 @@ namespace Host
                 {
                     case NavigationPage n when n.CurrentPage != null: page = n.CurrentPage; continue;
                     case FlyoutPage f when f.Detail != null: if (f.IsPresented) openFlyout = f; page = f.Detail; continue;
-                    case TabbedPage t when t.CurrentPage != null: page = t.CurrentPage; continue;
+                    case TabbedPage t when t.CurrentPage != null: tabs = t; page = t.CurrentPage; continue;
                     case Shell s when s.CurrentPage != null: page = s.CurrentPage; continue;
                 }
                 return page;
@@ -117,7 +123,7 @@ namespace Host
                 Title = "(no activity)";
                 return;
             }
-            var page = CurrentPage(activity, out var flyout);
+            var page = CurrentPage(activity, out var flyout, out var tabs);
             Title = activity.GetType().Name + (page == null ? "" : " | " + page.GetType().Name + (string.IsNullOrEmpty(page.Title) ? "" : ": " + page.Title));
             if (page == null)
             {
@@ -130,6 +136,9 @@ namespace Host
                     Add(new ScreenItem { Kind = "menu" }, 0);
                     WalkMaui(flyout.Flyout, 1);
                 }
+                // The tab bar: tapping a tab shows its page.
+                foreach (var tab in tabs?.Children ?? Enumerable.Empty<MPage>())
+                    Add(new ScreenItem { Kind = tab == tabs.CurrentPage ? "tab (shown)" : "tab", Text = tab.Title, Target = new TabOf(tabs, tab) }, 0);
                 foreach (var tool in page.ToolbarItems.Where(t => t.IsEnabled || true))
                     Add(new ScreenItem { Kind = "toolbar", Text = tool.Text, Enabled = tool.IsEnabled, Target = tool }, 0);
                 if (NativeViewOf(page) is AView native)
@@ -388,6 +397,9 @@ namespace Host
                     return TapRow(row);
                 case ToolbarItem tool:
                     ((IMenuItemController)tool).Activate();
+                    return null;
+                case TabOf tab:
+                    tab.Tabs.CurrentPage = tab.Page;
                     return null;
                 case SwitchCell sc:
                     sc.On = !sc.On;
