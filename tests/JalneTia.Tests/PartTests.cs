@@ -66,7 +66,7 @@ public class PartTests(ProgramFixture fixture)
         });
     }
 
-    [Fact(Skip = "WIP")]
+    [Fact]
     public void Issue11_NativeView_CustomerDetailViewShowsTheCustomersName()
     {
         var detail = NewCustomerDetail();
