@@ -82,6 +82,9 @@ namespace JalneTia
         public MonoDroidServiceManager(MainActivity mainActivity)
         {
             AppMainActivity = mainActivity;
+            // The services taken from the container (places, exceptions) read the application info and device
+            // services through ServiceManager.Current, so this manager is current while it builds them.
+            ServiceManager.SetupCurrentServiceManager(this);
 
             UpdateContext(mainActivity);
             UpdateLocationService(mainActivity);

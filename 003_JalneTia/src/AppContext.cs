@@ -13,6 +13,7 @@ namespace JalneTia
     {
         private static AppContext _current;
         private UserSettings _userSettings;
+        private SessionInfo _sessionInfo;
         private string _tempDirectory;
 
         public static AppContext Current => _current ??= new AppContext();
@@ -59,7 +60,19 @@ namespace JalneTia
 
         public StaffMemberEntity StaffMember { get; set; }
         public SystemOptionEntity SystemOptions { get; set; }
-        public SessionInfo SessionInfo { get; set; }
+        /// <summary>
+        /// The session of the signed-in login; its id is kept in the user settings (secure storage), where the
+        /// session extension and the location updates read it.
+        /// </summary>
+        public SessionInfo SessionInfo
+        {
+            get => _sessionInfo;
+            set
+            {
+                _sessionInfo = value;
+                UserSettings.SessionID = value?.SessionId?.ToString() ?? string.Empty;
+            }
+        }
         public MainViewModel MainViewModel { get; set; }
         public GeoBounds DefaultMapBounds { get; set; }
         public string ReferralReward { get; set; }

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Windows.Input;
 using Mellatra.Core.Application.Navigation.Enumerations;
+using Mellatra.Core.Presentation.UserInterfaces.LocalNotifications;
 
 namespace JalneTia
 {
@@ -102,6 +103,7 @@ namespace JalneTia
                 return;
             }
 
+            AppContext.GetService<IJobTimerLocalNotificationService>().StopTimer(Job.Id);
             Job.RaiseTimesheetEntriesChanged();
             RaiseTimerChanged();
             TimerStopped?.Invoke(this, EventArgs.Empty);

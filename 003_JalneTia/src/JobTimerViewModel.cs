@@ -1,3 +1,5 @@
+using Mellatra.Core.Presentation.UserInterfaces.LocalNotifications;
+
 namespace JalneTia
 {
     /// <summary>
@@ -54,6 +56,8 @@ namespace JalneTia
                 return;
             }
 
+            // A running timer shows as an ongoing notification that opens its job.
+            AppContext.GetService<IJobTimerLocalNotificationService>().StartTimer(JobTimer.Job.Id, JobTimer.Job.JobNumber, JobTimer.Job.CustomerName, JobTimer.StartTime);
             PopViewFromWorkspace(TransitionAnimation.Slide);
             _callback?.Invoke(true);
         }

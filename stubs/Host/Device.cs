@@ -32,10 +32,13 @@ namespace Host
         public int MaxWaitMillis { get; set; } = 30000;
     }
 
-    /// <summary>What the manifest says: package, version, label, the Application class and the launcher activity.</summary>
+    /// <summary>What the manifest says: package, version, label, the Application class and the launcher activity; its
+    /// activities' intent filters resolve an intent from another app.</summary>
     public sealed record AppManifest(string Package, string VersionName, string VersionCode, string Label, string ApplicationClass, string LauncherActivity)
     {
         static readonly XNamespace A = "http://schemas.android.com/apk/res/android";
+
+        XElement _application;
 
         public static AppManifest Load(string path)
         {
@@ -48,7 +51,32 @@ namespace Host
             var label = (string)app?.Attribute(A + "label");
             if (label?.StartsWith("@string/") == true)
                 label = ResourceTable.Value("string", label.Substring(8)) ?? label;
-            return new AppManifest(package, (string)root.Attribute(A + "versionName"), (string)root.Attribute(A + "versionCode"), label, Name(app), Name(launcher));
+            return new AppManifest(package, (string)root.Attribute(A + "versionName"), (string)root.Attribute(A + "versionCode"), label, Name(app), Name(launcher)) { _application = app };
+        }
+
+        /// <summary>The exported activity an implicit intent resolves to, as Android matches it against intent filters:
+        /// the action, every category (startActivity adds DEFAULT), the data's scheme, host and path, and the MIME type.</summary>
+        public string ResolveActivity(Intent intent)
+        {
+            foreach (var activity in _application?.Elements("activity") ?? [])
+            {
+                if ((string)activity.Attribute(A + "exported") != "true")
+                    continue;
+                foreach (var filter in activity.Elements("intent-filter"))
+                {
+                    string[] Values(string element, string attribute) => filter.Elements(element).Select(e => (string)e.Attribute(A + attribute)).Where(v => v != null).ToArray();
+                    var (schemes, hosts, paths, types) = (Values("data", "scheme"), Values("data", "host"), Values("data", "path"), Values("data", "mimeType"));
+                    var data = intent.Data;
+                    var dataMatches = schemes.Length > 0
+                        ? schemes.Contains(data?.Scheme) && (hosts.Length == 0 || hosts.Contains(data.Host)) && (paths.Length == 0 || paths.Contains(data.Path))
+                        : data == null || (types.Length > 0 && data.Scheme is "content" or "file");
+                    var typeMatches = types.Length == 0 ? intent.Type == null
+                        : intent.Type != null && types.Any(t => t == "*/*" || t == intent.Type || (t.EndsWith("/*") && intent.Type.StartsWith(t[..^1])));
+                    if (Values("action", "name").Contains(intent.Action) && intent.Categories.Append(Intent.CategoryDefault).All(Values("category", "name").Contains) && dataMatches && typeMatches)
+                        return (string)activity.Attribute(A + "name");
+                }
+            }
+            return null;
         }
     }
 
@@ -166,6 +194,25 @@ namespace Host
                 Note($"device: intent for another app ({intent.Action} {intent.Data})");
         }
 
+        /// <summary>Another app starts an intent (the launcher, a tapped link, a shared file): an implicit one is resolved
+        /// against the manifest, and the activity launched; one that matches no filter is noted as for another app.
+        /// Returns the activity started.</summary>
+        public Activity Open(Intent intent)
+        {
+            var activity = Run(() =>
+            {
+                if ((intent.ComponentType ?? FindType(Manifest.ResolveActivity(intent))) is not Type type)
+                {
+                    Note($"device: intent for another app ({intent.Action} {intent.Data})");
+                    return null;
+                }
+                intent.SetClass(Application, type);
+                return ActivityThread.Launch(intent);
+            });
+            WaitForIdle();
+            return activity;
+        }
+
         void Note(string message)
         {
             lock (_messages)
@@ -258,6 +305,13 @@ namespace Host
 
         public string Tap(string target) => Act(target, false, item => ScreenReader.Tap(item));
         public string Type(string target, string text) => Act(target, true, item => ScreenReader.Type(item, text));
+
+        /// <summary>The Home key: the app goes to the background (Open brings it back).</summary>
+        public void Home()
+        {
+            Run(ActivityThread.MoveTaskToBack);
+            WaitForIdle();
+        }
 
         /// <summary>The Back key: a showing dialog is cancelled, else the top activity gets OnBackPressed.</summary>
         public string Back()

@@ -1,7 +1,13 @@
+using Android.App;
+using Android.Content;
+using Android.Gms.Location;
+using Android.Locations;
+using Location = Android.Locations.Location;
 using Android.Media;
 using Java.Interop;
 using Mellatra.Core.Application.Exceptions;
 using Mellatra.Core.Infrastructure.Loggers.Interfaces;
+using Mindscape.Raygun4Net;
 using Raygun4Maui;
 using Xam.Plugin.SolroLin.LiTr;
 using Xunit;
@@ -133,6 +139,72 @@ public class DeviceTests(ProgramFixture fixture)
         }, calls);
     }
 
+    /// <summary>The view model of the native page on top.</summary>
+    private T OnScreen<T>() where T : class => Device.Run(() => (Device.CurrentPage as NativeContentPage)?.ViewModel as T);
+
+    [Fact]
+    public void Job23_TrackingAndTimerNotification_BackgroundFixReachesTheServerAndTheTappedTimerOpensItsJob()
+    {
+        fixture.SignIn();
+        var workspace = Device.Run(() => AppContext.Current.MainViewModel.Workspace);
+        var job = Device.Run(async () =>
+        {
+            var customer = new CustomerEntity { Id = Guid.NewGuid() };
+            MellatraDomainContext.Default.Customers.Add(customer);
+            CustomerHelper.InitNewCustomer(customer);
+            customer.CustomerName = "Harbour Bakery";
+            var newJob = await JobRequests.CreateNewJob(customer, null);
+            Assert.True(await MellatraDomainContext.Default.SubmitChanges(new Entity[] { customer, newJob }));
+            return newJob;
+        }).Result;
+        var timer = Device.Run(() => new JobTimerViewModel(workspace));
+        Device.Run(() => timer.AddNew(job, null));
+        Device.WaitForIdle();
+        Device.Run(timer.Done);
+        Device.WaitForIdle();
+        var posted = Assert.Single(new NotificationManager().ActiveNotifications, n => n.Notification.ContentTitle == job.JobNumber + " (Harbour Bakery)").Notification;
+        Assert.Equal(("jobtimer_local_notification", true), (posted.ChannelId, posted.Flags.HasFlag(NotificationFlags.OngoingEvent)));
+
+        // In the background the fix comes through the background tracker's broadcast, not the foreground callback.
+        Device.Home();
+        Assert.Contains(FusedLocationProviderClient.Requests, r => r.Target is PendingIntent && r.Request.IntervalMillis == 600000);
+        Device.Run(() => LocationManager.SetLocation(new Location("fused") { Latitude = -33.8688, Longitude = 151.2093, Speed = 2.5f, Bearing = 90, Accuracy = 12 }));
+        Device.WaitForIdle();
+        var me = Device.Run(() => AppContext.Current.StaffMember.LoginId);
+        var logged = Assert.Single(Device.Run(SystemRequests.GetCompanyStaffLocationInfo).Result, l => l.LoginId == me);
+        Assert.Equal((-33.8688, 151.2093, 2.5, 90.0, 12.0), (logged.Latitude, logged.Longitude, logged.Speed, logged.Course, logged.Accuracy));
+
+        Device.Run(posted.ContentIntent.Send);
+        Device.WaitForIdle();
+        var detail = OnScreen<JobDetailViewModel>();
+        Assert.Equal(job.Id, detail?.Job.Id);
+        Assert.Contains(FusedLocationProviderClient.Requests, r => r.Target is LocationCallback);
+        Device.Back();
+    }
+
+    [Fact]
+    public void Job24_LinksAndSharedFiles_LinkOpensConnectionsAndASharedFileReachesTheAttachScreen()
+    {
+        fixture.SignIn();
+        Intent Link(string url) => new Intent(Intent.ActionView, Android.Net.Uri.Parse(url)).AddCategory(Intent.CategoryBrowsable);
+
+        // Only the paths the app link filter lists open the app; other links on its hosts stay with the browser.
+        Assert.Null(Device.Open(Link("https://go.tradesapp.example/invoices")));
+        Assert.IsType<AppLinkActivity>(Device.Open(Link("https://go.tradesapp.example/connections")));
+        Assert.IsType<ConnectionsListViewModel>(Device.Run(() => Device.CurrentPage?.BindingContext));
+        Device.Back();
+
+        // A file another app shares: its provider names it without an extension, the program adds one from its type.
+        var file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "meter-reading");
+        File.WriteAllBytes(file, "%PDF-1.4 meter reading"u8.ToArray());
+        var uri = Android.Net.Uri.Parse("content://com.example.files/documents/41");
+        ContentResolver.AddContent(uri, file, "application/pdf");
+        Assert.IsType<SendToActivity>(Device.Open(new Intent(Intent.ActionSend).SetType("application/pdf").PutExtra(Intent.ExtraStream, uri)));
+        Assert.Equal("meter-reading.pdf", OnScreen<AttachFileViewModel>()?.FileName);
+        Assert.Contains("Attach file to customer", Device.Screen());
+        Device.Tap("Cancel");
+    }
+
     [Fact]
     public void Job27_ErrorReporting_ReportCarriesTagsAndAppDataAndLogLinesAreKept()
     {
@@ -153,5 +225,39 @@ public class DeviceTests(ProgramFixture fixture)
         Assert.Contains("job 27 line", File.ReadAllText(file));
         log.Clear();
         Assert.False(File.Exists(file));
+    }
+
+    [Fact]
+    public void ErrorReport_SentInTheBackground_NamesTheUserTheInactiveStateAndTheBreadcrumbsOfLeaving()
+    {
+        fixture.SignIn();
+        var sent = RaygunMauiClient.Current.SentMessages;
+        RaygunMessage Report(string what)
+        {
+            var before = sent.Count;
+            Device.Run(() => ServiceManager.Current.ExceptionService.SendExceptionInBackground(new InvalidOperationException(what)));
+            return Assert.Single(sent.Skip(before));
+        }
+
+        var active = Report("in the foreground");
+        Device.Home();
+        RaygunMessage inactive;
+        try
+        {
+            inactive = Report("in the background");
+        }
+        finally
+        {
+            Device.Open(new Intent(Device.Application, typeof(MainActivity)));
+        }
+
+        var (me, company) = Device.Run(() => (AppContext.Current.StaffMember.LoginId.ToString(), AppContext.Current.CompanyInfo.Id.ToString()));
+        Assert.Equal((me, false), (active.Details.User?.Identifier, active.Details.User?.IsAnonymous));
+        Assert.Equal(company, active.Details.UserCustomData["CompanyId"]);
+        Assert.Contains(nameof(ExceptionTags.MellatraCustomer), active.Details.Tags);
+        Assert.Contains(nameof(ExceptionTags.ApplicationStateActive), active.Details.Tags);
+        Assert.Contains(nameof(ExceptionTags.ApplicationStateInactive), inactive.Details.Tags);
+        Assert.DoesNotContain(nameof(ExceptionTags.ApplicationStateActive), inactive.Details.Tags);
+        Assert.Contains(inactive.Details.Breadcrumbs, b => b.Message == "***To Background***");
     }
 }

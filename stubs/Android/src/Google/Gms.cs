@@ -1,6 +1,7 @@
 // Stands in for Google Play services (Xamarin.GooglePlayServices.Maps, .Location, .Tasks, .Basement): a map that keeps
-// its markers, camera and start options, a fused location client that answers with the device stand-in's last known location, and
-// tasks that complete at once. Play services count as available.
+// its markers, camera and start options, a fused location client that answers with the device stand-in's last known location and
+// gives each new fix to the updates requested (a callback on its looper, a PendingIntent sent with the result), and tasks that
+// complete at once. Play services count as available.
 using Android.Content;
 using Android.Graphics;
 using Android.Locations;
@@ -125,38 +126,75 @@ namespace Android.Gms.Location
         System.Threading.Tasks.Task RemoveLocationUpdatesAsync(Android.App.PendingIntent intent);
     }
 
-    /// <summary>Answers with the last known location the device stand-in's LocationManager holds.</summary>
+    /// <summary>Answers with the last known location the device stand-in's LocationManager holds; the updates requested are
+    /// the device's (any client removes them), and each fix the LocationManager gets reaches them.</summary>
     public class FusedLocationProviderClient : Java.Lang.Object, IFusedLocationProviderClient
     {
         readonly Context _context;
-        readonly List<(LocationRequest Request, object Target)> _requests = new List<(LocationRequest, object)>();
+        static readonly List<(LocationRequest Request, object Target)> _requests = new List<(LocationRequest, object)>();
+        static readonly Dictionary<LocationCallback, Looper> _loopers = new Dictionary<LocationCallback, Looper>();
 
         public FusedLocationProviderClient(Context context) { _context = context; }
+
+        /// <summary>A new fix: a callback gets it on its looper, a PendingIntent is sent with it as its LocationResult.</summary>
+        internal static void Deliver(global::Android.Locations.Location location)
+        {
+            List<object> targets;
+            lock (_requests)
+                targets = _requests.Select(r => r.Target).ToList();
+            foreach (var target in targets)
+            {
+                if (target is LocationCallback callback)
+                    new Handler(_loopers.GetValueOrDefault(callback) ?? Looper.MainLooper).Post(() => callback.OnLocationResult(new LocationResult(new List<global::Android.Locations.Location> { location })));
+                else if (target is Android.App.PendingIntent operation)
+                    new Handler(Looper.MainLooper).Post(() => operation.Send(Android.App.Application.Context, 0, new Intent().PutExtra(LocationResult.ExtraKey, location)));
+            }
+        }
 
         global::Android.Locations.Location Last => (_context.GetSystemService(Context.LocationService) as LocationManager)?.GetLastKnownLocation(LocationManager.GpsProvider);
 
         public Task<global::Android.Locations.Location> GetLastLocationAsync() => System.Threading.Tasks.Task.FromResult(Last);
         public Android.Gms.Tasks.Task LastLocation => new Android.Gms.Tasks.Task(Last);
 
+        /// <summary>The updates requested now (a host reads what the app asked for).</summary>
+        public static IReadOnlyList<(LocationRequest Request, object Target)> Requests { get { lock (_requests) return _requests.ToList(); } }
+
+        static void Add(LocationRequest request, object target, Looper looper = null)
+        {
+            lock (_requests)
+            {
+                _requests.Add((request, target));
+                if (target is LocationCallback callback)
+                    _loopers[callback] = looper;
+            }
+        }
+
+        // A PendingIntent is the same request when it names the same component, action and request code (PendingIntent.Equals).
+        static void Remove(object target)
+        {
+            lock (_requests)
+                _requests.RemoveAll(r => r.Target.Equals(target));
+        }
+
         public System.Threading.Tasks.Task RequestLocationUpdatesAsync(LocationRequest request, LocationCallback callback, Looper looper)
         {
-            _requests.Add((request, callback));
+            Add(request, callback, looper);
             return System.Threading.Tasks.Task.CompletedTask;
         }
 
         public System.Threading.Tasks.Task RequestLocationUpdatesAsync(LocationRequest request, Android.App.PendingIntent intent)
         {
-            _requests.Add((request, intent));
+            Add(request, intent);
             return System.Threading.Tasks.Task.CompletedTask;
         }
 
-        public System.Threading.Tasks.Task RemoveLocationUpdatesAsync(LocationCallback callback) { _requests.RemoveAll(r => r.Target == callback); return System.Threading.Tasks.Task.CompletedTask; }
-        public System.Threading.Tasks.Task RemoveLocationUpdatesAsync(Android.App.PendingIntent intent) { _requests.RemoveAll(r => r.Target == intent); return System.Threading.Tasks.Task.CompletedTask; }
+        public System.Threading.Tasks.Task RemoveLocationUpdatesAsync(LocationCallback callback) { Remove(callback); return System.Threading.Tasks.Task.CompletedTask; }
+        public System.Threading.Tasks.Task RemoveLocationUpdatesAsync(Android.App.PendingIntent intent) { Remove(intent); return System.Threading.Tasks.Task.CompletedTask; }
 
-        public Android.Gms.Tasks.Task RequestLocationUpdates(LocationRequest request, LocationCallback callback, Looper looper) { _requests.Add((request, callback)); return new Android.Gms.Tasks.Task(null); }
-        public Android.Gms.Tasks.Task RequestLocationUpdates(LocationRequest request, Android.App.PendingIntent intent) { _requests.Add((request, intent)); return new Android.Gms.Tasks.Task(null); }
-        public Android.Gms.Tasks.Task RemoveLocationUpdates(LocationCallback callback) { _requests.RemoveAll(r => r.Target == callback); return new Android.Gms.Tasks.Task(null); }
-        public Android.Gms.Tasks.Task RemoveLocationUpdates(Android.App.PendingIntent intent) { _requests.RemoveAll(r => r.Target == intent); return new Android.Gms.Tasks.Task(null); }
+        public Android.Gms.Tasks.Task RequestLocationUpdates(LocationRequest request, LocationCallback callback, Looper looper) { Add(request, callback, looper); return new Android.Gms.Tasks.Task(null); }
+        public Android.Gms.Tasks.Task RequestLocationUpdates(LocationRequest request, Android.App.PendingIntent intent) { Add(request, intent); return new Android.Gms.Tasks.Task(null); }
+        public Android.Gms.Tasks.Task RemoveLocationUpdates(LocationCallback callback) { Remove(callback); return new Android.Gms.Tasks.Task(null); }
+        public Android.Gms.Tasks.Task RemoveLocationUpdates(Android.App.PendingIntent intent) { Remove(intent); return new Android.Gms.Tasks.Task(null); }
     }
 }
 

@@ -182,7 +182,11 @@ namespace Android.App
             {
                 while (Top != existing)
                     Remove(Top);
-                existing.PerformPause();
+                // A resumed activity pauses for the new intent; one already in the background restarts.
+                if (existing.State == ActivityState.Resumed)
+                    existing.PerformPause();
+                else if (existing.State == ActivityState.Stopped)
+                    existing.PerformRestart();
                 existing.PerformNewIntent(intent);
                 existing.PerformResume();
                 Resumed?.Invoke(existing);
@@ -213,6 +217,15 @@ namespace Android.App
 
         /// <summary>The user pressed Back on the top activity.</summary>
         public static void Back() => Top?.PerformBackPressed();
+
+        /// <summary>The user pressed Home: the task goes to the background, its top activity paused and stopped.</summary>
+        public static void MoveTaskToBack()
+        {
+            if (Top is not Activity top || top.State != ActivityState.Resumed)
+                return;
+            top.PerformPause();
+            top.PerformStop();
+        }
 
         internal static void Finish(Activity activity)
         {

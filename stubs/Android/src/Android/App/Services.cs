@@ -291,14 +291,25 @@ namespace Android.App
         public static PendingIntent GetService(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(Kind.Service, context, requestCode, intent, flags);
         public static PendingIntent GetForegroundService(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => GetService(context, requestCode, intent, flags);
 
-        public void Send()
+        public void Send() => Send(Intent);
+
+        /// <summary>Sends the intent with the fill-in intent's extras added (as the system sends a location or alarm result).</summary>
+        public void Send(Context context, int code, Intent intent)
+        {
+            var filled = new Intent(Intent);
+            if (intent?.Extras != null)
+                filled.PutExtras(intent.Extras);
+            Send(filled);
+        }
+
+        void Send(Intent intent)
         {
             var context = _context ?? Application.Context;
             switch (_kind)
             {
-                case Kind.Activity: context.StartActivity(Intent); break;
-                case Kind.Broadcast: context.SendBroadcast(Intent); break;
-                default: context.StartService(Intent); break;
+                case Kind.Activity: context.StartActivity(intent); break;
+                case Kind.Broadcast: context.SendBroadcast(intent); break;
+                default: context.StartService(intent); break;
             }
         }
 

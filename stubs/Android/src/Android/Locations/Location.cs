@@ -54,12 +54,14 @@ namespace Android.Locations
 
         public static bool Enabled { get; set; } = true;
 
-        /// <summary>A new fix from the device's receiver: kept as the last known location and given to listeners.</summary>
+        /// <summary>A new fix from the device's receiver: kept as the last known location and given to listeners and to the
+        /// fused provider's requested updates.</summary>
         public static void SetLocation(Location location)
         {
             _last = location;
             foreach (var l in Listeners.ToList())
                 l.OnLocationChanged(location);
+            Android.Gms.Location.FusedLocationProviderClient.Deliver(location);
         }
 
         public bool IsProviderEnabled(string provider) => Enabled;
