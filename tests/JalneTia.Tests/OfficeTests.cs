@@ -1,4 +1,8 @@
+using Mellatra.Core.Application.Messaging.Models.Notes.Enumerations;
+using Mellatra.Core.Application.Notes.Enumerations;
+using Mellatra.Core.Application.Notes.Interfaces;
 using Mellatra.Core.Application.Tasks.Enumerations;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace JalneTia.Tests;
@@ -25,14 +29,71 @@ public class OfficeTests(ProgramFixture fixture)
 
     private DateTime Today => Device.Run(() => AppContext.Current.GetToday());
 
-    /// <summary>The view model of the page on top (a modal the program opened).</summary>
-    private T OnScreen<T>() where T : class
+    private static string Unique(string text) => text + " " + Guid.NewGuid().ToString("N")[..6];
+
+    /// <summary>The entities of a type the API server stand-in has stored.</summary>
+    private List<JObject> Stored(string type) =>
+        ((JObject)JObject.Parse(File.ReadAllText(Path.Combine(fixture.DataDir, "api-server.json")))["Companies"]).Properties()
+        .SelectMany(c => ((JObject)c.Value["Entities"]?[type])?.Properties().Select(p => (JObject)p.Value) ?? []).ToList();
+
+    /// <summary>A job for a new customer, saved through the domain context.</summary>
+    private JobEntity NewJob(string description) => Run(async () =>
     {
+        var customer = new CustomerEntity { Id = Guid.NewGuid() };
+        MellatraDomainContext.Default.Customers.Add(customer);
+        CustomerHelper.InitNewCustomer(customer);
+        customer.CustomerName = Unique("Customer of " + description);
+        var job = new JobEntity { Id = Guid.NewGuid(), Description = description };
+        MellatraDomainContext.Default.Jobs.Add(job);
+        job.Customer = customer;
+        Assert.True(await MellatraDomainContext.Default.SubmitChanges(new Entity[] { customer, job }));
+        return job;
+    });
+
+    private SupplierEntity NewSupplier(string name) => Run(async () =>
+    {
+        var supplier = new SupplierEntity { Id = Guid.NewGuid() };
+        MellatraDomainContext.Default.Suppliers.Add(supplier);
+        SupplierHelper.InitNewSupplier(supplier);
+        supplier.SupplierName = Unique(name);
+        Assert.True(await MellatraDomainContext.Default.SubmitChanges(new Entity[] { supplier }));
+        return supplier;
+    });
+
+    private List<string> ValidationMessages(Entity entity) => Device.Run(() => entity.ValidationErrors.Select(e => e.ErrorMessage).ToList());
+
+    /// <summary>A quick files note for the job opened on the files picked (as NoteManager opens it), once processed.</summary>
+    private QuickFilesNoteDetailViewModel FilesNote(Guid jobId, params string[] paths)
+    {
+        var note = Device.Run(() =>
+        {
+            var viewModel = (QuickFilesNoteDetailViewModel)AppContext.GetService<IRouteService>().GetViewModel("/quicknote/file");
+            viewModel.ParentId = jobId;
+            viewModel.PendingProcessAssetPaths.AddRange(paths);
+            AppContext.GetService<IPageNavigationService>().ShowModal(viewModel, TransitionAnimation.None);
+            return viewModel;
+        });
         Device.WaitForIdle();
-        return Device.Run(() => Device.CurrentPage?.BindingContext as T);
+        return note;
     }
 
-    [Fact(Skip = "WIP")]
+    private string NewFile(string name, byte[] data)
+    {
+        var path = Path.Combine(fixture.DataDir, Guid.NewGuid().ToString("N"), name);
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        File.WriteAllBytes(path, data);
+        return path;
+    }
+
+    /// <summary>The view model of the page on top (a modal the program opened; a native view's page names it), its screen read.</summary>
+
+    private T OnScreen<T>() where T : class
+    {
+        Device.Screen();
+        return Device.Run(() => ((Device.CurrentPage as IView)?.ViewModel ?? Device.CurrentPage?.BindingContext) as T);
+    }
+
+    [Fact]
     public void Job10_Scheduler_NewAppointmentIsSavedAndLoadedForTheDayAndStaffMember()
     {
         fixture.SignIn();
@@ -60,9 +121,11 @@ public class OfficeTests(ProgramFixture fixture)
         Assert.Equal(me, appointment.StaffMemberId);
         Assert.Equal(today.AddHours(10), appointment.StartTime);
         Assert.Equal(SchedulerViewMode.Day, reopened.ViewMode);
+        Run(() => reopened.DismissModalViewAsync());
+        Run(() => scheduler.DismissModalViewAsync());
     }
 
-    [Fact(Skip = "WIP")]
+    [Fact]
     public void Job11_Timesheets_EntryIsTotalledUnderItsDay()
     {
         fixture.SignIn();
@@ -121,5 +184,116 @@ public class OfficeTests(ProgramFixture fixture)
         Assert.True(Run(() => edit.DeleteAsync()));
         Run(() => list.RefreshAsync());
         Assert.DoesNotContain(list.TaskItems, t => t.Description == description);
+    }
+
+    [Fact]
+    public void Job16_Notes_FileNoteIsUploadedSavedOnTheJobAndDownloadsTheSameFile()
+    {
+        fixture.SignIn();
+        var job = NewJob(Unique("Boiler service"));
+        var content = System.Text.Encoding.ASCII.GetBytes("%PDF-1.4 gas safety certificate " + job.Id);
+        var note = FilesNote(job.Id, NewFile("Gas Safety.pdf", content));
+        var attachment = Assert.Single(note.FileAttachmentsViewData);
+        Assert.Equal(NoteProcessingState.UploadCompleted, attachment.LastProcessingState);
+        Assert.Equal("application/pdf", attachment.MimeType);
+        Assert.True(note.CanSave);
+        Run(() => note.SaveAsync());
+
+        var stored = Assert.Single(Stored("JobNoteAttachmentEntity"), a => a.Value<string>("FileName") == "Gas Safety.pdf"
+            && Stored("JobNoteEntity").Any(n => n.Value<string>("Id") == a.Value<string>("JobNoteId") && n.Value<string>("JobId") == job.Id.ToString()));
+        var downloaded = Run(() => AppContext.GetService<INoteService>().DownloadAttachmentAsync(NoteType.Job, Guid.Parse(stored.Value<string>("Id")), "Gas Safety.pdf"));
+        Assert.Equal(content, File.ReadAllBytes(downloaded));
+    }
+
+    [Fact]
+    public void Attachments_BlacklistedAndOversizedFilesAreRefusedAndBlockTheNote()
+    {
+        fixture.SignIn();
+        var job = NewJob(Unique("Attachment limits"));
+        var note = FilesNote(job.Id, NewFile("setup.EXE", [1, 2, 3]), NewFile("survey.pdf", new byte[20 * 1024 * 1024 + 1]), NewFile("plan.pdf", new byte[20 * 1024 * 1024]));
+        var states = note.FileAttachmentsViewData.ToDictionary(a => a.FileName, a => a.LastProcessingState);
+        Assert.Equal(NoteProcessingState.FileBlacklisted, states["setup.EXE"]);
+        Assert.Equal(NoteProcessingState.FileOversized, states["survey.pdf"]);
+        Assert.Equal(NoteProcessingState.UploadCompleted, states["plan.pdf"]);
+        Assert.False(note.CanSave);
+        Device.Run(() => note.CancelCommand.Execute(null));
+    }
+
+    [Fact]
+    public void Job18_PriceList_NewItemIsSavedFoundBySearchAndPricedByItsGroupMarkup()
+    {
+        fixture.SignIn();
+        var code = Unique("RAD");
+        var supplier = NewSupplier("Radiator wholesale");
+        var list = Device.Run(() => new PriceListViewModel(Workspace));
+        Device.Run(() => list.LoadAndView());
+        Device.WaitForIdle();
+        Device.Run(() => list.AddCommand.Execute(null));
+        Device.Screen();
+        Device.Tap("New price list item");
+        var item = OnScreen<PriceListItemViewModel>();
+        Device.Run(() =>
+        {
+            item.Product.ProductCode = code;
+            item.Product.Description = "Double panel radiator";
+            item.Product.UnitCost = 80m;
+        });
+        Device.Tap("Save");
+        Assert.Contains(ValidationMessages(item.Product), m => m.Contains(AppStrings.Supplier));
+        Device.Run(() => item.Product.Supplier = supplier);
+        Device.Tap("Save");
+        Assert.Equal(code, list.PriceListItems.First().ProductCode);
+
+        Device.Run(() => list.SearchProductText = code);
+        Run(() => list.SearchForProduct());
+        var product = Assert.Single(list.PriceListItems);
+        Assert.Equal("Double panel radiator", product.Description);
+        // The seed's one price group marks products up by 25%.
+        var standard = Device.Run(() => MellatraDomainContext.Default.ActivePriceGroups.Single());
+        Assert.Equal(100m, Device.Run(() => ProductPriceHelper.GetProductPrice(product, standard, 0.2m, TaxCalculationMethod.TaxIdExclusive)));
+        Device.Run(() => list.DismissView());
+    }
+
+    [Fact]
+    public void PriceGroups_LevelPriceFollowsThePricingMethodAndTaxMethod()
+    {
+        fixture.SignIn();
+        var supplier = NewSupplier("Valve wholesale");
+        var product = Run(async () =>
+        {
+            var product = new ProductEntity { Id = Guid.NewGuid(), TaxRateId = AppContext.Current.SystemOptions.DefaultTaxRate.Id, PurchaseTaxRateId = AppContext.Current.SystemOptions.DefaultTaxRate.Id, PricingMethod = ProductPricingMethod.MarkupPercent };
+            MellatraDomainContext.Default.Products.Add(product);
+            product.ProductCode = Unique("VALVE");
+            product.Description = "Thermostatic valve";
+            product.UnitCost = 80m;
+            product.Supplier = supplier;
+            Assert.True(await MellatraDomainContext.Default.SubmitChanges(new Entity[] { product }));
+            return product;
+        });
+        var standard = Device.Run(() => MellatraDomainContext.Default.ActivePriceGroups.Single());
+        var list = Device.Run(() => new PriceListViewModel(Workspace));
+        decimal Price(int taxCalculationMethod) => Device.Run(() => ProductPriceHelper.GetProductPrice(product, standard, 0.2m, taxCalculationMethod));
+        List<JObject> StoredPrices() => Stored("ProductPriceEntity").Where(p => p.Value<string>("ProductId") == product.Id.ToString()).ToList();
+
+        // A price set per level (markup amount) is saved with the product and is the level's price.
+        Device.Run(() => list.EditProduct(product));
+        var item = OnScreen<PriceListItemViewModel>();
+        Device.Run(() =>
+        {
+            item.Product.PricingMethod = ProductPricingMethod.MarkupAmount;
+            Assert.Single(item.ProductPrices, p => p.PriceGroupId == standard.Id).UnitPrice = 95m;
+        });
+        Device.Tap("Save");
+        Assert.Equal(95m, Assert.Single(StoredPrices()).Value<decimal>("UnitPrice"));
+        Assert.Equal(95m, Price(TaxCalculationMethod.TaxIdExclusive));
+        Assert.Equal(114m, Price(TaxCalculationMethod.TaxIdInclusive));
+
+        // Back on markup percent the level prices are deleted and the price is cost plus the group's 25%.
+        Device.Run(() => list.EditProduct(product));
+        item = OnScreen<PriceListItemViewModel>();
+        Device.Run(() => item.Product.PricingMethod = ProductPricingMethod.MarkupPercent);
+        Device.Tap("Save");
+        Assert.Empty(StoredPrices());
+        Assert.Equal(120m, Price(TaxCalculationMethod.TaxIdInclusive));
     }
 }

@@ -14,6 +14,8 @@ namespace Android.Content.Res
         static readonly object Gate = new object();
         static Dictionary<int, (string Type, string Name)> _names;
         static Dictionary<string, int> _ids;
+        /// <summary>Ids by their exact name, as Android names them (LabelTextView and labelTextView are two ids).</summary>
+        static Dictionary<string, int> _exactIds;
         static Dictionary<string, XElement> _values;
         static readonly Dictionary<string, int> GeneratedIds = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
         static List<string> _diskRoots;
@@ -38,6 +40,7 @@ namespace Android.Content.Res
                     return;
                 _names = new Dictionary<int, (string, string)>();
                 _ids = new Dictionary<string, int>();
+                _exactIds = new Dictionary<string, int>();
                 foreach (var asm in Candidates())
                 {
                     Type[] types;
@@ -54,6 +57,7 @@ namespace Android.Content.Res
                                 var id = (int)f.GetValue(null);
                                 var key = (framework ? "android:" : "") + Key(type, f.Name);
                                 _ids.TryAdd(key, id);
+                                _exactIds.TryAdd((framework ? "android:" : "") + type + "/" + f.Name, id);
                                 if (!framework || !_names.ContainsKey(id))
                                     _names.TryAdd(id, (type, f.Name));
                             }
@@ -92,6 +96,8 @@ namespace Android.Content.Res
         {
             EnsureIds();
             var key = (package == "android" ? "android:" : "") + Key(type, name);
+            if (_exactIds.TryGetValue((package == "android" ? "android:" : "") + type + "/" + name.Replace('.', '_'), out var exact))
+                return exact;
             return _ids.TryGetValue(key, out var id) ? id : 0;
         }
 
