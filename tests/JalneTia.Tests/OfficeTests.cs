@@ -1,3 +1,8 @@
+using JalneTia.Common.Application.Company.Extensions;
+using JalneTia.Common.Params;
+using JalneTia.Common.Results;
+using Mellatra.Core.Application.FeatureAccess.Interfaces;
+using Mellatra.Core.Application.Freemium.Interfaces;
 using Mellatra.Core.Application.Messaging.Models.Notes.Enumerations;
 using Mellatra.Core.Application.Notes.Enumerations;
 using Mellatra.Core.Application.Notes.Interfaces;
@@ -295,5 +300,65 @@ public class OfficeTests(ProgramFixture fixture)
         Device.Tap("Save");
         Assert.Empty(StoredPrices());
         Assert.Equal(120m, Price(TaxCalculationMethod.TaxIdInclusive));
+    }
+
+    [Fact]
+    public void Job21_Payments_TakePaymentOpensTheInvoicesMobilePaymentPageAndAnUnknownInvoiceIsRefused()
+    {
+        fixture.SignIn();
+        var job = NewJob(Unique("Payment"));
+        var invoice = Run(async () =>
+        {
+            var invoice = new InvoiceEntity { Id = Guid.NewGuid(), InvoiceNumber = Unique("INV"), InvoiceDate = DateTime.Today, DueDate = DateTime.Today.AddDays(14) };
+            MellatraDomainContext.Default.Invoices.Add(invoice);
+            invoice.Customer = job.Customer;
+            Assert.True(await MellatraDomainContext.Default.SubmitChanges(new Entity[] { invoice }));
+            return invoice;
+        });
+
+        var payment = Device.Run(() => AppContext.GetViewModel<WebPaymentViewModel>());
+        Device.Run(() => payment.TakePayment(invoice.Id));
+        Device.WaitForIdle();
+        Assert.Equal($"{fixture.ApiUrl}/pay/{invoice.Id}?mobile=true", payment.PaymentUrl);
+        Assert.False(payment.ShowDoneButton);
+        Device.Run(() => payment.DismissView());
+
+        var unknown = Device.Run(() => AppContext.GetViewModel<WebPaymentViewModel>());
+        Device.Run(() => unknown.TakePayment(Guid.NewGuid()));
+        Assert.Contains(AppStrings.NetworkErrorMessage, Device.Screen());
+        Device.Back();
+        Assert.Null(unknown.PaymentUrl);
+    }
+
+    [Fact]
+    public void Job22_PlanAndTrial_TrialCompanyHasItsPlanFeaturesButIsNotPaidAndFormsStayCountryLimited()
+    {
+        fixture.SignIn();
+        var company = Device.Run(() => AppContext.Current.CompanyInfo);
+        Assert.True(company.IsTrial());
+        Assert.False(company.IsPaid());
+        Assert.False(Device.Run(() => AppContext.GetService<IFreemiumService>().IsFreemium));
+        var access = Device.Run(() => AppContext.GetService<IFeatureAccessService>());
+        Assert.True(Device.Run(() => access.CanAccessTimesheets() && access.IsFileAttachmentsAvailable()));
+        // The trial entitles forms and certificates, but only companies in Australia, New Zealand and the US get them.
+        Assert.True(Device.Run(() => AppContext.Current.SessionInfo.FeatureEntitlements.FormsAndCertificates));
+        Assert.False(Device.Run(() => access.IsFormsAndCertificatesAvailable()));
+    }
+
+    [Fact]
+    public void OverdueSubscription_FifthFailedPaymentRunBlocksUnlessThePartnerCollects()
+    {
+        OverdueSubscriptionPaymentResult Check(int attempts, bool canPay = true, bool partnerCollects = false) =>
+            new OverdueSubscriptionStatusValidator(new OverdueSubscriptionPaymentParams
+            {
+                PaymentRunAttempts = attempts, CurrentUserCanAccessPlanAndBilling = canPay, IsPartnerChild = partnerCollects, PartnerCollectsCustomersPayments = partnerCollects
+            }).IsCurrentCompanyPaymentOverdue();
+
+        Assert.False(Check(4).IsCompanyPaymentOverdue);
+        Assert.Equal("", Check(4).ErrorMessage);
+        Assert.True(Check(5).IsCompanyPaymentOverdue);
+        Assert.Equal(AppStrings.PaymentOverdueSubscribeRoleWarning, Check(5).ErrorMessage);
+        Assert.Equal(AppStrings.PaymentOverdueNoSubscribeRoleWarning, Check(6, canPay: false).ErrorMessage);
+        Assert.False(Check(9, partnerCollects: true).IsCompanyPaymentOverdue);
     }
 }
