@@ -201,6 +201,7 @@ namespace JalneTia
 					break;
 
 				case SystemButtonType.Primary:
+				case SystemButtonType.ModernPrimary:
 					StyleTextButton(2131165746, ColorHelper.White, null);
 					break;
 

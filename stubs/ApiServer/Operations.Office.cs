@@ -1,6 +1,7 @@
-// Stands in for the API server's scheduler, timesheet and payment-link operations: schedule items and a
-// staff member's timesheet entries within a date range, recurring jobs due by a date (each with the
-// entities they refer to), and an invoice's online invoice and payment links on this server.
+// Stands in for the API server's scheduler, timesheet, payment-link and document e-mail operations: schedule
+// items and a staff member's timesheet entries within a date range, recurring jobs due by a date (each with
+// the entities they refer to), an invoice's online invoice and payment links on this server, and an invoice,
+// quote or purchase order e-mailed (kept as a queued e-mail message; nothing is delivered).
 using System.Globalization;
 using Newtonsoft.Json.Linq;
 
@@ -69,6 +70,40 @@ namespace ApiServer
             }
             var site = $"{call.Http.Request.Scheme}://{call.Http.Request.Host}";
             return new { InvoiceId = id, InvoiceUrl = $"{site}/invoice/{id}", PaymentUrl = $"{site}/pay/{id}" };
+        }
+
+        /// <summary>
+        /// The e-mail is queued as the staff member wrote it; markAsSent marks the document sent. Answers the
+        /// document's detail.
+        /// </summary>
+        private object EmailDocument(Call call, string type, string sentField)
+        {
+            var key = call.Id(type[..^6]);
+            var document = call.Company.Find(type, key);
+            if (document == null)
+            {
+                return Reply.Error(404);
+            }
+            call.Company.Put("QueuedEmailMessageEntity", new JObject
+            {
+                ["Id"] = Guid.NewGuid().ToString(),
+                ["From"] = call.Text("staffMemberEmail"),
+                ["To"] = call.Text("to"),
+                ["CC"] = call.Text("cc"),
+                ["BCC"] = call.Text("bcc"),
+                ["Subject"] = call.Text("subject"),
+                ["Body"] = call.Text("message"),
+                ["IsHtml"] = true,
+                ["IsSent"] = false,
+                ["CreatedOn"] = DateTime.UtcNow.ToString("s"),
+                ["CreatedBy"] = call.Text("staffMemberName")
+            });
+            if (call.Get("markAsSent")?.Type == JTokenType.Boolean && (bool)call.Get("markAsSent"))
+            {
+                document[sentField] = true;
+            }
+            call.Changed = true;
+            return Detail(call, type, key);
         }
     }
 }

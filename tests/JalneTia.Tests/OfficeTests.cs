@@ -1,6 +1,8 @@
 using JalneTia.Common.Application.Company.Extensions;
+using JalneTia.Common.Application.Email.Interfaces;
 using JalneTia.Common.Params;
 using JalneTia.Common.Results;
+using JalneTia.Common.Services.Settings;
 using Mellatra.Core.Application.FeatureAccess.Interfaces;
 using Mellatra.Core.Application.Freemium.Interfaces;
 using Mellatra.Core.Application.Messaging.Models.Notes.Enumerations;
@@ -55,6 +57,20 @@ public class OfficeTests(ProgramFixture fixture)
         return job;
     });
 
+    /// <summary>An invoice to the customer of a new job, saved through the domain context.</summary>
+    private InvoiceEntity NewInvoice(string description)
+    {
+        var job = NewJob(Unique(description));
+        return Run(async () =>
+        {
+            var invoice = new InvoiceEntity { Id = Guid.NewGuid(), InvoiceNumber = Unique("INV"), InvoiceDate = DateTime.Today, DueDate = DateTime.Today.AddDays(14) };
+            MellatraDomainContext.Default.Invoices.Add(invoice);
+            invoice.Customer = job.Customer;
+            Assert.True(await MellatraDomainContext.Default.SubmitChanges(new Entity[] { invoice }));
+            return invoice;
+        });
+    }
+
     private SupplierEntity NewSupplier(string name) => Run(async () =>
     {
         var supplier = new SupplierEntity { Id = Guid.NewGuid() };
@@ -65,7 +81,7 @@ public class OfficeTests(ProgramFixture fixture)
         return supplier;
     });
 
-    private List<string> ValidationMessages(Entity entity) => Device.Run(() => entity.ValidationErrors.Select(e => e.ErrorMessage).ToList());
+    private List<string> ValidationMessages(ValidationObject entity) => Device.Run(() => entity.ValidationErrors.Select(e => e.ErrorMessage).ToList());
 
     /// <summary>A quick files note for the job opened on the files picked (as NoteManager opens it), once processed.</summary>
     private QuickFilesNoteDetailViewModel FilesNote(Guid jobId, params string[] paths)
@@ -306,15 +322,7 @@ public class OfficeTests(ProgramFixture fixture)
     public void Job21_Payments_TakePaymentOpensTheInvoicesMobilePaymentPageAndAnUnknownInvoiceIsRefused()
     {
         fixture.SignIn();
-        var job = NewJob(Unique("Payment"));
-        var invoice = Run(async () =>
-        {
-            var invoice = new InvoiceEntity { Id = Guid.NewGuid(), InvoiceNumber = Unique("INV"), InvoiceDate = DateTime.Today, DueDate = DateTime.Today.AddDays(14) };
-            MellatraDomainContext.Default.Invoices.Add(invoice);
-            invoice.Customer = job.Customer;
-            Assert.True(await MellatraDomainContext.Default.SubmitChanges(new Entity[] { invoice }));
-            return invoice;
-        });
+        var invoice = NewInvoice("Payment");
 
         var payment = Device.Run(() => AppContext.GetViewModel<WebPaymentViewModel>());
         Device.Run(() => payment.TakePayment(invoice.Id));
@@ -360,5 +368,50 @@ public class OfficeTests(ProgramFixture fixture)
         Assert.Equal(AppStrings.PaymentOverdueSubscribeRoleWarning, Check(5).ErrorMessage);
         Assert.Equal(AppStrings.PaymentOverdueNoSubscribeRoleWarning, Check(6, canPay: false).ErrorMessage);
         Assert.False(Check(9, partnerCollects: true).IsCompanyPaymentOverdue);
+    }
+
+    [Fact]
+    public void Job19_Settings_NewTaxRateNeedsANameIsSavedAndOfferedToDocuments()
+    {
+        fixture.SignIn();
+        var name = Unique("Reduced 5%");
+        Device.Run(() => AppContext.GetService<ITaxRateSettingsService>().AddNewTaxRate());
+        var detail = OnScreen<NewTaxRateDetailViewModel>();
+        Device.Run(() => detail.Rate = 0.05m);
+        Run(() => detail.SaveCommand.ExecuteAsync(null));
+        Assert.Same(detail, OnScreen<NewTaxRateDetailViewModel>());
+        Assert.NotEmpty(detail.ValidationErrors);
+
+        Device.Run(() => detail.Description = name);
+        Run(() => detail.SaveCommand.ExecuteAsync(null));
+        Assert.Null(OnScreen<NewTaxRateDetailViewModel>());
+        Assert.Equal(0.05m, Assert.Single(Stored("TaxRateEntity"), t => t.Value<string>("Description") == name).Value<decimal>("Rate"));
+        Assert.Contains(Device.Run(() => MellatraDomainContext.Default.ActiveTaxRates.ToList()), t => t.Id == detail.Id && t.Rate == 0.05m);
+    }
+
+    [Fact]
+    public void Job20_Email_InvoiceIsEmailedOnceTheAddressIsValidAndMarkedSent()
+    {
+        fixture.SignIn();
+        var invoice = NewInvoice("Email");
+        var subject = "Invoice " + invoice.InvoiceNumber;
+        var emailParams = Device.Run(() => new EmailParams(EmailTemplateHelper.InvoiceKey, invoice) { To = "accounts at customer", Subject = subject, Message = "Thank you for your business.", MarkAsSent = true });
+        var dialog = Device.Run(() => AppContext.GetViewModel<EmailDialogViewModel>());
+        var sent = Device.Run(() => dialog.SendEmailAsync(emailParams, () => AppContext.GetService<IEmailService>().SendInvoiceAsync(invoice.Id, emailParams)));
+        Assert.Same(dialog, OnScreen<EmailDialogViewModel>());
+
+        Run(() => dialog.DoneAsync());
+        Assert.Contains(ValidationMessages(emailParams), m => m.Contains(AppStrings.InvalidEmailAddressMessage));
+        Assert.False(sent.IsCompleted);
+
+        Device.Run(() => emailParams.To = "accounts@customer.example");
+        Run(() => dialog.DoneAsync());
+        Assert.True(sent.Result);
+        Assert.Null(OnScreen<EmailDialogViewModel>());
+        var email = Assert.Single(Stored("QueuedEmailMessageEntity"), e => e.Value<string>("Subject") == subject);
+        Assert.Equal("accounts@customer.example", email.Value<string>("To"));
+        Assert.Contains("Thank you for your business.", email.Value<string>("Body"));
+        Assert.True(Assert.Single(Stored("InvoiceEntity"), i => i.Value<string>("Id") == invoice.Id.ToString()).Value<bool>("IsSentToCustomer"));
+        Assert.True(invoice.IsSentToCustomer);
     }
 }
