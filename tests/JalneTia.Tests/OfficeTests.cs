@@ -15,7 +15,8 @@ using Xunit;
 namespace JalneTia.Tests;
 
 /// <summary>
-/// The office jobs (10-22) through the program's own view models against the API server stand-in.
+/// The office jobs (10-22) through the program's own view models against the API server stand-in, and the rules
+/// they rest on (attachment limits, price group pricing, trial and overdue-subscription limits).
 /// </summary>
 [Collection(ProgramCollection.Name)]
 public class OfficeTests(ProgramFixture fixture)
@@ -107,7 +108,6 @@ public class OfficeTests(ProgramFixture fixture)
     }
 
     /// <summary>The view model of the page on top (a modal the program opened; a native view's page names it), its screen read.</summary>
-
     private T OnScreen<T>() where T : class
     {
         Device.Screen();
@@ -334,7 +334,8 @@ public class OfficeTests(ProgramFixture fixture)
         var unknown = Device.Run(() => AppContext.GetViewModel<WebPaymentViewModel>());
         Device.Run(() => unknown.TakePayment(Guid.NewGuid()));
         Assert.Contains(AppStrings.NetworkErrorMessage, Device.Screen());
-        Device.Back();
+        Device.Tap(AppStrings.OK);
+        Assert.Null(OnScreen<WebPaymentViewModel>());
         Assert.Null(unknown.PaymentUrl);
     }
 
