@@ -293,6 +293,14 @@ namespace JalneTia
                     StyleDefaultButtonWithImage(2131165414);
                     break;
 
+                case SystemButtonType.CircleArrowLeft:
+                    StyleTransparentButtonWithImage(Resource.Drawable.circle_arrow_left);
+                    break;
+
+                case SystemButtonType.CircleArrowRight:
+                    StyleTransparentButtonWithImage(Resource.Drawable.circle_arrow_right);
+                    break;
+
                 case SystemButtonType.None:
                     break;
 

@@ -148,12 +148,13 @@ namespace JalneTia
         {
             var entry = new TimesheetEntryEntity { Id = Guid.NewGuid() };
             MellatraDomainContext.Default.TimesheetEntries.Add(entry);
-            entry.Job = timer.Job;
             entry.JobTask = timer.JobTask;
             entry.WorkType = timer.WorkType;
             entry.StaffMember = timer.StaffMember;
             entry.Notes = timer.Notes;
             entry.SetStartAndEnd(timer.StartTime, AppContext.Current.GetNow());
+            // Joined to the job last: the job's timesheet list sorts its entries by staff member and start.
+            entry.Job = timer.Job;
             return entry;
         }
 
