@@ -51,6 +51,7 @@ public class NewEnquiryViewModel : DetailBaseViewModel<EnquiryEntity>
         if (newEnquiry != null)
         {
             BaseEntity = newEnquiry;
+            DomainContextSet.Add(BaseEntity);
             BaseEntity.SourceTypeId = (int)SourceTypeId.StaffMember;
             BaseEntity.CreatedBy = AppContext.Current.StaffMember.Id;
             BaseEntity.CreatedOn = AppContext.Current.GetNow();

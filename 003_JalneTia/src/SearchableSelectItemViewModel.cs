@@ -21,7 +21,7 @@ namespace JalneTia
         {
             AllowCancel = true;
             DismissViewWithAnimation = true;
-            SearchDelay = 500;
+            SearchDelay = TimeSpan.FromMilliseconds(500);
             NoItemsHint = AppStrings.NoResults;
             PresentationStyle = workspace != null ? ViewPresentationStyle.Workspace : ViewPresentationStyle.Modal;
         }
@@ -34,7 +34,7 @@ namespace JalneTia
 
         public bool SearchImmediately { get; set; }
 
-        public int SearchDelay { get; set; }
+        public TimeSpan SearchDelay { get; set; }
 
         public bool AllowCancel { get; set; }
 

@@ -73,6 +73,9 @@ namespace ApiServer
                 ["Signup/GetGDPRConsentInfo"] = GdprConsentInfo,
                 ["Signup/UpdateGDPRConsentInfo"] = UpdateGdprConsentInfo,
                 ["System/SetAdditionalData"] = SetAdditionalData,
+                ["Enquiry/GetNewEnquiryNumber"] = NewEnquiry,
+                ["Connection/GetConnections"] = Connections,
+                ["Product/GetDefaultSupplierProductLists"] = DefaultSupplierProductLists,
             };
         }
 

@@ -1,4 +1,13 @@
+using Firebase.AppCheck;
+using Firebase.AppCheck.Debug;
+using Firebase.AppCheck.PlayIntegrity;
+using GoogleApi;
+using GoogleApi.Entities.Common;
+using GoogleApi.Entities.Common.Enums;
+using GoogleApi.Entities.Places.Common;
+using JalneTia.Common.Application.Company.Extensions;
 using Mellatra.Core.Application.FeatureAccess.Interfaces;
+using Mellatra.Core.Application.Jobs.Enumerations;
 using Mellatra.Core.Application.Navigation.Enumerations;
 using Mellatra.Core.Application.Navigation.Interfaces;
 using Mellatra.Core.Application.Sales;
@@ -7,7 +16,7 @@ using Xunit;
 namespace JalneTia.Tests;
 
 /// <summary>
-/// Jobs 3, 4, 5, 13 and 15 (navigation and dashboard, customers, suppliers, enquiries, connect) through the
+/// Jobs 2, 3, 4, 5, 13, 14 and 15 (sign up, navigation and dashboard, customers, suppliers, enquiries, map, connect) through the
 /// program's own view models against the API server stand-in, and the rules they rest on.
 /// </summary>
 [Collection(ProgramCollection.Name)]
@@ -31,10 +40,81 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
         return viewModel;
     });
 
+    /// <summary>The view model of the page on top (a view the program opened), as the program's view model stack reads it.</summary>
+    private T OnScreen<T>() where T : class
+    {
+        Device.WaitForIdle();
+        return Device.Run(() => Device.CurrentPage?.BindingContext as T ?? AppContext.Current.ViewModelStack.PeekFromViewModelStack() as T);
+    }
+
     private static string Unique(string text) => text + " " + Guid.NewGuid().ToString("N")[..6];
 
     private List<PageNavigationKey> MainMenu() =>
         Device.Run(() => AppContext.GetService<IMainNavigationService>().MainMenuItems.Select(i => i.NavigationKey).ToList());
+
+    [Fact]
+    public void Job02_SignUp_NewTrialIsOnboardedThroughSizeSourceAndIndustryAndStaysUnpaid()
+    {
+        fixture.SignOut();
+        // This device has no Play Integrity: it attests as an emulator does, through App Check's debug provider.
+        Device.Run(() => FirebaseAppCheck.Instance.InstallAppCheckProviderFactory(DebugAppCheckProviderFactory.Instance));
+        try
+        {
+            var preLogin = OnScreen<PreLoginViewModel>();
+            Device.Run(() => preLogin.GoToSignupPage());
+            var account = OnScreen<CreateUserAccountViewModel>();
+            Device.Run(() =>
+            {
+                account.FullName = "Nia Newcomer";
+                account.CompanyName = "Newcomer Plumbing";
+                account.Country = account.Countries.Single(c => c.Code == "AU");
+                account.Email = Unique("nia").Replace(" ", ".") + "@example.net";
+                account.Password = "password123";
+                account.AcceptTermsAndPrivacy = true;
+            });
+            Run(() => account.CreateTrial());
+            Assert.Contains(Device.Run(() => AppStrings.PasswordTooCommonError), Device.Run(() => account.ValidationErrors.Select(e => e.ErrorMessage).ToList()));
+            Assert.False(Device.Run(() => AppContext.Current.SessionInfo?.IsAuthenticated == true));
+            Device.Run(() => account.Password = "Copper-Kettle-77");
+            Run(() => account.CreateTrial());
+
+            var size = OnScreen<CompanySizeViewModel>();
+            Device.Run(() =>
+            {
+                size.MyselfAndOthersCommand.Execute(null);
+                size.CompanySize = "3";
+                size.TwoPlusPeopleCommand.Execute(null);
+                size.NextStepCommand.Execute(null);
+            });
+            var source = OnScreen<CompanyTrialSourceViewModel>();
+            Device.Run(() =>
+            {
+                source.TrialSource = source.TrialSourceList.Single(t => t.DisplayName == "Recommendation");
+                source.Phone = "+61 412 345 678";
+            });
+            Run(() => source.GoToNextStepAsync());
+
+            var created = OnScreen<AccountCreatedWithOptionsViewModel>();
+            Device.Run(() => created.SignUpOptionCommand.Execute(((int)ProblemToSolve.Job).ToString()));
+            var industry = OnScreen<JobCompanyDetailsViewModel>();
+            var plumbing = Run(() => IndustryTypeHelper.GetIndustryTypes()).Single(i => i.DisplayName == "Plumbing and heating");
+            Device.Run(() => industry.Industry = plumbing);
+            Run(() => industry.GotoNextPageAsync());
+
+            Assert.IsType<WorkshopViewModel>(OnScreen<object>());
+            var profile = Run(() => SystemRequests.GetStartupData()).CompanyProfile;
+            Assert.Equal(3, profile.CompanySize);
+            Assert.Equal((int)CompanySizeModeEnum.Standard, profile.CompanySizeMode);
+            Assert.Equal(plumbing.Id, profile.IndustryId);
+            Assert.Equal((int)ProblemToSolve.Job, profile.ProblemOptionId);
+            Assert.True(Device.Run(() => AppContext.Current.CompanyInfo.IsTrial() && !AppContext.Current.CompanyInfo.IsPaid()));
+        }
+        finally
+        {
+            fixture.SignOut();
+            Device.Run(() => FirebaseAppCheck.Instance.InstallAppCheckProviderFactory(PlayIntegrityAppCheckProviderFactory.Instance));
+        }
+    }
 
     [Fact]
     public void Job03_Navigation_AdminOnTrialGetsTheMainTabsAndTheDashboardCountsWhatTheServerHolds()
@@ -55,7 +135,7 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
         Assert.False(string.IsNullOrEmpty(dashboard.TodayCaption));
     }
 
-    [Fact(Skip = "WIP")]
+    [Fact]
     public void Job04_Customers_QuickSetupWithASiteIsFoundByTheListSearchAndReloadsWithItsSite()
     {
         fixture.SignIn();
@@ -87,9 +167,10 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
         Run(() => detail.Edit(found));
         var location = Assert.Single(Device.Run(() => found.CustomerLocations.ToList()));
         Assert.Equal("1 Quay Street", location.AddressStreet);
+        Device.Run(() => detail.Cancel());
     }
 
-    [Fact(Skip = "WIP")]
+    [Fact]
     public void Job05_Suppliers_QuickSetupIsListedAndItsNoteReachesTheServer()
     {
         fixture.SignIn();
@@ -119,7 +200,7 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
         Assert.Contains(text, Run(() => SupplierRequests.GetRecentSupplierNotes()));
     }
 
-    [Fact(Skip = "WIP")]
+    [Fact]
     public void Job13_Enquiries_NewEnquiryIsNumberedSavedAndListedUnderToDo()
     {
         fixture.SignIn();
@@ -145,22 +226,74 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
         var detail = Device.Run(() => new EnquiryDetailViewModel(list.Workspace, list.BaseEntities, null));
         Run(() => detail.EditAsync(listed));
         Assert.Equal("07700 900123", detail.BaseEntity.Phone);
+        Device.Run(() => detail.CancelAsync());
     }
 
-    [Fact(Skip = "WIP")]
+    [Fact]
+    public void Job14_Map_JobStaffAndASearchedAddressArePinnedWhereTheServerAndPlacesPutThem()
+    {
+        fixture.SignIn();
+        var me = Device.Run(() => AppContext.Current.StaffMember);
+        var town = Unique("Pennack").Replace(" ", "");
+        var place = new PlaceResult
+        {
+            PlaceId = Guid.NewGuid().ToString("N"), Vicinity = "3 Mill Lane", FormattedAddress = $"3 Mill Lane, {town}, UK",
+            Geometry = new Geometry { Location = new Coordinate { Latitude = 50.26, Longitude = -5.05 } },
+            AddressComponents = [new AddressComponent { LongName = "United Kingdom", ShortName = "GB", Types = [AddressComponentType.Country] }]
+        };
+        PlaceStore.Add(place);
+        var job = Run(async () =>
+        {
+            var customer = new CustomerEntity { Id = Guid.NewGuid() };
+            MellatraDomainContext.Default.Customers.Add(customer);
+            CustomerHelper.InitNewCustomer(customer);
+            customer.CustomerName = Unique("Map customer");
+            var job = await JobRequests.CreateNewJob(customer, null);
+            job.GeoAddress = new GeoAddress { FormattedAddress = "1 Quay Street, Truro", Location = new GeoLocation(50.263, -5.051) };
+            var assigned = new JobStaffMemberEntity { Id = Guid.NewGuid() };
+            MellatraDomainContext.Default.JobStaffMembers.Add(assigned);
+            assigned.Job = job;
+            assigned.StaffMember = me;
+            Assert.True(await MellatraDomainContext.Default.SubmitChanges(new Entity[] { customer, job, assigned }));
+            return job;
+        });
+        Assert.True(Run(() => MappingRequests.UpdateStaffMemberLocation(me.LoginId.Value, new GeoLocation(50.27, -5.06, 0, 0, 10, GeoLocationTrackingMethod.GPS))));
+
+        var map = Route<MapV2ViewModel>("/map");
+        Device.Run(() => map.JobFilter = JobListFilter.MyActive);
+        Run(() => map.GetMapPinsAsync());
+        var pin = Device.Run(() => map.GetJobPin(job.Id));
+        Assert.Equal((50.263, -5.051), (pin.Position.Latitude, pin.Position.Longitude));
+        var staff = Device.Run(() => AppContext.GetViewModel<MapStaffMemberListViewModel>());
+        Run(() => staff.RefreshAsync());
+        Assert.Equal(50.27, Assert.Single(staff.StaffMembers, s => s.Id == me.Id).Location.Latitude);
+
+        Device.Run(() => map.OpenSearchAsync());
+        var search = OnScreen<MapSearchViewModel>();
+        Device.Screen();
+        Device.Type("Search map description", town);
+        Device.WaitForIdle();
+        var found = Assert.IsType<GeoAddress>(Assert.Single(search.Items));
+        Device.Screen();
+        Device.Tap(found.FormattedAddress);
+        var addressPin = Device.Run(() => map.GetAddressPin(place.FormattedAddress));
+        Assert.Equal((50.26, -5.05), (addressPin.Position.Latitude, addressPin.Position.Longitude));
+    }
+
+    [Fact]
     public void Job15_Connect_AnInvitationSentIsListedAsPending()
     {
         fixture.SignIn();
         var email = Unique("partner").Replace(" ", "") + "@example.org";
-        var workspace = Device.Run(() => AppContext.Current.MainViewModel.Workspace);
-        var invitation = Device.Run(() => new CreateConnectionInvitationViewModel(workspace));
+        var list = Route<ConnectionsListViewModel>("/connect");
+        Device.Run(() => list.CreateNewInvitation());
+        var invitation = OnScreen<CreateConnectionInvitationViewModel>();
+        Assert.Equal(ConnectionsTab.Pending, list.SelectedTab);
         Device.Run(() => invitation.PendingConnection.Email = " " + email + " ");
         Run(() => invitation.SendInvitation());
 
-        var list = Route<ConnectionsListViewModel>("/connect");
-        Device.Run(() => list.SelectedTab = ConnectionsTab.Pending);
-        Run(() => list.RefreshAsync());
         Assert.Contains(list.FilteredPendingConnections, c => c.Email == email);
+        Assert.Contains(list.ConnectionsCollection, c => c.Email == email);
         Device.Run(() => list.FilterConnections("no-such-partner"));
         Assert.Empty(list.ConnectionsCollection);
     }

@@ -1,5 +1,6 @@
-// Stands in for Firebase (Xamarin.Firebase.Common, .Iid, .AppCheck, .AppCheck.PlayIntegrity): the app is initialised
-// and a provider factory installed; no device attestation exists here, so a token request names no token.
+// Stands in for Firebase (Xamarin.Firebase.Common, .Iid, .AppCheck, .AppCheck.PlayIntegrity, .AppCheck.Debug): the app is
+// initialised and a provider factory installed; no device attestation exists here, so a token request fails unless the
+// debug provider (as on an emulator) is installed, which gives a token made on this device.
 using Android.Content;
 
 namespace Firebase
@@ -35,15 +36,24 @@ namespace Firebase.AppCheck
         public IAppCheckProviderFactory ProviderFactory { get; private set; }
         public void InstallAppCheckProviderFactory(IAppCheckProviderFactory factory) => ProviderFactory = factory;
 
-        /// <summary>No attestation exists on this device: the request fails as it does without a provider.</summary>
-        public Android.Gms.Tasks.Task GetAppCheckToken(bool forceRefresh) =>
-            new Android.Gms.Tasks.Task(null, new Java.Lang.Exception(ProviderFactory == null ? "No App Check provider installed" : "Device attestation is not available"));
+        /// <summary>No attestation exists on this device: the request fails as it does without a provider, unless the debug provider is installed.</summary>
+        public Android.Gms.Tasks.Task GetAppCheckToken(bool forceRefresh) => ProviderFactory is Debug.DebugAppCheckProviderFactory
+            ? new Android.Gms.Tasks.Task(new AppCheckTokenResult { Token = Guid.NewGuid().ToString("N"), ExpireTimeMillis = DateTimeOffset.UtcNow.AddHours(1).ToUnixTimeMilliseconds() })
+            : new Android.Gms.Tasks.Task(null, new Java.Lang.Exception(ProviderFactory == null ? "No App Check provider installed" : "Device attestation is not available"));
     }
 
     public class AppCheckTokenResult : Java.Lang.Object
     {
         public string Token { get; set; }
         public long ExpireTimeMillis { get; set; }
+    }
+}
+
+namespace Firebase.AppCheck.Debug
+{
+    public class DebugAppCheckProviderFactory : Java.Lang.Object, Firebase.AppCheck.IAppCheckProviderFactory
+    {
+        public static DebugAppCheckProviderFactory Instance { get; } = new DebugAppCheckProviderFactory();
     }
 }
 

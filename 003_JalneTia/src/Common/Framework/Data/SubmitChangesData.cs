@@ -119,6 +119,7 @@ namespace JalneTia
         public List<SupplierInvoiceNoteAttachmentEntityChangeSet> SupplierInvoiceNoteAttachmentEntityChangeSets { get; set; }
         public List<SupplierInvoiceTaxTotalEntityChangeSet> SupplierInvoiceTaxTotalEntityChangeSets { get; set; }
         public List<SupplierNoteAttachmentEntityChangeSet> SupplierNoteAttachmentEntityChangeSets { get; set; }
+        public List<SupplierNoteEntityChangeSet> SupplierNoteEntityChangeSets { get; set; }
         public List<SystemCurrencyEntityChangeSet> SystemCurrencyEntityChangeSets { get; set; }
         public List<SystemOptionEntityChangeSet> SystemOptionEntityChangeSets { get; set; }
         public List<SystemTimeZoneEntityChangeSet> SystemTimeZoneEntityChangeSets { get; set; }

@@ -14,6 +14,7 @@ namespace Android.Content.Res
         static readonly object Gate = new object();
         static Dictionary<int, (string Type, string Name)> _names;
         static Dictionary<string, int> _ids;
+        static Dictionary<string, int> _exactIds;
         static Dictionary<string, XElement> _values;
         static readonly Dictionary<string, int> GeneratedIds = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
         static List<string> _diskRoots;
@@ -28,6 +29,9 @@ namespace Android.Content.Res
 
         static string Key(string type, string name) => type.ToLowerInvariant() + "/" + name.Replace('.', '_').ToLowerInvariant();
 
+        /// <summary>Names are case-sensitive (ids leftX and LeftX are two ids); the lower-case key finds a name written in another case.</summary>
+        static string ExactKey(string type, string name) => type.ToLowerInvariant() + "/" + name.Replace('.', '_');
+
         static IEnumerable<Assembly> Candidates() => Assemblies.Concat(AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)).Distinct();
 
         static void EnsureIds()
@@ -38,6 +42,7 @@ namespace Android.Content.Res
                     return;
                 _names = new Dictionary<int, (string, string)>();
                 _ids = new Dictionary<string, int>();
+                _exactIds = new Dictionary<string, int>();
                 foreach (var asm in Candidates())
                 {
                     Type[] types;
@@ -54,6 +59,7 @@ namespace Android.Content.Res
                                 var id = (int)f.GetValue(null);
                                 var key = (framework ? "android:" : "") + Key(type, f.Name);
                                 _ids.TryAdd(key, id);
+                                _exactIds.TryAdd((framework ? "android:" : "") + ExactKey(type, f.Name), id);
                                 if (!framework || !_names.ContainsKey(id))
                                     _names.TryAdd(id, (type, f.Name));
                             }
@@ -91,8 +97,8 @@ namespace Android.Content.Res
         public static int GetIdentifier(string name, string type, string package = null)
         {
             EnsureIds();
-            var key = (package == "android" ? "android:" : "") + Key(type, name);
-            return _ids.TryGetValue(key, out var id) ? id : 0;
+            var prefix = package == "android" ? "android:" : "";
+            return _exactIds.TryGetValue(prefix + ExactKey(type, name), out var id) || _ids.TryGetValue(prefix + Key(type, name), out id) ? id : 0;
         }
 
         /// <summary>Resolves "@+id/x", "@id/x", "@android:id/x" to an id; ids no Resource class names get a fresh one.</summary>
