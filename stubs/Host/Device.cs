@@ -199,7 +199,7 @@ namespace Host
             {
                 Thread.Sleep(10);
                 var count = _looper.RunCount;
-                if (count != last || Volatile.Read(ref _httpInFlight) > 0 || ThreadPool.PendingWorkItemCount > 0)
+                if (count != last || _looper.IsWorking || Volatile.Read(ref _httpInFlight) > 0 || ThreadPool.PendingWorkItemCount > 0)
                 {
                     last = count;
                     quietSince = clock.ElapsedMilliseconds;

@@ -106,7 +106,15 @@ namespace Android.OS
                     _queue.Remove(next);
                 }
                 Interlocked.Increment(ref _runCount);
-                next.Work();
+                Interlocked.Increment(ref _working);
+                try
+                {
+                    next.Work();
+                }
+                finally
+                {
+                    Interlocked.Decrement(ref _working);
+                }
             }
         }
 
@@ -124,6 +132,9 @@ namespace Android.OS
         /// <summary>How many work items this looper has run (a host waits for it to stand still).</summary>
         public long RunCount => Interlocked.Read(ref _runCount);
         long _runCount;
+        /// <summary>Whether the looper's thread is running queued work now.</summary>
+        public bool IsWorking => Volatile.Read(ref _working) > 0;
+        int _working;
     }
 
     public sealed class MessageQueue : Java.Lang.Object
