@@ -48,6 +48,10 @@ namespace ApiServer
         private object ScheduleItems(Call call) =>
             Answer(call, "ScheduleItemEntity", Overlapping(call.Company.All("ScheduleItemEntity"), When(call.Get("DateTimeFrom")), When(call.Get("DateTimeTo")), "StartTime", "EndTime"));
 
+        /// <summary>Every unconfirmed appointment (status 2), of any date.</summary>
+        private object UnconfirmedScheduleItems(Call call) =>
+            Answer(call, "ScheduleItemEntity", call.Company.All("ScheduleItemEntity").Where(s => s.Value<int?>("Status") == 2).OrderBy(s => When(s["StartTime"])).ToList());
+
         private object TimesheetEntries(Call call) =>
             Answer(call, "TimesheetEntryEntity", Overlapping(call.Company.All("TimesheetEntryEntity").Where(t => t.Value<string>("StaffMemberId") == call.Text("staffMemberId")),
                 When(call.Get("weekStart")), When(call.Get("weekEnd")), "StartTime", "StartTime"));

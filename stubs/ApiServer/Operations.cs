@@ -65,6 +65,7 @@ namespace ApiServer
                 ["Attachment/DownloadAttachment"] = DownloadAttachment,
                 ["Estimate/GetNextEstimateNumberVersion"] = NextEstimateVersion,
                 ["Schedule/GetScheduleItems"] = ScheduleItems,
+                ["Schedule/GetUnconfirmedScheduleItems"] = UnconfirmedScheduleItems,
                 ["Job/GetRecurringJobsForScheduler"] = RecurringJobsForScheduler,
                 ["Timesheets/GetTimesheetDataForStaffMemberAndDateRange"] = TimesheetEntries,
                 ["Invoice/GetPaymentLinks"] = PaymentLinks,
