@@ -13,7 +13,7 @@ namespace ApiServer
         /// <summary>
         /// Each "{X}EntityChangeSets" list holds {CurrentEntity, OriginalEntity}; the current entity's
         /// EntityState says added (2), deleted (3) or modified (4). Files sent with attachments are kept
-        /// apart from the entity.
+        /// apart from the entity (a form's Data is its body and stays).
         /// </summary>
         private object SubmitChanges(Call call)
         {
@@ -38,7 +38,7 @@ namespace ApiServer
                     }
                     else
                     {
-                        foreach (var name in AttachmentData)
+                        foreach (var name in type.EndsWith("AttachmentEntity") ? AttachmentData : [])
                         {
                             if (entity[name] is JValue { Type: JTokenType.String } data)
                             {

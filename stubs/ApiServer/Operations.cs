@@ -79,6 +79,7 @@ namespace ApiServer
                 ["Enquiry/GetNewEnquiryNumber"] = NewEnquiry,
                 ["Connection/GetConnections"] = Connections,
                 ["Product/GetDefaultSupplierProductLists"] = DefaultSupplierProductLists,
+                ["Form/GenerateNewFormTemplate"] = GenerateNewFormTemplate,
             };
         }
 
@@ -356,7 +357,7 @@ namespace ApiServer
                 Connections = new JArray(),
                 AppointmentReminderTexts = All("AppointmentReminderTextEntity"),
                 StaffMemberPreferences = All("StaffMemberPreferenceEntity"),
-                FormTemplateList = new JArray(),
+                FormTemplateList = FormTemplateList(company),
                 HasCalendarIntegrations = false,
                 BadgeCollection = new { NewJobBadgeNumber = newJobs, NewEnquiryBadgeNumber = company.All("EnquiryEntity").Count(e => e.Value<bool?>("IsNew") == true) },
                 TaskCategories = All("TaskCategoryEntity")

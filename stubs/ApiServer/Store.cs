@@ -76,8 +76,12 @@ namespace ApiServer
         public StoreData Data { get; private set; } = new StoreData();
         public readonly object Sync = new object();
 
+        /// <summary>The store this process opened last: the in-process server's, for a test that sets up its data.</summary>
+        public static Store Opened { get; private set; }
+
         public Store(string path)
         {
+            Opened = this;
             _path = string.IsNullOrWhiteSpace(path) ? null : Path.GetFullPath(path);
             if (_path != null && File.Exists(_path))
             {

@@ -18,6 +18,8 @@ public sealed class ProgramFixture : IDisposable
     public string DataDir { get; } = Directory.CreateTempSubdirectory("jalnetia-tests-").FullName;
     public string ApiUrl { get; }
     public Device Device { get; }
+    /// <summary>The API server stand-in's data, for a test that sets up its own input there (lock its Sync, then Save).</summary>
+    public ApiServer.Store Store => ApiServer.Store.Opened;
 
     public ProgramFixture()
     {
