@@ -9,10 +9,11 @@ namespace ApiServer
     {
         private static readonly object[] Countries =
         {
-            new { Id = 1, Code = "GB", DisplayName = "United Kingdom", PhoneCode = "44", GdprOptIn = true },
-            new { Id = 2, Code = "IE", DisplayName = "Ireland", PhoneCode = "353", GdprOptIn = true },
-            new { Id = 3, Code = "AU", DisplayName = "Australia", PhoneCode = "61", GdprOptIn = false },
-            new { Id = 4, Code = "NZ", DisplayName = "New Zealand", PhoneCode = "64", GdprOptIn = false },
+            // The ids the app's CommonCountries holds in step with the server's.
+            new { Id = 120, Code = "GB", DisplayName = "United Kingdom", PhoneCode = "44", GdprOptIn = true },
+            new { Id = 50, Code = "IE", DisplayName = "Ireland", PhoneCode = "353", GdprOptIn = true },
+            new { Id = 6, Code = "AU", DisplayName = "Australia", PhoneCode = "61", GdprOptIn = false },
+            new { Id = 80, Code = "NZ", DisplayName = "New Zealand", PhoneCode = "64", GdprOptIn = false },
         };
 
         private static readonly string[] Industries = { "Electrical", "Plumbing and heating", "Building", "Cleaning", "Landscaping", "Other" };
@@ -48,9 +49,11 @@ namespace ApiServer
                 return Refused("Email", "An account with this email already exists.");
             }
             var (company, login) = Seed.CreateCompany(_store, call.Text("CompanyName").Trim(), call.Text("FullName"), email, call.Text("Password"), null, 0, 0);
-            if (Countries.Select(JObject.FromObject).FirstOrDefault(c => c.Value<int>("Id") == call.Int(call.Get("CountryId"), 1)) is JObject country)
+            if (Countries.Select(JObject.FromObject).FirstOrDefault(c => c.Value<int>("Id") == call.Int(call.Get("CountryId"), Seed.UnitedKingdom)) is JObject country)
             {
-                company.Put("CountryEntity", new JObject { ["Id"] = 1, ["Code"] = country["Code"], ["DisplayName"] = country["DisplayName"], ["EntityState"] = 1 });
+                company.Entities["CountryEntity"].Clear();
+                company.Put("CountryEntity", new JObject { ["Id"] = country["Id"], ["Code"] = country["Code"], ["DisplayName"] = country["DisplayName"], ["EntityState"] = 1 });
+                company.SystemOptions["CountryId"] = country["Id"];
                 company.Info["GdprOptIn"] = country["GdprOptIn"];
             }
             return new { Result = true, LoginWithStartupData = StartSession(call, login, company.Id) };

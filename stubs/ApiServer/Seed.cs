@@ -34,6 +34,9 @@ namespace ApiServer
         /// <summary>
         /// A company on a trial (SubscriptionType 1, unpaid) that ends TrialDays after it was made.
         /// </summary>
+        /// <summary>The United Kingdom's country id, as the app's CommonCountries has it.</summary>
+        public const int UnitedKingdom = 120;
+
         public static (CompanyData Company, LoginRecord Login) CreateCompany(Store store, string companyName, string fullName, string email, string password, string phone, int companySize, int industryId)
         {
             var now = DateTime.UtcNow;
@@ -71,10 +74,10 @@ namespace ApiServer
                 EstimateTitle = "Quote", DraftEstimateTitle = "Draft Quote", PurchaseOrderTitle = "Purchase Order", DraftPurchaseOrderTitle = "Draft Purchase Order",
                 InvoicePrintLines = true, InvoicePrintQuantityAndUnitPrice = true, InvoicePrintAmount = true, EstimatePrintLines = true, EstimatePrintAmount = true
             });
-            Add(company, "CountryEntity", new { Id = 1, Code = "GB", DisplayName = "United Kingdom" });
+            Add(company, "CountryEntity", new { Id = UnitedKingdom, Code = "GB", DisplayName = "United Kingdom" });
             Add(company, "SystemOptionEntity", new
             {
-                Id = 1, CompanyId = companyId, CompanyName = companyName, SystemCurrencyId = 1, SystemTimeZoneId = 1, CountryId = 1, SystemLanguageCode = "en",
+                Id = 1, CompanyId = companyId, CompanyName = companyName, SystemCurrencyId = 1, SystemTimeZoneId = 1, CountryId = UnitedKingdom, SystemLanguageCode = "en",
                 DefaultPriceGroupId = priceGroup, DefaultDocumentFormatId = documentFormat, DefaultWorkTypeId = workType, DefaultTaxRateId = taxRate, DefaultNoTaxTaxRateId = noTax,
                 DefaultTaxCalculationMethodId = 1, DefaultPurchaseTaxCalculationMethodId = 1, CalcaulteTaxOnLineItems = true,
                 EstimateDefaultExpiryDays = 30, InvoiceDefaultDueDateDays = 14, TimesheetWeekStart = 1, WorkingDayStart = 8.0, WorkingDayEnd = 17.0,
