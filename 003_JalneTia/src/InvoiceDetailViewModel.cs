@@ -187,9 +187,12 @@ namespace JalneTia
                     {
                         var line = CreateLine(invoice, 3);
                         line.Description = estimate.Description;
-                        line.UnitPrice = amount.Value;
                         line.TaxRate = estimate.EstimateLines.Select(el => el.TaxRate).FirstOrDefault(tr => tr != null) ?? line.TaxRate;
+                        // The amount is a share of the quote's total, tax included.
+                        line.UnitPrice = TaxHelper.ConvertToTaxCalculationMethod(amount.Value, line.TaxRatePercentage, line.TaxRatePercentage, TaxCalculationMethod.TaxIdInclusive, invoice.TaxCalculationMethodId);
                         line.AmountCopiedFromEstimate = amount.Value;
+                        if (estimate.Id == invoice.EstimateId)
+                            invoice.AmountCopiedFromEstimate = amount.Value;
                         line.CalcTotals();
                         continue;
                     }

@@ -53,6 +53,7 @@ namespace JalneTia
             supplierInvoice.DueDate = AppContext.Current.GetToday();
             supplierInvoice.TaxCalculationMethodId = AppContext.Current.SystemOptions.DefaultTaxCalculationMethodId;
             supplierInvoice.Supplier = Parent as SupplierEntity;
+            supplierInvoice.Job = Parent as JobEntity;
             supplierInvoice.CreatedBy = AppContext.Current.StaffMember.FullName;
             supplierInvoice.CreatedOn = AppContext.Current.GetNow();
             supplierInvoice.CalcTotals();

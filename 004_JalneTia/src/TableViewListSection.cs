@@ -299,7 +299,7 @@ namespace JalneTia
                 {
                     // Copied into a list so the source is enumerated once and emptiness can be
                     // checked without walking it again.
-                    items.AddRange(_itemsSource);
+                    items.AddRange(_itemsSource.Cast<object>());
                 }
 
                 // add button on top

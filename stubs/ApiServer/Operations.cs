@@ -68,6 +68,7 @@ namespace ApiServer
                 ["Job/GetRecurringJobsForScheduler"] = RecurringJobsForScheduler,
                 ["Timesheets/GetTimesheetDataForStaffMemberAndDateRange"] = TimesheetEntries,
                 ["Invoice/GetPaymentLinks"] = PaymentLinks,
+                ["Invoice/ApproveInvoice"] = ApproveInvoice,
                 ["Signup/GetSignupData"] = SignupData,
                 ["Signup/CreateTrial"] = CreateTrial,
                 ["Signup/GetGDPRConsentInfo"] = GdprConsentInfo,

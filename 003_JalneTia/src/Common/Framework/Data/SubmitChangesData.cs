@@ -49,6 +49,7 @@ namespace JalneTia
         public List<InvoiceNoteAttachmentEntityChangeSet> InvoiceNoteAttachmentEntityChangeSets { get; set; }
         public List<InvoicePaymentEntityChangeSet> InvoicePaymentEntityChangeSets { get; set; }
         public List<InvoicePaymentMethodEntityChangeSet> InvoicePaymentMethodEntityChangeSets { get; set; }
+        public List<InvoiceTaxTotalEntityChangeSet> InvoiceTaxTotalEntityChangeSets { get; set; }
         public List<InvoiceTemplateEntityChangeSet> InvoiceTemplateEntityChangeSets { get; set; }
         public List<InvoiceTemplateLineEntityChangeSet> InvoiceTemplateLineEntityChangeSets { get; set; }
         public List<InvoiceTemplateNoteAttachmentEntityChangeSet> InvoiceTemplateNoteAttachmentEntityChangeSets { get; set; }

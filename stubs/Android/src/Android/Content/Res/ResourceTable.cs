@@ -15,7 +15,7 @@ namespace Android.Content.Res
         static Dictionary<int, (string Type, string Name)> _names;
         static Dictionary<string, int> _ids;
         static Dictionary<string, XElement> _values;
-        static readonly Dictionary<string, int> GeneratedIds = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+        static readonly Dictionary<string, int> GeneratedIds = new Dictionary<string, int>();
         static List<string> _diskRoots;
 
         internal static AssetManager Assets { get; } = new AssetManager();
@@ -26,7 +26,13 @@ namespace Android.Content.Res
         /// <summary>Assemblies holding the app's Resource class or embedded resources (found automatically when loaded).</summary>
         public static List<Assembly> Assemblies { get; } = new List<Assembly>();
 
-        static string Key(string type, string name) => type.ToLowerInvariant() + "/" + name.Replace('.', '_').ToLowerInvariant();
+        /// <summary>App resource names are case-sensitive, as aapt keeps them (the head has both id/toolBar and id/ToolBar);
+        /// framework names are matched without case, since Android.Resource spells them in Pascal case (id/content is Id.Content).</summary>
+        static string Key(string type, string name, bool framework = false)
+        {
+            name = name.Replace('.', '_');
+            return (framework ? "android:" : "") + type.ToLowerInvariant() + "/" + (framework ? name.ToLowerInvariant() : name);
+        }
 
         static IEnumerable<Assembly> Candidates() => Assemblies.Concat(AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)).Distinct();
 
@@ -52,7 +58,7 @@ namespace Android.Content.Res
                             foreach (var f in nested.GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.FieldType == typeof(int)))
                             {
                                 var id = (int)f.GetValue(null);
-                                var key = (framework ? "android:" : "") + Key(type, f.Name);
+                                var key = Key(type, f.Name, framework);
                                 _ids.TryAdd(key, id);
                                 if (!framework || !_names.ContainsKey(id))
                                     _names.TryAdd(id, (type, f.Name));
@@ -91,7 +97,7 @@ namespace Android.Content.Res
         public static int GetIdentifier(string name, string type, string package = null)
         {
             EnsureIds();
-            var key = (package == "android" ? "android:" : "") + Key(type, name);
+            var key = Key(type, name, package == "android");
             return _ids.TryGetValue(key, out var id) ? id : 0;
         }
 
