@@ -72,6 +72,7 @@ namespace ApiServer
                 ["Invoice/EmailInvoice"] = c => EmailDocument(c, "InvoiceEntity", "IsSentToCustomer"),
                 ["Estimate/EmailEstimate"] = c => EmailDocument(c, "EstimateEntity", "IsSentToCustomer"),
                 ["PurchaseOrder/EmailPurchaseOrder"] = c => EmailDocument(c, "PurchaseOrderEntity", "IsSentToSupplier"),
+                ["Invoice/ApproveInvoice"] = ApproveInvoice,
                 ["Signup/GetSignupData"] = SignupData,
                 ["Signup/CreateTrial"] = CreateTrial,
                 ["Signup/GetGDPRConsentInfo"] = GdprConsentInfo,

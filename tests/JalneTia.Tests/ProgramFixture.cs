@@ -41,7 +41,10 @@ public sealed class ProgramFixture : IDisposable
     public void SignIn()
     {
         if (Device.Run(() => AppContext.Current.SessionInfo?.IsAuthenticated == true))
+        {
+            CloseModals();
             return;
+        }
         Login(Email, Password);
         if (!Device.Run(() => AppContext.Current.SessionInfo?.IsAuthenticated == true))
             throw new InvalidOperationException("sign-in failed:\n" + Device.Screen() + string.Join("\n", Device.Messages));
@@ -63,6 +66,18 @@ public sealed class ProgramFixture : IDisposable
     {
         if (Device.Run(() => AppContext.Current.SessionInfo?.IsAuthenticated == true))
             Device.Run(() => AppContext.Current.AuthenticationHelper.LogoutAsync(false, null)).Wait();
+        Device.WaitForIdle();
+    }
+
+    /// <summary>Closes the screens an earlier test left open over the main page.</summary>
+    private void CloseModals()
+    {
+        Device.Run(async () =>
+        {
+            var navigation = Microsoft.Maui.Controls.Application.Current?.Windows.FirstOrDefault()?.Page?.Navigation;
+            while (navigation?.ModalStack.Count > 0)
+                await navigation.PopModalAsync(false);
+        }).Wait();
         Device.WaitForIdle();
     }
 
