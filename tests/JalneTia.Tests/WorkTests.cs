@@ -9,9 +9,26 @@ namespace JalneTia.Tests;
 /// server stand-in, and the rules they rest on (totals and tax, amount due, list filters, validation).
 /// </summary>
 [Collection(ProgramCollection.Name)]
-public class WorkTests(ProgramFixture fixture)
+public class WorkTests(ProgramFixture fixture) : IDisposable
 {
     private Host.Device Device => fixture.Device;
+
+    /// <summary>Signing out closes the screens a test left open (unsaved ones too) before the next test signs in.</summary>
+    public void Dispose()
+    {
+        AnswerAlerts();
+        fixture.SignOut();
+    }
+
+    /// <summary>Answers the alerts on screen (a total that changed, a value refused) with OK, as a user does.</summary>
+    private void AnswerAlerts()
+    {
+        for (var i = 0; i < 5 && Device.Run(() => Android.App.Dialog.Showing.Count) > 0; i++)
+        {
+            Device.Screen();
+            Device.Tap(AppStrings.OK);
+        }
+    }
 
     private T Run<T>(Func<Task<T>> action)
     {
@@ -81,6 +98,31 @@ public class WorkTests(ProgramFixture fixture)
         Assert.NotNull(line);
         Device.Run(() => fillAndClose(line));
         Device.WaitForIdle();
+        AnswerAlerts();
+    }
+
+    /// <summary>
+    /// A quote made as a user makes one: 2 hours of labour at the billing rate's 55.00 and 3 of a product costing 10.00
+    /// (12.50 with the price group's 25% markup), 20% tax on each.
+    /// </summary>
+    private (EstimateDetailViewModel Detail, EstimateEntity Estimate) NewQuote(IWorkspace workspace, string customerName)
+    {
+        var customer = NewCustomer(customerName);
+        var product = NewProduct(customerName + " radiator", 10m);
+        var detail = Device.Run(() => (EstimateDetailViewModel)EstimateDetailFactory.CreateInstance(workspace, (Entity)customer, null));
+        var estimate = Run(() => detail.AddNew());
+        AddLine<EstimateLineDetailBaseViewModel>(detail.AddNewEstimateLine, "Labour", line => { line.EstimateLine.Quantity = 2; line.Done(); });
+        AddLine<EstimateLineDetailBaseViewModel>(detail.AddNewEstimateLine, "Product", line => { line.EstimateLine.Product = product; line.EstimateLine.Quantity = 3; line.Done(); });
+        return (detail, estimate);
+    }
+
+    /// <summary>A new invoice made from quotes, as the invoice screen makes it.</summary>
+    private InvoiceEntity InvoiceFor(IWorkspace workspace, NewInvoiceForEstimatesParams copy)
+    {
+        var detail = Device.Run(() => new InvoiceDetailViewModel(workspace, new FastObservableCollection<InvoiceEntity>()));
+        Device.Run(() => detail.AddNewForEstimate(copy));
+        Device.WaitForIdle();
+        return detail.Invoice;
     }
 
     [Fact]
@@ -111,14 +153,8 @@ public class WorkTests(ProgramFixture fixture)
     public void Job07_Quotes_LabourAndProductLinesAreTotalledAndTaxedAndTheQuoteIsCopiedToAnInvoice()
     {
         var workspace = SignedIn();
-        var customer = NewCustomer("Job07 customer");
-        var product = NewProduct("Job07 radiator", 10m);
-        var detail = Device.Run(() => (EstimateDetailViewModel)EstimateDetailFactory.CreateInstance(workspace, (Entity)customer, null));
-        var estimate = Run(() => detail.AddNew());
-        AddLine<EstimateLineDetailBaseViewModel>(detail.AddNewEstimateLine, "Labour", line => { line.EstimateLine.Quantity = 2; line.Done(); });
-        AddLine<EstimateLineDetailBaseViewModel>(detail.AddNewEstimateLine, "Product", line => { line.EstimateLine.Product = product; line.EstimateLine.Quantity = 3; line.Done(); });
+        var (detail, estimate) = NewQuote(workspace, "Job07 customer");
 
-        // 2 x 55.00 (the billing rate's price) + 3 x 12.50 (cost 10.00 and the price group's 25% markup), 20% tax.
         Assert.Equal([110.00m, 37.50m], estimate.EstimateLines.OrderBy(l => l.SortOrder).Select(l => l.Amount));
         Assert.Equal(147.50m, estimate.SubTotal);
         Assert.Equal(29.50m, Assert.Single(estimate.EstimateTaxTotals).Total);
@@ -128,11 +164,8 @@ public class WorkTests(ProgramFixture fixture)
         Assert.Equal(177.00m, Assert.Single(Stored("EstimateEntity"), e => e.Value<string>("Id") == estimate.Id.ToString()).Value<decimal>("Total"));
         Assert.Equal(2, Stored("EstimateLineEntity").Count(l => l.Value<string>("EstimateId") == estimate.Id.ToString()));
 
-        var invoiceDetail = Device.Run(() => new InvoiceDetailViewModel(workspace, new FastObservableCollection<InvoiceEntity>()));
-        Device.Run(() => invoiceDetail.AddNewForEstimate(new EstimateCopyToInvoiceParams(estimate).GetNewInvoiceForEstimatesParams()));
-        Device.WaitForIdle();
-        var invoice = invoiceDetail.Invoice;
-        Assert.Equal((estimate.Id, customer.Id), (invoice.EstimateId.Value, invoice.CustomerId));
+        var invoice = InvoiceFor(workspace, Device.Run(() => new EstimateCopyToInvoiceParams(estimate).GetNewInvoiceForEstimatesParams()));
+        Assert.Equal((estimate.Id, estimate.CustomerId.Value), (invoice.EstimateId.Value, invoice.CustomerId));
         Assert.Equal(177.00m, invoice.Total);
         Assert.Equal(0m, estimate.ToBeInvoiced);
     }
@@ -203,5 +236,122 @@ public class WorkTests(ProgramFixture fixture)
         Assert.True(Run(() => detail.Save(false, "")));
         var storedMaterial = Assert.Single(Stored("JobProductEntity"), p => p.Value<string>("JobId") == job.Id.ToString());
         Assert.Equal(Assert.Single(bill.SupplierInvoice.SupplierInvoiceLines).Id.ToString(), storedMaterial.Value<string>("SupplierInvoiceLineId"));
+    }
+
+    [Fact]
+    public void Rules_QuoteTax_InclusivePricesHoldTheirTaxAndNoTaxDropsIt()
+    {
+        var workspace = SignedIn();
+        var (detail, estimate) = NewQuote(workspace, "Tax methods customer");
+        TaxCalculationMethod Method(int id) => detail.TaxCalculationMethods.Single(m => m.Id == id);
+
+        // 110.00 and 37.50 now hold 20% tax: 18.33 and 6.25.
+        Device.Run(() => estimate.TaxCalculationMethod = Method(TaxCalculationMethod.TaxIdInclusive));
+        Assert.Equal((147.50m, 24.58m, 147.50m), (estimate.SubTotal, estimate.Tax, estimate.Total));
+        Assert.Equal(32.92m, estimate.GrossProfit);
+
+        Device.Run(() => estimate.TaxCalculationMethod = Method(TaxCalculationMethod.NoTaxIdNoTax));
+        Assert.Equal((147.50m, 0m, 147.50m), (estimate.SubTotal, estimate.Tax, estimate.Total));
+        Assert.All(estimate.EstimateLines, l => Assert.Equal("No tax", l.TaxRateDescription));
+    }
+
+    [Fact]
+    public void Rules_PartialInvoices_HalfOfAQuoteAndThenTheRemainderAreInvoicedAtTheAmountsShown()
+    {
+        var workspace = SignedIn();
+        var (_, estimate) = NewQuote(workspace, "Partial invoices customer");
+        (EnterPartialAmountForInvoiceViewModel Screen, InvoiceEntity Invoice) InvoicePart(InvoiceType type, decimal? percentage = null)
+        {
+            NewInvoiceForEstimatesParams copy = null;
+            var screen = Device.Run(() => new EnterPartialAmountForInvoiceViewModel(workspace));
+            Device.Run(() =>
+            {
+                screen.PresentView(type, estimate, (done, data) => copy = (NewInvoiceForEstimatesParams)data);
+                if (percentage.HasValue)
+                    screen.PercentageOfTotal = percentage.Value;
+                screen.Done();
+            });
+            return (screen, InvoiceFor(workspace, copy));
+        }
+
+        var half = InvoicePart(InvoiceType.Percentage, 0.5m);
+        Assert.Equal((177.00m, 88.50m), (half.Screen.QuoteTotal, half.Screen.InvoiceTotal));
+        Assert.Equal((88.50m, 14.75m), (half.Invoice.Total, half.Invoice.Tax));
+        Assert.Equal(88.50m, estimate.ToBeInvoiced);
+
+        var rest = InvoicePart(InvoiceType.RemainingAmount);
+        Assert.Equal((88.50m, 88.50m), (rest.Screen.Invoiced, rest.Screen.InvoiceTotal));
+        Assert.Equal(88.50m, rest.Invoice.Total);
+        Assert.Equal(0m, estimate.ToBeInvoiced);
+    }
+
+    [Fact]
+    public void Rules_Validation_QuoteLineAndDateErrorsAreRefusedUntilPutRight()
+    {
+        var workspace = SignedIn();
+        var customer = NewCustomer("Validation customer");
+        var detail = Device.Run(() => (EstimateDetailViewModel)EstimateDetailFactory.CreateInstance(workspace, (Entity)customer, null));
+        var estimate = Run(() => detail.AddNew());
+
+        // A discount is a fraction: 15 is refused, 0.15 is 15%.
+        AddLine<EstimateLineDetailBaseViewModel>(detail.AddNewEstimateLine, "Labour", line => { line.EstimateLine.DiscountPercentage = 15; line.Done(); });
+        var labour = OnScreen<EstimateLineDetailBaseViewModel>();
+        Assert.NotNull(labour);
+        Device.Run(() => { labour.EstimateLine.DiscountPercentage = 0.15m; labour.Done(); });
+        Assert.Null(OnScreen<EstimateLineDetailBaseViewModel>());
+        AnswerAlerts();
+        Assert.Equal(46.75m, estimate.SubTotal);
+
+        // A product line needs its product.
+        AddLine<EstimateLineDetailBaseViewModel>(detail.AddNewEstimateLine, "Product", line => line.Done());
+        var product = OnScreen<EstimateLineDetailBaseViewModel>();
+        Assert.NotNull(product);
+        Device.Run(product.Cancel);
+        Device.WaitForIdle();
+        Assert.Single(estimate.EstimateLines);
+
+        // A quote cannot expire before its date.
+        Device.Run(() => estimate.ExpiryDate = estimate.EstimateDate.AddDays(-1));
+        Assert.False(Run(() => detail.Save(false, "")));
+        Assert.DoesNotContain(Stored("EstimateEntity"), e => e.Value<string>("Id") == estimate.Id.ToString());
+        Device.Run(() => estimate.ExpiryDate = estimate.EstimateDate);
+        Assert.True(Run(() => detail.Save(false, "")));
+    }
+
+    [Fact]
+    public void Rules_JobList_TabsKeepToActiveJobsAndMyTabsToMine()
+    {
+        var workspace = SignedIn();
+        var customer = NewCustomer("Job list customer");
+        JobEntity NewJob(Action<JobDetailViewModel> change)
+        {
+            var detail = Device.Run(() => JobDetailFactory.CreateInstance(workspace, customer, null));
+            var job = Run(() => detail.AddNew());
+            Device.Run(() => job.Description = "Job list " + job.JobNumber);
+            change(detail);
+            Assert.True(Run(() => detail.Save(false, "")));
+            return job;
+        }
+        var mine = NewJob(detail =>
+        {
+            Device.Run(detail.SelectStaff);
+            Device.Screen();
+            Device.Tap(Device.Run(() => AppContext.Current.StaffMember.FullName));
+            var staff = OnScreen<SelectStaffAndConnectionsViewModel>();
+            Device.Run(() => staff.SelectItemsCompleted(false));
+        });
+        var anyones = NewJob(detail => { });
+        var cancelled = NewJob(detail => Device.Run(() => detail.Job.JobStatusId = (int)JobStatusEnum.Cancelled));
+        var ours = new[] { mine.Id, anyones.Id, cancelled.Id };
+        List<Guid> Listed(JobListFilter tab)
+        {
+            var list = Device.Run(() => new JobListViewModel(workspace));
+            Run(() => list.GetJobsByFilterAsync(tab));
+            return ours.Where(list.Jobs.Select(j => j.Id).Contains).ToList();
+        }
+
+        Assert.Equal([mine.Id], Listed(JobListFilter.MyActive));
+        Assert.Equal([mine.Id, anyones.Id], Listed(JobListFilter.AllActive));
+        Assert.Equal(ours, Listed(JobListFilter.All));
     }
 }

@@ -23,6 +23,7 @@ namespace JalneTia
         public List<CustomerEntityChangeSet> CustomerEntityChangeSets { get; set; }
         public List<CustomerLocationEntityChangeSet> CustomerLocationEntityChangeSets { get; set; }
         public List<CustomerNoteAttachmentEntityChangeSet> CustomerNoteAttachmentEntityChangeSets { get; set; }
+        public List<CustomerNoteEntityChangeSet> CustomerNoteEntityChangeSets { get; set; }
         public List<DocumentFormatEntityChangeSet> DocumentFormatEntityChangeSets { get; set; }
         public List<EmailTemplateEntityChangeSet> EmailTemplateEntityChangeSets { get; set; }
         public List<EnquiryAttachmentEntityChangeSet> EnquiryAttachmentEntityChangeSets { get; set; }
@@ -33,6 +34,7 @@ namespace JalneTia
         public List<EstimateLineEntityChangeSet> EstimateLineEntityChangeSets { get; set; }
         public List<EstimateLineGroupEntityChangeSet> EstimateLineGroupEntityChangeSets { get; set; }
         public List<EstimateNoteAttachmentEntityChangeSet> EstimateNoteAttachmentEntityChangeSets { get; set; }
+        public List<EstimateNoteEntityChangeSet> EstimateNoteEntityChangeSets { get; set; }
         public List<EstimateNumberEntityChangeSet> EstimateNumberEntityChangeSets { get; set; }
         public List<EstimateTaxTotalEntityChangeSet> EstimateTaxTotalEntityChangeSets { get; set; }
         public List<EstimateTemplateBOMLineEntityChangeSet> EstimateTemplateBOMLineEntityChangeSets { get; set; }
@@ -40,27 +42,33 @@ namespace JalneTia
         public List<EstimateTemplateLineEntityChangeSet> EstimateTemplateLineEntityChangeSets { get; set; }
         public List<EstimateTemplateLineGroupEntityChangeSet> EstimateTemplateLineGroupEntityChangeSets { get; set; }
         public List<EstimateTemplateNoteAttachmentEntityChangeSet> EstimateTemplateNoteAttachmentEntityChangeSets { get; set; }
+        public List<EstimateTemplateNoteEntityChangeSet> EstimateTemplateNoteEntityChangeSets { get; set; }
         public List<EstimateTemplateTaxTotalEntityChangeSet> EstimateTemplateTaxTotalEntityChangeSets { get; set; }
         public List<FormEntityChangeSet> FormEntityChangeSets { get; set; }
         public List<IndustryEntityChangeSet> IndustryEntityChangeSets { get; set; }
+        public List<InvoiceCreditNoteAllocationEntityChangeSet> InvoiceCreditNoteAllocationEntityChangeSets { get; set; }
         public List<InvoiceEntityChangeSet> InvoiceEntityChangeSets { get; set; }
         public List<InvoiceJobEntityChangeSet> InvoiceJobEntityChangeSets { get; set; }
         public List<InvoiceLineEntityChangeSet> InvoiceLineEntityChangeSets { get; set; }
         public List<InvoiceNoteAttachmentEntityChangeSet> InvoiceNoteAttachmentEntityChangeSets { get; set; }
+        public List<InvoiceNoteEntityChangeSet> InvoiceNoteEntityChangeSets { get; set; }
         public List<InvoicePaymentEntityChangeSet> InvoicePaymentEntityChangeSets { get; set; }
         public List<InvoicePaymentMethodEntityChangeSet> InvoicePaymentMethodEntityChangeSets { get; set; }
         public List<InvoiceTaxTotalEntityChangeSet> InvoiceTaxTotalEntityChangeSets { get; set; }
         public List<InvoiceTemplateEntityChangeSet> InvoiceTemplateEntityChangeSets { get; set; }
         public List<InvoiceTemplateLineEntityChangeSet> InvoiceTemplateLineEntityChangeSets { get; set; }
         public List<InvoiceTemplateNoteAttachmentEntityChangeSet> InvoiceTemplateNoteAttachmentEntityChangeSets { get; set; }
+        public List<InvoiceTemplateNoteEntityChangeSet> InvoiceTemplateNoteEntityChangeSets { get; set; }
         public List<InvoiceTemplateTaxTotalEntityChangeSet> InvoiceTemplateTaxTotalEntityChangeSets { get; set; }
         public List<JobEntityChangeSet> JobEntityChangeSets { get; set; }
         public List<JobMiscCostEntityChangeSet> JobMiscCostEntityChangeSets { get; set; }
         public List<JobNoteAttachmentEntityChangeSet> JobNoteAttachmentEntityChangeSets { get; set; }
+        public List<JobNoteEntityChangeSet> JobNoteEntityChangeSets { get; set; }
         public List<JobProductEntityChangeSet> JobProductEntityChangeSets { get; set; }
         public List<JobServiceReportCostEntityChangeSet> JobServiceReportCostEntityChangeSets { get; set; }
         public List<JobServiceReportEntityChangeSet> JobServiceReportEntityChangeSets { get; set; }
         public List<JobServiceReportNoteAttachmentEntityChangeSet> JobServiceReportNoteAttachmentEntityChangeSets { get; set; }
+        public List<JobServiceReportNoteEntityChangeSet> JobServiceReportNoteEntityChangeSets { get; set; }
         public List<JobServiceReportTaskEntityChangeSet> JobServiceReportTaskEntityChangeSets { get; set; }
         public List<JobServiceReportTimesheetEntityChangeSet> JobServiceReportTimesheetEntityChangeSets { get; set; }
         public List<JobStaffMemberEntityChangeSet> JobStaffMemberEntityChangeSets { get; set; }
@@ -71,6 +79,7 @@ namespace JalneTia
         public List<JobTemplateEntityChangeSet> JobTemplateEntityChangeSets { get; set; }
         public List<JobTemplateMiscCostEntityChangeSet> JobTemplateMiscCostEntityChangeSets { get; set; }
         public List<JobTemplateNoteAttachmentEntityChangeSet> JobTemplateNoteAttachmentEntityChangeSets { get; set; }
+        public List<JobTemplateNoteEntityChangeSet> JobTemplateNoteEntityChangeSets { get; set; }
         public List<JobTemplateProductEntityChangeSet> JobTemplateProductEntityChangeSets { get; set; }
         public List<JobTemplateStaffMemberEntityChangeSet> JobTemplateStaffMemberEntityChangeSets { get; set; }
         public List<JobTemplateTaskEntityChangeSet> JobTemplateTaskEntityChangeSets { get; set; }
@@ -91,6 +100,7 @@ namespace JalneTia
         public List<PurchaseOrderEntityChangeSet> PurchaseOrderEntityChangeSets { get; set; }
         public List<PurchaseOrderLineEntityChangeSet> PurchaseOrderLineEntityChangeSets { get; set; }
         public List<PurchaseOrderNoteAttachmentEntityChangeSet> PurchaseOrderNoteAttachmentEntityChangeSets { get; set; }
+        public List<PurchaseOrderNoteEntityChangeSet> PurchaseOrderNoteEntityChangeSets { get; set; }
         public List<PurchaseOrderTaxTotalEntityChangeSet> PurchaseOrderTaxTotalEntityChangeSets { get; set; }
         public List<QueuedEmailMessageAttachmentEntityChangeSet> QueuedEmailMessageAttachmentEntityChangeSets { get; set; }
         public List<QueuedEmailMessageEntityChangeSet> QueuedEmailMessageEntityChangeSets { get; set; }
@@ -118,8 +128,10 @@ namespace JalneTia
         public List<SupplierInvoiceEntityChangeSet> SupplierInvoiceEntityChangeSets { get; set; }
         public List<SupplierInvoiceLineEntityChangeSet> SupplierInvoiceLineEntityChangeSets { get; set; }
         public List<SupplierInvoiceNoteAttachmentEntityChangeSet> SupplierInvoiceNoteAttachmentEntityChangeSets { get; set; }
+        public List<SupplierInvoiceNoteEntityChangeSet> SupplierInvoiceNoteEntityChangeSets { get; set; }
         public List<SupplierInvoiceTaxTotalEntityChangeSet> SupplierInvoiceTaxTotalEntityChangeSets { get; set; }
         public List<SupplierNoteAttachmentEntityChangeSet> SupplierNoteAttachmentEntityChangeSets { get; set; }
+        public List<SupplierNoteEntityChangeSet> SupplierNoteEntityChangeSets { get; set; }
         public List<SystemCurrencyEntityChangeSet> SystemCurrencyEntityChangeSets { get; set; }
         public List<SystemOptionEntityChangeSet> SystemOptionEntityChangeSets { get; set; }
         public List<SystemTimeZoneEntityChangeSet> SystemTimeZoneEntityChangeSets { get; set; }
@@ -128,6 +140,8 @@ namespace JalneTia
         public List<TaskStaffMemberEntityChangeSet> TaskStaffMemberEntityChangeSets { get; set; }
         public List<TaxRateEntityChangeSet> TaxRateEntityChangeSets { get; set; }
         public List<TimesheetEntryEntityChangeSet> TimesheetEntryEntityChangeSets { get; set; }
+        public List<WorkTypeEntityChangeSet> WorkTypeEntityChangeSets { get; set; }
+        public List<WorkTypeRateEntityChangeSet> WorkTypeRateEntityChangeSets { get; set; }
         public List<sysdiagramEntityChangeSet> sysdiagramEntityChangeSets { get; set; }
     }
 }

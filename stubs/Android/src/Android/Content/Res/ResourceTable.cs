@@ -216,7 +216,7 @@ namespace Android.Content.Res
                 }
                 // The framework's own colours (android.R.color), which no app file holds.
                 foreach (var (name, argb) in new[] { ("transparent", "#00000000"), ("white", "#ffffffff"), ("black", "#ff000000") })
-                    values.TryAdd(Key("color", name), new XElement("color", new XAttribute("name", name), argb));
+                    values.TryAdd(Key("color", name, true), new XElement("color", new XAttribute("name", name), argb));
                 return _values = values;
             }
         }
@@ -226,7 +226,7 @@ namespace Android.Content.Res
         {
             for (var i = 0; i < 10 && name != null; i++)
             {
-                if (!Values().TryGetValue(Key(type, name), out var e))
+                if (Element(type, name) is not XElement e)
                     return null;
                 var text = e.Value.Trim();
                 if (!text.StartsWith("@") || text.StartsWith("@null"))
@@ -243,7 +243,9 @@ namespace Android.Content.Res
             return n == null ? null : Value(n.Value.Type, n.Value.Name);
         }
 
-        public static XElement Element(string type, string name) => Values().TryGetValue(Key(type, name), out var e) ? e : null;
+        /// <summary>An app value, else a framework one (NameOf gives framework names as Android.Resource spells them).</summary>
+        public static XElement Element(string type, string name) =>
+            Values().TryGetValue(Key(type, name), out var e) || Values().TryGetValue(Key(type, name, true), out e) ? e : null;
 
         static string Unescape(string text, string type)
         {
