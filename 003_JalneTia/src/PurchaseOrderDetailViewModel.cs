@@ -48,7 +48,7 @@ namespace JalneTia
 
         /// <summary>
         /// Reserves a number and builds a draft order with the company defaults, for the supplier
-        /// of the parent screen when there is one.
+        /// or job of the parent screen when there is one.
         /// </summary>
         protected override async Task<Entity> CreateNew()
         {
@@ -68,6 +68,7 @@ namespace JalneTia
             purchaseOrder.TaxCalculationMethodId = systemOptions.DefaultTaxCalculationMethodId;
             purchaseOrder.DocumentFormat = systemOptions.DefaultDocumentFormat;
             purchaseOrder.Supplier = Parent as SupplierEntity;
+            purchaseOrder.Job = Parent as JobEntity;
             purchaseOrder.CreatedBy = AppContext.Current.StaffMember.FullName;
             purchaseOrder.CreatedOn = AppContext.Current.GetNow();
             purchaseOrder.CalcTotals();
