@@ -289,14 +289,15 @@ namespace ApiServer
                 },
                 InvoiceSummaryData = new
                 {
-                    DraftTotal = invoices.Count(i => i.Value<int?>("Status") == 0),
-                    UnpaidTotal = invoices.Count(i => i.Value<int?>("Status") != 0 && i.Value<bool?>("IsFullyPaid") != true),
-                    OverdueTotal = invoices.Count(i => i.Value<int?>("Status") != 0 && i.Value<bool?>("IsFullyPaid") != true && string.CompareOrdinal(i.Value<string>("DueDate"), today) < 0)
+                    // The app's InvoiceStatus and EstimateStatus: 1 draft, 2 approved.
+                    DraftTotal = invoices.Count(i => i.Value<int?>("Status") == 1),
+                    UnpaidTotal = invoices.Count(i => i.Value<int?>("Status") == 2 && i.Value<bool?>("IsFullyPaid") != true),
+                    OverdueTotal = invoices.Count(i => i.Value<int?>("Status") == 2 && i.Value<bool?>("IsFullyPaid") != true && string.CompareOrdinal(i.Value<string>("DueDate"), today) < 0)
                 },
                 EstimateSummaryData = new
                 {
-                    DraftTotal = estimates.Count(e => e.Value<int?>("Status") == 0),
-                    AwaitingAcceptanceTotal = estimates.Count(e => e.Value<int?>("Status") == 1)
+                    DraftTotal = estimates.Count(e => e.Value<int?>("Status") == 1),
+                    AwaitingAcceptanceTotal = estimates.Count(e => e.Value<int?>("Status") == 2)
                 },
                 EnquirySummaryData = new
                 {
