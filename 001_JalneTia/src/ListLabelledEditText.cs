@@ -431,7 +431,7 @@ namespace JalneTia
 		{
 			var drawable = _hintImage?.ToBitmapDrawable(Context);
 			if (drawable != null && _hintImageColour != default(Color))
-				drawable.SetColorFilter(_hintImageColour, PorterDuff.Mode.SrcIn);
+				drawable.TintDrawable(_hintImageColour);
 			EditText.SetCompoundDrawablesWithIntrinsicBounds(drawable, null, null, null);
 		}
 

@@ -386,7 +386,7 @@ namespace JalneTia
         {
             var drawable = _hintImage?.ToBitmapDrawable(Context);
             if (drawable != null && _hintImageColour != default(Color))
-                drawable.SetColorFilter(_hintImageColour, PorterDuff.Mode.SrcIn);
+                drawable.TintDrawable(_hintImageColour);
             TextViewHint?.SetCompoundDrawablesWithIntrinsicBounds(drawable, null, null, null);
         }
 
