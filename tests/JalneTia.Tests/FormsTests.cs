@@ -14,18 +14,7 @@ public class FormsTests(ProgramFixture fixture)
 {
     private Host.Device Device => fixture.Device;
 
-    private T Run<T>(Func<Task<T>> action)
-    {
-        var result = Device.Run(action).GetAwaiter().GetResult();
-        Device.WaitForIdle();
-        return result;
-    }
-
-    private void Run(Func<Task> action) => Run(async () => { await action(); return true; });
-
     private IWorkspace Workspace => Device.Run(() => AppContext.Current.MainViewModel.Workspace);
-
-    private static string Unique(string text) => text + " " + Guid.NewGuid().ToString("N")[..6];
 
     /// <summary>The view model of the page on top, its screen read.</summary>
     private T OnScreen<T>() where T : class
@@ -33,11 +22,6 @@ public class FormsTests(ProgramFixture fixture)
         Device.Screen();
         return Device.Run(() => ((Device.CurrentPage as IView)?.ViewModel ?? Device.CurrentPage?.BindingContext) as T);
     }
-
-    /// <summary>The entities of a type the API server stand-in has stored.</summary>
-    private List<JObject> Stored(string type) =>
-        ((JObject)JObject.Parse(File.ReadAllText(Path.Combine(fixture.DataDir, "api-server.json")))["Companies"]).Properties()
-        .SelectMany(c => ((JObject)c.Value["Entities"]?[type])?.Properties().Select(p => (JObject)p.Value) ?? []).ToList();
 
     /// <summary>Types into the entry field of the form element with the label, as a user does.</summary>
     private void Fill(string label, string text)
@@ -136,15 +120,15 @@ public class FormsTests(ProgramFixture fixture)
     [Fact]
     public void Job17_Forms_FormFromATemplateIsFilledInSavedAndReloadedWithItsRecords()
     {
-        var name = Unique("Gas safety record");
+        var name = ProgramFixture.Unique("Gas safety record");
         InUnitedStatesWithTemplate(GasSafetyTemplate(name), () =>
         {
-            var job = Run(async () =>
+            var job = fixture.Run(async () =>
             {
                 var customer = new CustomerEntity { Id = Guid.NewGuid() };
                 MellatraDomainContext.Default.Customers.Add(customer);
                 CustomerHelper.InitNewCustomer(customer);
-                customer.CustomerName = Unique("Landlord");
+                customer.CustomerName = ProgramFixture.Unique("Landlord");
                 var job = new JobEntity { Id = Guid.NewGuid(), Description = "Annual gas safety check" };
                 MellatraDomainContext.Default.Jobs.Add(job);
                 job.Customer = customer;
@@ -153,7 +137,7 @@ public class FormsTests(ProgramFixture fixture)
                 return job;
             });
             var detail = Device.Run(() => JobDetailFactory.CreateInstance(Workspace, (FastObservableCollection<JobEntity>)null, null));
-            Run(() => detail.Edit(job));
+            fixture.Run(() => detail.Edit(job));
 
             // The job's forms tab adds a form (its add button's call) from the template the user picks; the site address comes from the job.
             Device.Run(() => detail.AddNewForm());
@@ -178,7 +162,7 @@ public class FormsTests(ProgramFixture fixture)
             Assert.Null(OnScreen<FormOverviewViewModel>());
 
             var form = Device.Run(() => overview.Form);
-            var stored = Assert.Single(Stored("FormEntity"), f => f.Value<string>("Id") == form.Id.ToString());
+            var stored = Assert.Single(fixture.Stored("FormEntity"), f => f.Value<string>("Id") == form.Id.ToString());
             Assert.Equal(job.Id.ToString(), stored.Value<string>("JobId"));
             var values = JObject.Parse(stored.Value<string>("Data")).SelectTokens("$..Elements[*]")
                 .ToDictionary(e => e.Value<string>("FieldId"), e => e.Value<string>("Value"));

@@ -24,15 +24,6 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
 {
     private Host.Device Device => fixture.Device;
 
-    private T Run<T>(Func<Task<T>> action)
-    {
-        var result = Device.Run(action).GetAwaiter().GetResult();
-        Device.WaitForIdle();
-        return result;
-    }
-
-    private void Run(Func<Task> action) => Run(async () => { await action(); return true; });
-
     private T Route<T>(string route) where T : ViewModel => Device.Run(() =>
     {
         var viewModel = (T)AppContext.GetService<IRouteService>().GetViewModel(route);
@@ -46,8 +37,6 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
         Device.WaitForIdle();
         return Device.Run(() => Device.CurrentPage?.BindingContext as T ?? AppContext.Current.ViewModelStack.PeekFromViewModelStack() as T);
     }
-
-    private static string Unique(string text) => text + " " + Guid.NewGuid().ToString("N")[..6];
 
     private List<PageNavigationKey> MainMenu() =>
         Device.Run(() => AppContext.GetService<IMainNavigationService>().MainMenuItems.Select(i => i.NavigationKey).ToList());
@@ -68,15 +57,15 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
                 account.FullName = "Nia Newcomer";
                 account.CompanyName = "Newcomer Plumbing";
                 account.Country = account.Countries.Single(c => c.Code == "AU");
-                account.Email = Unique("nia").Replace(" ", ".") + "@example.net";
+                account.Email = ProgramFixture.Unique("nia").Replace(" ", ".") + "@example.net";
                 account.Password = "password123";
                 account.AcceptTermsAndPrivacy = true;
             });
-            Run(() => account.CreateTrial());
+            fixture.Run(() => account.CreateTrial());
             Assert.Contains(Device.Run(() => AppStrings.PasswordTooCommonError), Device.Run(() => account.ValidationErrors.Select(e => e.ErrorMessage).ToList()));
             Assert.False(Device.Run(() => AppContext.Current.SessionInfo?.IsAuthenticated == true));
             Device.Run(() => account.Password = "Copper-Kettle-77");
-            Run(() => account.CreateTrial());
+            fixture.Run(() => account.CreateTrial());
 
             var size = OnScreen<CompanySizeViewModel>();
             Device.Run(() =>
@@ -92,17 +81,17 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
                 source.TrialSource = source.TrialSourceList.Single(t => t.DisplayName == "Recommendation");
                 source.Phone = "+61 412 345 678";
             });
-            Run(() => source.GoToNextStepAsync());
+            fixture.Run(() => source.GoToNextStepAsync());
 
             var created = OnScreen<AccountCreatedWithOptionsViewModel>();
             Device.Run(() => created.SignUpOptionCommand.Execute(((int)ProblemToSolve.Job).ToString()));
             var industry = OnScreen<JobCompanyDetailsViewModel>();
-            var plumbing = Run(() => IndustryTypeHelper.GetIndustryTypes()).Single(i => i.DisplayName == "Plumbing and heating");
+            var plumbing = fixture.Run(() => IndustryTypeHelper.GetIndustryTypes()).Single(i => i.DisplayName == "Plumbing and heating");
             Device.Run(() => industry.Industry = plumbing);
-            Run(() => industry.GotoNextPageAsync());
+            fixture.Run(() => industry.GotoNextPageAsync());
 
             Assert.IsType<WorkshopViewModel>(OnScreen<object>());
-            var profile = Run(() => SystemRequests.GetStartupData()).CompanyProfile;
+            var profile = fixture.Run(() => SystemRequests.GetStartupData()).CompanyProfile;
             Assert.Equal(3, profile.CompanySize);
             Assert.Equal((int)CompanySizeModeEnum.Standard, profile.CompanySizeMode);
             Assert.Equal(plumbing.Id, profile.IndustryId);
@@ -123,14 +112,14 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
         Assert.Equal([PageNavigationKey.Dashboard, PageNavigationKey.Scheduler, PageNavigationKey.Customers, PageNavigationKey.Suppliers, PageNavigationKey.More], MainMenu());
 
         var sales = Device.Run(() => AppContext.GetService<ISalesService>());
-        var before = Run(() => sales.GetSalesSummary());
-        var enquiry = Device.Run(() => new EnquiryEntity { Id = Guid.NewGuid(), Name = Unique("Dashboard caller"), StateId = DefaultEnquiryStateIds.ToDo, CreatedOn = DateTime.UtcNow });
+        var before = fixture.Run(() => sales.GetSalesSummary());
+        var enquiry = Device.Run(() => new EnquiryEntity { Id = Guid.NewGuid(), Name = ProgramFixture.Unique("Dashboard caller"), StateId = DefaultEnquiryStateIds.ToDo, CreatedOn = DateTime.UtcNow });
         Device.Run(() => MellatraDomainContext.Default.Enquiries.Add(enquiry));
-        Assert.True(Run(() => MellatraDomainContext.Default.SubmitChanges([enquiry])));
+        Assert.True(fixture.Run(() => MellatraDomainContext.Default.SubmitChanges([enquiry])));
 
         var dashboard = Route<DashboardViewModel>("/dashboard");
-        Assert.True(Run(() => dashboard.GetDashboardData(false)));
-        Assert.Equal(before.EnquiriesInToDo + 1, Run(() => sales.GetSalesSummary()).EnquiriesInToDo);
+        Assert.True(fixture.Run(() => dashboard.GetDashboardData(false)));
+        Assert.Equal(before.EnquiriesInToDo + 1, fixture.Run(() => sales.GetSalesSummary()).EnquiriesInToDo);
         Assert.Equal(AppStrings.NoJobs, dashboard.NewJobsTotalCaption);
         Assert.False(string.IsNullOrEmpty(dashboard.TodayCaption));
     }
@@ -139,7 +128,7 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
     public void Job04_Customers_QuickSetupWithASiteIsFoundByTheListSearchAndReloadsWithItsSite()
     {
         fixture.SignIn();
-        var name = Unique("Harbour Bakery");
+        var name = ProgramFixture.Unique("Harbour Bakery");
         var workspace = Device.Run(() => AppContext.Current.MainViewModel.Workspace);
         CustomerEntity saved = null;
         var setup = Device.Run(() => new CustomerQuickSetupv2ViewModel(workspace));
@@ -158,13 +147,13 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
         Assert.NotNull(saved);
 
         var list = Route<CustomerListViewModel>("/customers");
-        Run(() => list.SearchCustomerAsync(name));
+        fixture.Run(() => list.SearchCustomerAsync(name));
         var found = Assert.Single(list.Customers);
         Assert.Equal(name, found.CustomerName);
 
         Device.Run(() => MellatraDomainContext.Default.CustomerLocations.Detach(site.CustomerLocation));
         var detail = Device.Run(() => new CustomerDetailv2ViewModel(workspace, list.Customers));
-        Run(() => detail.Edit(found));
+        fixture.Run(() => detail.Edit(found));
         var location = Assert.Single(Device.Run(() => found.CustomerLocations.ToList()));
         Assert.Equal("1 Quay Street", location.AddressStreet);
         Device.Run(() => detail.Cancel());
@@ -174,7 +163,7 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
     public void Job05_Suppliers_QuickSetupIsListedAndItsNoteReachesTheServer()
     {
         fixture.SignIn();
-        var name = Unique("Quayside Timber");
+        var name = ProgramFixture.Unique("Quayside Timber");
         var workspace = Device.Run(() => AppContext.Current.MainViewModel.Workspace);
         SupplierEntity saved = null;
         var setup = Device.Run(() => new SupplierQuickSetupV2ViewModel(workspace));
@@ -185,10 +174,10 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
 
         var list = Route<SupplierListViewModel>("/suppliers");
         Device.Run(() => list.SearchText = name);
-        Run(() => list.RefreshSuppliers());
+        fixture.Run(() => list.RefreshSuppliers());
         Assert.Equal(name, Assert.Single(list.Suppliers).SupplierName);
 
-        var text = Unique("Deliveries before 8am");
+        var text = ProgramFixture.Unique("Deliveries before 8am");
         var note = Device.Run(() => new SupplierNoteDetailViewModel(workspace));
         Device.Run(() =>
         {
@@ -197,7 +186,7 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
             note.Save();
         });
         Device.WaitForIdle();
-        Assert.Contains(text, Run(() => SupplierRequests.GetRecentSupplierNotes()));
+        Assert.Contains(text, fixture.Run(() => SupplierRequests.GetRecentSupplierNotes()));
     }
 
     [Fact]
@@ -206,25 +195,25 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
         fixture.SignIn();
         var list = Route<EnquiryListViewModel>("/enquiries");
         var newEnquiry = Device.Run(() => new NewEnquiryViewModel(list.Workspace, list.BaseEntities, null));
-        Run(() => newEnquiry.AddNewAsync());
+        fixture.Run(() => newEnquiry.AddNewAsync());
         var enquiry = newEnquiry.BaseEntity;
         Assert.False(string.IsNullOrEmpty(enquiry.EnquiryNumber));
-        var name = Unique("Leaking roof caller");
+        var name = ProgramFixture.Unique("Leaking roof caller");
         Device.Run(() =>
         {
             enquiry.Name = name;
             enquiry.Phone = "07700 900123";
         });
-        Assert.True(Run(() => newEnquiry.Save(true, AppStrings.SaveComplete)));
+        Assert.True(fixture.Run(() => newEnquiry.Save(true, AppStrings.SaveComplete)));
 
         Device.Run(() => list.SearchText = name);
-        Run(() => list.RefreshItems());
+        fixture.Run(() => list.RefreshItems());
         var listed = Assert.Single(list.BaseEntities);
         Assert.Equal(enquiry.EnquiryNumber, listed.EnquiryNumber);
         Assert.Contains("(", list.ToDoCaption);
 
         var detail = Device.Run(() => new EnquiryDetailViewModel(list.Workspace, list.BaseEntities, null));
-        Run(() => detail.EditAsync(listed));
+        fixture.Run(() => detail.EditAsync(listed));
         Assert.Equal("07700 900123", detail.BaseEntity.Phone);
         Device.Run(() => detail.CancelAsync());
     }
@@ -234,7 +223,7 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
     {
         fixture.SignIn();
         var me = Device.Run(() => AppContext.Current.StaffMember);
-        var town = Unique("Pennack").Replace(" ", "");
+        var town = ProgramFixture.Unique("Pennack").Replace(" ", "");
         var place = new PlaceResult
         {
             PlaceId = Guid.NewGuid().ToString("N"), Vicinity = "3 Mill Lane", FormattedAddress = $"3 Mill Lane, {town}, UK",
@@ -242,12 +231,12 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
             AddressComponents = [new AddressComponent { LongName = "United Kingdom", ShortName = "GB", Types = [AddressComponentType.Country] }]
         };
         PlaceStore.Add(place);
-        var job = Run(async () =>
+        var job = fixture.Run(async () =>
         {
             var customer = new CustomerEntity { Id = Guid.NewGuid() };
             MellatraDomainContext.Default.Customers.Add(customer);
             CustomerHelper.InitNewCustomer(customer);
-            customer.CustomerName = Unique("Map customer");
+            customer.CustomerName = ProgramFixture.Unique("Map customer");
             var job = await JobRequests.CreateNewJob(customer, null);
             job.GeoAddress = new GeoAddress { FormattedAddress = "1 Quay Street, Truro", Location = new GeoLocation(50.263, -5.051) };
             var assigned = new JobStaffMemberEntity { Id = Guid.NewGuid() };
@@ -257,15 +246,15 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
             Assert.True(await MellatraDomainContext.Default.SubmitChanges(new Entity[] { customer, job, assigned }));
             return job;
         });
-        Assert.True(Run(() => MappingRequests.UpdateStaffMemberLocation(me.LoginId.Value, new GeoLocation(50.27, -5.06, 0, 0, 10, GeoLocationTrackingMethod.GPS))));
+        Assert.True(fixture.Run(() => MappingRequests.UpdateStaffMemberLocation(me.LoginId.Value, new GeoLocation(50.27, -5.06, 0, 0, 10, GeoLocationTrackingMethod.GPS))));
 
         var map = Route<MapV2ViewModel>("/map");
         Device.Run(() => map.JobFilter = JobListFilter.MyActive);
-        Run(() => map.GetMapPinsAsync());
+        fixture.Run(() => map.GetMapPinsAsync());
         var pin = Device.Run(() => map.GetJobPin(job.Id));
         Assert.Equal((50.263, -5.051), (pin.Position.Latitude, pin.Position.Longitude));
         var staff = Device.Run(() => AppContext.GetViewModel<MapStaffMemberListViewModel>());
-        Run(() => staff.RefreshAsync());
+        fixture.Run(() => staff.RefreshAsync());
         Assert.Equal(50.27, Assert.Single(staff.StaffMembers, s => s.Id == me.Id).Location.Latitude);
 
         Device.Run(() => map.OpenSearchAsync());
@@ -284,13 +273,13 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
     public void Job15_Connect_AnInvitationSentIsListedAsPending()
     {
         fixture.SignIn();
-        var email = Unique("partner").Replace(" ", "") + "@example.org";
+        var email = ProgramFixture.Unique("partner").Replace(" ", "") + "@example.org";
         var list = Route<ConnectionsListViewModel>("/connect");
         Device.Run(() => list.CreateNewInvitation());
         var invitation = OnScreen<CreateConnectionInvitationViewModel>();
         Assert.Equal(ConnectionsTab.Pending, list.SelectedTab);
         Device.Run(() => invitation.PendingConnection.Email = " " + email + " ");
-        Run(() => invitation.SendInvitation());
+        fixture.Run(() => invitation.SendInvitation());
 
         Assert.Contains(list.FilteredPendingConnections, c => c.Email == email);
         Assert.Contains(list.ConnectionsCollection, c => c.Email == email);

@@ -23,34 +23,17 @@ public class OfficeTests(ProgramFixture fixture)
 {
     private Host.Device Device => fixture.Device;
 
-    private T Run<T>(Func<Task<T>> action)
-    {
-        var task = Device.Run(action);
-        var result = task.GetAwaiter().GetResult();
-        Device.WaitForIdle();
-        return result;
-    }
-
-    private void Run(Func<Task> action) => Run(async () => { await action(); return true; });
-
     private IWorkspace Workspace => Device.Run(() => AppContext.Current.MainViewModel.Workspace);
 
     private DateTime Today => Device.Run(() => AppContext.Current.GetToday());
 
-    private static string Unique(string text) => text + " " + Guid.NewGuid().ToString("N")[..6];
-
-    /// <summary>The entities of a type the API server stand-in has stored.</summary>
-    private List<JObject> Stored(string type) =>
-        ((JObject)JObject.Parse(File.ReadAllText(Path.Combine(fixture.DataDir, "api-server.json")))["Companies"]).Properties()
-        .SelectMany(c => ((JObject)c.Value["Entities"]?[type])?.Properties().Select(p => (JObject)p.Value) ?? []).ToList();
-
     /// <summary>A job for a new customer, saved through the domain context.</summary>
-    private JobEntity NewJob(string description) => Run(async () =>
+    private JobEntity NewJob(string description) => fixture.Run(async () =>
     {
         var customer = new CustomerEntity { Id = Guid.NewGuid() };
         MellatraDomainContext.Default.Customers.Add(customer);
         CustomerHelper.InitNewCustomer(customer);
-        customer.CustomerName = Unique("Customer of " + description);
+        customer.CustomerName = ProgramFixture.Unique("Customer of " + description);
         var job = new JobEntity { Id = Guid.NewGuid(), Description = description };
         MellatraDomainContext.Default.Jobs.Add(job);
         job.Customer = customer;
@@ -61,10 +44,10 @@ public class OfficeTests(ProgramFixture fixture)
     /// <summary>An invoice to the customer of a new job, saved through the domain context.</summary>
     private InvoiceEntity NewInvoice(string description)
     {
-        var job = NewJob(Unique(description));
-        return Run(async () =>
+        var job = NewJob(ProgramFixture.Unique(description));
+        return fixture.Run(async () =>
         {
-            var invoice = new InvoiceEntity { Id = Guid.NewGuid(), InvoiceNumber = Unique("INV"), InvoiceDate = DateTime.Today, DueDate = DateTime.Today.AddDays(14) };
+            var invoice = new InvoiceEntity { Id = Guid.NewGuid(), InvoiceNumber = ProgramFixture.Unique("INV"), InvoiceDate = DateTime.Today, DueDate = DateTime.Today.AddDays(14) };
             MellatraDomainContext.Default.Invoices.Add(invoice);
             invoice.Customer = job.Customer;
             Assert.True(await MellatraDomainContext.Default.SubmitChanges(new Entity[] { invoice }));
@@ -72,12 +55,12 @@ public class OfficeTests(ProgramFixture fixture)
         });
     }
 
-    private SupplierEntity NewSupplier(string name) => Run(async () =>
+    private SupplierEntity NewSupplier(string name) => fixture.Run(async () =>
     {
         var supplier = new SupplierEntity { Id = Guid.NewGuid() };
         MellatraDomainContext.Default.Suppliers.Add(supplier);
         SupplierHelper.InitNewSupplier(supplier);
-        supplier.SupplierName = Unique(name);
+        supplier.SupplierName = ProgramFixture.Unique(name);
         Assert.True(await MellatraDomainContext.Default.SubmitChanges(new Entity[] { supplier }));
         return supplier;
     });
@@ -122,7 +105,7 @@ public class OfficeTests(ProgramFixture fixture)
         var me = Device.Run(() => AppContext.Current.StaffMember.Id);
         var today = Today;
         var scheduler = Device.Run(() => new SchedulerViewModel(Workspace, null));
-        Run(() => scheduler.OpenTodayForStaffMemberAsync(me));
+        fixture.Run(() => scheduler.OpenTodayForStaffMemberAsync(me));
         var adding = Device.Run(() => scheduler.AddNewAsync());
         var detail = OnScreen<ScheduleItemDetailViewModel>();
         Assert.NotNull(detail);
@@ -137,13 +120,13 @@ public class OfficeTests(ProgramFixture fixture)
         Device.WaitForIdle();
 
         var reopened = Device.Run(() => new SchedulerViewModel(Workspace, null));
-        Run(() => reopened.OpenTodayForStaffMemberAsync(me));
+        fixture.Run(() => reopened.OpenTodayForStaffMemberAsync(me));
         var appointment = Assert.Single(reopened.Appointments.OfType<ScheduleItemEntity>(), a => a.Notes == marker);
         Assert.Equal(me, appointment.StaffMemberId);
         Assert.Equal(today.AddHours(10), appointment.StartTime);
         Assert.Equal(SchedulerViewMode.Day, reopened.ViewMode);
-        Run(() => reopened.DismissModalViewAsync());
-        Run(() => scheduler.DismissModalViewAsync());
+        fixture.Run(() => reopened.DismissModalViewAsync());
+        fixture.Run(() => scheduler.DismissModalViewAsync());
     }
 
     [Fact]
@@ -185,25 +168,25 @@ public class OfficeTests(ProgramFixture fixture)
         var description = "Ring the tiler " + Guid.NewGuid().ToString("N")[..6];
         var detail = Device.Run(() => AppContext.GetViewModel<ToDoDetailViewModel>());
         Device.Run(() => detail.Task.Description = description);
-        Assert.True(Run(() => detail.AddAsync()));
+        Assert.True(fixture.Run(() => detail.AddAsync()));
 
         var list = Device.Run(() => AppContext.GetViewModel<ToDoListViewModel>());
-        Run(() => list.RefreshAsync());
+        fixture.Run(() => list.RefreshAsync());
         var item = Assert.Single(list.TaskItems, t => t.Description == description);
         Assert.Contains("(", list.ToDoFilterCaption);
 
-        Run(() => list.CompleteTaskAsync(item));
+        fixture.Run(() => list.CompleteTaskAsync(item));
         Assert.DoesNotContain(list.TaskItems, t => t.Description == description);
         Device.Run(() => list.Filter = TaskListFilter.Done);
-        Run(() => list.RefreshAsync());
+        fixture.Run(() => list.RefreshAsync());
         item = Assert.Single(list.TaskItems, t => t.Description == description);
         Assert.True(item.IsDone);
 
         var edit = Device.Run(() => AppContext.GetViewModel<ToDoDetailViewModel>());
-        Assert.True(Run(() => edit.LoadAsync(item.Id)));
+        Assert.True(fixture.Run(() => edit.LoadAsync(item.Id)));
         Assert.Equal(description, edit.Task.Description);
-        Assert.True(Run(() => edit.DeleteAsync()));
-        Run(() => list.RefreshAsync());
+        Assert.True(fixture.Run(() => edit.DeleteAsync()));
+        fixture.Run(() => list.RefreshAsync());
         Assert.DoesNotContain(list.TaskItems, t => t.Description == description);
     }
 
@@ -211,18 +194,18 @@ public class OfficeTests(ProgramFixture fixture)
     public void Job16_Notes_FileNoteIsUploadedSavedOnTheJobAndDownloadsTheSameFile()
     {
         fixture.SignIn();
-        var job = NewJob(Unique("Boiler service"));
+        var job = NewJob(ProgramFixture.Unique("Boiler service"));
         var content = System.Text.Encoding.ASCII.GetBytes("%PDF-1.4 gas safety certificate " + job.Id);
         var note = FilesNote(job.Id, NewFile("Gas Safety.pdf", content));
         var attachment = Assert.Single(note.FileAttachmentsViewData);
         Assert.Equal(NoteProcessingState.UploadCompleted, attachment.LastProcessingState);
         Assert.Equal("application/pdf", attachment.MimeType);
         Assert.True(note.CanSave);
-        Run(() => note.SaveAsync());
+        fixture.Run(() => note.SaveAsync());
 
-        var stored = Assert.Single(Stored("JobNoteAttachmentEntity"), a => a.Value<string>("FileName") == "Gas Safety.pdf"
-            && Stored("JobNoteEntity").Any(n => n.Value<string>("Id") == a.Value<string>("JobNoteId") && n.Value<string>("JobId") == job.Id.ToString()));
-        var downloaded = Run(() => AppContext.GetService<INoteService>().DownloadAttachmentAsync(NoteType.Job, Guid.Parse(stored.Value<string>("Id")), "Gas Safety.pdf"));
+        var stored = Assert.Single(fixture.Stored("JobNoteAttachmentEntity"), a => a.Value<string>("FileName") == "Gas Safety.pdf"
+            && fixture.Stored("JobNoteEntity").Any(n => n.Value<string>("Id") == a.Value<string>("JobNoteId") && n.Value<string>("JobId") == job.Id.ToString()));
+        var downloaded = fixture.Run(() => AppContext.GetService<INoteService>().DownloadAttachmentAsync(NoteType.Job, Guid.Parse(stored.Value<string>("Id")), "Gas Safety.pdf"));
         Assert.Equal(content, File.ReadAllBytes(downloaded));
     }
 
@@ -230,7 +213,7 @@ public class OfficeTests(ProgramFixture fixture)
     public void Attachments_BlacklistedAndOversizedFilesAreRefusedAndBlockTheNote()
     {
         fixture.SignIn();
-        var job = NewJob(Unique("Attachment limits"));
+        var job = NewJob(ProgramFixture.Unique("Attachment limits"));
         var note = FilesNote(job.Id, NewFile("setup.EXE", [1, 2, 3]), NewFile("survey.pdf", new byte[20 * 1024 * 1024 + 1]), NewFile("plan.pdf", new byte[20 * 1024 * 1024]));
         var states = note.FileAttachmentsViewData.ToDictionary(a => a.FileName, a => a.LastProcessingState);
         Assert.Equal(NoteProcessingState.FileBlacklisted, states["setup.EXE"]);
@@ -244,7 +227,7 @@ public class OfficeTests(ProgramFixture fixture)
     public void Job18_PriceList_NewItemIsSavedFoundBySearchAndPricedByItsGroupMarkup()
     {
         fixture.SignIn();
-        var code = Unique("RAD");
+        var code = ProgramFixture.Unique("RAD");
         var supplier = NewSupplier("Radiator wholesale");
         var list = Device.Run(() => new PriceListViewModel(Workspace));
         Device.Run(() => list.LoadAndView());
@@ -266,7 +249,7 @@ public class OfficeTests(ProgramFixture fixture)
         Assert.Equal(code, list.PriceListItems.First().ProductCode);
 
         Device.Run(() => list.SearchProductText = code);
-        Run(() => list.SearchForProduct());
+        fixture.Run(() => list.SearchForProduct());
         var product = Assert.Single(list.PriceListItems);
         Assert.Equal("Double panel radiator", product.Description);
         // The seed's one price group marks products up by 25%.
@@ -280,11 +263,11 @@ public class OfficeTests(ProgramFixture fixture)
     {
         fixture.SignIn();
         var supplier = NewSupplier("Valve wholesale");
-        var product = Run(async () =>
+        var product = fixture.Run(async () =>
         {
             var product = new ProductEntity { Id = Guid.NewGuid(), TaxRateId = AppContext.Current.SystemOptions.DefaultTaxRate.Id, PurchaseTaxRateId = AppContext.Current.SystemOptions.DefaultTaxRate.Id, PricingMethod = ProductPricingMethod.MarkupPercent };
             MellatraDomainContext.Default.Products.Add(product);
-            product.ProductCode = Unique("VALVE");
+            product.ProductCode = ProgramFixture.Unique("VALVE");
             product.Description = "Thermostatic valve";
             product.UnitCost = 80m;
             product.Supplier = supplier;
@@ -294,7 +277,7 @@ public class OfficeTests(ProgramFixture fixture)
         var standard = Device.Run(() => MellatraDomainContext.Default.ActivePriceGroups.Single());
         var list = Device.Run(() => new PriceListViewModel(Workspace));
         decimal Price(int taxCalculationMethod) => Device.Run(() => ProductPriceHelper.GetProductPrice(product, standard, 0.2m, taxCalculationMethod));
-        List<JObject> StoredPrices() => Stored("ProductPriceEntity").Where(p => p.Value<string>("ProductId") == product.Id.ToString()).ToList();
+        List<JObject> StoredPrices() => fixture.Stored("ProductPriceEntity").Where(p => p.Value<string>("ProductId") == product.Id.ToString()).ToList();
 
         // A price set per level (markup amount) is saved with the product and is the level's price.
         Device.Run(() => list.EditProduct(product));
@@ -375,18 +358,18 @@ public class OfficeTests(ProgramFixture fixture)
     public void Job19_Settings_NewTaxRateNeedsANameIsSavedAndOfferedToDocuments()
     {
         fixture.SignIn();
-        var name = Unique("Reduced 5%");
+        var name = ProgramFixture.Unique("Reduced 5%");
         Device.Run(() => AppContext.GetService<ITaxRateSettingsService>().AddNewTaxRate());
         var detail = OnScreen<NewTaxRateDetailViewModel>();
         Device.Run(() => detail.Rate = 0.05m);
-        Run(() => detail.SaveCommand.ExecuteAsync(null));
+        fixture.Run(() => detail.SaveCommand.ExecuteAsync(null));
         Assert.Same(detail, OnScreen<NewTaxRateDetailViewModel>());
         Assert.NotEmpty(detail.ValidationErrors);
 
         Device.Run(() => detail.Description = name);
-        Run(() => detail.SaveCommand.ExecuteAsync(null));
+        fixture.Run(() => detail.SaveCommand.ExecuteAsync(null));
         Assert.Null(OnScreen<NewTaxRateDetailViewModel>());
-        Assert.Equal(0.05m, Assert.Single(Stored("TaxRateEntity"), t => t.Value<string>("Description") == name).Value<decimal>("Rate"));
+        Assert.Equal(0.05m, Assert.Single(fixture.Stored("TaxRateEntity"), t => t.Value<string>("Description") == name).Value<decimal>("Rate"));
         Assert.Contains(Device.Run(() => MellatraDomainContext.Default.ActiveTaxRates.ToList()), t => t.Id == detail.Id && t.Rate == 0.05m);
     }
 
@@ -401,18 +384,18 @@ public class OfficeTests(ProgramFixture fixture)
         var sent = Device.Run(() => dialog.SendEmailAsync(emailParams, () => AppContext.GetService<IEmailService>().SendInvoiceAsync(invoice.Id, emailParams)));
         Assert.Same(dialog, OnScreen<EmailDialogViewModel>());
 
-        Run(() => dialog.DoneAsync());
+        fixture.Run(() => dialog.DoneAsync());
         Assert.Contains(ValidationMessages(emailParams), m => m.Contains(AppStrings.InvalidEmailAddressMessage));
         Assert.False(sent.IsCompleted);
 
         Device.Run(() => emailParams.To = "accounts@customer.example");
-        Run(() => dialog.DoneAsync());
+        fixture.Run(() => dialog.DoneAsync());
         Assert.True(sent.Result);
         Assert.Null(OnScreen<EmailDialogViewModel>());
-        var email = Assert.Single(Stored("QueuedEmailMessageEntity"), e => e.Value<string>("Subject") == subject);
+        var email = Assert.Single(fixture.Stored("QueuedEmailMessageEntity"), e => e.Value<string>("Subject") == subject);
         Assert.Equal("accounts@customer.example", email.Value<string>("To"));
         Assert.Contains("Thank you for your business.", email.Value<string>("Body"));
-        Assert.True(Assert.Single(Stored("InvoiceEntity"), i => i.Value<string>("Id") == invoice.Id.ToString()).Value<bool>("IsSentToCustomer"));
+        Assert.True(Assert.Single(fixture.Stored("InvoiceEntity"), i => i.Value<string>("Id") == invoice.Id.ToString()).Value<bool>("IsSentToCustomer"));
         Assert.True(invoice.IsSentToCustomer);
     }
 }

@@ -10,16 +10,8 @@ public class PartTests(ProgramFixture fixture)
 {
     private Host.Device Device => fixture.Device;
 
-    private T Run<T>(Func<Task<T>> action)
-    {
-        var result = Device.Run(action).GetAwaiter().GetResult();
-        Device.WaitForIdle();
-        return result;
-    }
-
     private string StoredCustomerName(Guid id) =>
-        ((JObject)JObject.Parse(File.ReadAllText(Path.Combine(fixture.DataDir, "api-server.json")))["Companies"]).Properties()
-        .Select(c => c.Value["Entities"]?["CustomerEntity"]?[id.ToString()]).FirstOrDefault(e => e != null)?.Value<string>("CustomerName");
+        fixture.Stored("CustomerEntity").FirstOrDefault(c => c.Value<string>("Id") == id.ToString())?.Value<string>("CustomerName");
 
     private CustomerDetailViewModel NewCustomerDetail()
     {
@@ -34,19 +26,19 @@ public class PartTests(ProgramFixture fixture)
     public void Issue03_DomainContext_CustomerChangeIsTrackedAndSubmittedAndAnInvalidOneRefused()
     {
         var detail = NewCustomerDetail();
-        var customer = Run(() => detail.AddNew("Issue3 Plumbing"));
+        var customer = fixture.Run(() => detail.AddNew("Issue3 Plumbing"));
         Assert.Equal(EntityState.Added, customer.EntityState);
-        Assert.True(Run(() => detail.Save(false)));
+        Assert.True(fixture.Run(() => detail.Save(false)));
         Assert.Equal(EntityState.Unchanged, customer.EntityState);
         Assert.Equal("Issue3 Plumbing", StoredCustomerName(customer.Id));
 
         Device.Run(() => customer.CustomerName = "");
         Assert.Equal(EntityState.Modified, customer.EntityState);
-        Assert.False(Run(() => detail.Save(false)));
+        Assert.False(fixture.Run(() => detail.Save(false)));
         Assert.Equal("Issue3 Plumbing", StoredCustomerName(customer.Id));
 
         Device.Run(() => customer.CustomerName = "Issue3 Plumbing and Gas");
-        Assert.True(Run(() => detail.Save(true)));
+        Assert.True(fixture.Run(() => detail.Save(true)));
         Assert.Equal("Issue3 Plumbing and Gas", StoredCustomerName(customer.Id));
         Assert.False(Device.Run(() => MellatraDomainContext.Default.HasDirtyEntities));
     }
@@ -70,7 +62,7 @@ public class PartTests(ProgramFixture fixture)
     public void Issue11_NativeView_CustomerDetailViewShowsTheCustomersName()
     {
         var detail = NewCustomerDetail();
-        var customer = Run(() => detail.AddNew("Issue11 Roofing"));
+        var customer = fixture.Run(() => detail.AddNew("Issue11 Roofing"));
         try
         {
             Device.Run(() =>

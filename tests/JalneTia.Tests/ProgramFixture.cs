@@ -1,6 +1,7 @@
 using System.Net;
 using System.Net.Sockets;
 using Host;
+using Newtonsoft.Json.Linq;
 using Device = Host.Device;
 using Xunit;
 
@@ -68,6 +69,23 @@ public sealed class ProgramFixture : IDisposable
             Device.Run(() => AppContext.Current.AuthenticationHelper.LogoutAsync(false, null)).Wait();
         Device.WaitForIdle();
     }
+
+    /// <summary>Runs an action on the app's main thread and waits for it and for what it set going.</summary>
+    public T Run<T>(Func<Task<T>> action)
+    {
+        var result = Device.Run(action).GetAwaiter().GetResult();
+        Device.WaitForIdle();
+        return result;
+    }
+
+    public void Run(Func<Task> action) => Run(async () => { await action(); return true; });
+
+    /// <summary>The entities of a type the API server stand-in has stored in its data file.</summary>
+    public List<JObject> Stored(string type) =>
+        ((JObject)JObject.Parse(File.ReadAllText(Path.Combine(DataDir, "api-server.json")))["Companies"]).Properties()
+        .SelectMany(c => ((JObject)c.Value["Entities"]?[type])?.Properties().Select(p => (JObject)p.Value) ?? []).ToList();
+
+    public static string Unique(string text) => text + " " + Guid.NewGuid().ToString("N")[..6];
 
     /// <summary>Closes the screens an earlier test left open over the main page.</summary>
     private void CloseModals()

@@ -30,29 +30,14 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         }
     }
 
-    private T Run<T>(Func<Task<T>> action)
-    {
-        T result;
-        result = Device.Run(action).GetAwaiter().GetResult();
-        Device.WaitForIdle();
-        return result;
-    }
-
-    private void Run(Func<Task> action) => Run(async () => { await action(); return true; });
-
     private IWorkspace SignedIn()
     {
         fixture.SignIn();
         return Device.Run(() => AppContext.Current.MainViewModel.Workspace);
     }
 
-    /// <summary>The entities of a type the API server stand-in has stored.</summary>
-    private List<JObject> Stored(string type) =>
-        ((JObject)JObject.Parse(File.ReadAllText(Path.Combine(fixture.DataDir, "api-server.json")))["Companies"]).Properties()
-        .SelectMany(c => ((JObject)c.Value["Entities"]?[type])?.Properties().Select(p => (JObject)p.Value) ?? []).ToList();
-
     /// <summary>A customer saved as the program makes one (CustomerHelper.InitNewCustomer).</summary>
-    private CustomerEntity NewCustomer(string name) => Run(async () =>
+    private CustomerEntity NewCustomer(string name) => fixture.Run(async () =>
     {
         var customer = new CustomerEntity { Id = Guid.NewGuid() };
         MellatraDomainContext.Default.Customers.Add(customer);
@@ -63,7 +48,7 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
     });
 
     /// <summary>A product as the products screen saves one: its supplier, cost and markup pricing, the default tax rate.</summary>
-    private ProductEntity NewProduct(string description, decimal unitCost) => Run(async () =>
+    private ProductEntity NewProduct(string description, decimal unitCost) => fixture.Run(async () =>
     {
         var supplier = new SupplierEntity { Id = Guid.NewGuid() };
         MellatraDomainContext.Default.Suppliers.Add(supplier);
@@ -110,7 +95,7 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         var customer = NewCustomer(customerName);
         var product = NewProduct(customerName + " radiator", 10m);
         var detail = Device.Run(() => (EstimateDetailViewModel)EstimateDetailFactory.CreateInstance(workspace, (Entity)customer, null));
-        var estimate = Run(() => detail.AddNew());
+        var estimate = fixture.Run(() => detail.AddNew());
         AddLine<EstimateLineDetailBaseViewModel>(detail.AddNewEstimateLine, "Labour", line => { line.EstimateLine.Quantity = 2; line.Done(); });
         AddLine<EstimateLineDetailBaseViewModel>(detail.AddNewEstimateLine, "Product", line => { line.EstimateLine.Product = product; line.EstimateLine.Quantity = 3; line.Done(); });
         return (detail, estimate);
@@ -131,21 +116,21 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         var workspace = SignedIn();
         var customer = NewCustomer("Job06 customer");
         var detail = Device.Run(() => JobDetailFactory.CreateInstance(workspace, customer, null));
-        var job = Run(() => detail.AddNew());
+        var job = fixture.Run(() => detail.AddNew());
         Device.Run(() =>
         {
             job.Description = "Replace boiler";
             detail.AddNewJobTask();
             job.JobTasks.Single().DisplayName = "Drain system";
         });
-        Assert.True(Run(() => detail.Save(false, "")));
+        Assert.True(fixture.Run(() => detail.Save(false, "")));
 
-        var stored = Assert.Single(Stored("JobEntity"), j => j.Value<string>("Id") == job.Id.ToString());
+        var stored = Assert.Single(fixture.Stored("JobEntity"), j => j.Value<string>("Id") == job.Id.ToString());
         Assert.Equal(job.JobNumber, stored.Value<string>("JobNumber"));
-        Assert.Contains(Stored("JobTaskEntity"), t => t.Value<string>("JobId") == job.Id.ToString() && t.Value<string>("DisplayName") == "Drain system");
+        Assert.Contains(fixture.Stored("JobTaskEntity"), t => t.Value<string>("JobId") == job.Id.ToString() && t.Value<string>("DisplayName") == "Drain system");
 
         var list = Device.Run(() => new JobListViewModel(workspace));
-        Run(() => list.GetJobsByFilterAsync(JobListFilter.AllActive));
+        fixture.Run(() => list.GetJobsByFilterAsync(JobListFilter.AllActive));
         Assert.Contains(list.Jobs, j => j.Id == job.Id && j.Description == "Replace boiler");
     }
 
@@ -160,9 +145,9 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         Assert.Equal(29.50m, Assert.Single(estimate.EstimateTaxTotals).Total);
         Assert.Equal(177.00m, estimate.Total);
         Assert.Equal(57.50m, estimate.GrossProfit);
-        Assert.True(Run(() => detail.Save(false, "")));
-        Assert.Equal(177.00m, Assert.Single(Stored("EstimateEntity"), e => e.Value<string>("Id") == estimate.Id.ToString()).Value<decimal>("Total"));
-        Assert.Equal(2, Stored("EstimateLineEntity").Count(l => l.Value<string>("EstimateId") == estimate.Id.ToString()));
+        Assert.True(fixture.Run(() => detail.Save(false, "")));
+        Assert.Equal(177.00m, Assert.Single(fixture.Stored("EstimateEntity"), e => e.Value<string>("Id") == estimate.Id.ToString()).Value<decimal>("Total"));
+        Assert.Equal(2, fixture.Stored("EstimateLineEntity").Count(l => l.Value<string>("EstimateId") == estimate.Id.ToString()));
 
         var invoice = InvoiceFor(workspace, Device.Run(() => new EstimateCopyToInvoiceParams(estimate).GetNewInvoiceForEstimatesParams()));
         Assert.Equal((estimate.Id, estimate.CustomerId.Value), (invoice.EstimateId.Value, invoice.CustomerId));
@@ -176,7 +161,7 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         var workspace = SignedIn();
         var customer = NewCustomer("Job08 customer");
         var detail = Device.Run(() => (InvoiceDetailViewModel)InvoiceDetailFactory.CreateInstance(workspace, customer, null));
-        Run(() => detail.AddNew());
+        fixture.Run(() => detail.AddNew());
         AddLine<InvoiceLineDetailBaseViewModel>(detail.AddNewInvoiceLine, "Labour", line => { line.InvoiceLine.Quantity = 1.5m; line.Done(); });
         AddLine<InvoiceLineDetailBaseViewModel>(detail.AddNewInvoiceLine, "Misc", line => { line.InvoiceLine.Description = "Call-out"; line.InvoiceLine.UnitPrice = 80m; line.Done(); });
 
@@ -196,10 +181,10 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         Device.WaitForIdle();
         Assert.Equal((120m, 75m, false), (detail.Invoice.Paid, detail.Invoice.Due, detail.Invoice.IsFullyPaid));
 
-        Assert.True(Run(() => detail.Save(false, "")));
-        var stored = Assert.Single(Stored("InvoiceEntity"), i => i.Value<string>("Id") == invoice.Id.ToString());
+        Assert.True(fixture.Run(() => detail.Save(false, "")));
+        var stored = Assert.Single(fixture.Stored("InvoiceEntity"), i => i.Value<string>("Id") == invoice.Id.ToString());
         Assert.Equal((InvoiceStatus.Approved, 75m), (stored.Value<int>("Status"), stored.Value<decimal>("Due")));
-        Assert.Equal(120m, Assert.Single(Stored("InvoicePaymentEntity"), p => p.Value<string>("InvoiceId") == invoice.Id.ToString()).Value<decimal>("Amount"));
+        Assert.Equal(120m, Assert.Single(fixture.Stored("InvoicePaymentEntity"), p => p.Value<string>("InvoiceId") == invoice.Id.ToString()).Value<decimal>("Amount"));
     }
 
     [Fact]
@@ -209,9 +194,9 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         var customer = NewCustomer("Job09 customer");
         var product = NewProduct("Job09 copper pipe", 10m);
         var detail = Device.Run(() => JobDetailFactory.CreateInstance(workspace, customer, null));
-        var job = Run(() => detail.AddNew());
+        var job = fixture.Run(() => detail.AddNew());
         Device.Run(() => job.Description = "Re-pipe the kitchen");
-        Assert.True(Run(() => detail.Save(false, "")));
+        Assert.True(fixture.Run(() => detail.Save(false, "")));
 
         Device.Run(detail.AddNewSupplierInvoice);
         var bill = OnScreen<SupplierInvoiceDetailViewModel>();
@@ -220,7 +205,7 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         Assert.Equal((40m, 8m, 48m), (bill.SupplierInvoice.SubTotal, bill.SupplierInvoice.Tax, bill.SupplierInvoice.Total));
         Device.Run(bill.Save);
         Device.WaitForIdle();
-        var stored = Assert.Single(Stored("SupplierInvoiceEntity"), s => s.Value<string>("Id") == bill.SupplierInvoice.Id.ToString());
+        var stored = Assert.Single(fixture.Stored("SupplierInvoiceEntity"), s => s.Value<string>("Id") == bill.SupplierInvoice.Id.ToString());
         Assert.Equal((job.Id.ToString(), 48m), (stored.Value<string>("JobId"), stored.Value<decimal>("Total")));
 
         Device.Run(detail.SelectSupplierInvoiceAndCopyToMaterials);
@@ -233,8 +218,8 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         Device.Tap("Done");
         var material = Assert.Single(Device.Run(() => job.JobProducts.ToList()));
         Assert.Equal((product.Id, 4m, 10m), (material.ProductId, material.Quantity, material.ProductUnitCost));
-        Assert.True(Run(() => detail.Save(false, "")));
-        var storedMaterial = Assert.Single(Stored("JobProductEntity"), p => p.Value<string>("JobId") == job.Id.ToString());
+        Assert.True(fixture.Run(() => detail.Save(false, "")));
+        var storedMaterial = Assert.Single(fixture.Stored("JobProductEntity"), p => p.Value<string>("JobId") == job.Id.ToString());
         Assert.Equal(Assert.Single(bill.SupplierInvoice.SupplierInvoiceLines).Id.ToString(), storedMaterial.Value<string>("SupplierInvoiceLineId"));
     }
 
@@ -291,7 +276,7 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         var workspace = SignedIn();
         var customer = NewCustomer("Validation customer");
         var detail = Device.Run(() => (EstimateDetailViewModel)EstimateDetailFactory.CreateInstance(workspace, (Entity)customer, null));
-        var estimate = Run(() => detail.AddNew());
+        var estimate = fixture.Run(() => detail.AddNew());
 
         // A discount is a fraction: 15 is refused, 0.15 is 15%.
         AddLine<EstimateLineDetailBaseViewModel>(detail.AddNewEstimateLine, "Labour", line => { line.EstimateLine.DiscountPercentage = 15; line.Done(); });
@@ -312,10 +297,10 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
 
         // A quote cannot expire before its date.
         Device.Run(() => estimate.ExpiryDate = estimate.EstimateDate.AddDays(-1));
-        Assert.False(Run(() => detail.Save(false, "")));
-        Assert.DoesNotContain(Stored("EstimateEntity"), e => e.Value<string>("Id") == estimate.Id.ToString());
+        Assert.False(fixture.Run(() => detail.Save(false, "")));
+        Assert.DoesNotContain(fixture.Stored("EstimateEntity"), e => e.Value<string>("Id") == estimate.Id.ToString());
         Device.Run(() => estimate.ExpiryDate = estimate.EstimateDate);
-        Assert.True(Run(() => detail.Save(false, "")));
+        Assert.True(fixture.Run(() => detail.Save(false, "")));
     }
 
     [Fact]
@@ -326,10 +311,10 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         JobEntity NewJob(Action<JobDetailViewModel> change)
         {
             var detail = Device.Run(() => JobDetailFactory.CreateInstance(workspace, customer, null));
-            var job = Run(() => detail.AddNew());
+            var job = fixture.Run(() => detail.AddNew());
             Device.Run(() => job.Description = "Job list " + job.JobNumber);
             change(detail);
-            Assert.True(Run(() => detail.Save(false, "")));
+            Assert.True(fixture.Run(() => detail.Save(false, "")));
             return job;
         }
         var mine = NewJob(detail =>
@@ -346,7 +331,7 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         List<Guid> Listed(JobListFilter tab)
         {
             var list = Device.Run(() => new JobListViewModel(workspace));
-            Run(() => list.GetJobsByFilterAsync(tab));
+            fixture.Run(() => list.GetJobsByFilterAsync(tab));
             return ours.Where(list.Jobs.Select(j => j.Id).Contains).ToList();
         }
 
