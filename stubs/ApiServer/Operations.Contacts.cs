@@ -31,7 +31,7 @@ namespace ApiServer
                 var connection = Store.ToJson(new
                 {
                     Id = Guid.NewGuid(),
-                    InviterId = company.All("StaffMemberEntity").FirstOrDefault(s => s.Value<string>("LoginId") == call.Session.LoginId.ToString())?["Id"],
+                    InviterId = company.StaffMemberOf(call.Session.LoginId)?["Id"],
                     InviterCompanyId = company.Id,
                     Status = 3,
                     CreatedOn = invited["CreatedOn"],

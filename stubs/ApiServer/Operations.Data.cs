@@ -313,7 +313,7 @@ namespace ApiServer
         private object TaskList(Call call)
         {
             var company = call.Company;
-            var staffId = company.All("StaffMemberEntity").FirstOrDefault(s => s.Value<string>("LoginId") == call.Session.LoginId.ToString())?.Value<string>("Id");
+            var staffId = company.StaffMemberOf(call.Session.LoginId)?.Value<string>("Id");
             var assignments = company.All("TaskStaffMemberEntity").ToList();
             var mine = company.All("TaskItemEntity").Where(t => t.Value<string>("CreatedBy") == staffId
                                                                 || assignments.Any(a => a.Value<string>("TaskItemId") == Store.KeyOf(t) && a.Value<string>("StaffMemberId") == staffId)).ToList();

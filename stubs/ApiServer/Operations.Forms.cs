@@ -30,7 +30,7 @@ namespace ApiServer
             {
                 return Reply.Error(400, new { ErrorMessage = "This form needs a newer version of the app." });
             }
-            var staff = call.Company.All("StaffMemberEntity").First(s => s.Value<string>("LoginId") == call.Session.LoginId.ToString());
+            var staff = call.Company.StaffMemberOf(call.Session.LoginId);
             var initials = string.Concat((staff.Value<string>("FullName") ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(w => char.ToUpperInvariant(w[0])));
             var made = call.Company.All("FormEntity").Count(f => f.Value<string>("CreatedBy") == Store.KeyOf(staff));
             return new { SerialNumber = $"{initials}-{made + 1:D4}", FormBody = body.DeepClone() };

@@ -85,7 +85,7 @@ namespace ApiServer
                 info["CompanySize"] = companySize;
             }
             if (call.Text("Phone") is string phone
-                && call.Company.All("StaffMemberEntity").FirstOrDefault(s => s.Value<string>("LoginId") == call.Session.LoginId.ToString()) is JObject staff)
+                && call.Company.StaffMemberOf(call.Session.LoginId) is JObject staff)
             {
                 staff["Phone"] = phone;
             }

@@ -327,7 +327,7 @@ namespace ApiServer
         private object StartupData(CompanyData company, Guid loginId)
         {
             JArray All(string type) => new JArray(company.All(type));
-            var staffMember = company.All("StaffMemberEntity").FirstOrDefault(s => s.Value<string>("LoginId") == loginId.ToString());
+            var staffMember = company.StaffMemberOf(loginId);
             var newJobs = company.All("JobStaffMemberEntity").Count(j => j.Value<string>("StaffMemberId") == staffMember?.Value<string>("Id") && j.Value<bool?>("IsNew") == true);
             return new
             {
@@ -443,7 +443,7 @@ namespace ApiServer
         {
             var code = Random.Shared.Next(0, 1000000).ToString("D6");
             _deviceCodes[call.Session.LoginId] = (code, DateTime.UtcNow.AddMinutes(10));
-            var staff = call.Company.All("StaffMemberEntity").FirstOrDefault(s => s.Value<string>("LoginId") == call.Session.LoginId.ToString());
+            var staff = call.Company.StaffMemberOf(call.Session.LoginId);
             var phone = call.Text("PhoneNumber") ?? staff?.Value<string>("Mobile") ?? staff?.Value<string>("Phone");
             Console.WriteLine($"ApiServer: verification code for {phone}: {code}");
             return new { MobilePhoneNumber = phone, IsMobilePhoneNumberBlacklisted = false, IsLockedOut = false, LockoutTime = 0 };

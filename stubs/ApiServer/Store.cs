@@ -57,6 +57,9 @@ namespace ApiServer
         public void Put(string type, JObject entity) => Set(type)[Store.KeyOf(entity)] = entity;
 
         public JObject SystemOptions => All("SystemOptionEntity").FirstOrDefault();
+
+        /// <summary>The staff member of the login; null when it has none.</summary>
+        public JObject StaffMemberOf(Guid loginId) => All("StaffMemberEntity").FirstOrDefault(s => s.Value<string>("LoginId") == loginId.ToString());
     }
 
     public class StoreData
