@@ -100,6 +100,9 @@ namespace ApiServer
             return entities;
         }
 
+        private static HashSet<string> ActiveJobStatuses(CompanyData company) =>
+            company.All("JobStatusEntity").Where(s => s.Value<bool?>("IsActiveStatus") == true).Select(s => Store.KeyOf(s)).ToHashSet();
+
         private IEnumerable<JObject> FilterJobs(Call call, IEnumerable<JObject> jobs)
         {
             var company = call.Company;
@@ -108,7 +111,7 @@ namespace ApiServer
             var excluded = call.List("JobStatusFiltersExcluded").ToHashSet();
             var jobTypes = call.List("JobTypes").ToHashSet();
             var assigned = company.All("JobStaffMemberEntity").ToList();
-            var active = company.All("JobStatusEntity").Where(s => s.Value<bool?>("IsActiveStatus") == true).Select(s => Store.KeyOf(s)).ToHashSet();
+            var active = ActiveJobStatuses(company);
             var filter = call.Int(call.Get("filter"), -1);
 
             bool AssignedTo(JObject job, bool onlyNew) => assigned.Any(a => a.Value<string>("JobId") == Store.KeyOf(job)
@@ -269,7 +272,7 @@ namespace ApiServer
         {
             var company = call.Company;
             var staffId = call.Id();
-            var active = company.All("JobStatusEntity").Where(s => s.Value<bool?>("IsActiveStatus") == true).Select(s => Store.KeyOf(s)).ToHashSet();
+            var active = ActiveJobStatuses(company);
             var mine = company.All("JobStaffMemberEntity").Where(a => a.Value<string>("StaffMemberId") == staffId).ToList();
             var myJobs = company.All("JobEntity").Where(j => mine.Any(a => a.Value<string>("JobId") == Store.KeyOf(j))).ToList();
             var today = DateTime.UtcNow.Date.ToString("yyyy-MM-dd");
