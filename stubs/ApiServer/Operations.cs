@@ -397,7 +397,7 @@ namespace ApiServer
         private object ChangePassword(Call call)
         {
             var login = _store.Data.Logins[call.Session.LoginId];
-            login.PasswordHash = Store.HashSecret(login.Salt, call.Text("newPassword"));
+            Store.SetPassword(login, call.Text("newPassword"));
             login.ChangePassword = false;
             call.Changed = true;
             return true;
@@ -410,7 +410,7 @@ namespace ApiServer
             {
                 return new { Success = false, ErrorMessage = "The current password is not correct." };
             }
-            login.PasswordHash = Store.HashSecret(login.Salt, call.Text("newPassword"));
+            Store.SetPassword(login, call.Text("newPassword"));
             call.Changed = true;
             return new { Success = true };
         }

@@ -125,13 +125,15 @@ namespace ApiServer
         public LoginRecord AddLogin(string userName, string password, Guid companyId)
         {
             var login = new LoginRecord { Id = Guid.NewGuid(), UserName = userName, Salt = Guid.NewGuid().ToString("N") };
-            login.PasswordHash = HashSecret(login.Salt, password);
+            SetPassword(login, password);
             login.CompanyIds.Add(companyId);
             Data.Logins[login.Id] = login;
             return login;
         }
 
         public bool CheckPassword(LoginRecord login, string password) => login.PasswordHash == HashSecret(login.Salt, password ?? "");
+
+        public static void SetPassword(LoginRecord login, string password) => login.PasswordHash = HashSecret(login.Salt, password);
 
         // Relations. Keys are Guids for nearly every entity, so a Guid value names one entity of the
         // company; an entity refers to another through a property holding that entity's key.
