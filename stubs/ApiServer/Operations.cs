@@ -227,8 +227,7 @@ namespace ApiServer
             }
             login.FailedAttempts = 0;
             login.LockedUntil = null;
-            var companyId = Guid.TryParse(call.Text("CompanyId"), out var wanted) && login.CompanyIds.Contains(wanted) ? wanted : login.CompanyIds.First();
-            return StartSession(call, login, companyId);
+            return StartSession(call, login, CompanyOf(call, login));
         }
 
         private static object Locked(LoginRecord login)
@@ -243,8 +242,7 @@ namespace ApiServer
             {
                 return new { SessionInfo = new { IsAuthenticated = false } };
             }
-            var companyId = Guid.TryParse(call.Text("CompanyId"), out var wanted) && login.CompanyIds.Contains(wanted) ? wanted : login.CompanyIds.First();
-            return StartSession(call, login, companyId);
+            return StartSession(call, login, CompanyOf(call, login));
         }
 
         private object ExtendSession(Call call)
@@ -261,6 +259,12 @@ namespace ApiServer
             call.SessionId = sessionId;
             return LoginResult(_store.Data.Logins[session.LoginId], _store.Data.Companies[session.CompanyId], sessionId, session);
         }
+
+        /// <summary>
+        /// The company the sign-in names when the login belongs to it, else the login's first.
+        /// </summary>
+        private static Guid CompanyOf(Call call, LoginRecord login) =>
+            Guid.TryParse(call.Text("CompanyId"), out var wanted) && login.CompanyIds.Contains(wanted) ? wanted : login.CompanyIds.First();
 
         private object StartSession(Call call, LoginRecord login, Guid companyId)
         {
