@@ -163,10 +163,7 @@ namespace ApiServer
             var pageSize = call.Int(call.GetEndingWith("PageSize"), defaultPageSize);
             var pageIndex = call.Int(call.GetEndingWith("PageIndex"), 0);
             var page = pageSize > 0 ? all.Skip(pageIndex * pageSize).Take(pageSize).ToList() : all;
-            var json = Related(call.Company, page).ToJson(call.Company, null, false);
-            var plural = Store.Plural(type);
-            SetList(json, plural, new JArray(page));
-            json["Total" + plural] = all.Count;
+            var json = Answer(call, type, page, all.Count);
             if (type == "EstimateTemplateEntity")
             {
                 // EstimateTemplateListData reads its total under this name.

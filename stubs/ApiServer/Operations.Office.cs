@@ -28,13 +28,14 @@ namespace ApiServer
         }
 
         /// <summary>
-        /// The entities with the ones related to them, as a *Data answer: {"ScheduleItems": [...], "Jobs": [...], ...}.
+        /// The entities with the ones related to them, as a *Data answer: {"ScheduleItems": [...], "Jobs": [...], ...};
+        /// the total is of all the entities when these are one page of them.
         /// </summary>
-        private JObject Answer(Call call, string type, List<JObject> entities)
+        private JObject Answer(Call call, string type, List<JObject> entities, int? total = null)
         {
             var json = Related(call.Company, entities).ToJson(call.Company, null, false);
             SetList(json, Store.Plural(type), new JArray(entities));
-            json["Total" + Store.Plural(type)] = entities.Count;
+            json["Total" + Store.Plural(type)] = total ?? entities.Count;
             return json;
         }
 
