@@ -194,7 +194,7 @@ namespace ApiServer
             {
                 return c => Delete(c, deleteType);
             }
-            if (Between("Print", "") is string printed || Between("Preview", "") is string)
+            if (Between("Print", "") != null || Between("Preview", "") != null)
             {
                 return c => Document(c, call.Controller + "Entity");
             }

@@ -31,12 +31,12 @@ namespace ApiServer
             return $"{OwnerEmail} / {OwnerPassword}";
         }
 
-        /// <summary>
-        /// A company on a trial (SubscriptionType 1, unpaid) that ends TrialDays after it was made.
-        /// </summary>
         /// <summary>The United Kingdom's country id, as the app's CommonCountries has it.</summary>
         public const int UnitedKingdom = 120;
 
+        /// <summary>
+        /// A company on a trial (SubscriptionType 1, unpaid) that ends TrialDays after it was made.
+        /// </summary>
         public static (CompanyData Company, LoginRecord Login) CreateCompany(Store store, string companyName, string fullName, string email, string password, string phone, int companySize, int industryId)
         {
             var now = DateTime.UtcNow;
