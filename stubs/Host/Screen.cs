@@ -139,7 +139,7 @@ namespace Host
                 // The tab bar: tapping a tab shows its page.
                 foreach (var tab in tabs?.Children ?? Enumerable.Empty<MPage>())
                     Add(new ScreenItem { Kind = tab == tabs.CurrentPage ? "tab (shown)" : "tab", Text = tab.Title, Target = new TabOf(tabs, tab) }, 0);
-                foreach (var tool in page.ToolbarItems.Where(t => t.IsEnabled || true))
+                foreach (var tool in page.ToolbarItems)
                     Add(new ScreenItem { Kind = "toolbar", Text = tool.Text, Enabled = tool.IsEnabled, Target = tool }, 0);
                 if (NativeViewOf(page) is AView native)
                     WalkAndroid(native, 0);
@@ -470,7 +470,7 @@ namespace Host
 
         static string TapRow(ListRow row)
         {
-            if (row.View != null && row.View is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
+            if (HasTap(row.View))
                 return TapMaui(row.View);
             switch (row.Owner)
             {
