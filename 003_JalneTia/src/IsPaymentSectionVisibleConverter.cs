@@ -10,8 +10,8 @@ namespace JalneTia
         {
             if (value is bool isClientVisible)
             {
-                // Pay now takes the payment online, so it needs payments and online (Stripe) payments on.
-                return isClientVisible && AppContext.Current.SystemOptions.ArePaymentsAvailable() && AppContext.Current.SystemOptions.StripePaymentsEnabled;
+                // Pay now takes the payment online (Stripe).
+                return isClientVisible && AppContext.GetService<Mellatra.Core.Application.FeatureAccess.Interfaces.IFeatureAccessService>().IsStripePaymentsEnabled();
             }
 
             return false;
