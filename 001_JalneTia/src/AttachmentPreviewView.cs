@@ -156,7 +156,7 @@ namespace JalneTia
     	
 			// New entities and those without a preview never hit the server and fall back to the
 			// placeholder image.
-			if (!attachment.PreviewAvailable || attachment is Entity a && a.EntityState == EntityState.Added)
+			if (!attachment.PreviewAvailable || attachment is Entity a && a.EntityState == EntityState.New)
 			{
 				ShowDefaultImage ();
 				HideLoadingIndicator ();

@@ -84,7 +84,7 @@ namespace JalneTia
 		/// </summary>
 		private void UpdateToolBarButtons()
 		{
-			var isNewCustomer = ViewModel.Customer.EntityState == EntityState.Added;
+			var isNewCustomer = ViewModel.Customer.EntityState == EntityState.New;
 			// Looked up here rather than in an initializer; UpdateToolBarTitle relies on this
 			// having run first, which OnBind guarantees by its order.
 			_toolBar = FindViewById<ToolBar>(Resource.Id.ToolBar);

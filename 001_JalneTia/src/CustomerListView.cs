@@ -2,6 +2,7 @@ using Android.Views;
 using System;
 using System.Linq;
 
+using JalneTia.Helpers;
 
 namespace JalneTia
 {

@@ -194,7 +194,7 @@ namespace JalneTia
 		{
 			// A location counts as brand new only while its entity state is New; after the first
 			// save the Remove and Options buttons can appear.
-			bool isBrandNew = this.ViewModel.CustomerLocation.EntityState == EntityState.Added;
+			bool isBrandNew = this.ViewModel.CustomerLocation.EntityState == EntityState.New;
 			bool isAllowedCustomerAccess = this.ViewModel.CustomerLocation.Customer.CanUpdate;
 			bool isAllowedAccess = this.ViewModel.CustomerLocation.CanUpdate;
 

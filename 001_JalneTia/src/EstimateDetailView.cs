@@ -146,7 +146,7 @@ namespace JalneTia
             _estimateNotes.Bindings.Add("IsAddButtonVisible", ViewModel, "Estimate.CanUpdateNotes", BindingMode.OneWay);
             _estimateNotes.Bindings.Add("IsNoItemsHintVisible", ViewModel, "Estimate.CanUpdateNotes", BindingMode.OneWay, new InvertedBooleanConverter());
             // Set once at bind time. A new estimate has no activity log to view.
-            _activityLog.IsVisible = (ViewModel.Estimate.EntityState != EntityState.Added);
+            _activityLog.IsVisible = (ViewModel.Estimate.EntityState != EntityState.New);
 
             // One refresh and scroll to top after all bindings are in place, so the screen opens
             // at the overview card.

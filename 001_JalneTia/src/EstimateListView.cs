@@ -1,3 +1,4 @@
+using GridualElfKey;
 using System;
 using JalneTia;
 
@@ -138,7 +139,7 @@ namespace JalneTia
 		protected override void OnShow()
 		{
 			base.OnShow();
-			(Workspace as global::Android.Views.View)?.LayoutChange += WorkspaceLayoutChange;
+			Workspace.LayoutChange += WorkspaceLayoutChange;
 			CoachMarkViewManager.UpdatesEnabled = true;
 			SetupAddQuoteCoachMark();
 
@@ -147,7 +148,7 @@ namespace JalneTia
 
 		protected override void OnHide()
 		{
-			(Workspace as global::Android.Views.View)?.LayoutChange -= WorkspaceLayoutChange;
+			Workspace.LayoutChange -= WorkspaceLayoutChange;
 
 			CoachMarkViewManager.UpdatesEnabled = false;
 

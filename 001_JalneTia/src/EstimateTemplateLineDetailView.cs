@@ -19,7 +19,7 @@ namespace JalneTia
             // BOM status is read once when the table is built. It decides whether cost and price
             // are editable, whether the BOM component list or the tax-rate picker appears, and
             // where Delete goes. Changing CostType later does not rebuild this table.
-            var estimateLineIsBom = ViewModel.EstimateTemplateLine.CostType == EstimateLineCostType.BOM;
+            var estimateLineIsBom = ViewModel.EstimateTemplateLine.CostType == CostType.BillOfMaterial;
 
             var section = new TableViewSection(Context);
             tableView.Sections.Add(section);

@@ -171,7 +171,7 @@ namespace JalneTia
 
 			// A new invoice has no activity yet, so the log section is hidden until the invoice
 			// has been saved.
-			_activityLog.IsVisible = ViewModel.Invoice.EntityState != EntityState.Added;
+			_activityLog.IsVisible = ViewModel.Invoice.EntityState != EntityState.New;
 
 			// Visibility changes made during binding only take effect once the table is told its
 			// items changed. The scroll then resets to the top, because the view is cacheable and
@@ -187,8 +187,8 @@ namespace JalneTia
 		/// </summary>
 		private void BindDetailOverview()
 		{
-			_overviewControl.Visibility = ViewModel.Invoice.EntityState == EntityState.Added ? ViewStates.Gone : ViewStates.Visible;
-			if (ViewModel.Invoice.EntityState == EntityState.Added)
+			_overviewControl.Visibility = ViewModel.Invoice.EntityState == EntityState.New ? ViewStates.Gone : ViewStates.Visible;
+			if (ViewModel.Invoice.EntityState == EntityState.New)
 			{
 				return;
 			}

@@ -9,6 +9,8 @@ using EasyCoachMark;
 using JalneTia.Common;
 using System.Windows.Input;
 using Android.Widget;
+using JalneTia.Common.Converters;
+using ListView = JalneTia.Controls.ListView;
 
 namespace JalneTia
 {
@@ -168,7 +170,7 @@ namespace JalneTia
 
             // Re-placing the coach mark on each workspace layout change keeps it beside the button
             // when the layout moves.
-            (Workspace as global::Android.Views.View)?.LayoutChange += WorkspaceLayoutChange;
+            Workspace.LayoutChange += WorkspaceLayoutChange;
 
             CoachMarkViewManager.UpdatesEnabled = true;
             SetupAddQuoteCoachMark();
@@ -178,7 +180,7 @@ namespace JalneTia
         protected override void OnHide()
         {
             // Undoes OnShow so a hidden view neither repositions nor keeps coach marks.
-            (Workspace as global::Android.Views.View)?.LayoutChange -= WorkspaceLayoutChange;
+            Workspace.LayoutChange -= WorkspaceLayoutChange;
             CoachMarkViewManager.UpdatesEnabled = false;
             CoachMarkViewManager.CleanCoachMarks();
 

@@ -203,7 +203,7 @@ namespace JalneTia
 			var isJobSheetFeatureEnabled = FeatureToggleHelper.IsFeatureEnabled(Feature.JobSheetDesignFeature);
 			// A job that has never been saved cannot be previewed. The preview button appears
 			// after the first save, through OnJobSaved.
-			var isJobPrintable = ViewModel.Job.EntityState != EntityState.Added;
+			var isJobPrintable = ViewModel.Job.EntityState != EntityState.New;
 			if (isJobSheetFeatureEnabled && isJobPrintable)
 			{
 				var printButton = new ToolBarButton(Context, SystemButtonType.Preview, () => ViewModel.PrintJobsheetReport());

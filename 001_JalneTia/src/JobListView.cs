@@ -136,7 +136,7 @@ namespace JalneTia
 			base.OnShow();
 
 			ViewModel.SendScreenData();
-			(Workspace as global::Android.Views.View)?.LayoutChange += WorkspaceLayoutChange;
+			Workspace.LayoutChange += WorkspaceLayoutChange;
 
 			CoachMarkViewManager.UpdatesEnabled = true;
 			SetupAddJobCoachMark();
@@ -144,7 +144,7 @@ namespace JalneTia
 
 		protected override void OnHide()
 		{
-			(Workspace as global::Android.Views.View)?.LayoutChange -= WorkspaceLayoutChange;
+			Workspace.LayoutChange -= WorkspaceLayoutChange;
 			CoachMarkViewManager.UpdatesEnabled = false;
 			CoachMarkViewManager.CleanCoachMarks();
 

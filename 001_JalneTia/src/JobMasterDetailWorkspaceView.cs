@@ -1,6 +1,8 @@
 using Android.OS;
 using Android.Views;
 using Android.Widget;
+using Mindscape.Raygun4Net.Builders;
+using DrasaTix.JobSafety;
 
 namespace JalneTia
 {

@@ -27,7 +27,7 @@ namespace JalneTia
 
 			// Only a line that has not been saved gets cancel and done buttons; saved lines just
 			// offer back.
-			if (ViewModel.JobProduct.EntityState == EntityState.Added) {
+			if (ViewModel.JobProduct.EntityState == EntityState.New) {
 				ToolBarButton cancel;
 
 				// Both branches call CancelAdd; only the button style and label differ depending
@@ -66,7 +66,7 @@ namespace JalneTia
 		{
 			// A line that is not New is treated as an existing detail; only then can the delete
 			// section appear.
-			bool isDetail = ViewModel.JobProduct.EntityState != EntityState.Added;
+			bool isDetail = ViewModel.JobProduct.EntityState != EntityState.New;
 			// Editing follows the parent job's CanUpdate, not the line itself.
 			bool isEditable = ViewModel.JobProduct.Job.CanUpdate;
 
@@ -161,7 +161,7 @@ namespace JalneTia
 
 			// Invoiced status is shown only for saved lines, since a new line has not been
 			// invoiced yet.
-			if (ViewModel.JobProduct.EntityState != EntityState.Added) {
+			if (ViewModel.JobProduct.EntityState != EntityState.New) {
 				var invoicedStatus = new ListLabelledStatusTextView (Context, AppStrings.Invoiced);
 				// These two rows bind to the product line object directly, not through the view
 				// model path.

@@ -25,7 +25,7 @@ namespace JalneTia
 
             // An unsaved task gets Cancel/Remove and Done, so it must be confirmed or dropped. A
             // saved task only gets Back, and edits go straight to the bound task.
-            if (ViewModel.JobTask.EntityState == EntityState.Added)
+            if (ViewModel.JobTask.EntityState == EntityState.New)
             {
                 // Both buttons call CancelAdd. Only the look differs: Cancel when the view model
                 // reports IsNew, a grey Remove button otherwise.
@@ -46,7 +46,7 @@ namespace JalneTia
         {
             // These three values are read once at build time. A later change to the task or job
             // does not rebuild the delete button or the completion box's enabled state.
-            bool isNew = ViewModel.JobTask.EntityState == EntityState.Added;
+            bool isNew = ViewModel.JobTask.EntityState == EntityState.New;
             bool canUpdateTasks = ViewModel.JobTask.Job.CanUpdateTasks;
             bool canUpdateJob = ViewModel.JobTask.Job.CanUpdate;
 

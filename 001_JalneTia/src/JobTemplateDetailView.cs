@@ -211,7 +211,7 @@ namespace JalneTia
 
             // A delete button is shown only for templates that already exist; a new, unsaved
             // template has nothing to delete.
-            if (ViewModel.Template.EntityState != EntityState.Added)
+            if (ViewModel.Template.EntityState != EntityState.New)
             {
                 var deleteButton = new ListButton(Context, SystemButtonType.Delete, async () => await ViewModel.Delete());
                 tableView.Sections.Add(new TableViewSection(Context) { deleteButton });

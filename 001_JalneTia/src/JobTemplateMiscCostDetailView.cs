@@ -26,7 +26,7 @@ namespace JalneTia
 
             // A line that is still new can be cancelled. An existing line only gets Back, because
             // its edits are already on the entity.
-            toolBar.LeftView = ViewModel.JobTemplateMiscCost.EntityState == EntityState.Added ?
+            toolBar.LeftView = ViewModel.JobTemplateMiscCost.EntityState == EntityState.New ?
                 new ToolBarButton(Context, SystemButtonType.Cancel, ViewModel.CancelAdd) :
                 new ToolBarButton(Context, SystemButtonType.Back, () => PopFromWorkspace(true));
         }        
@@ -142,7 +142,7 @@ namespace JalneTia
 
             // Delete is offered only for lines that already existed, because a new line is dropped
             // through Cancel.
-            if (ViewModel.JobTemplateMiscCost.EntityState != EntityState.Added)
+            if (ViewModel.JobTemplateMiscCost.EntityState != EntityState.New)
             {
                 section.Add(new ListButton(Context, SystemButtonType.Delete, ViewModel.Delete));
             }

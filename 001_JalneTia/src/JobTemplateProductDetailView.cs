@@ -24,7 +24,7 @@ namespace JalneTia
 
             // A new line can be cancelled; an existing one only gets Back, because edits are
             // applied straight to the entity.
-            toolBar.LeftView = ViewModel.JobTemplateProduct.EntityState == EntityState.Added ?
+            toolBar.LeftView = ViewModel.JobTemplateProduct.EntityState == EntityState.New ?
                 new ToolBarButton(Context, SystemButtonType.Cancel, ViewModel.CancelAdd) :
                 new ToolBarButton(Context, SystemButtonType.Back, () => PopFromWorkspace(true));
         }        
@@ -142,7 +142,7 @@ namespace JalneTia
             section.Add(enteredOn);
 
             // Delete appears only for lines that have already been saved.
-            if (ViewModel.JobTemplateProduct.EntityState != EntityState.Added)
+            if (ViewModel.JobTemplateProduct.EntityState != EntityState.New)
             {
                 section.Add(new ListButton(Context, SystemButtonType.Delete, ViewModel.Delete));
             }

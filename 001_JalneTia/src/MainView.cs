@@ -21,6 +21,7 @@ using Lottie.Forms.Droid;
 using Xamarin.Forms.Internals;
 
 using Rectangle = System.Drawing.Rectangle;
+using BannerPopup = JalneTia.Native.BannerPopup;
 
 namespace JalneTia
 {
@@ -355,7 +356,7 @@ namespace JalneTia
 				if (showTabBar)
 				{
 					// Keys that do not parse as a NavigationKey leave the selection alone.
-					if (Enum.TryParse<NavigationKey>(_workspace.CurrentView?.ViewModel?.NavigationKey?.ToString(), out var navKey))
+					if (Enum.TryParse<NavigationKey>(_workspace.CurrentView?.ViewModel?.NavigationKey, out var navKey))
 						OnNavigatedToTab(navKey);
 				}
 

@@ -9,6 +9,7 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using JalneTia.Framework.Extensions;
+using JalneTia.Services;
 using JalneTia.Views.Map;
 
 namespace JalneTia
@@ -21,7 +22,7 @@ namespace JalneTia
         private readonly bool _hideToolBar;
         private bool _isZoomToCurrentLocation;
         private readonly MapControl _mapControl;
-        private global::Android.Widget.ImageButton _searchButton;
+        private ImageButton _searchButton;
 
         public event EventHandler OnHamburgerClick;
         public event EventHandler OnMapReady;
@@ -163,7 +164,7 @@ namespace JalneTia
             ViewModel.PropertyChanged += HandleMapModePropertyChanged;
             centreViews.Add(radioBar);
 
-            var legendButton = new global::Android.Widget.ImageButton(Context) {Background = null};
+            var legendButton = new ImageButton(Context) {Background = null};
             legendButton.SetImageResource(Resource.Drawable.map_legend_icon);
             legendButton.Touch += (s, e) =>
             {
@@ -179,7 +180,7 @@ namespace JalneTia
                 });
             };
 
-            _searchButton = new global::Android.Widget.ImageButton(Context) {Background = null};
+            _searchButton = new ImageButton(Context) {Background = null};
             _searchButton.SetImageResource(Resource.Drawable.map_search_icon);
             _searchButton.Touch += (s, e) =>
             {
@@ -312,7 +313,7 @@ namespace JalneTia
 
         private void AddHamburgerButton(System.Collections.Generic.List<View> leftButtons)
         {
-            var hamburgerButton = new global::Android.Widget.ImageButton(Context) {Background = null};
+            var hamburgerButton = new ImageButton(Context) {Background = null};
             hamburgerButton.SetImageResource(Resource.Drawable.ic_menu_white);
             hamburgerButton.Touch += (s, e) => { CallTouchActionUp(e, () => { OnHamburgerClick?.Invoke(this, EventArgs.Empty); }); };
             leftButtons.Add(hamburgerButton);

@@ -6,6 +6,8 @@ using Android.Graphics;
 using Android.Views;
 using Android.Widget;
 using JalneTia.Views;
+using Mellatra.Client.Framework;
+using JalneTia.Converters;
 using static JalneTia.DrawingHelper;
 
 namespace JalneTia

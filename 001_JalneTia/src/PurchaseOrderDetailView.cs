@@ -109,9 +109,9 @@ namespace JalneTia
         {
             // A new purchase order has no number, status or supplier contact to show, so the
             // overview card is hidden and its bindings are skipped.
-            _overviewControl.Visibility = ViewModel.PurchaseOrder.EntityState == EntityState.Added ? global::Android.Views.ViewStates.Gone : global::Android.Views.ViewStates.Visible;
+            _overviewControl.Visibility = ViewModel.PurchaseOrder.EntityState == EntityState.New ? global::Android.Views.ViewStates.Gone : global::Android.Views.ViewStates.Visible;
 
-            if (ViewModel.PurchaseOrder.EntityState == EntityState.Added)
+            if (ViewModel.PurchaseOrder.EntityState == EntityState.New)
             {
                 return;
             }

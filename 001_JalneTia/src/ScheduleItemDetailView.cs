@@ -83,7 +83,7 @@ namespace JalneTia
         {
             // New appointments get a job search instead of the job summary, and never get a delete
             // button.
-            var isNew = ViewModel.ScheduleItem.EntityState == EntityState.Added;
+            var isNew = ViewModel.ScheduleItem.EntityState == EntityState.New;
 
             var headerSection = new TableViewSection(Context);
             tableView.Sections.Add(headerSection);

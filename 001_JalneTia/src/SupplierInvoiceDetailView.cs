@@ -89,9 +89,9 @@ namespace JalneTia
 		/// </summary>
 		private void BindDetailOverview()
 		{
-			_overviewControl.Visibility = ViewModel.SupplierInvoice.EntityState == EntityState.Added ? Android.Views.ViewStates.Gone : Android.Views.ViewStates.Visible;
+			_overviewControl.Visibility = ViewModel.SupplierInvoice.EntityState == EntityState.New ? Android.Views.ViewStates.Gone : Android.Views.ViewStates.Visible;
 
-			if (ViewModel.SupplierInvoice.EntityState == EntityState.Added)
+			if (ViewModel.SupplierInvoice.EntityState == EntityState.New)
 			{
 				return;
 			}

@@ -29,7 +29,7 @@ namespace JalneTia
             toolBar.Title = AppStrings.Time;
 
             var fromJob = ViewModel.Job != null;
-            var isNew = ViewModel.TimesheetEntry.EntityState == EntityState.Added;
+            var isNew = ViewModel.TimesheetEntry.EntityState == EntityState.New;
 
             if (fromJob)
             {
@@ -67,7 +67,7 @@ namespace JalneTia
         protected override void InitializeTableView(TableView tableView)
         {
             var fromJob = ViewModel.Job != null;
-            var isNew = ViewModel.TimesheetEntry.EntityState == EntityState.Added;
+            var isNew = ViewModel.TimesheetEntry.EntityState == EntityState.New;
 
             // Fields can be edited only when the entry's job is absent or updatable, and the user
             // either can dispatch jobs or owns the entry. Every input below takes its IsEnabled

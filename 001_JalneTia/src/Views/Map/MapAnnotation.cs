@@ -8,6 +8,7 @@ using Java.Sql;
 using JalneTia.Framework;
 using JalneTia.Framework.Cache;
 using JalneTia.Framework.Extensions;
+using JalneTia.Framework.Logic;
 
 namespace JalneTia.Views.Map
 {
