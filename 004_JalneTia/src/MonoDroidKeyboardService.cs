@@ -1,36 +1,26 @@
-using Android.App;
-using Android.Views.InputMethods;
-
 namespace JalneTia
 {
     /// <summary>
-    /// Hides the soft keyboard of the activity in front. Subscribe and Unsubscribe only mark
-    /// whether a caller is listening; there are no keyboard events to forward here.
+    /// Hides the soft keyboard of the activity in front. Subscribe and Unsubscribe have nothing to
+    /// do: there are no keyboard events to forward here.
     /// </summary>
     public class MonoDroidKeyboardService : IKeyboardService
     {
-        private bool _isSubscribed;
-
         public void Subscribe()
         {
-            _isSubscribed = true;
         }
 
         public void Unsubscribe()
         {
-            _isSubscribed = false;
         }
 
+        /// <summary>
+        /// The focused view, or the window itself when nothing has focus, hides the keyboard and loses focus.
+        /// </summary>
         public void HideKeyboard()
         {
             var activity = Microsoft.Maui.ApplicationModel.Platform.CurrentActivity;
-            var view = activity?.CurrentFocus ?? activity?.Window?.DecorView;
-            if (view == null)
-                return;
-
-            var inputMethodManager = activity.GetSystemService(Context.InputMethodService) as InputMethodManager;
-            inputMethodManager?.HideSoftInputFromWindow(view.WindowToken, HideSoftInputFlags.None);
-            view.ClearFocus();
+            (activity?.CurrentFocus ?? activity?.Window?.DecorView)?.HideKeyboard();
         }
     }
 }
