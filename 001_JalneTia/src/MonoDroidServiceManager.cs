@@ -113,7 +113,7 @@ namespace JalneTia
             _migrationService = new MonoDroidMigrationService(mainActivity);
             _exceptionService = AppContext.GetService<IExceptionService>();
             _storeInteractionService = new MonoDroidStoreInteractionService(mainActivity);
-            _contactsService = new MonoDroidContactsService(mainActivity);
+            _contactsService = new MonoDroidContactsService();
         }
 
         /// <summary>

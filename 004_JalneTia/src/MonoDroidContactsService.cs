@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using Android.Content;
 
 namespace JalneTia
 {
@@ -9,13 +8,6 @@ namespace JalneTia
     /// </summary>
     public class MonoDroidContactsService : IContactsService
     {
-        private readonly Context _context;
-
-        public MonoDroidContactsService(Context context)
-        {
-            _context = context;
-        }
-
         public Task<Contact> PickContactAsync()
         {
             return Task.FromResult<Contact>(null);
