@@ -3571,7 +3571,5 @@ namespace JalneTia
         public static string YourAppointmentResponseTitle => ResourceManager.GetString("YourAppointmentResponseTitle", Culture);
 
         public static string YourEnquiryEmailSubject => ResourceManager.GetString("YourEnquiryEmailSubject", Culture);
-
-        public static string resx => ResourceManager.GetString("resx", Culture);
     }
 }

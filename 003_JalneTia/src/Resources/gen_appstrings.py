@@ -48,6 +48,9 @@ def split_args(text, start):
 
 NAME = re.compile(r"\bAppStrings\.([A-Za-z_][A-Za-z0-9_]*)")
 for path in files(".cs"):
+    # AppStrings.Designer.cs is this script's own output: read back, it adds only "resx", from its header.
+    if os.path.basename(path) == "AppStrings.Designer.cs":
+        continue
     text = open(path, encoding="utf-8", errors="replace").read()
     names.update(NAME.findall(text))
     names.update(re.findall(r"typeof\((?:Resources\.)?AppStrings\),\s*\"([A-Za-z0-9_]+)\"", text))
