@@ -1,6 +1,6 @@
 using Mellatra.Core.Application.Freemium.Interfaces;
 using Mellatra.Core.Infrastructure.SharedPreferences.Interfaces;
-using JalneTia.Common.Application.Company.Enumerations;
+using JalneTia.Common.Application.Company.Extensions;
 
 namespace JalneTia.Common.Application.Freemium;
 
@@ -33,7 +33,7 @@ public class FreemiumService : IFreemiumService
     /// <summary>
     /// False when CompanyInfo is null.
     /// </summary>
-    public bool IsFreemium => AppContext.Current.CompanyInfo?.SubscriptionType == (int)CompanySubscriptionType.Freemium;
+    public bool IsFreemium => AppContext.Current.CompanyInfo?.IsFreemium() == true;
     public string ReferralRewardAmount => AppContext.Current.ReferralReward;
 
     private const string ShowPromotionalBannerPreferenceKey = "ShowPromotionalBanner";
