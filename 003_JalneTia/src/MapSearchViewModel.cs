@@ -10,9 +10,8 @@ public class MapSearchViewModel : SearchableSelectItemViewModel<object>
 	public MapSearchViewModel(IWorkspace workspace = null)
 		: base(workspace)
 	{
-		// When there is a workspace, the search uses modal navigation; without one, it is a plain
-		// modal.
-		PresentationStyle = workspace != null ? ViewPresentationStyle.Modal : ViewPresentationStyle.Modal;
+		// The search is always shown as a modal, with or without a workspace.
+		PresentationStyle = ViewPresentationStyle.Modal;
 	}
 
 	public void BeginSelectItem(Action<string, Action<IEnumerable>> searchCallback, Action<object> callback)
