@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using SkiaSharp.Views.Maui;
 
 namespace JalneTia
 {
@@ -22,8 +23,7 @@ namespace JalneTia
                 return new StatusBadgeProperties();
             }
 
-            var color = StyleHelper.FromColorAsIntToSKColor(status.HighlightColourAsInt);
-            return new StatusBadgeProperties(Color.FromRgba(color.Red, color.Green, color.Blue, color.Alpha), status.Description);
+            return new StatusBadgeProperties(StyleHelper.FromColorAsIntToSKColor(status.HighlightColourAsInt).ToMauiColor(), status.Description);
         }
 
         public object ConvertBack(object value)

@@ -1,3 +1,5 @@
+using SkiaSharp.Views.Maui;
+
 namespace JalneTia;
 
 /// <summary>
@@ -42,6 +44,6 @@ public class ListColorViewCell : ListTextViewCell
     private void UpdateSwatch()
     {
         var color = IsColorProper ? StyleHelper.FromColorAsIntProperToSKColor(ColorAsInt) : StyleHelper.FromColorAsIntToSKColor(ColorAsInt);
-        _swatch.Color = Color.FromRgba(color.Red, color.Green, color.Blue, color.Alpha);
+        _swatch.Color = color.ToMauiColor();
     }
 }

@@ -13,13 +13,8 @@ public class StaffMemberIconConverter : Microsoft.Maui.Controls.IValueConverter,
         if (value is not StaffMemberEntity staffMember)
             return null;
 
-        var background = SKColors.Black;
-        if (staffMember.HighlightColourAsInt is int color)
-        {
-            // The stored int holds alpha in its lowest byte, then red, green and blue.
-            var bytes = BitConverter.GetBytes(color);
-            background = new SKColor(bytes[1], bytes[2], bytes[3], bytes[0]);
-        }
+        // No stored colour gives a black avatar.
+        var background = staffMember.HighlightColourAsInt.HasValue ? StyleHelper.FromColorAsIntToSKColor(staffMember.HighlightColourAsInt) : SKColors.Black;
 
         var text = AvatarHelper.GetAvatarText(staffMember);
         return new StreamImageSource
