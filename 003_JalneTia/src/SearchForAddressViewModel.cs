@@ -55,11 +55,8 @@ namespace JalneTia
                 return;
             }
 
-            var matches = await SearchRequests.SearchForAddress(searchText) ?? new List<GeoAddress>();
-
-            AddressMatches.Clear();
-            foreach (var match in matches)
-                AddressMatches.Add(match);
+            // A failed search (null) empties the list.
+            AddressMatches.Fill(await SearchRequests.SearchForAddress(searchText));
             RaisePropertyChanged(nameof(HasNoAddressMatches));
         }
 
