@@ -76,12 +76,12 @@ namespace JalneTia
             sortOrder = 1;
             foreach (var product in job.JobProducts)
             {
-                AddCost(product.Id, EstimateLineCostType.Product, product.Description, product.Quantity, sortOrder++);
+                AddCost(product.Id.ToString(), EstimateLineCostType.Product, product.Description, product.Quantity, sortOrder++);
             }
 
             foreach (var miscCost in job.JobMiscCosts)
             {
-                AddCost(miscCost.Id, EstimateLineCostType.Misc, miscCost.Description, miscCost.Quantity, sortOrder++);
+                AddCost(miscCost.Id.ToString(), EstimateLineCostType.Misc, miscCost.Description, miscCost.Quantity, sortOrder++);
             }
 
             sortOrder = 1;
@@ -133,6 +133,7 @@ namespace JalneTia
             copy.ShowNotesSection = source.ShowNotesSection;
             copy.ShowTermsSection = source.ShowTermsSection;
 
+            var copyHelper = new JobServiceReportAutoPopulateHelper(copy, _isSoleTrader);
             foreach (var task in source.JobServiceReportTasks.ToList())
             {
                 Context.JobServiceReportTasks.Add(new JobServiceReportTaskEntity
@@ -153,15 +154,10 @@ namespace JalneTia
 
             foreach (var cost in source.JobServiceReportCosts.ToList())
             {
-                Context.JobServiceReportCosts.Add(new JobServiceReportCostEntity
-                {
-                    Id = Guid.NewGuid(), ReportId = copy.Id, ReferenceId = cost.ReferenceId, CostType = cost.CostType,
-                    Description = cost.Description, Quantity = cost.Quantity, SortOrder = cost.SortOrder
-                });
+                copyHelper.AddCost(cost.ReferenceId, cost.CostType, cost.Description, cost.Quantity, cost.SortOrder);
             }
 
             var attachmentsToCopy = new List<JobServiceReportCopyAttachmentIdentifier>();
-            var copyHelper = new JobServiceReportAutoPopulateHelper(copy, _isSoleTrader);
             foreach (var sourceNote in source.JobServiceReportNotes.ToList())
             {
                 var note = copyHelper.AddNote(sourceNote.ReferenceId, sourceNote.Note, sourceNote.SortOrder);
@@ -201,13 +197,13 @@ namespace JalneTia
             report.TermsSectionPosition = 6;
         }
 
-        private void AddCost(Guid sourceId, int costType, string description, decimal quantity, int sortOrder)
+        private void AddCost(string referenceId, int? costType, string description, decimal? quantity, int sortOrder)
         {
             Context.JobServiceReportCosts.Add(new JobServiceReportCostEntity
             {
                 Id = Guid.NewGuid(),
                 ReportId = _report.Id,
-                ReferenceId = sourceId.ToString(),
+                ReferenceId = referenceId,
                 CostType = costType,
                 Description = description,
                 Quantity = quantity,
