@@ -109,7 +109,7 @@ public class BillOcrService : IBillOcrService
         var attachmentResponse = await _attachmentProcessingService.ProcessAsync(sourceFileName, filePath);
 
         // A copy is cached when processing succeeded or still returned data. Otherwise the null
-        // path makes the caller report ProcessingError.
+        // path makes the caller report Failed.
         var localFilePath =
             (attachmentResponse.Success || attachmentResponse.Data != null)
                 ? await _localFileStorageService.SaveAttachmentToCacheStorage(fileId, attachmentResponse.FileName, attachmentResponse.Data)
@@ -144,7 +144,7 @@ public class BillOcrService : IBillOcrService
         // The response body is expected to hold the new supplier invoice id as text.
         var response = await _networkService.InvokeUploadFileRequestAsync<string, object>(billOcrConfigRequest);
 
-        // A failed status and a body that is not a Guid both end as ProcessingError, so no bill is
+        // A failed status and a body that is not a Guid both end as Failed, so no bill is
         // loaded.
         if (!response.IsSuccessStatusCode || !Guid.TryParse(response.ResponseBody, out var supplierInvoiceId))
             return new BillOcrResponse { ResultStatus = BillOcrStatus.Failed };

@@ -177,7 +177,7 @@ namespace JalneTia.Common.Application.Exceptions
         {
             try
             {
-                // A null info service counts as not active, giving AppInBackground.
+                // A null info service counts as not active, giving ApplicationStateInactive.
                 return _applicationInfoService?.IsApplicationActive ?? false
                     ? ExceptionTags.ApplicationStateActive
                     : ExceptionTags.ApplicationStateInactive;

@@ -185,7 +185,7 @@ public class MapService : IMapService
     {
         var mapSettingsData = _sharedPreferencesService.Get<MapSettingsData>(nameof(MapSettingsData));
 
-        // A saved DispatchedJobs filter falls back to the default for users who can no longer
+        // A saved AllActive filter falls back to the default for users who can no longer
         // dispatch jobs; this changes only the returned object, not the stored settings.
         if (!_rolePermissionService.CanDispatchJobs() && mapSettingsData is not null && mapSettingsData.JobListFilter == JobListFilter.AllActive)
         {

@@ -13,7 +13,7 @@ public class FileAttachmentViewData : ObservableObject
 {
     public FileAttachmentViewData()
     {
-        // A new attachment starts as not synchronized until something marks it otherwise.
+        // A new attachment starts as New (not synchronized) until something marks it otherwise.
         DataState = DataState.New;
     }
 
