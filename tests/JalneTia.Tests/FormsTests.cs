@@ -111,7 +111,8 @@ public class FormsTests(ProgramFixture fixture)
             {
                 ["SchemaVersion"] = 5, ["FormTemplateVersion"] = 2,
                 ["Sections"] = new JArray(
-                    new JObject { ["BindingKey"] = "site", ["Label"] = "Site", ["Groups"] = new JArray(Group("site", "Site details", Entry("form_site_address", "Address", "Job.SiteAddress"), Entry("form_site_landlord", "Landlord"))) },
+                    new JObject { ["BindingKey"] = "site", ["Label"] = "Site", ["Groups"] = new JArray(Group("site", "Site details", Entry("form_site_address", "Address", "Job.SiteAddress"), Entry("form_site_landlord", "Landlord"),
+                        new JObject { ["BindingKey"] = "form_site_notice", ["FieldId"] = "form_site_notice", ["Label"] = "Meter under the stairs", ["FormEntryType"] = 2, ["InfoText"] = "Read only" })) },
                     new JObject { ["BindingKey"] = "appliances", ["Label"] = "Appliances", ["SortOrder"] = 1, ["Groups"] = new JArray(appliances) })
             }
         };
@@ -146,6 +147,7 @@ public class FormsTests(ProgramFixture fixture)
             var overview = OnScreen<FormOverviewViewModel>();
             Device.Tap("Site");
             Assert.NotNull(OnScreen<FormSectionDetailViewModel>());
+            Assert.Contains(Device.Items, i => i.Text == "Meter under the stairs");
             Fill("Landlord", "Mrs Patel");
             Device.Back();
 
@@ -168,6 +170,7 @@ public class FormsTests(ProgramFixture fixture)
                 .ToDictionary(e => e.Value<string>("FieldId"), e => e.Value<string>("Value"));
             Assert.Equal("12 Harbour Road", values["form_site_address"]);
             Assert.Equal("Mrs Patel", values["form_site_landlord"]);
+            Assert.Null(values["form_site_notice"]);
             Assert.Equal("Kitchen", values["form_appliances#1_location"]);
             Assert.Equal("Combi boiler", values["form_appliances#1_type"]);
 

@@ -22,6 +22,7 @@ public static class FormElementFactory
             FormEntryType.SingleSelect => CreateSingleSelect(element),
             FormEntryType.Signature => new FormSignatureElementView(),
             FormEntryType.TimePicker => new FormTimePickerElementView(),
+            FormEntryType.TextDescription => new FormTextDescription(),
             _ => Bind(new FormFreeTextElementView(), BaseListItem.DetailTextProperty)
         };
 
@@ -29,14 +30,7 @@ public static class FormElementFactory
         view.TitleText = element.Label;
         view.FieldId = element.FieldId;
         view.FormStateManager = formStateManager;
-        // A text description is information to read, never an entry.
-        view.CanUpdate = element.FormEntryTypeEnum != FormEntryType.TextDescription
-            && element.CanUpdate && (formStateManager?.CanUpdateForm ?? false);
-
-        if (element.FormEntryTypeEnum == FormEntryType.TextDescription)
-        {
-            ((BaseListItem)view).DetailText = element.InfoText;
-        }
+        view.CanUpdate = element.CanUpdate && (formStateManager?.CanUpdateForm ?? false);
 
         return (View)view;
     }
