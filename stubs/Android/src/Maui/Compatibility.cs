@@ -81,8 +81,6 @@ namespace Microsoft.Maui.Controls.Compatibility.Platform.Android
     {
         public EntryRenderer(Context context) : base(context) { }
 
-        protected virtual FormsEditText CreateNativeControl() => new FormsEditText(Context);
-
         protected override void OnElementChanged(ElementChangedEventArgs<Entry> e)
         {
             base.OnElementChanged(e);
@@ -230,7 +228,7 @@ namespace Microsoft.Maui.Controls.Compatibility.Platform.Android.AppCompat
                 return;
             if (Control == null)
             {
-                var button = new AppCompatButton(Context);
+                var button = CreateNativeControl();
                 button.Click += (s, a) => ((IButtonController)Element)?.SendClicked();
                 SetNativeControl(button);
             }
@@ -250,7 +248,7 @@ namespace Microsoft.Maui.Controls.Compatibility.Platform.Android.AppCompat
     {
         public PickerRenderer(Context context) : base(context) { }
 
-        protected virtual EditText CreateNativeControl() => new EditText(Context) { Focusable = false };
+        protected override EditText CreateNativeControl() => new EditText(Context) { Focusable = false };
 
         protected override void OnElementChanged(ElementChangedEventArgs<Picker> e)
         {
@@ -288,7 +286,7 @@ namespace Microsoft.Maui.Controls.Compatibility.Platform.Android.AppCompat
                 return;
             if (Control == null)
             {
-                var toggle = new SwitchCompat(Context);
+                var toggle = CreateNativeControl();
                 toggle.CheckedChange += (s, a) => Element?.SetValue(Switch.IsToggledProperty, a.IsChecked);
                 SetNativeControl(toggle);
             }
