@@ -459,13 +459,4 @@ namespace Android.Gms.Maps
         public void GetMapAsync(IOnMapReadyCallback callback) => callback.OnMapReady(_map);
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => new Android.Widget.FrameLayout(inflater.Context);
     }
-
-    public class MapFragment : SupportMapFragment
-    {
-    }
-
-    public static class MapsInitializer
-    {
-        public static void Initialize(Context context) { }
-    }
 }

@@ -316,10 +316,6 @@ namespace Android.App
         public void Cancel() { }
         public override bool Equals(object obj) => obj is PendingIntent p && p._kind == _kind && p.RequestCode == RequestCode && p.Intent?.Component?.ClassName == Intent?.Component?.ClassName && p.Intent?.Action == Intent?.Action;
         public override int GetHashCode() => HashCode.Combine(_kind, RequestCode, Intent?.Action);
-
-        public class CanceledException : Android.Util.AndroidException
-        {
-        }
     }
 
     public enum AlarmType { RtcWakeup = 0, Rtc = 1, ElapsedRealtimeWakeup = 2, ElapsedRealtime = 3 }

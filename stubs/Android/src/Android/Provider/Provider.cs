@@ -55,10 +55,4 @@ namespace Android.Provider
         public const string DisplayName = "_display_name";
         public const string Size = "_size";
     }
-
-    public interface IOpenableColumns
-    {
-        public const string DisplayName = "_display_name";
-        public const string Size = "_size";
-    }
 }

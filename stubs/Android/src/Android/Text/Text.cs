@@ -306,27 +306,6 @@ namespace Android.Text
         }
     }
 
-    public interface IInputFilter : IJavaObject, IDisposable
-    {
-        Java.Lang.ICharSequence FilterFormatted(Java.Lang.ICharSequence source, int start, int end, ISpanned dest, int dstart, int dend);
-    }
-
-    public static class InputFilter
-    {
-        public class LengthFilter : Java.Lang.Object, IInputFilter
-        {
-            public LengthFilter(int max) { Max = max; }
-            public int Max { get; }
-            public Java.Lang.ICharSequence FilterFormatted(Java.Lang.ICharSequence source, int start, int end, ISpanned dest, int dstart, int dend)
-            {
-                var keep = Max - (dest.Length() - (dend - dstart));
-                if (keep <= 0)
-                    return new Java.Lang.String("");
-                return keep >= end - start ? null : source.SubSequenceFormatted(start, start + keep);
-            }
-        }
-    }
-
     public class TextChangedEventArgs : EventArgs
     {
         public TextChangedEventArgs(IEnumerable<char> text, int start, int before, int after) { Text = text; Start = start; BeforeCount = before; AfterCount = after; }
@@ -416,9 +395,6 @@ namespace Android.Text.Style
         public StyleSpan(TypefaceStyle style) { Style = style; }
         public TypefaceStyle Style { get; }
     }
-
-    public class UnderlineSpan : CharacterStyle { }
-    public class StrikethroughSpan : CharacterStyle { }
 
     public class RelativeSizeSpan : MetricAffectingSpan
     {

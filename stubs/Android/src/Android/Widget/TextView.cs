@@ -116,10 +116,6 @@ namespace Android.Widget
         public virtual void SetText(Java.Lang.ICharSequence text, BufferType type)
         {
             text ??= new Java.Lang.String("");
-            if (_filters.Length > 0 && text.Length() > 0)
-                foreach (var f in _filters)
-                    if (f.FilterFormatted(text, 0, text.Length(), new SpannableStringBuilder(""), 0, 0) is Java.Lang.ICharSequence filtered)
-                        text = filtered;
             var old = _text;
             var oldLength = old?.Length() ?? 0;
             BeforeTextChanged?.Invoke(this, new TextChangedEventArgs(old?.ToString() ?? "", 0, oldLength, text.Length()));
@@ -219,9 +215,6 @@ namespace Android.Widget
         public Layout Layout => new StaticLayout(_text, Paint, System.Math.Max(0, Width - PaddingLeft - PaddingRight), Layout.Alignment.AlignNormal, 1, 0, true);
         public int LineCount => Layout.LineCount;
         public int LineHeight => (int)System.Math.Ceiling(Paint.Descent() - Paint.Ascent());
-        IInputFilter[] _filters = Array.Empty<IInputFilter>();
-        public void SetFilters(IInputFilter[] filters) => _filters = filters ?? Array.Empty<IInputFilter>();
-        public IInputFilter[] GetFilters() => _filters;
 
         // Errors shown on the field.
         public string Error { get; set; }
