@@ -39,7 +39,6 @@ namespace Android.App
         public string Title { get; set; }
         public ComponentName CallingActivity => ResultTo == null ? null : new ComponentName(ResultTo, ResultTo.GetType());
         public ComponentName ComponentName => new ComponentName(this, GetType());
-        public FragmentManager FragmentManager { get; } = new FragmentManager();
         public ActivityState State { get; internal set; }
 
         public virtual void SetContentView(int layoutResID) => Window.SetContentView(layoutResID);

@@ -360,23 +360,6 @@ namespace Android.App
             Looper.MainLooper.Remove(operation);
         }
     }
-
-    /// <summary>The framework's own fragment manager (android.app), kept for the code that names it.</summary>
-    public class FragmentManager : Java.Lang.Object
-    {
-        public FragmentTransaction BeginTransaction() => new FragmentTransaction();
-        public bool ExecutePendingTransactions() => true;
-        public Java.Lang.Object FindFragmentByTag(string tag) => null;
-    }
-
-    public class FragmentTransaction : Java.Lang.Object
-    {
-        public FragmentTransaction AddToBackStack(string name) => this;
-        public FragmentTransaction Remove(Java.Lang.Object fragment) => this;
-        public int Commit() => 0;
-        public void CommitNow() { }
-        public int CommitAllowingStateLoss() => 0;
-    }
 }
 
 namespace Android.Content.PM

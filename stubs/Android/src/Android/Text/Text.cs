@@ -106,18 +106,6 @@ namespace Android.Text
         }
     }
 
-    public class SpannableString : SpannableStringBuilder, ISpannable
-    {
-        public SpannableString(string source) : base(source) { }
-        public SpannableString(Java.Lang.ICharSequence source) : base(source) { }
-        public static SpannableString ValueOf(Java.Lang.ICharSequence source) => new SpannableString(source);
-    }
-
-    public class SpannedString : SpannableStringBuilder
-    {
-        public SpannedString(Java.Lang.ICharSequence source) : base(source) { }
-    }
-
     public static class Editable
     {
         public class Factory : Java.Lang.Object

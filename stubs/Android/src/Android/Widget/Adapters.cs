@@ -392,24 +392,4 @@ namespace Android.Widget
         public bool RemoveFooterView(View v) => _footers.Remove(v);
         public override void SetSelection(int position) { base.SetSelection(position); SetSelectionFromTop(position, 0); }
     }
-
-    public class GridView : AbsListView
-    {
-        public GridView(Context context) : base(context) { }
-        public GridView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public int NumColumns { get; set; } = 1;
-    }
-
-    public class Spinner : AdapterView<ISpinnerAdapter>
-    {
-        ISpinnerAdapter _adapter;
-
-        public Spinner(Context context) : base(context) { }
-        public Spinner(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected Spinner(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
-        public override ISpinnerAdapter Adapter { get => _adapter; set { _adapter = value; if (value?.Count > 0 && SelectedItemPosition < 0) SetSelection(0); } }
-        public string Prompt { get; set; }
-        protected override void OnLayout(bool changed, int l, int t, int r, int b) { }
-    }
 }

@@ -234,12 +234,6 @@ namespace Android.Widget
         protected override void OnLayout(bool changed, int l, int t, int r, int b) => LayoutStacked(l, t, r, b);
     }
 
-    public class TableLayout : LinearLayout
-    {
-        public TableLayout(Context context) : base(context) { Orientation = Orientation.Vertical; }
-        public TableLayout(Context context, IAttributeSet attrs) : base(context, attrs) { Orientation = Orientation.Vertical; }
-    }
-
     public class TableRow : LinearLayout
     {
         public TableRow(Context context) : base(context) { }
@@ -298,11 +292,5 @@ namespace Android.Widget
             return true;
         }
         public override bool CanScrollHorizontally(int direction) => direction < 0 ? ScrollX > 0 : ScrollX < (GetChildAt(0)?.Width ?? 0) - Width;
-    }
-
-    public class Space : View
-    {
-        public Space(Context context) : base(context) { }
-        public Space(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 }

@@ -342,13 +342,4 @@ namespace Android.Widget
         public Button(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs, defStyleAttr, defStyleRes) { Clickable = true; Focusable = true; }
         protected Button(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
-
-    public class AutoCompleteTextView : EditText
-    {
-        public AutoCompleteTextView(Context context) : base(context) { }
-        public AutoCompleteTextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected AutoCompleteTextView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public int Threshold { get; set; } = 2;
-        public IListAdapter Adapter { get; set; }
-    }
 }
