@@ -296,7 +296,7 @@ namespace JalneTia
 					canvas.DrawRoundRect(bounds.ToRectF(), margin, margin, tintStrokePaint);
 					break;
 				case ScheduleItemStatus.Declined:
-					// Laser appointments that the user does not own are not drawn at all,
+					// Declined appointments that the user does not own are not drawn at all,
 					// including no caption or handles.
 					if (!appointment.IsOwner)
 					{
