@@ -61,8 +61,8 @@ namespace JalneTia
         public StaffMemberEntity StaffMember { get; set; }
         public SystemOptionEntity SystemOptions { get; set; }
         /// <summary>
-        /// The session of the signed-in login; its id is kept in the user settings (secure storage), where the
-        /// session extension and the location updates read it.
+        /// The session of the signed-in login; its id and the login's are kept in the user settings (secure
+        /// storage), where the session extension and the location updates read them.
         /// </summary>
         public SessionInfo SessionInfo
         {
@@ -71,6 +71,7 @@ namespace JalneTia
             {
                 _sessionInfo = value;
                 UserSettings.SessionID = value?.SessionId?.ToString() ?? string.Empty;
+                UserSettings.LoginID = value?.LoginId.ToString() ?? string.Empty;
             }
         }
         public MainViewModel MainViewModel { get; set; }

@@ -23,4 +23,19 @@ public class SignInTests(ProgramFixture fixture)
         Assert.NotEmpty(device.Run(() => AppContext.Current.StartUpDataHelper.StartupData.TaxRates));
         Assert.IsType<WorkshopViewModel>(device.Run(() => device.CurrentPage?.BindingContext));
     }
+
+    [Fact]
+    public void Job01_StartUpAndSignIn_SessionIsExtendedFromTheStoredSessionAndLoginIds()
+    {
+        fixture.SignIn();
+        var device = fixture.Device;
+        var before = device.Run(() => AppContext.Current.SessionInfo);
+
+        fixture.Run(() => AppContext.Current.AuthenticationHelper.ExtendSessionInBackground());
+
+        var after = device.Run(() => AppContext.Current.SessionInfo);
+        Assert.NotSame(before, after);
+        Assert.True(after.IsAuthenticated);
+        Assert.Equal(before.SessionId, after.SessionId);
+    }
 }
