@@ -8,6 +8,8 @@ using GoogleApi.Entities.Places.Common;
 using JalneTia.Common.Application.Company.Extensions;
 using Mellatra.Core.Application.FeatureAccess.Interfaces;
 using Mellatra.Core.Application.Jobs.Enumerations;
+using Mellatra.Core.Application.Messaging.Interfaces;
+using Mellatra.Core.Application.Messaging.Models.Utilities;
 using Mellatra.Core.Application.Navigation.Enumerations;
 using Mellatra.Core.Application.Navigation.Interfaces;
 using Mellatra.Core.Application.Sales;
@@ -122,6 +124,33 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
         Assert.Equal(before.EnquiriesInToDo + 1, fixture.Run(() => sales.GetSalesSummary()).EnquiriesInToDo);
         Assert.Equal(AppStrings.NoJobs, dashboard.NewJobsTotalCaption);
         Assert.False(string.IsNullOrEmpty(dashboard.TodayCaption));
+    }
+
+    [Fact]
+    public void Job03_Navigation_TheKeyboardOpeningAndClosingOverTheMainActivityIsAnnounced()
+    {
+        fixture.SignIn();
+        var announced = new List<bool>();
+        var messaging = Device.Run(() => AppContext.GetService<IMessagingService>());
+        Device.Run(() => messaging.Subscribe<KeyboardNotificationMessage>(announced, m => announced.Add(m.KeyboardShown)));
+        try
+        {
+            // The device opens its keyboard for a view of the activity; the program's own HideKeyboard closes it.
+            Device.Run(() =>
+            {
+                var activity = Microsoft.Maui.ApplicationModel.Platform.CurrentActivity;
+                var decor = activity.Window.DecorView;
+                ((Android.Views.InputMethods.InputMethodManager)activity.GetSystemService(Android.Content.Context.InputMethodService))
+                    .ShowSoftInput(decor, Android.Views.InputMethods.ShowFlags.Implicit);
+            });
+            Device.Run(() => AppContext.GetService<IKeyboardService>().HideKeyboard());
+            Device.WaitForIdle();
+            Assert.Equal([true, false], announced);
+        }
+        finally
+        {
+            Device.Run(() => messaging.Unsubscribe<KeyboardNotificationMessage>(announced));
+        }
     }
 
     [Fact]

@@ -1,4 +1,4 @@
-// Stands in for Android.Views input and window types (Mono.Android): MotionEvent, KeyEvent, Keycode, GravityFlags, ActionMode, IMenu/IMenuItem, Window, WindowManager, Display, GestureDetector and ContextThemeWrapper.
+// Stands in for Android.Views input and window types (Mono.Android): MotionEvent, KeyEvent, Keycode, GravityFlags, ActionMode, IMenu/IMenuItem, Window, WindowInsets, WindowManager, Display, GestureDetector and ContextThemeWrapper.
 using Android.Content;
 using Android.Graphics;
 using Android.Graphics.Drawables;
@@ -323,6 +323,21 @@ namespace Android.Views
             protected override void OnLayout(bool changed, int l, int t, int r, int b) => LayoutStacked(l, t, r, b);
 
             public override ActionMode StartActionModeForChild(View originalView, ActionMode.ICallback callback, ActionModeType type) => ActionMode.Start(originalView, callback, type);
+        }
+    }
+
+    /// <summary>A window's insets: of them, whether the soft keyboard (IME) is shown over it.</summary>
+    public class WindowInsets : Java.Lang.Object
+    {
+        readonly bool _imeVisible;
+
+        public WindowInsets(bool imeVisible) { _imeVisible = imeVisible; }
+
+        public bool IsVisible(int typeMask) => (typeMask & Type.Ime()) != 0 && _imeVisible;
+
+        public static class Type
+        {
+            public static int Ime() => 8;
         }
     }
 

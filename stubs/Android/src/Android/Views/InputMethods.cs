@@ -1,4 +1,4 @@
-// Stands in for Android.Views.InputMethods (Mono.Android): the soft keyboard manager records whether the keyboard is shown and for which view, and lists the installed keyboards; IME action ids.
+// Stands in for Android.Views.InputMethods (Mono.Android): the soft keyboard manager records whether the keyboard is shown and for which view (its window laying out again when that changes), and lists the installed keyboards; IME action ids.
 using Android.OS;
 
 namespace Android.Views.InputMethods
@@ -34,8 +34,7 @@ namespace Android.Views.InputMethods
 
         public bool ShowSoftInput(View view, ShowFlags flags)
         {
-            ServedView = view;
-            IsSoftInputShown = view != null;
+            SetShown(view != null, view);
             return IsSoftInputShown;
         }
 
@@ -44,17 +43,27 @@ namespace Android.Views.InputMethods
         public bool HideSoftInputFromWindow(IBinder windowToken, HideSoftInputFlags flags)
         {
             var wasShown = IsSoftInputShown;
-            IsSoftInputShown = false;
-            ServedView = null;
+            SetShown(false, null);
             return wasShown;
         }
 
         public bool HideSoftInputFromWindow(IBinder windowToken, int flags) => HideSoftInputFromWindow(windowToken, (HideSoftInputFlags)flags);
-        public void ToggleSoftInput(ShowFlags showFlags, HideSoftInputFlags hideFlags) => IsSoftInputShown = !IsSoftInputShown;
-        public void ToggleSoftInput(int showFlags, int hideFlags) => IsSoftInputShown = !IsSoftInputShown;
-        public void ToggleSoftInputFromWindow(IBinder windowToken, ShowSoftInputFlags showFlags, HideSoftInputFlags hideFlags) => IsSoftInputShown = !IsSoftInputShown;
+        public void ToggleSoftInput(ShowFlags showFlags, HideSoftInputFlags hideFlags) => SetShown(!IsSoftInputShown, ServedView);
+        public void ToggleSoftInput(int showFlags, int hideFlags) => SetShown(!IsSoftInputShown, ServedView);
+        public void ToggleSoftInputFromWindow(IBinder windowToken, ShowSoftInputFlags showFlags, HideSoftInputFlags hideFlags) => SetShown(!IsSoftInputShown, ServedView);
         public void RestartInput(View view) { }
         public bool IsActiveView(View view) => ServedView == view;
+
+        /// <summary>The window the keyboard opens or closes over lays out again, as it does when it resizes for the keyboard.</summary>
+        void SetShown(bool shown, View view)
+        {
+            var root = (view ?? ServedView)?.RootView;
+            var changed = shown != IsSoftInputShown;
+            IsSoftInputShown = shown;
+            ServedView = shown ? view : null;
+            if (changed)
+                root?.ViewTreeObserver.DispatchOnGlobalLayout();
+        }
     }
 
     public class EditorInfo : Java.Lang.Object

@@ -113,6 +113,10 @@ namespace Android.Views
         public IBinder WindowToken => _attached ? new Binder() : null;
         public bool IsAttachedToWindow => _attached;
         public ViewTreeObserver ViewTreeObserver => _treeObserver ??= new ViewTreeObserver();
+        /// <summary>The insets of the window this view is attached to: the device's soft keyboard shown or not.</summary>
+        public WindowInsets RootWindowInsets => _attached
+            ? new WindowInsets((Context?.GetSystemService(Android.Content.Context.InputMethodService) as InputMethods.InputMethodManager)?.IsSoftInputShown == true)
+            : null;
 
         public virtual ViewStates Visibility
         {
