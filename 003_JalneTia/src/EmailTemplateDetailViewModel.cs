@@ -1,6 +1,8 @@
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using Mellatra.Core.Application.Messaging.Interfaces;
+using Mellatra.Core.Application.Messaging.Models.EmailTemplates;
 using Microsoft.Maui.Controls;
 using Command = Microsoft.Maui.Controls.Command;
 
@@ -124,6 +126,8 @@ namespace JalneTia
                 return;
             }
 
+            // An open email dialog reloads its templates.
+            AppContext.GetService<IMessagingService>()?.Send(new EmailTemplateSavedMessage { Id = EmailTemplate.Id });
             DismissView(true);
         }
 

@@ -1,5 +1,7 @@
 using System.Collections;
 using System.Windows.Input;
+using Mellatra.Core.Application.Messaging.Interfaces;
+using Mellatra.Core.Application.Messaging.Models.Jobs;
 using Mellatra.Core.Application.Navigation.Enumerations;
 using Mellatra.Core.Presentation.UserInterfaces.LocalNotifications;
 
@@ -318,6 +320,19 @@ namespace JalneTia
 
             HideBusyIndicator();
             RaiseCancelled(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// A saved job is announced (JobSavedMessage), so the map can refresh its pin.
+        /// </summary>
+        public override async Task<bool> Save(bool close, string savedMessage)
+        {
+            var isSaved = await base.Save(close, savedMessage);
+            if (isSaved)
+            {
+                AppContext.GetService<IMessagingService>()?.Send(new JobSavedMessage { JobId = Job.Id });
+            }
+            return isSaved;
         }
 
         private async Task<bool> EnsureChangesAreSaved()

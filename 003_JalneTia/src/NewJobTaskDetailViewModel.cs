@@ -1,9 +1,13 @@
+using Mellatra.Core.Application.Messaging.Interfaces;
+using Mellatra.Core.Application.Messaging.Models.Jobs;
+
 namespace JalneTia
 {
     /// <summary>
     /// Adds a task to a job from outside the job's screen (an appointment). It opens as a modal
     /// over the caller, and as no job save follows, Done saves the task, its staff links and the
-    /// job assignments they need; cancel drops the unsaved task.
+    /// job assignments they need, and tells the appointment (JobTaskAddedMessage); cancel drops the
+    /// unsaved task.
     /// </summary>
     public class NewJobTaskDetailViewModel : JobTaskDetailViewModel
     {
@@ -54,7 +58,11 @@ namespace JalneTia
                 job.RaiseStaffCaptionChanged();
             }
 
-            await MellatraDomainContext.Default.SubmitChanges(entities, AppStrings.Saving);
+            // The appointment that asked for the task selects it once it is saved.
+            if (await MellatraDomainContext.Default.SubmitChanges(entities, AppStrings.Saving))
+            {
+                AppContext.GetService<IMessagingService>()?.Send(new JobTaskAddedMessage { JobTaskId = JobTask.Id });
+            }
         }
     }
 }

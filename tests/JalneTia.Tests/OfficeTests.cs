@@ -130,6 +130,38 @@ public class OfficeTests(ProgramFixture fixture)
     }
 
     [Fact]
+    public void Scheduler_ATaskAddedFromANewAppointmentIsSavedAndSelectedOnIt()
+    {
+        fixture.SignIn();
+        var job = NewJob(ProgramFixture.Unique("Radiator service"));
+        var me = Device.Run(() => AppContext.Current.StaffMember.Id);
+        var scheduler = Device.Run(() => new SchedulerViewModel(Workspace, null));
+        fixture.Run(() => scheduler.OpenTodayForStaffMemberAsync(me));
+        var adding = Device.Run(() => scheduler.AddNewAsync());
+        var detail = OnScreen<ScheduleItemDetailViewModel>();
+        Device.Run(() =>
+        {
+            detail.ScheduleItem.Job = job;
+            detail.AddNewJobTask();
+        });
+        var newTask = OnScreen<NewJobTaskDetailViewModel>();
+        Device.Run(() =>
+        {
+            newTask.JobTask.DisplayName = "Bleed radiators";
+            newTask.Done();
+        });
+        Device.WaitForIdle();
+
+        Assert.Contains(fixture.Stored("JobTaskEntity"), t => t.Value<string>("JobId") == job.Id.ToString() && t.Value<string>("DisplayName") == "Bleed radiators");
+        Assert.Same(OnScreen<ScheduleItemDetailViewModel>(), detail);
+        Assert.Equal("Bleed radiators", Device.Run(() => detail.ScheduleItem.JobTask?.DisplayName));
+        Device.Run(() => detail.Cancel());
+        Device.WaitForIdle();
+        adding.Wait();
+        fixture.Run(() => scheduler.DismissModalViewAsync());
+    }
+
+    [Fact]
     public void Job11_Timesheets_EntryIsTotalledUnderItsDay()
     {
         fixture.SignIn();
