@@ -14,7 +14,7 @@ namespace JalneTia
         private readonly IFeatureAccessService _featureAccessService;
         private SystemOptionEntity _systemOptions = AppContext.Current.SystemOptions;
 
-        public JobSettingsViewModel(IWorkspace workspace) : base(workspace)
+        public JobSettingsViewModel()
         {
             _featureAccessService = AppContext.GetService<IFeatureAccessService>();
             CancelCommand = new Command(() => DismissView(false));

@@ -84,7 +84,8 @@ namespace ApiServer
                 JobPrefix = "J", JobNextSequence = "1001", EstimatePrefix = "Q", EstimateNextSequence = "1001", InvoicePrefix = "INV", InvoiceNextSequence = "1001",
                 PurchaseOrderPrefix = "PO", PurchaseOrderNextSequence = "1001", JobServiceReportPrefix = "SR", JobServiceReportNextSequence = "1001",
                 InvoiceTitle = "Invoice", DraftInvoiceTitle = "Draft Invoice", EstimateTitle = "Quote", DraftEstimateTitle = "Draft Quote",
-                JobTypeDisplayName = "Job type", JobType2DisplayName = "Job category", DefaultMiscMarkupPercentage = 0m, EmailMode = 0, NewDocumentThemeTemplateType = 0
+                JobTypeDisplayName = "Job type", JobType2DisplayName = "Job category", JobCustom1DisplayName = "Custom 1", JobCustom2DisplayName = "Custom 2",
+                JobCustom3DisplayName = "Custom 3", JobCustom4DisplayName = "Custom 4", DefaultMiscMarkupPercentage = 0m, EmailMode = 0, NewDocumentThemeTemplateType = 0
             });
 
             var roles = new[] { "No Access", "Basic", "Standard", "Advanced", "Office", "Admin" };

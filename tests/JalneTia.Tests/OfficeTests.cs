@@ -406,6 +406,26 @@ public class OfficeTests(ProgramFixture fixture)
     }
 
     [Fact]
+    public void Settings_JobSettingsOpenFromTheSettingsScreenAndSaveTheCompanysJobPrefix()
+    {
+        fixture.SignIn();
+        var prefix = "J" + Guid.NewGuid().ToString("N")[..4];
+        var settings = Device.Run(() => new SettingsViewModel(Workspace));
+        Device.Run(() => settings.NavigateToJobSettings());
+        var jobSettings = OnScreen<JobSettingsViewModel>();
+        Assert.NotNull(jobSettings);
+
+        Device.Run(() =>
+        {
+            jobSettings.SystemOptions.JobPrefix = prefix;
+            jobSettings.SaveCommand.Execute(null);
+        });
+        Device.WaitForIdle();
+        Assert.Null(OnScreen<JobSettingsViewModel>());
+        Assert.Equal(prefix, Assert.Single(fixture.Stored("SystemOptionEntity")).Value<string>("JobPrefix"));
+    }
+
+    [Fact]
     public void Job20_Email_InvoiceIsEmailedOnceTheAddressIsValidAndMarkedSent()
     {
         fixture.SignIn();
