@@ -1,6 +1,7 @@
 // Stands in for the Android implementations of the MAUI Essentials that the program calls (Microsoft.Maui.Essentials on
 // net10.0 throws for them): Preferences and SecureStorage kept in the device's shared-preference files, AppInfo from the
-// manifest, Connectivity, FileSystem and DeviceInfo of the device, and MainThread on the main looper. Install hands them
+// manifest, Connectivity, FileSystem and DeviceInfo of the device, MainThread on the main looper, and Launcher, Browser
+// and Share starting the view or send intent that another app takes. Install hands them
 // to the MAUI statics (their SetDefault/SetCurrent are non-public), so the program's own services run on them.
 using System.Globalization;
 using System.Reflection;
@@ -24,6 +25,9 @@ namespace Host
             Set(typeof(Connectivity), "SetCurrent", new HostConnectivity());
             Set(typeof(FileSystem), "SetCurrent", new HostFileSystem());
             Set(typeof(DeviceInfo), "SetCurrent", new HostDeviceInfo());
+            Set(typeof(Launcher), "SetDefault", new HostLauncher());
+            Set(typeof(Browser), "SetDefault", new HostLauncher());
+            Set(typeof(Share), "SetDefault", new HostShare());
             typeof(MainThread).GetMethod("SetCustomImplementation", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)
                 .Invoke(null, new object[] { (Func<bool>)(() => Looper.MainLooper.IsCurrentThread), (Action<Action>)(a => new Handler(Looper.MainLooper).Post(a)) });
         }
@@ -172,5 +176,33 @@ namespace Host
         public DevicePlatform Platform => DevicePlatform.Android;
         public DeviceIdiom Idiom => DeviceIdiom.Phone;
         public DeviceType DeviceType => DeviceType.Virtual;
+    }
+
+    /// <summary>Links and files open as on Android: a view intent, started for the app that takes it.</summary>
+    sealed class HostLauncher : ILauncher, IBrowser
+    {
+        public Task<bool> CanOpenAsync(Uri uri) => Task.FromResult(true);
+        public Task<bool> OpenAsync(Uri uri) => Start(new Intent(Intent.ActionView, Android.Net.Uri.Parse(uri.ToString())));
+        public Task<bool> OpenAsync(OpenFileRequest request) =>
+            Start(new Intent(Intent.ActionView).SetDataAndType(Android.Net.Uri.FromFile(new Java.IO.File(request.File.FullPath)), request.File.ContentType));
+        public Task<bool> TryOpenAsync(Uri uri) => OpenAsync(uri);
+        public Task<bool> OpenAsync(Uri uri, BrowserLaunchOptions options) => OpenAsync(uri);
+
+        internal static Task<bool> Start(Intent intent)
+        {
+            Android.App.Application.Context.StartActivity(intent.AddFlags(ActivityFlags.NewTask));
+            return Task.FromResult(true);
+        }
+    }
+
+    /// <summary>Sharing sends the text or files to the app the user picks: a send intent.</summary>
+    sealed class HostShare : IShare
+    {
+        public Task RequestAsync(ShareTextRequest request) =>
+            HostLauncher.Start(new Intent(Intent.ActionSend).SetType("text/plain").PutExtra(Intent.ExtraText, request.Text ?? request.Uri));
+        public Task RequestAsync(ShareFileRequest request) => RequestAsync(new ShareMultipleFilesRequest(request.Title, new[] { request.File }));
+        public Task RequestAsync(ShareMultipleFilesRequest request) =>
+            HostLauncher.Start(new Intent(request.Files.Count == 1 ? Intent.ActionSend : Intent.ActionSendMultiple).SetType(request.Files[0].ContentType)
+                .PutExtra(Intent.ExtraStream, request.Files.Select(f => f.FullPath).ToArray()));
     }
 }
