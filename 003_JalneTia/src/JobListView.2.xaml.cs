@@ -199,10 +199,10 @@ public partial class JobListView : MauiView<JobListViewModel>
 		{
 			HorizontalOptions = LayoutOptions.Fill,
 			VerticalOptions = LayoutOptions.Start,
-			Margin = new Thickness(16, 8, 16, 0),
-			AutomationId = "SearchForJob"
+			Margin = new Thickness(16, 8, 16, 0)
 		};
 		searchEntry.SetValue(SearchEntry.SearchPlaceholderProperty, AppStrings.SearchForJob);
+		searchEntry.SetValue(Element.AutomationIdProperty, "SearchForJob");
 		searchEntry.SetBinding(SearchEntry.SearchTextProperty, new Microsoft.Maui.Controls.Binding("ViewModel.SearchText", source: this));
 		searchEntry.SetBinding(SearchEntry.SearchCommandProperty, new Microsoft.Maui.Controls.Binding("SearchCommand", source: this));
 		filteredListView.SetValue(FilteredListViewLayout.SearchViewProperty, searchEntry);

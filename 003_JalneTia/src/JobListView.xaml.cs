@@ -247,4 +247,12 @@ public partial class JobListView : MauiView<JobListViewModel>
     {
         return ViewModel.CloseViewAsync(TransitionAnimation.Slide);
     }
+
+    /// <summary>
+    /// As on the other list pages, the view model decides whether the hardware back press closes the page.
+    /// </summary>
+    protected override bool OnBackButtonPressed()
+    {
+        return ViewModel.NavigateBack();
+    }
 }

@@ -135,6 +135,15 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
     }
 
     [Fact]
+    public void Job06_Jobs_TheListOpensFromTheMoreMenuAndBackReturnsToTheMenu()
+    {
+        SignedIn();
+        Device.Tap("More");
+        Assert.Contains("| JobListView ==", Device.Tap("Jobs"));
+        Assert.Contains("| MoreView ==", Device.Back());
+    }
+
+    [Fact]
     public void Job07_Quotes_LabourAndProductLinesAreTotalledAndTaxedAndTheQuoteIsCopiedToAnInvoice()
     {
         var workspace = SignedIn();
