@@ -197,6 +197,21 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
     }
 
     [Fact]
+    public void Job09_Purchases_ANewSupplierInvoiceCancelledOnItsScreenLeavesTheContext()
+    {
+        SignedIn();
+        Device.Tap("More");
+        Device.Tap("Purchases");
+        Device.Tap("All supplier invoices");
+        Assert.Contains("Supplier invoice details", Device.Tap("InnerButton"));
+        var added = Device.Run(() => MellatraDomainContext.Default.SupplierInvoices.Single(i => i.EntityState == EntityState.Added));
+
+        Assert.Contains("| PurchasesListView ==", Device.Tap("Cancel"));
+        Assert.Equal(EntityState.Detached, added.EntityState);
+        Assert.DoesNotContain(Device.Run(() => MellatraDomainContext.Default.SupplierInvoices.ToList()), i => i.Id == added.Id);
+    }
+
+    [Fact]
     public void Job09_Purchases_SupplierInvoiceForAJobIsTotalledAndItsLineCopiedToTheJobMaterials()
     {
         var workspace = SignedIn();

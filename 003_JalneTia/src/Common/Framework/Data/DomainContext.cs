@@ -147,10 +147,13 @@ namespace JalneTia
                 return;
 
             var entitySet = GetEntitySetBase(entityToRevert);
+            var wasAdded = entityToRevert.EntityState == EntityState.Added;
             switch (entityToRevert.EntityState)
             {
                 case EntityState.Added:
-                    entitySet.DetachEntity(entityToRevert);
+                    // Out of its set, but still Added and in the context when it hears of the revert:
+                    // the entities' OnReverted skip their refresh for a new one.
+                    entitySet.DetachEntity(entityToRevert, () => entityToRevert.NotifyReverted(this));
                     break;
                 case EntityState.Deleted:
                 case EntityState.Modified:
@@ -165,7 +168,8 @@ namespace JalneTia
 
             entityToRevert.EntityConflict = null;
             entityToRevert.ValidationErrors.Clear();
-            entityToRevert.NotifyReverted(this);
+            if (!wasAdded)
+                entityToRevert.NotifyReverted(this);
         }
 
         public void RevertEntities(IEnumerable<Entity> entitiesToRevert)
@@ -218,7 +222,7 @@ namespace JalneTia
 
             internal abstract IEnumerable<Entity> TrackedEntities { get; }
             internal abstract Entity Find(string keyText);
-            internal abstract void DetachEntity(Entity entity);
+            internal abstract void DetachEntity(Entity entity, Action beforeLeaving = null);
             internal abstract void Restore(Entity entity);
         }
 
@@ -387,7 +391,7 @@ namespace JalneTia
                 }
             }
 
-            internal override void DetachEntity(Entity entity)
+            internal override void DetachEntity(Entity entity, Action beforeLeaving = null)
             {
                 var typed = (T)entity;
                 bool wasLive;
@@ -402,6 +406,7 @@ namespace JalneTia
                 if (wasLive)
                     CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, (object)typed));
                 entity.NotifyDetached(_context);
+                beforeLeaving?.Invoke();
                 entity.DomainContext = null;
                 entity.EntityState = EntityState.Detached;
             }
