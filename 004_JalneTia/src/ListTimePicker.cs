@@ -107,7 +107,7 @@ namespace JalneTia
 
         private void OnTimeChanged(object sender, TimePickerDialog.TimeSetEventArgs e)
         {
-            var timePicker = (TimePicker)sender;
+            var timePicker = (Android.Widget.TimePicker)sender;
             // Keeps the date that was handed to the dialog and swaps in the chosen hour and
             // minute, with seconds set to zero.
             var date = _date.Date.Add(GetTimespan(timePicker));
@@ -117,7 +117,7 @@ namespace JalneTia
             _callback?.Invoke(date);
         }
 
-        private TimeSpan GetTimespan(TimePicker timePicker)
+        private TimeSpan GetTimespan(Android.Widget.TimePicker timePicker)
         {
             return new TimeSpan(timePicker.Hour, timePicker.Minute, 0);
         }

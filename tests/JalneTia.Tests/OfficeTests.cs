@@ -194,6 +194,22 @@ public class OfficeTests(ProgramFixture fixture)
     }
 
     [Fact]
+    public void Timesheets_AStartTimePickedInTheTimeDialogIsSetOnTheEntry()
+    {
+        fixture.SignIn();
+        Device.Tap("More");
+        Device.Tap("Timesheets");
+        Device.Tap("FloatingActionButton");
+        var detail = OnScreen<TimesheetEntryDetailViewModel>();
+        Device.Tap("Start time");
+        Device.Run(() => ((Android.App.TimePickerDialog)Android.App.Dialog.Showing.Last()).UpdateTime(14, 30));
+        Device.Tap("OK");
+
+        Assert.Equal(new TimeSpan(14, 30, 0), Device.Run(() => detail.TimesheetEntry.NullableStartTime?.TimeOfDay));
+        Device.Tap("Cancel");
+    }
+
+    [Fact]
     public void Job12_ToDoList_AddCompleteAndDeleteThroughTheToDoScreens()
     {
         fixture.SignIn();

@@ -397,7 +397,8 @@ namespace Android.App
             _picker = new TimePicker(context) { Hour = hourOfDay, Minute = minute };
             _picker.SetIs24HourView(new Java.Lang.Boolean(is24HourView));
             SetView(_picker);
-            SetButton(DialogInterface.ButtonPositive, "OK", (s, e) => _handler?.Invoke(this, new TimeSetEventArgs(_picker, _picker.Hour, _picker.Minute)));
+            // As on Android, the listener hears of the time from the dialog's picker view.
+            SetButton(DialogInterface.ButtonPositive, "OK", (s, e) => _handler?.Invoke(_picker, new TimeSetEventArgs(_picker, _picker.Hour, _picker.Minute)));
             SetButton(DialogInterface.ButtonNegative, "Cancel", null);
         }
         protected TimePickerDialog(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { _picker = new TimePicker(Context); }
