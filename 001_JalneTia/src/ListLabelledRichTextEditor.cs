@@ -443,7 +443,8 @@ namespace JalneTia
             richTextEntryViewModel.TextAssistantEntityType = TextAssistantEntityType;
             richTextEntryViewModel.TextAssistantTaskContext = TextAssistantTaskContext;
             richTextEntryViewModel.TextAssistantDescriptionGenerator = TextAssistantDescriptionGenerator;
-            richTextEntryViewModel.Workspace = MonoDroidWorkspace.FindParentWorkspace(this);
+            // The editor opens in the workspace that shows the screen this field is on.
+            richTextEntryViewModel.Workspace = this.FindParentOfType<MonoDroidView>().CurrentWorkspace;
             // Writing through Text, not _text, refreshes the preview and raises a change, but only
             // when the edited text differs.
             richTextEntryViewModel.EditingEnded += (editingSender, args) =>

@@ -144,6 +144,22 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
     }
 
     [Fact]
+    public void Job06_Jobs_TheDescriptionEditorOpensOverANewJobAndClosesBackToIt()
+    {
+        SignedIn();
+        Device.Tap("More");
+        Device.Tap("Jobs");
+        Device.Tap("InnerButton");
+        var detail = OnScreen<JobDetailViewModel>();
+        Device.Tap("Description");
+        Assert.NotNull(OnScreen<RichTextEntryViewModel>());
+
+        Device.Tap("Cancel");
+        Assert.Same(detail, OnScreen<JobDetailViewModel>());
+        Device.Tap("Cancel");
+    }
+
+    [Fact]
     public void Job07_Quotes_LabourAndProductLinesAreTotalledAndTaxedAndTheQuoteIsCopiedToAnInvoice()
     {
         var workspace = SignedIn();
