@@ -150,6 +150,7 @@ namespace Host
             Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", DeviceContext.Instance.FilesDir.AbsolutePath);
             DeviceContext.Instance.ActivityStarting += OnActivityStarting;
             Essentials.Install(Manifest);
+            JavaLibraries.Libraries.Install();
 
             var assembly = Assembly.Load(new AssemblyName(_options.AppAssembly));
             // The app's assemblies and what they reference are loaded at start, as the app's package loads them (the

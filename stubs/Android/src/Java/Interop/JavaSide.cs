@@ -4,7 +4,8 @@
 // through the stand-in is recorded in Calls with its arguments resolved, so a test can read what
 // reached Java. Platform classes (java/, android/, androidx/ ...) answer Java's defaults; any other
 // class (a bound library such as LiTr or CaldeTra) is absent, as on a device without that library,
-// and throws Java.Lang.ClassNotFoundException unless a Java side for it is given through Provide.
+// and throws Java.Lang.ClassNotFoundException unless the device has its Java side (Install, a host's
+// own libraries) or a test gives one through Provide, which stands over the installed one until Withdraw.
 using System.Collections.Concurrent;
 using System.Reflection;
 using Android.Runtime;
@@ -68,6 +69,7 @@ namespace Java.Interop
         static readonly ConcurrentDictionary<IntPtr, Entry> handles = new ConcurrentDictionary<IntPtr, Entry>();
         static readonly ConcurrentDictionary<string, IntPtr> classes = new ConcurrentDictionary<string, IntPtr>();
         static readonly ConcurrentDictionary<string, Func<JniCall, object>> providers = new ConcurrentDictionary<string, Func<JniCall, object>>();
+        static readonly ConcurrentDictionary<string, Func<JniCall, object>> installed = new ConcurrentDictionary<string, Func<JniCall, object>>();
         static readonly ConcurrentDictionary<(IntPtr, string), object> fields = new ConcurrentDictionary<(IntPtr, string), object>();
         static readonly List<JniCall> calls = new List<JniCall>();
         static long next = 0x10000;
@@ -93,8 +95,11 @@ namespace Java.Interop
 
         public static void Withdraw(string className) => providers.TryRemove(className, out _);
 
+        /// <summary>Puts a library's Java side on the device as its own (what a host installs at start).</summary>
+        public static void Install(string className, Func<JniCall, object> answer) => installed[className] = answer;
+
         public static bool HasClass(string className) =>
-            className != null && (providers.ContainsKey(className) || PlatformPackages.Any(p => className.StartsWith(p, StringComparison.Ordinal)));
+            className != null && (providers.ContainsKey(className) || installed.ContainsKey(className) || PlatformPackages.Any(p => className.StartsWith(p, StringComparison.Ordinal)));
 
         internal static Java.Lang.ClassNotFoundException ClassNotFound(string className) =>
             new Java.Lang.ClassNotFoundException($"Didn't find class \"{className.Replace('/', '.')}\" on path: DexPathList[[],nativeLibraryDirectories=[]]");
@@ -257,7 +262,7 @@ namespace Java.Interop
                 Arguments = arguments ?? Array.Empty<object>(),
             };
             lock (calls) calls.Add(call);
-            if (className != null && providers.TryGetValue(className, out var answer))
+            if (className != null && (providers.TryGetValue(className, out var answer) || installed.TryGetValue(className, out answer)))
                 return answer(call);
             if (!HasClass(className))
                 throw ClassNotFound(className);
