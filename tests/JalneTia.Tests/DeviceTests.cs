@@ -4,8 +4,11 @@ using Android.Gms.Location;
 using Android.Locations;
 using Location = Android.Locations.Location;
 using Android.Media;
+using Android.Util;
 using Java.Interop;
 using Mellatra.Core.Application.Exceptions;
+using Mellatra.Core.Application.Notes.Enumerations;
+using Mellatra.Core.Application.Notes.Interfaces;
 using Mellatra.Core.Infrastructure.Loggers.Interfaces;
 using Mindscape.Raygun4Net;
 using Raygun4Maui;
@@ -36,24 +39,84 @@ public class DeviceTests(ProgramFixture fixture)
         return file;
     }
 
-    private (string, byte[]) Compress(string file, long estimate)
+    private const string LiTr = "com/solrolin/android/litr/MediaTransformer";
+
+    /// <summary>A new job for a new customer, made and saved as the program makes one.</summary>
+    private JobEntity NewJob(string customerName) => Device.Run(async () =>
     {
-        const string litr = "com/solrolin/android/litr/MediaTransformer";
-        JavaSide.Provide(litr, call =>
-        {
-            if (call.Name == "getEstimatedTargetVideoSize")
-                return estimate;
-            if (call.Name == "transform")
-            {
-                // The Java side encodes and reports back through the listener, as LiTr does.
-                File.WriteAllBytes((string)call.Arguments[2], new byte[2048]);
-                var listener = (ITransformationListener)call.Arguments[5];
-                listener.OnStarted((string)call.Arguments[0]);
-                listener.OnCompleted((string)call.Arguments[0], null);
-            }
-            return null;
-        });
+        var customer = new CustomerEntity { Id = Guid.NewGuid() };
+        MellatraDomainContext.Default.Customers.Add(customer);
+        CustomerHelper.InitNewCustomer(customer);
+        customer.CustomerName = customerName;
+        var job = await JobRequests.CreateNewJob(customer, null);
+        Assert.True(await MellatraDomainContext.Default.SubmitChanges(new Entity[] { customer, job }));
+        return job;
+    }).Result;
+
+    /// <summary>A new note on a new job, with the file picked in the gallery that its "pick from library" opens.</summary>
+    private JobNoteDetailViewModel PickForJobNote(string file)
+    {
+        fixture.SignIn();
+        var job = NewJob(ProgramFixture.Unique("Harbour Dairy"));
+        var note = Device.Run(() => new JobNoteDetailViewModel(AppContext.Current.MainViewModel.Workspace));
+        Device.Run(() => note.AddNew(job));
+        Device.Run(note.AddNewNoteAttachment);
+        Device.Screen();
+        Device.Tap(Device.Run(() => AppStrings.PickPhotoFromLibrary));
         JavaSide.ClearCalls();
+        Device.Run(() => ActivityThread.DeliverResult(MainActivity.Instance, 0, Result.Ok, new Intent().SetData(Android.Net.Uri.FromFile(new Java.IO.File(file)))));
+        Device.WaitForIdle();
+        return note;
+    }
+
+    [Fact]
+    public void Job25_VideoCompression_PickedVideoIsCompressedAndSavedAsTheNoteAttachment()
+    {
+        var file = MakeMp4(1280, 720, 2);
+
+        var note = PickForJobNote(file);
+
+        var format = (MediaFormat)Assert.Single(JavaSide.CallsTo(LiTr), c => c.Name == "transform").Arguments[3];
+        // 1280x720 landscape: the shorter side capped at 480, the width kept in proportion (853.3 rounded up).
+        Assert.Equal(("video/avc", 854, 480, AppSettings.TargetBitrate), (format.GetString(MediaFormat.KeyMime),
+            format.GetInteger(MediaFormat.KeyWidth), format.GetInteger(MediaFormat.KeyHeight), format.GetInteger(MediaFormat.KeyBitRate)));
+        var attachment = (JobNoteAttachmentEntity)Assert.Single(note.Note.NoteAttachments);
+        Assert.Equal(("clip.mp4", (int?)new FileInfo(file).Length), (attachment.FileName, attachment.FileSize));
+        Device.Run(note.Save);
+        Device.WaitForIdle();
+        var stored = Assert.Single(fixture.Stored("JobNoteAttachmentEntity"), a => a.Value<string>("JobNoteId") == note.Note.Id.ToString());
+        Assert.Equal("clip.mp4", stored.Value<string>("FileName"));
+        var downloaded = fixture.Run(() => AppContext.GetService<INoteService>().DownloadAttachmentAsync(NoteType.Job, Guid.Parse(stored.Value<string>("Id")), "clip.mp4"));
+        Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(downloaded));
+    }
+
+    [Fact]
+    public void VideoCompression_OverTheSizeLimit_IsRefusedWithTheSizeMessageBeforeAnyTransform()
+    {
+        var file = MakeMp4(720, 1280, 60);
+        using (var stream = File.OpenWrite(file))
+            stream.SetLength(AppSettings.MaximumEstimatedCompressedSize + 1);
+
+        var note = PickForJobNote(file);
+
+        Assert.Contains(Device.Run(() => string.Format(AppStrings.NoteAttachmentSizeError, AppSettings.MaximumAttachmentSize / 1024 / 1024)), Device.Screen());
+        Device.Tap(AppStrings.OK);
+        Assert.Empty(note.Note.NoteAttachments);
+        var calls = JavaSide.CallsTo(LiTr);
+        Assert.DoesNotContain(calls, c => c.Name == "transform");
+        Assert.Contains(calls, c => c.Name == "release");
+        // Portrait source: the width is the capped side.
+        var estimate = (MediaFormat)calls.Single(c => c.Name == "getEstimatedTargetVideoSize").Arguments[1];
+        Assert.Equal((480, 854), (estimate.GetInteger(MediaFormat.KeyWidth), estimate.GetInteger(MediaFormat.KeyHeight)));
+        Device.Run(note.Cancel);
+        Device.WaitForIdle();
+    }
+
+    [Fact]
+    public void VideoCompression_OnAPhoneWithoutLiTr_ShowsTheErrorAndGivesNoVideo()
+    {
+        var file = MakeMp4(640, 480, 1);
+        JavaSide.Provide(LiTr, _ => throw new Java.Lang.ClassNotFoundException("com.solrolin.android.litr.MediaTransformer"));
         try
         {
             var task = Device.Run(() => new VideoCompressionService(ServiceManager.UserInterfaceService).DoVideoCompression(new VideoCompressionParamsDroid
@@ -61,47 +124,15 @@ public class DeviceTests(ProgramFixture fixture)
                 FileUri = Android.Net.Uri.FromFile(new Java.IO.File(file)),
                 FileDetails = new FileDetails { Name = "clip.mp4", Size = new FileInfo(file).Length },
             }));
-            Assert.True(task.Wait(10000));
-            return task.Result;
+            Assert.Equal(((string)null, (byte[])null), task.Result);
         }
         finally
         {
-            JavaSide.Withdraw(litr);
-            Device.WaitForIdle();
+            JavaSide.Withdraw(LiTr);
         }
-    }
-
-    [Fact]
-    public void Job25_VideoCompression_TransformRequestCarriesSourceTargetAndComputedFormat()
-    {
-        var file = MakeMp4(1280, 720, 2);
-
-        var (name, bytes) = Compress(file, 1_000_000);
-
-        var transform = Assert.Single(JavaSide.CallsTo("com/solrolin/android/litr/MediaTransformer"), c => c.Name == "transform");
-        Assert.Equal(file, ((Android.Net.Uri)transform.Arguments[1]).Path);
-        Assert.Equal(Path.Combine(AppContext.Current.TempDirectory, "clip.mp4"), transform.Arguments[2]);
-        var format = (MediaFormat)transform.Arguments[3];
-        // 1280x720 landscape: the shorter side capped at 480, the width kept in proportion (853.3 rounded up).
-        Assert.Equal(("video/avc", 854, 480), (format.GetString(MediaFormat.KeyMime), format.GetInteger(MediaFormat.KeyWidth), format.GetInteger(MediaFormat.KeyHeight)));
-        Assert.Equal(AppSettings.TargetBitrate, format.GetInteger(MediaFormat.KeyBitRate));
-        Assert.Equal(("clip.mp4", 2048), (name, bytes.Length));
-        Assert.Contains(JavaSide.CallsTo("com/solrolin/android/litr/MediaTransformer"), c => c.Name == "release");
-    }
-
-    [Fact]
-    public void VideoCompression_EstimateOverTheLimit_IsRefusedBeforeAnyTransform()
-    {
-        var (name, bytes) = Compress(MakeMp4(720, 1280, 60), AppSettings.MaximumEstimatedCompressedSize + 1);
-
-        Assert.Null(name);
-        Assert.Null(bytes);
-        var calls = JavaSide.CallsTo("com/solrolin/android/litr/MediaTransformer").Select(c => c.Name).ToList();
-        Assert.DoesNotContain("transform", calls);
-        Assert.Contains("release", calls);
-        // Portrait source: the width is the capped side.
-        var estimate = JavaSide.CallsTo("com/solrolin/android/litr/MediaTransformer").Single(c => c.Name == "getEstimatedTargetVideoSize");
-        Assert.Equal((480, 854), (((MediaFormat)estimate.Arguments[1]).GetInteger(MediaFormat.KeyWidth), ((MediaFormat)estimate.Arguments[1]).GetInteger(MediaFormat.KeyHeight)));
+        Assert.Contains(Device.Run(() => AppStrings.UnhandledExceptionMessage), Device.Screen());
+        Device.Tap(AppStrings.OK);
+        Device.Run(ServiceManager.UserInterfaceService.HideBusyIndicator);
     }
 
     [Fact]
@@ -137,6 +168,41 @@ public class DeviceTests(ProgramFixture fixture)
             "setUserProperty(CountryCode,AU)", "setUserProperty(IsAdmin,True)", "setUserProperty(TestGroup,AB Group 2)",
             "tagScreenName(CustomerList)", "setMultiSessionRecord(False)", "cancelCurrentSession()",
         }, calls);
+    }
+
+    [Fact]
+    public void Job26_ScreenshotOcclusion_SwitchedOnInTheEnvironmentEditor_SignInReachesTheDashboardAndScreensAreTagged()
+    {
+        fixture.SignOut();
+        var editor = Device.Run(() => new EnvironmentEditorViewModel());
+        int logged;
+        lock (Log.Lines)
+            logged = Log.Lines.Count;
+        try
+        {
+            Device.Run(() =>
+            {
+                editor.DisableAPIFeatureToggle = true;
+                editor.Features.Single(f => f.Feature == Feature.CaldeTra).IsEnabled = true;
+                editor.Save();
+            });
+            fixture.SignIn();
+            Assert.IsType<WorkshopViewModel>(Device.Run(() => Device.CurrentPage?.BindingContext));
+        }
+        finally
+        {
+            Device.Run(() =>
+            {
+                editor.DisableAPIFeatureToggle = false;
+                FeatureToggleHelper.ResetLocalFeatureToggles();
+                ServiceManager.CaldeTraService.CancelRecording();
+            });
+        }
+        List<string> lines;
+        lock (Log.Lines)
+            lines = Log.Lines.Skip(logged).ToList();
+        Assert.Contains($"I/CaldeTra: user identity {ProgramFixture.Email}", lines, StringComparer.OrdinalIgnoreCase);
+        Assert.Contains("I/CaldeTra: screen name tagged: Dashboard", lines);
     }
 
     /// <summary>The view model of the native page on top.</summary>
