@@ -108,7 +108,7 @@ public class DeviceTests(ProgramFixture fixture)
         // Portrait source: the width is the capped side.
         var estimate = (MediaFormat)calls.Single(c => c.Name == "getEstimatedTargetVideoSize").Arguments[1];
         Assert.Equal((480, 854), (estimate.GetInteger(MediaFormat.KeyWidth), estimate.GetInteger(MediaFormat.KeyHeight)));
-        Device.Run(note.Cancel);
+        Device.Run(note.CancelAdd);
         Device.WaitForIdle();
     }
 
