@@ -213,16 +213,7 @@ public class DeviceTests(ProgramFixture fixture)
     {
         fixture.SignIn();
         var workspace = Device.Run(() => AppContext.Current.MainViewModel.Workspace);
-        var job = Device.Run(async () =>
-        {
-            var customer = new CustomerEntity { Id = Guid.NewGuid() };
-            MellatraDomainContext.Default.Customers.Add(customer);
-            CustomerHelper.InitNewCustomer(customer);
-            customer.CustomerName = "Harbour Bakery";
-            var newJob = await JobRequests.CreateNewJob(customer, null);
-            Assert.True(await MellatraDomainContext.Default.SubmitChanges(new Entity[] { customer, newJob }));
-            return newJob;
-        }).Result;
+        var job = NewJob("Harbour Bakery");
         var timer = Device.Run(() => new JobTimerViewModel(workspace));
         Device.Run(() => timer.AddNew(job, null));
         Device.WaitForIdle();
