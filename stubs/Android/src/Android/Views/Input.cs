@@ -2,6 +2,7 @@
 using Android.Content;
 using Android.Graphics;
 using Android.Graphics.Drawables;
+using Android.OS;
 using Android.Runtime;
 using Color = Android.Graphics.Color;
 using Point = Android.Graphics.Point;
@@ -306,7 +307,7 @@ namespace Android.Views
         public void SetDecorFitsSystemWindows(bool decorFitsSystemWindows) { }
         public WindowInsetsController InsetsController { get; } = new WindowInsetsController();
 
-        internal void Attach() => _decor.DispatchAttached(true);
+        internal void Attach() { _decor.DispatchAttached(true); _decor.RequestLayout(); }
         internal void Detach() => _decor.DispatchAttached(false);
 
         public interface ICallback : IJavaObject, IDisposable
@@ -318,9 +319,45 @@ namespace Android.Views
         {
             readonly Window _window;
 
+            bool _scheduled, _traversing;
+            int _chained;
+
             public DecorFrame(Context context, Window window) : base(context) { _window = window; }
 
             protected override void OnLayout(bool changed, int l, int t, int r, int b) => LayoutStacked(l, t, r, b);
+
+            /// <summary>As the window's view root does: a layout asked for while attached runs as one pass on the main
+            /// looper, measuring and laying the views out at the phone's screen size, then telling the tree observer. A view
+            /// that asks again from inside each pass gets a few more, not endless ones.</summary>
+            public override void RequestLayout()
+            {
+                if (!IsAttachedToWindow || _scheduled || Looper.MainLooper == null)
+                    return;
+                _chained = _traversing ? _chained + 1 : 0;
+                if (_chained > 4)
+                    return;
+                _scheduled = true;
+                new Handler(Looper.MainLooper).Post(Traverse);
+            }
+
+            void Traverse()
+            {
+                _scheduled = false;
+                if (!IsAttachedToWindow)
+                    return;
+                var screen = Resources.DisplayMetrics;
+                _traversing = true;
+                try
+                {
+                    Measure(MeasureSpec.MakeMeasureSpec(screen.WidthPixels, MeasureSpecMode.Exactly), MeasureSpec.MakeMeasureSpec(screen.HeightPixels, MeasureSpecMode.Exactly));
+                    Layout(0, 0, screen.WidthPixels, screen.HeightPixels);
+                    ViewTreeObserver.DispatchOnGlobalLayout();
+                }
+                finally
+                {
+                    _traversing = false;
+                }
+            }
 
             public override ActionMode StartActionModeForChild(View originalView, ActionMode.ICallback callback, ActionModeType type) => ActionMode.Start(originalView, callback, type);
         }

@@ -112,7 +112,8 @@ namespace Android.Views
         public Handler Handler => new Handler(Looper.MainLooper);
         public IBinder WindowToken => _attached ? new Binder() : null;
         public bool IsAttachedToWindow => _attached;
-        public ViewTreeObserver ViewTreeObserver => _treeObserver ??= new ViewTreeObserver();
+        /// <summary>An attached view shares its window's observer, as on Android.</summary>
+        public ViewTreeObserver ViewTreeObserver => _attached && RootView != this ? RootView.ViewTreeObserver : _treeObserver ??= new ViewTreeObserver();
         /// <summary>The insets of the window this view is attached to: the device's soft keyboard shown or not.</summary>
         public WindowInsets RootWindowInsets => _attached
             ? new WindowInsets((Context?.GetSystemService(Android.Content.Context.InputMethodService) as InputMethods.InputMethodManager)?.IsSoftInputShown == true)
