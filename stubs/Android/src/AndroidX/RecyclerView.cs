@@ -46,7 +46,36 @@ namespace AndroidX.RecyclerView.Widget
         public virtual void ScrollToPosition(int position) => Layout?.ScrollToPosition(position);
         public virtual void SmoothScrollToPosition(int position) => Layout?.ScrollToPosition(position);
 
-        protected override void OnLayout(bool changed, int l, int t, int r, int b) { }
+        /// <summary>Items stand one after another, down or (a horizontal LinearLayoutManager's) across.</summary>
+        protected override void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
+        {
+            // As a layout pass does, the adapter's items are read again (rows it now has without having said so).
+            if (_adapter != null && _adapter.ItemCount != ViewHolders.Count)
+                Populate();
+            var across = (Layout as LinearLayoutManager)?.Orientation == LinearLayoutManager.Horizontal;
+            int w = 0, h = 0;
+            foreach (var child in Children.Where(c => c.Visibility != ViewStates.Gone))
+            {
+                MeasureChild(child, across ? MeasureSpec.MakeMeasureSpec(0, MeasureSpecMode.Unspecified) : widthMeasureSpec, across ? heightMeasureSpec : MeasureSpec.MakeMeasureSpec(0, MeasureSpecMode.Unspecified));
+                w = across ? w + child.MeasuredWidth : System.Math.Max(w, child.MeasuredWidth);
+                h = across ? System.Math.Max(h, child.MeasuredHeight) : h + child.MeasuredHeight;
+            }
+            SetMeasuredDimension(ResolveSize(w + PaddingLeft + PaddingRight, widthMeasureSpec), ResolveSize(h + PaddingTop + PaddingBottom, heightMeasureSpec));
+        }
+
+        protected override void OnLayout(bool changed, int l, int t, int r, int b)
+        {
+            var across = (Layout as LinearLayoutManager)?.Orientation == LinearLayoutManager.Horizontal;
+            int x = PaddingLeft, y = PaddingTop;
+            foreach (var child in Children.Where(c => c.Visibility != ViewStates.Gone))
+            {
+                child.Layout(x, y, x + child.MeasuredWidth, y + child.MeasuredHeight);
+                if (across)
+                    x += child.MeasuredWidth;
+                else
+                    y += child.MeasuredHeight;
+            }
+        }
 
         /// <summary>Creates and binds a holder for every item the adapter reports.</summary>
         internal void Populate()

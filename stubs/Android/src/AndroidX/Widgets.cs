@@ -77,7 +77,7 @@ namespace AndroidX.AppCompat.Widget
         public event EventHandler<NavigationClickEventArgs> NavigationClick;
         public void PerformNavigationClick() => NavigationClick?.Invoke(this, new NavigationClickEventArgs(this));
         public void SetTitleTextColor(int color) { }
-        protected override void OnLayout(bool changed, int l, int t, int r, int b) { }
+        protected override void OnLayout(bool changed, int l, int t, int r, int b) => LayoutStacked(l, t, r, b);
 
         public class NavigationClickEventArgs : EventArgs
         {
@@ -129,7 +129,16 @@ namespace AndroidX.SwipeRefreshLayout.Widget
             Refresh?.Invoke(this, EventArgs.Empty);
         }
 
-        protected override void OnLayout(bool changed, int l, int t, int r, int b) { }
+        /// <summary>As AndroidX's: the layout takes the space it is offered and its content fills it.</summary>
+        protected override void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
+        {
+            SetMeasuredDimension(GetDefaultSize(SuggestedMinimumWidth, widthMeasureSpec), GetDefaultSize(SuggestedMinimumHeight, heightMeasureSpec));
+            foreach (var child in Children.Where(c => c.Visibility != ViewStates.Gone))
+                child.Measure(MeasureSpec.MakeMeasureSpec(System.Math.Max(0, MeasuredWidth - PaddingLeft - PaddingRight), MeasureSpecMode.Exactly),
+                    MeasureSpec.MakeMeasureSpec(System.Math.Max(0, MeasuredHeight - PaddingTop - PaddingBottom), MeasureSpecMode.Exactly));
+        }
+
+        protected override void OnLayout(bool changed, int l, int t, int r, int b) => LayoutStacked(l, t, r, b);
     }
 }
 
@@ -158,7 +167,7 @@ namespace AndroidX.DrawerLayout.Widget
             public int NewState { get; }
         }
         public bool IsDrawerOpen(int gravity) => _open.Contains(gravity);
-        protected override void OnLayout(bool changed, int l, int t, int r, int b) { }
+        protected override void OnLayout(bool changed, int l, int t, int r, int b) => LayoutStacked(l, t, r, b);
     }
 }
 

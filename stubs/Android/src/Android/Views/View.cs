@@ -256,8 +256,8 @@ namespace Android.Views
 
         public virtual void SetPadding(int left, int top, int right, int bottom) { PaddingLeft = left; PaddingTop = top; PaddingRight = right; PaddingBottom = bottom; }
         public virtual void SetPaddingRelative(int start, int top, int end, int bottom) => SetPadding(start, top, end, bottom);
-        public void SetMinimumHeight(int minHeight) => MinimumHeight = minHeight;
-        public void SetMinimumWidth(int minWidth) => MinimumWidth = minWidth;
+        public void SetMinimumHeight(int minHeight) { MinimumHeight = minHeight; RequestLayout(); }
+        public void SetMinimumWidth(int minWidth) { MinimumWidth = minWidth; RequestLayout(); }
         public void SetFitsSystemWindows(bool fitSystemWindows) => FitsSystemWindows = fitSystemWindows;
         public void SetLayerType(LayerType layerType, Paint paint) => LayerType = layerType;
         public void SetWillNotDraw(bool willNotDraw) => WillNotDraw = willNotDraw;

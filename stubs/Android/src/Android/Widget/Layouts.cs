@@ -53,7 +53,11 @@ namespace Android.Widget
                 totalWeight += lp?.Weight ?? 0;
                 MeasureChildWithMargins(child, widthMeasureSpec, vertical ? 0 : along, heightMeasureSpec, vertical ? along : 0);
                 along += (vertical ? child.MeasuredHeight + (lp?.TopMargin ?? 0) + (lp?.BottomMargin ?? 0) : child.MeasuredWidth + (lp?.LeftMargin ?? 0) + (lp?.RightMargin ?? 0));
-                across = System.Math.Max(across, vertical ? child.MeasuredWidth + (lp?.LeftMargin ?? 0) + (lp?.RightMargin ?? 0) : child.MeasuredHeight + (lp?.TopMargin ?? 0) + (lp?.BottomMargin ?? 0));
+                // As Android's: a child that matches the layout across, when the layout's size there is not yet known,
+                // takes the size the others give it (measured again below).
+                var matches = (vertical ? child.LayoutParameters?.Width : child.LayoutParameters?.Height) == LayoutParams.MatchParent
+                    && MeasureSpec.GetMode(vertical ? widthMeasureSpec : heightMeasureSpec) != MeasureSpecMode.Exactly;
+                across = System.Math.Max(across, (vertical ? (matches ? 0 : child.MeasuredWidth) + (lp?.LeftMargin ?? 0) + (lp?.RightMargin ?? 0) : (matches ? 0 : child.MeasuredHeight) + (lp?.TopMargin ?? 0) + (lp?.BottomMargin ?? 0)));
             }
             var spec = vertical ? heightMeasureSpec : widthMeasureSpec;
             var padAlong = vertical ? PaddingTop + PaddingBottom : PaddingLeft + PaddingRight;
@@ -75,6 +79,15 @@ namespace Android.Widget
             }
             int w = vertical ? across + PaddingLeft + PaddingRight : along + padAlong, h = vertical ? along + padAlong : across + PaddingTop + PaddingBottom;
             SetMeasuredDimension(ResolveSize(System.Math.Max(w, SuggestedMinimumWidth), widthMeasureSpec), ResolveSize(System.Math.Max(h, SuggestedMinimumHeight), heightMeasureSpec));
+            if (MeasureSpec.GetMode(vertical ? widthMeasureSpec : heightMeasureSpec) != MeasureSpecMode.Exactly)
+                foreach (var child in Children.Where(c => c.Visibility != ViewStates.Gone && (vertical ? c.LayoutParameters?.Width : c.LayoutParameters?.Height) == LayoutParams.MatchParent))
+                {
+                    var lp = child.LayoutParameters as MarginLayoutParams;
+                    if (vertical)
+                        child.Measure(MeasureSpec.MakeMeasureSpec(System.Math.Max(0, MeasuredWidth - PaddingLeft - PaddingRight - (lp?.LeftMargin ?? 0) - (lp?.RightMargin ?? 0)), MeasureSpecMode.Exactly), MeasureSpec.MakeMeasureSpec(child.MeasuredHeight, MeasureSpecMode.Exactly));
+                    else
+                        child.Measure(MeasureSpec.MakeMeasureSpec(child.MeasuredWidth, MeasureSpecMode.Exactly), MeasureSpec.MakeMeasureSpec(System.Math.Max(0, MeasuredHeight - PaddingTop - PaddingBottom - (lp?.TopMargin ?? 0) - (lp?.BottomMargin ?? 0)), MeasureSpecMode.Exactly));
+                }
         }
 
         protected override void OnLayout(bool changed, int l, int t, int r, int b)
@@ -268,6 +281,10 @@ namespace Android.Widget
         }
         public bool PageScroll(FocusSearchDirection direction) => FullScroll(direction);
         public override bool CanScrollVertically(int direction) => direction < 0 ? ScrollY > 0 : ScrollY < (GetChildAt(0)?.Height ?? 0) - Height;
+
+        /// <summary>Its content is as tall as it needs (the scroll view shows a part of it).</summary>
+        protected override void MeasureChildWithMargins(View child, int parentWidthMeasureSpec, int widthUsed, int parentHeightMeasureSpec, int heightUsed)
+            => base.MeasureChildWithMargins(child, parentWidthMeasureSpec, widthUsed, MeasureSpec.MakeMeasureSpec(0, MeasureSpecMode.Unspecified), 0);
     }
 
     public class HorizontalScrollView : FrameLayout
@@ -292,5 +309,9 @@ namespace Android.Widget
             return true;
         }
         public override bool CanScrollHorizontally(int direction) => direction < 0 ? ScrollX > 0 : ScrollX < (GetChildAt(0)?.Width ?? 0) - Width;
+
+        /// <summary>Its content is as wide as it needs (the scroll view shows a part of it).</summary>
+        protected override void MeasureChildWithMargins(View child, int parentWidthMeasureSpec, int widthUsed, int parentHeightMeasureSpec, int heightUsed)
+            => base.MeasureChildWithMargins(child, MeasureSpec.MakeMeasureSpec(0, MeasureSpecMode.Unspecified), 0, parentHeightMeasureSpec, heightUsed);
     }
 }
