@@ -73,6 +73,9 @@ namespace Host
     /// <summary>An AndroidX AlertDialog button (that dialog keeps its buttons as handlers, not views).</summary>
     sealed record DialogButton(AndroidX.AppCompat.App.AlertDialog Dialog, int Which);
 
+    /// <summary>A text a custom view drew on its canvas, where it drew it (a tap there touches the view).</summary>
+    sealed record DrawnAt(AView View, float X, float Y);
+
     /// <summary>A tab of a MAUI TabbedPage.</summary>
     sealed record TabOf(TabbedPage Tabs, MPage Page);
 
@@ -192,6 +195,18 @@ namespace Host
                 Add(item, depth);
                 depth++;
             }
+            if (v is Android.Webkit.WebView web)
+                AddPage(web.Url, web.LoadedData, depth);
+            // A view that draws itself shows what it drew, where that is across the screen (not scrolled aside).
+            if (v.GetType().GetMethod("OnDraw", BindingFlags.Instance | BindingFlags.NonPublic)?.DeclaringType.Assembly != typeof(AView).Assembly && v.Width > 0)
+            {
+                var canvas = new Android.Graphics.Canvas();
+                v.Draw(canvas);
+                var at = new int[2];
+                v.GetLocationInWindow(at);
+                foreach (var (text, x, y) in canvas.DrawnText.Where(d => !string.IsNullOrWhiteSpace(d.Text) && d.X + at[0] >= 0 && d.X + at[0] < v.Resources.DisplayMetrics.WidthPixels))
+                    Add(new ScreenItem { Kind = "drawn", Text = text, Target = new DrawnAt(v, x + 1, y - 1) }, depth);
+            }
             if (v is ViewGroup g)
                 for (var i = 0; i < g.ChildCount; i++)
                     WalkAndroid(g.GetChildAt(i), depth);
@@ -203,6 +218,10 @@ namespace Host
             var item = new ScreenItem { Id = IdName(v), Enabled = v.Enabled, Target = v };
             switch (v)
             {
+                case Android.Webkit.WebView w:
+                    item.Kind = "web";
+                    item.Text = w.Url;
+                    return item;
                 case EditText e:
                     item.Kind = "field";
                     item.Editable = true;
@@ -235,6 +254,39 @@ namespace Host
             return item;
         }
 
+        /// <summary>The text of a web page as a browser shows it: given HTML, or a text or HTML file that the URL names
+        /// (a path, file:// or a content:// URI of the app's), one line each.</summary>
+        void AddPage(string url, string html, int depth)
+        {
+            var text = html;
+            if (text == null && url != null && !url.StartsWith("http", StringComparison.OrdinalIgnoreCase) && !url.StartsWith("data:"))
+            {
+                try
+                {
+                    var uri = Android.Net.Uri.Parse(url);
+                    var resolver = Android.App.Application.Context.ContentResolver;
+                    var type = resolver.GetType(uri) ?? "";
+                    if (type.StartsWith("text/"))
+                    {
+                        using var reader = new StreamReader(resolver.OpenInputStream(uri));
+                        text = reader.ReadToEnd();
+                        if (type != "text/html")
+                            text = System.Net.WebUtility.HtmlEncode(text);
+                    }
+                }
+                catch (Java.IO.FileNotFoundException)
+                {
+                }
+            }
+            if (text == null)
+                return;
+            text = System.Text.RegularExpressions.Regex.Replace(text, @"<(script|style)\b.*?</\1>", "", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            text = System.Text.RegularExpressions.Regex.Replace(text, @"<(br|/p|/div|/li|/tr|/h\d)\b[^>]*>", "\n", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            text = System.Net.WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Replace(text, "<[^>]*>", ""));
+            foreach (var line in text.Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0))
+                Add(new ScreenItem { Kind = "text", Text = line }, depth);
+        }
+
         // ---- MAUI elements
 
         void LearnNames(Element e)
@@ -260,12 +312,17 @@ namespace Host
             }
             switch (e)
             {
+                case WebView w:
+                    AddPage((w.Source as UrlWebViewSource)?.Url, (w.Source as HtmlWebViewSource)?.Html, depth);
+                    return;
                 case ItemsView<Cell> or ItemsView:
+                    WalkMaui(HeaderOrFooter(e, true), depth);
                     foreach (var row in RowsOf(e))
                     {
                         Add(new ScreenItem { Kind = "row", Text = row.View == null ? (row.Cell as TextCell)?.Text : null, Value = row.View == null && row.Cell is TextCell d && !string.IsNullOrEmpty(d.Detail) ? d.Detail : null, Target = row }, depth);
                         WalkMaui(row.View, depth + 1);
                     }
+                    WalkMaui(HeaderOrFooter(e, false), depth);
                     return;
                 case TableView table:
                     foreach (var section in table.Root)
@@ -318,6 +375,7 @@ namespace Host
                 case CheckBox cb: item.Kind = "checkbox" + (cb.IsChecked ? " [x]" : " [ ]"); return item;
                 case RadioButton rb: item.Kind = "radio" + (rb.IsChecked ? " [x]" : " [ ]"); item.Text = rb.Content?.ToString(); return item;
                 case ActivityIndicator ai when ai.IsRunning: item.Kind = "busy"; return item;
+                case WebView w: item.Kind = "web"; item.Text = (w.Source as UrlWebViewSource)?.Url; return item;
             }
             if (!HasTap(e))
                 return null;
@@ -326,6 +384,40 @@ namespace Host
         }
 
         static bool HasTap(Element e) => e is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
+
+        /// <summary>A list's header or footer as the list shows it: its view, or its template's view made for its value
+        /// (kept while the value stays the same).</summary>
+        static Element HeaderOrFooter(Element list, bool header)
+        {
+            var (value, template) = list switch
+            {
+                MListView lv => header ? (lv.Header, lv.HeaderTemplate) : (lv.Footer, lv.FooterTemplate),
+                StructuredItemsView s => header ? (s.Header, s.HeaderTemplate) : (s.Footer, s.FooterTemplate),
+                _ => (null, null),
+            };
+            if (value is Element element && template == null)
+            {
+                if (element.Parent == null)
+                    element.Parent = list;
+                return element;
+            }
+            if (value == null || template == null)
+                return null;
+            var made = (header ? Headers : Footers).GetValue(list, _ => new StrongBox<(object, Element)>());
+            if (made.Value.Item1 != value)
+            {
+                var view = (template is DataTemplateSelector selector ? selector.SelectTemplate(value, list) : template).CreateContent() as Element;
+                if (view != null)
+                {
+                    view.BindingContext = value;
+                    view.Parent = list;
+                }
+                made.Value = (value, view);
+            }
+            return made.Value.Item2;
+        }
+
+        static readonly ConditionalWeakTable<Element, StrongBox<(object, Element)>> Headers = new(), Footers = new();
 
         /// <summary>The rows of a list, made from its item template and kept while its items stay the same.</summary>
         static List<ListRow> RowsOf(Element list)
@@ -395,6 +487,11 @@ namespace Host
                     return null;
                 case ListRow row:
                     return TapRow(row);
+                case DrawnAt d:
+                    var down = Android.OS.SystemClock.UptimeMillis();
+                    d.View.DispatchTouchEvent(Android.Views.MotionEvent.Obtain(down, down, Android.Views.MotionEventActions.Down, d.X, d.Y, 0));
+                    d.View.DispatchTouchEvent(Android.Views.MotionEvent.Obtain(down, down + 100, Android.Views.MotionEventActions.Up, d.X, d.Y, 0));
+                    return null;
                 case ToolbarItem tool:
                     ((IMenuItemController)tool).Activate();
                     return null;

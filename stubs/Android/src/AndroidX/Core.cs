@@ -29,8 +29,13 @@ namespace AndroidX.Core.Content
     /// <summary>Hands out content:// uris for files under the authority the manifest's provider names.</summary>
     public class FileProvider : ContentProvider
     {
+        /// <summary>A content URI for the app's file, which the app's content resolver then opens as that file.</summary>
         public static Android.Net.Uri GetUriForFile(Context context, string authority, Java.IO.File file)
-            => Android.Net.Uri.Parse("content://" + authority + "/files" + file.AbsolutePath);
+        {
+            var uri = Android.Net.Uri.Parse("content://" + authority + "/files" + file.AbsolutePath);
+            Android.Content.ContentResolver.AddContent(uri, file.AbsolutePath, null);
+            return uri;
+        }
     }
 }
 

@@ -161,7 +161,7 @@ namespace Android.Content
 
         public string GetType(Android.Net.Uri uri)
         {
-            if (uri != null && Content.TryGetValue(uri.ToString(), out var c))
+            if (uri != null && Content.TryGetValue(uri.ToString(), out var c) && c.MimeType != null)
                 return c.MimeType;
             var path = PathOf(uri);
             return path == null ? null : Android.Webkit.MimeTypeMap.Singleton.GetMimeTypeFromExtension(System.IO.Path.GetExtension(path).TrimStart('.').ToLowerInvariant());

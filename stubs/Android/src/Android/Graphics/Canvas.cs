@@ -1,4 +1,4 @@
-// Stands in for Android.Graphics Canvas, Paint, Typeface, shaders and colour filters (Mono.Android): a canvas over a Bitmap draws through SkiaSharp; a view's canvas draws nowhere.
+// Stands in for Android.Graphics Canvas, Paint, Typeface, shaders and colour filters (Mono.Android): a canvas over a Bitmap draws through SkiaSharp; a view's canvas draws nowhere but keeps the texts drawn and where (for a screen reader).
 using SkiaSharp;
 
 namespace Android.Graphics
@@ -15,9 +15,15 @@ namespace Android.Graphics
         public int Height => _bitmap?.Height ?? 0;
         public int Density { get; set; } = 160;
 
-        public int Save() => _sk?.Save() ?? 1;
-        public void Restore() => _sk?.Restore();
-        public void Translate(float dx, float dy) => _sk?.Translate(dx, dy);
+        readonly Stack<(float X, float Y)> _saved = new Stack<(float, float)>();
+        (float X, float Y) _origin;
+
+        /// <summary>On a view's canvas: the texts drawn, each at its start on the baseline, in the view's coordinates.</summary>
+        public List<(string Text, float X, float Y)> DrawnText { get; } = new List<(string, float, float)>();
+
+        public int Save() { _saved.Push(_origin); return _sk?.Save() ?? _saved.Count; }
+        public void Restore() { if (_saved.Count > 0) _origin = _saved.Pop(); _sk?.Restore(); }
+        public void Translate(float dx, float dy) { _origin = (_origin.X + dx, _origin.Y + dy); _sk?.Translate(dx, dy); }
         public void Scale(float sx, float sy) => _sk?.Scale(sx, sy);
         public void Rotate(float degrees) => _sk?.RotateDegrees(degrees);
         public void Rotate(float degrees, float px, float py) => _sk?.RotateDegrees(degrees, px, py);
@@ -37,7 +43,12 @@ namespace Android.Graphics
         public void DrawOval(float left, float top, float right, float bottom, Paint paint) => _sk?.DrawOval(new SKRect(left, top, right, bottom), paint.Sk());
         public void DrawCircle(float cx, float cy, float radius, Paint paint) => _sk?.DrawCircle(cx, cy, radius, paint.Sk());
         public void DrawPath(Path path, Paint paint) => _sk?.DrawPath(path.Value, paint.Sk());
-        public void DrawText(string text, float x, float y, Paint paint) => _sk?.DrawText(text, x, y, paint.Font(), paint.Sk());
+        public void DrawText(string text, float x, float y, Paint paint)
+        {
+            if (_sk == null)
+                DrawnText.Add((text, _origin.X + x, _origin.Y + y));
+            _sk?.DrawText(text, x, y, paint.Font(), paint.Sk());
+        }
         public void DrawBitmap(Bitmap bitmap, float left, float top, Paint paint) => _sk?.DrawBitmap(bitmap.Sk, left, top, paint?.Sk());
         public void DrawBitmap(Bitmap bitmap, Rect src, Rect dst, Paint paint)
             => _sk?.DrawBitmap(bitmap.Sk, src == null ? new SKRect(0, 0, bitmap.Width, bitmap.Height) : new SKRect(src.Left, src.Top, src.Right, src.Bottom), new SKRect(dst.Left, dst.Top, dst.Right, dst.Bottom), paint?.Sk());
