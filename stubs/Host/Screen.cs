@@ -310,6 +310,9 @@ namespace Host
                 Add(item, depth);
                 depth++;
             }
+            // A tapped span of a label's text is a link of its own.
+            foreach (var span in (e as Label)?.FormattedText?.Spans.Where(HasTap) ?? Enumerable.Empty<Span>())
+                Add(new ScreenItem { Kind = "link", Text = span.Text, Target = span }, depth);
             switch (e)
             {
                 case WebView w:
@@ -383,7 +386,7 @@ namespace Host
             return item;
         }
 
-        static bool HasTap(Element e) => e is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
+        static bool HasTap(Element e) => ((e as View)?.GestureRecognizers ?? (e as GestureElement)?.GestureRecognizers) is { } g && g.OfType<TapGestureRecognizer>().Any();
 
         /// <summary>A list's header or footer as the list shows it: its view, or its template's view made for its value
         /// (kept while the value stays the same).</summary>
@@ -506,6 +509,10 @@ namespace Host
                     return null;
                 case AView v:
                     return TapAndroid(v);
+                case Span span:
+                    foreach (var tap in span.GestureRecognizers.OfType<TapGestureRecognizer>())
+                        typeof(TapGestureRecognizer).GetMethod("SendTapped", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(tap, new object[] { span.Parent?.Parent as View, null });
+                    return null;
                 case Element e:
                     return TapMaui(e);
             }

@@ -25,6 +25,27 @@ public class SignInTests(ProgramFixture fixture)
     }
 
     [Fact]
+    public void Job01_StartUpAndSignIn_FiveWrongPasswordsShowTheAccountLockedScreen()
+    {
+        fixture.SignOut();
+        var email = ProgramFixture.Unique("lee").Replace(" ", ".") + "@example.net";
+        lock (fixture.Store.Sync)
+        {
+            ApiServer.Seed.CreateCompany(fixture.Store, "Locked Trades", "Lee Locked", email, "Right-Answer-12", null, 0, 0);
+            fixture.Store.Save();
+        }
+
+        for (var i = 0; i < 4; i++)
+            Assert.Contains("| LoginView ==", fixture.Login(email, "wrong-answer"));
+        var locked = fixture.Login(email, "wrong-answer");
+
+        Assert.Contains("| AccountLockedView", locked);
+        Assert.False(fixture.Device.Run(() => AppContext.Current.SessionInfo?.IsAuthenticated == true));
+        fixture.Device.Tap("Login title");
+        Assert.Contains("| PreLoginView ==", fixture.Device.Tap("ToolbarLeftButton"));
+    }
+
+    [Fact]
     public void Job01_StartUpAndSignIn_SessionIsExtendedFromTheStoredSessionAndLoginIds()
     {
         fixture.SignIn();

@@ -30,6 +30,7 @@ namespace Microsoft.Maui
         {
             Current = this;
             IPlatformApplication.Current = this;
+            Microsoft.Maui.Controls.DependencyService.Register<Microsoft.Maui.Controls.Internals.IFontNamedSizeService, FontNamedSizeService>();
             var mauiApp = CreateMauiApp();
             ApplicationContext = MauiContextScopes.Make(mauiApp.Services);
             Services = ApplicationContext.Services;
@@ -38,6 +39,24 @@ namespace Microsoft.Maui
                 MauiContextScopes.SetHandler(Application, new PlatformApplicationHandler(this), ApplicationContext);
             base.OnCreate();
         }
+    }
+
+    /// <summary>Named font sizes (FontSize="Medium" and its kin) in Android's text sizes, in scaled pixels.</summary>
+    sealed class FontNamedSizeService : Microsoft.Maui.Controls.Internals.IFontNamedSizeService
+    {
+        public double GetNamedSize(Microsoft.Maui.Controls.NamedSize size, Type targetElementType, bool useOldSizes) => size switch
+        {
+            Microsoft.Maui.Controls.NamedSize.Micro => 10,
+            Microsoft.Maui.Controls.NamedSize.Small => 14,
+            Microsoft.Maui.Controls.NamedSize.Medium => 18,
+            Microsoft.Maui.Controls.NamedSize.Large => 22,
+            Microsoft.Maui.Controls.NamedSize.Body => 16,
+            Microsoft.Maui.Controls.NamedSize.Caption => 12,
+            Microsoft.Maui.Controls.NamedSize.Header => 96,
+            Microsoft.Maui.Controls.NamedSize.Title => 24,
+            Microsoft.Maui.Controls.NamedSize.Subtitle => 16,
+            _ => 14,
+        };
     }
 
     /// <summary>MAUI's application and window scopes: a MauiContext over the services, with the scoped services
