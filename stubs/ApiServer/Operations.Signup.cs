@@ -40,6 +40,11 @@ namespace ApiServer
             {
                 return Refused("ServerMessage", "Email, password and company name are required.");
             }
+            // The device's App Check token: whatever the device's App Check hands out is taken, none is refused.
+            if (string.IsNullOrEmpty(call.Get("SecureSignUpInfo")?["VerificationToken"]?.ToString()))
+            {
+                return Refused("ServerMessage", "The device could not be verified.");
+            }
             if (call.Get("AcceptTermsOfUse")?.Value<bool>() != true)
             {
                 return Refused("AcceptTermsAndPrivacy", "The terms of use must be accepted.");

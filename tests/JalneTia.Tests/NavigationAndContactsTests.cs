@@ -1,6 +1,3 @@
-using Firebase.AppCheck;
-using Firebase.AppCheck.Debug;
-using Firebase.AppCheck.PlayIntegrity;
 using GoogleApi;
 using GoogleApi.Entities.Common;
 using GoogleApi.Entities.Common.Enums;
@@ -47,8 +44,7 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
     public void Job02_SignUp_NewTrialIsOnboardedThroughSizeSourceAndIndustryAndStaysUnpaid()
     {
         fixture.SignOut();
-        // This device has no Play Integrity: it attests as an emulator does, through App Check's debug provider.
-        Device.Run(() => FirebaseAppCheck.Instance.InstallAppCheckProviderFactory(DebugAppCheckProviderFactory.Instance));
+        var email = ProgramFixture.Unique("nia").Replace(" ", ".") + "@example.net";
         try
         {
             var preLogin = OnScreen<PreLoginViewModel>();
@@ -59,7 +55,7 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
                 account.FullName = "Nia Newcomer";
                 account.CompanyName = "Newcomer Plumbing";
                 account.Country = account.Countries.Single(c => c.Code == "AU");
-                account.Email = ProgramFixture.Unique("nia").Replace(" ", ".") + "@example.net";
+                account.Email = email;
                 account.Password = "password123";
                 account.AcceptTermsAndPrivacy = true;
             });
@@ -99,11 +95,15 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
             Assert.Equal(plumbing.Id, profile.IndustryId);
             Assert.Equal((int)ProblemToSolve.Job, profile.ProblemOptionId);
             Assert.True(Device.Run(() => AppContext.Current.CompanyInfo.IsTrial() && !AppContext.Current.CompanyInfo.IsPaid()));
+
+            // The new account then signs in through the login screen.
+            fixture.SignOut();
+            fixture.Login(email, "Copper-Kettle-77");
+            Assert.Equal("Newcomer Plumbing", Device.Run(() => AppContext.Current.SessionInfo?.IsAuthenticated == true ? AppContext.Current.CompanyInfo.CompanyName : null));
         }
         finally
         {
             fixture.SignOut();
-            Device.Run(() => FirebaseAppCheck.Instance.InstallAppCheckProviderFactory(PlayIntegrityAppCheckProviderFactory.Instance));
         }
     }
 

@@ -1,6 +1,6 @@
 // Stands in for Firebase (Xamarin.Firebase.Common, .Iid, .AppCheck, .AppCheck.PlayIntegrity, .AppCheck.Debug): the app is
-// initialised and a provider factory installed; no device attestation exists here, so a token request fails unless the
-// debug provider (as on an emulator) is installed, which gives a token made on this device.
+// initialised and a provider factory installed; the installed provider (Play Integrity or debug) hands out a token made on
+// this device, and a token request fails while none is installed.
 using Android.Content;
 
 namespace Firebase
@@ -36,10 +36,10 @@ namespace Firebase.AppCheck
         public IAppCheckProviderFactory ProviderFactory { get; private set; }
         public void InstallAppCheckProviderFactory(IAppCheckProviderFactory factory) => ProviderFactory = factory;
 
-        /// <summary>No attestation exists on this device: the request fails as it does without a provider, unless the debug provider is installed.</summary>
-        public Android.Gms.Tasks.Task GetAppCheckToken(bool forceRefresh) => ProviderFactory is Debug.DebugAppCheckProviderFactory
+        /// <summary>The installed provider hands out a token; without one the request fails.</summary>
+        public Android.Gms.Tasks.Task GetAppCheckToken(bool forceRefresh) => ProviderFactory != null
             ? new Android.Gms.Tasks.Task(new AppCheckTokenResult { Token = Guid.NewGuid().ToString("N"), ExpireTimeMillis = DateTimeOffset.UtcNow.AddHours(1).ToUnixTimeMilliseconds() })
-            : new Android.Gms.Tasks.Task(null, new Java.Lang.Exception(ProviderFactory == null ? "No App Check provider installed" : "Device attestation is not available"));
+            : new Android.Gms.Tasks.Task(null, new Java.Lang.Exception("No App Check provider installed"));
     }
 
     public class AppCheckTokenResult : Java.Lang.Object
