@@ -1,6 +1,6 @@
 // Stands in for the Android implementations of the MAUI Essentials that the program calls (Microsoft.Maui.Essentials on
 // net10.0 throws for them): Preferences and SecureStorage kept in the device's shared-preference files, AppInfo from the
-// manifest, Connectivity, FileSystem and DeviceInfo of the device, MainThread on the main looper, and Launcher, Browser
+// manifest, Connectivity, FileSystem and DeviceInfo of the device, MainThread on the main looper, the device's Clipboard, and Launcher, Browser
 // and Share starting the view or send intent that another app takes. Install hands them
 // to the MAUI statics (their SetDefault/SetCurrent are non-public), so the program's own services run on them.
 using System.Globalization;
@@ -8,6 +8,7 @@ using System.Reflection;
 using Android.Content;
 using Android.OS;
 using Microsoft.Maui.ApplicationModel;
+using Microsoft.Maui.ApplicationModel.DataTransfer;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Networking;
 using Microsoft.Maui.Storage;
@@ -28,6 +29,7 @@ namespace Host
             Set(typeof(Launcher), "SetDefault", new HostLauncher());
             Set(typeof(Browser), "SetDefault", new HostLauncher());
             Set(typeof(Share), "SetDefault", new HostShare());
+            Set(typeof(Clipboard), "SetDefault", new HostClipboard());
             typeof(MainThread).GetMethod("SetCustomImplementation", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)
                 .Invoke(null, new object[] { (Func<bool>)(() => Looper.MainLooper.IsCurrentThread), (Action<Action>)(a => new Handler(Looper.MainLooper).Post(a)) });
         }
@@ -132,6 +134,23 @@ namespace Host
         }
 
         public void RemoveAll() => _store.Clear();
+    }
+
+    /// <summary>The device's clipboard, as Android's clipboard manager keeps it: one text, shared by the apps.</summary>
+    sealed class HostClipboard : IClipboard
+    {
+        string _text;
+
+        public bool HasText => !string.IsNullOrEmpty(_text);
+        public event EventHandler<EventArgs> ClipboardContentChanged;
+        public Task<string> GetTextAsync() => Task.FromResult(_text);
+
+        public Task SetTextAsync(string text)
+        {
+            _text = text;
+            ClipboardContentChanged?.Invoke(this, EventArgs.Empty);
+            return Task.CompletedTask;
+        }
     }
 
     sealed class HostAppInfo : IAppInfo
