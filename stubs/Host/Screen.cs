@@ -218,6 +218,16 @@ namespace Host
             var item = new ScreenItem { Id = IdName(v), Enabled = v.Enabled, Target = v };
             switch (v)
             {
+                case Android.Widget.DatePicker dp:
+                    item.Kind = "date";
+                    item.Editable = true;
+                    item.Value = dp.DateTime.ToString("yyyy-MM-dd");
+                    return item;
+                case Android.Widget.TimePicker tp:
+                    item.Kind = "time";
+                    item.Editable = true;
+                    item.Value = $"{tp.Hour:00}:{tp.Minute:00}";
+                    return item;
                 case Android.Webkit.WebView w:
                     item.Kind = "web";
                     item.Text = w.Url;
@@ -590,7 +600,8 @@ namespace Host
             return "the list takes no taps";
         }
 
-        /// <summary>Plays typing into a field: its text becomes the given text (a picker picks the item of that text).</summary>
+        /// <summary>Plays typing into a field as a user does: the field takes focus, its text becomes the given text, and
+        /// focus moves on (a picker picks the item of that text, a date or time picker its value).</summary>
         public static string Type(ScreenItem item, string text)
         {
             switch (item.Target)
@@ -599,8 +610,22 @@ namespace Host
                     e.RequestFocus();
                     e.SelectAll();
                     e.Type(text);
+                    e.ClearFocus();
                     return null;
-                case InputView iv: iv.Text = text; return null;
+                case InputView iv:
+                    ((Microsoft.Maui.IView)iv).IsFocused = true;
+                    iv.Text = text;
+                    ((Microsoft.Maui.IView)iv).IsFocused = false;
+                    return null;
+                case Android.Widget.DatePicker adp:
+                    var date = DateTime.Parse(text);
+                    adp.UpdateDate(date.Year, date.Month - 1, date.Day);
+                    return null;
+                case Android.Widget.TimePicker atp:
+                    var time = TimeSpan.Parse(text);
+                    atp.Hour = time.Hours;
+                    atp.Minute = time.Minutes;
+                    return null;
                 case EntryCell ec: ec.Text = text; return null;
                 case Picker p:
                     var index = p.Items.IndexOf(p.Items.FirstOrDefault(i => string.Equals(i, text, StringComparison.OrdinalIgnoreCase)));
