@@ -148,6 +148,8 @@ namespace Host
             DeviceContext.Instance.DataDir = Path.Combine(_options.DataDir, Manifest.Package);
             // As on Android, the personal (documents) folder is the app's files directory.
             Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", DeviceContext.Instance.FilesDir.AbsolutePath);
+            // and the temporary folder is its cache directory.
+            Environment.SetEnvironmentVariable("TMPDIR", DeviceContext.Instance.CacheDir.AbsolutePath);
             DeviceContext.Instance.ActivityStarting += OnActivityStarting;
             Essentials.Install(Manifest);
 

@@ -95,18 +95,24 @@ namespace Android.Graphics
             if (data == null)
                 return null;
             var bytes = offset == 0 && length == data.Length ? data : data.AsSpan(offset, length).ToArray();
-            var sk = SKBitmap.Decode(bytes);
-            if (sk == null)
+            // As Android's: what is no image decodes to null (its size -1), and bounds are read without decoding.
+            using var codec = SKCodec.Create(new SKMemoryStream(bytes));
+            if (opts != null)
+                opts.OutWidth = opts.OutHeight = -1;
+            if (codec == null)
                 return null;
             if (opts != null)
             {
-                opts.OutWidth = sk.Width;
-                opts.OutHeight = sk.Height;
+                opts.OutWidth = codec.Info.Width;
+                opts.OutHeight = codec.Info.Height;
                 if (opts.InJustDecodeBounds)
                     return null;
-                if (opts.InSampleSize > 1)
-                    sk = sk.Resize(new SKImageInfo(System.Math.Max(1, sk.Width / opts.InSampleSize), System.Math.Max(1, sk.Height / opts.InSampleSize)), SKFilterQuality.Medium);
             }
+            var sk = SKBitmap.Decode(codec);
+            if (sk == null)
+                return null;
+            if (opts?.InSampleSize > 1)
+                sk = sk.Resize(new SKImageInfo(System.Math.Max(1, sk.Width / opts.InSampleSize), System.Math.Max(1, sk.Height / opts.InSampleSize)), SKFilterQuality.Medium);
             return new Bitmap(sk);
         }
 
