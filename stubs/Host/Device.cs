@@ -187,13 +187,54 @@ namespace Host
 
         static Type FindType(string name) => name == null ? null : AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null);
 
-        /// <summary>An activity the app starts: its own activities are launched; another app's intent is only noted.</summary>
+        /// <summary>An activity the app starts: its own activities are launched; another app's intent is noted, and one
+        /// started for a result (a gallery, file chooser or camera) waits for the user's answer there (Pick, Back).</summary>
         void OnActivityStarting(Intent intent)
         {
             if (intent.ComponentType is Type type && typeof(Activity).IsAssignableFrom(type))
+            {
                 _handler.Post(() => ActivityThread.Launch(intent));
-            else
-                Note($"device: intent for another app ({intent.Action} {intent.Data})");
+                return;
+            }
+            Note($"device: intent for another app ({intent.Action} {intent.Data})");
+            if (ActivityThread.TakeResultRequest(intent, out var caller, out var requestCode))
+            {
+                _answerTo = (caller, requestCode, intent.Action == Intent.ActionChooser ? intent.GetParcelableExtra(Intent.ExtraIntent) as Intent ?? intent : intent);
+                Note("device: the other app waits for a file (pick <file>) or Back");
+            }
+        }
+
+        (Activity Caller, int RequestCode, Intent Asked)? _answerTo;
+
+        /// <summary>The other app that the app started for a result answers with this machine's file, as the chosen app
+        /// would: a camera writes it where it was asked to, a gallery or file chooser hands its URI.</summary>
+        public string Pick(string path)
+        {
+            var file = Path.GetFullPath(path);
+            if (!File.Exists(file))
+                return $"no file {file}\n";
+            var problem = Run(() =>
+            {
+                if (_answerTo is not { } waiting)
+                    return "no app waits for a file";
+                _answerTo = null;
+                var (caller, requestCode, asked) = waiting;
+                var answer = new Intent();
+                if (asked.GetParcelableExtra(Android.Provider.MediaStore.ExtraOutput) is Android.Net.Uri output)
+                {
+                    using (var to = Application.ContentResolver.OpenOutputStream(output))
+                    using (var from = File.OpenRead(file))
+                        from.CopyTo(to);
+                    answer.SetData(output);
+                }
+                else
+                {
+                    answer.SetData(Android.Net.Uri.FromFile(new Java.IO.File(file)));
+                }
+                ActivityThread.DeliverResult(caller, requestCode, Result.Ok, answer);
+                return null;
+            });
+            return (problem == null ? "" : problem + "\n") + Screen();
         }
 
         /// <summary>Another app starts an intent (the launcher, a tapped link, a shared file): an implicit one is resolved
@@ -315,12 +356,19 @@ namespace Host
             WaitForIdle();
         }
 
-        /// <summary>The Back key: a showing dialog is cancelled, else the top activity gets OnBackPressed.</summary>
+        /// <summary>The Back key: another app waiting for an answer is left without one, else a showing dialog is cancelled, else the
+        /// top activity gets OnBackPressed.</summary>
         public string Back()
         {
             Run(() =>
             {
-                if (Dialog.Showing.LastOrDefault() is Dialog dialog)
+                if (_answerTo is { } waiting)
+                {
+                    // The other app is left without an answer.
+                    _answerTo = null;
+                    ActivityThread.DeliverResult(waiting.Caller, waiting.RequestCode, Result.Canceled, null);
+                }
+                else if (Dialog.Showing.LastOrDefault() is Dialog dialog)
                 {
                     if (dialog.Cancelable)
                         dialog.Cancel();
@@ -344,7 +392,7 @@ namespace Host
             return (problem == null ? "" : problem + "\n") + Screen();
         }
 
-        /// <summary>Runs one typed command: tap &lt;text|id|index&gt;, type &lt;id|index&gt; &lt;text&gt;, back, show.</summary>
+        /// <summary>Runs one typed command: tap &lt;text|id|index&gt;, type &lt;id|index&gt; &lt;text&gt;, pick &lt;file&gt;, back, show.</summary>
         public string Execute(string line)
         {
             var parts = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
@@ -362,10 +410,13 @@ namespace Host
                     return Back();
                 case "show":
                     return Screen();
+                case "pick" when arg.Length > 0:
+                    return Pick(Unquote(arg));
+                    return Run(() => { var sb = new System.Text.StringBuilder(); void D(Android.Views.View v, int d) { sb.Append(new string(' ', d*2)).Append(v.GetType().Name).Append($" {v.Left},{v.Top} {v.Width}x{v.Height} m{v.MeasuredWidth}x{v.MeasuredHeight} {v.Visibility} lp={v.LayoutParameters?.Width},{v.LayoutParameters?.Height}\n"); if (v is ViewGroup g) for (var i = 0; i < g.ChildCount; i++) D(g.GetChildAt(i), d+1); } D(ActivityThread.Top.Window.DecorView, 0); return sb.ToString(); });
                 case null:
                     return "";
                 default:
-                    return "commands: tap <text|id|index>, type <id|index> <text>, back, show, quit\n";
+                    return "commands: tap <text|id|index>, type <id|index> <text>, pick <file>, back, show, quit\n";
             }
         }
 

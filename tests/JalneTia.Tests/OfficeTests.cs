@@ -258,6 +258,22 @@ public class OfficeTests(ProgramFixture fixture)
     }
 
     [Fact]
+    public void Job16_Notes_AFilePickedInTheGalleryIsAttachedToANewJobNote()
+    {
+        fixture.SignIn();
+        var job = NewJob(ProgramFixture.Unique("Boiler manual"));
+        Device.Run(() => AppContext.GetService<INoteManager>().CreateQuickPickPhotosNote(job.Id));
+        Device.WaitForIdle();
+
+        // The gallery, another app, answers with the file picked there.
+        Device.Pick(NewFile("Boiler manual.pdf", System.Text.Encoding.ASCII.GetBytes("%PDF-1.4 boiler manual")));
+
+        var note = OnScreen<QuickPickPhotosNoteDetailViewModel>();
+        Assert.Equal("Boiler manual.pdf", Assert.Single(note.FileAttachmentsViewData).FileName);
+        Device.Tap("Cancel");
+    }
+
+    [Fact]
     public void Attachments_BlacklistedAndOversizedFilesAreRefusedAndBlockTheNote()
     {
         fixture.SignIn();

@@ -251,6 +251,15 @@ namespace Android.App
             activity.PerformDestroy();
         }
 
+        /// <summary>Who waits for the result of an intent started for a result (another app's, which a host plays); the
+        /// wait ends here.</summary>
+        public static bool TakeResultRequest(Intent intent, out Activity caller, out int requestCode)
+        {
+            var waiting = PendingResults.Remove(intent, out var c);
+            (caller, requestCode) = c;
+            return waiting;
+        }
+
         /// <summary>Delivers a result to an activity that started another for a result (e.g. a camera or picker a host plays).</summary>
         public static void DeliverResult(Activity activity, int requestCode, Result resultCode, Intent data) => activity.PerformActivityResult(requestCode, resultCode, data);
 
