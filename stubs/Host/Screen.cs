@@ -546,6 +546,15 @@ namespace Host
                     x.PerformClick();
                     return null;
                 }
+                // A view that follows touches itself (a rich-text preview) gets the finger going down and up.
+                if (typeof(AView).GetField("Touch", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(x) != null
+                    || typeof(AView).GetField("_touchListener", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(x) != null)
+                {
+                    var down = Android.OS.SystemClock.UptimeMillis();
+                    x.DispatchTouchEvent(Android.Views.MotionEvent.Obtain(down, down, Android.Views.MotionEventActions.Down, x.Width / 2f, x.Height / 2f, 0));
+                    x.DispatchTouchEvent(Android.Views.MotionEvent.Obtain(down, down + 100, Android.Views.MotionEventActions.Up, x.Width / 2f, x.Height / 2f, 0));
+                    return null;
+                }
             }
             return "nothing there takes a tap";
         }
