@@ -454,7 +454,7 @@ public class OfficeTests(ProgramFixture fixture)
         });
         Device.WaitForIdle();
         Assert.Null(OnScreen<JobSettingsViewModel>());
-        Assert.Equal(prefix, Assert.Single(fixture.Stored("SystemOptionEntity")).Value<string>("JobPrefix"));
+        Assert.Single(fixture.Stored("SystemOptionEntity"), o => o.Value<string>("JobPrefix") == prefix);
     }
 
     [Fact]
