@@ -125,6 +125,14 @@ public class OfficeTests(ProgramFixture fixture)
         Assert.Equal(me, appointment.StaffMemberId);
         Assert.Equal(today.AddHours(10), appointment.StartTime);
         Assert.Equal(SchedulerViewMode.Day, reopened.ViewMode);
+
+        // The day view draws it, and a tap on it there opens it.
+        Device.Screen();
+        Device.Tap(marker);
+        var opened = OnScreen<ScheduleItemDetailViewModel>();
+        Assert.Equal(appointment.Id, Device.Run(() => opened?.ScheduleItem.Id));
+        Device.Run(() => opened.Cancel());
+        Device.WaitForIdle();
         fixture.Run(() => reopened.DismissModalViewAsync());
         fixture.Run(() => scheduler.DismissModalViewAsync());
     }

@@ -46,6 +46,19 @@ public class SignInTests(ProgramFixture fixture)
     }
 
     [Fact]
+    public void Job01_StartUpAndSignIn_LogoutAtTheFootOfTheSettingsSignsOut()
+    {
+        fixture.SignIn();
+        var device = fixture.Device;
+        device.Screen();
+        device.Tap("More");
+        device.Tap("Settings");
+
+        Assert.Contains("| PreLoginView ==", device.Tap("LogoutButton"));
+        Assert.False(device.Run(() => AppContext.Current.SessionInfo?.IsAuthenticated == true));
+    }
+
+    [Fact]
     public void Job01_StartUpAndSignIn_SessionIsExtendedFromTheStoredSessionAndLoginIds()
     {
         fixture.SignIn();
