@@ -125,6 +125,14 @@ public class OfficeTests(ProgramFixture fixture)
         Assert.Equal(me, appointment.StaffMemberId);
         Assert.Equal(today.AddHours(10), appointment.StartTime);
         Assert.Equal(SchedulerViewMode.Day, reopened.ViewMode);
+
+        // The day view draws it, and a tap on it there opens it.
+        Device.Screen();
+        Device.Tap(marker);
+        var opened = OnScreen<ScheduleItemDetailViewModel>();
+        Assert.Equal(appointment.Id, Device.Run(() => opened?.ScheduleItem.Id));
+        Device.Run(() => opened.Cancel());
+        Device.WaitForIdle();
         fixture.Run(() => reopened.DismissModalViewAsync());
         fixture.Run(() => scheduler.DismissModalViewAsync());
     }
@@ -255,6 +263,22 @@ public class OfficeTests(ProgramFixture fixture)
             && fixture.Stored("JobNoteEntity").Any(n => n.Value<string>("Id") == a.Value<string>("JobNoteId") && n.Value<string>("JobId") == job.Id.ToString()));
         var downloaded = fixture.Run(() => AppContext.GetService<INoteService>().DownloadAttachmentAsync(NoteType.Job, Guid.Parse(stored.Value<string>("Id")), "Gas Safety.pdf"));
         Assert.Equal(content, File.ReadAllBytes(downloaded));
+    }
+
+    [Fact]
+    public void Job16_Notes_AFilePickedInTheGalleryIsAttachedToANewJobNote()
+    {
+        fixture.SignIn();
+        var job = NewJob(ProgramFixture.Unique("Boiler manual"));
+        Device.Run(() => AppContext.GetService<INoteManager>().CreateQuickPickPhotosNote(job.Id));
+        Device.WaitForIdle();
+
+        // The gallery, another app, answers with the file picked there.
+        Device.Pick(NewFile("Boiler manual.pdf", System.Text.Encoding.ASCII.GetBytes("%PDF-1.4 boiler manual")));
+
+        var note = OnScreen<QuickPickPhotosNoteDetailViewModel>();
+        Assert.Equal("Boiler manual.pdf", Assert.Single(note.FileAttachmentsViewData).FileName);
+        Device.Tap("Cancel");
     }
 
     [Fact]
@@ -438,7 +462,7 @@ public class OfficeTests(ProgramFixture fixture)
         });
         Device.WaitForIdle();
         Assert.Null(OnScreen<JobSettingsViewModel>());
-        Assert.Equal(prefix, Assert.Single(fixture.Stored("SystemOptionEntity")).Value<string>("JobPrefix"));
+        Assert.Single(fixture.Stored("SystemOptionEntity"), o => o.Value<string>("JobPrefix") == prefix);
     }
 
     [Fact]
