@@ -63,10 +63,7 @@ namespace JalneTia
 
             AttachDataErrorInfoHandlers();
 
-            // Default and OneWay listen only on the source, and TwoWay listens only on the target.
-            // A TwoWay binding therefore never refreshes the target on its own after this first
-            // push.
-            if (mode == BindingMode.Default || mode == BindingMode.OneWay || mode == BindingMode.OneWayToSource)
+            if (mode == BindingMode.Default || mode == BindingMode.OneWay || mode == BindingMode.OneWayToSource || mode == BindingMode.TwoWay)
             {
                 AttachChangedHandlers(source, sourcePropertyPath, SourcePropertyChanged, _sourceNotifiers);
             }
