@@ -89,7 +89,7 @@ namespace JalneTia
                 IsEnabled = true
             };
 
-            noteTextEntry.LegacyBindings.Add("Text", ViewModel.Note, "Note", LegacyBindingMode.OneWay);
+            noteTextEntry.LegacyBindings.Add("Text", ViewModel.Note, "Note", LegacyBindingMode.TwoWay);
             // Editability follows CanUpdate, so the fixed IsEnabled value in the initializer is
             // overridden by this binding.
             noteTextEntry.LegacyBindings.Add("IsEnabled", ViewModel, "CanUpdate");

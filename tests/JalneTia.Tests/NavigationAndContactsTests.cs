@@ -208,13 +208,10 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
 
         var text = ProgramFixture.Unique("Deliveries before 8am");
         var note = Device.Run(() => new SupplierNoteDetailViewModel(workspace));
-        Device.Run(() =>
-        {
-            note.AddNew(saved);
-            note.Note.Note = text;
-            note.Save();
-        });
-        Device.WaitForIdle();
+        Device.Run(() => note.AddNew(saved));
+        Device.Screen();
+        Device.Type("edit_text", text);
+        Device.Tap("Save");
         Assert.Contains(text, fixture.Run(() => SupplierRequests.GetRecentSupplierNotes()));
     }
 
