@@ -1,4 +1,5 @@
 using System.Globalization;
+using Microsoft.Maui.Controls.Xaml;
 using JalneTia.Common.Framework.Binding.Forms.Enumerations;
 
 namespace JalneTia;
@@ -6,7 +7,7 @@ namespace JalneTia;
 /// <summary>
 /// Compares the bound number with NumberToCompare; a value that is no number gives false.
 /// </summary>
-public class NumberComparisonConverter : IValueConverter
+public class NumberComparisonConverter : IValueConverter, IMarkupExtension
 {
     public NumberComparisons Comparison { get; set; }
     public decimal NumberToCompare { get; set; }
@@ -29,4 +30,6 @@ public class NumberComparisonConverter : IValueConverter
     }
 
     public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => throw new NotSupportedException();
+
+    public object ProvideValue(IServiceProvider serviceProvider) => this;
 }
