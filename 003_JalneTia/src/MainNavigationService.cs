@@ -154,6 +154,13 @@ public class MainNavigationService : IMainNavigationService
         },
         new NavigationMenuItem
         {
+            NavigationKey = PageNavigationKey.Sales,
+            CanAccess = () => _featureAccessService.CanAccessEnquiries() ||
+                              _rolePermissionService.CanAccessEstimates() ||
+                              _rolePermissionService.CanAccessInvoices()
+        },
+        new NavigationMenuItem
+        {
             NavigationKey = PageNavigationKey.Enquiries,
             NavigationGroupKey = NavigationGroupKey.Sales,
             CanAccess = () => _featureAccessService.CanAccessEnquiries()
@@ -174,6 +181,11 @@ public class MainNavigationService : IMainNavigationService
         {
             NavigationKey = PageNavigationKey.Jobs,
             NavigationGroupKey = NavigationGroupKey.Default,
+            CanAccess = () => _rolePermissionService.CanAccessJobs()
+        },
+        new NavigationMenuItem
+        {
+            NavigationKey = PageNavigationKey.Map,
             CanAccess = () => _rolePermissionService.CanAccessJobs()
         },
         new NavigationMenuItem

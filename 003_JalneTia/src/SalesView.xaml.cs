@@ -26,4 +26,6 @@ public partial class SalesView : MauiView<SalesViewModel>
         _isLoaded = true;
         ViewModel.LoadDefaultData();
     }
+
+    protected override bool OnBackButtonPressed() => ViewModel.NavigateBack();
 }

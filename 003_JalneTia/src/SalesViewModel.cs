@@ -9,7 +9,7 @@ namespace JalneTia
     /// The "Sales" tab: counts of enquiries, quotes and invoices by state, each section opening its
     /// list when the user may see it.
     /// </summary>
-    public class SalesViewModel : ViewModel
+    public class SalesViewModel : BaseMenuViewModel
     {
         private readonly ISalesService _salesService;
         private readonly IRouteService _routeService;
@@ -17,7 +17,8 @@ namespace JalneTia
         private readonly IRolePermissionService _rolePermissionService;
         private SalesSummaryData _summary = new SalesSummaryData();
 
-        public SalesViewModel(ISalesService salesService, IRouteService routeService, IFeatureAccessService featureAccessService, IRolePermissionService rolePermissionService)
+        public SalesViewModel(ISalesService salesService, IRouteService routeService, IFeatureAccessService featureAccessService, IRolePermissionService rolePermissionService, IPageNavigationService pageNavigationService)
+            : base(pageNavigationService)
         {
             _salesService = salesService;
             _routeService = routeService;

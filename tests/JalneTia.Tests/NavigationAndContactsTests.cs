@@ -127,6 +127,26 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
     }
 
     [Fact]
+    public void Job03_Navigation_MoreOpensSalesAndItsQuoteAndInvoiceListsAndBackReturnsToTheMenu()
+    {
+        fixture.SignIn();
+        try
+        {
+            Device.Tap("More");
+            Assert.Contains("| SalesView ==", Device.Tap("Sales"));
+            Assert.Contains("| EstimateListView ==", Device.Tap("QuotesSection"));
+            Assert.Contains("| SalesView ==", Device.Back());
+            Assert.Contains("| InvoiceListView ==", Device.Tap("InvoicesSection"));
+            Assert.Contains("| SalesView ==", Device.Back());
+            Assert.Contains("| MoreView ==", Device.Back());
+        }
+        finally
+        {
+            fixture.SignOut();
+        }
+    }
+
+    [Fact]
     public void Job03_Navigation_TheKeyboardOpeningAndClosingOverTheMainActivityIsAnnounced()
     {
         fixture.SignIn();
