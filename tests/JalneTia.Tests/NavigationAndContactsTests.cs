@@ -294,7 +294,9 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
         });
         Assert.True(fixture.Run(() => MappingRequests.UpdateStaffMemberLocation(me.LoginId.Value, new GeoLocation(50.27, -5.06, 0, 0, 10, GeoLocationTrackingMethod.GPS))));
 
-        var map = Route<MapV2ViewModel>("/map");
+        Device.Tap("More");
+        Assert.Contains("| MapV2View ==", Device.Tap("Map"));
+        var map = OnScreen<MapV2ViewModel>();
         Device.Run(() => map.JobFilter = JobListFilter.MyActive);
         fixture.Run(() => map.GetMapPinsAsync());
         var pin = Device.Run(() => map.GetJobPin(job.Id));
@@ -313,6 +315,7 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
         Device.Tap(found.FormattedAddress);
         var addressPin = Device.Run(() => map.GetAddressPin(place.FormattedAddress));
         Assert.Equal((50.26, -5.05), (addressPin.Position.Latitude, addressPin.Position.Longitude));
+        fixture.SignOut();
     }
 
     [Fact]
