@@ -8,7 +8,7 @@ public static class AddressHelper
 {
     public static string GetFormattedStreetAddress(string street, string city, string region, string postalCode, string country)
     {
-        return Join(street, city, Join(" ", region, postalCode), country);
+        return Join(", ", street, city, Join(" ", region, postalCode), country);
     }
 
     public static string GetFormattedPostalAddress(string street, string city, string region, string postalCode, string country)
@@ -26,8 +26,6 @@ public static class AddressHelper
             ? GetFormattedStreetAddress(address.Street, address.City, address.Region, address.PostalCode, address.Country)
             : address.FormattedAddress;
     }
-
-    private static string Join(params string[] parts) => Join(", ", parts);
 
     private static string Join(string separator, params string[] parts)
     {

@@ -188,6 +188,9 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
             site.AddNew();
             site.CustomerLocation.LocationName = "Bakehouse";
             site.AddressStreet = "1 Quay Street";
+            site.AddressCity = "Leeds";
+            site.AddressPostalCode = "LS1 4AB";
+            site.AddressCountry = "United Kingdom";
             site.Save();
         });
         Device.WaitForIdle();
@@ -204,7 +207,7 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
         var detail = Device.Run(() => new CustomerDetailv2ViewModel(workspace, list.Customers));
         fixture.Run(() => detail.Edit(found));
         var location = Assert.Single(Device.Run(() => found.CustomerLocations.ToList()));
-        Assert.Equal("1 Quay Street", location.AddressStreet);
+        Assert.Equal("1 Quay Street, Leeds, LS1 4AB, United Kingdom", location.FormattedAddress);
         Device.Run(() => detail.Cancel());
     }
 
