@@ -79,9 +79,13 @@ PROPER = {"Xero", "Google", "Android", "Stripe", "Zendesk", "Apple", "Facebook",
 JOINED = {("Quick", "Books"): "QuickBooks", ("Fresh", "Books"): "FreshBooks",
           ("Pay", "Pal"): "PayPal", ("Whats", "App"): "WhatsApp"}
 ROLE_SUFFIX = {"Title", "Text", "Message", "Caption", "Label", "Hint", "Placeholder", "Button"}
+# Names the code opens or shares as an address (new Uri, the browser): an address under .example, as ConfigurationHelper's.
+ADDRESSES = {"TermsAndConditionsUrl", "PrivacyPolicyUrl", "ReferralTermsAndConditionsUrl", "ReferralBaseUrl"}
 
 def english(name):
     words = WORD.findall(name.replace("_", " "))
+    if name in ADDRESSES:
+        return "https://app.example/" + "-".join(w.lower() for w in words[:-1]) + "".join("/{%d}" % i for i in range(formats.get(name, 0)))
     merged = []
     for w in words:
         if merged and (merged[-1], w) in JOINED:
