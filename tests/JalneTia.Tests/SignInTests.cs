@@ -38,4 +38,54 @@ public class SignInTests(ProgramFixture fixture)
         Assert.True(after.IsAuthenticated);
         Assert.Equal(before.SessionId, after.SessionId);
     }
+
+    [Fact]
+    public void Job01_StartUpAndSignIn_PinSetOnTheKeypadUnlocksAndAWrongOneIsRefusedWithAMessage()
+    {
+        fixture.SignIn();
+        var device = fixture.Device;
+        var settings = device.Run(() => new PrivacyAndSecuritySettingsViewModel(AppContext.Current.MainViewModel.Workspace));
+        void Enter(string pin) { foreach (var digit in pin) device.Tap("num_btn_" + digit); }
+        try
+        {
+            device.Run(() => settings.IsPinEnabled = true);
+            device.Screen();
+            Enter("4321");
+            Enter("4321");
+            Assert.True(device.Run(() => AppContext.Current.UserSettings.IsPinEnabled));
+
+            // The PIN screen the login shows for a saved user with a PIN.
+            var login = device.Run(() => new PinViewModel().BeginLoginWithPinAsync(ProgramFixture.Email, null));
+            device.Screen();
+            Enter("1111");
+            Assert.Contains(device.Run(() => AppStrings.IncorrectPin), device.Screen());
+            Assert.False(login.IsCompleted);
+            Enter("4321");
+            device.WaitForIdle();
+            Assert.True(login.IsCompletedSuccessfully && login.Result.Item1);
+        }
+        finally
+        {
+            device.Run(() => AppContext.Current.UserSettings.SetPinEnabled(false));
+            fixture.SignOut();
+        }
+    }
+
+    [Fact]
+    public void Job01_StartUpAndSignIn_ChangingThePasswordWithAWrongCurrentOneShowsTheServersRefusal()
+    {
+        fixture.SignIn();
+        var device = fixture.Device;
+        device.Run(() => new PrivacyAndSecuritySettingsViewModel(AppContext.Current.MainViewModel.Workspace).ChangePassword());
+        device.Screen();
+        // Each password row holds its entry field.
+        void Type(string row, string text) => device.Type(device.Items.First(i => i.Editable && i.Index > device.Find(row).Index).Index.ToString(), text);
+        Type("CurrentPassword", "Not-The-Password-1");
+        Type("NewPassword", "Harbour-Lights-77");
+        Type("RetypeNewPassword", "Harbour-Lights-77");
+        var screen = device.Tap("SaveButton");
+        var refusal = device.Run(() => ((device.CurrentPage as IView)?.ViewModel as ChangeCurrentPasswordViewModel)?.ValidationErrors.Single().ErrorMessage);
+        Assert.Contains(refusal, screen);
+        device.Back();
+    }
 }
