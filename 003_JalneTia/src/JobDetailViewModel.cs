@@ -72,6 +72,7 @@ namespace JalneTia
             RaisePropertyChanged(nameof(IsStopTimerButtonVisible));
             RaisePropertyChanged(nameof(IsPauseTimerButtonVisible));
             RaisePropertyChanged(nameof(IsResumeTimerButtonVisible));
+            RaiseSaved(this, EventArgs.Empty);
         }
 
         public async void StartTimer()
