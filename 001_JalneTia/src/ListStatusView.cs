@@ -295,6 +295,11 @@ namespace JalneTia
             this.ExtraDetailTextMaxLines = 4;
         }
 
+        protected override void OnBind(object item)
+        {
+            this.BoundEntity = item as TEntity;
+        }
+
         protected override void OnUnbind()
         {
             // Clears bindings before base unbinding, through the BoundEntity setter.

@@ -130,7 +130,7 @@ public class OfficeTests(ProgramFixture fixture)
     }
 
     [Fact]
-    public void Scheduler_ATaskAddedFromANewAppointmentIsSavedAndSelectedOnIt()
+    public void Scheduler_ATaskAddedFromANewAppointmentToThePickedJobIsSavedAndSelectedOnIt()
     {
         fixture.SignIn();
         var job = NewJob(ProgramFixture.Unique("Radiator service"));
@@ -139,11 +139,12 @@ public class OfficeTests(ProgramFixture fixture)
         fixture.Run(() => scheduler.OpenTodayForStaffMemberAsync(me));
         var adding = Device.Run(() => scheduler.AddNewAsync());
         var detail = OnScreen<ScheduleItemDetailViewModel>();
-        Device.Run(() =>
-        {
-            detail.ScheduleItem.Job = job;
-            detail.AddNewJobTask();
-        });
+        // The job picker's rows name each job's customer.
+        Device.Tap(AppStrings.Job);
+        Device.Type(AppStrings.SearchForJob, job.Customer.CustomerName);
+        Device.Tap(job.Customer.CustomerName);
+        Assert.Equal(job.Id, Device.Run(() => detail.ScheduleItem.Job?.Id));
+        Device.Run(detail.AddNewJobTask);
         var newTask = OnScreen<NewJobTaskDetailViewModel>();
         Device.Run(() =>
         {
