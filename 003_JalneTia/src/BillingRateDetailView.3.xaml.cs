@@ -9,7 +9,12 @@ public partial class BillingRateDetailView : MauiView<BillingRateDetailViewModel
     {
         BindingContext = viewModel;
         InitializeComponent();
+        BindableLayout.SetItemTemplate(WorkTypeRates, CreateUnitRateTemplate());
     }
+
+    public void OnTaxRateCellTapped(object sender, EventArgs e) => ViewModel?.SelectTaxRate();
+
+    public void OnAccountCodeCellTapped(object sender, EventArgs e) => ViewModel?.SelectAccountCode();
 
     /// <summary>
     /// Builds one row per pricing level; the template is reused, so each row's bindings resolve

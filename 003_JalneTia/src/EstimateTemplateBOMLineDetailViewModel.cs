@@ -12,6 +12,17 @@ namespace JalneTia
             private set => SetProperty(ref _estimateTemplateBOMLine, value);
         }
 
+        /// <summary>
+        /// The amount label follows the quote template's tax calculation method.
+        /// </summary>
+        public string AmountLabelText => EstimateTemplateBOMLine?.EstimateTemplate?.TaxCalculationMethodId switch
+        {
+            (int)TaxCalculationMethod.TaxIdExclusive => AppStrings.AmountTaxExclusive,
+            (int)TaxCalculationMethod.TaxIdInclusive => AppStrings.AmountTaxInclusive,
+            (int)TaxCalculationMethod.NoTaxIdNoTax => AppStrings.AmountNoTax,
+            _ => AppStrings.Amount
+        };
+
         public EstimateTemplateBOMLineDetailViewModel(IWorkspace workspace) : base(workspace)
         {
         }

@@ -13,6 +13,17 @@ namespace JalneTia
             private set => SetProperty(ref _estimateTemplateLine, value);
         }
 
+        /// <summary>
+        /// The amount label follows the quote template's tax calculation method.
+        /// </summary>
+        public string AmountLabelText => EstimateTemplateLine?.EstimateTemplate?.TaxCalculationMethodId switch
+        {
+            (int)TaxCalculationMethod.TaxIdExclusive => AppStrings.AmountTaxExclusive,
+            (int)TaxCalculationMethod.TaxIdInclusive => AppStrings.AmountTaxInclusive,
+            (int)TaxCalculationMethod.NoTaxIdNoTax => AppStrings.AmountNoTax,
+            _ => AppStrings.Amount
+        };
+
         public bool IsNew { get; set; }
 
         private Action<bool> _result;

@@ -12,6 +12,17 @@ namespace JalneTia
             private set => SetProperty(ref _jobMiscCost, value);
         }
 
+        /// <summary>
+        /// The amount label follows the job's tax calculation method.
+        /// </summary>
+        public string AmountLabelText => JobMiscCost?.Job?.TaxCalculationMethodId switch
+        {
+            (int)TaxCalculationMethod.TaxIdExclusive => AppStrings.AmountTaxExclusive,
+            (int)TaxCalculationMethod.TaxIdInclusive => AppStrings.AmountTaxInclusive,
+            (int)TaxCalculationMethod.NoTaxIdNoTax => AppStrings.AmountNoTax,
+            _ => AppStrings.Amount
+        };
+
         public bool IsNew { get; set; }
 
         public JobMiscCostDetailViewModel(IWorkspace workspace) : base(workspace)

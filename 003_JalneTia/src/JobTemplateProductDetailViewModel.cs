@@ -12,6 +12,17 @@ namespace JalneTia
             private set => SetProperty(ref _jobTemplateProduct, value);
         }
 
+        /// <summary>
+        /// The amount label follows the job template's tax calculation method.
+        /// </summary>
+        public string AmountLabelText => JobTemplateProduct?.JobTemplate?.TaxCalculationMethodId switch
+        {
+            (int)TaxCalculationMethod.TaxIdExclusive => AppStrings.AmountTaxExclusive,
+            (int)TaxCalculationMethod.TaxIdInclusive => AppStrings.AmountTaxInclusive,
+            (int)TaxCalculationMethod.NoTaxIdNoTax => AppStrings.AmountNoTax,
+            _ => AppStrings.Amount
+        };
+
         public bool IsNew { get; set; }
 
         public JobTemplateProductDetailViewModel(IWorkspace workspace) : base(workspace)

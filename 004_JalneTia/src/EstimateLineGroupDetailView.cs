@@ -91,7 +91,7 @@ namespace JalneTia
 			optionalListLabelledCheckBox.SetAutomationIdForView("OptionalSwitch");
 
 			optionalListLabelledCheckBox.LegacyBindings.Add
-					("Checked", ViewModel.EstimateLineGroup, "IsOptional");
+					("IsChecked", ViewModel.EstimateLineGroup, "IsOptional");
 
 			// Visibility is bound to the same flag as the check state, so the box shows only while
 			// the group is optional; clearing it hides the box and it cannot be set again from

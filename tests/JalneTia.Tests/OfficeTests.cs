@@ -423,6 +423,25 @@ public class OfficeTests(ProgramFixture fixture)
     }
 
     [Fact]
+    public void Settings_ABillingRateIsAddedOnItsScreenWithARowPerPricingLevelAndTheTaxRateItsCellPicks()
+    {
+        fixture.SignIn();
+        var name = ProgramFixture.Unique("Call-out");
+        var noTax = Device.Run(() => MellatraDomainContext.Default.ActiveTaxRates.First(t => t.Rate == 0));
+        Device.Run(() => new SettingsViewModel(Workspace).NavigateToBillingRatesView());
+        Device.Screen();
+        Device.Tap(AppStrings.AddBillingRateButtonCaption);
+        var detail = OnScreen<BillingRateDetailViewModel>();
+        Device.Run(() => detail.WorkType.Name = detail.WorkType.Description = name);
+        Assert.Contains("#UnitRate", Device.Screen());
+        Device.Tap(AppStrings.TaxRate);
+        Device.Tap(noTax.Description);
+        Device.Tap(AppStrings.Save);
+        Assert.Equal(noTax.Id.ToString(), Assert.Single(fixture.Stored("WorkTypeEntity"), w => w.Value<string>("Name") == name).Value<string>("TaxRateId"));
+        Device.Back();
+    }
+
+    [Fact]
     public void Settings_JobSettingsOpenFromTheSettingsScreenAndSaveTheCompanysJobPrefix()
     {
         fixture.SignIn();

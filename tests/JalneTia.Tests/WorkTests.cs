@@ -160,6 +160,35 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
     }
 
     [Fact]
+    public void Job06_Jobs_MaterialAndMiscCostAreAddedOnTheirScreensAndTheTimerButtonsFollowTheTimer()
+    {
+        var workspace = SignedIn();
+        var customer = NewCustomer("Job06 costs customer");
+        var product = NewProduct("Job06 valve", 10m);
+        var detail = Device.Run(() => JobDetailFactory.CreateInstance(workspace, customer, null));
+        var job = fixture.Run(() => detail.AddNew());
+        Assert.True(fixture.Run(() => detail.Save(false, "")));
+
+        Device.Run(detail.AddNewJobProduct);
+        var material = OnScreen<JobProductDetailViewModel>();
+        Assert.Contains(material.AmountLabelText, Device.Screen());
+        Device.Run(() => { material.JobProduct.Product = product; material.Done(); });
+        Device.Run(detail.AddNewJobMiscCost);
+        var misc = OnScreen<JobMiscCostDetailViewModel>();
+        Device.Run(() => { misc.JobMiscCost.Description = "Skip hire"; misc.JobMiscCost.UnitPrice = 80m; misc.Done(); });
+        Assert.True(fixture.Run(() => detail.Save(false, "")));
+        Assert.Contains(fixture.Stored("JobProductEntity"), p => p.Value<string>("JobId") == job.Id.ToString() && p.Value<string>("ProductId") == product.Id.ToString());
+        Assert.Contains(fixture.Stored("JobMiscCostEntity"), m => m.Value<string>("JobId") == job.Id.ToString() && m.Value<string>("Description") == "Skip hire");
+
+        Device.Screen();
+        Device.Tap(AppStrings.StartTimer);
+        Assert.Contains(AppStrings.StopTimer, Device.Tap("Start"));
+        // Stopping books the time and shows the job's time list, whose header holds its add button.
+        Assert.Contains(AppStrings.AddTimesheetEntry, Device.Tap(AppStrings.StopTimer));
+        Assert.DoesNotContain(AppStrings.StopTimer, Device.Screen());
+    }
+
+    [Fact]
     public void Job07_Quotes_LabourAndProductLinesAreTotalledAndTaxedAndTheQuoteIsCopiedToAnInvoice()
     {
         var workspace = SignedIn();
