@@ -129,6 +129,7 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
     [Fact]
     public void Job03_Navigation_MoreOpensSalesAndItsQuoteAndInvoiceListsAndBackReturnsToTheMenu()
     {
+        fixture.SignOut();
         fixture.SignIn();
         try
         {
@@ -270,6 +271,7 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
     [Fact]
     public void Job14_Map_JobStaffAndASearchedAddressArePinnedWhereTheServerAndPlacesPutThem()
     {
+        fixture.SignOut();
         fixture.SignIn();
         var me = Device.Run(() => AppContext.Current.StaffMember);
         var town = ProgramFixture.Unique("Pennack").Replace(" ", "");
