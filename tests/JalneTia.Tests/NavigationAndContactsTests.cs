@@ -54,6 +54,9 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
             var preLogin = OnScreen<PreLoginViewModel>();
             Device.Run(() => preLogin.GoToSignupPage());
             var account = OnScreen<CreateUserAccountViewModel>();
+            Device.Run(() => ((CreateUserAccountView)Device.CurrentPage).OnTermsLinkClicked(null, EventArgs.Empty));
+            Device.WaitForIdle();
+            Assert.Contains(Device.Messages, m => m.Contains(Device.Run(() => AppStrings.TermsAndConditionsUrl)));
             Device.Run(() =>
             {
                 account.FullName = "Nia Newcomer";
