@@ -50,6 +50,9 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
             var preLogin = OnScreen<PreLoginViewModel>();
             Device.Run(() => preLogin.GoToSignupPage());
             var account = OnScreen<CreateUserAccountViewModel>();
+            Device.Run(() => ((CreateUserAccountView)Device.CurrentPage).OnTermsLinkClicked(null, EventArgs.Empty));
+            Device.WaitForIdle();
+            Assert.Contains(Device.Messages, m => m.Contains(Device.Run(() => AppStrings.TermsAndConditionsUrl)));
             Device.Run(() =>
             {
                 account.FullName = "Nia Newcomer";
@@ -127,6 +130,27 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
     }
 
     [Fact]
+    public void Job03_Navigation_MoreOpensSalesAndItsQuoteAndInvoiceListsAndBackReturnsToTheMenu()
+    {
+        fixture.SignOut();
+        fixture.SignIn();
+        try
+        {
+            Device.Tap("More");
+            Assert.Contains("| SalesView ==", Device.Tap("Sales"));
+            Assert.Contains("| EstimateListView ==", Device.Tap("QuotesSection"));
+            Assert.Contains("| SalesView ==", Device.Back());
+            Assert.Contains("| InvoiceListView ==", Device.Tap("InvoicesSection"));
+            Assert.Contains("| SalesView ==", Device.Back());
+            Assert.Contains("| MoreView ==", Device.Back());
+        }
+        finally
+        {
+            fixture.SignOut();
+        }
+    }
+
+    [Fact]
     public void Job03_Navigation_TheKeyboardOpeningAndClosingOverTheMainActivityIsAnnounced()
     {
         fixture.SignIn();
@@ -168,6 +192,9 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
             site.AddNew();
             site.CustomerLocation.LocationName = "Bakehouse";
             site.AddressStreet = "1 Quay Street";
+            site.AddressCity = "Leeds";
+            site.AddressPostalCode = "LS1 4AB";
+            site.AddressCountry = "United Kingdom";
             site.Save();
         });
         Device.WaitForIdle();
@@ -184,7 +211,7 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
         var detail = Device.Run(() => new CustomerDetailv2ViewModel(workspace, list.Customers));
         fixture.Run(() => detail.Edit(found));
         var location = Assert.Single(Device.Run(() => found.CustomerLocations.ToList()));
-        Assert.Equal("1 Quay Street", location.AddressStreet);
+        Assert.Equal("1 Quay Street, Leeds, LS1 4AB, United Kingdom", location.FormattedAddress);
         Device.Run(() => detail.Cancel());
     }
 
@@ -208,13 +235,10 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
 
         var text = ProgramFixture.Unique("Deliveries before 8am");
         var note = Device.Run(() => new SupplierNoteDetailViewModel(workspace));
-        Device.Run(() =>
-        {
-            note.AddNew(saved);
-            note.Note.Note = text;
-            note.Save();
-        });
-        Device.WaitForIdle();
+        Device.Run(() => note.AddNew(saved));
+        Device.Screen();
+        Device.Type("edit_text", text);
+        Device.Tap("Save");
         Assert.Contains(text, fixture.Run(() => SupplierRequests.GetRecentSupplierNotes()));
     }
 
@@ -250,6 +274,7 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
     [Fact]
     public void Job14_Map_JobStaffAndASearchedAddressArePinnedWhereTheServerAndPlacesPutThem()
     {
+        fixture.SignOut();
         fixture.SignIn();
         var me = Device.Run(() => AppContext.Current.StaffMember);
         var town = ProgramFixture.Unique("Pennack").Replace(" ", "");
@@ -277,7 +302,9 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
         });
         Assert.True(fixture.Run(() => MappingRequests.UpdateStaffMemberLocation(me.LoginId.Value, new GeoLocation(50.27, -5.06, 0, 0, 10, GeoLocationTrackingMethod.GPS))));
 
-        var map = Route<MapV2ViewModel>("/map");
+        Device.Tap("More");
+        Assert.Contains("| MapV2View ==", Device.Tap("Map"));
+        var map = OnScreen<MapV2ViewModel>();
         Device.Run(() => map.JobFilter = JobListFilter.MyActive);
         fixture.Run(() => map.GetMapPinsAsync());
         var pin = Device.Run(() => map.GetJobPin(job.Id));
@@ -296,6 +323,7 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
         Device.Tap(found.FormattedAddress);
         var addressPin = Device.Run(() => map.GetAddressPin(place.FormattedAddress));
         Assert.Equal((50.26, -5.05), (addressPin.Position.Latitude, addressPin.Position.Longitude));
+        fixture.SignOut();
     }
 
     [Fact]

@@ -138,7 +138,7 @@ public class OfficeTests(ProgramFixture fixture)
     }
 
     [Fact]
-    public void Scheduler_ATaskAddedFromANewAppointmentIsSavedAndSelectedOnIt()
+    public void Scheduler_ATaskAddedFromANewAppointmentToThePickedJobIsSavedAndSelectedOnIt()
     {
         fixture.SignIn();
         var job = NewJob(ProgramFixture.Unique("Radiator service"));
@@ -147,11 +147,12 @@ public class OfficeTests(ProgramFixture fixture)
         fixture.Run(() => scheduler.OpenTodayForStaffMemberAsync(me));
         var adding = Device.Run(() => scheduler.AddNewAsync());
         var detail = OnScreen<ScheduleItemDetailViewModel>();
-        Device.Run(() =>
-        {
-            detail.ScheduleItem.Job = job;
-            detail.AddNewJobTask();
-        });
+        // The job picker's rows name each job's customer.
+        Device.Tap(AppStrings.Job);
+        Device.Type(AppStrings.SearchForJob, job.Customer.CustomerName);
+        Device.Tap(job.Customer.CustomerName);
+        Assert.Equal(job.Id, Device.Run(() => detail.ScheduleItem.Job?.Id));
+        Device.Run(detail.AddNewJobTask);
         var newTask = OnScreen<NewJobTaskDetailViewModel>();
         Device.Run(() =>
         {
@@ -443,6 +444,25 @@ public class OfficeTests(ProgramFixture fixture)
         Assert.Null(OnScreen<NewTaxRateDetailViewModel>());
         Assert.Equal(0.05m, Assert.Single(fixture.Stored("TaxRateEntity"), t => t.Value<string>("Description") == name).Value<decimal>("Rate"));
         Assert.Contains(Device.Run(() => MellatraDomainContext.Default.ActiveTaxRates.ToList()), t => t.Id == detail.Id && t.Rate == 0.05m);
+    }
+
+    [Fact]
+    public void Settings_ABillingRateIsAddedOnItsScreenWithARowPerPricingLevelAndTheTaxRateItsCellPicks()
+    {
+        fixture.SignIn();
+        var name = ProgramFixture.Unique("Call-out");
+        var noTax = Device.Run(() => MellatraDomainContext.Default.ActiveTaxRates.First(t => t.Rate == 0));
+        Device.Run(() => new SettingsViewModel(Workspace).NavigateToBillingRatesView());
+        Device.Screen();
+        Device.Tap(AppStrings.AddBillingRateButtonCaption);
+        var detail = OnScreen<BillingRateDetailViewModel>();
+        Device.Run(() => detail.WorkType.Name = detail.WorkType.Description = name);
+        Assert.Contains("#UnitRate", Device.Screen());
+        Device.Tap(AppStrings.TaxRate);
+        Device.Tap(noTax.Description);
+        Device.Tap(AppStrings.Save);
+        Assert.Equal(noTax.Id.ToString(), Assert.Single(fixture.Stored("WorkTypeEntity"), w => w.Value<string>("Name") == name).Value<string>("TaxRateId"));
+        Device.Back();
     }
 
     [Fact]
