@@ -202,6 +202,12 @@ namespace ApiServer
             bag.AddRange(Store.Parents(call.Company, bag.Entities.Append(root)));
             bag.Add(type, root);
             var json = bag.ToJson(call.Company, NestedLists.GetValueOrDefault(type[..^6]), true);
+            if (type == "StaffMemberEntity")
+            {
+                // StaffMemberDetailData carries the member's device authentication flags beside the entity.
+                json["DeviceAuthenticationEnabled"] = root.Value<bool?>("DeviceAuthenticationEnabled") ?? false;
+                json["DeviceAuthenticationSetupCompleted"] = root.Value<bool?>("DeviceAuthenticationSetupCompleted") ?? false;
+            }
             return json;
         }
 

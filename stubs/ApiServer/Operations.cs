@@ -232,12 +232,18 @@ namespace ApiServer
 
         private static object Locked(LoginRecord login)
         {
-            return new { SessionInfo = new { IsAuthenticated = false, IsLockedOut = true, LockoutTime = (int)Math.Ceiling((login.LockedUntil.Value - DateTime.UtcNow).TotalMinutes) } };
+            return new { SessionInfo = new { IsAuthenticated = false, IsLockedOut = true, LockoutTime = LockoutMinutes(login) } };
         }
+
+        private static int LockoutMinutes(LoginRecord login) => (int)Math.Ceiling((login.LockedUntil.Value - DateTime.UtcNow).TotalMinutes);
 
         private object LoginWithPin(Call call)
         {
             var login = Guid.TryParse(call.Text("LoginID"), out var loginId) ? _store.Data.Logins.GetValueOrDefault(loginId) : _store.FindLogin(call.Text("UserName"));
+            if (login?.LockedUntil > DateTime.UtcNow)
+            {
+                return Locked(login);
+            }
             if (login?.PinHash == null || login.PinHash != Store.HashSecret(login.Salt, call.Text("Pin")))
             {
                 return new { SessionInfo = new { IsAuthenticated = false } };
@@ -283,6 +289,8 @@ namespace ApiServer
 
         private object LoginResult(LoginRecord login, CompanyData company, Guid sessionId, SessionRecord session)
         {
+            var staff = company.StaffMemberOf(login.Id);
+            var deviceAuthentication = staff?.Value<bool?>("DeviceAuthenticationEnabled") == true && staff.Value<bool?>("DeviceAuthenticationSetupCompleted") == true;
             return new
             {
                 SessionInfo = new
@@ -300,9 +308,11 @@ namespace ApiServer
                     EnabledFeatures = new Dictionary<string, bool>(),
                     FeatureEntitlements = Entitlements(company),
                     DeviceId = session.DeviceId,
-                    IsLockedOut = false,
-                    RequireDeviceAuthentication = false,
-                    DeviceAuthenticationEnrolmentRequired = false,
+                    IsLockedOut = login.LockedUntil > DateTime.UtcNow,
+                    // A staff member with device authentication set up signs in on a device verified by a code;
+                    // once the company has turned it on, one without it set up is asked to enrol.
+                    RequireDeviceAuthentication = deviceAuthentication && !(session.DeviceId is Guid device && login.TrustedDevices.Contains(device)),
+                    DeviceAuthenticationEnrolmentRequired = !deviceAuthentication && company.Info.Value<bool?>("DeviceAuthenticationEnabled") == true,
                     AllowSkipDeviceAuthenticationEnrolment = true
                 },
                 StartupData = StartupData(company, login.Id)
@@ -435,27 +445,42 @@ namespace ApiServer
                 return new { Success = false };
             }
             call.Session.DeviceId = deviceId;
+            call.Changed = true;
             return new { Success = true, LoginWithStartupData = LoginResult(login, call.Company, call.SessionId, call.Session) };
         }
 
-        private readonly Dictionary<Guid, (string Code, DateTime Expires)> _deviceCodes = new Dictionary<Guid, (string, DateTime)>();
-
         /// <summary>
-        /// Stands in for the text message: the code is written to this server's console.
+        /// Stands in for the text message: the code is kept with the login and written to this server's console.
+        /// With a phone number it verifies that number for enrolment, else it goes to the staff member's mobile.
         /// </summary>
         private object SendDeviceCode(Call call)
         {
-            var code = Random.Shared.Next(0, 1000000).ToString("D6");
-            _deviceCodes[call.Session.LoginId] = (code, DateTime.UtcNow.AddMinutes(10));
+            var login = _store.Data.Logins[call.Session.LoginId];
+            if (login.LockedUntil > DateTime.UtcNow)
+            {
+                return new { IsLockedOut = true, LockoutTime = LockoutMinutes(login) };
+            }
             var staff = call.Company.StaffMemberOf(call.Session.LoginId);
             var phone = call.Text("PhoneNumber") ?? staff?.Value<string>("Mobile") ?? staff?.Value<string>("Phone");
-            Console.WriteLine($"ApiServer: verification code for {phone}: {code}");
+            login.DeviceCode = new SentCode { Code = Random.Shared.Next(0, 1000000).ToString("D6"), Phone = phone, Expires = DateTime.UtcNow.AddMinutes(10) };
+            call.Changed = true;
+            Console.WriteLine($"ApiServer: verification code for {phone}: {login.DeviceCode.Code}");
             return new { MobilePhoneNumber = phone, IsMobilePhoneNumberBlacklisted = false, IsLockedOut = false, LockoutTime = 0 };
         }
 
+        /// <summary>
+        /// The right code trusts the session's device for the login. A mobile number verified for enrolment
+        /// becomes the staff member's, with device authentication set up, and turns it on for the company when asked.
+        /// </summary>
         private object VerifyDeviceCode(Call call)
         {
-            if (!_deviceCodes.TryGetValue(call.Session.LoginId, out var sent))
+            var login = _store.Data.Logins[call.Session.LoginId];
+            var sent = login.DeviceCode;
+            if (login.LockedUntil > DateTime.UtcNow)
+            {
+                return new { Success = false, IsLockedOut = true, LockoutTime = LockoutMinutes(login) };
+            }
+            if (sent == null || sent.Code != call.Text("Code"))
             {
                 return new { Success = false };
             }
@@ -463,17 +488,21 @@ namespace ApiServer
             {
                 return new { Success = false, CodeExpired = true };
             }
-            if (sent.Code != call.Text("Code"))
-            {
-                return new { Success = false };
-            }
-            _deviceCodes.Remove(call.Session.LoginId);
-            var login = _store.Data.Logins[call.Session.LoginId];
+            login.DeviceCode = null;
             var deviceId = call.Session.DeviceId ?? Guid.NewGuid();
             call.Session.DeviceId = deviceId;
             if (!login.TrustedDevices.Contains(deviceId))
             {
                 login.TrustedDevices.Add(deviceId);
+            }
+            if (call.Text("VerificationType") == "2" && call.Company.StaffMemberOf(login.Id) is JObject staff)
+            {
+                staff["Mobile"] = sent.Phone;
+                staff["DeviceAuthenticationEnabled"] = staff["DeviceAuthenticationSetupCompleted"] = true;
+            }
+            if (call.Get("TurnOnDeviceAuthenticationForCompany")?.Type == JTokenType.Boolean && (bool)call.Get("TurnOnDeviceAuthenticationForCompany"))
+            {
+                call.Company.Info["DeviceAuthenticationEnabled"] = true;
             }
             call.Changed = true;
             return new { Success = true, LoginWithStartupData = LoginResult(login, call.Company, call.SessionId, call.Session) };

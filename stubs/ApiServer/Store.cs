@@ -20,6 +20,15 @@ namespace ApiServer
         public DateTime? LockedUntil { get; set; }
         public List<Guid> CompanyIds { get; set; } = new List<Guid>();
         public List<Guid> TrustedDevices { get; set; } = new List<Guid>();
+        /// <summary>The device verification code last sent and not yet used.</summary>
+        public SentCode DeviceCode { get; set; }
+    }
+
+    public class SentCode
+    {
+        public string Code { get; set; }
+        public string Phone { get; set; }
+        public DateTime Expires { get; set; }
     }
 
     public class SessionRecord

@@ -38,4 +38,41 @@ public class SignInTests(ProgramFixture fixture)
         Assert.True(after.IsAuthenticated);
         Assert.Equal(before.SessionId, after.SessionId);
     }
+
+    [Fact]
+    public void Job01_StartUpAndSignIn_DeviceAuthenticationSetUpSignsInOnANewDeviceThroughTheTextedCode()
+    {
+        fixture.SignOut();
+        var device = fixture.Device;
+        var store = fixture.Store;
+        var login = store.FindLogin(ProgramFixture.Email);
+        void SetUp(bool on)
+        {
+            lock (store.Sync)
+            {
+                var staff = store.Data.Companies[login.CompanyIds[0]].StaffMemberOf(login.Id);
+                staff["DeviceAuthenticationEnabled"] = staff["DeviceAuthenticationSetupCompleted"] = on;
+                staff["Mobile"] = "07700 900456";
+                store.Save();
+            }
+        }
+        SetUp(true);
+        try
+        {
+            device.Run(() => AppContext.Current.UserSettings.ClearDeviceId());
+            Assert.Contains("| DeviceVerificationView ==", fixture.Login(ProgramFixture.Email, ProgramFixture.Password));
+            Assert.Contains("07700 900456", device.Screen());
+            device.Type("Verification code", login.DeviceCode.Code);
+            device.Tap("Submit");
+            device.WaitForIdle();
+
+            Assert.True(device.Run(() => AppContext.Current.SessionInfo?.IsAuthenticated == true));
+            Assert.Contains(Guid.Parse(device.Run(() => AppContext.Current.UserSettings.DeviceId)), login.TrustedDevices);
+        }
+        finally
+        {
+            SetUp(false);
+            fixture.SignOut();
+        }
+    }
 }
