@@ -36,7 +36,7 @@ namespace ApiServer
                 ["Login/LoginToCompanyWithStartupData"] = Login,
                 ["Login/LoginWithPinStartupData"] = LoginWithPin,
                 ["Login/ExtendSessionWithStartupData"] = ExtendSession,
-                ["Login/ConvertToTrialAndExtendSessionWithStartupData"] = ExtendSession,
+                ["Login/ConvertToTrialAndExtendSessionWithStartupData"] = ConvertToTrial,
                 ["Login/RegisterDevice"] = RegisterDevice,
                 ["Login/TrustDevice"] = TrustDevice,
                 ["Login/SendPasswordResetEmail"] = SendPasswordResetEmail,
@@ -267,6 +267,27 @@ namespace ApiServer
         }
 
         /// <summary>
+        /// A freemium company (SubscriptionType 4) starts the trial a sign-up gets, as long, unpaid; any other
+        /// company is refused.
+        /// </summary>
+        private object ConvertToTrial(Call call)
+        {
+            var company = Guid.TryParse(call.Text("SessionID"), out var sessionId) ? _store.Data.Companies.GetValueOrDefault(_store.Data.Sessions.GetValueOrDefault(sessionId)?.CompanyId ?? Guid.Empty) : null;
+            if (company?.Info.Value<int>("SubscriptionType") != 4)
+            {
+                return Reply.Error(400, new { ErrorMessage = "Only a free plan can start a trial." });
+            }
+            var result = ExtendSession(call);
+            if (result is not Reply)
+            {
+                company.Info["SubscriptionType"] = 1;
+                company.Info["TrialExpires"] = DateTime.UtcNow.AddDays(Seed.TrialDays).ToString("s");
+                result = LoginResult(_store.Data.Logins[call.Session.LoginId], company, call.SessionId, call.Session);
+            }
+            return result;
+        }
+
+        /// <summary>
         /// The company the sign-in names when the login belongs to it, else the login's first.
         /// </summary>
         private static Guid CompanyOf(Call call, LoginRecord login) =>
@@ -289,6 +310,8 @@ namespace ApiServer
 
         private object LoginResult(LoginRecord login, CompanyData company, Guid sessionId, SessionRecord session)
         {
+            // The referral code is made once, at the company's first sign-in here, and kept.
+            company.Info["ReferralCode"] ??= string.Concat(company.Info.Value<string>("CompanyName").Where(char.IsLetter).Take(4)).ToUpperInvariant() + Random.Shared.Next(1000, 10000);
             var staff = company.StaffMemberOf(login.Id);
             var deviceAuthentication = staff?.Value<bool?>("DeviceAuthenticationEnabled") == true && staff.Value<bool?>("DeviceAuthenticationSetupCompleted") == true;
             return new
@@ -338,6 +361,9 @@ namespace ApiServer
             return new JObject(names.Select(n => new JProperty(n, onTrial)));
         }
 
+        /// <summary>The days of the plan a company gets for each company it refers.</summary>
+        private const int ReferralRewardDays = 30;
+
         private object StartupData(CompanyData company, Guid loginId)
         {
             JArray All(string type) => new JArray(company.All(type));
@@ -375,6 +401,7 @@ namespace ApiServer
                 StaffMemberPreferences = All("StaffMemberPreferenceEntity"),
                 FormTemplateList = FormTemplateList(company),
                 HasCalendarIntegrations = false,
+                ReferralReward = $"FREE {ReferralRewardDays} days",
                 BadgeCollection = new { NewJobBadgeNumber = newJobs, NewEnquiryBadgeNumber = company.All("EnquiryEntity").Count(e => e.Value<bool?>("IsNew") == true) },
                 TaskCategories = All("TaskCategoryEntity")
             };

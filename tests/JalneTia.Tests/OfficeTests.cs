@@ -1,5 +1,6 @@
 using JalneTia.Common.Application.Company.Extensions;
 using JalneTia.Common.Application.Email.Interfaces;
+using JalneTia.Common.Application.Referrals.Interfaces;
 using JalneTia.Common.Params;
 using JalneTia.Common.Results;
 using JalneTia.Common.Services.Settings;
@@ -383,6 +384,50 @@ public class OfficeTests(ProgramFixture fixture)
         // The trial entitles forms and certificates, but only companies in Australia, New Zealand and the US get them.
         Assert.True(Device.Run(() => AppContext.Current.SessionInfo.FeatureEntitlements.FormsAndCertificates));
         Assert.False(Device.Run(() => access.IsFormsAndCertificatesAvailable()));
+        // The referral screen shows the company's code, kept from sign-in to sign-in, and the reward.
+        var referral = Device.Run(() => AppContext.GetService<IReferralDataProvider>());
+        var code = Device.Run(() => referral.ReferralCode);
+        Assert.NotEmpty(code);
+        Assert.NotEmpty(Device.Run(() => referral.ReferralReward));
+        fixture.SignOut();
+        fixture.SignIn();
+        Assert.Equal(code, Device.Run(() => AppContext.GetService<IReferralDataProvider>().ReferralCode));
+    }
+
+    [Fact]
+    public void Job22_PlanAndTrial_StartTrialGivesAFreemiumCompanyTheSignUpsTrialAndNoPlan()
+    {
+        var store = fixture.Store;
+        var company = store.Data.Companies[store.FindLogin(ProgramFixture.Email).CompanyIds[0]];
+        var trial = company.Info.DeepClone();
+        lock (store.Sync)
+        {
+            company.Info["SubscriptionType"] = 4;
+            store.Save();
+        }
+        fixture.SignOut();
+        try
+        {
+            fixture.SignIn();
+            Assert.True(Device.Run(() => AppContext.GetService<IFreemiumService>().IsFreemium));
+            var converted = fixture.Run(() => LoginRequests.ConvertToTrialAndExtendSessionWithStartupData(AppContext.Current.UserSettings.LoginID)).SessionInfo;
+
+            var info = converted.Companies.Single(c => c.Id == converted.CompanyId);
+            Assert.True(info.IsTrial() && !info.IsPaid());
+            Assert.Equal(DateTime.UtcNow.AddDays(ApiServer.Seed.TrialDays).Date, info.TrialExpires.Date);
+            Assert.True(converted.FeatureEntitlements.Timesheets);
+            // A trial is started once: the company on it is refused a second.
+            Assert.Null(fixture.Run(() => LoginRequests.ConvertToTrialAndExtendSessionWithStartupData(AppContext.Current.UserSettings.LoginID)));
+        }
+        finally
+        {
+            lock (store.Sync)
+            {
+                company.Info = (JObject)trial;
+                store.Save();
+            }
+            fixture.SignOut();
+        }
     }
 
     [Fact]
