@@ -19,6 +19,44 @@ namespace ApiServer
             return new { Id = Guid.NewGuid(), EnquiryNumber = number["Number"], EnquirySequence = number["Sequence"] };
         }
 
+        /// <summary>The app's DefaultEnquiryStateIds.ToDo: an enquiry in any other state has been actioned.</summary>
+        private const string ToDoEnquiryState = "65d29a05-f678-43ab-9ca3-a899f4348866";
+
+        private static bool IsToDo(JObject enquiry) => string.Equals(enquiry.Value<string>("StateId"), ToDoEnquiryState, StringComparison.OrdinalIgnoreCase);
+
+        /// <summary>
+        /// A page of the To do (filter 0) or Done (1) enquiries, with how many each tab holds.
+        /// </summary>
+        private object EnquiryList(Call call)
+        {
+            var matching = Matching(call, "EnquiryEntity").ToList();
+            var toDo = call.Int(call.Get("EnquiryListFilter"), 0) == 0;
+            var json = List(call, "EnquiryEntity", 20, e => IsToDo(e) == toDo);
+            json["TotalToDoEnquiries"] = matching.Count(IsToDo);
+            json["TotalDoneEnquiries"] = matching.Count(e => !IsToDo(e));
+            return json;
+        }
+
+        /// <summary>
+        /// The customers whose name, e-mail or phone number is the enquiry's, with the enquiry's text that matched first.
+        /// </summary>
+        private object MatchCustomer(Call call)
+        {
+            var enquiry = call.Company.Find("EnquiryEntity", call.Id("Enquiry"));
+            if (enquiry == null)
+            {
+                return Reply.Error(404);
+            }
+            static string Plain(string text, bool phone) => phone ? string.Concat((text ?? "").Where(char.IsDigit)) : (text ?? "").Trim().ToLowerInvariant();
+            var wanted = new[] { ("Name", "CustomerName", false), ("Email", "Email", false), ("Phone", "PhoneNumber", true), ("Phone", "MobileNumber", true) }
+                .Where(w => Plain(enquiry.Value<string>(w.Item1), w.Item3) != "").ToList();
+            string Matched(JObject customer) => wanted.Where(w => Plain(customer.Value<string>(w.Item2), w.Item3) == Plain(enquiry.Value<string>(w.Item1), w.Item3))
+                .Select(w => enquiry.Value<string>(w.Item1)).FirstOrDefault();
+            var customers = call.Company.All("CustomerEntity").Where(c => c.Value<bool?>("IsArchived") != true && Matched(c) != null)
+                .Take(call.Int(call.Get("MaxResults"), 100)).ToList();
+            return new { Customers = customers, MatchedString = customers.Select(Matched).FirstOrDefault() };
+        }
+
         private object DefaultSupplierProductLists(Call call) => call.Company.All("DefaultSupplierProductList").ToList();
 
         private object Connections(Call call)

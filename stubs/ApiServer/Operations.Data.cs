@@ -142,7 +142,7 @@ namespace ApiServer
         /// <summary>
         /// Names sort by name; documents newest first.
         /// </summary>
-        private static IEnumerable<JObject> Sorted(IEnumerable<JObject> entities, string type)
+        private static IEnumerable<JObject> Sorted(Call call, IEnumerable<JObject> entities, string type)
         {
             var name = type[..^6] + "Name";
             var sample = entities.FirstOrDefault();
@@ -157,9 +157,9 @@ namespace ApiServer
         /// A page of the type's entities with the entities they refer to and those that refer to them:
         /// {"Customers": [...], "TotalCustomers": n, "CustomerLocations": [...], ...}.
         /// </summary>
-        private JObject List(Call call, string type, int defaultPageSize)
+        private JObject List(Call call, string type, int defaultPageSize, Func<JObject, bool> where = null)
         {
-            var all = Sorted(Matching(call, type), type).ToList();
+            var all = Sorted(call, Matching(call, type).Where(where ?? (_ => true)), type).ToList();
             var pageSize = call.Int(call.GetEndingWith("PageSize"), defaultPageSize);
             var pageIndex = call.Int(call.GetEndingWith("PageIndex"), 0);
             var page = pageSize > 0 ? all.Skip(pageIndex * pageSize).Take(pageSize).ToList() : all;
@@ -307,8 +307,8 @@ namespace ApiServer
                 },
                 EnquirySummaryData = new
                 {
-                    ToDoEnquiriesTotal = company.All("EnquiryEntity").Count(e => e.Value<string>("CompletedOn") == null),
-                    DoneEnquiriesTotal = company.All("EnquiryEntity").Count(e => e.Value<string>("CompletedOn") != null)
+                    ToDoEnquiriesTotal = company.All("EnquiryEntity").Count(IsToDo),
+                    DoneEnquiriesTotal = company.All("EnquiryEntity").Count(e => !IsToDo(e))
                 },
                 Jobs = jobs
             };

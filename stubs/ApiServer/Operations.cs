@@ -82,6 +82,8 @@ namespace ApiServer
                 ["Connection/GetConnections"] = Connections,
                 ["Product/GetDefaultSupplierProductLists"] = DefaultSupplierProductLists,
                 ["Form/GenerateNewFormTemplate"] = GenerateNewFormTemplate,
+                ["Enquiry/GetEnquiryList"] = EnquiryList,
+                ["Enquiry/MatchCustomer"] = MatchCustomer,
             };
         }
 

@@ -248,6 +248,45 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
     }
 
     [Fact]
+    public void Job13_Enquiries_AnActionedEnquiryCountsAndListsUnderDoneAndTheCallerIsMatchedToTheirCustomer()
+    {
+        fixture.SignIn();
+        var name = ProgramFixture.Unique("Gutter caller");
+        var email = name.Replace(" ", "") + "@example.org";
+        var (toDo, done) = fixture.Run(async () =>
+        {
+            var customer = new CustomerEntity { Id = Guid.NewGuid() };
+            MellatraDomainContext.Default.Customers.Add(customer);
+            CustomerHelper.InitNewCustomer(customer);
+            customer.CustomerName = name + " Ltd";
+            customer.Email = email.ToUpperInvariant();
+            EnquiryEntity Enquiry(Guid state)
+            {
+                var enquiry = new EnquiryEntity { Id = Guid.NewGuid(), Name = name, Email = email, StateId = state, CreatedOn = DateTime.UtcNow };
+                MellatraDomainContext.Default.Enquiries.Add(enquiry);
+                return enquiry;
+            }
+            var enquiries = (Enquiry(DefaultEnquiryStateIds.ToDo), Enquiry(DefaultEnquiryStateIds.Actioned));
+            Assert.True(await MellatraDomainContext.Default.SubmitChanges(new Entity[] { customer, enquiries.Item1, enquiries.Item2 }));
+            return enquiries;
+        });
+
+        var list = Route<EnquiryListViewModel>("/enquiries");
+        Device.Run(() => list.SearchText = name);
+        fixture.Run(() => list.GetItemsAsync(EnquiryListFilter.ToDo));
+        Assert.Equal(toDo.Id, Assert.Single(list.BaseEntities).Id);
+        Assert.Equal((AppStrings.ToDo + " (1)", AppStrings.Done + " (1)"), (list.ToDoCaption, list.DoneCaption));
+        fixture.Run(() => list.GetItemsAsync(EnquiryListFilter.Done));
+        Assert.Equal(done.Id, Assert.Single(list.BaseEntities).Id);
+
+        var match = Device.Run(() => new CustomerMatchListViewModel(list.Workspace));
+        Device.Run(() => match.StartCustomerMatch(toDo, EntityRelatedActions.CopyToJob));
+        Device.WaitForIdle();
+        Assert.Equal(name + " Ltd", Assert.Single(match.BaseEntities).CustomerName);
+        Device.Run(() => match.PopViewFromWorkspace());
+    }
+
+    [Fact]
     public void Job14_Map_JobStaffAndASearchedAddressArePinnedWhereTheServerAndPlacesPutThem()
     {
         fixture.SignIn();
