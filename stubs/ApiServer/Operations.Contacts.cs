@@ -1,5 +1,5 @@
-// Stands in for the API server's enquiry numbering, connections and the sign-up's supplier price lists: a new
-// enquiry with the next enquiry number; the connections of a status with their staff members (an invitation the
+// Stands in for the API server's address search over the stored addresses, its enquiry numbering, connections and the sign-up's supplier price lists: a new
+// enquiry with the next enquiry number and the customers that match it; the connections of a status with their staff members (an invitation the
 // app saved as a pending-connection staff member becomes a pending connection here; no e-mail is sent); the
 // suppliers' price lists a new company may import (this server holds none, so none are offered).
 using Newtonsoft.Json.Linq;
@@ -55,6 +55,37 @@ namespace ApiServer
             var customers = call.Company.All("CustomerEntity").Where(c => c.Value<bool?>("IsArchived") != true && Matched(c) != null)
                 .Take(call.Int(call.Get("MaxResults"), 100)).ToList();
             return new { Customers = customers, MatchedString = customers.Select(Matched).FirstOrDefault() };
+        }
+
+        /// <summary>
+        /// The stored addresses (customers', suppliers', jobs' sites) that hold the text, as GeoAddress with their
+        /// Latitude, Longitude and PlaceId, at most ResultLimit.
+        /// </summary>
+        private object SearchForAddress(Call call)
+        {
+            var text = call.Text("SearchText")?.Trim() ?? "";
+            var addresses = new Dictionary<string, JObject>(StringComparer.OrdinalIgnoreCase);
+            foreach (var entity in call.Company.Entities.Values.SelectMany(set => set.Values))
+            {
+                // An address in parts ({X}Street, {X}City, ...) or in one line ({X}Address beside {X}AddressLatitude: a job's site).
+                foreach (var (prefix, line) in entity.Properties().Where(p => p.Name.EndsWith("Street") || entity[p.Name + "Latitude"] != null && p.Value.Type == JTokenType.String)
+                             .Select(p => p.Name.EndsWith("Street") ? (p.Name[..^6], null) : (p.Name, (string)p.Value)))
+                {
+                    string Part(string name) => line == null ? entity.Value<string>(prefix + name)?.Trim() : null;
+                    var formatted = line?.Trim() ?? string.Join(", ", new[] { Part("Street"), Part("City"), $"{Part("Region")} {Part("PostalCode")}".Trim(), Part("Country") }.Where(p => !string.IsNullOrEmpty(p)));
+                    if (text.Length > 0 && formatted.Contains(text, StringComparison.OrdinalIgnoreCase) && !addresses.ContainsKey(formatted))
+                    {
+                        var (latitude, longitude) = (entity.Value<double?>(prefix + "Latitude"), entity.Value<double?>(prefix + "Longitude"));
+                        addresses[formatted] = JObject.FromObject(new
+                        {
+                            Street = Part("Street"), City = Part("City"), Region = Part("Region"), PostalCode = Part("PostalCode"), Country = Part("Country"),
+                            FormattedAddress = formatted, PlaceId = entity.Value<string>(prefix + "PlaceId"),
+                            Location = latitude != null && longitude != null ? new { Latitude = latitude, Longitude = longitude } : null
+                        });
+                    }
+                }
+            }
+            return addresses.Values.Take(call.Int(call.Get("ResultLimit"), 5)).ToList();
         }
 
         private object DefaultSupplierProductLists(Call call) => call.Company.All("DefaultSupplierProductList").ToList();

@@ -71,9 +71,9 @@ namespace ApiServer
                                                                       && ((string)p.Value).Contains(search.Trim(), StringComparison.OrdinalIgnoreCase)));
             }
 
-            // Customers and suppliers are listed active (0) or archived (1).
+            // Customers, suppliers, products and their categories are listed active (0) or archived (1); products all (2).
             var filter = call.GetEndingWith("Filter");
-            if (filter != null && (type == "CustomerEntity" || type == "SupplierEntity") && int.TryParse(filter.ToString(), out var archived))
+            if (filter != null && type is "CustomerEntity" or "SupplierEntity" or "ProductEntity" or "ProductGroupEntity" && int.TryParse(filter.ToString(), out var archived) && archived is 0 or 1)
             {
                 entities = entities.Where(e => (e.Value<bool?>("IsArchived") ?? false) == (archived == 1));
             }
@@ -136,6 +136,16 @@ namespace ApiServer
             {
                 jobs = jobs.Where(j => active.Contains(j.Value<string>("JobStatusId")));
             }
+
+            // A date range (Today, Tomorrow, ...) lists the jobs with an appointment in it; the app sends
+            // DateTime.MinValue and MaxValue for none.
+            var (from, to) = (When(call.Get("FromDate")), When(call.Get("ToDate")));
+            if (from > DateTime.MinValue || to < DateTime.MaxValue.Date)
+            {
+                var booked = Overlapping(company.All("ScheduleItemEntity"), from, to, "StartTime", "EndTime")
+                    .Where(s => When(s["StartTime"]) < to).Select(s => s.Value<string>("JobId")).ToHashSet();
+                jobs = jobs.Where(j => booked.Contains(Store.KeyOf(j)));
+            }
             return jobs;
         }
 
@@ -144,6 +154,20 @@ namespace ApiServer
         /// </summary>
         private static IEnumerable<JObject> Sorted(Call call, IEnumerable<JObject> entities, string type)
         {
+            if (type == "JobEntity")
+            {
+                // The app's JobListSortId: 1 and 2 by job number, 3 and 4 by the first appointment (jobs with none last).
+                var sort = call.Int(call.Get("SortDefinitionId"), 2);
+                var starts = call.Company.All("ScheduleItemEntity").GroupBy(s => s.Value<string>("JobId") ?? "").ToDictionary(g => g.Key, g => g.Min(s => When(s["StartTime"])));
+                DateTime? Start(JObject job) => starts.GetValueOrDefault(Store.KeyOf(job));
+                return sort switch
+                {
+                    1 => entities.OrderBy(j => j.Value<int?>("JobSequence")),
+                    3 => entities.OrderBy(j => Start(j) == null).ThenBy(Start),
+                    4 => entities.OrderBy(j => Start(j) == null).ThenByDescending(Start),
+                    _ => entities.OrderByDescending(j => j.Value<int?>("JobSequence"))
+                };
+            }
             var name = type[..^6] + "Name";
             var sample = entities.FirstOrDefault();
             if (sample?[name] != null || sample?["Name"] != null)
@@ -173,13 +197,21 @@ namespace ApiServer
         }
 
         /// <summary>
-        /// What refers to the listed entities (a job's staff rows) and what they all refer to (its customer, the staff).
+        /// What refers to the listed entities (a job's staff rows) and what they all refer to, through every level
+        /// (an appointment's job, the job's customer, the staff).
         /// </summary>
         private static Bag Related(CompanyData company, List<JObject> entities)
         {
             var bag = new Bag();
             bag.AddRange(Store.Children(company, entities.Select(Store.KeyOf).ToHashSet()));
-            bag.AddRange(Store.Parents(company, bag.Entities.Concat(entities)));
+            var added = bag.Entities.Concat(entities).ToList();
+            while (added.Count > 0)
+            {
+                var known = bag.Entities.Concat(entities).ToHashSet();
+                var parents = Store.Parents(company, added).Where(p => !known.Contains(p.Entity)).ToList();
+                bag.AddRange(parents);
+                added = parents.Select(p => p.Entity).ToList();
+            }
             return bag;
         }
 

@@ -84,6 +84,12 @@ namespace ApiServer
                 ["Form/GenerateNewFormTemplate"] = GenerateNewFormTemplate,
                 ["Enquiry/GetEnquiryList"] = EnquiryList,
                 ["Enquiry/MatchCustomer"] = MatchCustomer,
+                ["Mapping/SearchForAddress"] = SearchForAddress,
+                ["SupplierInvoice/GetDuplicateSupplierInvoice"] = DuplicateSupplierInvoice,
+                ["Product/GetProductGroups"] = c => List(c, "ProductGroupEntity", 20),
+                ["Product/GetProductsForGroup"] = c => List(c, "ProductEntity", 20, p => p.Value<string>("ProductGroupId") == c.Text("Id")),
+                ["BOM/GetBOMGroups"] = c => List(c, "BOMGroupEntity", 20),
+                ["BOM/GetKitsForGroup"] = c => List(c, "BOMEntity", 20, b => b.Value<string>("BOMGroupId") == c.Text("Id")),
             };
         }
 

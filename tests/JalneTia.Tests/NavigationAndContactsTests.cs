@@ -299,6 +299,7 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
             AddressComponents = [new AddressComponent { LongName = "United Kingdom", ShortName = "GB", Types = [AddressComponentType.Country] }]
         };
         PlaceStore.Add(place);
+        var site = $"1 {ProgramFixture.Unique("Quay").Replace(" ", "")} Street, Truro";
         var job = fixture.Run(async () =>
         {
             var customer = new CustomerEntity { Id = Guid.NewGuid() };
@@ -306,7 +307,7 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
             CustomerHelper.InitNewCustomer(customer);
             customer.CustomerName = ProgramFixture.Unique("Map customer");
             var job = await JobRequests.CreateNewJob(customer, null);
-            job.GeoAddress = new GeoAddress { FormattedAddress = "1 Quay Street, Truro", Location = new GeoLocation(50.263, -5.051) };
+            job.GeoAddress = new GeoAddress { FormattedAddress = site, Location = new GeoLocation(50.263, -5.051) };
             var assigned = new JobStaffMemberEntity { Id = Guid.NewGuid() };
             MellatraDomainContext.Default.JobStaffMembers.Add(assigned);
             assigned.Job = job;
@@ -335,6 +336,10 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
         Device.Tap(found.FormattedAddress);
         var addressPin = Device.Run(() => map.GetAddressPin(place.FormattedAddress));
         Assert.Equal((50.26, -5.05), (addressPin.Position.Latitude, addressPin.Position.Longitude));
+
+        // An address no place holds is found among the addresses the server keeps: the job's site.
+        var kept = Assert.Single(fixture.Run(() => SearchRequests.SearchForAddress(site[2..^7])));
+        Assert.Equal((site, 50.263), (kept.FormattedAddress, kept.Location.Latitude));
     }
 
     [Fact]

@@ -131,6 +131,29 @@ public class OfficeTests(ProgramFixture fixture)
     }
 
     [Fact]
+    public void Scheduler_TheDaysAppointmentsComeWithTheirJobsAndTheJobsCustomers()
+    {
+        fixture.SignIn();
+        var job = NewJob("Scheduled visit");
+        var me = Device.Run(() => AppContext.Current.StaffMember);
+        var visit = fixture.Run(async () =>
+        {
+            var visit = new ScheduleItemEntity { Id = Guid.NewGuid(), StartTime = Today.AddHours(14), EndTime = Today.AddHours(15), CreatedOn = DateTime.Now };
+            MellatraDomainContext.Default.ScheduleItems.Add(visit);
+            visit.Job = job;
+            visit.StaffMember = me;
+            Assert.True(await MellatraDomainContext.Default.SubmitChanges(new Entity[] { visit }));
+            return visit;
+        });
+
+        // The scheduler's day holds the appointment's job and the job's customer, for the appointment screen to name.
+        var day = fixture.Run(() => SchedulerRequests.GetScheduleItems(Today, Today.AddDays(1)));
+        Assert.Contains(day.ScheduleItems, a => a.Id == visit.Id);
+        Assert.Contains(day.Jobs, j => j.Id == job.Id);
+        Assert.Equal(job.Customer.CustomerName, Assert.Single(day.Customers, c => c.Id == job.CustomerId).CustomerName);
+    }
+
+    [Fact]
     public void Scheduler_ATaskAddedFromANewAppointmentIsSavedAndSelectedOnIt()
     {
         fixture.SignIn();
@@ -270,6 +293,35 @@ public class OfficeTests(ProgramFixture fixture)
         Assert.Equal(NoteProcessingState.UploadCompleted, states["plan.pdf"]);
         Assert.False(note.CanSave);
         Device.Run(() => note.CancelCommand.Execute(null));
+    }
+
+    [Fact]
+    public void Job18_ProductBrowser_ListsAProductsCategoryAndTheProductUnderIt()
+    {
+        fixture.SignIn();
+        var supplier = NewSupplier("Fittings wholesale");
+        var category = ProgramFixture.Unique("Valves");
+        var (group, product) = fixture.Run(async () =>
+        {
+            var group = new ProductGroupEntity { Id = Guid.NewGuid(), Description = category };
+            MellatraDomainContext.Default.ProductGroups.Add(group);
+            var product = new ProductEntity { Id = Guid.NewGuid() };
+            MellatraDomainContext.Default.Products.Add(product);
+            product.Supplier = supplier;
+            product.ProductCode = category.Replace(' ', '-');
+            product.Description = category + " ball valve";
+            product.UnitCost = 4m;
+            product.PricingMethod = ProductPricingMethod.MarkupPercent;
+            product.TaxRate = product.PurchaseTaxRate = AppContext.Current.SystemOptions.DefaultTaxRate;
+            product.ProductGroup = group;
+            Assert.True(await MellatraDomainContext.Default.SubmitChanges(new Entity[] { group, product }));
+            return (group, product);
+        });
+
+        var browser = Device.Run(() => new ProductGroupBrowserViewModel(Workspace));
+        fixture.Run(() => browser.SearchForProductGroups(category));
+        Assert.Equal(group.Id, Assert.Single(browser.ProductGroups).Id);
+        Assert.Equal(product.Id, Assert.Single(fixture.Run(() => ProductRequests.GetProductsForGroup(group, null, 0)).Products).Id);
     }
 
     [Fact]

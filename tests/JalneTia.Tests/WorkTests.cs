@@ -261,6 +261,16 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         Assert.True(fixture.Run(() => detail.Save(false, "")));
         var storedMaterial = Assert.Single(fixture.Stored("JobProductEntity"), p => p.Value<string>("JobId") == job.Id.ToString());
         Assert.Equal(Assert.Single(bill.SupplierInvoice.SupplierInvoiceLines).Id.ToString(), storedMaterial.Value<string>("SupplierInvoiceLineId"));
+
+        // Another bill with the supplier's number is taken for a duplicate.
+        Device.Run(detail.AddNewSupplierInvoice);
+        var again = OnScreen<SupplierInvoiceDetailViewModel>();
+        Device.Run(() => { again.SupplierInvoice.Supplier = product.Supplier; again.SupplierInvoice.InvoiceNumber = "b-0901"; });
+        var duplicate = Device.Run(again.SearchForDuplicateSupplierInvoice);
+        Device.WaitForIdle();
+        Assert.Contains(AppStrings.DuplicateSupplierInvoiceNumber, Device.Screen());
+        Device.Tap(AppStrings.OK);
+        Assert.True(duplicate.Result);
     }
 
     [Fact]
@@ -378,5 +388,39 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         Assert.Equal([mine.Id], Listed(JobListFilter.MyActive));
         Assert.Equal([mine.Id, anyones.Id], Listed(JobListFilter.AllActive));
         Assert.Equal(ours, Listed(JobListFilter.All));
+    }
+
+    [Fact]
+    public void Rules_JobList_TodayListsTheJobsBookedTodayAndTheJobNumberSortOrdersThem()
+    {
+        var workspace = SignedIn();
+        var customer = NewCustomer("Booked customer");
+        var me = Device.Run(() => AppContext.Current.StaffMember);
+        var today = Device.Run(() => AppContext.Current.GetToday());
+        JobEntity Booked(DateTime start) => fixture.Run(async () =>
+        {
+            var job = await JobRequests.CreateNewJob(customer, null);
+            var assigned = new JobStaffMemberEntity { Id = Guid.NewGuid() };
+            MellatraDomainContext.Default.JobStaffMembers.Add(assigned);
+            assigned.Job = job;
+            assigned.StaffMember = me;
+            var visit = new ScheduleItemEntity { Id = Guid.NewGuid(), StartTime = start, EndTime = start.AddHours(1), CreatedOn = DateTime.Now };
+            MellatraDomainContext.Default.ScheduleItems.Add(visit);
+            visit.Job = job;
+            visit.StaffMember = me;
+            Assert.True(await MellatraDomainContext.Default.SubmitChanges(new Entity[] { job, assigned, visit }));
+            return job;
+        });
+        var todays = Booked(today.AddHours(9));
+        var tomorrows = Booked(today.AddDays(1).AddHours(9));
+        var ours = new[] { todays.Id, tomorrows.Id };
+
+        var list = Device.Run(() => new JobListViewModel(workspace));
+        fixture.Run(() => list.GetJobsByFilterAsync(JobListFilter.MyToday));
+        Assert.Equal([todays.Id], ours.Where(list.Jobs.Select(j => j.Id).Contains));
+        List<Guid> Sorted(int sort) => fixture.Run(() => JobRequests.GetJobs(new JobFilters { JobListSort = JobListSort.FromId(sort) }, null, 0, 1000))
+            .Jobs.Select(j => j.Id).Where(ours.Contains).ToList();
+        Assert.Equal(ours, Sorted(JobListSortId.JobNumberAscending));
+        Assert.Equal(ours.Reverse(), Sorted(JobListSortId.JobNumberDescending));
     }
 }
