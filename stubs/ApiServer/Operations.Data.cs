@@ -3,6 +3,7 @@
 // shapes of the app's *ListData and *DetailData classes (a list property per entity type).
 using System.Text;
 using Newtonsoft.Json.Linq;
+using SkiaSharp;
 
 namespace ApiServer
 {
@@ -426,9 +427,9 @@ namespace ApiServer
         }
 
         /// <summary>
-        /// A printable document (PDF) of the entity and its lines.
+        /// A printable document of the entity and its lines: a PDF to print, or an image (PNG) of its page to preview.
         /// </summary>
-        private object Document(Call call, string type)
+        private object Document(Call call, string type, bool image)
         {
             var key = call.Id(type[..^6]);
             var entity = call.Company.Find(type, key);
@@ -444,7 +445,8 @@ namespace ApiServer
                 lines.AddRange(Fields(child));
             }
             var name = entity.Value<string>(type[..^6] + "Number") ?? key;
-            return new Reply { File = Pdf.Render(lines), FileName = name + ".pdf", ContentType = "application/pdf" };
+            return image ? new Reply { File = PageImage.Render(lines), FileName = name + ".png", ContentType = "image/png" }
+                : new Reply { File = Pdf.Render(lines), FileName = name + ".pdf", ContentType = "application/pdf" };
         }
 
         /// <summary>
@@ -527,6 +529,27 @@ namespace ApiServer
                 }
                 return json;
             }
+        }
+    }
+
+    /// <summary>
+    /// Draws lines of text on a white A4 page (at 1.5 pixels a point) and encodes it as PNG.
+    /// </summary>
+    public static class PageImage
+    {
+        public static byte[] Render(IList<string> lines)
+        {
+            using var bitmap = new SKBitmap(893, 1263);
+            using var canvas = new SKCanvas(bitmap);
+            canvas.Clear(SKColors.White);
+            using var paint = new SKPaint { Color = SKColors.Black, TextSize = 18, IsAntialias = true, Typeface = SKTypeface.Default };
+            for (var i = 0; i < lines.Count && 75 + i * 24 < 1230; i++)
+            {
+                paint.FakeBoldText = i == 0;
+                canvas.DrawText(lines[i], 75, 75 + i * 24, paint);
+            }
+            using var data = SKImage.FromBitmap(bitmap).Encode(SKEncodedImageFormat.Png, 100);
+            return data.ToArray();
         }
     }
 

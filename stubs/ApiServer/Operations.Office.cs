@@ -1,6 +1,7 @@
 // Stands in for the API server's scheduler, timesheet, payment-link and document e-mail operations: schedule
 // items and a staff member's timesheet entries within a date range, recurring jobs due by a date (each with
-// the entities they refer to), an invoice's online invoice and payment links on this server, and an invoice,
+// the entities they refer to), an invoice's online invoice and payment links (refused while online payments are not
+// set up), and an invoice,
 // quote or purchase order e-mailed (kept as a queued e-mail message; nothing is delivered).
 using System.Globalization;
 using Newtonsoft.Json.Linq;
@@ -64,7 +65,8 @@ namespace ApiServer
         }
 
         /// <summary>
-        /// The links of a stored invoice; an unknown invoice has none.
+        /// The links of a stored invoice; an unknown invoice has none, and none are given while the company's
+        /// online payments are not set up (no company here sets them up).
         /// </summary>
         private object PaymentLinks(Call call)
         {
@@ -72,6 +74,10 @@ namespace ApiServer
             if (call.Company.Find("InvoiceEntity", id) == null)
             {
                 return Reply.Error(404);
+            }
+            if (call.Company.SystemOptions.Value<bool?>("StripePaymentsEnabled") != true)
+            {
+                return Reply.Error(403, new { ErrorMessage = "Online payments are not set up for this company." });
             }
             var site = $"{call.Http.Request.Scheme}://{call.Http.Request.Host}";
             return new { InvoiceId = id, InvoiceUrl = $"{site}/invoice/{id}", PaymentUrl = $"{site}/pay/{id}" };

@@ -204,7 +204,7 @@ namespace ApiServer
             }
             if (Between("Print", "") != null || Between("Preview", "") != null)
             {
-                return c => Document(c, call.Controller + "Entity");
+                return c => Document(c, call.Controller + "Entity", op.StartsWith("Preview"));
             }
             return null;
         }

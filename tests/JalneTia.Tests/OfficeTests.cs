@@ -403,24 +403,18 @@ public class OfficeTests(ProgramFixture fixture)
     }
 
     [Fact]
-    public void Job21_Payments_TakePaymentOpensTheInvoicesMobilePaymentPageAndAnUnknownInvoiceIsRefused()
+    public void Job21_Payments_TakePaymentIsRefusedWhileTheCompanysOnlinePaymentsAreNotSetUp()
     {
         fixture.SignIn();
         var invoice = NewInvoice("Payment");
+        Assert.False(Device.Run(() => AppContext.GetService<IFeatureAccessService>().IsStripePaymentsEnabled()));
 
         var payment = Device.Run(() => AppContext.GetViewModel<WebPaymentViewModel>());
         Device.Run(() => payment.TakePayment(invoice.Id));
-        Device.WaitForIdle();
-        Assert.Equal($"{fixture.ApiUrl}/pay/{invoice.Id}?mobile=true", payment.PaymentUrl);
-        Assert.False(payment.ShowDoneButton);
-        Device.Run(() => payment.DismissView());
-
-        var unknown = Device.Run(() => AppContext.GetViewModel<WebPaymentViewModel>());
-        Device.Run(() => unknown.TakePayment(Guid.NewGuid()));
         Assert.Contains(AppStrings.NetworkErrorMessage, Device.Screen());
         Device.Tap(AppStrings.OK);
         Assert.Null(OnScreen<WebPaymentViewModel>());
-        Assert.Null(unknown.PaymentUrl);
+        Assert.Null(payment.PaymentUrl);
     }
 
     [Fact]
@@ -536,6 +530,19 @@ public class OfficeTests(ProgramFixture fixture)
         Device.WaitForIdle();
         Assert.Null(OnScreen<JobSettingsViewModel>());
         Assert.Equal(prefix, Assert.Single(fixture.Stored("SystemOptionEntity")).Value<string>("JobPrefix"));
+    }
+
+    [Fact]
+    public void Job20_Documents_TheInvoicePreviewIsAnImageOfItsPage()
+    {
+        fixture.SignIn();
+        var invoice = NewInvoice("Preview");
+        var path = Path.Combine(fixture.DataDir, Guid.NewGuid().ToString("N") + ".png");
+        Assert.True(fixture.Run(() => InvoiceRequests.PreviewInvoice(invoice, path)));
+
+        using var page = SkiaSharp.SKBitmap.Decode(path);
+        Assert.True(page.Height > page.Width);
+        Assert.Contains(page.Pixels, p => p.Red < 128);
     }
 
     [Fact]
