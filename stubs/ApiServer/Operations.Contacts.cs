@@ -117,8 +117,16 @@ namespace ApiServer
             {
                 Connections = connections,
                 StaffMembers = company.All("StaffMemberEntity").Where(s => ids.Contains(s.Value<string>("OriginalConnectionId"))).ToList(),
-                ConnectedCompanies = new JArray()
+                ConnectedCompanies = ConnectedCompanies(company)
             };
         }
+
+        /// <summary>
+        /// The other company of each active connection (status 1), by id and name.
+        /// </summary>
+        private JArray ConnectedCompanies(CompanyData company) => new JArray(company.All("Connection").Where(c => c.Value<int>("Status") == 1)
+            .Select(c => c.Value<string>("InviterCompanyId") == company.Id.ToString() ? c.Value<string>("InviteeCompanyId") : c.Value<string>("InviterCompanyId"))
+            .Where(id => Guid.TryParse(id, out var other) && _store.Data.Companies.ContainsKey(other)).Distinct()
+            .Select(id => new JObject { ["CompanyId"] = id, ["CompanyName"] = _store.Data.Companies[Guid.Parse(id)].Info["CompanyName"] }));
     }
 }

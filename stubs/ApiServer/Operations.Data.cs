@@ -311,8 +311,8 @@ namespace ApiServer
             var active = ActiveJobStatuses(company);
             var mine = company.All("JobStaffMemberEntity").Where(a => a.Value<string>("StaffMemberId") == staffId).ToList();
             var myJobs = company.All("JobEntity").Where(j => mine.Any(a => a.Value<string>("JobId") == Store.KeyOf(j))).ToList();
-            var today = DateTime.UtcNow.Date.ToString("yyyy-MM-dd");
-            var todays = company.All("ScheduleItemEntity").Where(s => (s.Value<string>("StartDateTime") ?? "").StartsWith(today)).Select(s => s.Value<string>("JobId")).ToHashSet();
+            var today = DateTime.UtcNow.Date;
+            var todays = company.All("ScheduleItemEntity").Where(s => When(s["StartTime"])?.Date == today).Select(s => s.Value<string>("JobId")).ToHashSet();
             var invoices = company.All("InvoiceEntity").ToList();
             var estimates = company.All("EstimateEntity").ToList();
             var jobs = Related(company, myJobs).ToJson(company, null, false);
@@ -331,7 +331,7 @@ namespace ApiServer
                     // The app's InvoiceStatus and EstimateStatus: 1 draft, 2 approved.
                     DraftTotal = invoices.Count(i => i.Value<int?>("Status") == 1),
                     UnpaidTotal = invoices.Count(i => i.Value<int?>("Status") == 2 && i.Value<bool?>("IsFullyPaid") != true),
-                    OverdueTotal = invoices.Count(i => i.Value<int?>("Status") == 2 && i.Value<bool?>("IsFullyPaid") != true && string.CompareOrdinal(i.Value<string>("DueDate"), today) < 0)
+                    OverdueTotal = invoices.Count(i => i.Value<int?>("Status") == 2 && i.Value<bool?>("IsFullyPaid") != true && When(i["DueDate"]) < today)
                 },
                 EstimateSummaryData = new
                 {

@@ -1,6 +1,7 @@
 // Stands in for the API server's sign-up: the reference lists of the sign-up screens, a new trial
 // company with its login (made by Seed.CreateCompany, unpaid), the onboarding answers that follow
-// (company size, trial source, phone, industry, problem to solve) and the contact consents.
+// (company size, trial source, phone, industry, problem to solve), the contact consents and the image of the first
+// quote or invoice shown after sign-up.
 using Newtonsoft.Json.Linq;
 
 namespace ApiServer
@@ -9,11 +10,11 @@ namespace ApiServer
     {
         private static readonly object[] Countries =
         {
-            // The ids the app's CommonCountries holds in step with the server's.
+            // The ids the app's CommonCountries holds in step with the server's; forms are offered in Australia and New Zealand.
             new { Id = 120, Code = "GB", DisplayName = "United Kingdom", PhoneCode = "44", GdprOptIn = true },
             new { Id = 50, Code = "IE", DisplayName = "Ireland", PhoneCode = "353", GdprOptIn = true },
-            new { Id = 6, Code = "AU", DisplayName = "Australia", PhoneCode = "61", GdprOptIn = false },
-            new { Id = 80, Code = "NZ", DisplayName = "New Zealand", PhoneCode = "64", GdprOptIn = false },
+            new { Id = 6, Code = "AU", DisplayName = "Australia", PhoneCode = "61", GdprOptIn = false, Forms = true },
+            new { Id = 80, Code = "NZ", DisplayName = "New Zealand", PhoneCode = "64", GdprOptIn = false, Forms = true },
         };
 
         private static readonly string[] Industries = { "Electrical", "Plumbing and heating", "Building", "Cleaning", "Landscaping", "Other" };
@@ -55,6 +56,10 @@ namespace ApiServer
                 company.Put("CountryEntity", new JObject { ["Id"] = country["Id"], ["Code"] = country["Code"], ["DisplayName"] = country["DisplayName"], ["EntityState"] = 1 });
                 company.SystemOptions["CountryId"] = country["Id"];
                 company.Info["GdprOptIn"] = country["GdprOptIn"];
+                if (country.Value<bool?>("Forms") == true)
+                {
+                    Seed.AddFormTemplate(company);
+                }
             }
             return new { Result = true, LoginWithStartupData = StartSession(call, login, company.Id) };
         }
@@ -98,6 +103,32 @@ namespace ApiServer
             }
             call.Changed = true;
             return new { Result = true, ValidationResults = new object[0], EnabledFeatures = new Dictionary<string, bool>() };
+        }
+
+        /// <summary>
+        /// The image of a first quote or invoice as the new company's would look: its document format's title and
+        /// details, and one hour of its default work type at the default price group's rate with the default tax.
+        /// </summary>
+        private object OnboardingDocument(Call call, string type)
+        {
+            var company = call.Company;
+            var options = company.SystemOptions;
+            var format = company.Find("DocumentFormatEntity", options.Value<string>("DefaultDocumentFormatId"));
+            var workType = company.Find("WorkTypeEntity", options.Value<string>("DefaultWorkTypeId"));
+            var rate = company.All("WorkTypeRateEntity").FirstOrDefault(r => r.Value<string>("WorkTypeId") == Store.KeyOf(workType) && r.Value<string>("PriceGroupId") == options.Value<string>("DefaultPriceGroupId"));
+            var price = rate?.Value<decimal?>("UnitRate") ?? workType?.Value<decimal?>("UnitCost") ?? 0m;
+            var tax = company.Find("TaxRateEntity", options.Value<string>("DefaultTaxRateId"));
+            var taxAmount = Math.Round(price * (tax?.Value<decimal?>("Rate") ?? 0m), 2);
+            var lines = new List<string>
+            {
+                company.Info.Value<string>("CompanyName"), format?.Value<string>("Email") ?? "", format?.Value<string>("PhoneNumber") ?? "", "",
+                format?.Value<string>(type + "Title") ?? options.Value<string>(type + "Title") ?? type,
+                options.Value<string>(type + "Prefix") + options.Value<string>(type + "NextSequence"), "",
+                $"{workType?.Value<string>("Description") ?? workType?.Value<string>("Name")}: 1 x {price:0.00} = {price:0.00}",
+                $"{tax?.Value<string>("Description")}: {taxAmount:0.00}",
+                $"Total: {price + taxAmount:0.00}"
+            };
+            return new Reply { File = PageImage.Render(lines), FileName = type + ".png", ContentType = "image/png" };
         }
 
         private static JObject Consent(CompanyData company)

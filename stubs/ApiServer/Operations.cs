@@ -90,6 +90,8 @@ namespace ApiServer
                 ["Product/GetProductsForGroup"] = c => List(c, "ProductEntity", 20, p => p.Value<string>("ProductGroupId") == c.Text("Id")),
                 ["BOM/GetBOMGroups"] = c => List(c, "BOMGroupEntity", 20),
                 ["BOM/GetKitsForGroup"] = c => List(c, "BOMEntity", 20, b => b.Value<string>("BOMGroupId") == c.Text("Id")),
+                ["DocumentPreview/OnboardingInvoice"] = c => OnboardingDocument(c, "Invoice"),
+                ["DocumentPreview/OnboardingEstimate"] = c => OnboardingDocument(c, "Estimate"),
             };
         }
 
@@ -403,8 +405,8 @@ namespace ApiServer
                 InvoicePaymentMethods = All("InvoicePaymentMethodEntity"),
                 Roles = All("RoleEntity"),
                 EmailTemplates = All("EmailTemplateEntity"),
-                ConnectedCompanies = new JArray(),
-                Connections = new JArray(),
+                ConnectedCompanies = ConnectedCompanies(company),
+                Connections = All("Connection"),
                 AppointmentReminderTexts = All("AppointmentReminderTextEntity"),
                 StaffMemberPreferences = All("StaffMemberPreferenceEntity"),
                 FormTemplateList = FormTemplateList(company),

@@ -75,6 +75,15 @@ namespace ApiServer
                 InvoicePrintLines = true, InvoicePrintQuantityAndUnitPrice = true, InvoicePrintAmount = true, EstimatePrintLines = true, EstimatePrintAmount = true
             });
             Add(company, "CountryEntity", new { Id = UnitedKingdom, Code = "GB", DisplayName = "United Kingdom" });
+            // The currencies and time zones the settings offer; the system options start on the first of each.
+            foreach (var (code, description, index) in new[] { ("GBP", "Pound sterling"), ("EUR", "Euro"), ("AUD", "Australian dollar"), ("NZD", "New Zealand dollar"), ("USD", "US dollar") }.Select((c, i) => (c.Item1, c.Item2, i)))
+            {
+                Add(company, "SystemCurrencyEntity", new { Id = index + 1, Description = description, CurrencyCode = code });
+            }
+            foreach (var (zone, index) in new[] { "Europe/London", "Europe/Dublin", "Australia/Sydney", "Pacific/Auckland", "America/New_York" }.Select((z, i) => (z, i)))
+            {
+                Add(company, "SystemTimeZoneEntity", new { Id = index + 1, Description = zone.Replace('_', ' '), SystemId = zone });
+            }
             Add(company, "SystemOptionEntity", new
             {
                 Id = 1, CompanyId = companyId, CompanyName = companyName, SystemCurrencyId = 1, SystemTimeZoneId = 1, CountryId = UnitedKingdom, SystemLanguageCode = "en",
@@ -125,6 +134,32 @@ namespace ApiServer
             }
             Add(company, "TaskCategoryEntity", new { Id = Guid.NewGuid(), SortOrder = 1, HighlightColourAsInt = -16744448 });
             return (company, login);
+        }
+
+        /// <summary>
+        /// The one form template a company in a country with forms starts with: a job sign-off, its site address
+        /// taken from the job.
+        /// </summary>
+        public static void AddFormTemplate(CompanyData company)
+        {
+            JObject Entry(string key, string label, string prepopulationKey = null) => new JObject
+            {
+                ["BindingKey"] = key, ["FieldId"] = key, ["Label"] = label, ["FormEntryType"] = 0, ["CanUpdate"] = true, ["PrepopulationKey"] = prepopulationKey
+            };
+            var group = new JObject
+            {
+                ["BindingKey"] = "signoff", ["Label"] = "Job sign-off", ["FormGroupType"] = 0,
+                ["Elements"] = new JArray(Entry("form_site_address", "Site address", "Job.SiteAddress"), Entry("form_work_done", "Work carried out"), Entry("form_signed_by", "Signed off by"))
+            };
+            company.Put("FormTemplateEntity", new JObject
+            {
+                ["Id"] = Guid.NewGuid().ToString(), ["FormTemplateName"] = "Job sign-off", ["EntityState"] = 1,
+                ["Body"] = new JObject
+                {
+                    ["SchemaVersion"] = 5, ["FormTemplateVersion"] = 1,
+                    ["Sections"] = new JArray(new JObject { ["BindingKey"] = "signoff", ["Label"] = "Sign-off", ["Groups"] = new JArray(group) })
+                }
+            });
         }
 
         private static string Add(CompanyData company, string type, object entity)

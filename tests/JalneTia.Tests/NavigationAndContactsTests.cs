@@ -93,7 +93,16 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
             fixture.Run(() => industry.GotoNextPageAsync());
 
             Assert.IsType<WorkshopViewModel>(OnScreen<object>());
-            var profile = fixture.Run(() => SystemRequests.GetStartupData()).CompanyProfile;
+            var startup = fixture.Run(() => SystemRequests.GetStartupData());
+            var profile = startup.CompanyProfile;
+            // A company in Australia has forms, starting from the one template a new company gets.
+            Assert.Single(startup.FormTemplateList);
+            Assert.True(Device.Run(() => AppContext.GetService<IFeatureAccessService>().IsFormsAndCertificatesAvailable()));
+            // The document-created screen shows an image of the new company's first invoice.
+            var document = Device.Run(() => new DocumentCreatedViewModel(() => { }));
+            Device.Run(document.GetDocumentMockUp);
+            Device.WaitForIdle();
+            Assert.NotNull(SkiaSharp.SKBitmap.Decode(document.ImageData));
             Assert.Equal(3, profile.CompanySize);
             Assert.Equal((int)CompanySizeModeEnum.Standard, profile.CompanySizeMode);
             Assert.Equal(plumbing.Id, profile.IndustryId);
@@ -119,9 +128,26 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
         Device.Run(() => MellatraDomainContext.Default.Enquiries.Add(enquiry));
         Assert.True(fixture.Run(() => MellatraDomainContext.Default.SubmitChanges([enquiry])));
 
+        // An approved invoice due today, with an amount left to pay, is unpaid, not overdue.
+        var invoice = fixture.Run(async () =>
+        {
+            var customer = new CustomerEntity { Id = Guid.NewGuid() };
+            MellatraDomainContext.Default.Customers.Add(customer);
+            CustomerHelper.InitNewCustomer(customer);
+            customer.CustomerName = ProgramFixture.Unique("Due today");
+            var invoice = new InvoiceEntity { Id = Guid.NewGuid(), InvoiceNumber = ProgramFixture.Unique("INV"), InvoiceDate = DateTime.Today, DueDate = DateTime.Today };
+            MellatraDomainContext.Default.Invoices.Add(invoice);
+            invoice.Customer = customer;
+            Assert.True(await MellatraDomainContext.Default.SubmitChanges(new Entity[] { customer, invoice }));
+            return await InvoiceRequests.ApproveInvoice(invoice);
+        });
+        lock (fixture.Store.Sync)
+            fixture.Store.Data.Companies.Values.Single(c => c.Find("InvoiceEntity", invoice.Id.ToString()) != null).Find("InvoiceEntity", invoice.Id.ToString())["IsFullyPaid"] = false;
+
         var dashboard = Route<DashboardViewModel>("/dashboard");
         Assert.True(fixture.Run(() => dashboard.GetDashboardData(false)));
-        Assert.Equal(before.EnquiriesInToDo + 1, fixture.Run(() => sales.GetSalesSummary()).EnquiriesInToDo);
+        var after = fixture.Run(() => sales.GetSalesSummary());
+        Assert.Equal((before.EnquiriesInToDo + 1, before.InvoicesUnpaid + 1, before.InvoicesOverdue), (after.EnquiriesInToDo, after.InvoicesUnpaid, after.InvoicesOverdue));
         Assert.Equal(AppStrings.NoJobs, dashboard.NewJobsTotalCaption);
         Assert.False(string.IsNullOrEmpty(dashboard.TodayCaption));
     }
@@ -356,6 +382,7 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
 
         Assert.Contains(list.FilteredPendingConnections, c => c.Email == email);
         Assert.Contains(list.ConnectionsCollection, c => c.Email == email);
+        Assert.Contains(fixture.Run(() => SystemRequests.GetStartupData()).Connections, c => c.InviteEmail == email);
         Device.Run(() => list.FilterConnections("no-such-partner"));
         Assert.Empty(list.ConnectionsCollection);
     }

@@ -510,6 +510,11 @@ public class OfficeTests(ProgramFixture fixture)
         Assert.Null(OnScreen<NewTaxRateDetailViewModel>());
         Assert.Equal(0.05m, Assert.Single(fixture.Stored("TaxRateEntity"), t => t.Value<string>("Description") == name).Value<decimal>("Rate"));
         Assert.Contains(Device.Run(() => MellatraDomainContext.Default.ActiveTaxRates.ToList()), t => t.Id == detail.Id && t.Rate == 0.05m);
+
+        // The company info pickers offer the currencies and time zones, the company's own among them.
+        var options = Device.Run(() => AppContext.Current.SystemOptions);
+        Assert.Contains(fixture.Run(() => SystemRequests.GetSystemCurrencies()), c => c.Id == options.SystemCurrencyId);
+        Assert.Contains(fixture.Run(() => SystemRequests.GetSystemTimeZones()), z => z.Id == options.SystemTimeZoneId);
     }
 
     [Fact]
