@@ -1,7 +1,9 @@
-// Stands in for the API server's address search over the stored addresses, its enquiry numbering, connections and the sign-up's supplier price lists: a new
-// enquiry with the next enquiry number and the customers that match it; the connections of a status with their staff members (an invitation the
-// app saved as a pending-connection staff member becomes a pending connection here; no e-mail is sent); the
-// suppliers' price lists a new company may import (this server holds none, so none are offered).
+// Stands in for the API server's address search, enquiries, connections and the sign-up's supplier price lists:
+// the stored addresses that hold a text; a new enquiry with the next enquiry number, the To do or Done enquiries
+// with both counts, and the customers that match an enquiry; the connections of a status with their staff members
+// (an invitation the app saved as a pending-connection staff member becomes a pending connection here; no e-mail is
+// sent) and the companies connected; the suppliers' price lists a new company may import (this server holds none,
+// so none are offered).
 using Newtonsoft.Json.Linq;
 
 namespace ApiServer
