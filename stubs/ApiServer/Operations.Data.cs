@@ -3,6 +3,7 @@
 // shapes of the app's *ListData and *DetailData classes (a list property per entity type).
 using System.Text;
 using Newtonsoft.Json.Linq;
+using SkiaSharp;
 
 namespace ApiServer
 {
@@ -71,9 +72,9 @@ namespace ApiServer
                                                                       && ((string)p.Value).Contains(search.Trim(), StringComparison.OrdinalIgnoreCase)));
             }
 
-            // Customers and suppliers are listed active (0) or archived (1).
+            // Customers, suppliers, products and their categories are listed active (0) or archived (1); products all (2).
             var filter = call.GetEndingWith("Filter");
-            if (filter != null && (type == "CustomerEntity" || type == "SupplierEntity") && int.TryParse(filter.ToString(), out var archived))
+            if (filter != null && type is "CustomerEntity" or "SupplierEntity" or "ProductEntity" or "ProductGroupEntity" && int.TryParse(filter.ToString(), out var archived) && archived is 0 or 1)
             {
                 entities = entities.Where(e => (e.Value<bool?>("IsArchived") ?? false) == (archived == 1));
             }
@@ -136,14 +137,38 @@ namespace ApiServer
             {
                 jobs = jobs.Where(j => active.Contains(j.Value<string>("JobStatusId")));
             }
+
+            // A date range (Today, Tomorrow, ...) lists the jobs with an appointment in it; the app sends
+            // DateTime.MinValue and MaxValue for none.
+            var (from, to) = (When(call.Get("FromDate")), When(call.Get("ToDate")));
+            if (from > DateTime.MinValue || to < DateTime.MaxValue.Date)
+            {
+                var booked = Overlapping(company.All("ScheduleItemEntity"), from, to, "StartTime", "EndTime")
+                    .Where(s => When(s["StartTime"]) < to).Select(s => s.Value<string>("JobId")).ToHashSet();
+                jobs = jobs.Where(j => booked.Contains(Store.KeyOf(j)));
+            }
             return jobs;
         }
 
         /// <summary>
         /// Names sort by name; documents newest first.
         /// </summary>
-        private static IEnumerable<JObject> Sorted(IEnumerable<JObject> entities, string type)
+        private static IEnumerable<JObject> Sorted(Call call, IEnumerable<JObject> entities, string type)
         {
+            if (type == "JobEntity")
+            {
+                // The app's JobListSortId: 1 and 2 by job number, 3 and 4 by the first appointment (jobs with none last).
+                var sort = call.Int(call.Get("SortDefinitionId"), 2);
+                var starts = call.Company.All("ScheduleItemEntity").GroupBy(s => s.Value<string>("JobId") ?? "").ToDictionary(g => g.Key, g => g.Min(s => When(s["StartTime"])));
+                DateTime? Start(JObject job) => starts.GetValueOrDefault(Store.KeyOf(job));
+                return sort switch
+                {
+                    1 => entities.OrderBy(j => j.Value<int?>("JobSequence")),
+                    3 => entities.OrderBy(j => Start(j) == null).ThenBy(Start),
+                    4 => entities.OrderBy(j => Start(j) == null).ThenByDescending(Start),
+                    _ => entities.OrderByDescending(j => j.Value<int?>("JobSequence"))
+                };
+            }
             var name = type[..^6] + "Name";
             var sample = entities.FirstOrDefault();
             if (sample?[name] != null || sample?["Name"] != null)
@@ -157,9 +182,9 @@ namespace ApiServer
         /// A page of the type's entities with the entities they refer to and those that refer to them:
         /// {"Customers": [...], "TotalCustomers": n, "CustomerLocations": [...], ...}.
         /// </summary>
-        private JObject List(Call call, string type, int defaultPageSize)
+        private JObject List(Call call, string type, int defaultPageSize, Func<JObject, bool> where = null)
         {
-            var all = Sorted(Matching(call, type), type).ToList();
+            var all = Sorted(call, Matching(call, type).Where(where ?? (_ => true)), type).ToList();
             var pageSize = call.Int(call.GetEndingWith("PageSize"), defaultPageSize);
             var pageIndex = call.Int(call.GetEndingWith("PageIndex"), 0);
             var page = pageSize > 0 ? all.Skip(pageIndex * pageSize).Take(pageSize).ToList() : all;
@@ -173,13 +198,21 @@ namespace ApiServer
         }
 
         /// <summary>
-        /// What refers to the listed entities (a job's staff rows) and what they all refer to (its customer, the staff).
+        /// What refers to the listed entities (a job's staff rows) and what they all refer to, through every level
+        /// (an appointment's job, the job's customer, the staff).
         /// </summary>
         private static Bag Related(CompanyData company, List<JObject> entities)
         {
             var bag = new Bag();
             bag.AddRange(Store.Children(company, entities.Select(Store.KeyOf).ToHashSet()));
-            bag.AddRange(Store.Parents(company, bag.Entities.Concat(entities)));
+            var added = bag.Entities.Concat(entities).ToList();
+            while (added.Count > 0)
+            {
+                var known = bag.Entities.Concat(entities).ToHashSet();
+                var parents = Store.Parents(company, added).Where(p => !known.Contains(p.Entity)).ToList();
+                bag.AddRange(parents);
+                added = parents.Select(p => p.Entity).ToList();
+            }
             return bag;
         }
 
@@ -202,6 +235,12 @@ namespace ApiServer
             bag.AddRange(Store.Parents(call.Company, bag.Entities.Append(root)));
             bag.Add(type, root);
             var json = bag.ToJson(call.Company, NestedLists.GetValueOrDefault(type[..^6]), true);
+            if (type == "StaffMemberEntity")
+            {
+                // StaffMemberDetailData carries the member's device authentication flags beside the entity.
+                json["DeviceAuthenticationEnabled"] = root.Value<bool?>("DeviceAuthenticationEnabled") ?? false;
+                json["DeviceAuthenticationSetupCompleted"] = root.Value<bool?>("DeviceAuthenticationSetupCompleted") ?? false;
+            }
             return json;
         }
 
@@ -272,8 +311,8 @@ namespace ApiServer
             var active = ActiveJobStatuses(company);
             var mine = company.All("JobStaffMemberEntity").Where(a => a.Value<string>("StaffMemberId") == staffId).ToList();
             var myJobs = company.All("JobEntity").Where(j => mine.Any(a => a.Value<string>("JobId") == Store.KeyOf(j))).ToList();
-            var today = DateTime.UtcNow.Date.ToString("yyyy-MM-dd");
-            var todays = company.All("ScheduleItemEntity").Where(s => (s.Value<string>("StartDateTime") ?? "").StartsWith(today)).Select(s => s.Value<string>("JobId")).ToHashSet();
+            var today = DateTime.UtcNow.Date;
+            var todays = company.All("ScheduleItemEntity").Where(s => When(s["StartTime"])?.Date == today).Select(s => s.Value<string>("JobId")).ToHashSet();
             var invoices = company.All("InvoiceEntity").ToList();
             var estimates = company.All("EstimateEntity").ToList();
             var jobs = Related(company, myJobs).ToJson(company, null, false);
@@ -292,7 +331,7 @@ namespace ApiServer
                     // The app's InvoiceStatus and EstimateStatus: 1 draft, 2 approved.
                     DraftTotal = invoices.Count(i => i.Value<int?>("Status") == 1),
                     UnpaidTotal = invoices.Count(i => i.Value<int?>("Status") == 2 && i.Value<bool?>("IsFullyPaid") != true),
-                    OverdueTotal = invoices.Count(i => i.Value<int?>("Status") == 2 && i.Value<bool?>("IsFullyPaid") != true && string.CompareOrdinal(i.Value<string>("DueDate"), today) < 0)
+                    OverdueTotal = invoices.Count(i => i.Value<int?>("Status") == 2 && i.Value<bool?>("IsFullyPaid") != true && When(i["DueDate"]) < today)
                 },
                 EstimateSummaryData = new
                 {
@@ -301,8 +340,8 @@ namespace ApiServer
                 },
                 EnquirySummaryData = new
                 {
-                    ToDoEnquiriesTotal = company.All("EnquiryEntity").Count(e => e.Value<string>("CompletedOn") == null),
-                    DoneEnquiriesTotal = company.All("EnquiryEntity").Count(e => e.Value<string>("CompletedOn") != null)
+                    ToDoEnquiriesTotal = company.All("EnquiryEntity").Count(IsToDo),
+                    DoneEnquiriesTotal = company.All("EnquiryEntity").Count(e => !IsToDo(e))
                 },
                 Jobs = jobs
             };
@@ -388,9 +427,9 @@ namespace ApiServer
         }
 
         /// <summary>
-        /// A printable document (PDF) of the entity and its lines.
+        /// A printable document of the entity and its lines: a PDF to print, or an image (PNG) of its page to preview.
         /// </summary>
-        private object Document(Call call, string type)
+        private object Document(Call call, string type, bool image)
         {
             var key = call.Id(type[..^6]);
             var entity = call.Company.Find(type, key);
@@ -406,7 +445,8 @@ namespace ApiServer
                 lines.AddRange(Fields(child));
             }
             var name = entity.Value<string>(type[..^6] + "Number") ?? key;
-            return new Reply { File = Pdf.Render(lines), FileName = name + ".pdf", ContentType = "application/pdf" };
+            return image ? new Reply { File = PageImage.Render(lines), FileName = name + ".png", ContentType = "image/png" }
+                : new Reply { File = Pdf.Render(lines), FileName = name + ".pdf", ContentType = "application/pdf" };
         }
 
         /// <summary>
@@ -489,6 +529,27 @@ namespace ApiServer
                 }
                 return json;
             }
+        }
+    }
+
+    /// <summary>
+    /// Draws lines of text on a white A4 page (at 1.5 pixels a point) and encodes it as PNG.
+    /// </summary>
+    public static class PageImage
+    {
+        public static byte[] Render(IList<string> lines)
+        {
+            using var bitmap = new SKBitmap(893, 1263);
+            using var canvas = new SKCanvas(bitmap);
+            canvas.Clear(SKColors.White);
+            using var paint = new SKPaint { Color = SKColors.Black, TextSize = 18, IsAntialias = true, Typeface = SKTypeface.Default };
+            for (var i = 0; i < lines.Count && 75 + i * 24 < 1230; i++)
+            {
+                paint.FakeBoldText = i == 0;
+                canvas.DrawText(lines[i], 75, 75 + i * 24, paint);
+            }
+            using var data = SKImage.FromBitmap(bitmap).Encode(SKEncodedImageFormat.Png, 100);
+            return data.ToArray();
         }
     }
 

@@ -36,7 +36,7 @@ namespace ApiServer
                 ["Login/LoginToCompanyWithStartupData"] = Login,
                 ["Login/LoginWithPinStartupData"] = LoginWithPin,
                 ["Login/ExtendSessionWithStartupData"] = ExtendSession,
-                ["Login/ConvertToTrialAndExtendSessionWithStartupData"] = ExtendSession,
+                ["Login/ConvertToTrialAndExtendSessionWithStartupData"] = ConvertToTrial,
                 ["Login/RegisterDevice"] = RegisterDevice,
                 ["Login/TrustDevice"] = TrustDevice,
                 ["Login/SendPasswordResetEmail"] = SendPasswordResetEmail,
@@ -82,6 +82,16 @@ namespace ApiServer
                 ["Connection/GetConnections"] = Connections,
                 ["Product/GetDefaultSupplierProductLists"] = DefaultSupplierProductLists,
                 ["Form/GenerateNewFormTemplate"] = GenerateNewFormTemplate,
+                ["Enquiry/GetEnquiryList"] = EnquiryList,
+                ["Enquiry/MatchCustomer"] = MatchCustomer,
+                ["Mapping/SearchForAddress"] = SearchForAddress,
+                ["SupplierInvoice/GetDuplicateSupplierInvoice"] = DuplicateSupplierInvoice,
+                ["Product/GetProductGroups"] = c => List(c, "ProductGroupEntity", 20),
+                ["Product/GetProductsForGroup"] = c => List(c, "ProductEntity", 20, p => p.Value<string>("ProductGroupId") == c.Text("Id")),
+                ["BOM/GetBOMGroups"] = c => List(c, "BOMGroupEntity", 20),
+                ["BOM/GetKitsForGroup"] = c => List(c, "BOMEntity", 20, b => b.Value<string>("BOMGroupId") == c.Text("Id")),
+                ["DocumentPreview/OnboardingInvoice"] = c => OnboardingDocument(c, "Invoice"),
+                ["DocumentPreview/OnboardingEstimate"] = c => OnboardingDocument(c, "Estimate"),
             };
         }
 
@@ -196,7 +206,7 @@ namespace ApiServer
             }
             if (Between("Print", "") != null || Between("Preview", "") != null)
             {
-                return c => Document(c, call.Controller + "Entity");
+                return c => Document(c, call.Controller + "Entity", op.StartsWith("Preview"));
             }
             return null;
         }
@@ -232,12 +242,18 @@ namespace ApiServer
 
         private static object Locked(LoginRecord login)
         {
-            return new { SessionInfo = new { IsAuthenticated = false, IsLockedOut = true, LockoutTime = (int)Math.Ceiling((login.LockedUntil.Value - DateTime.UtcNow).TotalMinutes) } };
+            return new { SessionInfo = new { IsAuthenticated = false, IsLockedOut = true, LockoutTime = LockoutMinutes(login) } };
         }
+
+        private static int LockoutMinutes(LoginRecord login) => (int)Math.Ceiling((login.LockedUntil.Value - DateTime.UtcNow).TotalMinutes);
 
         private object LoginWithPin(Call call)
         {
             var login = Guid.TryParse(call.Text("LoginID"), out var loginId) ? _store.Data.Logins.GetValueOrDefault(loginId) : _store.FindLogin(call.Text("UserName"));
+            if (login?.LockedUntil > DateTime.UtcNow)
+            {
+                return Locked(login);
+            }
             if (login?.PinHash == null || login.PinHash != Store.HashSecret(login.Salt, call.Text("Pin")))
             {
                 return new { SessionInfo = new { IsAuthenticated = false } };
@@ -258,6 +274,27 @@ namespace ApiServer
             call.Session = session;
             call.SessionId = sessionId;
             return LoginResult(_store.Data.Logins[session.LoginId], _store.Data.Companies[session.CompanyId], sessionId, session);
+        }
+
+        /// <summary>
+        /// A freemium company (SubscriptionType 4) starts the trial a sign-up gets, as long, unpaid; any other
+        /// company is refused.
+        /// </summary>
+        private object ConvertToTrial(Call call)
+        {
+            var company = Guid.TryParse(call.Text("SessionID"), out var sessionId) ? _store.Data.Companies.GetValueOrDefault(_store.Data.Sessions.GetValueOrDefault(sessionId)?.CompanyId ?? Guid.Empty) : null;
+            if (company?.Info.Value<int>("SubscriptionType") != 4)
+            {
+                return Reply.Error(400, new { ErrorMessage = "Only a free plan can start a trial." });
+            }
+            var result = ExtendSession(call);
+            if (result is not Reply)
+            {
+                company.Info["SubscriptionType"] = 1;
+                company.Info["TrialExpires"] = DateTime.UtcNow.AddDays(Seed.TrialDays).ToString("s");
+                result = LoginResult(_store.Data.Logins[call.Session.LoginId], company, call.SessionId, call.Session);
+            }
+            return result;
         }
 
         /// <summary>
@@ -283,6 +320,10 @@ namespace ApiServer
 
         private object LoginResult(LoginRecord login, CompanyData company, Guid sessionId, SessionRecord session)
         {
+            // The referral code is made once, at the company's first sign-in here, and kept.
+            company.Info["ReferralCode"] ??= string.Concat(company.Info.Value<string>("CompanyName").Where(char.IsLetter).Take(4)).ToUpperInvariant() + Random.Shared.Next(1000, 10000);
+            var staff = company.StaffMemberOf(login.Id);
+            var deviceAuthentication = staff?.Value<bool?>("DeviceAuthenticationEnabled") == true && staff.Value<bool?>("DeviceAuthenticationSetupCompleted") == true;
             return new
             {
                 SessionInfo = new
@@ -300,9 +341,11 @@ namespace ApiServer
                     EnabledFeatures = new Dictionary<string, bool>(),
                     FeatureEntitlements = Entitlements(company),
                     DeviceId = session.DeviceId,
-                    IsLockedOut = false,
-                    RequireDeviceAuthentication = false,
-                    DeviceAuthenticationEnrolmentRequired = false,
+                    IsLockedOut = login.LockedUntil > DateTime.UtcNow,
+                    // A staff member with device authentication set up signs in on a device verified by a code;
+                    // once the company has turned it on, one without it set up is asked to enrol.
+                    RequireDeviceAuthentication = deviceAuthentication && !(session.DeviceId is Guid device && login.TrustedDevices.Contains(device)),
+                    DeviceAuthenticationEnrolmentRequired = !deviceAuthentication && company.Info.Value<bool?>("DeviceAuthenticationEnabled") == true,
                     AllowSkipDeviceAuthenticationEnrolment = true
                 },
                 StartupData = StartupData(company, login.Id)
@@ -327,6 +370,9 @@ namespace ApiServer
             var onTrial = company.Info.Value<int>("SubscriptionType") == 1 && !IsTrialOver(company);
             return new JObject(names.Select(n => new JProperty(n, onTrial)));
         }
+
+        /// <summary>The days of the plan a company gets for each company it refers.</summary>
+        private const int ReferralRewardDays = 30;
 
         private object StartupData(CompanyData company, Guid loginId)
         {
@@ -359,12 +405,13 @@ namespace ApiServer
                 InvoicePaymentMethods = All("InvoicePaymentMethodEntity"),
                 Roles = All("RoleEntity"),
                 EmailTemplates = All("EmailTemplateEntity"),
-                ConnectedCompanies = new JArray(),
-                Connections = new JArray(),
+                ConnectedCompanies = ConnectedCompanies(company),
+                Connections = All("Connection"),
                 AppointmentReminderTexts = All("AppointmentReminderTextEntity"),
                 StaffMemberPreferences = All("StaffMemberPreferenceEntity"),
                 FormTemplateList = FormTemplateList(company),
                 HasCalendarIntegrations = false,
+                ReferralReward = $"FREE {ReferralRewardDays} days",
                 BadgeCollection = new { NewJobBadgeNumber = newJobs, NewEnquiryBadgeNumber = company.All("EnquiryEntity").Count(e => e.Value<bool?>("IsNew") == true) },
                 TaskCategories = All("TaskCategoryEntity")
             };
@@ -435,27 +482,42 @@ namespace ApiServer
                 return new { Success = false };
             }
             call.Session.DeviceId = deviceId;
+            call.Changed = true;
             return new { Success = true, LoginWithStartupData = LoginResult(login, call.Company, call.SessionId, call.Session) };
         }
 
-        private readonly Dictionary<Guid, (string Code, DateTime Expires)> _deviceCodes = new Dictionary<Guid, (string, DateTime)>();
-
         /// <summary>
-        /// Stands in for the text message: the code is written to this server's console.
+        /// Stands in for the text message: the code is kept with the login and written to this server's console.
+        /// With a phone number it verifies that number for enrolment, else it goes to the staff member's mobile.
         /// </summary>
         private object SendDeviceCode(Call call)
         {
-            var code = Random.Shared.Next(0, 1000000).ToString("D6");
-            _deviceCodes[call.Session.LoginId] = (code, DateTime.UtcNow.AddMinutes(10));
+            var login = _store.Data.Logins[call.Session.LoginId];
+            if (login.LockedUntil > DateTime.UtcNow)
+            {
+                return new { IsLockedOut = true, LockoutTime = LockoutMinutes(login) };
+            }
             var staff = call.Company.StaffMemberOf(call.Session.LoginId);
             var phone = call.Text("PhoneNumber") ?? staff?.Value<string>("Mobile") ?? staff?.Value<string>("Phone");
-            Console.WriteLine($"ApiServer: verification code for {phone}: {code}");
+            login.DeviceCode = new SentCode { Code = Random.Shared.Next(0, 1000000).ToString("D6"), Phone = phone, Expires = DateTime.UtcNow.AddMinutes(10) };
+            call.Changed = true;
+            Console.WriteLine($"ApiServer: verification code for {phone}: {login.DeviceCode.Code}");
             return new { MobilePhoneNumber = phone, IsMobilePhoneNumberBlacklisted = false, IsLockedOut = false, LockoutTime = 0 };
         }
 
+        /// <summary>
+        /// The right code trusts the session's device for the login. A mobile number verified for enrolment
+        /// becomes the staff member's, with device authentication set up, and turns it on for the company when asked.
+        /// </summary>
         private object VerifyDeviceCode(Call call)
         {
-            if (!_deviceCodes.TryGetValue(call.Session.LoginId, out var sent))
+            var login = _store.Data.Logins[call.Session.LoginId];
+            var sent = login.DeviceCode;
+            if (login.LockedUntil > DateTime.UtcNow)
+            {
+                return new { Success = false, IsLockedOut = true, LockoutTime = LockoutMinutes(login) };
+            }
+            if (sent == null || sent.Code != call.Text("Code"))
             {
                 return new { Success = false };
             }
@@ -463,17 +525,21 @@ namespace ApiServer
             {
                 return new { Success = false, CodeExpired = true };
             }
-            if (sent.Code != call.Text("Code"))
-            {
-                return new { Success = false };
-            }
-            _deviceCodes.Remove(call.Session.LoginId);
-            var login = _store.Data.Logins[call.Session.LoginId];
+            login.DeviceCode = null;
             var deviceId = call.Session.DeviceId ?? Guid.NewGuid();
             call.Session.DeviceId = deviceId;
             if (!login.TrustedDevices.Contains(deviceId))
             {
                 login.TrustedDevices.Add(deviceId);
+            }
+            if (call.Text("VerificationType") == "2" && call.Company.StaffMemberOf(login.Id) is JObject staff)
+            {
+                staff["Mobile"] = sent.Phone;
+                staff["DeviceAuthenticationEnabled"] = staff["DeviceAuthenticationSetupCompleted"] = true;
+            }
+            if (call.Get("TurnOnDeviceAuthenticationForCompany")?.Type == JTokenType.Boolean && (bool)call.Get("TurnOnDeviceAuthenticationForCompany"))
+            {
+                call.Company.Info["DeviceAuthenticationEnabled"] = true;
             }
             call.Changed = true;
             return new { Success = true, LoginWithStartupData = LoginResult(login, call.Company, call.SessionId, call.Session) };

@@ -92,7 +92,16 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
             fixture.Run(() => industry.GotoNextPageAsync());
 
             Assert.IsType<WorkshopViewModel>(OnScreen<object>());
-            var profile = fixture.Run(() => SystemRequests.GetStartupData()).CompanyProfile;
+            var startup = fixture.Run(() => SystemRequests.GetStartupData());
+            var profile = startup.CompanyProfile;
+            // A company in Australia has forms, starting from the one template a new company gets.
+            Assert.Single(startup.FormTemplateList);
+            Assert.True(Device.Run(() => AppContext.GetService<IFeatureAccessService>().IsFormsAndCertificatesAvailable()));
+            // The document-created screen shows an image of the new company's first invoice.
+            var document = Device.Run(() => new DocumentCreatedViewModel(() => { }));
+            Device.Run(document.GetDocumentMockUp);
+            Device.WaitForIdle();
+            Assert.NotNull(SkiaSharp.SKBitmap.Decode(document.ImageData));
             Assert.Equal(3, profile.CompanySize);
             Assert.Equal((int)CompanySizeModeEnum.Standard, profile.CompanySizeMode);
             Assert.Equal(plumbing.Id, profile.IndustryId);
@@ -122,9 +131,26 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
         Device.Run(() => MellatraDomainContext.Default.Enquiries.Add(enquiry));
         Assert.True(fixture.Run(() => MellatraDomainContext.Default.SubmitChanges([enquiry])));
 
+        // An approved invoice due today, with an amount left to pay, is unpaid, not overdue.
+        var invoice = fixture.Run(async () =>
+        {
+            var customer = new CustomerEntity { Id = Guid.NewGuid() };
+            MellatraDomainContext.Default.Customers.Add(customer);
+            CustomerHelper.InitNewCustomer(customer);
+            customer.CustomerName = ProgramFixture.Unique("Due today");
+            var invoice = new InvoiceEntity { Id = Guid.NewGuid(), InvoiceNumber = ProgramFixture.Unique("INV"), InvoiceDate = DateTime.Today, DueDate = DateTime.Today };
+            MellatraDomainContext.Default.Invoices.Add(invoice);
+            invoice.Customer = customer;
+            Assert.True(await MellatraDomainContext.Default.SubmitChanges(new Entity[] { customer, invoice }));
+            return await InvoiceRequests.ApproveInvoice(invoice);
+        });
+        lock (fixture.Store.Sync)
+            fixture.Store.Data.Companies.Values.Single(c => c.Find("InvoiceEntity", invoice.Id.ToString()) != null).Find("InvoiceEntity", invoice.Id.ToString())["IsFullyPaid"] = false;
+
         var dashboard = Route<DashboardViewModel>("/dashboard");
         Assert.True(fixture.Run(() => dashboard.GetDashboardData(false)));
-        Assert.Equal(before.EnquiriesInToDo + 1, fixture.Run(() => sales.GetSalesSummary()).EnquiriesInToDo);
+        var after = fixture.Run(() => sales.GetSalesSummary());
+        Assert.Equal((before.EnquiriesInToDo + 1, before.InvoicesUnpaid + 1, before.InvoicesOverdue), (after.EnquiriesInToDo, after.InvoicesUnpaid, after.InvoicesOverdue));
         Assert.Equal(AppStrings.NoJobs, dashboard.NewJobsTotalCaption);
         Assert.False(string.IsNullOrEmpty(dashboard.TodayCaption));
     }
@@ -272,6 +298,45 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
     }
 
     [Fact]
+    public void Job13_Enquiries_AnActionedEnquiryCountsAndListsUnderDoneAndTheCallerIsMatchedToTheirCustomer()
+    {
+        fixture.SignIn();
+        var name = ProgramFixture.Unique("Gutter caller");
+        var email = name.Replace(" ", "") + "@example.org";
+        var (toDo, done) = fixture.Run(async () =>
+        {
+            var customer = new CustomerEntity { Id = Guid.NewGuid() };
+            MellatraDomainContext.Default.Customers.Add(customer);
+            CustomerHelper.InitNewCustomer(customer);
+            customer.CustomerName = name + " Ltd";
+            customer.Email = email.ToUpperInvariant();
+            EnquiryEntity Enquiry(Guid state)
+            {
+                var enquiry = new EnquiryEntity { Id = Guid.NewGuid(), Name = name, Email = email, StateId = state, CreatedOn = DateTime.UtcNow };
+                MellatraDomainContext.Default.Enquiries.Add(enquiry);
+                return enquiry;
+            }
+            var enquiries = (Enquiry(DefaultEnquiryStateIds.ToDo), Enquiry(DefaultEnquiryStateIds.Actioned));
+            Assert.True(await MellatraDomainContext.Default.SubmitChanges(new Entity[] { customer, enquiries.Item1, enquiries.Item2 }));
+            return enquiries;
+        });
+
+        var list = Route<EnquiryListViewModel>("/enquiries");
+        Device.Run(() => list.SearchText = name);
+        fixture.Run(() => list.GetItemsAsync(EnquiryListFilter.ToDo));
+        Assert.Equal(toDo.Id, Assert.Single(list.BaseEntities).Id);
+        Assert.Equal((AppStrings.ToDo + " (1)", AppStrings.Done + " (1)"), (list.ToDoCaption, list.DoneCaption));
+        fixture.Run(() => list.GetItemsAsync(EnquiryListFilter.Done));
+        Assert.Equal(done.Id, Assert.Single(list.BaseEntities).Id);
+
+        var match = Device.Run(() => new CustomerMatchListViewModel(list.Workspace));
+        Device.Run(() => match.StartCustomerMatch(toDo, EntityRelatedActions.CopyToJob));
+        Device.WaitForIdle();
+        Assert.Equal(name + " Ltd", Assert.Single(match.BaseEntities).CustomerName);
+        Device.Run(() => match.PopViewFromWorkspace());
+    }
+
+    [Fact]
     public void Job14_Map_JobStaffAndASearchedAddressArePinnedWhereTheServerAndPlacesPutThem()
     {
         fixture.SignOut();
@@ -285,6 +350,7 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
             AddressComponents = [new AddressComponent { LongName = "United Kingdom", ShortName = "GB", Types = [AddressComponentType.Country] }]
         };
         PlaceStore.Add(place);
+        var site = $"1 {ProgramFixture.Unique("Quay").Replace(" ", "")} Street, Truro";
         var job = fixture.Run(async () =>
         {
             var customer = new CustomerEntity { Id = Guid.NewGuid() };
@@ -292,7 +358,7 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
             CustomerHelper.InitNewCustomer(customer);
             customer.CustomerName = ProgramFixture.Unique("Map customer");
             var job = await JobRequests.CreateNewJob(customer, null);
-            job.GeoAddress = new GeoAddress { FormattedAddress = "1 Quay Street, Truro", Location = new GeoLocation(50.263, -5.051) };
+            job.GeoAddress = new GeoAddress { FormattedAddress = site, Location = new GeoLocation(50.263, -5.051) };
             var assigned = new JobStaffMemberEntity { Id = Guid.NewGuid() };
             MellatraDomainContext.Default.JobStaffMembers.Add(assigned);
             assigned.Job = job;
@@ -323,6 +389,10 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
         Device.Tap(found.FormattedAddress);
         var addressPin = Device.Run(() => map.GetAddressPin(place.FormattedAddress));
         Assert.Equal((50.26, -5.05), (addressPin.Position.Latitude, addressPin.Position.Longitude));
+
+        // An address no place holds is found among the addresses the server keeps: the job's site.
+        var kept = Assert.Single(fixture.Run(() => SearchRequests.SearchForAddress(site[2..^7])));
+        Assert.Equal((site, 50.263), (kept.FormattedAddress, kept.Location.Latitude));
         fixture.SignOut();
     }
 
@@ -340,6 +410,7 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
 
         Assert.Contains(list.FilteredPendingConnections, c => c.Email == email);
         Assert.Contains(list.ConnectionsCollection, c => c.Email == email);
+        Assert.Contains(fixture.Run(() => SystemRequests.GetStartupData()).Connections, c => c.InviteEmail == email);
         Device.Run(() => list.FilterConnections("no-such-partner"));
         Assert.Empty(list.ConnectionsCollection);
     }

@@ -1,5 +1,6 @@
 using JalneTia.Common.Application.Company.Extensions;
 using JalneTia.Common.Application.Email.Interfaces;
+using JalneTia.Common.Application.Referrals.Interfaces;
 using JalneTia.Common.Params;
 using JalneTia.Common.Results;
 using JalneTia.Common.Services.Settings;
@@ -135,6 +136,29 @@ public class OfficeTests(ProgramFixture fixture)
         Device.WaitForIdle();
         fixture.Run(() => reopened.DismissModalViewAsync());
         fixture.Run(() => scheduler.DismissModalViewAsync());
+    }
+
+    [Fact]
+    public void Scheduler_TheDaysAppointmentsComeWithTheirJobsAndTheJobsCustomers()
+    {
+        fixture.SignIn();
+        var job = NewJob("Scheduled visit");
+        var me = Device.Run(() => AppContext.Current.StaffMember);
+        var visit = fixture.Run(async () =>
+        {
+            var visit = new ScheduleItemEntity { Id = Guid.NewGuid(), StartTime = Today.AddHours(14), EndTime = Today.AddHours(15), CreatedOn = DateTime.Now };
+            MellatraDomainContext.Default.ScheduleItems.Add(visit);
+            visit.Job = job;
+            visit.StaffMember = me;
+            Assert.True(await MellatraDomainContext.Default.SubmitChanges(new Entity[] { visit }));
+            return visit;
+        });
+
+        // The scheduler's day holds the appointment's job and the job's customer, for the appointment screen to name.
+        var day = fixture.Run(() => SchedulerRequests.GetScheduleItems(Today, Today.AddDays(1)));
+        Assert.Contains(day.ScheduleItems, a => a.Id == visit.Id);
+        Assert.Contains(day.Jobs, j => j.Id == job.Id);
+        Assert.Equal(job.Customer.CustomerName, Assert.Single(day.Customers, c => c.Id == job.CustomerId).CustomerName);
     }
 
     [Fact]
@@ -297,6 +321,35 @@ public class OfficeTests(ProgramFixture fixture)
     }
 
     [Fact]
+    public void Job18_ProductBrowser_ListsAProductsCategoryAndTheProductUnderIt()
+    {
+        fixture.SignIn();
+        var supplier = NewSupplier("Fittings wholesale");
+        var category = ProgramFixture.Unique("Valves");
+        var (group, product) = fixture.Run(async () =>
+        {
+            var group = new ProductGroupEntity { Id = Guid.NewGuid(), Description = category };
+            MellatraDomainContext.Default.ProductGroups.Add(group);
+            var product = new ProductEntity { Id = Guid.NewGuid() };
+            MellatraDomainContext.Default.Products.Add(product);
+            product.Supplier = supplier;
+            product.ProductCode = category.Replace(' ', '-');
+            product.Description = category + " ball valve";
+            product.UnitCost = 4m;
+            product.PricingMethod = ProductPricingMethod.MarkupPercent;
+            product.TaxRate = product.PurchaseTaxRate = AppContext.Current.SystemOptions.DefaultTaxRate;
+            product.ProductGroup = group;
+            Assert.True(await MellatraDomainContext.Default.SubmitChanges(new Entity[] { group, product }));
+            return (group, product);
+        });
+
+        var browser = Device.Run(() => new ProductGroupBrowserViewModel(Workspace));
+        fixture.Run(() => browser.SearchForProductGroups(category));
+        Assert.Equal(group.Id, Assert.Single(browser.ProductGroups).Id);
+        Assert.Equal(product.Id, Assert.Single(fixture.Run(() => ProductRequests.GetProductsForGroup(group, null, 0)).Products).Id);
+    }
+
+    [Fact]
     public void Job18_PriceList_NewItemIsSavedFoundBySearchAndPricedByItsGroupMarkup()
     {
         fixture.SignIn();
@@ -375,24 +428,18 @@ public class OfficeTests(ProgramFixture fixture)
     }
 
     [Fact]
-    public void Job21_Payments_TakePaymentOpensTheInvoicesMobilePaymentPageAndAnUnknownInvoiceIsRefused()
+    public void Job21_Payments_TakePaymentIsRefusedWhileTheCompanysOnlinePaymentsAreNotSetUp()
     {
         fixture.SignIn();
         var invoice = NewInvoice("Payment");
+        Assert.False(Device.Run(() => AppContext.GetService<IFeatureAccessService>().IsStripePaymentsEnabled()));
 
         var payment = Device.Run(() => AppContext.GetViewModel<WebPaymentViewModel>());
         Device.Run(() => payment.TakePayment(invoice.Id));
-        Device.WaitForIdle();
-        Assert.Equal($"{fixture.ApiUrl}/pay/{invoice.Id}?mobile=true", payment.PaymentUrl);
-        Assert.False(payment.ShowDoneButton);
-        Device.Run(() => payment.DismissView());
-
-        var unknown = Device.Run(() => AppContext.GetViewModel<WebPaymentViewModel>());
-        Device.Run(() => unknown.TakePayment(Guid.NewGuid()));
         Assert.Contains(AppStrings.NetworkErrorMessage, Device.Screen());
         Device.Tap(AppStrings.OK);
         Assert.Null(OnScreen<WebPaymentViewModel>());
-        Assert.Null(unknown.PaymentUrl);
+        Assert.Null(payment.PaymentUrl);
     }
 
     [Fact]
@@ -408,6 +455,50 @@ public class OfficeTests(ProgramFixture fixture)
         // The trial entitles forms and certificates, but only companies in Australia, New Zealand and the US get them.
         Assert.True(Device.Run(() => AppContext.Current.SessionInfo.FeatureEntitlements.FormsAndCertificates));
         Assert.False(Device.Run(() => access.IsFormsAndCertificatesAvailable()));
+        // The referral screen shows the company's code, kept from sign-in to sign-in, and the reward.
+        var referral = Device.Run(() => AppContext.GetService<IReferralDataProvider>());
+        var code = Device.Run(() => referral.ReferralCode);
+        Assert.NotEmpty(code);
+        Assert.NotEmpty(Device.Run(() => referral.ReferralReward));
+        fixture.SignOut();
+        fixture.SignIn();
+        Assert.Equal(code, Device.Run(() => AppContext.GetService<IReferralDataProvider>().ReferralCode));
+    }
+
+    [Fact]
+    public void Job22_PlanAndTrial_StartTrialGivesAFreemiumCompanyTheSignUpsTrialAndNoPlan()
+    {
+        var store = fixture.Store;
+        var company = store.Data.Companies[store.FindLogin(ProgramFixture.Email).CompanyIds[0]];
+        var trial = company.Info.DeepClone();
+        lock (store.Sync)
+        {
+            company.Info["SubscriptionType"] = 4;
+            store.Save();
+        }
+        fixture.SignOut();
+        try
+        {
+            fixture.SignIn();
+            Assert.True(Device.Run(() => AppContext.GetService<IFreemiumService>().IsFreemium));
+            var converted = fixture.Run(() => LoginRequests.ConvertToTrialAndExtendSessionWithStartupData(AppContext.Current.UserSettings.LoginID)).SessionInfo;
+
+            var info = converted.Companies.Single(c => c.Id == converted.CompanyId);
+            Assert.True(info.IsTrial() && !info.IsPaid());
+            Assert.Equal(DateTime.UtcNow.AddDays(ApiServer.Seed.TrialDays).Date, info.TrialExpires.Date);
+            Assert.True(converted.FeatureEntitlements.Timesheets);
+            // A trial is started once: the company on it is refused a second.
+            Assert.Null(fixture.Run(() => LoginRequests.ConvertToTrialAndExtendSessionWithStartupData(AppContext.Current.UserSettings.LoginID)));
+        }
+        finally
+        {
+            lock (store.Sync)
+            {
+                company.Info = (JObject)trial;
+                store.Save();
+            }
+            fixture.SignOut();
+        }
     }
 
     [Fact]
@@ -444,6 +535,11 @@ public class OfficeTests(ProgramFixture fixture)
         Assert.Null(OnScreen<NewTaxRateDetailViewModel>());
         Assert.Equal(0.05m, Assert.Single(fixture.Stored("TaxRateEntity"), t => t.Value<string>("Description") == name).Value<decimal>("Rate"));
         Assert.Contains(Device.Run(() => MellatraDomainContext.Default.ActiveTaxRates.ToList()), t => t.Id == detail.Id && t.Rate == 0.05m);
+
+        // The company info pickers offer the currencies and time zones, the company's own among them.
+        var options = Device.Run(() => AppContext.Current.SystemOptions);
+        Assert.Contains(fixture.Run(() => SystemRequests.GetSystemCurrencies()), c => c.Id == options.SystemCurrencyId);
+        Assert.Contains(fixture.Run(() => SystemRequests.GetSystemTimeZones()), z => z.Id == options.SystemTimeZoneId);
     }
 
     [Fact]
@@ -483,6 +579,19 @@ public class OfficeTests(ProgramFixture fixture)
         Device.WaitForIdle();
         Assert.Null(OnScreen<JobSettingsViewModel>());
         Assert.Single(fixture.Stored("SystemOptionEntity"), o => o.Value<string>("JobPrefix") == prefix);
+    }
+
+    [Fact]
+    public void Job20_Documents_TheInvoicePreviewIsAnImageOfItsPage()
+    {
+        fixture.SignIn();
+        var invoice = NewInvoice("Preview");
+        var path = Path.Combine(fixture.DataDir, Guid.NewGuid().ToString("N") + ".png");
+        Assert.True(fixture.Run(() => InvoiceRequests.PreviewInvoice(invoice, path)));
+
+        using var page = SkiaSharp.SKBitmap.Decode(path);
+        Assert.True(page.Height > page.Width);
+        Assert.Contains(page.Pixels, p => p.Red < 128);
     }
 
     [Fact]
