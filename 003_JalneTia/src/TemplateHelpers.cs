@@ -12,7 +12,7 @@ namespace JalneTia
             if (templateType == typeof(JobTemplateEntity))
                 return AppStrings.Job;
             if (templateType == typeof(EstimateTemplateEntity))
-                return AppStrings.Quote;
+                return AppStrings.Estimate;
             if (templateType == typeof(InvoiceTemplateEntity))
                 return AppStrings.Invoice;
 
