@@ -256,7 +256,9 @@ namespace JalneTia
 
         public virtual async void Delete()
         {
-            if (await ConfirmAsync(AppStrings.DeleteEnquiry, AppStrings.ConfirmDeleteEnquiryMessage,
+            // The enquiry's own wording; a quote, invoice or job asks the plain delete question.
+            var isEnquiry = BaseEntity is EnquiryEntity;
+            if (await ConfirmAsync(isEnquiry ? AppStrings.DeleteEnquiry : AppStrings.Delete, isEnquiry ? AppStrings.ConfirmDeleteEnquiryMessage : AppStrings.ConfirmDeleteMessage,
                 AppStrings.Cancel,
                 AppStrings.Delete, false))
             {
