@@ -153,7 +153,7 @@ namespace JalneTia
         }
 
         /// <summary>
-        /// Builds a draft bill for the order's supplier with a copy of each order line, optionally
+        /// Builds a draft bill for the order's supplier and job with a copy of each order line, optionally
         /// marks the order billed, and saves both.
         /// </summary>
         public async void CopyToSupplierInvoice()
@@ -171,6 +171,7 @@ namespace JalneTia
                 var bill = new SupplierInvoiceEntity { Id = Guid.NewGuid() };
                 context.SupplierInvoices.Add(bill);
                 bill.Supplier = PurchaseOrder.Supplier;
+                bill.Job = PurchaseOrder.Job;
                 bill.Status = DraftStatus;
                 bill.InvoiceDate = AppContext.Current.GetToday();
                 bill.DueDate = AppContext.Current.GetToday();
@@ -186,6 +187,8 @@ namespace JalneTia
                     line.Description = orderLine.Description;
                     line.Product = orderLine.Product;
                     line.Quantity = orderLine.Quantity;
+                    line.UnitPrice = orderLine.UnitPrice;
+                    line.DiscountPercentage = orderLine.DiscountPercentage;
                     line.TaxRate = orderLine.TaxRate;
                     line.AccountCode = orderLine.AccountCode;
                     line.SortOrder = orderLine.SortOrder;
