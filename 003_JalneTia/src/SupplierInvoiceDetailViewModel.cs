@@ -86,6 +86,7 @@ namespace JalneTia
             line.CostType = costType;
             line.Quantity = 1;
             line.SortOrder = SupplierInvoice.SupplierInvoiceLines.Select(l => l.SortOrder).DefaultIfEmpty().Max() + 1;
+            line.TaxRate = SupplierInvoice.GetDefaultTaxRate(null);
             SupplierInvoice.RaisePropertyChanged(nameof(SupplierInvoiceEntity.SupplierInvoiceLines));
 
             SupplierInvoiceLineDetailViewModel viewModel = costType == 1
