@@ -769,7 +769,8 @@ namespace JalneTia
 
         /// <summary>
         /// The picked bill lines become job materials (product lines) and other costs (the rest),
-        /// each linked to its bill line; other costs are priced at the bill price plus the markup.
+        /// each linked to its bill line and costed at its discounted price, which is then marked copied;
+        /// other costs are priced at that cost plus the markup (a fraction).
         /// </summary>
         public async void SelectSupplierInvoiceAndCopyToMaterials()
         {
@@ -789,7 +790,7 @@ namespace JalneTia
                     jobProduct.Product = line.Product;
                     jobProduct.Description = line.Description;
                     jobProduct.Quantity = line.Quantity;
-                    jobProduct.ProductUnitCost = line.UnitPrice;
+                    jobProduct.ProductUnitCost = line.UnitPrice - line.UnitDiscount;
                     jobProduct.SupplierInvoiceLine = line;
                     jobProduct.CostIncurredDate = copyParams.CostIncurredDate;
                     jobProduct.SortOrder = Job.JobProducts.Select(jp => jp.SortOrder).DefaultIfEmpty().Max() + 1;
@@ -803,13 +804,14 @@ namespace JalneTia
                     jobMiscCost.Job = Job;
                     jobMiscCost.Description = line.Description;
                     jobMiscCost.Quantity = line.Quantity;
-                    jobMiscCost.Cost = line.UnitPrice;
-                    jobMiscCost.UnitPrice = line.UnitPrice * (1 + copyParams.MiscellaneousLinesMarkupPercentage / 100m);
+                    jobMiscCost.Cost = line.UnitPrice - line.UnitDiscount;
+                    jobMiscCost.UnitPrice = jobMiscCost.Cost * (1 + copyParams.MiscellaneousLinesMarkupPercentage);
                     jobMiscCost.TaxRate = line.TaxRate;
                     jobMiscCost.SupplierInvoiceLine = line;
                     jobMiscCost.CostIncurredDate = copyParams.CostIncurredDate;
                     jobMiscCost.SortOrder = Job.JobMiscCosts.Select(jmc => jmc.SortOrder).DefaultIfEmpty().Max() + 1;
                 }
+                line.CopiedToCost = true;
             }
 
             Job.RaiseMaterialsTotalsChanged();

@@ -264,6 +264,61 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
     }
 
     [Fact]
+    public void Rules_Purchases_AnOrderIsBilledAtItsPricesAndTheBillCostedToTheJobAtItsDiscountAndMarkup()
+    {
+        var workspace = SignedIn();
+        var customer = NewCustomer("Purchases customer");
+        var supplier = NewProduct("Purchases bracket", 1m).Supplier;
+        var job = Device.Run(() => JobDetailFactory.CreateInstance(workspace, customer, null));
+        var jobEntity = fixture.Run(() => job.AddNew());
+        Device.Run(() => jobEntity.Description = "Brackets");
+        Assert.True(fixture.Run(() => job.Save(false, "")));
+
+        var order = Device.Run(() => new PurchaseOrderDetailViewModel(workspace, new FastObservableCollection<Entity>(), job.Job));
+        fixture.Run(() => order.AddNew());
+        Device.Run(() => order.PurchaseOrder.Supplier = supplier);
+        AddLine<PurchaseOrderLineDetailViewModel>(order.AddNewPurchaseOrderLine, "Misc", line =>
+        {
+            line.PurchaseOrderLine.Description = "Bracket";
+            (line.PurchaseOrderLine.Quantity, line.PurchaseOrderLine.UnitPrice, line.PurchaseOrderLine.DiscountPercentage) = (12m, 4.20m, 0.05m);
+            line.Done();
+        });
+        Device.Run(order.Approve);
+        Device.WaitForIdle();
+        Device.Run(order.CopyToSupplierInvoice);
+        Device.Screen();
+        Device.Tap("Done");
+        var bill = OnScreen<SupplierInvoiceDetailViewModel>();
+        var billLine = Assert.Single(bill.SupplierInvoice.SupplierInvoiceLines);
+        Assert.Equal((4.20m, 0.05m, 47.88m), (billLine.UnitPrice, billLine.DiscountPercentage, billLine.Amount));
+        Assert.Equal(order.PurchaseOrder.Total, bill.SupplierInvoice.Total);
+
+        // A new bill line takes the company's default tax rate, as an order line does.
+        AddLine<SupplierInvoiceLineDetailViewModel>(bill.AddNewSupplierInvoiceLine, "Misc", line =>
+        {
+            Assert.Equal(AppContext.Current.SystemOptions.DefaultTaxRate, line.SupplierInvoiceLine.TaxRate);
+            line.Cancel();
+        });
+
+        Device.Run(() => bill.SupplierInvoice.InvoiceNumber = "B-1901");
+        Device.Run(bill.Save);
+        Device.WaitForIdle();
+
+        // Copied to the job's other costs at a 20% markup (0.20 on the copy screen) on the line's 4.20 less 5%.
+        Device.Run(job.SelectSupplierInvoiceAndCopyToMaterials);
+        Device.Screen();
+        Device.Tap("B-1901");
+        Device.Tap("Bracket");
+        Device.Run(() => OnScreen<SelectSupplierInvoiceLinesToJobViewModel>().SelectItemsCompleted(false));
+        Device.Run(() => OnScreen<SupplierInvoiceCopyToJobMaterialsParamsViewModel>().Object.MiscellaneousLinesMarkupPercentage = 0.2m);
+        Device.Screen();
+        Device.Tap("Done");
+        var cost = Assert.Single(Device.Run(() => job.Job.JobMiscCosts.ToList()));
+        Assert.Equal((12m, 3.99m, 4.788m), (cost.Quantity, cost.Cost, cost.UnitPrice));
+        Assert.True(billLine.CopiedToCost);
+    }
+
+    [Fact]
     public void Rules_QuoteTax_InclusivePricesHoldTheirTaxAndNoTaxDropsIt()
     {
         var workspace = SignedIn();
