@@ -6,7 +6,8 @@ namespace JalneTia;
 /// List row for a number: the title on the left and a numeric entry on the right. NumericText
 /// holds the plain number (bound two-way to a decimal or whole-number property); while the entry
 /// is not focused it shows the number formatted with two decimals (or none when ShowDecimals is
-/// off) and a percent sign when ShowAsPercentage is on. ValueText is shown while there is no number.
+/// off) and a percent sign when ShowAsPercentage is on; a percentage is held as a fraction (0.25) and
+/// shown and typed as 25. ValueText is shown while there is no number.
 /// </summary>
 public class ListEntryNumeric : BaseListItem, IValidateView
 {
@@ -92,7 +93,7 @@ public class ListEntryNumeric : BaseListItem, IValidateView
             var text = (e.NewTextValue ?? string.Empty).Replace("%", string.Empty).Trim();
             if (decimal.TryParse(text, NumberStyles.Number, CultureInfo.CurrentCulture, out var number))
             {
-                NumericText = (ShowDecimals ? number : Math.Round(number)).ToString(CultureInfo.InvariantCulture);
+                NumericText = (ShowAsPercentage ? number / 100 : ShowDecimals ? number : Math.Round(number)).ToString(CultureInfo.InvariantCulture);
             }
             else if (text.Length == 0)
             {
@@ -110,7 +111,7 @@ public class ListEntryNumeric : BaseListItem, IValidateView
         if (e.IsFocused)
         {
             // The plain number is edited; the formatted one comes back when the entry is left.
-            EntryField.Text = TryGetNumber(out var number) ? number.ToString(CultureInfo.CurrentCulture) : string.Empty;
+            EntryField.Text = TryGetNumber(out var number) ? Shown(number).ToString(CultureInfo.CurrentCulture) : string.Empty;
         }
         else
         {
@@ -120,13 +121,15 @@ public class ListEntryNumeric : BaseListItem, IValidateView
 
     private bool TryGetNumber(out decimal number) => decimal.TryParse(NumericText, NumberStyles.Number, CultureInfo.InvariantCulture, out number);
 
+    private decimal Shown(decimal number) => ShowAsPercentage ? number * 100 : number;
+
     private void ShowValue()
     {
         if (EntryField.IsFocused)
             return;
 
         EntryField.Text = TryGetNumber(out var number)
-            ? number.ToString(ShowDecimals ? "0.00" : "0", CultureInfo.CurrentCulture) + (ShowAsPercentage ? "%" : string.Empty)
+            ? Shown(number).ToString(ShowDecimals ? "0.00" : "0", CultureInfo.CurrentCulture) + (ShowAsPercentage ? "%" : string.Empty)
             : ValueText;
     }
 

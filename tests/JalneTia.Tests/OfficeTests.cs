@@ -410,6 +410,8 @@ public class OfficeTests(ProgramFixture fixture)
         Device.Run(() => AppContext.GetService<ITaxRateSettingsService>().AddNewTaxRate());
         var detail = OnScreen<NewTaxRateDetailViewModel>();
         Device.Run(() => detail.Rate = 0.05m);
+        // The rate is held as a fraction and shown (and typed) as a percentage.
+        Assert.Contains("field = \"5.00%\"", Device.Screen());
         fixture.Run(() => detail.SaveCommand.ExecuteAsync(null));
         Assert.Same(detail, OnScreen<NewTaxRateDetailViewModel>());
         Assert.NotEmpty(detail.ValidationErrors);
