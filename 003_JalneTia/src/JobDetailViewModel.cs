@@ -701,9 +701,9 @@ namespace JalneTia
         public void SelectEstimateAndCopyToTasks()
         {
             var copyParams = new EstimateCopyToJobTasksParams(Job);
-            new EstimateCopyToJobTasksParamsViewModel().Edit(copyParams, done =>
+            new EstimateCopyToJobTasksParamsViewModel().Edit(copyParams, async done =>
             {
-                if (!done || copyParams.Estimate == null)
+                if (!done || copyParams.Estimate == null || !await LoadEstimateLines(copyParams.Estimate))
                     return;
 
                 foreach (var line in copyParams.Estimate.EstimateLines.Where(el => el.CostType == 2 && !el.IsInOptionalSectionAndIsDeclined).OrderBy(el => el.SortOrder))
@@ -728,9 +728,9 @@ namespace JalneTia
         public void SelectEstimateAndCopyToMaterials()
         {
             var copyParams = new EstimateCopyToJobMaterialsParams(Job);
-            new EstimateCopyToJobMaterialsParamsViewModel().Edit(copyParams, done =>
+            new EstimateCopyToJobMaterialsParamsViewModel().Edit(copyParams, async done =>
             {
-                if (!done || copyParams.Estimate == null)
+                if (!done || copyParams.Estimate == null || !await LoadEstimateLines(copyParams.Estimate))
                     return;
 
                 foreach (var line in copyParams.Estimate.EstimateLines.Where(el => !el.IsInOptionalSectionAndIsDeclined).OrderBy(el => el.SortOrder))
@@ -765,6 +765,18 @@ namespace JalneTia
 
                 Job.RaiseMaterialsTotalsChanged();
             });
+        }
+
+        /// <summary>
+        /// The job loads its quotes without their lines: the picked quote's are fetched before they are copied.
+        /// </summary>
+        private async Task<bool> LoadEstimateLines(EstimateEntity estimate)
+        {
+            ShowBusyIndicator();
+            var data = await EstimateRequests.GetEstimateDetail(estimate);
+            HideBusyIndicator();
+            data?.AttachToDomainContext(MellatraDomainContext.Default);
+            return data != null;
         }
 
         /// <summary>

@@ -181,6 +181,33 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
     }
 
     [Fact]
+    public void Job07_Quotes_AQuoteWhoseLinesTheJobHasNotLoadedIsCopiedToTheJobsTasksAndMaterials()
+    {
+        var workspace = SignedIn();
+        var (quote, estimate) = NewQuote(workspace, "Quote to job customer");
+        var detail = Device.Run(() => JobDetailFactory.CreateInstance(workspace, estimate.Customer, null));
+        var job = fixture.Run(() => detail.AddNew());
+        Device.Run(() => { job.Description = "From the quote"; estimate.Job = job; });
+        Assert.True(fixture.Run(() => quote.Save(false, "")));
+        // The job screen loads its quotes as a list, without their lines.
+        Device.Run(() => MellatraDomainContext.Default.EstimateLines.Clear());
+
+        void Copy<T>(Action select) where T : class
+        {
+            Device.Run(select);
+            var copy = OnScreen<T>() as dynamic;
+            Device.Run(() => copy.Object.Estimate = estimate);
+            Device.Screen();
+            Device.Tap("Done");
+        }
+        Copy<EstimateCopyToJobTasksParamsViewModel>(detail.SelectEstimateAndCopyToTasks);
+        Copy<EstimateCopyToJobMaterialsParamsViewModel>(detail.SelectEstimateAndCopyToMaterials);
+        Assert.Single(Device.Run(() => job.JobTasks.ToList()));
+        var material = Assert.Single(Device.Run(() => job.JobProducts.ToList()));
+        Assert.Equal((3m, 12.50m), (material.Quantity, material.UnitPrice));
+    }
+
+    [Fact]
     public void Job08_Invoices_LinesAreTaxedAndAPartPaymentOfTheApprovedInvoiceLeavesTheAmountDue()
     {
         var workspace = SignedIn();
