@@ -299,11 +299,13 @@ namespace JalneTia
         #region Totals
 
         /// <summary>
-        /// Recalculates and reports whether the total moved since the last check.
+        /// Recalculates and reports whether the total moved since the last check; the amount due is
+        /// shown again, as a payment may have changed it.
         /// </summary>
         public bool RecalculateAndCheckIfTotalChanged()
         {
             Invoice.CalcTotals();
+            RaisePropertyChanged(nameof(InvoicePaymentInfoText));
             var changed = Invoice.Total != _lastTotal;
             _lastTotal = Invoice.Total;
             return changed;

@@ -5,7 +5,8 @@ namespace JalneTia
 {
     /// <summary>
     /// Editor for one payment against an invoice. A new payment defaults to the amount still due,
-    /// today and the default payment method; Done validates and updates the invoice totals.
+    /// today and the default payment method; Done validates it, updates the invoice totals and saves
+    /// both, as an approved invoice's screen has no Save.
     /// </summary>
     public class InvoicePaymentDetailViewModel : ViewModel
     {
@@ -54,13 +55,13 @@ namespace JalneTia
             return saved;
         }
 
-        public void Done()
+        public async void Done()
         {
             if (!Validator.Validate(InvoicePayment))
                 return;
 
-            RefreshInvoice(InvoicePayment.Invoice);
-            PopViewFromWorkspace();
+            if (await SaveWithInvoice(InvoicePayment.Invoice))
+                PopViewFromWorkspace();
         }
 
         /// <summary>
@@ -74,12 +75,21 @@ namespace JalneTia
             PopViewFromWorkspace();
         }
 
-        public void Delete()
+        public async void Delete()
         {
             var invoice = InvoicePayment.Invoice;
             MellatraDomainContext.Default.InvoicePayments.Remove(InvoicePayment);
+            if (await SaveWithInvoice(invoice))
+                PopViewFromWorkspace();
+        }
+
+        private async Task<bool> SaveWithInvoice(InvoiceEntity invoice)
+        {
             RefreshInvoice(invoice);
-            PopViewFromWorkspace();
+            ShowBusyIndicator();
+            var saved = await MellatraDomainContext.Default.SubmitChanges(new Entity[] { invoice, InvoicePayment }, null);
+            HideBusyIndicator();
+            return saved;
         }
 
         private static void RefreshInvoice(InvoiceEntity invoice)

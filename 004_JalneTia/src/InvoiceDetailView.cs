@@ -754,6 +754,18 @@ namespace JalneTia
 
         private void OnInvoiceStateChanged(object sender, EventArgs e)
         {
+            // The payment sections are built only for an invoice that takes payments, so an invoice
+            // approved on this screen gets its table built and bound again (which sets the toolbar).
+            if (this.ViewModel.ArePaymentsAvailable && this._invoicePayments == null)
+            {
+                this.OnUnbind();
+                while (this.TableView.Sections.Count > 0)
+                    this.TableView.Sections.RemoveAt(0);
+                this.InitializeTableView(this.TableView);
+                this.OnBind();
+                return;
+            }
+
             // Any change of invoice state rebuilds the toolbar buttons.
             this.UpdateToolBarButtons();
         }

@@ -226,14 +226,16 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         Device.Run(detail.Approve);
         Device.WaitForIdle();
         Assert.Equal(InvoiceStatus.Approved, detail.Invoice.Status);
-        Device.Run(detail.AddNewInvoicePayment);
+        // The approved invoice's screen takes payments at once, and Done saves one with the invoice (it has no Save).
+        Device.Screen();
+        Device.Tap(AppStrings.AddNewInvoicePayment);
         var payment = OnScreen<InvoicePaymentDetailViewModel>();
         Assert.Equal(195.00m, payment.InvoicePayment.Amount);
         Device.Run(() => { payment.InvoicePayment.Amount = 120m; payment.Done(); });
         Device.WaitForIdle();
         Assert.Equal((120m, 75m, false), (detail.Invoice.Paid, detail.Invoice.Due, detail.Invoice.IsFullyPaid));
+        Assert.Contains($"{AppStrings.AmountDue}: 75.00", Device.Screen());
 
-        Assert.True(fixture.Run(() => detail.Save(false, "")));
         var stored = Assert.Single(fixture.Stored("InvoiceEntity"), i => i.Value<string>("Id") == invoice.Id.ToString());
         Assert.Equal((InvoiceStatus.Approved, 75m), (stored.Value<int>("Status"), stored.Value<decimal>("Due")));
         Assert.Equal(120m, Assert.Single(fixture.Stored("InvoicePaymentEntity"), p => p.Value<string>("InvoiceId") == invoice.Id.ToString()).Value<decimal>("Amount"));
