@@ -26,7 +26,8 @@ namespace JalneTia
             : base(workspace, list, nameof(InvoiceLineEntity.InvoiceId), MellatraDomainContext.Default.Invoices)
         {
             _parent = parent;
-            TakeOnsitePaymentCommand = new Command(AddNewInvoicePayment, () => ArePaymentsAvailable);
+            // Onsite payment is web payment (a payment link), or what sets it up when the company has none.
+            TakeOnsitePaymentCommand = new Command(() => AppContext.GetService<Mellatra.Core.Presentation.Payments.Interfaces.IPaymentOptionViewService>().PresentOnsitePaymentOptions(Invoice.Id), () => ArePaymentsAvailable);
         }
 
         public InvoiceDetailViewModel(IWorkspace workspace, CustomerEntity customer, IActionable wrappedAction)

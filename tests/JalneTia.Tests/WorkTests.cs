@@ -235,6 +235,9 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         Device.WaitForIdle();
         Assert.Equal((120m, 75m, false), (detail.Invoice.Paid, detail.Invoice.Due, detail.Invoice.IsFullyPaid));
         Assert.Contains($"{AppStrings.AmountDue}: 75.00", Device.Screen());
+        // Onsite payment is web payment; this company has not set it up, so it is shown how to.
+        Assert.Contains(AppStrings.TakeOnsiteWebPaymentTitle, Device.Tap(AppStrings.TakeOnsitePaymentButton));
+        Device.Tap("ToolbarLeftButton");
 
         var stored = Assert.Single(fixture.Stored("InvoiceEntity"), i => i.Value<string>("Id") == invoice.Id.ToString());
         Assert.Equal((InvoiceStatus.Approved, 75m), (stored.Value<int>("Status"), stored.Value<decimal>("Due")));
