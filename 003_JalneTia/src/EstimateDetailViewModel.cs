@@ -555,11 +555,41 @@ namespace JalneTia
             RaiseCancelled(this, EventArgs.Empty);
         }
 
+        /// <summary>
+        /// Asks how much of the saved quote to invoice and opens the new invoice made from it.
+        /// </summary>
+        public async void CopyToInvoice()
+        {
+            if (AllowSave && !await Save(false, AppStrings.SaveComplete))
+                return;
+
+            new SelectInvoiceTypeViewModel(CurrentWorkspace).BeginSelectInvoiceType(Estimate, copyParams =>
+                new InvoiceDetailViewModel(CurrentWorkspace, new FastObservableCollection<InvoiceEntity>(), Estimate.Customer).AddNewForEstimate(copyParams));
+        }
+
+        /// <summary>
+        /// Asks for the supplier and the lines to order and opens the new purchase order made from them.
+        /// </summary>
+        public async void CopyToPurchaseOrder()
+        {
+            if (AllowSave && !await Save(false, AppStrings.SaveComplete))
+                return;
+
+            var copyParams = new EstimateCopyToPurchaseOrderParams(Estimate);
+            new EstimateCopyToPurchaseOrderParamsViewModel().Edit(copyParams, async done =>
+            {
+                if (done)
+                    await new PurchaseOrderDetailViewModel(CurrentWorkspace, new FastObservableCollection<Entity>()).AddNewForEstimate(copyParams);
+            });
+        }
+
         public void ShowOptions()
         {
             var items = new ActionSheetItems(CurrentWorkspace);
             if (Estimate.EntityState != EntityState.Added)
             {
+                items.Add(AppStrings.CopyToInvoice, CopyToInvoice, ActionSheetButtonType.Other);
+                items.Add(AppStrings.CopyToPurchaseOrder, CopyToPurchaseOrder, ActionSheetButtonType.Other);
                 items.Add(AppStrings.Email, Email, ActionSheetButtonType.Other);
                 items.Add(AppStrings.ActivityLog, ViewActivityLog, ActionSheetButtonType.Other);
             }

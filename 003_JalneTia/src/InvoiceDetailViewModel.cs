@@ -187,7 +187,8 @@ namespace JalneTia
                     if (amount.HasValue)
                     {
                         var line = CreateLine(invoice, 3);
-                        line.Description = estimate.Description;
+                        // The invoice line needs a description, which a quote may not have.
+                        line.Description = string.IsNullOrEmpty(estimate.Description) ? estimate.EstimateNumber : estimate.Description;
                         line.TaxRate = estimate.EstimateLines.Select(el => el.TaxRate).FirstOrDefault(tr => tr != null) ?? line.TaxRate;
                         // The amount is a share of the quote's total, tax included.
                         line.UnitPrice = TaxHelper.ConvertToTaxCalculationMethod(amount.Value, line.TaxRatePercentage, line.TaxRatePercentage, TaxCalculationMethod.TaxIdInclusive, invoice.TaxCalculationMethodId);
@@ -222,6 +223,9 @@ namespace JalneTia
                 invoice.CalcTotals();
             }
 
+            // Copied line by line, the quote is invoiced by what the lines come to.
+            if (first != null)
+                invoice.AmountCopiedFromEstimate ??= invoice.Total;
             invoice.RaisePropertyChanged(nameof(InvoiceEntity.InvoiceLines));
             Open(invoice);
         }

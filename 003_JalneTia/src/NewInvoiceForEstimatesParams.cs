@@ -42,15 +42,15 @@ namespace JalneTia
 
         /// <summary>
         /// The money to invoice for a quote as one line, or null when its lines are copied one by
-        /// one. A percentage amount is taken of the quote total; grouping lines without an amount
-        /// invoices the whole quote.
+        /// one (the grouping options group a quote's sections, not the whole quote). A percentage
+        /// amount is taken of the quote total.
         /// </summary>
         public decimal? GetAmount(EstimateEntity estimate)
         {
             if (Amount.HasValue)
                 return estimate.InvoiceTypeId == InvoiceType.Percentage ? estimate.Total * Amount.Value / 100m : Amount.Value;
 
-            return GroupEstimateLineItemsIntoASingleLine ? estimate.Total : null;
+            return null;
         }
     }
 }

@@ -153,6 +153,40 @@ namespace JalneTia
         }
 
         /// <summary>
+        /// A new order to the supplier picked for the quote's chosen lines (a product at its cost,
+        /// another line at the quote line's unit cost), for the quote's job.
+        /// </summary>
+        public async Task AddNewForEstimate(EstimateCopyToPurchaseOrderParams copyParams)
+        {
+            await AddNew();
+            if (PurchaseOrder == null)
+                return;
+
+            PurchaseOrder.Supplier = copyParams.Supplier;
+            PurchaseOrder.Job ??= copyParams.Estimate.Job;
+            if (copyParams.CopyEstimateDescription)
+                PurchaseOrder.Description = copyParams.Estimate.Description;
+            foreach (var copyLine in copyParams.Lines.Where(l => l.IsSelected))
+            {
+                var product = copyLine.EstimateLine != null ? copyLine.EstimateLine.Product : copyLine.EstimateBOMLine.Product;
+                var line = new PurchaseOrderLineEntity { Id = Guid.NewGuid() };
+                MellatraDomainContext.Default.PurchaseOrderLines.Add(line);
+                line.PurchaseOrder = PurchaseOrder;
+                line.CostType = product != null ? 1 : 3;
+                line.SortOrder = PurchaseOrder.PurchaseOrderLines.Select(l => l.SortOrder).DefaultIfEmpty().Max() + 1;
+                line.TaxRate = PurchaseOrder.GetDefaultTaxRate(null);
+                line.Product = product;
+                if (product == null)
+                    line.UnitPrice = copyLine.EstimateLine != null ? copyLine.EstimateLine.UnitCost : copyLine.EstimateBOMLine.UnitCost;
+                line.Description = copyLine.Description;
+                line.Quantity = copyLine.Quantity;
+            }
+            PurchaseOrder.CalcTotals();
+            PurchaseOrder.RaisePropertyChanged(nameof(PurchaseOrderEntity.PurchaseOrderLines));
+            RaisePurchaseChanged();
+        }
+
+        /// <summary>
         /// Builds a draft bill for the order's supplier and job with a copy of each order line, optionally
         /// marks the order billed, and saves both.
         /// </summary>

@@ -4,8 +4,8 @@ using System.Linq;
 namespace JalneTia
 {
     /// <summary>
-    /// Asks how much of a quote to invoice: all of it, the remainder, a percentage, a fixed amount
-    /// or chosen lines. The caller gets the resulting NewInvoiceForEstimatesParams, or nothing when
+    /// Asks how much of a quote to invoice: all of it (with its grouping options), the remainder, a
+    /// percentage, a fixed amount or chosen lines. The caller gets the resulting NewInvoiceForEstimatesParams, or nothing when
     /// the user backs out.
     /// </summary>
     public class SelectInvoiceTypeViewModel : ViewModel
@@ -29,7 +29,12 @@ namespace JalneTia
         public void OnCopyQuoteOptionSelected()
         {
             _estimate.InvoiceTypeId = InvoiceType.EntireQuote;
-            Complete(new NewInvoiceForEstimatesParams(new[] { _estimate }, false, false, false));
+            var copyParams = new EstimateCopyToInvoiceParams(_estimate);
+            new EstimateCopyToInvoiceParamsViewModel().Edit(copyParams, done =>
+            {
+                if (done)
+                    Complete(copyParams.GetNewInvoiceForEstimatesParams());
+            });
         }
 
         public void RemainingAmountOptionSelected() => EnterPartialAmount(InvoiceType.RemainingAmount);

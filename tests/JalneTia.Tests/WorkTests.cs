@@ -181,6 +181,40 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
     }
 
     [Fact]
+    public void Job07_Quotes_FromItsOptionsAQuoteIsCopiedToAnInvoiceThatSavesAndToAPurchaseOrder()
+    {
+        var workspace = SignedIn();
+        var (quote, estimate) = NewQuote(workspace, "Quote copies customer");
+        Assert.True(fixture.Run(() => quote.Save(false, "")));
+
+        Device.Run(quote.ShowOptions);
+        Device.Screen();
+        Device.Tap(AppStrings.CopyToInvoice);
+        Device.Tap(AppStrings.CopyEntireQuote);
+        Device.Tap("Done");
+        var invoice = OnScreen<InvoiceDetailViewModel>();
+        Assert.Equal((estimate.Id, 177.00m), (invoice.Invoice.EstimateId.Value, invoice.Invoice.Total));
+        Assert.True(fixture.Run(() => invoice.Save(false, "")));
+        Assert.Equal(2, fixture.Stored("InvoiceLineEntity").Count(l => l.Value<string>("InvoiceId") == invoice.Invoice.Id.ToString()));
+        Device.Run(() => invoice.CloseView());
+
+        Device.Run(quote.ShowOptions);
+        Device.Screen();
+        Device.Tap(AppStrings.CopyToPurchaseOrder);
+        var copy = OnScreen<EstimateCopyToPurchaseOrderParamsViewModel>();
+        Device.Run(() =>
+        {
+            copy.Object.Supplier = estimate.EstimateLines.Single(l => l.Product != null).Product.Supplier;
+            copy.Object.Lines.Single(l => l.EstimateLine.Product != null).IsSelected = true;
+        });
+        Device.Screen();
+        Device.Tap("Done");
+        var order = OnScreen<PurchaseOrderDetailViewModel>();
+        var line = Assert.Single(order.PurchaseOrder.PurchaseOrderLines);
+        Assert.Equal((3m, 10m, 30m), (line.Quantity, line.UnitPrice, order.PurchaseOrder.SubTotal));
+    }
+
+    [Fact]
     public void Job07_Quotes_AQuoteWhoseLinesTheJobHasNotLoadedIsCopiedToTheJobsTasksAndMaterials()
     {
         var workspace = SignedIn();
@@ -389,6 +423,8 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         var half = InvoicePart(InvoiceType.Percentage, 0.5m);
         Assert.Equal((177.00m, 88.50m), (half.Screen.QuoteTotal, half.Screen.InvoiceTotal));
         Assert.Equal((88.50m, 14.75m), (half.Invoice.Total, half.Invoice.Tax));
+        // Its one line needs a description, which the quote has not: it takes the quote's number.
+        Assert.Equal(estimate.EstimateNumber, Assert.Single(half.Invoice.InvoiceLines).Description);
         Assert.Equal(88.50m, estimate.ToBeInvoiced);
 
         var rest = InvoicePart(InvoiceType.RemainingAmount);
