@@ -114,7 +114,54 @@ namespace JalneTia
             if (invoice == null)
                 return;
 
+            if (_parent is JobEntity job)
+                CopyJob(invoice, job);
             Open(invoice);
+        }
+
+        /// <summary>
+        /// An invoice made on a job is linked to it, for its site, and takes what is still to
+        /// invoice on it, which this invoice then marks invoiced: its materials and other costs as
+        /// priced on the job, and its time as a labour line per work type.
+        /// </summary>
+        private static void CopyJob(InvoiceEntity invoice, JobEntity job)
+        {
+            var invoiceJob = new InvoiceJobEntity { Id = Guid.NewGuid() };
+            MellatraDomainContext.Default.InvoiceJobs.Add(invoiceJob);
+            invoiceJob.Invoice = invoice;
+            invoiceJob.Job = job;
+            invoice.CustomerLocation = job.CustomerLocation;
+            invoice.Description = job.Description;
+            invoice.SuspendCalcTotals();
+            try
+            {
+                foreach (var jobProduct in job.JobProducts.Where(jp => jp.InvoiceId == null).OrderBy(jp => jp.SortOrder).ToList())
+                {
+                    var line = CreateLine(invoice, 1);
+                    line.Product = jobProduct.Product;
+                    (line.Quantity, line.UnitPrice) = (jobProduct.Quantity, jobProduct.UnitPrice);
+                    jobProduct.Invoice = invoice;
+                }
+                foreach (var jobMiscCost in job.JobMiscCosts.Where(jmc => jmc.InvoiceId == null).OrderBy(jmc => jmc.SortOrder).ToList())
+                {
+                    var line = CreateLine(invoice, 3);
+                    (line.Description, line.Quantity, line.UnitPrice, line.TaxRate) = (jobMiscCost.Description, jobMiscCost.Quantity, jobMiscCost.UnitPrice, jobMiscCost.TaxRate ?? line.TaxRate);
+                    jobMiscCost.Invoice = invoice;
+                }
+                foreach (var entries in job.TimesheetEntries.Where(t => t.WorkType != null && t.InvoiceId == null).GroupBy(t => t.WorkType).ToList())
+                {
+                    var line = CreateLine(invoice, 2);
+                    line.WorkType = entries.Key;
+                    line.Quantity = WorkTypeHelper.ApplyRoundingAndMinimumPeriodRules(entries.Key, Convert.ToDecimal(entries.Sum(t => t.Duration)));
+                    foreach (var entry in entries)
+                        entry.Invoice = invoice;
+                }
+            }
+            finally
+            {
+                invoice.ResumeCalcTotals();
+                invoice.CalcTotals();
+            }
         }
 
         /// <summary>
@@ -259,7 +306,7 @@ namespace JalneTia
             invoice.CreatedBy = AppContext.Current.StaffMember.FullName;
             invoice.CreatedOn = AppContext.Current.GetNow();
 
-            customer ??= _parent as CustomerEntity;
+            customer ??= _parent as CustomerEntity ?? (_parent as JobEntity)?.Customer;
             if (customer != null)
                 SetCustomer(invoice, customer);
 

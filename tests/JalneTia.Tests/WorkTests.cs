@@ -279,6 +279,31 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
     }
 
     [Fact]
+    public void Job08_Invoices_AnInvoiceMadeOnAJobIsForItsCustomerLinkedToItAndTakesWhatIsLeftToInvoice()
+    {
+        var workspace = SignedIn();
+        var customer = NewCustomer("Job invoice customer");
+        var detail = Device.Run(() => JobDetailFactory.CreateInstance(workspace, customer, null));
+        var job = fixture.Run(() => detail.AddNew());
+        Device.Run(() =>
+        {
+            job.Description = "Boiler repair";
+            var cost = new JobMiscCostEntity { Id = Guid.NewGuid() };
+            MellatraDomainContext.Default.JobMiscCosts.Add(cost);
+            (cost.Job, cost.Description, cost.Quantity, cost.UnitPrice, cost.TaxRate) = (job, "Call-out", 1m, 80m, AppContext.Current.SystemOptions.DefaultTaxRate);
+        });
+        Assert.True(fixture.Run(() => detail.Save(false, "")));
+
+        Device.Run(detail.AddNewInvoice);
+        var invoice = OnScreen<InvoiceDetailViewModel>();
+        Assert.Equal((customer.Id, "Boiler repair", 96m), (invoice.Invoice.CustomerId, invoice.Invoice.Description, invoice.Invoice.Total));
+        Assert.Equal("Call-out", Assert.Single(invoice.Invoice.InvoiceLines).Description);
+        Assert.True(fixture.Run(() => invoice.Save(false, "")));
+        Assert.Contains(fixture.Stored("InvoiceJobEntity"), l => l.Value<string>("InvoiceId") == invoice.Invoice.Id.ToString() && l.Value<string>("JobId") == job.Id.ToString());
+        Assert.Equal(0m, job.MaterialsToInvoice);
+    }
+
+    [Fact]
     public void Job09_Purchases_ANewSupplierInvoiceCancelledOnItsScreenLeavesTheContext()
     {
         SignedIn();
