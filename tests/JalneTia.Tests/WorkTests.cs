@@ -215,6 +215,39 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
     }
 
     [Fact]
+    public void Job07_Quotes_ATemplateIsFoundAndAppliedToANewQuoteAndDeletingTheQuoteAsksToDeleteIt()
+    {
+        var workspace = SignedIn();
+        var name = ProgramFixture.Unique("Boiler quote");
+        var template = fixture.Run(async () =>
+        {
+            var template = new EstimateTemplateEntity { Id = Guid.NewGuid(), EstimateTemplateName = name, TaxCalculationMethodId = AppContext.Current.SystemOptions.DefaultTaxCalculationMethodId };
+            MellatraDomainContext.Default.EstimateTemplates.Add(template);
+            var line = new EstimateTemplateLineEntity { Id = Guid.NewGuid() };
+            MellatraDomainContext.Default.EstimateTemplateLines.Add(line);
+            (line.EstimateTemplate, line.CostType, line.Description, line.Quantity, line.UnitPrice, line.TaxRate) = (template, 3, "Flue check", 1m, 40m, AppContext.Current.SystemOptions.DefaultTaxRate);
+            Assert.True(await MellatraDomainContext.Default.SubmitChanges(new Entity[] { template, line }));
+            return template;
+        });
+        var customer = NewCustomer("Template customer");
+        var detail = Device.Run(() => (EstimateDetailViewModel)EstimateDetailFactory.CreateInstance(workspace, (Entity)customer, null));
+        var estimate = fixture.Run(() => detail.AddNew());
+
+        var selector = Device.Run(() => new ItemTemplateSelectorViewModel<EstimateTemplateEntity, EstimateEntity>(workspace, estimate, true));
+        var found = Assert.Single(fixture.Run(() => selector.SearchTemplates(name)).Cast<EstimateTemplateEntity>());
+        Device.Run(() => { selector.SelectedTemplate = found; selector.ApplyTemplate(); });
+        Device.WaitForIdle();
+        Assert.Equal(("Flue check", 48m), (Assert.Single(estimate.EstimateLines).Description, estimate.Total));
+
+        Assert.True(fixture.Run(() => detail.Save(false, "")));
+        Device.Run(detail.Delete);
+        var asked = Device.Screen();
+        Assert.Contains(AppStrings.ConfirmDeleteMessage, asked);
+        Assert.DoesNotContain(AppStrings.DeleteEnquiry, asked);
+        Device.Tap(AppStrings.Cancel);
+    }
+
+    [Fact]
     public void Job07_Quotes_AQuoteWhoseLinesTheJobHasNotLoadedIsCopiedToTheJobsTasksAndMaterials()
     {
         var workspace = SignedIn();
