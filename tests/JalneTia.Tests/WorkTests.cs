@@ -398,6 +398,16 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         Device.Run(() => jobEntity.Description = "Brackets");
         Assert.True(fixture.Run(() => job.Save(false, "")));
 
+        // A new bill line takes the company's default tax rate, as an order line does.
+        Device.Run(job.AddNewSupplierInvoice);
+        var newBill = OnScreen<SupplierInvoiceDetailViewModel>();
+        AddLine<SupplierInvoiceLineDetailViewModel>(newBill.AddNewSupplierInvoiceLine, "Misc", line =>
+        {
+            Assert.Equal(AppContext.Current.SystemOptions.DefaultTaxRate, line.SupplierInvoiceLine.TaxRate);
+            line.Cancel();
+        });
+        Device.Run(newBill.Cancel);
+
         var order = Device.Run(() => new PurchaseOrderDetailViewModel(workspace, new FastObservableCollection<Entity>(), job.Job));
         fixture.Run(() => order.AddNew());
         Device.Run(() => order.PurchaseOrder.Supplier = supplier);
@@ -417,13 +427,6 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         Assert.Equal((4.20m, 0.05m, 47.88m), (billLine.UnitPrice, billLine.DiscountPercentage, billLine.Amount));
         Assert.Equal(order.PurchaseOrder.Total, bill.SupplierInvoice.Total);
 
-        // A new bill line takes the company's default tax rate, as an order line does.
-        AddLine<SupplierInvoiceLineDetailViewModel>(bill.AddNewSupplierInvoiceLine, "Misc", line =>
-        {
-            Assert.Equal(AppContext.Current.SystemOptions.DefaultTaxRate, line.SupplierInvoiceLine.TaxRate);
-            line.Cancel();
-        });
-
         Device.Run(() => bill.SupplierInvoice.InvoiceNumber = "B-1901");
         Device.Run(bill.Save);
         Device.WaitForIdle();
@@ -433,8 +436,10 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         Device.Screen();
         Device.Tap("B-1901");
         Device.Tap("Bracket");
-        Device.Run(() => OnScreen<SelectSupplierInvoiceLinesToJobViewModel>().SelectItemsCompleted(false));
-        Device.Run(() => OnScreen<SupplierInvoiceCopyToJobMaterialsParamsViewModel>().Object.MiscellaneousLinesMarkupPercentage = 0.2m);
+        var lines = OnScreen<SelectSupplierInvoiceLinesToJobViewModel>();
+        Device.Run(() => lines.SelectItemsCompleted(false));
+        var copy = OnScreen<SupplierInvoiceCopyToJobMaterialsParamsViewModel>();
+        Device.Run(() => copy.Object.MiscellaneousLinesMarkupPercentage = 0.2m);
         Device.Screen();
         Device.Tap("Done");
         var cost = Assert.Single(Device.Run(() => job.Job.JobMiscCosts.ToList()));
