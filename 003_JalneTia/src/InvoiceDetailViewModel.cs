@@ -26,7 +26,8 @@ namespace JalneTia
             : base(workspace, list, nameof(InvoiceLineEntity.InvoiceId), MellatraDomainContext.Default.Invoices)
         {
             _parent = parent;
-            TakeOnsitePaymentCommand = new Command(AddNewInvoicePayment, () => ArePaymentsAvailable);
+            // Onsite payment is web payment (a payment link), or what sets it up when the company has none.
+            TakeOnsitePaymentCommand = new Command(() => AppContext.GetService<Mellatra.Core.Presentation.Payments.Interfaces.IPaymentOptionViewService>().PresentOnsitePaymentOptions(Invoice.Id), () => ArePaymentsAvailable);
         }
 
         public InvoiceDetailViewModel(IWorkspace workspace, CustomerEntity customer, IActionable wrappedAction)
@@ -113,7 +114,54 @@ namespace JalneTia
             if (invoice == null)
                 return;
 
+            if (_parent is JobEntity job)
+                CopyJob(invoice, job);
             Open(invoice);
+        }
+
+        /// <summary>
+        /// An invoice made on a job is linked to it, for its site, and takes what is still to
+        /// invoice on it, which this invoice then marks invoiced: its materials and other costs as
+        /// priced on the job, and its time as a labour line per work type.
+        /// </summary>
+        private static void CopyJob(InvoiceEntity invoice, JobEntity job)
+        {
+            var invoiceJob = new InvoiceJobEntity { Id = Guid.NewGuid() };
+            MellatraDomainContext.Default.InvoiceJobs.Add(invoiceJob);
+            invoiceJob.Invoice = invoice;
+            invoiceJob.Job = job;
+            invoice.CustomerLocation = job.CustomerLocation;
+            invoice.Description = job.Description;
+            invoice.SuspendCalcTotals();
+            try
+            {
+                foreach (var jobProduct in job.JobProducts.Where(jp => jp.InvoiceId == null).OrderBy(jp => jp.SortOrder).ToList())
+                {
+                    var line = CreateLine(invoice, 1);
+                    line.Product = jobProduct.Product;
+                    (line.Quantity, line.UnitPrice) = (jobProduct.Quantity, jobProduct.UnitPrice);
+                    jobProduct.Invoice = invoice;
+                }
+                foreach (var jobMiscCost in job.JobMiscCosts.Where(jmc => jmc.InvoiceId == null).OrderBy(jmc => jmc.SortOrder).ToList())
+                {
+                    var line = CreateLine(invoice, 3);
+                    (line.Description, line.Quantity, line.UnitPrice, line.TaxRate) = (jobMiscCost.Description, jobMiscCost.Quantity, jobMiscCost.UnitPrice, jobMiscCost.TaxRate ?? line.TaxRate);
+                    jobMiscCost.Invoice = invoice;
+                }
+                foreach (var entries in job.TimesheetEntries.Where(t => t.WorkType != null && t.InvoiceId == null).GroupBy(t => t.WorkType).ToList())
+                {
+                    var line = CreateLine(invoice, 2);
+                    line.WorkType = entries.Key;
+                    line.Quantity = WorkTypeHelper.ApplyRoundingAndMinimumPeriodRules(entries.Key, Convert.ToDecimal(entries.Sum(t => t.Duration)));
+                    foreach (var entry in entries)
+                        entry.Invoice = invoice;
+                }
+            }
+            finally
+            {
+                invoice.ResumeCalcTotals();
+                invoice.CalcTotals();
+            }
         }
 
         /// <summary>
@@ -186,7 +234,8 @@ namespace JalneTia
                     if (amount.HasValue)
                     {
                         var line = CreateLine(invoice, 3);
-                        line.Description = estimate.Description;
+                        // The invoice line needs a description, which a quote may not have.
+                        line.Description = string.IsNullOrEmpty(estimate.Description) ? estimate.EstimateNumber : estimate.Description;
                         line.TaxRate = estimate.EstimateLines.Select(el => el.TaxRate).FirstOrDefault(tr => tr != null) ?? line.TaxRate;
                         // The amount is a share of the quote's total, tax included.
                         line.UnitPrice = TaxHelper.ConvertToTaxCalculationMethod(amount.Value, line.TaxRatePercentage, line.TaxRatePercentage, TaxCalculationMethod.TaxIdInclusive, invoice.TaxCalculationMethodId);
@@ -221,6 +270,9 @@ namespace JalneTia
                 invoice.CalcTotals();
             }
 
+            // Copied line by line, the quote is invoiced by what the lines come to.
+            if (first != null)
+                invoice.AmountCopiedFromEstimate ??= invoice.Total;
             invoice.RaisePropertyChanged(nameof(InvoiceEntity.InvoiceLines));
             Open(invoice);
         }
@@ -254,7 +306,7 @@ namespace JalneTia
             invoice.CreatedBy = AppContext.Current.StaffMember.FullName;
             invoice.CreatedOn = AppContext.Current.GetNow();
 
-            customer ??= _parent as CustomerEntity;
+            customer ??= _parent as CustomerEntity ?? (_parent as JobEntity)?.Customer;
             if (customer != null)
                 SetCustomer(invoice, customer);
 
@@ -299,11 +351,13 @@ namespace JalneTia
         #region Totals
 
         /// <summary>
-        /// Recalculates and reports whether the total moved since the last check.
+        /// Recalculates and reports whether the total moved since the last check; the amount due is
+        /// shown again, as a payment may have changed it.
         /// </summary>
         public bool RecalculateAndCheckIfTotalChanged()
         {
             Invoice.CalcTotals();
+            RaisePropertyChanged(nameof(InvoicePaymentInfoText));
             var changed = Invoice.Total != _lastTotal;
             _lastTotal = Invoice.Total;
             return changed;

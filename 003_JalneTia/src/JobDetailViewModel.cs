@@ -702,9 +702,9 @@ namespace JalneTia
         public void SelectEstimateAndCopyToTasks()
         {
             var copyParams = new EstimateCopyToJobTasksParams(Job);
-            new EstimateCopyToJobTasksParamsViewModel().Edit(copyParams, done =>
+            new EstimateCopyToJobTasksParamsViewModel().Edit(copyParams, async done =>
             {
-                if (!done || copyParams.Estimate == null)
+                if (!done || copyParams.Estimate == null || !await LoadEstimateLines(copyParams.Estimate))
                     return;
 
                 foreach (var line in copyParams.Estimate.EstimateLines.Where(el => el.CostType == 2 && !el.IsInOptionalSectionAndIsDeclined).OrderBy(el => el.SortOrder))
@@ -729,9 +729,9 @@ namespace JalneTia
         public void SelectEstimateAndCopyToMaterials()
         {
             var copyParams = new EstimateCopyToJobMaterialsParams(Job);
-            new EstimateCopyToJobMaterialsParamsViewModel().Edit(copyParams, done =>
+            new EstimateCopyToJobMaterialsParamsViewModel().Edit(copyParams, async done =>
             {
-                if (!done || copyParams.Estimate == null)
+                if (!done || copyParams.Estimate == null || !await LoadEstimateLines(copyParams.Estimate))
                     return;
 
                 foreach (var line in copyParams.Estimate.EstimateLines.Where(el => !el.IsInOptionalSectionAndIsDeclined).OrderBy(el => el.SortOrder))
@@ -769,8 +769,21 @@ namespace JalneTia
         }
 
         /// <summary>
+        /// The job loads its quotes without their lines: the picked quote's are fetched before they are copied.
+        /// </summary>
+        private async Task<bool> LoadEstimateLines(EstimateEntity estimate)
+        {
+            ShowBusyIndicator();
+            var data = await EstimateRequests.GetEstimateDetail(estimate);
+            HideBusyIndicator();
+            data?.AttachToDomainContext(MellatraDomainContext.Default);
+            return data != null;
+        }
+
+        /// <summary>
         /// The picked bill lines become job materials (product lines) and other costs (the rest),
-        /// each linked to its bill line; other costs are priced at the bill price plus the markup.
+        /// each linked to its bill line and costed at its discounted price, which is then marked copied;
+        /// other costs are priced at that cost plus the markup (a fraction).
         /// </summary>
         public async void SelectSupplierInvoiceAndCopyToMaterials()
         {
@@ -790,7 +803,7 @@ namespace JalneTia
                     jobProduct.Product = line.Product;
                     jobProduct.Description = line.Description;
                     jobProduct.Quantity = line.Quantity;
-                    jobProduct.ProductUnitCost = line.UnitPrice;
+                    jobProduct.ProductUnitCost = line.UnitPrice - line.UnitDiscount;
                     jobProduct.SupplierInvoiceLine = line;
                     jobProduct.CostIncurredDate = copyParams.CostIncurredDate;
                     jobProduct.SortOrder = Job.JobProducts.Select(jp => jp.SortOrder).DefaultIfEmpty().Max() + 1;
@@ -804,13 +817,14 @@ namespace JalneTia
                     jobMiscCost.Job = Job;
                     jobMiscCost.Description = line.Description;
                     jobMiscCost.Quantity = line.Quantity;
-                    jobMiscCost.Cost = line.UnitPrice;
-                    jobMiscCost.UnitPrice = line.UnitPrice * (1 + copyParams.MiscellaneousLinesMarkupPercentage / 100m);
+                    jobMiscCost.Cost = line.UnitPrice - line.UnitDiscount;
+                    jobMiscCost.UnitPrice = jobMiscCost.Cost * (1 + copyParams.MiscellaneousLinesMarkupPercentage);
                     jobMiscCost.TaxRate = line.TaxRate;
                     jobMiscCost.SupplierInvoiceLine = line;
                     jobMiscCost.CostIncurredDate = copyParams.CostIncurredDate;
                     jobMiscCost.SortOrder = Job.JobMiscCosts.Select(jmc => jmc.SortOrder).DefaultIfEmpty().Max() + 1;
                 }
+                line.CopiedToCost = true;
             }
 
             Job.RaiseMaterialsTotalsChanged();

@@ -210,6 +210,100 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
     }
 
     [Fact]
+    public void Job07_Quotes_FromItsOptionsAQuoteIsCopiedToAnInvoiceThatSavesAndToAPurchaseOrder()
+    {
+        var workspace = SignedIn();
+        var (quote, estimate) = NewQuote(workspace, "Quote copies customer");
+        Assert.True(fixture.Run(() => quote.Save(false, "")));
+
+        Device.Run(quote.ShowOptions);
+        Device.Screen();
+        Device.Tap(AppStrings.CopyToInvoice);
+        Device.Tap(AppStrings.CopyEntireQuote);
+        Device.Tap("Done");
+        var invoice = OnScreen<InvoiceDetailViewModel>();
+        Assert.Equal((estimate.Id, 177.00m), (invoice.Invoice.EstimateId.Value, invoice.Invoice.Total));
+        Assert.True(fixture.Run(() => invoice.Save(false, "")));
+        Assert.Equal(2, fixture.Stored("InvoiceLineEntity").Count(l => l.Value<string>("InvoiceId") == invoice.Invoice.Id.ToString()));
+        Device.Run(() => invoice.CloseView());
+
+        Device.Run(quote.ShowOptions);
+        Device.Screen();
+        Device.Tap(AppStrings.CopyToPurchaseOrder);
+        var copy = OnScreen<EstimateCopyToPurchaseOrderParamsViewModel>();
+        Device.Run(() =>
+        {
+            copy.Object.Supplier = estimate.EstimateLines.Single(l => l.Product != null).Product.Supplier;
+            copy.Object.Lines.Single(l => l.EstimateLine.Product != null).IsSelected = true;
+        });
+        Device.Screen();
+        Device.Tap("Done");
+        var order = OnScreen<PurchaseOrderDetailViewModel>();
+        var line = Assert.Single(order.PurchaseOrder.PurchaseOrderLines);
+        Assert.Equal((3m, 10m, 30m), (line.Quantity, line.UnitPrice, order.PurchaseOrder.SubTotal));
+    }
+
+    [Fact]
+    public void Job07_Quotes_ATemplateIsFoundAndAppliedToANewQuoteAndDeletingTheQuoteAsksToDeleteIt()
+    {
+        var workspace = SignedIn();
+        var name = ProgramFixture.Unique("Boiler quote");
+        var template = fixture.Run(async () =>
+        {
+            var template = new EstimateTemplateEntity { Id = Guid.NewGuid(), EstimateTemplateName = name, TaxCalculationMethodId = AppContext.Current.SystemOptions.DefaultTaxCalculationMethodId };
+            MellatraDomainContext.Default.EstimateTemplates.Add(template);
+            var line = new EstimateTemplateLineEntity { Id = Guid.NewGuid() };
+            MellatraDomainContext.Default.EstimateTemplateLines.Add(line);
+            (line.EstimateTemplate, line.CostType, line.Description, line.Quantity, line.UnitPrice, line.TaxRate) = (template, 3, "Flue check", 1m, 40m, AppContext.Current.SystemOptions.DefaultTaxRate);
+            Assert.True(await MellatraDomainContext.Default.SubmitChanges(new Entity[] { template, line }));
+            return template;
+        });
+        var customer = NewCustomer("Template customer");
+        var detail = Device.Run(() => (EstimateDetailViewModel)EstimateDetailFactory.CreateInstance(workspace, (Entity)customer, null));
+        var estimate = fixture.Run(() => detail.AddNew());
+
+        var selector = Device.Run(() => new ItemTemplateSelectorViewModel<EstimateTemplateEntity, EstimateEntity>(workspace, estimate, true));
+        var found = Assert.Single(fixture.Run(() => selector.SearchTemplates(name)).Cast<EstimateTemplateEntity>());
+        Device.Run(() => { selector.SelectedTemplate = found; selector.ApplyTemplate(); });
+        Device.WaitForIdle();
+        Assert.Equal(("Flue check", 48m), (Assert.Single(estimate.EstimateLines).Description, estimate.Total));
+
+        Assert.True(fixture.Run(() => detail.Save(false, "")));
+        Device.Run(detail.Delete);
+        var asked = Device.Screen();
+        Assert.Contains(AppStrings.ConfirmDeleteMessage, asked);
+        Assert.DoesNotContain(AppStrings.DeleteEnquiry, asked);
+        Device.Tap(AppStrings.Cancel);
+    }
+
+    [Fact]
+    public void Job07_Quotes_AQuoteWhoseLinesTheJobHasNotLoadedIsCopiedToTheJobsTasksAndMaterials()
+    {
+        var workspace = SignedIn();
+        var (quote, estimate) = NewQuote(workspace, "Quote to job customer");
+        var detail = Device.Run(() => JobDetailFactory.CreateInstance(workspace, estimate.Customer, null));
+        var job = fixture.Run(() => detail.AddNew());
+        Device.Run(() => { job.Description = "From the quote"; estimate.Job = job; });
+        Assert.True(fixture.Run(() => quote.Save(false, "")));
+        // The job screen loads its quotes as a list, without their lines.
+        Device.Run(() => MellatraDomainContext.Default.EstimateLines.Clear());
+
+        void Copy<T>(Action select) where T : class
+        {
+            Device.Run(select);
+            var copy = OnScreen<T>() as dynamic;
+            Device.Run(() => copy.Object.Estimate = estimate);
+            Device.Screen();
+            Device.Tap("Done");
+        }
+        Copy<EstimateCopyToJobTasksParamsViewModel>(detail.SelectEstimateAndCopyToTasks);
+        Copy<EstimateCopyToJobMaterialsParamsViewModel>(detail.SelectEstimateAndCopyToMaterials);
+        Assert.Single(Device.Run(() => job.JobTasks.ToList()));
+        var material = Assert.Single(Device.Run(() => job.JobProducts.ToList()));
+        Assert.Equal((3m, 12.50m), (material.Quantity, material.UnitPrice));
+    }
+
+    [Fact]
     public void Job08_Invoices_LinesAreTaxedAndAPartPaymentOfTheApprovedInvoiceLeavesTheAmountDue()
     {
         var workspace = SignedIn();
@@ -228,17 +322,47 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         Device.Run(detail.Approve);
         Device.WaitForIdle();
         Assert.Equal(InvoiceStatus.Approved, detail.Invoice.Status);
-        Device.Run(detail.AddNewInvoicePayment);
+        // The approved invoice's screen takes payments at once, and Done saves one with the invoice (it has no Save).
+        Device.Screen();
+        Device.Tap(AppStrings.AddNewInvoicePayment);
         var payment = OnScreen<InvoicePaymentDetailViewModel>();
         Assert.Equal(195.00m, payment.InvoicePayment.Amount);
         Device.Run(() => { payment.InvoicePayment.Amount = 120m; payment.Done(); });
         Device.WaitForIdle();
         Assert.Equal((120m, 75m, false), (detail.Invoice.Paid, detail.Invoice.Due, detail.Invoice.IsFullyPaid));
+        Assert.Contains($"{AppStrings.AmountDue}: 75.00", Device.Screen());
+        // Onsite payment is web payment; this company has not set it up, so it is shown how to.
+        Assert.Contains(AppStrings.TakeOnsiteWebPaymentTitle, Device.Tap(AppStrings.TakeOnsitePaymentButton));
+        Device.Tap("ToolbarLeftButton");
 
-        Assert.True(fixture.Run(() => detail.Save(false, "")));
         var stored = Assert.Single(fixture.Stored("InvoiceEntity"), i => i.Value<string>("Id") == invoice.Id.ToString());
         Assert.Equal((InvoiceStatus.Approved, 75m), (stored.Value<int>("Status"), stored.Value<decimal>("Due")));
         Assert.Equal(120m, Assert.Single(fixture.Stored("InvoicePaymentEntity"), p => p.Value<string>("InvoiceId") == invoice.Id.ToString()).Value<decimal>("Amount"));
+    }
+
+    [Fact]
+    public void Job08_Invoices_AnInvoiceMadeOnAJobIsForItsCustomerLinkedToItAndTakesWhatIsLeftToInvoice()
+    {
+        var workspace = SignedIn();
+        var customer = NewCustomer("Job invoice customer");
+        var detail = Device.Run(() => JobDetailFactory.CreateInstance(workspace, customer, null));
+        var job = fixture.Run(() => detail.AddNew());
+        Device.Run(() =>
+        {
+            job.Description = "Boiler repair";
+            var cost = new JobMiscCostEntity { Id = Guid.NewGuid() };
+            MellatraDomainContext.Default.JobMiscCosts.Add(cost);
+            (cost.Job, cost.Description, cost.Quantity, cost.UnitPrice, cost.TaxRate) = (job, "Call-out", 1m, 80m, AppContext.Current.SystemOptions.DefaultTaxRate);
+        });
+        Assert.True(fixture.Run(() => detail.Save(false, "")));
+
+        Device.Run(detail.AddNewInvoice);
+        var invoice = OnScreen<InvoiceDetailViewModel>();
+        Assert.Equal((customer.Id, "Boiler repair", 96m), (invoice.Invoice.CustomerId, invoice.Invoice.Description, invoice.Invoice.Total));
+        Assert.Equal("Call-out", Assert.Single(invoice.Invoice.InvoiceLines).Description);
+        Assert.True(fixture.Run(() => invoice.Save(false, "")));
+        Assert.Contains(fixture.Stored("InvoiceJobEntity"), l => l.Value<string>("InvoiceId") == invoice.Invoice.Id.ToString() && l.Value<string>("JobId") == job.Id.ToString());
+        Assert.Equal(0m, job.MaterialsToInvoice);
     }
 
     [Fact]
@@ -303,6 +427,66 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
     }
 
     [Fact]
+    public void Rules_Purchases_AnOrderIsBilledAtItsPricesAndTheBillCostedToTheJobAtItsDiscountAndMarkup()
+    {
+        var workspace = SignedIn();
+        var customer = NewCustomer("Purchases customer");
+        var supplier = NewProduct("Purchases bracket", 1m).Supplier;
+        var job = Device.Run(() => JobDetailFactory.CreateInstance(workspace, customer, null));
+        var jobEntity = fixture.Run(() => job.AddNew());
+        Device.Run(() => jobEntity.Description = "Brackets");
+        Assert.True(fixture.Run(() => job.Save(false, "")));
+
+        // A new bill line takes the company's default tax rate, as an order line does.
+        Device.Run(job.AddNewSupplierInvoice);
+        var newBill = OnScreen<SupplierInvoiceDetailViewModel>();
+        AddLine<SupplierInvoiceLineDetailViewModel>(newBill.AddNewSupplierInvoiceLine, "Misc", line =>
+        {
+            Assert.Equal(AppContext.Current.SystemOptions.DefaultTaxRate, line.SupplierInvoiceLine.TaxRate);
+            line.Cancel();
+        });
+        Device.Run(newBill.Cancel);
+
+        var order = Device.Run(() => new PurchaseOrderDetailViewModel(workspace, new FastObservableCollection<Entity>(), job.Job));
+        fixture.Run(() => order.AddNew());
+        Device.Run(() => order.PurchaseOrder.Supplier = supplier);
+        AddLine<PurchaseOrderLineDetailViewModel>(order.AddNewPurchaseOrderLine, "Misc", line =>
+        {
+            line.PurchaseOrderLine.Description = "Bracket";
+            (line.PurchaseOrderLine.Quantity, line.PurchaseOrderLine.UnitPrice, line.PurchaseOrderLine.DiscountPercentage) = (12m, 4.20m, 0.05m);
+            line.Done();
+        });
+        Device.Run(order.Approve);
+        Device.WaitForIdle();
+        Device.Run(order.CopyToSupplierInvoice);
+        Device.Screen();
+        Device.Tap("Done");
+        var bill = OnScreen<SupplierInvoiceDetailViewModel>();
+        var billLine = Assert.Single(bill.SupplierInvoice.SupplierInvoiceLines);
+        Assert.Equal((4.20m, 0.05m, 47.88m), (billLine.UnitPrice, billLine.DiscountPercentage, billLine.Amount));
+        Assert.Equal(order.PurchaseOrder.Total, bill.SupplierInvoice.Total);
+
+        Device.Run(() => bill.SupplierInvoice.InvoiceNumber = "B-1901");
+        Device.Run(bill.Save);
+        Device.WaitForIdle();
+
+        // Copied to the job's other costs at a 20% markup (0.20 on the copy screen) on the line's 4.20 less 5%.
+        Device.Run(job.SelectSupplierInvoiceAndCopyToMaterials);
+        Device.Screen();
+        Device.Tap("B-1901");
+        Device.Tap("Bracket");
+        var lines = OnScreen<SelectSupplierInvoiceLinesToJobViewModel>();
+        Device.Run(() => lines.SelectItemsCompleted(false));
+        var copy = OnScreen<SupplierInvoiceCopyToJobMaterialsParamsViewModel>();
+        Device.Run(() => copy.Object.MiscellaneousLinesMarkupPercentage = 0.2m);
+        Device.Screen();
+        Device.Tap("Done");
+        var cost = Assert.Single(Device.Run(() => job.Job.JobMiscCosts.ToList()));
+        Assert.Equal((12m, 3.99m, 4.788m), (cost.Quantity, cost.Cost, cost.UnitPrice));
+        Assert.True(billLine.CopiedToCost);
+    }
+
+    [Fact]
     public void Rules_QuoteTax_InclusivePricesHoldTheirTaxAndNoTaxDropsIt()
     {
         var workspace = SignedIn();
@@ -341,6 +525,8 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         var half = InvoicePart(InvoiceType.Percentage, 0.5m);
         Assert.Equal((177.00m, 88.50m), (half.Screen.QuoteTotal, half.Screen.InvoiceTotal));
         Assert.Equal((88.50m, 14.75m), (half.Invoice.Total, half.Invoice.Tax));
+        // Its one line needs a description, which the quote has not: it takes the quote's number.
+        Assert.Equal(estimate.EstimateNumber, Assert.Single(half.Invoice.InvoiceLines).Description);
         Assert.Equal(88.50m, estimate.ToBeInvoiced);
 
         var rest = InvoicePart(InvoiceType.RemainingAmount);
