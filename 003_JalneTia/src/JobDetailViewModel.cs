@@ -324,13 +324,18 @@ namespace JalneTia
         }
 
         /// <summary>
-        /// A saved job is announced (JobSavedMessage), so the map can refresh its pin.
+        /// A saved job is announced (JobSavedMessage), so the map can refresh its pin; the bill lines
+        /// copied to its costs are saved with their copied mark (and their bills' copied state).
         /// </summary>
         public override async Task<bool> Save(bool close, string savedMessage)
         {
             var isSaved = await base.Save(close, savedMessage);
             if (isSaved)
             {
+                var copiedLines = Job.JobProducts.Select(jp => jp.SupplierInvoiceLine).Concat(Job.JobMiscCosts.Select(jmc => jmc.SupplierInvoiceLine))
+                    .Where(line => line?.IsDirty == true).ToList();
+                if (copiedLines.Count > 0)
+                    isSaved = await MellatraDomainContext.Default.SubmitChanges(copiedLines.Concat<Entity>(copiedLines.Select(line => line.SupplierInvoice).Where(bill => bill?.IsDirty == true).Distinct()));
                 AppContext.GetService<IMessagingService>()?.Send(new JobSavedMessage { JobId = Job.Id });
             }
             return isSaved;

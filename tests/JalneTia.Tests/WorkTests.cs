@@ -484,6 +484,9 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         var cost = Assert.Single(Device.Run(() => job.Job.JobMiscCosts.ToList()));
         Assert.Equal((12m, 3.99m, 4.788m), (cost.Quantity, cost.Cost, cost.UnitPrice));
         Assert.True(billLine.CopiedToCost);
+        // The job's save keeps the mark, so the line is not offered again after a restart.
+        Assert.True(fixture.Run(() => job.Save(false, "")));
+        Assert.True(fixture.Stored("SupplierInvoiceLineEntity").Single(l => l.Value<string>("Id") == billLine.Id.ToString()).Value<bool>("CopiedToCost"));
     }
 
     [Fact]
