@@ -17,7 +17,6 @@ namespace JalneTia
     {
         private readonly Entity _parent;
         private readonly IActionable _wrappedAction;
-        private decimal _lastTotal;
 
         /// <summary>
         /// Raised after a line screen closes, so the view can redraw its line sections.
@@ -218,7 +217,6 @@ namespace JalneTia
             BaseEntity = estimate;
             if (estimate.EntityState == EntityState.Added && BaseEntityList != null && !BaseEntityList.Contains(estimate))
                 BaseEntityList.Insert(0, estimate);
-            _lastTotal = estimate.Total;
             PushViewOnToWorkspace();
             RaiseEstimateChanged();
         }
@@ -241,14 +239,13 @@ namespace JalneTia
         }
 
         /// <summary>
-        /// Recalculates and reports whether the total moved since the last check.
+        /// Recalculates and reports whether that moved the total (a line edit cut short).
         /// </summary>
         public bool RecalculateAndCheckIfTotalChanged()
         {
+            var total = Estimate.Total;
             Estimate.CalcTotals();
-            var changed = Estimate.Total != _lastTotal;
-            _lastTotal = Estimate.Total;
-            return changed;
+            return Estimate.Total != total;
         }
 
         #endregion

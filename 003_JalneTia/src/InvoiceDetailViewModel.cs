@@ -17,7 +17,6 @@ namespace JalneTia
     {
         private readonly Entity _parent;
         private readonly IActionable _wrappedAction;
-        private decimal _lastTotal;
 
         public event EventHandler StateChanged;
         public event EventHandler ScrollToAddNewItemButton;
@@ -327,7 +326,6 @@ namespace JalneTia
             BaseEntity = invoice;
             if (invoice.EntityState == EntityState.Added && BaseEntityList != null && !BaseEntityList.Contains(invoice))
                 BaseEntityList.Insert(0, invoice);
-            _lastTotal = invoice.Total;
             PushViewOnToWorkspace();
             RaiseInvoiceChanged();
         }
@@ -351,16 +349,15 @@ namespace JalneTia
         #region Totals
 
         /// <summary>
-        /// Recalculates and reports whether the total moved since the last check; the amount due is
+        /// Recalculates and reports whether that moved the total (a line edit cut short); the amount due is
         /// shown again, as a payment may have changed it.
         /// </summary>
         public bool RecalculateAndCheckIfTotalChanged()
         {
+            var total = Invoice.Total;
             Invoice.CalcTotals();
             RaisePropertyChanged(nameof(InvoicePaymentInfoText));
-            var changed = Invoice.Total != _lastTotal;
-            _lastTotal = Invoice.Total;
-            return changed;
+            return Invoice.Total != total;
         }
 
         #endregion

@@ -83,6 +83,10 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         Assert.NotNull(line);
         Device.Run(() => fillAndClose(line));
         Device.WaitForIdle();
+        // A line added on its screen has moved the total already: back on the document no "total changed" alert.
+        var screen = Device.Screen();
+        Assert.DoesNotContain(AppStrings.QuoteTotalChanged, screen);
+        Assert.DoesNotContain(AppStrings.InvoiceTotalChanged, screen);
         AnswerAlerts();
     }
 
