@@ -525,8 +525,10 @@ public class OfficeTests(ProgramFixture fixture)
         var name = ProgramFixture.Unique("Reduced 5%");
         Device.Run(() => AppContext.GetService<ITaxRateSettingsService>().AddNewTaxRate());
         var detail = OnScreen<NewTaxRateDetailViewModel>();
-        Device.Run(() => detail.Rate = 0.05m);
-        // The rate is held as a fraction and shown (and typed) as a percentage.
+        // The rate is typed as a percentage (its field follows the name's) and held as a fraction.
+        Device.Screen();
+        Device.Type(Device.Items.Where(i => i.Editable).ElementAt(1).Index.ToString(), "5");
+        Assert.Equal(0.05m, detail.Rate);
         Assert.Contains("field = \"5.00%\"", Device.Screen());
         fixture.Run(() => detail.SaveCommand.ExecuteAsync(null));
         Assert.Same(detail, OnScreen<NewTaxRateDetailViewModel>());
