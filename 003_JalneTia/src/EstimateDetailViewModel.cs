@@ -123,7 +123,7 @@ namespace JalneTia
                 return;
 
             var selector = new ItemTemplateSelectorViewModel<EstimateTemplateEntity, EstimateEntity>(CurrentWorkspace, estimate, true);
-            selector.TemplateSelected += _ => RaiseEstimateChanged();
+            selector.TemplateSelected += _ => { RaiseEstimateChanged(); EstimateReLoaded?.Invoke(this, EventArgs.Empty); };
             selector.SelectTemplate();
         }
 

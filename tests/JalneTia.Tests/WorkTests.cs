@@ -264,13 +264,16 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         });
         var customer = NewCustomer("Template customer");
         var detail = Device.Run(() => (EstimateDetailViewModel)EstimateDetailFactory.CreateInstance(workspace, (Entity)customer, null));
-        var estimate = fixture.Run(() => detail.AddNew());
+        fixture.Run(() => detail.AddNewFromTemplate());
+        var estimate = Device.Run(() => detail.Estimate);
 
-        var selector = Device.Run(() => new ItemTemplateSelectorViewModel<EstimateTemplateEntity, EstimateEntity>(workspace, estimate, true));
+        var selector = OnScreen<ItemTemplateSelectorViewModel<EstimateTemplateEntity, EstimateEntity>>();
         var found = Assert.Single(fixture.Run(() => selector.SearchTemplates(name)).Cast<EstimateTemplateEntity>());
         Device.Run(() => { selector.SelectedTemplate = found; selector.ApplyTemplate(); });
         Device.WaitForIdle();
         Assert.Equal(("Flue check", 48m), (Assert.Single(estimate.EstimateLines).Description, estimate.Total));
+        // The quote screen shows the applied line at once.
+        Assert.Contains("Flue check", Device.Screen());
 
         Assert.True(fixture.Run(() => detail.Save(false, "")));
         Device.Run(detail.Delete);
