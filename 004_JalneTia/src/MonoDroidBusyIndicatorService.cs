@@ -41,8 +41,10 @@ namespace JalneTia
             }
 
             _instance.SetMessage(title);
-            
-            await _instance.ShowAsync();
+
+            // A dialog already on screen raises no second show event, so a nested show does not wait for one.
+            if (!_instance.IsShowing)
+                await _instance.ShowAsync();
         }
 
         /// <summary>

@@ -10,6 +10,7 @@ using Mellatra.Core.Application.Exceptions;
 using Mellatra.Core.Application.Notes.Enumerations;
 using Mellatra.Core.Application.Notes.Interfaces;
 using Mellatra.Core.Infrastructure.Loggers.Interfaces;
+using Mellatra.Core.Presentation.UserInterfaces.BusyIndicators.Interfaces;
 using Mindscape.Raygun4Net;
 using Raygun4Maui;
 using Xam.Plugin.SolroLin.LiTr;
@@ -133,6 +134,19 @@ public class DeviceTests(ProgramFixture fixture)
         Assert.Contains(Device.Run(() => AppStrings.UnhandledExceptionMessage), Device.Screen());
         Device.Tap(AppStrings.OK);
         Device.Run(ServiceManager.UserInterfaceService.HideBusyIndicator);
+    }
+
+    [Fact]
+    public void BusyIndicator_ANestedShowGoesOnUnderTheShownDialog_AndTheLastHideClosesIt()
+    {
+        var busy = Device.Run(() => AppContext.GetService<IBusyIndicatorService>());
+        Assert.True(Device.Run(() => busy.ShowAsync("Outer")).Wait(TimeSpan.FromSeconds(10)));
+        // Start trial's indicator is still up when an onboarding step shows its own (the dialog shows no second time).
+        Assert.True(Device.Run(() => busy.ShowAsync("Inner")).Wait(TimeSpan.FromSeconds(10)));
+        Device.Run(busy.HideAsync).Wait();
+        Assert.Contains("Outer", Device.Screen());
+        Device.Run(busy.HideAsync).Wait();
+        Assert.DoesNotContain("Outer", Device.Screen());
     }
 
     [Fact]
