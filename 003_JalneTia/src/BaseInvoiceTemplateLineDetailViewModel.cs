@@ -21,13 +21,7 @@ public abstract class BaseInvoiceTemplateLineDetailViewModel : ViewModel
 
 	public bool IsNew { get; set; }
 
-	public string AmountLabelText => _invoiceTemplateLine?.InvoiceTemplate?.TaxCalculationMethodId switch
-	{
-		1 => AppStrings.AmountTaxExclusive,
-		2 => AppStrings.AmountTaxInclusive,
-		3 => AppStrings.AmountNoTax,
-		_ => AppStrings.Amount
-	};
+	public string AmountLabelText => TaxHelper.GetAmountLabelText(_invoiceTemplateLine?.InvoiceTemplate?.TaxCalculationMethodId);
 
 	public void Edit(InvoiceTemplateLineEntity invoiceTemplateLine, Action<bool> callback)
 	{

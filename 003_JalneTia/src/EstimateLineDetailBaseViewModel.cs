@@ -17,13 +17,7 @@ namespace JalneTia
         /// <summary>
         /// The amount label follows the quote's tax calculation method.
         /// </summary>
-        public string AmountLabelText => EstimateLine?.Estimate?.TaxCalculationMethodId switch
-        {
-            (int)TaxCalculationMethod.TaxIdExclusive => AppStrings.AmountTaxExclusive,
-            (int)TaxCalculationMethod.TaxIdInclusive => AppStrings.AmountTaxInclusive,
-            (int)TaxCalculationMethod.NoTaxIdNoTax => AppStrings.AmountNoTax,
-            _ => AppStrings.Amount
-        };
+        public string AmountLabelText => TaxHelper.GetAmountLabelText(EstimateLine?.Estimate?.TaxCalculationMethodId);
 
         private EstimateLineDetailCallback _callback;
 

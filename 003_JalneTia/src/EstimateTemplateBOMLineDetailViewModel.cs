@@ -15,13 +15,7 @@ namespace JalneTia
         /// <summary>
         /// The amount label follows the quote template's tax calculation method.
         /// </summary>
-        public string AmountLabelText => EstimateTemplateBOMLine?.EstimateTemplate?.TaxCalculationMethodId switch
-        {
-            (int)TaxCalculationMethod.TaxIdExclusive => AppStrings.AmountTaxExclusive,
-            (int)TaxCalculationMethod.TaxIdInclusive => AppStrings.AmountTaxInclusive,
-            (int)TaxCalculationMethod.NoTaxIdNoTax => AppStrings.AmountNoTax,
-            _ => AppStrings.Amount
-        };
+        public string AmountLabelText => TaxHelper.GetAmountLabelText(EstimateTemplateBOMLine?.EstimateTemplate?.TaxCalculationMethodId);
 
         public EstimateTemplateBOMLineDetailViewModel(IWorkspace workspace) : base(workspace)
         {

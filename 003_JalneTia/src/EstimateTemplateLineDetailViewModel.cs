@@ -16,13 +16,7 @@ namespace JalneTia
         /// <summary>
         /// The amount label follows the quote template's tax calculation method.
         /// </summary>
-        public string AmountLabelText => EstimateTemplateLine?.EstimateTemplate?.TaxCalculationMethodId switch
-        {
-            (int)TaxCalculationMethod.TaxIdExclusive => AppStrings.AmountTaxExclusive,
-            (int)TaxCalculationMethod.TaxIdInclusive => AppStrings.AmountTaxInclusive,
-            (int)TaxCalculationMethod.NoTaxIdNoTax => AppStrings.AmountNoTax,
-            _ => AppStrings.Amount
-        };
+        public string AmountLabelText => TaxHelper.GetAmountLabelText(EstimateTemplateLine?.EstimateTemplate?.TaxCalculationMethodId);
 
         public bool IsNew { get; set; }
 

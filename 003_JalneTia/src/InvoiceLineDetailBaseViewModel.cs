@@ -29,13 +29,7 @@ namespace JalneTia
         /// <summary>
         /// TaxCalculationMethodId 1, 2 and 3 give the exclusive, inclusive and no-tax label.
         /// </summary>
-        public string AmountLabelText => InvoiceLine?.Invoice?.TaxCalculationMethodId switch
-        {
-            1 => AppStrings.AmountTaxExclusive,
-            2 => AppStrings.AmountTaxInclusive,
-            3 => AppStrings.AmountNoTax,
-            _ => AppStrings.Amount
-        };
+        public string AmountLabelText => TaxHelper.GetAmountLabelText(InvoiceLine?.Invoice?.TaxCalculationMethodId);
 
         public bool IsAccountCodesVisible => AccountingSoftwareManager.IsAccountingSoftwareSetup();
 

@@ -15,13 +15,7 @@ namespace JalneTia
         /// <summary>
         /// The amount label follows the job's tax calculation method.
         /// </summary>
-        public string AmountLabelText => JobProduct?.Job?.TaxCalculationMethodId switch
-        {
-            (int)TaxCalculationMethod.TaxIdExclusive => AppStrings.AmountTaxExclusive,
-            (int)TaxCalculationMethod.TaxIdInclusive => AppStrings.AmountTaxInclusive,
-            (int)TaxCalculationMethod.NoTaxIdNoTax => AppStrings.AmountNoTax,
-            _ => AppStrings.Amount
-        };
+        public string AmountLabelText => TaxHelper.GetAmountLabelText(JobProduct?.Job?.TaxCalculationMethodId);
 
         public bool IsNew { get; set; }
 

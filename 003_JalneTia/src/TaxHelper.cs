@@ -84,6 +84,20 @@ public static class TaxHelper
     }
 
     /// <summary>
+    /// The label of a line's amount, by its document's tax calculation method (plain Amount while it has none).
+    /// </summary>
+    public static string GetAmountLabelText(int? taxCalculationMethod)
+    {
+        return taxCalculationMethod switch
+        {
+            TaxCalculationMethod.TaxIdExclusive => AppStrings.AmountTaxExclusive,
+            TaxCalculationMethod.TaxIdInclusive => AppStrings.AmountTaxInclusive,
+            TaxCalculationMethod.NoTaxIdNoTax => AppStrings.AmountNoTax,
+            _ => AppStrings.Amount
+        };
+    }
+
+    /// <summary>
     /// Matching ignores case and surrounding whitespace; a null name throws from Trim.
     /// </summary>
     public static bool TryToGetTaxCalculationMethodIdFromDisplayName(string taxCalculationMethodDisplayName, out int result)
