@@ -413,7 +413,6 @@ namespace Host
                     return Screen();
                 case "pick" when arg.Length > 0:
                     return Pick(Unquote(arg));
-                    return Run(() => { var sb = new System.Text.StringBuilder(); void D(Android.Views.View v, int d) { sb.Append(new string(' ', d*2)).Append(v.GetType().Name).Append($" {v.Left},{v.Top} {v.Width}x{v.Height} m{v.MeasuredWidth}x{v.MeasuredHeight} {v.Visibility} lp={v.LayoutParameters?.Width},{v.LayoutParameters?.Height}\n"); if (v is ViewGroup g) for (var i = 0; i < g.ChildCount; i++) D(g.GetChildAt(i), d+1); } D(ActivityThread.Top.Window.DecorView, 0); return sb.ToString(); });
                 case null:
                     return "";
                 default:
