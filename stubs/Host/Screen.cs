@@ -501,9 +501,7 @@ namespace Host
                 case ListRow row:
                     return TapRow(row);
                 case DrawnAt d:
-                    var down = Android.OS.SystemClock.UptimeMillis();
-                    d.View.DispatchTouchEvent(Android.Views.MotionEvent.Obtain(down, down, Android.Views.MotionEventActions.Down, d.X, d.Y, 0));
-                    d.View.DispatchTouchEvent(Android.Views.MotionEvent.Obtain(down, down + 100, Android.Views.MotionEventActions.Up, d.X, d.Y, 0));
+                    Touch(d.View, d.X, d.Y);
                     return null;
                 case ToolbarItem tool:
                     ((IMenuItemController)tool).Activate();
@@ -550,13 +548,19 @@ namespace Host
                 if (typeof(AView).GetField("Touch", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(x) != null
                     || typeof(AView).GetField("_touchListener", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(x) != null)
                 {
-                    var down = Android.OS.SystemClock.UptimeMillis();
-                    x.DispatchTouchEvent(Android.Views.MotionEvent.Obtain(down, down, Android.Views.MotionEventActions.Down, x.Width / 2f, x.Height / 2f, 0));
-                    x.DispatchTouchEvent(Android.Views.MotionEvent.Obtain(down, down + 100, Android.Views.MotionEventActions.Up, x.Width / 2f, x.Height / 2f, 0));
+                    Touch(x, x.Width / 2f, x.Height / 2f);
                     return null;
                 }
             }
             return "nothing there takes a tap";
+        }
+
+        /// <summary>A finger going down on the view at (x, y) and up again.</summary>
+        static void Touch(AView view, float x, float y)
+        {
+            var down = Android.OS.SystemClock.UptimeMillis();
+            view.DispatchTouchEvent(Android.Views.MotionEvent.Obtain(down, down, Android.Views.MotionEventActions.Down, x, y, 0));
+            view.DispatchTouchEvent(Android.Views.MotionEvent.Obtain(down, down + 100, Android.Views.MotionEventActions.Up, x, y, 0));
         }
 
         static string TapMaui(Element e)
