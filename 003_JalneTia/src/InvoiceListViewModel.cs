@@ -183,14 +183,15 @@ namespace JalneTia
         }
 
         /// <summary>
-        /// A new invoice is started only after the list has loaded.
+        /// A new invoice is started only after the list has loaded; it is not awaited, so this task
+        /// completes, and the caller pushes the list, before the new invoice opens over it.
         /// </summary>
         public async Task LoadDefaultDataAndAddNewInvoice()
         {
             if (!await RefreshInvoices())
                 return;
 
-            await AddNewInvoice();
+            _ = AddNewInvoice();
         }
 
         protected override string GetScreenName()

@@ -156,6 +156,20 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
     }
 
     [Fact]
+    public void Job03_Navigation_CreateAnInvoiceOnTheDashboardOpensTheNewInvoiceOverTheInvoiceList()
+    {
+        fixture.SignIn();
+        var dashboard = Route<DashboardViewModel>("/dashboard");
+        Device.Run(dashboard.AddNewInvoice);
+        var invoice = OnScreen<InvoiceDetailViewModel>();
+        Assert.NotNull(invoice);
+        Device.Run(invoice.Cancel);
+        var list = OnScreen<InvoiceListViewModel>();
+        Assert.NotNull(list);
+        Device.Run(() => list.PopViewFromWorkspace(TransitionAnimation.None));
+    }
+
+    [Fact]
     public void Job03_Navigation_MoreOpensSalesAndItsQuoteAndInvoiceListsAndBackReturnsToTheMenu()
     {
         fixture.SignOut();
