@@ -21,9 +21,12 @@ namespace JalneTia
             return view;
         }
 
+        /// <summary>
+        /// A view that is not made yet, such as a section's hidden secondary button, is passed over.
+        /// </summary>
         public static void SetAutomationReference(this View view, string automationReference)
         {
-            view.SetAutomationId(automationReference);
+            view?.SetAutomationId(automationReference);
         }
 
         public static TableViewListSection SetAutomationIdForAddButton(this TableViewListSection section, string automationId)

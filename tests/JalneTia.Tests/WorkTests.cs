@@ -311,7 +311,7 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
     }
 
     [Fact]
-    public void Job08_Invoices_LinesAreTaxedAndAPartPaymentOfTheApprovedInvoiceLeavesTheAmountDue()
+    public void Job08_Invoices_LinesAreTaxedAndAPartPaymentOfTheApprovedInvoiceLeavesTheAmountDueAndPaidInFullItStillOpens()
     {
         var workspace = SignedIn();
         var customer = NewCustomer("Job08 customer");
@@ -345,6 +345,16 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         var stored = Assert.Single(fixture.Stored("InvoiceEntity"), i => i.Value<string>("Id") == invoice.Id.ToString());
         Assert.Equal((InvoiceStatus.Approved, 75m), (stored.Value<int>("Status"), stored.Value<decimal>("Due")));
         Assert.Equal(120m, Assert.Single(fixture.Stored("InvoicePaymentEntity"), p => p.Value<string>("InvoiceId") == invoice.Id.ToString()).Value<decimal>("Amount"));
+
+        // Paid in full, it has no onsite payment button, and it opens again.
+        Device.Tap(AppStrings.AddNewInvoicePayment);
+        var rest = OnScreen<InvoicePaymentDetailViewModel>();
+        Device.Run(rest.Done);
+        Device.WaitForIdle();
+        Assert.True(detail.Invoice.IsFullyPaid);
+        Device.Run(() => detail.CloseView());
+        fixture.Run(() => InvoiceDetailFactory.CreateInstance(workspace, customer, null).Edit(invoice));
+        Assert.Equal(invoice.Id, OnScreen<InvoiceDetailViewModel>().Invoice.Id);
     }
 
     [Fact]
