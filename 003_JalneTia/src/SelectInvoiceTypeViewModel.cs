@@ -58,10 +58,15 @@ namespace JalneTia
 
         private void EnterPartialAmount(InvoiceType invoiceType)
         {
-            new EnterPartialAmountForInvoiceViewModel(Workspace).PresentView(invoiceType, _estimate, (result, data) =>
+            var viewModel = new EnterPartialAmountForInvoiceViewModel(Workspace);
+            viewModel.PresentView(invoiceType, _estimate, (result, data) =>
             {
+                // The amount screen stays open after its Save: it is closed before the chooser under it.
                 if (result && data is NewInvoiceForEstimatesParams newInvoiceParams)
+                {
+                    viewModel.Back();
                     Complete(newInvoiceParams);
+                }
             });
         }
 

@@ -214,11 +214,22 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
     }
 
     [Fact]
-    public void Job07_Quotes_FromItsOptionsAQuoteIsCopiedToAnInvoiceThatSavesAndToAPurchaseOrder()
+    public void Job07_Quotes_FromItsOptionsAQuoteIsCopiedWholeOrInPartToAnInvoiceAndToAPurchaseOrder()
     {
         var workspace = SignedIn();
         var (quote, estimate) = NewQuote(workspace, "Quote copies customer");
         Assert.True(fixture.Run(() => quote.Save(false, "")));
+
+        // 40% of it: the amount screen's Next opens the invoice, and its Save goes back to the quote.
+        Device.Run(quote.ShowOptions);
+        Device.Screen();
+        Device.Tap(AppStrings.CopyToInvoice);
+        Device.Tap(AppStrings.PercentageOfQuoteTitle);
+        var part = OnScreen<EnterPartialAmountForInvoiceViewModel>();
+        Device.Run(() => { part.PercentageOfTotal = 0.4m; part.Done(); });
+        var partInvoice = OnScreen<InvoiceDetailViewModel>();
+        Assert.True(fixture.Run(() => partInvoice.Save(true, "")));
+        Assert.Same(quote, OnScreen<EstimateDetailViewModel>());
 
         Device.Run(quote.ShowOptions);
         Device.Screen();
