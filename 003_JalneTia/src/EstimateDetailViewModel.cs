@@ -293,14 +293,13 @@ namespace JalneTia
             items.PresentActionSheet();
         }
 
-        public async void SelectPricingLevel()
+        public void SelectPricingLevel()
         {
-            var priceGroup = await SettingsHelper.AddNewPricingLevel(CurrentWorkspace);
-            if (priceGroup == null)
-                return;
-
-            Estimate.PriceGroup = priceGroup;
-            Estimate.RefreshPrices();
+            SettingsHelper.SelectPricingLevel(CurrentWorkspace, Estimate.PriceGroup, priceGroup =>
+            {
+                Estimate.PriceGroup = priceGroup;
+                Estimate.RefreshPrices();
+            });
         }
 
         public async Task<bool> AddNewDocumentFormat()

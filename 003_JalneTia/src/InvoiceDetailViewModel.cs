@@ -405,14 +405,13 @@ namespace JalneTia
             items.PresentActionSheet();
         }
 
-        public async void SelectPricingLevel()
+        public void SelectPricingLevel()
         {
-            var priceGroup = await SettingsHelper.AddNewPricingLevel(CurrentWorkspace);
-            if (priceGroup != null)
+            SettingsHelper.SelectPricingLevel(CurrentWorkspace, Invoice.PriceGroup, priceGroup =>
             {
                 Invoice.PriceGroup = priceGroup;
                 Invoice.RefreshPrices();
-            }
+            });
         }
 
         public async Task<bool> AddNewDocumentFormat()

@@ -476,14 +476,13 @@ namespace JalneTia
             Job.GeoAddress = location.GeoAddress;
         }
 
-        public async void SelectPricingLevel()
+        public void SelectPricingLevel()
         {
-            var priceGroup = await SettingsHelper.AddNewPricingLevel(CurrentWorkspace);
-            if (priceGroup == null)
-                return;
-
-            Job.PriceGroup = priceGroup;
-            Job.RefreshJobProductPrices();
+            SettingsHelper.SelectPricingLevel(CurrentWorkspace, Job.PriceGroup, priceGroup =>
+            {
+                Job.PriceGroup = priceGroup;
+                Job.RefreshJobProductPrices();
+            });
         }
 
         public async void GetDirectionsToJob()

@@ -281,6 +281,30 @@ public static class SettingsHelper
         return await viewModel.Edit();
     }
 
+    /// <summary>
+    /// Lists the active price groups with the current one selected; a level added from the list
+    /// is chosen at once. Each choice goes to onSelected.
+    /// </summary>
+    public static void SelectPricingLevel(IWorkspace workspace, PriceGroupEntity priceGroup, Action<PriceGroupEntity> onSelected)
+    {
+        var viewModel = new SelectPriceGroupViewModel(workspace);
+        viewModel.AddButtonPressed = async () =>
+        {
+            var newLevel = await AddNewPricingLevel(workspace);
+            if (newLevel == null)
+                return;
+
+            onSelected(newLevel);
+            viewModel.Refresh(MellatraDomainContext.Default.ActivePriceGroups, newLevel);
+        };
+
+        viewModel.SelectItem(MellatraDomainContext.Default.ActivePriceGroups, priceGroup == null ? null : new[] { priceGroup }, entities =>
+        {
+            if (entities?.FirstOrDefault() is PriceGroupEntity selected)
+                onSelected(selected);
+        });
+    }
+
     public static void GoToPricingLevel(IWorkspace workspace)
     {
         var               pageNavigationService = AppContext.ServiceProvider.GetService<IPageNavigationService>();
