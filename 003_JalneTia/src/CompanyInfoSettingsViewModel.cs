@@ -62,7 +62,17 @@ namespace JalneTia
         public ICommand CurrencyTappedCommand { get; }
         public ICommand TimeZoneTappedCommand { get; }
 
-        public void LoadAndView() => OpenView(TransitionAnimation.Slide);
+        /// <summary>
+        /// The options show their currency and time zone only once these are attached, so both
+        /// lists are loaded as the screen opens.
+        /// </summary>
+        public async void LoadAndView()
+        {
+            OpenView(TransitionAnimation.Slide);
+            await Task.WhenAll(LoadCurrencies(), LoadTimeZones());
+            SystemOptions.RaisePropertyChanged(nameof(SystemOptionEntity.SystemCurrency));
+            SystemOptions.RaisePropertyChanged(nameof(SystemOptionEntity.SystemTimeZone));
+        }
 
         public void DismissView()
         {
@@ -94,13 +104,10 @@ namespace JalneTia
             if (IsCurrencyLoading)
                 return;
 
-            IsCurrencyLoading = true;
-            var currencies = await SystemRequests.GetSystemCurrencies();
-            IsCurrencyLoading = false;
-            if (currencies == null)
+            var attached = await LoadCurrencies();
+            if (attached == null)
                 return;
 
-            var attached = MellatraDomainContext.Default.SystemCurrencies.AttachAll(currencies).ToList();
             SelectItem(AppStrings.CompanyInfoCurrency, attached, SystemOptions.SystemCurrency,
                 selected => SystemOptions.SystemCurrency = (SystemCurrencyEntity)selected);
         }
@@ -110,15 +117,28 @@ namespace JalneTia
             if (IsTimeZoneLoading)
                 return;
 
+            var attached = await LoadTimeZones();
+            if (attached == null)
+                return;
+
+            SelectItem(AppStrings.CompanyInfoTimeZone, attached, SystemOptions.SystemTimeZone,
+                selected => SystemOptions.SystemTimeZone = (SystemTimeZoneEntity)selected);
+        }
+
+        private async Task<List<SystemCurrencyEntity>> LoadCurrencies()
+        {
+            IsCurrencyLoading = true;
+            var currencies = await SystemRequests.GetSystemCurrencies();
+            IsCurrencyLoading = false;
+            return currencies == null ? null : MellatraDomainContext.Default.SystemCurrencies.AttachAll(currencies);
+        }
+
+        private async Task<List<SystemTimeZoneEntity>> LoadTimeZones()
+        {
             IsTimeZoneLoading = true;
             var timeZones = await SystemRequests.GetSystemTimeZones();
             IsTimeZoneLoading = false;
-            if (timeZones == null)
-                return;
-
-            var attached = MellatraDomainContext.Default.SystemTimeZones.AttachAll(timeZones).ToList();
-            SelectItem(AppStrings.CompanyInfoTimeZone, attached, SystemOptions.SystemTimeZone,
-                selected => SystemOptions.SystemTimeZone = (SystemTimeZoneEntity)selected);
+            return timeZones == null ? null : MellatraDomainContext.Default.SystemTimeZones.AttachAll(timeZones);
         }
 
         private void SelectItem(string caption, IEnumerable<Entity> items, Entity current, System.Action<Entity> onSelected)
