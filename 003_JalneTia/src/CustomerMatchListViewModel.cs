@@ -382,16 +382,17 @@ namespace JalneTia
 
         /// <summary>
         /// Choosing to create a new customer adds the placeholder to the context, but only while it
-        /// is untracked (Unchanged), so it is never added twice. Choosing any other filter reverts
-        /// it.
+        /// is untracked (Detached), so it is never added twice; the typed values of the ids set
+        /// while it was detached are resolved then. Choosing any other filter reverts it.
         /// </summary>
         public void OnFilterChanged(CustomerMatchListFilter selectedValue)
         {
             if (selectedValue == CustomerMatchListFilter.CreateNewCustomer)
             {
-                if (Customer.EntityState == EntityState.Unchanged)
+                if (Customer.EntityState == EntityState.Detached)
                 {
                     MellatraDomainContext.Default.Customers.Add(Customer);
+                    Customer.Loaded(MellatraDomainContext.Default);
                 }
 
             }
