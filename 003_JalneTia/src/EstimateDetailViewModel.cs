@@ -560,7 +560,12 @@ namespace JalneTia
                 return;
 
             new SelectInvoiceTypeViewModel(CurrentWorkspace).BeginSelectInvoiceType(Estimate, copyParams =>
-                new InvoiceDetailViewModel(CurrentWorkspace, new FastObservableCollection<InvoiceEntity>(), Estimate.Customer).AddNewForEstimate(copyParams));
+            {
+                var invoiceDetail = new InvoiceDetailViewModel(CurrentWorkspace, new FastObservableCollection<InvoiceEntity>(), Estimate.Customer);
+                // The quote's invoice section and count take in the saved invoice.
+                invoiceDetail.Saved += (_, _) => { Estimate.RaisePropertyChanged(nameof(EstimateEntity.InvoicesCount)); RaisePropertyChanged(nameof(ShouldShowInvoiceSection)); };
+                invoiceDetail.AddNewForEstimate(copyParams);
+            });
         }
 
         /// <summary>

@@ -2029,6 +2029,10 @@ namespace JalneTia
 			{
 				this.RaiseTimesheetTotalsChanged();
 			}
+			else if (propertyName == nameof(InvoiceJobs))
+			{
+				RaisePropertyChanged(nameof(Invoices));
+			}
 			else if (propertyName == nameof(EntityState) && this.EntityState != EntityState.Unchanged)
 			{
 				RaisePropertyChanged(nameof(CanUpdateTasks));
