@@ -298,7 +298,7 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
     }
 
     [Fact]
-    public void Job13_Enquiries_AnActionedEnquiryCountsAndListsUnderDoneAndTheCallerIsMatchedToTheirCustomer()
+    public void Job13_Enquiries_AnActionedEnquiryCountsAndListsUnderDoneAndTheCallerIsMatchedToTheirCustomerOrMadeANewOne()
     {
         fixture.SignIn();
         var name = ProgramFixture.Unique("Gutter caller");
@@ -333,6 +333,12 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
         Device.Run(() => match.StartCustomerMatch(toDo, EntityRelatedActions.CopyToJob));
         Device.WaitForIdle();
         Assert.Equal(name + " Ltd", Assert.Single(match.BaseEntities).CustomerName);
+
+        // Or a new customer is made from the caller's details, saved, and the new job opens for them.
+        Device.Run(() => match.Filter = CustomerMatchListFilter.CreateNewCustomer);
+        Device.Run(match.SaveNewCustomer);
+        Assert.Equal(match.Customer.Id, OnScreen<JobDetailViewModel>().Job.CustomerId);
+        Assert.Single(fixture.Stored("CustomerEntity"), c => c.Value<string>("Id") == match.Customer.Id.ToString() && c.Value<string>("CustomerName") == name);
         Device.Run(() => match.PopViewFromWorkspace());
     }
 

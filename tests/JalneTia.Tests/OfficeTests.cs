@@ -540,10 +540,13 @@ public class OfficeTests(ProgramFixture fixture)
         Assert.Equal(0.05m, Assert.Single(fixture.Stored("TaxRateEntity"), t => t.Value<string>("Description") == name).Value<decimal>("Rate"));
         Assert.Contains(Device.Run(() => MellatraDomainContext.Default.ActiveTaxRates.ToList()), t => t.Id == detail.Id && t.Rate == 0.05m);
 
-        // The company info pickers offer the currencies and time zones, the company's own among them.
-        var options = Device.Run(() => AppContext.Current.SystemOptions);
-        Assert.Contains(fixture.Run(() => SystemRequests.GetSystemCurrencies()), c => c.Id == options.SystemCurrencyId);
-        Assert.Contains(fixture.Run(() => SystemRequests.GetSystemTimeZones()), z => z.Id == options.SystemTimeZoneId);
+        // Company info opens showing the company's own currency and time zone.
+        Device.Run(() => SettingsHelper.GoToCompanySettings(Workspace));
+        var info = OnScreen<CompanyInfoSettingsViewModel>();
+        var screen = Device.Screen();
+        Assert.Contains("\"Pound sterling\"", screen);
+        Assert.Contains("\"Europe/London\"", screen);
+        Device.Run(info.DismissView);
     }
 
     [Fact]

@@ -214,6 +214,34 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
     }
 
     [Fact]
+    public void Job07_Quotes_APriceGroupPickedFromTheActiveOnesRepricesTheLines()
+    {
+        var workspace = SignedIn();
+        var (detail, estimate) = NewQuote(workspace, "Price group customer");
+        var trade = fixture.Run(async () =>
+        {
+            var group = new PriceGroupEntity { Id = Guid.NewGuid() };
+            MellatraDomainContext.Default.PriceGroups.Add(group);
+            (group.Description, group.ProductMarkup) = (ProgramFixture.Unique("Trade"), 0.15m);
+            Assert.True(await MellatraDomainContext.Default.SubmitChanges(new Entity[] { group }));
+            return group;
+        });
+        try
+        {
+            Device.Run(detail.SelectPricingLevel);
+            Device.Screen();
+            Device.Tap(trade.Description);
+            AnswerAlerts();
+            Assert.Equal((trade.Id, 11.50m), (estimate.PriceGroupId, estimate.EstimateLines.Single(l => l.Product != null).UnitPrice));
+        }
+        finally
+        {
+            // Archived again, so the other tests find the seed's one active price group.
+            fixture.Run(() => { trade.IsArchived = true; return MellatraDomainContext.Default.SubmitChanges(new Entity[] { trade }); });
+        }
+    }
+
+    [Fact]
     public void Job07_Quotes_FromItsOptionsAQuoteIsCopiedToAnInvoiceThatSavesAndToAPurchaseOrder()
     {
         var workspace = SignedIn();
@@ -230,6 +258,8 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         Assert.True(fixture.Run(() => invoice.Save(false, "")));
         Assert.Equal(2, fixture.Stored("InvoiceLineEntity").Count(l => l.Value<string>("InvoiceId") == invoice.Invoice.Id.ToString()));
         Device.Run(() => invoice.CloseView());
+        // Back on the quote its invoice section shows the saved invoice.
+        Assert.Matches($"#textViewText \"1\"\\s+\\[\\d+\\] text #labelTextView \"{AppStrings.Invoices}\"", Device.Screen());
 
         Device.Run(quote.ShowOptions);
         Device.Screen();
@@ -370,6 +400,10 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         Assert.True(fixture.Run(() => invoice.Save(false, "")));
         Assert.Contains(fixture.Stored("InvoiceJobEntity"), l => l.Value<string>("InvoiceId") == invoice.Invoice.Id.ToString() && l.Value<string>("JobId") == job.Id.ToString());
         Assert.Equal(0m, job.MaterialsToInvoice);
+        // The job's Invoices tab lists it.
+        Device.Run(() => invoice.CloseView());
+        Device.Screen();
+        Assert.Contains(invoice.Invoice.InvoiceNumber, Device.Tap(AppStrings.Invoices));
     }
 
     [Fact]
