@@ -1,14 +1,17 @@
 // The host's device: does what Android does to start the app and no more. It reads the manifest, creates the
 // Application class it names and calls OnCreate, starts the launcher activity through its lifecycle (OnCreate, OnStart,
 // OnResume) and the activities the app starts, runs the main looper on its own UI thread, and plays the user's taps,
-// typing and Back. Everything a caller does runs on that UI thread; each command waits until the app is idle again.
+// typing, Back and Home, a GPS fix, and other apps' links and shared files. Everything a caller does runs on that UI
+// thread; each command waits until the app is idle again.
 using System.Diagnostics;
+using System.Globalization;
 using System.Reflection;
 using System.Xml.Linq;
 using Android.App;
 using Android.Content;
 using Android.Content.Res;
 using Android.OS;
+using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Microsoft.Maui.Dispatching;
@@ -132,6 +135,9 @@ namespace Host
                 }
                 catch (Exception e)
                 {
+                    // As on a phone before the app closes, the escaping exception is raised to the app's crash reporter;
+                    // the host prints it and goes on.
+                    AndroidEnvironment.UnhandledException(e);
                     Note("app error: " + e);
                     continue;
                 }
@@ -197,7 +203,7 @@ namespace Host
                 _handler.Post(() => ActivityThread.Launch(intent));
                 return;
             }
-            Note($"device: intent for another app ({intent.Action} {intent.Data})");
+            Note($"device: intent for another app ({intent.Action} {intent.Data} {intent.Type})");
             if (ActivityThread.TakeResultRequest(intent, out var caller, out var requestCode))
             {
                 _answerTo = (caller, requestCode, intent.Action == Intent.ActionChooser ? intent.GetParcelableExtra(Intent.ExtraIntent) as Intent ?? intent : intent);
@@ -236,6 +242,33 @@ namespace Host
                 return null;
             });
             return (problem == null ? "" : problem + "\n") + Screen();
+        }
+
+        /// <summary>A link tapped in another app (a browser, a message): a view intent for it.</summary>
+        public string Link(string url)
+        {
+            Open(new Intent(Intent.ActionView, Android.Net.Uri.Parse(url)).AddCategory(Intent.CategoryBrowsable));
+            return Screen();
+        }
+
+        /// <summary>Another app (a file manager) shares this machine's file: a send intent with the file's content URI, of the
+        /// type its extension gives.</summary>
+        public string Share(string path)
+        {
+            var file = Path.GetFullPath(path);
+            if (!File.Exists(file))
+                return $"no file {file}\n";
+            var uri = Android.Net.Uri.Parse("content://host.files/" + Android.Net.Uri.Encode(file));
+            ContentResolver.AddContent(uri, file, null);
+            Open(new Intent(Intent.ActionSend).SetType(Application.ContentResolver.GetType(uri)).PutExtra(Intent.ExtraStream, uri));
+            return Screen();
+        }
+
+        /// <summary>A position fix from the device's GPS, given to the location providers the app listens to.</summary>
+        public string Fix(double latitude, double longitude)
+        {
+            Run(() => Android.Locations.LocationManager.SetLocation(new Android.Locations.Location(Android.Locations.LocationManager.GpsProvider) { Latitude = latitude, Longitude = longitude }));
+            return Screen();
         }
 
         /// <summary>Another app starts an intent (the launcher, a tapped link, a shared file): an implicit one is resolved
@@ -393,7 +426,8 @@ namespace Host
             return (problem == null ? "" : problem + "\n") + Screen();
         }
 
-        /// <summary>Runs one typed command: tap &lt;text|id|index&gt;, type &lt;id|index&gt; &lt;text&gt;, pick &lt;file&gt;, back, show.</summary>
+        /// <summary>Runs one typed command: tap &lt;text|id|index&gt;, type &lt;id|index&gt; &lt;text&gt;, pick &lt;file&gt;, back, home,
+        /// fix &lt;latitude&gt; &lt;longitude&gt;, link &lt;url&gt;, share &lt;file&gt;, show.</summary>
         public string Execute(string line)
         {
             var parts = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
@@ -413,10 +447,20 @@ namespace Host
                     return Screen();
                 case "pick" when arg.Length > 0:
                     return Pick(Unquote(arg));
+                case "home":
+                    Home();
+                    return Screen();
+                case "fix" when arg.Split(' ', StringSplitOptions.RemoveEmptyEntries) is [var lat, var lon]
+                        && double.TryParse(lat, NumberStyles.Float, CultureInfo.InvariantCulture, out var latitude) && double.TryParse(lon, NumberStyles.Float, CultureInfo.InvariantCulture, out var longitude):
+                    return Fix(latitude, longitude);
+                case "link" when arg.Length > 0:
+                    return Link(arg);
+                case "share" when arg.Length > 0:
+                    return Share(Unquote(arg));
                 case null:
                     return "";
                 default:
-                    return "commands: tap <text|id|index>, type <id|index> <text>, pick <file>, back, show, quit\n";
+                    return "commands: tap <text|id|index>, type <id|index> <text>, pick <file>, back, home, fix <latitude> <longitude>, link <url>, share <file>, show, quit\n";
             }
         }
 

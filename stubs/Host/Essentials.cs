@@ -203,9 +203,13 @@ namespace Host
         public Task<bool> CanOpenAsync(Uri uri) => Task.FromResult(true);
         public Task<bool> OpenAsync(Uri uri) => Start(new Intent(Intent.ActionView, Android.Net.Uri.Parse(uri.ToString())));
         public Task<bool> OpenAsync(OpenFileRequest request) =>
-            Start(new Intent(Intent.ActionView).SetDataAndType(Android.Net.Uri.FromFile(new Java.IO.File(request.File.FullPath)), request.File.ContentType));
+            Start(new Intent(Intent.ActionView).SetDataAndType(Android.Net.Uri.FromFile(new Java.IO.File(request.File.FullPath)), TypeOf(request.File)));
         public Task<bool> TryOpenAsync(Uri uri) => OpenAsync(uri);
         public Task<bool> OpenAsync(Uri uri, BrowserLaunchOptions options) => OpenAsync(uri);
+
+        /// <summary>A file's type as Android's content resolver gives it, from its extension (FileBase.ContentType has no
+        /// net10.0 implementation).</summary>
+        internal static string TypeOf(FileBase file) => Android.App.Application.Context.ContentResolver.GetType(Android.Net.Uri.FromFile(new Java.IO.File(file.FullPath)));
 
         internal static Task<bool> Start(Intent intent)
         {
@@ -221,7 +225,7 @@ namespace Host
             HostLauncher.Start(new Intent(Intent.ActionSend).SetType("text/plain").PutExtra(Intent.ExtraText, request.Text ?? request.Uri));
         public Task RequestAsync(ShareFileRequest request) => RequestAsync(new ShareMultipleFilesRequest(request.Title, new[] { request.File }));
         public Task RequestAsync(ShareMultipleFilesRequest request) =>
-            HostLauncher.Start(new Intent(request.Files.Count == 1 ? Intent.ActionSend : Intent.ActionSendMultiple).SetType(request.Files[0].ContentType)
+            HostLauncher.Start(new Intent(request.Files.Count == 1 ? Intent.ActionSend : Intent.ActionSendMultiple).SetType(HostLauncher.TypeOf(request.Files[0]))
                 .PutExtra(Intent.ExtraStream, request.Files.Select(f => f.FullPath).ToArray()));
     }
 }

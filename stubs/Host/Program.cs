@@ -1,5 +1,6 @@
 // Stands in for the device the Android app runs on (see Device.cs): starts the app, prints its screen as text and
-// takes typed commands on stdin: tap <text|id|index>, type <id|index> <text>, pick <file>, back, show, quit.
+// takes typed commands on stdin: tap <text|id|index>, type <id|index> <text>, pick <file>, back, home,
+// fix <latitude> <longitude>, link <url>, share <file>, show, quit.
 // Settings: --api-url <url> (or JALNETIA_API_URL, default http://127.0.0.1:5077), --data-dir <dir> (or JALNETIA_HOST_DATA).
 namespace Host
 {

@@ -121,9 +121,13 @@ namespace Host
         {
             _items.Clear();
             _names.Clear();
-            if (activity == null)
+            if (activity == null || activity.State == ActivityState.Stopped)
             {
-                Title = "(no activity)";
+                // The app is in the background: the home screen shows its launcher icon, which opens it again.
+                Title = "home screen";
+                if (activity != null)
+                    Add(new ScreenItem { Kind = "app", Text = Microsoft.Maui.ApplicationModel.AppInfo.Current.Name, Target = activity }, 0);
+                AddNotifications();
                 return;
             }
             var page = CurrentPage(activity, out var flyout, out var tabs);
@@ -165,6 +169,16 @@ namespace Host
                     WalkAndroid(dialog.Window.DecorView, 1);
                 }
             }
+            AddNotifications();
+        }
+
+        static NotificationManager Notifications => (NotificationManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.NotificationService);
+
+        /// <summary>The notification shade, pulled down: each posted notification's title and text.</summary>
+        void AddNotifications()
+        {
+            foreach (var posted in Notifications.ActiveNotifications)
+                Add(new ScreenItem { Kind = "notification", Text = posted.Notification.ContentTitle, Value = posted.Notification.ContentText, Target = posted }, 0);
         }
 
         public string Format()
@@ -498,6 +512,15 @@ namespace Host
                 case DialogButton b:
                     b.Dialog.PerformButtonClick(b.Which);
                     return null;
+                case Activity:
+                    ActivityThread.MoveTaskToFront();
+                    return null;
+                case StatusBarNotification posted:
+                    // As the shade does: the content intent is sent, and an auto-cancel notification goes.
+                    posted.Notification.ContentIntent?.Send();
+                    if (posted.Notification.Flags.HasFlag(NotificationFlags.AutoCancel))
+                        Notifications.Cancel(posted.Tag, posted.Id);
+                    return null;
                 case ListRow row:
                     return TapRow(row);
                 case DrawnAt d:
@@ -578,7 +601,8 @@ namespace Host
                         return null;
                     case MSwitch sw: sw.IsToggled = !sw.IsToggled; return null;
                     case CheckBox cb: cb.IsChecked = !cb.IsChecked; return null;
-                    case RadioButton rb: rb.IsChecked = true; return null;
+                    // A templated radio button (one the app may give a tap of its own) takes the touch through its taps below.
+                    case RadioButton rb when !HasTap(rb): rb.IsChecked = true; return null;
                     case InputView or Picker or DatePicker or TimePicker: ((VisualElement)x).Focus(); return null;
                 }
                 if (x is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().Where(t => t.NumberOfTapsRequired <= 1).ToList() is { Count: > 0 } taps)

@@ -1,4 +1,4 @@
-// Stands in for Android.App Activity and Application (Mono.Android): an activity owns a window whose decor view holds its content, runs its lifecycle when ActivityThread drives it, hands results back to the activity that started it, and answers permission requests from the device's grants.
+// Stands in for Android.App Activity and Application (Mono.Android): an activity owns a window whose decor view holds its content, runs its lifecycle when ActivityThread drives it, hands results back to the activity that started it, moves its task to the back (and to the front again), and answers permission requests from the device's grants.
 using Android.Content;
 using Android.Content.PM;
 using Android.Content.Res;
@@ -81,7 +81,7 @@ namespace Android.App
 
         public void FinishAffinity() => Finish();
         public void FinishAndRemoveTask() => Finish();
-        public bool MoveTaskToBack(bool nonRoot) => true;
+        public bool MoveTaskToBack(bool nonRoot) { ActivityThread.MoveTaskToBack(); return true; }
         public void Recreate() { }
         public void OverridePendingTransition(int enterAnim, int exitAnim) { }
         public void InvalidateOptionsMenu() { }
@@ -192,7 +192,8 @@ namespace Android.App
                 return existing;
             }
             var previous = Top;
-            previous?.PerformPause();
+            if (previous?.State == ActivityState.Resumed)
+                previous.PerformPause();
             var activity = (Activity)CreateInstance(activityType);
             activity.PerformAttachBaseContext(Application.Context);
             activity.Intent = intent ?? new Intent(Application.Context, activityType);
@@ -205,7 +206,8 @@ namespace Android.App
             activity.PerformCreate(null);
             activity.PerformStart();
             activity.PerformResume();
-            previous?.PerformStop();
+            if (previous != null && previous.State != ActivityState.Stopped)
+                previous.PerformStop();
             if (previous != null && NoHistory(previous.GetType()))
                 Remove(previous);
             Resumed?.Invoke(activity);
@@ -224,6 +226,16 @@ namespace Android.App
                 return;
             top.PerformPause();
             top.PerformStop();
+        }
+
+        /// <summary>The app is opened again from the launcher: its task comes to the front, its top activity restarted and resumed.</summary>
+        public static void MoveTaskToFront()
+        {
+            if (Top is not Activity top || top.State != ActivityState.Stopped)
+                return;
+            top.PerformRestart();
+            top.PerformResume();
+            Resumed?.Invoke(top);
         }
 
         internal static void Finish(Activity activity)
