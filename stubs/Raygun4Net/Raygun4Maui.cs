@@ -1,4 +1,6 @@
-// Stand-in for Raygun4Maui (the MAUI host integration of Raygun4Net), which is not served here.
+// Stand-in for Raygun4Maui (the MAUI host integration of Raygun4Net), which is not served here. With
+// CatchUnhandledExceptions on, an unhandled exception (the app domain's, or one Android raises from the main looper)
+// is sent as a report.
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Microsoft.Maui.Hosting;
@@ -62,6 +64,7 @@ namespace Raygun4Maui
             if (settings.RaygunSettings?.CatchUnhandledExceptions == true)
             {
                 AppDomain.CurrentDomain.UnhandledException += (_, e) => client.Send(e.ExceptionObject as Exception);
+                Android.Runtime.AndroidEnvironment.UnhandledExceptionRaiser += (_, e) => client.Send(e.Exception);
             }
 
             builder.Services.AddSingleton<IRaygunMauiUserProvider, RaygunMauiUserProvider>();

@@ -1,6 +1,7 @@
 // Stand-in for Raygun4Net's client (Mindscape.Raygun4Net), which is not served here. It builds each
 // report as Raygun would, raises SendingMessage so handlers can change or cancel it, and keeps the
-// reports it would have sent in SentMessages: there is no Raygun server to post them to.
+// reports it would have sent in SentMessages, each written to the device log in one line (message,
+// user, tags): there is no Raygun server to post them to.
 using System.Collections;
 using Mindscape.Raygun4Net.Breadcrumbs;
 
@@ -100,6 +101,7 @@ namespace Mindscape.Raygun4Net
                 {
                     SentMessages.Add(message);
                 }
+                Android.Util.Log.Info("Raygun", $"report \"{exception?.Message.ReplaceLineEndings(" ")}\" user {message.Details.User?.Identifier} tags {string.Join(", ", message.Details.Tags ?? [])}");
             }
         }
     }
