@@ -14,6 +14,7 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
+using Microsoft.Maui.Controls.Platform;
 using Microsoft.Maui.Dispatching;
 using Activity = Android.App.Activity;
 using Environment = System.Environment;
@@ -341,7 +342,11 @@ namespace Host
         bool Present()
         {
             var activity = ActivityThread.Top;
-            var native = ScreenReader.NativeViewOf(ScreenReader.CurrentPage(activity, out _));
+            var page = ScreenReader.CurrentPage(activity, out _, out var tabs);
+            // A tabbed page shows MAUI's tab bar, whose pager is laid out the next time the app is idle.
+            if (tabs != null && TabbedPageManager.Show(tabs, tabs.Window.Handler.MauiContext))
+                return true;
+            var native = ScreenReader.NativeViewOf(page);
             if (native == null || native.IsAttachedToWindow || activity == null)
                 return false;
             (native.Parent as ViewGroup)?.RemoveView(native);

@@ -93,7 +93,7 @@ namespace Host
         /// navigation, flyout and tab pages.</summary>
         public static MPage CurrentPage(Activity activity, out FlyoutPage openFlyout) => CurrentPage(activity, out openFlyout, out _);
 
-        static MPage CurrentPage(Activity activity, out FlyoutPage openFlyout, out TabbedPage tabs)
+        internal static MPage CurrentPage(Activity activity, out FlyoutPage openFlyout, out TabbedPage tabs)
         {
             openFlyout = null;
             tabs = null;
@@ -530,7 +530,8 @@ namespace Host
                     ((IMenuItemController)tool).Activate();
                     return null;
                 case TabOf tab:
-                    tab.Tabs.CurrentPage = tab.Page;
+                    // A finger on the tab bar's item: it is selected, or re-selected when its page is shown.
+                    Microsoft.Maui.Controls.Platform.TabbedPageManager.TabBar(tab.Tabs).SelectedItemId = tab.Tabs.Children.IndexOf(tab.Page);
                     return null;
                 case SwitchCell sc:
                     sc.On = !sc.On;

@@ -245,8 +245,9 @@ public class DeviceTests(ProgramFixture fixture)
         var logged = Assert.Single(Device.Run(SystemRequests.GetCompanyStaffLocationInfo).Result, l => l.LoginId == me);
         Assert.Equal((-33.8688, 151.2093, 2.5, 90.0, 12.0), (logged.Latitude, logged.Longitude, logged.Speed, logged.Course, logged.Accuracy));
 
-        Device.Run(posted.ContentIntent.Send);
-        Device.WaitForIdle();
+        // On the home screen the shade shows the timer's notification; a tap on it opens the job.
+        Assert.Contains($"notification \"{posted.ContentTitle}\"", Device.Screen());
+        Device.Tap(posted.ContentTitle);
         var detail = OnScreen<JobDetailViewModel>();
         Assert.Equal(job.Id, detail?.Job.Id);
         Assert.Contains(FusedLocationProviderClient.Requests, r => r.Target is LocationCallback);
@@ -286,6 +287,7 @@ public class DeviceTests(ProgramFixture fixture)
 
         var report = Assert.Single(sent.Skip(before));
         Assert.Contains("job 27 failure", report.Details.Error);
+        Assert.Contains(Log.Lines, l => l.StartsWith("I/Raygun:") && l.Contains("job 27 failure") && l.Contains("Job27"));
         Assert.Contains("Job27", report.Details.Tags);
         Assert.Contains(nameof(ExceptionTags.HandledException), report.Details.Tags);
         Assert.True(report.Details.UserCustomData.Contains("UserActionLog"));
@@ -296,6 +298,11 @@ public class DeviceTests(ProgramFixture fixture)
         Assert.Contains("job 27 line", File.ReadAllText(file));
         log.Clear();
         Assert.False(File.Exists(file));
+
+        // An exception that escapes the app on the main looper reaches the crash client, as the app's settings ask.
+        Device.Run(() => new Android.OS.Handler(Android.OS.Looper.MainLooper).Post(() => throw new InvalidOperationException("job 27 escaped")));
+        Device.WaitForIdle();
+        Assert.Contains(sent, m => m.Details.Error.Contains("job 27 escaped"));
     }
 
     [Fact]

@@ -124,6 +124,10 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
     {
         fixture.SignIn();
         Assert.Equal([PageNavigationKey.Dashboard, PageNavigationKey.Scheduler, PageNavigationKey.Customers, PageNavigationKey.Suppliers, PageNavigationKey.More], MainMenu());
+        Device.Screen();
+        Device.Tap("Dashboard");
+        var shown = Device.Run(() => (Device.CurrentPage as NativeContentPage)?.ViewModel as DashboardViewModel);
+        var unpaidShown = Device.Run(() => shown.UnpaidInvoicesTotalCaption);
 
         var sales = Device.Run(() => AppContext.GetService<ISalesService>());
         var before = fixture.Run(() => sales.GetSalesSummary());
@@ -147,6 +151,9 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
         lock (fixture.Store.Sync)
             fixture.Store.Data.Companies.Values.Single(c => c.Find("InvoiceEntity", invoice.Id.ToString()) != null).Find("InvoiceEntity", invoice.Id.ToString())["IsFullyPaid"] = false;
 
+        // Tapping the Dashboard tab again, as it is shown, reloads its counts.
+        Device.Tap("Dashboard");
+        Assert.NotEqual(unpaidShown, Device.Run(() => shown.UnpaidInvoicesTotalCaption));
         var dashboard = Route<DashboardViewModel>("/dashboard");
         Assert.True(fixture.Run(() => dashboard.GetDashboardData(false)));
         var after = fixture.Run(() => sales.GetSalesSummary());

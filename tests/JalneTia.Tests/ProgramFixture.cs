@@ -41,6 +41,7 @@ public sealed class ProgramFixture : IDisposable
     /// <summary>Signs in through the login screen, as a user does, unless the app is already signed in.</summary>
     public void SignIn()
     {
+        Reopen();
         if (Device.Run(() => AppContext.Current.SessionInfo?.IsAuthenticated == true))
         {
             CloseModals();
@@ -54,6 +55,7 @@ public sealed class ProgramFixture : IDisposable
     /// <summary>Types the login into the login screen (opened from the first screen when it shows) and taps Next.</summary>
     public string Login(string email, string password)
     {
+        Reopen();
         Device.Screen();
         if (Device.Find("LoginButton") != null)
             Device.Tap("LoginButton");
@@ -65,10 +67,14 @@ public sealed class ProgramFixture : IDisposable
     /// <summary>Signs out through the program's own logout, back to the first screen.</summary>
     public void SignOut()
     {
+        Reopen();
         if (Device.Run(() => AppContext.Current.SessionInfo?.IsAuthenticated == true))
             Device.Run(() => AppContext.Current.AuthenticationHelper.LogoutAsync(false, null)).Wait();
         Device.WaitForIdle();
     }
+
+    /// <summary>Opens the app again from its launcher icon when an earlier test's Back at its root left it in the background.</summary>
+    private void Reopen() => Device.Run(Android.App.ActivityThread.MoveTaskToFront);
 
     /// <summary>Runs an action on the app's main thread and waits for it and for what it set going.</summary>
     public T Run<T>(Func<Task<T>> action)
