@@ -35,8 +35,9 @@ namespace Microsoft.Maui.Controls.Platform
                 bar.ItemSelected += (_, e) => page.CurrentPage = page.Children[e.Item.ItemId];
                 page.CurrentPageChanged += (_, _) =>
                 {
-                    if (bar.SelectedItemId != page.Children.IndexOf(page.CurrentPage))
-                        bar.SelectedItemId = page.Children.IndexOf(page.CurrentPage);
+                    var shown = page.Children.IndexOf(page.CurrentPage);
+                    if (bar.SelectedItemId != shown)
+                        bar.SelectedItemId = shown;
                 };
                 var holder = new FragmentContainerView(context.Context) { Id = global::Android.Content.Res.ResourceTable.GetIdentifier("tabLayout", "id") };
                 holder.AddView(bar);
