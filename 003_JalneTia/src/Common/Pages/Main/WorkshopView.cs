@@ -249,7 +249,7 @@ public partial class WorkshopView : BadgedTabbedPage, IView, IDisposable, IBind,
 
         // Pop any pages from the navigation stack, leaving only the menu page
         
-        for (var i = 0; i < navigationPage.Views.Length - 1; i++)
+        for (var i = navigationPage.Views.Length - 1; i > 0; i--)
         {
             await navigationPage.PopViewAsync(animated: false);
         }
