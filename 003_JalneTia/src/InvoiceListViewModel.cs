@@ -131,7 +131,8 @@ namespace JalneTia
                 invoiceListData.AttachToDomainContext(MellatraDomainContext.Default);
                 if (clear)
                 {
-                    Invoices.Fill(invoiceListData.AttachedInvoices);
+                    // A new invoice open over the list stays in it: this reload may have been sent before it was added.
+                    Invoices.Fill(Invoices.Where(i => i.EntityState == EntityState.Added).Concat(invoiceListData.AttachedInvoices));
                 }
                 else
                 {
