@@ -1100,6 +1100,7 @@ namespace JalneTia
         private void OnIsFullyPaidChanged()
         {
             RaisePropertyChanged(nameof(StatusCaption));
+            RaisePropertyChanged(nameof(StatusBadge));
             RaisePropertyChanged(nameof(InvoiceNumberAndStatusCaption));
             RaisePaymentUpdates();
         }
@@ -1112,6 +1113,7 @@ namespace JalneTia
         private void OnStatusChanged()
         {
             RaisePropertyChanged(nameof(StatusCaption));
+            RaisePropertyChanged(nameof(StatusBadge));
             RaisePropertyChanged(nameof(InvoiceNumberAndStatusCaption));
             RaisePropertyChanged(nameof(CanUpdate));
             RaisePropertyChanged(nameof(CanUpdateNotes));
