@@ -156,16 +156,35 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
     }
 
     [Fact]
-    public void Job03_Navigation_CreateAnInvoiceOnTheDashboardOpensTheNewInvoiceOverTheInvoiceList()
+    public void Job03_Navigation_CreateAnInvoiceOnTheDashboardOpensTheNewInvoiceOverTheInvoiceListWhichShowsItSavedAndApproved()
     {
         fixture.SignIn();
         var dashboard = Route<DashboardViewModel>("/dashboard");
         Device.Run(dashboard.AddNewInvoice);
         var invoice = OnScreen<InvoiceDetailViewModel>();
         Assert.NotNull(invoice);
-        Device.Run(invoice.Cancel);
+        var customer = fixture.Run(async () =>
+        {
+            var customer = new CustomerEntity { Id = Guid.NewGuid() };
+            MellatraDomainContext.Default.Customers.Add(customer);
+            CustomerHelper.InitNewCustomer(customer);
+            customer.CustomerName = ProgramFixture.Unique("Dashboard invoice");
+            Assert.True(await MellatraDomainContext.Default.SubmitChanges(new Entity[] { customer }));
+            return customer;
+        });
+        Device.Run(() => invoice.Invoice.Customer = customer);
+        Assert.True(fixture.Run(() => invoice.Save(true, "")));
+
+        // The list's own first load came back after the new invoice was put in it; the saved invoice is still there,
+        // and its badge follows its approval without a reload (with nothing to pay, it is paid).
         var list = OnScreen<InvoiceListViewModel>();
-        Assert.NotNull(list);
+        Assert.Contains(customer.CustomerName, Device.Screen());
+        Device.Run(() => list.EditInvoice(invoice.Invoice));
+        var approved = OnScreen<InvoiceDetailViewModel>();
+        Device.Run(approved.Approve);
+        Device.WaitForIdle();
+        Device.Back();
+        Assert.Equal(AppStrings.Paid, Device.Items.SkipWhile(i => i.Text != customer.CustomerName).First(i => i.Id == "BadgeLabel").Text);
         Device.Run(() => list.PopViewFromWorkspace(TransitionAnimation.None));
     }
 
