@@ -1,5 +1,5 @@
-// Stands in for the API server's invoice approval (a stored draft invoice becomes approved and is sent back)
-// and its check for a supplier's bill entered twice.
+// Stands in for the API server's approvals (a stored draft invoice, service report or form becomes approved and is
+// sent back) and its check for a supplier's bill entered twice.
 using Newtonsoft.Json.Linq;
 
 namespace ApiServer
@@ -7,20 +7,26 @@ namespace ApiServer
     public partial class Operations
     {
         private const int ApprovedInvoiceStatus = 2;
+        /// <summary>The app's JobServiceReportStatus.AwaitingAcceptance: an approved report waits for the customer.</summary>
+        private const int ApprovedJobServiceReportStatus = 2;
+        /// <summary>The app's FormStatus.Approved.</summary>
+        private const int ApprovedFormStatus = 2;
 
         /// <summary>
-        /// The stored invoice, approved; an invoice not saved yet is not found.
+        /// The stored document with the status the app gives it approved: an invoice answered alone, a service
+        /// report or form as its detail; one not saved yet is not found.
         /// </summary>
-        private object ApproveInvoice(Call call)
+        private object Approve(Call call, string type, int status)
         {
-            var invoice = call.Company.Find("InvoiceEntity", call.Id("invoice"));
-            if (invoice == null)
+            var key = call.Id(type[..^6]);
+            var document = call.Company.Find(type, key);
+            if (document == null)
             {
                 return Reply.Error(404);
             }
-            invoice["Status"] = ApprovedInvoiceStatus;
+            document["Status"] = status;
             call.Changed = true;
-            return invoice;
+            return type == "InvoiceEntity" ? document : Detail(call, type, key);
         }
 
         /// <summary>
