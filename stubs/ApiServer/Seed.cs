@@ -117,7 +117,8 @@ namespace ApiServer
             });
             Add(company, "StaffMemberPreferenceEntity", new { Id = Guid.NewGuid(), StaffMemberId = staffMember });
 
-            var statuses = new[] { ("New", true), ("Scheduled", true), ("In progress", true), ("Completed", false), ("Invoiced", false), ("Cancelled", false) };
+            // Ids as the app's JobStatusEnum has them (1 Unscheduled, 2 Assigned, 3 Scheduled, 6 Cancelled); those between are set by hand.
+            var statuses = new[] { ("Unscheduled", true), ("Assigned", true), ("Scheduled", true), ("In progress", true), ("Completed", false), ("Cancelled", false) };
             for (var i = 0; i < statuses.Length; i++)
             {
                 Add(company, "JobStatusEntity", new { Id = i + 1, Description = statuses[i].Item1, SortOrder = i + 1, HighlightColourAsInt = -16776961, IsActiveStatus = statuses[i].Item2, IsSystemStatus = true, IsArchived = false });
