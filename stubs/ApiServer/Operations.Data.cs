@@ -98,8 +98,42 @@ namespace ApiServer
             {
                 entities = FilterJobs(call, entities);
             }
+            // The invoice and quote lists' tabs.
+            if (type == "InvoiceEntity" && call.Get("InvoiceStatusFilter") is JToken invoiceTab)
+            {
+                entities = entities.Where(i => InInvoiceTab(i, call.Int(invoiceTab, -1)));
+            }
+            if (type == "EstimateEntity" && call.Get("settingsFilter") is JToken estimateTab)
+            {
+                entities = entities.Where(e => InEstimateTab(e, call.Int(estimateTab, -1)));
+            }
             return entities;
         }
+
+        /// <summary>
+        /// The app's InvoiceListFilter tabs 0 Draft, 1 Unpaid, 2 Paid, 3 Overdue and 5 Cancelled by its InvoiceStatus
+        /// (1 draft, 2 approved, 3 cancelled), payment and due date; any other tab is all. The dashboard counts by them.
+        /// </summary>
+        private static bool InInvoiceTab(JObject invoice, int tab)
+        {
+            var status = invoice.Value<int?>("Status");
+            var unpaid = status == 2 && invoice.Value<bool?>("IsFullyPaid") != true;
+            return tab switch
+            {
+                0 => status == 1,
+                1 => unpaid,
+                2 => status == 2 && !unpaid,
+                3 => unpaid && When(invoice["DueDate"]) < DateTime.UtcNow.Date,
+                5 => status == 3,
+                _ => true
+            };
+        }
+
+        /// <summary>
+        /// The app's EstimateListFilter tabs 0 Draft, 1 AwaitingAcceptance, 2 Accepted and 3 Cancelled are its
+        /// EstimateStatus 1 to 4; 4 is All. The dashboard counts by them.
+        /// </summary>
+        private static bool InEstimateTab(JObject estimate, int tab) => tab is < 0 or > 3 || estimate.Value<int?>("Status") == tab + 1;
 
         private static HashSet<string> ActiveJobStatuses(CompanyData company) =>
             company.All("JobStatusEntity").Where(s => s.Value<bool?>("IsActiveStatus") == true).Select(s => Store.KeyOf(s)).ToHashSet();
@@ -326,17 +360,17 @@ namespace ApiServer
                     TodaysJobsTotal = myJobs.Count(j => todays.Contains(Store.KeyOf(j))),
                     ActiveJobsTotal = myJobs.Count(j => active.Contains(j.Value<string>("JobStatusId")))
                 },
+                // As the lists' Draft, Unpaid and Overdue tabs, and the quotes' Draft and AwaitingAcceptance, which these open.
                 InvoiceSummaryData = new
                 {
-                    // The app's InvoiceStatus and EstimateStatus: 1 draft, 2 approved.
-                    DraftTotal = invoices.Count(i => i.Value<int?>("Status") == 1),
-                    UnpaidTotal = invoices.Count(i => i.Value<int?>("Status") == 2 && i.Value<bool?>("IsFullyPaid") != true),
-                    OverdueTotal = invoices.Count(i => i.Value<int?>("Status") == 2 && i.Value<bool?>("IsFullyPaid") != true && When(i["DueDate"]) < today)
+                    DraftTotal = invoices.Count(i => InInvoiceTab(i, 0)),
+                    UnpaidTotal = invoices.Count(i => InInvoiceTab(i, 1)),
+                    OverdueTotal = invoices.Count(i => InInvoiceTab(i, 3))
                 },
                 EstimateSummaryData = new
                 {
-                    DraftTotal = estimates.Count(e => e.Value<int?>("Status") == 1),
-                    AwaitingAcceptanceTotal = estimates.Count(e => e.Value<int?>("Status") == 2)
+                    DraftTotal = estimates.Count(e => InEstimateTab(e, 0)),
+                    AwaitingAcceptanceTotal = estimates.Count(e => InEstimateTab(e, 1))
                 },
                 EnquirySummaryData = new
                 {
