@@ -68,8 +68,10 @@ namespace ApiServer
             var search = (call.Get("SearchText") ?? call.Get("SearchQuery"))?.ToString();
             if (!string.IsNullOrWhiteSpace(search))
             {
-                entities = entities.Where(e => e.Properties().Any(p => p.Value.Type == JTokenType.String && p.Name != "Id" && !p.Name.EndsWith("Id")
-                                                                      && ((string)p.Value).Contains(search.Trim(), StringComparison.OrdinalIgnoreCase)));
+                bool Holds(string text) => text?.Contains(search.Trim(), StringComparison.OrdinalIgnoreCase) == true;
+                // A job is found by its customer's name too, which the job list shows.
+                entities = entities.Where(e => e.Properties().Any(p => p.Value.Type == JTokenType.String && p.Name != "Id" && !p.Name.EndsWith("Id") && Holds((string)p.Value))
+                                               || type == "JobEntity" && Holds(call.Company.Find("CustomerEntity", e.Value<string>("CustomerId"))?.Value<string>("CustomerName")));
             }
 
             // Customers, suppliers, products and their categories are listed active (0) or archived (1); products all (2).
