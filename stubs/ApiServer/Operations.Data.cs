@@ -4,6 +4,8 @@
 using System.Text;
 using Newtonsoft.Json.Linq;
 using SkiaSharp;
+using UglyToad.PdfPig;
+using UglyToad.PdfPig.DocumentLayoutAnalysis.TextExtractor;
 
 namespace ApiServer
 {
@@ -14,7 +16,7 @@ namespace ApiServer
         /// <summary>
         /// Each "{X}EntityChangeSets" list holds {CurrentEntity, OriginalEntity}; the current entity's
         /// EntityState says added (2), deleted (3) or modified (4). Files sent with attachments are kept
-        /// apart from the entity (a form's Data is its body and stays).
+        /// apart from the entity (a form's Data is its body and stays), which says whether a preview can be made.
         /// </summary>
         private object SubmitChanges(Call call)
         {
@@ -50,6 +52,11 @@ namespace ApiServer
                         if (entity.Value<string>("TemporaryAttachmentId") is string tempId && _store.Data.Files.Remove(tempId, out var uploaded))
                         {
                             _store.Data.Files[key] = uploaded;
+                        }
+                        if (entity["PreviewAvailable"] != null && _store.Data.Files.TryGetValue(key, out var file))
+                        {
+                            // The app asks for a preview only when the attachment says that one can be made.
+                            entity["PreviewAvailable"] = PreviewImage(Convert.FromBase64String(file)) != null;
                         }
                         entity.Remove("TemporaryPath");
                         entity["EntityState"] = 1;
@@ -448,7 +455,8 @@ namespace ApiServer
         }
 
         /// <summary>
-        /// The file of an attachment, found by the attachment's id or by its note's id.
+        /// The file of an attachment, found by the attachment's id or by its note's id; its thumbnail or preview is an image
+        /// of it, or none.
         /// </summary>
         private object DownloadAttachment(Call call)
         {
@@ -459,7 +467,42 @@ namespace ApiServer
             {
                 return Reply.Error(404);
             }
-            return new Reply { File = Convert.FromBase64String(data), FileName = attachment.Value<string>("FileName") ?? Store.KeyOf(attachment) };
+            var file = Convert.FromBase64String(data);
+            var name = attachment.Value<string>("FileName") ?? Store.KeyOf(attachment);
+            if (call.Text("downloadSize") is "Thumbnail" or "Preview")
+            {
+                return PreviewImage(file) is byte[] image ? new Reply { File = image, FileName = name + ".png", ContentType = "image/png" }
+                    : Reply.Error(404, new { ErrorMessage = "No preview is available for this file." });
+            }
+            return new Reply { File = file, FileName = name };
+        }
+
+        /// <summary>
+        /// An image file itself, else its first page drawn as a document preview is; null when it has no page.
+        /// </summary>
+        private static byte[] PreviewImage(byte[] file) =>
+            !SKBitmap.DecodeBounds(file).IsEmpty ? file : FirstPage(file) is List<string> lines ? PageImage.Render(lines) : null;
+
+        /// <summary>
+        /// The text lines of a PDF's first page (read by PdfPig) or of a plain text file; null for any other file.
+        /// </summary>
+        private static List<string> FirstPage(byte[] file)
+        {
+            try
+            {
+                if (file.AsSpan().StartsWith("%PDF-"u8))
+                {
+                    using var pdf = PdfDocument.Open(file);
+                    return ContentOrderTextExtractor.GetText(pdf.GetPage(1)).Split('\n').ToList();
+                }
+                var text = new UTF8Encoding(false, true).GetString(file);
+                return text.Any(c => char.IsControl(c) && c is not ('\n' or '\r' or '\t')) ? null : text.Split('\n').Select(l => l.TrimEnd('\r')).ToList();
+            }
+            catch (Exception)
+            {
+                // A PDF that can't be read, or a file that is not UTF-8 text, has no page to draw.
+                return null;
+            }
         }
 
         /// <summary>
