@@ -181,6 +181,12 @@ public class FormsTests(ProgramFixture fixture)
             Device.Tap("Appliances");
             var record = Assert.Single(OnScreen<FormRecordListViewModel>().ListItems);
             Assert.Equal(("Kitchen", "Combi boiler"), (record.Title, record.Subtitle));
+
+            // Approved on its screen, the form is stored approved.
+            Device.Back();
+            Device.Tap("Approve");
+            Device.Tap("Button1");
+            Assert.Equal((int)FormStatus.Approved, Assert.Single(fixture.Stored("FormEntity"), f => f.Value<string>("Id") == form.Id.ToString()).Value<int>("Status"));
         });
     }
 }

@@ -276,7 +276,7 @@ public class OfficeTests(ProgramFixture fixture)
     {
         fixture.SignIn();
         var job = NewJob(ProgramFixture.Unique("Boiler service"));
-        var content = System.Text.Encoding.ASCII.GetBytes("%PDF-1.4 gas safety certificate " + job.Id);
+        var content = ApiServer.Pdf.Render(["Gas safety certificate", job.Id.ToString()]);
         var note = FilesNote(job.Id, NewFile("Gas Safety.pdf", content));
         var attachment = Assert.Single(note.FileAttachmentsViewData);
         Assert.Equal(NoteProcessingState.UploadCompleted, attachment.LastProcessingState);
@@ -288,6 +288,11 @@ public class OfficeTests(ProgramFixture fixture)
             && fixture.Stored("JobNoteEntity").Any(n => n.Value<string>("Id") == a.Value<string>("JobNoteId") && n.Value<string>("JobId") == job.Id.ToString()));
         var downloaded = fixture.Run(() => AppContext.GetService<INoteService>().DownloadAttachmentAsync(NoteType.Job, Guid.Parse(stored.Value<string>("Id")), "Gas Safety.pdf"));
         Assert.Equal(content, File.ReadAllBytes(downloaded));
+
+        // Its preview is an image of its first page.
+        Assert.True(stored.Value<bool>("PreviewAvailable"));
+        var preview = fixture.Run(() => AppContext.GetService<INoteService>().DownloadAttachmentAsync(NoteType.Job, Guid.Parse(stored.Value<string>("Id")), "Gas Safety.pdf", AttachmentDownloadSize.Preview));
+        Assert.NotNull(Android.Graphics.BitmapFactory.DecodeFile(preview));
     }
 
     [Fact]

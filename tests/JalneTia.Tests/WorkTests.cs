@@ -139,6 +139,27 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
     }
 
     [Fact]
+    public void Job06_ServiceReports_AnApprovedReportIsStoredAwaitingTheCustomersAcceptance()
+    {
+        var workspace = SignedIn();
+        var customer = NewCustomer("Report customer");
+        var detail = Device.Run(() => JobDetailFactory.CreateInstance(workspace, customer, null));
+        fixture.Run(() => detail.AddNew());
+        Assert.True(fixture.Run(() => detail.Save(false, "")));
+        Device.Run(detail.AddNewJobServiceReport);
+        var report = OnScreen<JobServiceReportOverviewViewModel>();
+        Device.Screen();
+        Device.Tap("Approve");
+        Device.Tap(AppStrings.Yes);
+        Device.WaitForIdle();
+
+        var approved = Device.Run(() => report.JobServiceReport);
+        Assert.Equal(JobServiceReportStatus.AwaitingAcceptance, approved.Status);
+        Assert.Equal((int)JobServiceReportStatus.AwaitingAcceptance, Assert.Single(fixture.Stored("JobServiceReportEntity"), r => r.Value<string>("Id") == approved.Id.ToString()).Value<int>("Status"));
+        Device.Tap("Cancel");
+    }
+
+    [Fact]
     public void Job06_Jobs_TheListOpensFromTheMoreMenuAndBackReturnsToTheMenu()
     {
         SignedIn();
@@ -345,6 +366,15 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         var stored = Assert.Single(fixture.Stored("InvoiceEntity"), i => i.Value<string>("Id") == invoice.Id.ToString());
         Assert.Equal((InvoiceStatus.Approved, 75m), (stored.Value<int>("Status"), stored.Value<decimal>("Due")));
         Assert.Equal(120m, Assert.Single(fixture.Stored("InvoicePaymentEntity"), p => p.Value<string>("InvoiceId") == invoice.Id.ToString()).Value<decimal>("Amount"));
+
+        // The list's tabs keep to their invoices: this part-paid one is under Unpaid, not Paid nor Draft (the tab left selected).
+        bool Listed(InvoiceListFilter tab)
+        {
+            var list = Device.Run(() => new InvoiceListViewModel(workspace));
+            fixture.Run(() => list.GetInvoicesAsync(tab));
+            return list.Invoices.Any(i => i.Id == invoice.Id);
+        }
+        Assert.Equal((true, false, false), (Listed(InvoiceListFilter.Unpaid), Listed(InvoiceListFilter.Paid), Listed(InvoiceListFilter.Draft)));
     }
 
     [Fact]
@@ -603,9 +633,9 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         var anyones = NewJob(detail => { });
         var cancelled = NewJob(detail => Device.Run(() => detail.Job.JobStatusId = (int)JobStatusEnum.Cancelled));
         var ours = new[] { mine.Id, anyones.Id, cancelled.Id };
-        List<Guid> Listed(JobListFilter tab)
+        List<Guid> Listed(JobListFilter tab, string search = null)
         {
-            var list = Device.Run(() => new JobListViewModel(workspace));
+            var list = Device.Run(() => new JobListViewModel(workspace) { SearchText = search });
             fixture.Run(() => list.GetJobsByFilterAsync(tab));
             return ours.Where(list.Jobs.Select(j => j.Id).Contains).ToList();
         }
@@ -613,6 +643,9 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         Assert.Equal([mine.Id], Listed(JobListFilter.MyActive));
         Assert.Equal([mine.Id, anyones.Id], Listed(JobListFilter.AllActive));
         Assert.Equal(ours, Listed(JobListFilter.All));
+        // A job with staff and no appointment is Assigned; a search for the customer's name, which the list shows, finds its jobs.
+        Assert.Equal("Assigned", Device.Run(() => mine.JobStatus.Description));
+        Assert.Equal(ours, Listed(JobListFilter.All, "JOB LIST customer"));
     }
 
     [Fact]
