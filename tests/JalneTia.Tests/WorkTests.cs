@@ -301,7 +301,8 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         var asked = Device.Screen();
         Assert.Contains(AppStrings.ConfirmDeleteMessage, asked);
         Assert.DoesNotContain(AppStrings.DeleteEnquiry, asked);
-        Device.Tap(AppStrings.Cancel);
+        // Back cancels the question (a tap on "Cancel" found the screen's own Cancel first and left it showing).
+        Device.Back();
     }
 
     [Fact]
