@@ -4,6 +4,8 @@
 using System.Text;
 using Newtonsoft.Json.Linq;
 using SkiaSharp;
+using UglyToad.PdfPig;
+using UglyToad.PdfPig.DocumentLayoutAnalysis.TextExtractor;
 
 namespace ApiServer
 {
@@ -14,7 +16,7 @@ namespace ApiServer
         /// <summary>
         /// Each "{X}EntityChangeSets" list holds {CurrentEntity, OriginalEntity}; the current entity's
         /// EntityState says added (2), deleted (3) or modified (4). Files sent with attachments are kept
-        /// apart from the entity (a form's Data is its body and stays).
+        /// apart from the entity (a form's Data is its body and stays), which says whether a preview can be made.
         /// </summary>
         private object SubmitChanges(Call call)
         {
@@ -51,6 +53,11 @@ namespace ApiServer
                         {
                             _store.Data.Files[key] = uploaded;
                         }
+                        if (entity["PreviewAvailable"] != null && _store.Data.Files.TryGetValue(key, out var file))
+                        {
+                            // The app asks for a preview only when the attachment says that one can be made.
+                            entity["PreviewAvailable"] = PreviewImage(Convert.FromBase64String(file)) != null;
+                        }
                         entity.Remove("TemporaryPath");
                         entity["EntityState"] = 1;
                         call.Company.Put(type, entity);
@@ -68,8 +75,10 @@ namespace ApiServer
             var search = (call.Get("SearchText") ?? call.Get("SearchQuery"))?.ToString();
             if (!string.IsNullOrWhiteSpace(search))
             {
-                entities = entities.Where(e => e.Properties().Any(p => p.Value.Type == JTokenType.String && p.Name != "Id" && !p.Name.EndsWith("Id")
-                                                                      && ((string)p.Value).Contains(search.Trim(), StringComparison.OrdinalIgnoreCase)));
+                bool Holds(string text) => text?.Contains(search.Trim(), StringComparison.OrdinalIgnoreCase) == true;
+                // A job is found by its customer's name too, which the job list shows.
+                entities = entities.Where(e => e.Properties().Any(p => p.Value.Type == JTokenType.String && p.Name != "Id" && !p.Name.EndsWith("Id") && Holds((string)p.Value))
+                                               || type == "JobEntity" && Holds(call.Company.Find("CustomerEntity", e.Value<string>("CustomerId"))?.Value<string>("CustomerName")));
             }
 
             // Customers, suppliers, products and their categories are listed active (0) or archived (1); products all (2).
@@ -98,8 +107,42 @@ namespace ApiServer
             {
                 entities = FilterJobs(call, entities);
             }
+            // The invoice and quote lists' tabs.
+            if (type == "InvoiceEntity" && call.Get("InvoiceStatusFilter") is JToken invoiceTab)
+            {
+                entities = entities.Where(i => InInvoiceTab(i, call.Int(invoiceTab, -1)));
+            }
+            if (type == "EstimateEntity" && call.Get("settingsFilter") is JToken estimateTab)
+            {
+                entities = entities.Where(e => InEstimateTab(e, call.Int(estimateTab, -1)));
+            }
             return entities;
         }
+
+        /// <summary>
+        /// The app's InvoiceListFilter tabs 0 Draft, 1 Unpaid, 2 Paid, 3 Overdue and 5 Cancelled by its InvoiceStatus
+        /// (1 draft, 2 approved, 3 cancelled), payment and due date; any other tab is all. The dashboard counts by them.
+        /// </summary>
+        private static bool InInvoiceTab(JObject invoice, int tab)
+        {
+            var status = invoice.Value<int?>("Status");
+            var unpaid = status == 2 && invoice.Value<bool?>("IsFullyPaid") != true;
+            return tab switch
+            {
+                0 => status == 1,
+                1 => unpaid,
+                2 => status == 2 && !unpaid,
+                3 => unpaid && When(invoice["DueDate"]) < DateTime.UtcNow.Date,
+                5 => status == 3,
+                _ => true
+            };
+        }
+
+        /// <summary>
+        /// The app's EstimateListFilter tabs 0 Draft, 1 AwaitingAcceptance, 2 Accepted and 3 Cancelled are its
+        /// EstimateStatus 1 to 4; 4 is All. The dashboard counts by them.
+        /// </summary>
+        private static bool InEstimateTab(JObject estimate, int tab) => tab is < 0 or > 3 || estimate.Value<int?>("Status") == tab + 1;
 
         private static HashSet<string> ActiveJobStatuses(CompanyData company) =>
             company.All("JobStatusEntity").Where(s => s.Value<bool?>("IsActiveStatus") == true).Select(s => Store.KeyOf(s)).ToHashSet();
@@ -326,17 +369,17 @@ namespace ApiServer
                     TodaysJobsTotal = myJobs.Count(j => todays.Contains(Store.KeyOf(j))),
                     ActiveJobsTotal = myJobs.Count(j => active.Contains(j.Value<string>("JobStatusId")))
                 },
+                // As the lists' Draft, Unpaid and Overdue tabs, and the quotes' Draft and AwaitingAcceptance, which these open.
                 InvoiceSummaryData = new
                 {
-                    // The app's InvoiceStatus and EstimateStatus: 1 draft, 2 approved.
-                    DraftTotal = invoices.Count(i => i.Value<int?>("Status") == 1),
-                    UnpaidTotal = invoices.Count(i => i.Value<int?>("Status") == 2 && i.Value<bool?>("IsFullyPaid") != true),
-                    OverdueTotal = invoices.Count(i => i.Value<int?>("Status") == 2 && i.Value<bool?>("IsFullyPaid") != true && When(i["DueDate"]) < today)
+                    DraftTotal = invoices.Count(i => InInvoiceTab(i, 0)),
+                    UnpaidTotal = invoices.Count(i => InInvoiceTab(i, 1)),
+                    OverdueTotal = invoices.Count(i => InInvoiceTab(i, 3))
                 },
                 EstimateSummaryData = new
                 {
-                    DraftTotal = estimates.Count(e => e.Value<int?>("Status") == 1),
-                    AwaitingAcceptanceTotal = estimates.Count(e => e.Value<int?>("Status") == 2)
+                    DraftTotal = estimates.Count(e => InEstimateTab(e, 0)),
+                    AwaitingAcceptanceTotal = estimates.Count(e => InEstimateTab(e, 1))
                 },
                 EnquirySummaryData = new
                 {
@@ -412,7 +455,8 @@ namespace ApiServer
         }
 
         /// <summary>
-        /// The file of an attachment, found by the attachment's id or by its note's id.
+        /// The file of an attachment, found by the attachment's id or by its note's id; its thumbnail or preview is an image
+        /// of it, or none.
         /// </summary>
         private object DownloadAttachment(Call call)
         {
@@ -423,7 +467,42 @@ namespace ApiServer
             {
                 return Reply.Error(404);
             }
-            return new Reply { File = Convert.FromBase64String(data), FileName = attachment.Value<string>("FileName") ?? Store.KeyOf(attachment) };
+            var file = Convert.FromBase64String(data);
+            var name = attachment.Value<string>("FileName") ?? Store.KeyOf(attachment);
+            if (call.Text("downloadSize") is "Thumbnail" or "Preview")
+            {
+                return PreviewImage(file) is byte[] image ? new Reply { File = image, FileName = name + ".png", ContentType = "image/png" }
+                    : Reply.Error(404, new { ErrorMessage = "No preview is available for this file." });
+            }
+            return new Reply { File = file, FileName = name };
+        }
+
+        /// <summary>
+        /// An image file itself, else its first page drawn as a document preview is; null when it has no page.
+        /// </summary>
+        private static byte[] PreviewImage(byte[] file) =>
+            !SKBitmap.DecodeBounds(file).IsEmpty ? file : FirstPage(file) is List<string> lines ? PageImage.Render(lines) : null;
+
+        /// <summary>
+        /// The text lines of a PDF's first page (read by PdfPig) or of a plain text file; null for any other file.
+        /// </summary>
+        private static List<string> FirstPage(byte[] file)
+        {
+            try
+            {
+                if (file.AsSpan().StartsWith("%PDF-"u8))
+                {
+                    using var pdf = PdfDocument.Open(file);
+                    return ContentOrderTextExtractor.GetText(pdf.GetPage(1)).Split('\n').ToList();
+                }
+                var text = new UTF8Encoding(false, true).GetString(file);
+                return text.Any(c => char.IsControl(c) && c is not ('\n' or '\r' or '\t')) ? null : text.Split('\n').Select(l => l.TrimEnd('\r')).ToList();
+            }
+            catch (Exception)
+            {
+                // A PDF that can't be read, or a file that is not UTF-8 text, has no page to draw.
+                return null;
+            }
         }
 
         /// <summary>
