@@ -14,9 +14,9 @@ public partial class ChangeCurrentPasswordView : MauiView<ChangeCurrentPasswordV
     protected override bool OnBackButtonPressed()
     {
         ViewModel.GoBack();
-        // Hardware back runs the same view-model step as the bar's back button, then the base
-        // handler still performs the default back action.
-        return base.OnBackButtonPressed();
+        // Hardware back runs the same view-model step as the bar's back button, which closes the
+        // page, so the back press is handled.
+        return true;
     }
 
     public void NavigationBackButtonPressed(object sender, EventArgs e)

@@ -120,7 +120,8 @@ public class SignInTests(ProgramFixture fixture)
         var screen = device.Tap("SaveButton");
         var refusal = device.Run(() => ((device.CurrentPage as IView)?.ViewModel as ChangeCurrentPasswordViewModel)?.ValidationErrors.Single().ErrorMessage);
         Assert.Contains(refusal, screen);
-        device.Back();
+        // Back closes the page and is handled there, so the app stays in front.
+        Assert.DoesNotContain("home screen", device.Back());
     }
 
     [Fact]
