@@ -147,6 +147,8 @@ namespace JalneTia
         public async Task SelectCustomer(CustomerEntity customer)
         {
             var wrappedaction = new ActionableWrapper(_selectedEnquiry, _actionToTake);
+            // The match screen has done its part: the copy opens in its place, so closing the copy goes back to the enquiry.
+            await PopViewFromWorkspaceAsync();
 
             switch (_actionToTake)
             {

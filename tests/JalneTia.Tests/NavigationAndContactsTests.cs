@@ -350,17 +350,23 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
         fixture.Run(() => list.GetItemsAsync(EnquiryListFilter.Done));
         Assert.Equal(done.Id, Assert.Single(list.BaseEntities).Id);
 
-        var match = Device.Run(() => new CustomerMatchListViewModel(list.Workspace));
+        var detail = Device.Run(() => new EnquiryDetailViewModel(list.Workspace, list.BaseEntities, null));
+        fixture.Run(() => detail.EditAsync(toDo));
+        var match = Device.Run(() => new CustomerMatchListViewModel(detail.Workspace));
         Device.Run(() => match.StartCustomerMatch(toDo, EntityRelatedActions.CopyToJob));
         Device.WaitForIdle();
         Assert.Equal(name + " Ltd", Assert.Single(match.BaseEntities).CustomerName);
 
-        // Or a new customer is made from the caller's details, saved, and the new job opens for them.
+        // Or a new customer is made from the caller's details, saved, and the new job opens for them in the match's
+        // place, so saving the job goes back to the enquiry.
         Device.Run(() => match.Filter = CustomerMatchListFilter.CreateNewCustomer);
         Device.Run(match.SaveNewCustomer);
         Assert.Equal(match.Customer.Id, OnScreen<JobDetailViewModel>().Job.CustomerId);
         Assert.Single(fixture.Stored("CustomerEntity"), c => c.Value<string>("Id") == match.Customer.Id.ToString() && c.Value<string>("CustomerName") == name);
-        Device.Run(() => match.PopViewFromWorkspace());
+        Device.Screen();
+        Device.Tap("Save");
+        Assert.Same(detail, OnScreen<EnquiryDetailViewModel>());
+        Device.Run(() => detail.CancelAsync());
     }
 
     [Fact]
