@@ -2,7 +2,7 @@ namespace JalneTia;
 
 /// <summary>
 /// Finds the members a screen must mark as required: the public properties of the validated object
-/// that carry ValueRequiredAttribute.
+/// (or of its metadata type) that carry ValueRequiredAttribute.
 /// </summary>
 public static class MandatoryFieldChecker
 {
@@ -13,7 +13,9 @@ public static class MandatoryFieldChecker
             return Enumerable.Empty<string>();
         }
 
-        return objectToValidate.GetType()
+        // The rules stand where Validator reads them: on the metadata type when one is declared.
+        var type = objectToValidate.GetType();
+        return (AttributeHelper.GetAttribute<MetadataAttribute>(type)?.MetadataType ?? type)
             .GetProperties(BindingFlags.Public | BindingFlags.Instance)
             .Where(property => property.IsDefined(typeof(ValueRequiredAttribute), true))
             .Select(property => property.Name)

@@ -36,6 +36,8 @@ public partial class PriceListItemView : MauiView<PriceListItemViewModel>
         // Mandatory
         InitializeComponent();
         BindingContext = viewModel;
+        // The save validates the product, whose members the fields are named after.
+        ObjectToValidate = viewModel.Product;
     }
 
     private void InitializeComponent()

@@ -364,13 +364,15 @@ public class OfficeTests(ProgramFixture fixture)
         var item = OnScreen<PriceListItemViewModel>();
         Device.Run(() =>
         {
-            item.Product.ProductCode = code;
             item.Product.Description = "Double panel radiator";
             item.Product.UnitCost = 80m;
         });
-        Device.Tap("Save");
+        // Without a code or supplier nothing is saved; the code, marked required, shows its message.
+        var refused = Device.Tap("Save");
         Assert.Contains(ValidationMessages(item.Product), m => m.Contains(AppStrings.Supplier));
-        Device.Run(() => item.Product.Supplier = supplier);
+        Assert.Contains(ValidationMessages(item.Product).Single(m => m.Contains(AppStrings.ItemCode)), refused);
+        Assert.Contains(AppStrings.ItemCode + " *", refused);
+        Device.Run(() => (item.Product.ProductCode, item.Product.Supplier) = (code, supplier));
         Device.Tap("Save");
         Assert.Equal(code, list.PriceListItems.First().ProductCode);
 
