@@ -127,9 +127,8 @@ public class ChangeMobileNumberView : MauiView<ChangeMobileNumberViewModel>
     {
         if (CancelCommand.CanExecute(null))
             CancelCommand.Execute(null);
-        // Returning false lets the platform carry on with its own back handling after the cancel
-        // command starts.
-        return false;
+        // The cancel command closes the page, so the back press is handled.
+        return true;
     }
 
     async Task SetupPhoneCodes()

@@ -345,6 +345,13 @@ public partial class PriceListItemView : MauiView<PriceListItemViewModel>
         Content = rootGrid;
     }
 
+    protected override bool OnBackButtonPressed()
+    {
+        // Back cancels the item as the Cancel button does and is handled here, as on the price list itself.
+        ViewModel.DismissView();
+        return true;
+    }
+
     private void OnSupplierCellTapped(object sender, EventArgs e)
     {
         ViewModel.FindSupplier();

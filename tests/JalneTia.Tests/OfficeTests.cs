@@ -383,6 +383,11 @@ public class OfficeTests(ProgramFixture fixture)
         // The seed's one price group marks products up by 25%.
         var standard = Device.Run(() => MellatraDomainContext.Default.ActivePriceGroups.Single());
         Assert.Equal(100m, Device.Run(() => ProductPriceHelper.GetProductPrice(product, standard, 0.2m, TaxCalculationMethod.TaxIdExclusive)));
+        // Back on a new item closes it, back to the list, and the app stays in front.
+        Device.Run(() => list.AddCommand.Execute(null));
+        Device.Screen();
+        Device.Tap("New price list item");
+        Assert.Contains("| PriceListView ==", Device.Back());
         Device.Run(() => list.DismissView());
     }
 
