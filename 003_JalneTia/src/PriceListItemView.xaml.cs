@@ -36,6 +36,8 @@ public partial class PriceListItemView : MauiView<PriceListItemViewModel>
         // Mandatory
         InitializeComponent();
         BindingContext = viewModel;
+        // The save validates the product, whose members the fields are named after.
+        ObjectToValidate = viewModel.Product;
     }
 
     private void InitializeComponent()
@@ -341,6 +343,13 @@ public partial class PriceListItemView : MauiView<PriceListItemViewModel>
         rootGrid.Children.Add(MainScrollView);
 
         Content = rootGrid;
+    }
+
+    protected override bool OnBackButtonPressed()
+    {
+        // Back cancels the item as the Cancel button does and is handled here, as on the price list itself.
+        ViewModel.DismissView();
+        return true;
     }
 
     private void OnSupplierCellTapped(object sender, EventArgs e)

@@ -369,13 +369,15 @@ public class OfficeTests(ProgramFixture fixture)
         var item = OnScreen<PriceListItemViewModel>();
         Device.Run(() =>
         {
-            item.Product.ProductCode = code;
             item.Product.Description = "Double panel radiator";
             item.Product.UnitCost = 80m;
         });
-        Device.Tap("Save");
+        // Without a code or supplier nothing is saved; the code, marked required, shows its message.
+        var refused = Device.Tap("Save");
         Assert.Contains(ValidationMessages(item.Product), m => m.Contains(AppStrings.Supplier));
-        Device.Run(() => item.Product.Supplier = supplier);
+        Assert.Contains(ValidationMessages(item.Product).Single(m => m.Contains(AppStrings.ItemCode)), refused);
+        Assert.Contains(AppStrings.ItemCode + " *", refused);
+        Device.Run(() => (item.Product.ProductCode, item.Product.Supplier) = (code, supplier));
         Device.Tap("Save");
         Assert.Equal(code, list.PriceListItems.First().ProductCode);
 
@@ -386,6 +388,11 @@ public class OfficeTests(ProgramFixture fixture)
         // The seed's one price group marks products up by 25%.
         var standard = Device.Run(() => MellatraDomainContext.Default.ActivePriceGroups.Single());
         Assert.Equal(100m, Device.Run(() => ProductPriceHelper.GetProductPrice(product, standard, 0.2m, TaxCalculationMethod.TaxIdExclusive)));
+        // Back on a new item closes it, back to the list, and the app stays in front.
+        Device.Run(() => list.AddCommand.Execute(null));
+        Device.Screen();
+        Device.Tap("New price list item");
+        Assert.Contains("| PriceListView ==", Device.Back());
         Device.Run(() => list.DismissView());
     }
 
