@@ -529,6 +529,20 @@ namespace ApiServer
         }
 
         /// <summary>
+        /// A document theme's preview as it is edited: an image of a page with the unsaved theme's settings.
+        /// </summary>
+        private object ThemePreview(Call call)
+        {
+            if (call.Get("ThemeParameters") is not JObject theme)
+            {
+                return Reply.Error(400);
+            }
+            var lines = new List<string> { call.Company.Info.Value<string>("CompanyName"), "" };
+            lines.AddRange(Fields(theme));
+            return new Reply { File = PageImage.Render(lines), FileName = call.Operation + ".png", ContentType = "image/png" };
+        }
+
+        /// <summary>
         /// Sets a list under the answer's own spelling of its name (JobSubContractors for JobSubcontractors).
         /// </summary>
         private static void SetList(JObject json, string name, JToken value)

@@ -1,5 +1,6 @@
 // Stands in for the API server's approvals (a stored draft invoice, service report or form becomes approved and is
-// sent back) and its check for a supplier's bill entered twice.
+// sent back), a form marked as sent by hand, a copied service report's attachment files and its check for a
+// supplier's bill entered twice.
 using Newtonsoft.Json.Linq;
 
 namespace ApiServer
@@ -27,6 +28,46 @@ namespace ApiServer
             document["Status"] = status;
             call.Changed = true;
             return type == "InvoiceEntity" ? document : Detail(call, type, key);
+        }
+
+        /// <summary>The app's EntityEventType.EmailSent, a form's LastEmailStatus once it has been sent.</summary>
+        private const int EmailSentEvent = 201;
+
+        /// <summary>
+        /// A stored form printed and handed over: sent to the customer, answered as its detail.
+        /// </summary>
+        private object MarkFormAsSent(Call call)
+        {
+            var key = call.Id("Form");
+            var form = call.Company.Find("FormEntity", key);
+            if (form == null)
+            {
+                return Reply.Error(404);
+            }
+            form["IsSentToCustomer"] = true;
+            form["LastEmailStatus"] = EmailSentEvent;
+            call.Changed = true;
+            return Detail(call, "FormEntity", key);
+        }
+
+        /// <summary>
+        /// Each {SourceId, TargetId}: the copied report's new attachment gets the stored file of the one it copies.
+        /// Answers the copied report's detail.
+        /// </summary>
+        private object CopyAttachments(Call call)
+        {
+            string reportId = null;
+            foreach (var pair in (call.Body as JArray ?? new JArray()).OfType<JObject>())
+            {
+                var target = call.Company.Find("JobServiceReportNoteAttachmentEntity", pair.Value<string>("TargetId"));
+                if (target != null && _store.Data.Files.TryGetValue(pair.Value<string>("SourceId") ?? "", out var file))
+                {
+                    _store.Data.Files[Store.KeyOf(target)] = file;
+                    reportId = target.Value<string>("ReportId");
+                }
+            }
+            call.Changed = true;
+            return reportId == null ? Reply.Error(404) : Detail(call, "JobServiceReportEntity", reportId);
         }
 
         /// <summary>

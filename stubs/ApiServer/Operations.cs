@@ -42,6 +42,8 @@ namespace ApiServer
                 ["Login/SendPasswordResetEmail"] = SendPasswordResetEmail,
                 ["Login/SendDeviceAuthenticationCode"] = SendDeviceCode,
                 ["Login/VerifyDeviceAuthenticationCode"] = VerifyDeviceCode,
+                ["System/ResetDeviceAuthentication"] = ResetDeviceAuthentication,
+                ["System/RemoveOtherTrustedDevices"] = RemoveOtherTrustedDevices,
                 ["System/GetStartupData"] = c => StartupData(c.Company, c.Session.LoginId),
                 ["System/UserAuthenticated"] = c => true,
                 ["System/EndSession"] = EndSession,
@@ -58,6 +60,8 @@ namespace ApiServer
                 ["Invoice/ApproveInvoice"] = c => Approve(c, "InvoiceEntity", ApprovedInvoiceStatus),
                 ["JobServiceReport/ApproveJobServiceReport"] = c => Approve(c, "JobServiceReportEntity", ApprovedJobServiceReportStatus),
                 ["Form/ApproveForm"] = c => Approve(c, "FormEntity", ApprovedFormStatus),
+                ["Form/MarkAsSent"] = MarkFormAsSent,
+                ["JobServiceReport/CopyAttachments"] = CopyAttachments,
                 ["SubmitChanges/SubmitChanges"] = SubmitChanges,
                 ["Supplier/SearchSuppliers"] = c => ((JArray)List(c, "SupplierEntity", 50)["Suppliers"]),
                 ["Task/GetTaskList"] = TaskList,
@@ -94,6 +98,9 @@ namespace ApiServer
                 ["BOM/GetKitsForGroup"] = c => List(c, "BOMEntity", 20, b => b.Value<string>("BOMGroupId") == c.Text("Id")),
                 ["DocumentPreview/OnboardingInvoice"] = c => OnboardingDocument(c, "Invoice"),
                 ["DocumentPreview/OnboardingEstimate"] = c => OnboardingDocument(c, "Estimate"),
+                ["DocumentPreview/PreviewInvoice"] = ThemePreview,
+                ["DocumentPreview/PreviewEstimate"] = ThemePreview,
+                ["DocumentPreview/PreviewJobServiceReport"] = ThemePreview,
             };
         }
 
@@ -545,6 +552,35 @@ namespace ApiServer
             }
             call.Changed = true;
             return new { Success = true, LoginWithStartupData = LoginResult(login, call.Company, call.SessionId, call.Session) };
+        }
+
+        /// <summary>
+        /// The staff member sets device authentication up again: it is no longer set up and their login trusts no device.
+        /// </summary>
+        private object ResetDeviceAuthentication(Call call)
+        {
+            var staff = call.Company.Find("StaffMemberEntity", call.Id("StaffMember"));
+            if (staff == null)
+            {
+                return Reply.Error(404);
+            }
+            staff["DeviceAuthenticationSetupCompleted"] = false;
+            if (Guid.TryParse(staff.Value<string>("LoginId"), out var loginId) && _store.Data.Logins.TryGetValue(loginId, out var login))
+            {
+                login.TrustedDevices.Clear();
+            }
+            call.Changed = true;
+            return true;
+        }
+
+        /// <summary>
+        /// The login trusts only the session's device.
+        /// </summary>
+        private object RemoveOtherTrustedDevices(Call call)
+        {
+            _store.Data.Logins[call.Session.LoginId].TrustedDevices.RemoveAll(d => d != call.Session.DeviceId);
+            call.Changed = true;
+            return true;
         }
 
         /// <summary>

@@ -94,7 +94,9 @@ namespace ApiServer
                 PurchaseOrderPrefix = "PO", PurchaseOrderNextSequence = "1001", JobServiceReportPrefix = "SR", JobServiceReportNextSequence = "1001",
                 InvoiceTitle = "Invoice", DraftInvoiceTitle = "Draft Invoice", EstimateTitle = "Quote", DraftEstimateTitle = "Draft Quote",
                 JobTypeDisplayName = "Job type", JobType2DisplayName = "Job category", JobCustom1DisplayName = "Custom 1", JobCustom2DisplayName = "Custom 2",
-                JobCustom3DisplayName = "Custom 3", JobCustom4DisplayName = "Custom 4", DefaultMiscMarkupPercentage = 0m, EmailMode = 0, NewDocumentThemeTemplateType = 0
+                JobCustom3DisplayName = "Custom 3", JobCustom4DisplayName = "Custom 4", DefaultMiscMarkupPercentage = 0m, EmailMode = 0,
+                // The app's DocumentTemplateThemeNewType.New: documents are drawn with the themes the app edits.
+                NewDocumentThemeTemplateType = 1
             });
 
             var roles = new[] { "No Access", "Basic", "Standard", "Advanced", "Office", "Admin" };
