@@ -2,7 +2,7 @@
 // items and a staff member's timesheet entries within a date range, recurring jobs due by a date (each with
 // the entities they refer to), an invoice's online invoice and payment links (refused while online payments are not
 // set up), and an invoice,
-// quote or purchase order e-mailed (kept as a queued e-mail message; nothing is delivered).
+// quote, purchase order, form or service report e-mailed (kept as a queued e-mail message; nothing is delivered).
 using System.Globalization;
 using Newtonsoft.Json.Linq;
 
@@ -84,8 +84,8 @@ namespace ApiServer
         }
 
         /// <summary>
-        /// The e-mail is queued as the staff member wrote it; markAsSent marks the document sent. Answers the
-        /// document's detail.
+        /// The e-mail is queued as the staff member wrote it and is the document's last e-mail status; markAsSent marks
+        /// the document sent. Answers the document's detail.
         /// </summary>
         private object EmailDocument(Call call, string type, string sentField)
         {
@@ -98,7 +98,7 @@ namespace ApiServer
             call.Company.Put("QueuedEmailMessageEntity", new JObject
             {
                 ["Id"] = Guid.NewGuid().ToString(),
-                ["From"] = call.Text("staffMemberEmail"),
+                ["From"] = call.Text("staffMemberEmail") ?? call.Text("UserEmail"),
                 ["To"] = call.Text("to"),
                 ["CC"] = call.Text("cc"),
                 ["BCC"] = call.Text("bcc"),
@@ -107,8 +107,9 @@ namespace ApiServer
                 ["IsHtml"] = true,
                 ["IsSent"] = false,
                 ["CreatedOn"] = DateTime.UtcNow.ToString("s"),
-                ["CreatedBy"] = call.Text("staffMemberName")
+                ["CreatedBy"] = call.Text("staffMemberName") ?? call.Text("UserName")
             });
+            document["LastEmailStatus"] = EmailSentEvent;
             if (call.Get("markAsSent")?.Type == JTokenType.Boolean && (bool)call.Get("markAsSent"))
             {
                 document[sentField] = true;

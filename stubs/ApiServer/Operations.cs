@@ -79,6 +79,8 @@ namespace ApiServer
                 ["Invoice/EmailInvoice"] = c => EmailDocument(c, "InvoiceEntity", "IsSentToCustomer"),
                 ["Estimate/EmailEstimate"] = c => EmailDocument(c, "EstimateEntity", "IsSentToCustomer"),
                 ["PurchaseOrder/EmailPurchaseOrder"] = c => EmailDocument(c, "PurchaseOrderEntity", "IsSentToSupplier"),
+                ["Form/SendFormEmail"] = c => EmailDocument(c, "FormEntity", "IsSentToCustomer"),
+                ["JobServiceReport/SendJobServiceReportEmail"] = c => EmailDocument(c, "JobServiceReportEntity", "IsSentToCustomer"),
                 ["Signup/GetSignupData"] = SignupData,
                 ["Signup/CreateTrial"] = CreateTrial,
                 ["Signup/GetGDPRConsentInfo"] = GdprConsentInfo,
