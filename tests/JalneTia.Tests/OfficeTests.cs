@@ -614,6 +614,19 @@ public class OfficeTests(ProgramFixture fixture)
     }
 
     [Fact]
+    public void Job19_Settings_DocumentThemesAreOfferedAndAThemesUnsavedInvoicePreviewIsAnImage()
+    {
+        fixture.SignIn();
+        Assert.True(Device.Run(() => new SettingsViewModel(Workspace).IsDocumentThemesSettingEnabled));
+        var theme = Device.Run(() => new DocumentThemeInvoicesViewModel(Workspace, null, new InvoiceThemeParameters { InvoiceTitle = "Tax Invoice" }));
+        var path = Path.Combine(fixture.DataDir, Guid.NewGuid().ToString("N") + ".png");
+        Assert.True(fixture.Run(() => theme.DownloadImageToPath(path)));
+
+        using var page = SkiaSharp.SKBitmap.Decode(path);
+        Assert.Contains(page.Pixels, p => p.Red < 128);
+    }
+
+    [Fact]
     public void Job20_Email_InvoiceIsEmailedOnceTheAddressIsValidAndMarkedSent()
     {
         fixture.SignIn();
