@@ -35,10 +35,11 @@ namespace JalneTia
             UserActionLog.Instance.LogAction(UserAction.Create(this.ViewModel.ScreenName, ""));
             this.ViewModel.SendScreenData(null);
 
-            // The breadcrumb, action log and screen data run on every appearance. Only
-            // LoadDefaultData is limited to the first.
+            // The breadcrumb, action log and screen data run on every appearance. LoadDefaultData
+            // runs on the first; coming back to the page restores its data instead.
             if (_loaded)
             {
+                this.ViewModel.RestoreViewData();
                 return;
             }
 

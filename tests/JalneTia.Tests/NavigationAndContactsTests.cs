@@ -196,6 +196,33 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
     }
 
     [Fact]
+    public void Job03_Navigation_BackFromTheInvoiceListThatCreateAnInvoiceOpenedShowsTheDashboardCountingTheNewDraft()
+    {
+        fixture.SignIn();
+        Device.Tap("Dashboard");
+        var shown = Device.Run(() => (Device.CurrentPage as NativeContentPage)?.ViewModel as DashboardViewModel);
+        Assert.True(fixture.Run(() => shown.GetDashboardData(false)));
+        var draftsShown = shown.DraftInvoicesTotalCaption;
+
+        Device.Run(shown.AddNewInvoice);
+        var invoice = OnScreen<InvoiceDetailViewModel>();
+        fixture.Run(async () =>
+        {
+            var customer = new CustomerEntity { Id = Guid.NewGuid() };
+            MellatraDomainContext.Default.Customers.Add(customer);
+            CustomerHelper.InitNewCustomer(customer);
+            customer.CustomerName = ProgramFixture.Unique("Draft on return");
+            Assert.True(await MellatraDomainContext.Default.SubmitChanges(new Entity[] { customer }));
+            invoice.Invoice.Customer = customer;
+            Assert.True(await invoice.Save(true, ""));
+        });
+        OnScreen<InvoiceListViewModel>();
+        Device.Back();
+        Device.WaitForIdle();
+        Assert.NotEqual(draftsShown, shown.DraftInvoicesTotalCaption);
+    }
+
+    [Fact]
     public void Job03_Navigation_MoreOpensSalesAndItsQuoteAndInvoiceListsAndBackReturnsToTheMenu()
     {
         fixture.SignOut();
