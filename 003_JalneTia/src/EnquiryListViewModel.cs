@@ -1,5 +1,7 @@
 using System;
 using System.Threading.Tasks;
+using Mellatra.Core.Application.Messaging.Interfaces;
+using Mellatra.Core.Application.Messaging.Models.Utilities;
 using Mellatra.Core.Application.Navigation.Enumerations;
 using Mellatra.Core.Domain.Resources;
 
@@ -20,6 +22,9 @@ namespace JalneTia
         public EnquiryListViewModel(IWorkspace workspace)
             : base(workspace, GetListSettings())
         {
+            // An enquiry screen asks the lists to refresh as it closes, so the list and its counts
+            // follow the state changes made there.
+            _messagingService.Subscribe<RefreshListMessage>(this, async _ => await RefreshItems());
         }
 
         #endregion
@@ -40,6 +45,8 @@ namespace JalneTia
         public string EnquiryHelpLink => SupportHelper.PageLinks.EnquiryList;
 
         private readonly EnquiryRequests _enquiryRequests = new EnquiryRequests();
+
+        private readonly IMessagingService _messagingService = AppContext.GetService<IMessagingService>();
 
         /// <summary>
         /// We hold the totalToDoCaption values here until Show() is called and the tab bar is shown. Due to performance issues the base tab is loaded in the background
@@ -80,6 +87,8 @@ namespace JalneTia
             }
 
             var newEnquiryViewModel = new NewEnquiryViewModel(Workspace, BaseEntities, null);
+            // The saved enquiry is counted under To do.
+            newEnquiryViewModel.Saved += async (s, e) => await RefreshItems();
             await newEnquiryViewModel.AddNewAsync();
         }
 
@@ -160,6 +169,12 @@ namespace JalneTia
             // The list total becomes the source of truth for the badge, replacing any count kept
             // locally by EnquiryNavBadgeManager.
             ServiceManager.Current.UserInterfaceService.NewEnquiryBadgeNumber = totalToDoEnquiries;
+        }
+
+        protected override void OnDispose()
+        {
+            base.OnDispose();
+            _messagingService.Unsubscribe<RefreshListMessage>(this);
         }
 
         protected override string GetScreenName()

@@ -340,8 +340,8 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
     {
         fixture.SignIn();
         var list = Route<EnquiryListViewModel>("/enquiries");
-        var newEnquiry = Device.Run(() => new NewEnquiryViewModel(list.Workspace, list.BaseEntities, null));
-        fixture.Run(() => newEnquiry.AddNewAsync());
+        fixture.Run(() => list.AddNewEnquiryAsync());
+        var newEnquiry = OnScreen<NewEnquiryViewModel>();
         var enquiry = newEnquiry.BaseEntity;
         Assert.False(string.IsNullOrEmpty(enquiry.EnquiryNumber));
         var name = ProgramFixture.Unique("Leaking roof caller");
@@ -351,6 +351,10 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
             enquiry.Phone = "07700 900123";
         });
         Assert.True(fixture.Run(() => newEnquiry.Save(true, AppStrings.SaveComplete)));
+        // The list counts the saved enquiry under To do without being reopened.
+        Device.WaitForIdle();
+        var sales = Device.Run(() => AppContext.GetService<ISalesService>());
+        Assert.Equal($"{AppStrings.ToDo} ({fixture.Run(() => sales.GetSalesSummary()).EnquiriesInToDo})", list.ToDoCaption);
 
         Device.Run(() => list.SearchText = name);
         fixture.Run(() => list.RefreshItems());
@@ -412,7 +416,13 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
         Device.Screen();
         Device.Tap("Save");
         Assert.Same(detail, OnScreen<EnquiryDetailViewModel>());
-        Device.Run(() => detail.CancelAsync());
+
+        // Marked as actioned, the enquiry closes and the list behind it counts it under Done.
+        fixture.Run(() => detail.ShowOptions());
+        Device.Screen();
+        Device.Tap(AppStrings.MarkAsActioned);
+        Device.WaitForIdle();
+        Assert.Equal((AppStrings.ToDo + " (0)", AppStrings.Done + " (2)"), (list.ToDoCaption, list.DoneCaption));
     }
 
     [Fact]
