@@ -196,6 +196,33 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
     }
 
     [Fact]
+    public void Job03_Navigation_BackFromTheInvoiceListThatCreateAnInvoiceOpenedShowsTheDashboardCountingTheNewDraft()
+    {
+        fixture.SignIn();
+        Device.Tap("Dashboard");
+        var shown = Device.Run(() => (Device.CurrentPage as NativeContentPage)?.ViewModel as DashboardViewModel);
+        Assert.True(fixture.Run(() => shown.GetDashboardData(false)));
+        var draftsShown = shown.DraftInvoicesTotalCaption;
+
+        Device.Run(shown.AddNewInvoice);
+        var invoice = OnScreen<InvoiceDetailViewModel>();
+        fixture.Run(async () =>
+        {
+            var customer = new CustomerEntity { Id = Guid.NewGuid() };
+            MellatraDomainContext.Default.Customers.Add(customer);
+            CustomerHelper.InitNewCustomer(customer);
+            customer.CustomerName = ProgramFixture.Unique("Draft on return");
+            Assert.True(await MellatraDomainContext.Default.SubmitChanges(new Entity[] { customer }));
+            invoice.Invoice.Customer = customer;
+            Assert.True(await invoice.Save(true, ""));
+        });
+        OnScreen<InvoiceListViewModel>();
+        Device.Back();
+        Device.WaitForIdle();
+        Assert.NotEqual(draftsShown, shown.DraftInvoicesTotalCaption);
+    }
+
+    [Fact]
     public void Job03_Navigation_MoreOpensSalesAndItsQuoteAndInvoiceListsAndBackReturnsToTheMenu()
     {
         fixture.SignOut();
@@ -313,8 +340,8 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
     {
         fixture.SignIn();
         var list = Route<EnquiryListViewModel>("/enquiries");
-        var newEnquiry = Device.Run(() => new NewEnquiryViewModel(list.Workspace, list.BaseEntities, null));
-        fixture.Run(() => newEnquiry.AddNewAsync());
+        fixture.Run(() => list.AddNewEnquiryAsync());
+        var newEnquiry = OnScreen<NewEnquiryViewModel>();
         var enquiry = newEnquiry.BaseEntity;
         Assert.False(string.IsNullOrEmpty(enquiry.EnquiryNumber));
         var name = ProgramFixture.Unique("Leaking roof caller");
@@ -324,6 +351,10 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
             enquiry.Phone = "07700 900123";
         });
         Assert.True(fixture.Run(() => newEnquiry.Save(true, AppStrings.SaveComplete)));
+        // The list counts the saved enquiry under To do without being reopened.
+        Device.WaitForIdle();
+        var sales = Device.Run(() => AppContext.GetService<ISalesService>());
+        Assert.Equal($"{AppStrings.ToDo} ({fixture.Run(() => sales.GetSalesSummary()).EnquiriesInToDo})", list.ToDoCaption);
 
         Device.Run(() => list.SearchText = name);
         fixture.Run(() => list.RefreshItems());
@@ -385,7 +416,13 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
         Device.Screen();
         Device.Tap("Save");
         Assert.Same(detail, OnScreen<EnquiryDetailViewModel>());
-        Device.Run(() => detail.CancelAsync());
+
+        // Marked as actioned, the enquiry closes and the list behind it counts it under Done.
+        fixture.Run(() => detail.ShowOptions());
+        Device.Screen();
+        Device.Tap(AppStrings.MarkAsActioned);
+        Device.WaitForIdle();
+        Assert.Equal((AppStrings.ToDo + " (0)", AppStrings.Done + " (2)"), (list.ToDoCaption, list.DoneCaption));
     }
 
     [Fact]
