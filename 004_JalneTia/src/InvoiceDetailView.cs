@@ -262,9 +262,9 @@ namespace JalneTia
             // below.
             this._overviewControl.LeftBadgeProperties = new StatusBadgeProperties(StyleHelper.DuctTape, string.Empty);
             this._overviewControl.LegacyBindings.Add("MainTitle", this.ViewModel.Invoice, nameof(this.ViewModel.Invoice.CustomerContactName));
-            // The converter is given a function rather than the invoice, so it reads the current
-            // invoice each time the status changes.
-            this._overviewControl.LegacyBindings.Add("RightBadgeProperties", this.ViewModel.Invoice, nameof(InvoiceEntity.Status), LegacyBindingMode.AggressiveTargetToSource, new InvoiceStatusFromInvoiceToBadgePropertiesConverter(() => { return this.ViewModel.Invoice; }));
+            // The badge follows the invoice's StatusBadge, raised when its status or its being paid
+            // in full changes.
+            this._overviewControl.LegacyBindings.Add("RightBadgeProperties", this.ViewModel.Invoice, nameof(InvoiceEntity.StatusBadge), LegacyBindingMode.OneWay);
             this._overviewControl.LegacyBindings.Add("LeftBadgeText", this.ViewModel.Invoice, nameof(this.ViewModel.Invoice.InvoiceNumber));
             this._overviewControl.LegacyBindings.Add("FirstRowOfDetails", this.ViewModel.Invoice, nameof(this.ViewModel.Invoice.CustomerLocationAddress));
             this._overviewControl.LegacyBindings.Add("SecondRowOfDetails", this.ViewModel.Invoice, nameof(this.ViewModel.Invoice.DateString));
