@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using Mellatra.Core.Application.FeatureAccess.Interfaces;
 using Mellatra.Core.Application.Navigation.Enumerations;
@@ -278,8 +279,9 @@ namespace JalneTia
             if (clear)
             {
                 // A refresh replaces the whole collection in one call instead of clearing and
-                // adding item by item.
-                Estimates.Fill(estimateListData.AttachedEstimates);
+                // adding item by item; a new estimate open over the list stays in it, as this
+                // refresh may have been sent before it was added.
+                Estimates.Fill(Estimates.Where(e => e.EntityState == EntityState.Added).Concat(estimateListData.AttachedEstimates));
             }
             else
             {
