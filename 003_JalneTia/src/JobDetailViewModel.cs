@@ -218,8 +218,10 @@ namespace JalneTia
             if (getJobDetail && !await GetJobDetail(job))
                 return;
 
+            // The materials keep their own prices: only their totals, which take the tax off, are worked out again.
             if (recalculateTax)
-                job.RefreshJobProductPrices();
+                foreach (var jobProduct in job.JobProducts)
+                    jobProduct.CalcTotals();
 
             Open(job);
             EndLoadingAnalytics();
