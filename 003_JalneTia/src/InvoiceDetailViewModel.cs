@@ -245,9 +245,42 @@ namespace JalneTia
                         continue;
                     }
 
-                    foreach (var estimateLine in (newInvoiceForEstimatesParams.SelectedEstimateLines ?? estimate.EstimateLines.ToList()).Where(el => !el.IsInOptionalSectionAndIsDeclined).OrderBy(el => el.SortOrder))
+                    var estimateLines = (newInvoiceForEstimatesParams.SelectedEstimateLines ?? estimate.EstimateLines.ToList()).Where(el => !el.IsInOptionalSectionAndIsDeclined).OrderBy(el => el.SortOrder).ToList();
+                    var groupsCopied = new HashSet<EstimateLineGroupEntity>();
+                    foreach (var estimateLine in estimateLines)
                     {
-                        var line = CreateLine(invoice, estimateLine.CostType);
+                        // Grouped, a quote group is one line, where its first line stands, for what its lines come to.
+                        var group = estimateLine.EstimateLineGroup;
+                        if (newInvoiceForEstimatesParams.GroupEstimateGroupsIntoASingleLine && group != null)
+                        {
+                            if (groupsCopied.Add(group))
+                            {
+                                var groupLines = estimateLines.Where(el => el.EstimateLineGroup == group).ToList();
+                                var groupLine = CreateLine(invoice, 3);
+                                (groupLine.Description, groupLine.UnitPrice) = (group.DisplayName, groupLines.Sum(el => el.Amount));
+                                groupLine.TaxRate = groupLines.Select(el => el.TaxRate ?? el.EstimateBOMLines.Select(bl => bl.TaxRate).FirstOrDefault()).FirstOrDefault(tr => tr != null) ?? groupLine.TaxRate;
+                            }
+                            continue;
+                        }
+
+                        // Not grouped, a BOM is copied as its components, each as many times as the BOM.
+                        if (estimateLine.IsBOM && !newInvoiceForEstimatesParams.GroupBOMsIntoASingleLine)
+                        {
+                            foreach (var bomLine in estimateLine.EstimateBOMLines)
+                            {
+                                var componentLine = CreateLine(invoice, bomLine.CostType);
+                                componentLine.InCopyOperation = true;
+                                (componentLine.Description, componentLine.Product, componentLine.WorkType) = (bomLine.Description, bomLine.Product, bomLine.WorkType);
+                                (componentLine.UnitPrice, componentLine.Quantity) = (bomLine.UnitPrice, bomLine.Quantity * estimateLine.Quantity);
+                                (componentLine.DiscountPercentage, componentLine.TaxRate) = (estimateLine.DiscountPercentage, bomLine.TaxRate);
+                                componentLine.CalcTotals();
+                                componentLine.InCopyOperation = false;
+                            }
+                            continue;
+                        }
+
+                        // An invoice has no BOM lines: a BOM in a single line is an other cost, taxed as its components.
+                        var line = CreateLine(invoice, estimateLine.IsBOM ? 3 : estimateLine.CostType);
                         line.InCopyOperation = true;
                         line.EstimateLineId = estimateLine.Id;
                         line.Description = estimateLine.Description;
@@ -257,7 +290,7 @@ namespace JalneTia
                         line.UnitDiscount = estimateLine.UnitDiscount;
                         line.Quantity = estimateLine.Quantity;
                         line.DiscountPercentage = estimateLine.DiscountPercentage;
-                        line.TaxRate = estimateLine.TaxRate;
+                        line.TaxRate = estimateLine.TaxRate ?? estimateLine.EstimateBOMLines.Select(bl => bl.TaxRate).FirstOrDefault();
                         line.CalcTotals();
                         line.InCopyOperation = false;
                     }
