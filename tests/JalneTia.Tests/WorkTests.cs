@@ -232,6 +232,29 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         Assert.Equal((estimate.Id, estimate.CustomerId.Value), (invoice.EstimateId.Value, invoice.CustomerId));
         Assert.Equal(177.00m, invoice.Total);
         Assert.Equal(0m, estimate.ToBeInvoiced);
+
+        // With its groups grouped, the quote's group is one line for what its lines come to.
+        var grouped = InvoiceFor(workspace, Device.Run(() =>
+        {
+            var group = new EstimateLineGroupEntity { Id = Guid.NewGuid(), EstimateId = estimate.Id, DisplayName = "Bathroom" };
+            MellatraDomainContext.Default.EstimateLineGroups.Add(group);
+            foreach (var line in estimate.EstimateLines)
+                line.EstimateLineGroup = group;
+            return new EstimateCopyToInvoiceParams(estimate) { GroupEstimateGroupsIntoASingleLine = true }.GetNewInvoiceForEstimatesParams();
+        }));
+        var groupLine = Assert.Single(grouped.InvoiceLines);
+        Assert.Equal(("Bathroom", 147.50m, 177.00m), (groupLine.Description, groupLine.Amount, grouped.Total));
+    }
+
+    [Fact]
+    public void Job07_Quotes_AListReloadWhileANewQuoteIsOpenKeepsItOnceInTheList()
+    {
+        var workspace = SignedIn();
+        var list = Device.Run(() => new EstimateListViewModel(workspace));
+        Device.Run(list.AddNewEstimate);
+        var quote = OnScreen<EstimateDetailViewModel>();
+        fixture.Run(list.RefreshEstimates);
+        Assert.Single(list.Estimates, e => e == quote.Estimate);
     }
 
     [Fact]
@@ -424,16 +447,19 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         Device.Run(rest.Done);
         Device.WaitForIdle();
         Assert.True(detail.Invoice.IsFullyPaid);
+        // The open invoice's badge says so at once.
+        Assert.Contains($"#right_badge \"{AppStrings.Paid}\"", Device.Screen());
         Device.Run(() => detail.CloseView());
         fixture.Run(() => InvoiceDetailFactory.CreateInstance(workspace, customer, null).Edit(invoice));
         Assert.Equal(invoice.Id, OnScreen<InvoiceDetailViewModel>().Invoice.Id);
     }
 
     [Fact]
-    public void Job08_Invoices_AnInvoiceMadeOnAJobIsForItsCustomerLinkedToItAndTakesWhatIsLeftToInvoice()
+    public void Job08_Invoices_AnInvoiceMadeOnAJobIsForItsCustomerLinkedToItAndTakesWhatIsLeftToInvoiceAtTheJobsPrices()
     {
         var workspace = SignedIn();
         var customer = NewCustomer("Job invoice customer");
+        var product = NewProduct("Job invoice valve", 10m);
         var detail = Device.Run(() => JobDetailFactory.CreateInstance(workspace, customer, null));
         var job = fixture.Run(() => detail.AddNew());
         Device.Run(() =>
@@ -442,13 +468,21 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
             var cost = new JobMiscCostEntity { Id = Guid.NewGuid() };
             MellatraDomainContext.Default.JobMiscCosts.Add(cost);
             (cost.Job, cost.Description, cost.Quantity, cost.UnitPrice, cost.TaxRate) = (job, "Call-out", 1m, 80m, AppContext.Current.SystemOptions.DefaultTaxRate);
+            // The valve is sold on this job at 20.00, not at the price list's 12.50.
+            var material = new JobProductEntity { Id = Guid.NewGuid() };
+            MellatraDomainContext.Default.JobProducts.Add(material);
+            (material.Job, material.Product) = (job, product);
+            (material.Quantity, material.UnitPrice) = (1m, 20m);
         });
-        Assert.True(fixture.Run(() => detail.Save(false, "")));
+        Assert.True(fixture.Run(() => detail.Save(true, "")));
 
+        // Opened again from the job list, the job keeps its material's price, and its invoice takes it.
+        fixture.Run(() => new JobListViewModel(workspace).EditJob(job));
+        detail = OnScreen<JobDetailViewModel>();
         Device.Run(detail.AddNewInvoice);
         var invoice = OnScreen<InvoiceDetailViewModel>();
-        Assert.Equal((customer.Id, "Boiler repair", 96m), (invoice.Invoice.CustomerId, invoice.Invoice.Description, invoice.Invoice.Total));
-        Assert.Equal("Call-out", Assert.Single(invoice.Invoice.InvoiceLines).Description);
+        Assert.Equal((customer.Id, "Boiler repair", 120m), (invoice.Invoice.CustomerId, invoice.Invoice.Description, invoice.Invoice.Total));
+        Assert.Equal([20m, 80m], invoice.Invoice.InvoiceLines.OrderBy(l => l.SortOrder).Select(l => l.UnitPrice));
         Assert.True(fixture.Run(() => invoice.Save(false, "")));
         Assert.Contains(fixture.Stored("InvoiceJobEntity"), l => l.Value<string>("InvoiceId") == invoice.Invoice.Id.ToString() && l.Value<string>("JobId") == job.Id.ToString());
         Assert.Equal(0m, job.MaterialsToInvoice);
