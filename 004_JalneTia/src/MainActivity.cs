@@ -414,6 +414,12 @@ public class MainActivity : MauiAppCompatActivity, IFilePickerActivity
             return workspaceToPop?.CurrentView is not Page page || HandleBackPressed(page, true);
         }
 
+        // A custom view may handle the back button itself (the login page closes as its toolbar back does), as in HandleBackPressed.
+        if (currentView is Page customPage and not NativeContentPage && customPage.SendBackButtonPressed())
+        {
+            return true;
+        }
+
         await ServiceManager.Current.UserInterfaceService.DismissModalViewAsync(this, TransitionAnimation.Slide).ConfigureAwait(true);
         return true;
     }

@@ -16,7 +16,8 @@ public class SignInTests(ProgramFixture fixture)
         Assert.Contains("| LoginView ==", refused);
         Assert.Contains(device.Run(() => AppStrings.LoginFailedMessage), refused);
         Assert.False(device.Run(() => AppContext.Current.SessionInfo?.IsAuthenticated == true));
-        device.Back();
+        // Back closes the login screen as its toolbar back does.
+        Assert.Contains("| PreLoginView ==", device.Back());
 
         fixture.SignIn();
         Assert.Equal(ProgramFixture.Email, device.Run(() => AppContext.Current.StaffMember.Email), ignoreCase: true);
