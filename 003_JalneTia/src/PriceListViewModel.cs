@@ -191,8 +191,9 @@ public class PriceListViewModel : ViewModel
         if (await priceListItemViewModel.ShowDetailView())
         {
             // Placed at the top without a reload, so the current paging and search filter are left
-            // untouched.
+            // untouched; the empty-list message is re-read, as the list is no longer empty.
             PriceListItems.Insert(0, newProduct);
+            OnLoaded();
         }
     }
 
@@ -235,6 +236,7 @@ public class PriceListViewModel : ViewModel
         }
 
         CategoryListItems.Insert(0, newCategory);
+        OnLoaded();
     }
 
     public async Task EditCategory(ProductGroupEntity category)
@@ -424,7 +426,7 @@ public class PriceListViewModel : ViewModel
         set
         {
             // The empty and no-match messages depend on IsLoading, so they are re-announced on
-            // every change of it; the messages are otherwise refreshed only here.
+            // every change of it (and after an item is added).
             if(SetProperty(ref _isLoading, value))
             {
                 OnLoaded();                

@@ -363,6 +363,8 @@ public class OfficeTests(ProgramFixture fixture)
         var list = Device.Run(() => new PriceListViewModel(Workspace));
         Device.Run(() => list.LoadAndView());
         Device.WaitForIdle();
+        Device.Run(() => list.SearchProductText = code);
+        fixture.Run(() => list.SearchForProduct());
         Device.Run(() => list.AddCommand.Execute(null));
         Device.Screen();
         Device.Tap("New price list item");
@@ -378,10 +380,12 @@ public class OfficeTests(ProgramFixture fixture)
         Assert.Contains(ValidationMessages(item.Product).Single(m => m.Contains(AppStrings.ItemCode)), refused);
         Assert.Contains(AppStrings.ItemCode + " *", refused);
         Device.Run(() => (item.Product.ProductCode, item.Product.Supplier) = (code, supplier));
-        Device.Tap("Save");
+        // The saved item shows in the list at once, and the list's no-match message goes.
+        var saved = Device.Tap("Save");
         Assert.Equal(code, list.PriceListItems.First().ProductCode);
+        Assert.Contains(code, saved);
+        Assert.DoesNotContain(Device.Run(() => AppStrings.NoMatchingPriceListItems), saved);
 
-        Device.Run(() => list.SearchProductText = code);
         fixture.Run(() => list.SearchForProduct());
         var product = Assert.Single(list.PriceListItems);
         Assert.Equal("Double panel radiator", product.Description);
