@@ -68,10 +68,12 @@ namespace JalneTia
             FillBillingRates(SelectedTab);
 
             // Any row's default flag may have changed, since only one work type can be the
-            // default, so every row re-notifies IsDefault.
+            // default, so every row re-notifies IsDefault; the edited rates are read afresh too.
             foreach (var billingRate in BillingRates)
             {
                 billingRate.RaisePropertyChanged(nameof(WorkTypeEntity.IsDefault));
+                billingRate.RaisePropertyChanged(nameof(WorkTypeEntity.WorkTypeRates));
+                billingRate.RaisePropertyChanged(nameof(WorkTypeEntity.WorkTypeRatesCount));
             }
 
             RaisePropertyChanged(nameof(ShowNoArchivedItemsMessage));

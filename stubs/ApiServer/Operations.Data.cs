@@ -160,7 +160,8 @@ namespace ApiServer
 
             bool AssignedTo(JObject job, bool onlyNew) => assigned.Any(a => a.Value<string>("JobId") == Store.KeyOf(job)
                                                                        && staff.Contains(a.Value<string>("StaffMemberId")) && (!onlyNew || a.Value<bool?>("IsNew") == true));
-            if (staff.Count > 0)
+            // The map's JobListFilter tabs AllActive (3) and All (4) list every staff member's jobs.
+            if (staff.Count > 0 && filter is not (3 or 4))
             {
                 jobs = jobs.Where(j => AssignedTo(j, filter == 0 || call.Get("NewJobs")?.Type == JTokenType.Boolean && (bool)call.Get("NewJobs")));
             }

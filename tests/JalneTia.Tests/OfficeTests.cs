@@ -577,6 +577,13 @@ public class OfficeTests(ProgramFixture fixture)
         Device.Tap(noTax.Description);
         Device.Tap(AppStrings.Save);
         Assert.Equal(noTax.Id.ToString(), Assert.Single(fixture.Stored("WorkTypeEntity"), w => w.Value<string>("Name") == name).Value<string>("TaxRateId"));
+
+        // An edited rate shows on its row of the list at once.
+        Device.Screen();
+        Device.Tap(name);
+        Device.Run(() => OnScreen<BillingRateDetailViewModel>().WorkTypeRates.First().UnitRate = 77.25m);
+        Device.Tap(AppStrings.Save);
+        Assert.Contains(Device.Run(() => CurrencyHelper.Format(77.25m)), Device.Screen());
         Device.Back();
     }
 
