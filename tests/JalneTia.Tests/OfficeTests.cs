@@ -195,6 +195,33 @@ public class OfficeTests(ProgramFixture fixture)
     }
 
     [Fact]
+    public void Scheduler_AConnectionAddedFromANewAppointmentsStaffPickerIsSelectedBesideTheStaffMember()
+    {
+        fixture.SignIn();
+        var email = "sub" + Guid.NewGuid().ToString("N")[..6] + "@example.net";
+        var me = Device.Run(() => AppContext.Current.StaffMember.Id);
+        var scheduler = Device.Run(() => new SchedulerViewModel(Workspace, null));
+        fixture.Run(() => scheduler.OpenTodayForStaffMemberAsync(me));
+        var adding = Device.Run(() => scheduler.AddNewAsync());
+        var detail = OnScreen<ScheduleItemDetailViewModel>();
+        var errors = Device.Messages.Count;
+        Device.Run(detail.SelectStaff);
+        Device.Screen();
+        Device.Tap("AddNewButton");
+        Device.Tap(AppStrings.NewAppointmentConnectionTitle);
+        Device.Type("EntryField", email);
+        Device.Tap("Add");
+        Device.Tap("Back");
+        // Both are selected, and the staff row draws an avatar for each (the connection's with its badge).
+        Assert.Equal(new[] { email, null }, Device.Run(() => detail.StaffMemberEntities.Select(s => s.Id == me ? null : s.Email).OrderBy(e => e == null).ToArray()));
+        Assert.DoesNotContain(Device.Messages.Skip(errors), m => m.StartsWith("app error"));
+        Device.Run(() => detail.Cancel());
+        Device.WaitForIdle();
+        adding.Wait();
+        fixture.Run(() => scheduler.DismissModalViewAsync());
+    }
+
+    [Fact]
     public void Job11_Timesheets_EntryIsTotalledUnderItsDay()
     {
         fixture.SignIn();
