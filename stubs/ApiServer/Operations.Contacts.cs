@@ -1,5 +1,5 @@
 // Stands in for the API server's address search, enquiries, connections and the sign-up's supplier price lists:
-// the stored addresses that hold a text; a new enquiry with the next enquiry number, the To do or Done enquiries
+// the stored addresses that hold a text and the location of one; a new enquiry with the next enquiry number, the To do or Done enquiries
 // with both counts, and the customers that match an enquiry; the connections of a status with their staff members
 // (an invitation the app saved as a pending-connection staff member becomes a pending connection here; no e-mail is
 // sent) and the companies connected; the suppliers' price lists a new company may import (this server holds none,
@@ -63,11 +63,29 @@ namespace ApiServer
         /// The stored addresses (customers', suppliers', jobs' sites) that hold the text, as GeoAddress with their
         /// Latitude, Longitude and PlaceId, at most ResultLimit.
         /// </summary>
-        private object SearchForAddress(Call call)
+        private object SearchForAddress(Call call) => StoredAddresses(call.Company, call.Text("SearchText")?.Trim() ?? "").Take(call.Int(call.Get("ResultLimit"), 5)).ToList();
+
+        /// <summary>
+        /// The location of a stored address whose formatted text is the one given, with its PlaceId; not found when no
+        /// stored address of that text has a location.
+        /// </summary>
+        private object GetAddressLocation(Call call)
         {
-            var text = call.Text("SearchText")?.Trim() ?? "";
+            var text = call.Text("formattedAddress")?.Trim() ?? "";
+            var address = StoredAddresses(call.Company, text).FirstOrDefault(a => string.Equals(a.Value<string>("FormattedAddress"), text, StringComparison.OrdinalIgnoreCase) && a["Location"] is JObject);
+            if (address == null)
+            {
+                return Reply.Error(404, new { ErrorMessage = "This address could not be found." });
+            }
+            var location = (JObject)address["Location"];
+            location["PlaceId"] = address["PlaceId"];
+            return location;
+        }
+
+        private static IEnumerable<JObject> StoredAddresses(CompanyData company, string text)
+        {
             var addresses = new Dictionary<string, JObject>(StringComparer.OrdinalIgnoreCase);
-            foreach (var entity in call.Company.Entities.Values.SelectMany(set => set.Values))
+            foreach (var entity in company.Entities.Values.SelectMany(set => set.Values))
             {
                 // An address in parts ({X}Street, {X}City, ...) or in one line ({X}Address beside {X}AddressLatitude: a job's site).
                 foreach (var (prefix, line) in entity.Properties().Where(p => p.Name.EndsWith("Street") || entity[p.Name + "Latitude"] != null && p.Value.Type == JTokenType.String)
@@ -87,7 +105,7 @@ namespace ApiServer
                     }
                 }
             }
-            return addresses.Values.Take(call.Int(call.Get("ResultLimit"), 5)).ToList();
+            return addresses.Values;
         }
 
         private object DefaultSupplierProductLists(Call call) => call.Company.All("DefaultSupplierProductList").ToList();
@@ -102,7 +120,7 @@ namespace ApiServer
                 var connection = Store.ToJson(new
                 {
                     Id = Guid.NewGuid(),
-                    InviterId = company.StaffMemberOf(call.Session.LoginId)?["Id"],
+                    InviterId = call.Session.LoginId,
                     InviterCompanyId = company.Id,
                     Status = 3,
                     CreatedOn = invited["CreatedOn"],

@@ -1,6 +1,7 @@
 // Stands in for the API server's data operations: SubmitChanges writes the change sets into the
 // company's store; lists, searches and details read it back with the related entities, in the
-// shapes of the app's *ListData and *DetailData classes (a list property per entity type).
+// shapes of the app's *ListData and *DetailData classes (a list property per entity type); files of attachments
+// and of forms' fields.
 using System.Text;
 using Newtonsoft.Json.Linq;
 using SkiaSharp;
@@ -61,6 +62,10 @@ namespace ApiServer
                         entity.Remove("TemporaryPath");
                         entity["EntityState"] = 1;
                         call.Company.Put(type, entity);
+                        if (type == "ScheduleItemEntity")
+                        {
+                            ShareScheduleItem(call.Company, entity);
+                        }
                     }
                     results.Add(new { EntityClassName = "JalneTia." + type, EntityKey = entity["Id"] });
                 }
@@ -476,6 +481,37 @@ namespace ApiServer
             }
             return new Reply { File = file, FileName = name };
         }
+
+        /// <summary>
+        /// The PDF a service report (the app's AttachmentType 7) or form (8) is sent as: its file name and size.
+        /// </summary>
+        private object AttachmentInfo(Call call)
+        {
+            var type = call.Int(call.Get("AttachmentType"), 0) switch { 7 => "JobServiceReportEntity", 8 => "FormEntity", _ => null };
+            if (type == null || Document(call, type, false) is not Reply { File: not null } pdf)
+            {
+                return Reply.Error(404);
+            }
+            return new { pdf.FileName, FileSize = pdf.File.Length, DisplayName = pdf.FileName };
+        }
+
+        /// <summary>A file of a form's field (a signature) is kept by form, field, sub-field and file name.</summary>
+        private static string FormFileKey(Call call) => string.Join("/", call.Text("FormId"), call.Text("FieldId"), call.Text("SubFieldId"), call.Text("FileName"));
+
+        private object UploadFormAttachment(Call call)
+        {
+            if (call.Company.Find("FormEntity", call.Text("FormId")) == null || call.Text("DataBase64String") is not string data)
+            {
+                return Reply.Error(404);
+            }
+            _store.Data.Files[FormFileKey(call)] = data;
+            call.Changed = true;
+            return true;
+        }
+
+        private object DownloadFormAttachment(Call call) => _store.Data.Files.TryGetValue(FormFileKey(call), out var data)
+            ? new Reply { File = Convert.FromBase64String(data), FileName = call.Text("FileName") }
+            : Reply.Error(404);
 
         /// <summary>
         /// An image file itself, else its first page drawn as a document preview is; null when it has no page.

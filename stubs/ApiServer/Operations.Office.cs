@@ -2,7 +2,8 @@
 // items and a staff member's timesheet entries within a date range, recurring jobs due by a date (each with
 // the entities they refer to), an invoice's online invoice and payment links (refused while online payments are not
 // set up), and an invoice,
-// quote, purchase order, form or service report e-mailed (kept as a queued e-mail message; nothing is delivered).
+// quote, purchase order, form or service report e-mailed, an e-mail about a job or none, a job's details shared and
+// an appointment's reminder to the customer (each kept as a queued e-mail message; nothing is delivered).
 using System.Globalization;
 using Newtonsoft.Json.Linq;
 
@@ -95,20 +96,7 @@ namespace ApiServer
             {
                 return Reply.Error(404);
             }
-            call.Company.Put("QueuedEmailMessageEntity", new JObject
-            {
-                ["Id"] = Guid.NewGuid().ToString(),
-                ["From"] = call.Text("staffMemberEmail") ?? call.Text("UserEmail"),
-                ["To"] = call.Text("to"),
-                ["CC"] = call.Text("cc"),
-                ["BCC"] = call.Text("bcc"),
-                ["Subject"] = call.Text("subject"),
-                ["Body"] = call.Text("message"),
-                ["IsHtml"] = true,
-                ["IsSent"] = false,
-                ["CreatedOn"] = DateTime.UtcNow.ToString("s"),
-                ["CreatedBy"] = call.Text("staffMemberName") ?? call.Text("UserName")
-            });
+            QueueEmail(call, call.Text("to"), call.Text("subject"), call.Text("message"));
             document["LastEmailStatus"] = EmailSentEvent;
             if (call.Get("markAsSent")?.Type == JTokenType.Boolean && (bool)call.Get("markAsSent"))
             {
@@ -116,6 +104,95 @@ namespace ApiServer
             }
             call.Changed = true;
             return Detail(call, type, key);
+        }
+
+        /// <summary>
+        /// Queues an e-mail from the signed-in staff member (as the app names them) with the request's copies.
+        /// </summary>
+        private JObject QueueEmail(Call call, string to, string subject, string body, string jobId = null)
+        {
+            var email = new JObject
+            {
+                ["Id"] = Guid.NewGuid().ToString(),
+                ["From"] = call.Text("staffMemberEmail") ?? call.Text("UserEmail") ?? call.Company.StaffMemberOf(call.Session.LoginId)?.Value<string>("Email"),
+                ["To"] = to,
+                ["CC"] = call.Text("cc"),
+                ["BCC"] = call.Text("bcc"),
+                ["Subject"] = subject,
+                ["Body"] = body,
+                ["IsHtml"] = true,
+                ["IsSent"] = false,
+                ["CreatedOn"] = DateTime.UtcNow.ToString("s"),
+                ["CreatedBy"] = call.Text("staffMemberName") ?? call.Text("UserName") ?? call.Company.StaffMemberOf(call.Session.LoginId)?.Value<string>("FullName")
+            };
+            if (jobId != null)
+            {
+                email["JobId"] = jobId;
+            }
+            call.Company.Put("QueuedEmailMessageEntity", email);
+            call.Changed = true;
+            return email;
+        }
+
+        /// <summary>
+        /// An e-mail written in the app (Job/SendEmail, or about a job: SendJobEmail, EmailJobFinancialReport,
+        /// EmailJobsheetReport) is queued; one about a job that is not stored is refused.
+        /// </summary>
+        private object JobEmail(Call call)
+        {
+            var jobId = call.Text("jobId");
+            if (jobId != null && call.Company.Find("JobEntity", jobId) == null)
+            {
+                return Reply.Error(404, new { ErrorMessage = "This job no longer exists." });
+            }
+            QueueEmail(call, call.Text("to"), call.Text("subject"), call.Text("message"), jobId);
+            return true;
+        }
+
+        /// <summary>
+        /// The job's details (its number, customer, site and description) e-mailed to each address given.
+        /// </summary>
+        private object ShareJobDetails(Call call)
+        {
+            var job = call.Company.Find("JobEntity", call.Text("jobId"));
+            var addresses = call.List("emailAddressesToShare").Where(a => !string.IsNullOrWhiteSpace(a)).ToList();
+            if (job == null || addresses.Count == 0)
+            {
+                return Reply.Error(job == null ? 404 : 400);
+            }
+            var customer = call.Company.Find("CustomerEntity", job.Value<string>("CustomerId"));
+            var body = string.Join("<br/>", new[] { job.Value<string>("JobNumber"), customer?.Value<string>("CustomerName"), job.Value<string>("SiteAddress"), job.Value<string>("Description") }
+                .Where(l => !string.IsNullOrEmpty(l)));
+            QueueEmail(call, string.Join(";", addresses), $"Job {job.Value<string>("JobNumber")}", body, Store.KeyOf(job));
+            return true;
+        }
+
+        /// <summary>
+        /// The appointment's reminder (the app's CustomerReminderEmailType: 1 created, 2 changed, 3 cancelled) to the
+        /// job's customer and/or site e-mail as asked, with the staff member's optional message; true when one was queued.
+        /// </summary>
+        private object CustomerAppointmentNotification(Call call)
+        {
+            var item = call.Company.Find("ScheduleItemEntity", call.Id("ScheduleItem"));
+            var job = call.Company.Find("JobEntity", item?.Value<string>("JobId"));
+            if (job == null)
+            {
+                return Reply.Error(404);
+            }
+            var customer = call.Company.Find("CustomerEntity", job.Value<string>("CustomerId"));
+            var location = call.Company.Find("CustomerLocationEntity", job.Value<string>("CustomerLocationId"));
+            var to = new[] { call.Get("SendCustomerEmail")?.ToObject<bool>() == true ? customer?.Value<string>("Email") : null,
+                             call.Get("SendSiteEmail")?.ToObject<bool>() == true ? location?.Value<string>("Email") : null }
+                .Where(a => !string.IsNullOrWhiteSpace(a)).ToList();
+            if (to.Count == 0)
+            {
+                return false;
+            }
+            var what = call.Int(call.Get("Type"), 1) switch { 2 => "changed", 3 => "cancelled", _ => "booked" };
+            var body = string.Join("<br/>", new[] { $"Your appointment for job {job.Value<string>("JobNumber")} is {what}: {When(item["StartTime"]):f} to {When(item["EndTime"]):t}.", call.Text("OptionalMessage") }
+                .Where(l => !string.IsNullOrEmpty(l)));
+            QueueEmail(call, string.Join(";", to), $"Appointment {what}", body, Store.KeyOf(job));
+            return true;
         }
     }
 }

@@ -103,6 +103,23 @@ namespace ApiServer
                 ["DocumentPreview/PreviewInvoice"] = ThemePreview,
                 ["DocumentPreview/PreviewEstimate"] = ThemePreview,
                 ["DocumentPreview/PreviewJobServiceReport"] = ThemePreview,
+                ["Schedule/GetScheduleItemById"] = ScheduleItemById,
+                ["Schedule/AcceptScheduleItem"] = c => AnswerScheduleItem(c, AcceptedScheduleItemStatus),
+                ["Schedule/DeclineScheduleItem"] = c => AnswerScheduleItem(c, DeclinedScheduleItemStatus),
+                ["Schedule/CustomerAppointmentNotification"] = CustomerAppointmentNotification,
+                ["Connection/RemoveConnection"] = RemoveConnection,
+                ["Connection/AcceptInvite"] = AcceptInvite,
+                ["Job/ShareJobDetails"] = ShareJobDetails,
+                ["Job/SendEmail"] = JobEmail,
+                ["Job/SendJobEmail"] = JobEmail,
+                ["Job/EmailJobFinancialReport"] = JobEmail,
+                ["Job/EmailJobsheetReport"] = JobEmail,
+                ["Mapping/GetAddressLocation"] = GetAddressLocation,
+                ["Attachment/GetAttachmentInfo"] = AttachmentInfo,
+                ["Form/UploadFormAttachment"] = UploadFormAttachment,
+                ["Form/DownloadFormAttachment"] = DownloadFormAttachment,
+                ["StaffMember/GetStaffMembersList"] = StaffMembersList,
+                ["System/DeleteAccount"] = DeleteAccount,
             };
         }
 
@@ -227,7 +244,7 @@ namespace ApiServer
         private object Login(Call call)
         {
             var login = _store.FindLogin(call.Text("Username"));
-            if (login == null)
+            if (login == null || !login.CompanyIds.Any(IsLive))
             {
                 return new { SessionInfo = new { IsAuthenticated = false } };
             }
@@ -265,7 +282,7 @@ namespace ApiServer
             {
                 return Locked(login);
             }
-            if (login?.PinHash == null || login.PinHash != Store.HashSecret(login.Salt, call.Text("Pin")))
+            if (login?.PinHash == null || login.PinHash != Store.HashSecret(login.Salt, call.Text("Pin")) || !login.CompanyIds.Any(IsLive))
             {
                 return new { SessionInfo = new { IsAuthenticated = false } };
             }
@@ -311,8 +328,38 @@ namespace ApiServer
         /// <summary>
         /// The company the sign-in names when the login belongs to it, else the login's first.
         /// </summary>
-        private static Guid CompanyOf(Call call, LoginRecord login) =>
-            Guid.TryParse(call.Text("CompanyId"), out var wanted) && login.CompanyIds.Contains(wanted) ? wanted : login.CompanyIds.First();
+        private Guid CompanyOf(Call call, LoginRecord login) =>
+            Guid.TryParse(call.Text("CompanyId"), out var wanted) && login.CompanyIds.Contains(wanted) && IsLive(wanted) ? wanted : login.CompanyIds.First(IsLive);
+
+        /// <summary>
+        /// Every staff member of the company with their preferences and the company's roles (a role is named by a number,
+        /// which the relations don't follow).
+        /// </summary>
+        private object StaffMembersList(Call call)
+        {
+            var json = List(call, "StaffMemberEntity", 0);
+            json["Roles"] = new JArray(call.Company.All("RoleEntity"));
+            return json;
+        }
+
+        /// <summary>A company whose account has not been deleted.</summary>
+        private bool IsLive(Guid companyId) => _store.Data.Companies[companyId].Info.Value<bool?>("IsDeleted") != true;
+
+        /// <summary>
+        /// The session's company account is marked deleted and its sessions end: its logins can no longer sign in to it.
+        /// </summary>
+        private object DeleteAccount(Call call)
+        {
+            call.Company.Info["IsDeleted"] = true;
+            call.Company.Info["DeletedOn"] = DateTime.UtcNow.ToString("s");
+            foreach (var id in _store.Data.Sessions.Where(s => s.Value.CompanyId == call.Company.Id).Select(s => s.Key).ToList())
+            {
+                _store.Data.Sessions.Remove(id);
+            }
+            call.Session = null;
+            call.Changed = true;
+            return true;
+        }
 
         private object StartSession(Call call, LoginRecord login, Guid companyId)
         {
@@ -343,7 +390,7 @@ namespace ApiServer
                     LoginId = login.Id,
                     CompanyId = company.Id,
                     SessionId = sessionId,
-                    Companies = login.CompanyIds.Select(id => _store.Data.Companies[id].Info).ToList(),
+                    Companies = login.CompanyIds.Where(IsLive).Select(id => _store.Data.Companies[id].Info).ToList(),
                     login.ChangePassword,
                     ExpiresOn = session.ExpiresOn.ToString("s"),
                     TestsAssigned = new List<object>(),
