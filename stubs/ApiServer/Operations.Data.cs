@@ -492,7 +492,9 @@ namespace ApiServer
             {
                 return Reply.Error(404);
             }
-            return new { pdf.FileName, FileSize = pdf.File.Length, DisplayName = pdf.FileName };
+            var document = call.Company.Find(type, call.Text("AttachmentId"));
+            var name = (document.Value<string>("SerialNumber") ?? document.Value<string>("ReportNumber") ?? Store.KeyOf(document)) + ".pdf";
+            return new { FileName = name, FileSize = pdf.File.Length, DisplayName = name };
         }
 
         /// <summary>A file of a form's field (a signature) is kept by form, field, sub-field and file name.</summary>

@@ -449,7 +449,7 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
     }
 
     [Fact]
-    public void Job15_Connect_AnInvitationSentIsListedAsPending()
+    public void Job15_Connect_AnInvitationSentIsListedAsPendingAndAcceptedByLinkConnectsTheColleagueWhoAnswersItsAppointment()
     {
         fixture.SignIn();
         var email = ProgramFixture.Unique("partner").Replace(" ", "") + "@example.org";
@@ -465,5 +465,39 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
         Assert.Contains(fixture.Run(() => SystemRequests.GetStartupData()).Connections, c => c.InviteEmail == email);
         Device.Run(() => list.FilterConnections("no-such-partner"));
         Assert.Empty(list.ConnectionsCollection);
+
+        // An appointment booked for the invitation goes, unconfirmed, to the colleague who accepts it by its link.
+        var visit = fixture.Run(async () =>
+        {
+            var visit = new ScheduleItemEntity { Id = Guid.NewGuid(), StartTime = DateTime.Today.AddHours(9), EndTime = DateTime.Today.AddHours(10), CreatedOn = DateTime.Now };
+            MellatraDomainContext.Default.ScheduleItems.Add(visit);
+            visit.StaffMember = invitation.PendingConnection;
+            visit.Status = ScheduleItemStatus.Unconfirmed;
+            Assert.True(await MellatraDomainContext.Default.SubmitChanges(new Entity[] { visit }));
+            return visit;
+        });
+        var code = fixture.Stored("StaffMemberEntity").Single(s => s.Value<string>("Email") == email).Value<string>("OriginalConnectionId");
+        lock (fixture.Store.Sync)
+        {
+            ApiServer.Seed.CreateCompany(fixture.Store, "Colleague Co", "Cole League", email, "Quiet-Meadow-31", null, 1, 0);
+            fixture.Store.Save();
+        }
+        fixture.SignOut();
+        fixture.Login(email, "Quiet-Meadow-31");
+        Device.Link("https://go.tradesapp.example/connect?id=" + code);
+        Device.WaitForIdle();
+        var copy = Assert.Single(fixture.Stored("ScheduleItemEntity"), s => s.Value<string>("ConnectedScheduleItemId") == visit.Id.ToString());
+        Assert.Equal((int)ScheduleItemStatus.Unconfirmed, copy.Value<int>("Status"));
+        Assert.All(fixture.Stored("Connection").Where(c => c.Value<string>("Id") == code), c => Assert.Equal((int)ConnectionStatus.Active, c.Value<int>("Status")));
+
+        var (accepted, error) = fixture.Run(() => SchedulerRequests.AcceptScheduleItem(Guid.Parse(copy.Value<string>("Id"))));
+        Assert.Null(error);
+        Assert.Equal(ScheduleItemStatus.Accepted, accepted.Status);
+        Assert.Equal((int)ScheduleItemStatus.Accepted, fixture.Stored("ScheduleItemEntity").Single(s => s.Value<string>("Id") == visit.Id.ToString()).Value<int>("Status"));
+
+        // Removing the connection ends it for both companies.
+        Assert.True(fixture.Run(() => ConnectionRequests.RemoveConnection(Guid.Parse(code))).Item1);
+        Assert.All(fixture.Stored("Connection").Where(c => c.Value<string>("Id") == code), c => Assert.Equal((int)ConnectionStatus.Inactive, c.Value<int>("Status")));
+        fixture.SignOut();
     }
 }
