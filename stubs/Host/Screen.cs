@@ -524,7 +524,7 @@ namespace Host
                 case ListRow row:
                     return TapRow(row);
                 case DrawnAt d:
-                    Touch(d.View, d.X, d.Y);
+                    Touch(d.View.DispatchTouchEvent, d.X, d.Y);
                     return null;
                 case ToolbarItem tool:
                     ((IMenuItemController)tool).Activate();
@@ -551,40 +551,53 @@ namespace Host
             return "nothing to tap";
         }
 
+        /// <summary>A finger on the view, as on a phone: the touch goes down to the view and, from it up to the window, each
+        /// view's own touch handling (its touch listener, then OnTouchEvent, where a clickable view clicks as the finger
+        /// lifts) gets the finger going down until one takes it; that one gets it going up.</summary>
         static string TapAndroid(AView v)
         {
-            for (var x = v; x != null; x = x.Parent as AView)
+            float x = v.Width / 2f, y = v.Height / 2f;
+            for (var at = v; at != null; at = at.Parent as AView)
             {
-                if (!x.Enabled)
+                if (!at.Enabled)
                     return "disabled";
-                if (x.Parent is AbsListView list)
+                if (at.Parent is AbsListView list)
                 {
-                    var position = list.IndexOfChild(x) - ((list as AListView)?.HeaderViewsCount ?? 0);
-                    list.PerformItemClick(x, position, list.Adapter?.GetItemId(position) ?? position);
+                    var position = list.IndexOfChild(at) - ((list as AListView)?.HeaderViewsCount ?? 0);
+                    list.PerformItemClick(at, position, list.Adapter?.GetItemId(position) ?? position);
                     return null;
                 }
-                if (x.Clickable || x.HasOnClickListeners)
-                {
-                    x.PerformClick();
+                if (Touch(e => at is ViewGroup ? GroupOwnTouch(at, e) : at.DispatchTouchEvent(e), x, y))
                     return null;
-                }
-                // A view that follows touches itself (a rich-text preview) gets the finger going down and up.
-                if (typeof(AView).GetField("Touch", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(x) != null
-                    || typeof(AView).GetField("_touchListener", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(x) != null)
-                {
-                    Touch(x, x.Width / 2f, x.Height / 2f);
-                    return null;
-                }
+                x += at.GetX() - ((at.Parent as AView)?.ScrollX ?? 0);
+                y += at.GetY() - ((at.Parent as AView)?.ScrollY ?? 0);
             }
             return "nothing there takes a tap";
         }
 
-        /// <summary>A finger going down on the view at (x, y) and up again.</summary>
-        static void Touch(AView view, float x, float y)
+        /// <summary>A view group's own touch handling, which Android runs when none of its children takes the touch (the
+        /// View's DispatchTouchEvent that the group's overrides).</summary>
+        static readonly Func<AView, Android.Views.MotionEvent, bool> GroupOwnTouch = OwnTouchOfView();
+
+        static Func<AView, Android.Views.MotionEvent, bool> OwnTouchOfView()
+        {
+            var own = new System.Reflection.Emit.DynamicMethod("OwnTouch", typeof(bool), new[] { typeof(AView), typeof(Android.Views.MotionEvent) }, typeof(AView), true);
+            var il = own.GetILGenerator();
+            il.Emit(System.Reflection.Emit.OpCodes.Ldarg_0);
+            il.Emit(System.Reflection.Emit.OpCodes.Ldarg_1);
+            il.Emit(System.Reflection.Emit.OpCodes.Call, typeof(AView).GetMethod(nameof(AView.DispatchTouchEvent)));
+            il.Emit(System.Reflection.Emit.OpCodes.Ret);
+            return own.CreateDelegate<Func<AView, Android.Views.MotionEvent, bool>>();
+        }
+
+        /// <summary>A finger going down at (x, y) and, when the handling takes it, up again.</summary>
+        static bool Touch(Func<Android.Views.MotionEvent, bool> handle, float x, float y)
         {
             var down = Android.OS.SystemClock.UptimeMillis();
-            view.DispatchTouchEvent(Android.Views.MotionEvent.Obtain(down, down, Android.Views.MotionEventActions.Down, x, y, 0));
-            view.DispatchTouchEvent(Android.Views.MotionEvent.Obtain(down, down + 100, Android.Views.MotionEventActions.Up, x, y, 0));
+            if (!handle(Android.Views.MotionEvent.Obtain(down, down, Android.Views.MotionEventActions.Down, x, y, 0)))
+                return false;
+            handle(Android.Views.MotionEvent.Obtain(down, down + 100, Android.Views.MotionEventActions.Up, x, y, 0));
+            return true;
         }
 
         static string TapMaui(Element e)
