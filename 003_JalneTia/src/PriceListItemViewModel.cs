@@ -56,11 +56,13 @@ namespace JalneTia
       
         private void ProductOnPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // Changes to tax inclusion, tax rate or unit cost are signalled as a collection change
-            // so bound per-level values redraw.
+            // Changes to tax inclusion, tax rate or unit cost take the levels out and put them back,
+            // so their rows are made again with the new prices (a Reset alone keeps each level's row).
             if (e.PropertyName is nameof(Product.IsTaxInclusive) or nameof(Product.TaxRate) or nameof(Product.UnitCost))
             {
-                PricingLevels.RaiseCollectionChanged();
+                var levels = PricingLevels.ToList();
+                PricingLevels.Clear();
+                PricingLevels.AddRange(levels);
             }
         }
 
