@@ -351,6 +351,10 @@ namespace Host
                     }
                     WalkMaui(HeaderOrFooter(e, false), depth);
                     return;
+                // A segmented control is its handler's radio group, as on a phone: its buttons are shown and tapped.
+                case View v when v.GetType().Name.EndsWith("SegmentedControl") && v.Window?.Handler?.MauiContext is { } context:
+                    WalkAndroid((AView)(v.Handler ?? Microsoft.Maui.Platform.ViewExtensions.ToHandler(v, context)).PlatformView, depth);
+                    return;
                 case TableView table:
                     foreach (var section in table.Root)
                     {

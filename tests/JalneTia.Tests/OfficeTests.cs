@@ -379,6 +379,8 @@ public class OfficeTests(ProgramFixture fixture)
         Assert.Contains(ValidationMessages(item.Product), m => m.Contains(AppStrings.Supplier));
         Assert.Contains(ValidationMessages(item.Product).Single(m => m.Contains(AppStrings.ItemCode)), refused);
         Assert.Contains(AppStrings.ItemCode + " *", refused);
+        // The pricing level's sell price follows the cost: 80 and the group's 25%.
+        Assert.Contains("\"100.00\"", refused);
         Device.Run(() => (item.Product.ProductCode, item.Product.Supplier) = (code, supplier));
         // The saved item shows in the list at once, and the list's no-match message goes.
         var saved = Device.Tap("Save");
@@ -397,6 +399,9 @@ public class OfficeTests(ProgramFixture fixture)
         Device.Screen();
         Device.Tap("New price list item");
         Assert.Contains("| PriceListView ==", Device.Back());
+        // The list's segmented tabs take a tap.
+        Device.Tap(AppStrings.PriceListCategoriesCaption);
+        Assert.Equal(PriceListTab.Categories, Device.Run(() => list.SelectedTab));
         Device.Run(() => list.DismissView());
     }
 
