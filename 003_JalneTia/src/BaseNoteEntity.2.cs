@@ -114,6 +114,7 @@ public abstract class BaseNoteEntity : Entity
             _note = value;
 
             RaisePropertyChanged("Note");
+            ReloadDescription = true;
 
             OnNoteChanged();
         }
