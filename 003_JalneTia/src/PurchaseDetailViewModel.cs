@@ -115,9 +115,11 @@ namespace JalneTia
             var result = await MellatraDomainContext.Default.SubmitChanges(GetEntitiesToSave(), null);
             if (result && close)
                 CloseView(UseTransitionAnimations ? TransitionAnimation.Slide : TransitionAnimation.None);
-            Saved?.Invoke(this, EventArgs.Empty);
+            RaiseSaved();
             return result;
         }
+
+        protected void RaiseSaved() => Saved?.Invoke(this, EventArgs.Empty);
 
         public async void Save()
         {

@@ -236,8 +236,11 @@ namespace JalneTia
                     entities.Add(PurchaseOrder);
                     RaisePurchaseChanged();
                 }
-                if (await context.SubmitChanges(entities, null))
-                    await new SupplierInvoiceDetailViewModel(CurrentWorkspace, new FastObservableCollection<Entity>()).Edit(bill, false);
+                if (!await context.SubmitChanges(entities, null))
+                    return;
+                // The order's toolbar follows its new status, as after its own save.
+                RaiseSaved();
+                await new SupplierInvoiceDetailViewModel(CurrentWorkspace, new FastObservableCollection<Entity>()).Edit(bill, false);
             });
         }
 

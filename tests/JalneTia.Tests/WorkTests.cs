@@ -562,6 +562,8 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         Device.Run(() => bill.SupplierInvoice.InvoiceNumber = "B-1901");
         Device.Run(bill.Save);
         Device.WaitForIdle();
+        // Billed by the copy, the order's screen under the bill no longer offers to mark it billed.
+        Assert.DoesNotContain(AppStrings.MarkAsBilled, Device.Screen());
 
         // Copied to the job's other costs at a 20% markup (0.20 on the copy screen) on the line's 4.20 less 5%.
         Device.Run(job.SelectSupplierInvoiceAndCopyToMaterials);
