@@ -65,9 +65,10 @@ public partial class PurchasesListView
             itemView.SetBinding(SupplierInvoiceListItemView.SupplierNameProperty, new Microsoft.Maui.Controls.Binding("SupplierName"));
 
             object decimalStringConverter = null;
-            // With no current application or no such resource, the converter stays null and the
-            // total binds without formatting.
+            // With no current application or no such resource, the page's own converter formats the
+            // total, as the purchase order rows' does.
             Application.Current?.Resources.TryGetValue("DecimalStringConverter", out decimalStringConverter);
+            decimalStringConverter ??= new DecimalToStringConverter();
             // The format uses thousands separators and two decimals, so 1234.5 is shown as
             // 1,234.50.
             itemView.SetBinding(SupplierInvoiceListItemView.TotalProperty, new Microsoft.Maui.Controls.Binding("Total", converter: decimalStringConverter as IValueConverter, converterParameter: "{0:#,##0.00}"));
