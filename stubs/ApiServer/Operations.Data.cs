@@ -116,6 +116,12 @@ namespace ApiServer
             {
                 entities = entities.Where(e => InEstimateTab(e, call.Int(estimateTab, -1)));
             }
+            // The purchases list's tabs: a purchase order's Draft, Unbilled and Billed, a supplier invoice's Draft, Approved
+            // and sent, are its Status 1 to 3; 3 is All.
+            if (type is "PurchaseOrderEntity" or "SupplierInvoiceEntity" && call.Int(call.Get("Filter"), -1) is var purchaseTab and >= 0 and < 3)
+            {
+                entities = entities.Where(e => e.Value<int?>("Status") == purchaseTab + 1);
+            }
             return entities;
         }
 
