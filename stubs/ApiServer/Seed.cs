@@ -1,7 +1,7 @@
 // Stands in for the API server's company setup: a new company (the seed at first start, or a sign-up's
 // trial) gets its system options, country, roles, one staff member for its login, and the reference
 // lists (price group, tax rates, work type, document format, job statuses and types, payment methods,
-// task category) that the app's start-up data reads.
+// e-mail templates, task category) that the app's start-up data reads.
 using Newtonsoft.Json.Linq;
 
 namespace ApiServer
@@ -95,6 +95,8 @@ namespace ApiServer
                 InvoiceTitle = "Invoice", DraftInvoiceTitle = "Draft Invoice", EstimateTitle = "Quote", DraftEstimateTitle = "Draft Quote",
                 JobTypeDisplayName = "Job type", JobType2DisplayName = "Job category", JobCustom1DisplayName = "Custom 1", JobCustom2DisplayName = "Custom 2",
                 JobCustom3DisplayName = "Custom 3", JobCustom4DisplayName = "Custom 4", DefaultMiscMarkupPercentage = 0m, EmailMode = 0,
+                // Invoices fall due as the app's DueDateScheduleTypeId.DaysAfterInvoiceDate, the 14 days above.
+                DefaultDueDateScheduleTypeId = 2, DefaultDueDateOrdinal = 14,
                 // The app's DocumentTemplateThemeNewType.New: documents are drawn with the themes the app edits.
                 NewDocumentThemeTemplateType = 1
             });
@@ -115,7 +117,9 @@ namespace ApiServer
             {
                 Id = Guid.NewGuid(), FullName = fullName, Email = email, UserName = email, Phone = phone, LoginId = login.Id, CompanyId = companyId, RoleId = 6,
                 WorkTypeId = workType, UnitCost = 30m, CreatedOn = now.ToString("s"), CreatedBy = fullName, SendNotificationsToMobile = true, SendNotificationsToEmail = true,
-                IsArchived = false, HasAvatar = false, Type = 0, HighlightColourAsInt = -16744448
+                IsArchived = false, HasAvatar = false, Type = 0,
+                // The first of the app's avatar colours (#46BE8A) in the layout its StyleHelper.FromSKColorToColorInt writes.
+                HighlightColourAsInt = -1967241473
             });
             Add(company, "StaffMemberPreferenceEntity", new { Id = Guid.NewGuid(), StaffMemberId = staffMember });
 
@@ -134,6 +138,17 @@ namespace ApiServer
             foreach (var (description, isDefault) in new[] { ("Bank transfer", true), ("Cash", false), ("Card", false) })
             {
                 Add(company, "InvoicePaymentMethodEntity", new { Id = Guid.NewGuid(), Description = description, IsArchived = false, IsSystem = false, DefaultPaymentMethod = isDefault });
+            }
+            // One e-mail template for each document the app e-mails, named by the key its EmailTemplateHelper looks up,
+            // with the placeholders its PlaceHolderHelper fills in (AppStrings.EmailPlaceholder*).
+            foreach (var (key, to) in new[] { ("Quote", "customer"), ("Invoice", "customer"), ("Purchase Order", "supplier") })
+            {
+                var body = $"Dear [Email placeholder {to} name],\n\nPlease find attached {key.ToLowerInvariant()} [Email placeholder number].\n\nKind regards,\n[Email placeholder sender]\n[Email placeholder company name]";
+                Add(company, "EmailTemplateEntity", new
+                {
+                    Id = Guid.NewGuid(), Description = key, CC = "", BCC = "", Subject = $"{key} [Email placeholder number] from [Email placeholder company name]",
+                    Body = body, FormattedBody = body.Replace("\n", "<br/>"), IsArchived = false
+                });
             }
             Add(company, "TaskCategoryEntity", new { Id = Guid.NewGuid(), SortOrder = 1, HighlightColourAsInt = -16744448 });
             return (company, login);
