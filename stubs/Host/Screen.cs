@@ -399,7 +399,7 @@ namespace Host
                     return item;
                 case SearchBar sb: item.Kind = "search"; item.Editable = true; item.Value = sb.Text ?? ""; item.Hint = sb.Placeholder; return item;
                 case InputView iv: item.Kind = "field"; item.Editable = true; item.Value = iv.Text ?? ""; item.Hint = iv.Placeholder; return item;
-                case Picker p: item.Kind = "picker"; item.Editable = true; item.Value = p.SelectedIndex >= 0 && p.SelectedIndex < p.Items.Count ? p.Items[p.SelectedIndex] : ""; item.Hint = p.Title; return item;
+                case Picker p: OpensItsList(p); item.Kind = "picker"; item.Editable = true; item.Value = p.SelectedIndex >= 0 && p.SelectedIndex < p.Items.Count ? p.Items[p.SelectedIndex] : ""; item.Hint = p.Title; return item;
                 case DatePicker dp: item.Kind = "date"; item.Editable = true; item.Value = dp.Date?.ToString("yyyy-MM-dd"); return item;
                 case TimePicker tp: item.Kind = "time"; item.Editable = true; item.Value = tp.Time?.ToString(@"hh\:mm"); return item;
                 case MSwitch sw: item.Kind = "switch" + (sw.IsToggled ? " [x]" : " [ ]"); return item;
@@ -635,6 +635,33 @@ namespace Host
                     break;
             }
             return "nothing there takes a tap";
+        }
+
+        static readonly ConditionalWeakTable<Picker, object> ListPickers = new ConditionalWeakTable<Picker, object>();
+
+        /// <summary>Plays Android's picker handler for a picker on screen: taking focus (a tap on it, or the app's
+        /// Focus()) opens its items in a list dialog, where a tap picks one and Cancel leaves the choice as it was.</summary>
+        static void OpensItsList(Picker p)
+        {
+            if (!ListPickers.TryAdd(p, null))
+                return;
+#pragma warning disable CS0618 // without a platform handler, Focus() asks through this event
+            p.FocusChangeRequested += (s, e) =>
+            {
+                if (!e.Focus || !p.IsEnabled)
+                    return;
+                var context = (Android.Content.Context)Microsoft.Maui.ApplicationModel.Platform.CurrentActivity ?? Android.App.Application.Context;
+                var dialog = new Android.App.AlertDialog.Builder(context)
+                    .SetTitle(p.Title)
+                    .SetItems(p.Items.ToArray(), (d, a) => p.SelectedIndex = a.Which)
+                    .SetNegativeButton("Cancel", (d, a) => { })
+                    .Create();
+                dialog.DismissEvent += (d, a) => ((Microsoft.Maui.IView)p).IsFocused = false;
+                ((Microsoft.Maui.IView)p).IsFocused = true;
+                dialog.Show();
+                e.Result = true;
+            };
+#pragma warning restore CS0618
         }
 
         static string TapRow(ListRow row)
