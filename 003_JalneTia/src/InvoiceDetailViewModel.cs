@@ -245,6 +245,9 @@ namespace JalneTia
                         continue;
                     }
 
+                    // A BOM line has no tax rate of its own: it is taxed as its components.
+                    static TaxRateEntity TaxRateOf(EstimateLineEntity el) => el.TaxRate ?? el.EstimateBOMLines.Select(bl => bl.TaxRate).FirstOrDefault();
+
                     var estimateLines = (newInvoiceForEstimatesParams.SelectedEstimateLines ?? estimate.EstimateLines.ToList()).Where(el => !el.IsInOptionalSectionAndIsDeclined).OrderBy(el => el.SortOrder).ToList();
                     var groupsCopied = new HashSet<EstimateLineGroupEntity>();
                     foreach (var estimateLine in estimateLines)
@@ -258,7 +261,7 @@ namespace JalneTia
                                 var groupLines = estimateLines.Where(el => el.EstimateLineGroup == group).ToList();
                                 var groupLine = CreateLine(invoice, 3);
                                 (groupLine.Description, groupLine.UnitPrice) = (group.DisplayName, groupLines.Sum(el => el.Amount));
-                                groupLine.TaxRate = groupLines.Select(el => el.TaxRate ?? el.EstimateBOMLines.Select(bl => bl.TaxRate).FirstOrDefault()).FirstOrDefault(tr => tr != null) ?? groupLine.TaxRate;
+                                groupLine.TaxRate = groupLines.Select(TaxRateOf).FirstOrDefault(tr => tr != null) ?? groupLine.TaxRate;
                             }
                             continue;
                         }
@@ -290,7 +293,7 @@ namespace JalneTia
                         line.UnitDiscount = estimateLine.UnitDiscount;
                         line.Quantity = estimateLine.Quantity;
                         line.DiscountPercentage = estimateLine.DiscountPercentage;
-                        line.TaxRate = estimateLine.TaxRate ?? estimateLine.EstimateBOMLines.Select(bl => bl.TaxRate).FirstOrDefault();
+                        line.TaxRate = TaxRateOf(estimateLine);
                         line.CalcTotals();
                         line.InCopyOperation = false;
                     }
