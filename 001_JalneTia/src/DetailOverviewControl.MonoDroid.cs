@@ -104,7 +104,7 @@ namespace JalneTia
 					return;
 				}
 
-				_rightBadgeProperties = value;
+				_rightBadgeProperties = value ?? new StatusBadgeProperties();
 
 				_rightBadge.Text = _rightBadgeProperties.Text;
 				(_rightBadge.Background as GradientDrawable)?.SetColor(ColorHelper.FromHexString(_rightBadgeProperties.Color.ToArgbHex()).ToArgb());

@@ -423,6 +423,15 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
         Device.Tap(AppStrings.MarkAsActioned);
         Device.WaitForIdle();
         Assert.Equal((AppStrings.ToDo + " (0)", AppStrings.Done + " (2)"), (list.ToDoCaption, list.DoneCaption));
+
+        // Marked as unactioned again (its To do state has no badge), it counts under To do once more.
+        fixture.Run(() => list.EditEnquiryAsync(toDo));
+        var reopened = OnScreen<EnquiryDetailViewModel>();
+        fixture.Run(() => reopened.ShowOptions());
+        Device.Screen();
+        Device.Tap(AppStrings.MarkAsUnactioned);
+        Device.WaitForIdle();
+        Assert.Equal((AppStrings.ToDo + " (1)", AppStrings.Done + " (1)"), (list.ToDoCaption, list.DoneCaption));
     }
 
     [Fact]
