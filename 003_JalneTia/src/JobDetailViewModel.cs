@@ -674,6 +674,7 @@ namespace JalneTia
                     AddJobStaffMember(staffMember);
             }
 
+            Job.UpdateJobStatusForAssignedOrScheduled();
             Job.RaiseStaffCaptionChanged();
         }
 

@@ -127,6 +127,13 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
             detail.AddNewJobTask();
             job.JobTasks.Single().DisplayName = "Drain system";
         });
+        // A staff member picked on the task is put on the job, which is then Assigned.
+        var task = OnScreen<JobTaskDetailViewModel>();
+        Device.Run(task.SelectStaff);
+        Device.Screen();
+        Device.Tap(Device.Run(() => AppContext.Current.StaffMember.FullName));
+        Device.Tap("Back");
+        Device.Run(task.Done);
         Assert.True(fixture.Run(() => detail.Save(false, "")));
 
         var stored = Assert.Single(fixture.Stored("JobEntity"), j => j.Value<string>("Id") == job.Id.ToString());
@@ -135,7 +142,7 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
 
         var list = Device.Run(() => new JobListViewModel(workspace));
         fixture.Run(() => list.GetJobsByFilterAsync(JobListFilter.AllActive));
-        Assert.Contains(list.Jobs, j => j.Id == job.Id && j.Description == "Replace boiler");
+        Assert.Contains(list.Jobs, j => j.Id == job.Id && j.Description == "Replace boiler" && j.JobStatusId == (int)JobStatusEnum.Assigned);
     }
 
     [Fact]
