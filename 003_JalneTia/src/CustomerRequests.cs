@@ -1,4 +1,3 @@
-using Mellatra.Core.Infrastructure.Network.Models.Errors;
 using Mellatra.Core.Infrastructure.Network.Request;
 
 namespace JalneTia
@@ -57,21 +56,8 @@ namespace JalneTia
             }
 
             return error.Value.Reason is WebExceptionReason.Forbidden or WebExceptionReason.BadRequest
-                ? new DeleteCustomerLocationResult { Result = false, ErrorMessage = ReadErrorMessage(error.Value.ReasonText) }
+                ? new DeleteCustomerLocationResult { Result = false, ErrorMessage = error.Value.ReasonText }
                 : null;
-        }
-
-        /// <summary>
-        /// The refusal's text is either plain or a JSON object holding it as ErrorMessage.
-        /// </summary>
-        private static string ReadErrorMessage(string reasonText)
-        {
-            if (!string.IsNullOrEmpty(reasonText) && reasonText.TrimStart().StartsWith("{"))
-            {
-                return JsonConvert.DeserializeObject<ForbiddenNetworkError>(reasonText)?.ErrorMessage ?? reasonText;
-            }
-
-            return reasonText;
         }
 
         private static NetworkRequest CreateRequest(string operationName, object parameters)

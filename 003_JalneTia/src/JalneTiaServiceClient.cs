@@ -122,7 +122,20 @@ namespace JalneTia
                 HttpStatusCode.InternalServerError => WebExceptionReason.ServerError,
                 _ => WebExceptionReason.Unknown
             };
-            return new WebExceptionWithReasonText(reason, response.ErrorMessage ?? rawBody);
+            return new WebExceptionWithReasonText(reason, response.ErrorMessage ?? ReadErrorMessage(rawBody));
+        }
+
+        /// <summary>
+        /// The refusal's text is either plain or a JSON object holding it as ErrorMessage.
+        /// </summary>
+        private static string ReadErrorMessage(string reasonText)
+        {
+            if (!string.IsNullOrEmpty(reasonText) && reasonText.TrimStart().StartsWith("{"))
+            {
+                return JsonConvert.DeserializeObject<ForbiddenNetworkError>(reasonText)?.ErrorMessage ?? reasonText;
+            }
+
+            return reasonText;
         }
     }
 }

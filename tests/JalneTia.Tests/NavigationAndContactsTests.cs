@@ -514,6 +514,11 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
             return visit;
         });
         var code = fixture.Stored("StaffMemberEntity").Single(s => s.Value<string>("Email") == email).Value<string>("OriginalConnectionId");
+        // One's own invitation link is refused with the server's message as its text.
+        Device.Link("https://go.tradesapp.example/connect?id=" + code);
+        Device.WaitForIdle();
+        Assert.Contains("#Message \"This invitation was sent from your own company.\"", Device.Screen());
+        Device.Tap("Button1");
         lock (fixture.Store.Sync)
         {
             ApiServer.Seed.CreateCompany(fixture.Store, "Colleague Co", "Cole League", email, "Quiet-Meadow-31", null, 1, 0);
