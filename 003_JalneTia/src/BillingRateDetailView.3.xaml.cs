@@ -8,6 +8,7 @@ public partial class BillingRateDetailView : MauiView<BillingRateDetailViewModel
     public BillingRateDetailView(BillingRateDetailViewModel viewModel) : base(viewModel)
     {
         BindingContext = viewModel;
+        ObjectToValidate = viewModel.WorkType;
         InitializeComponent();
         BindableLayout.SetItemTemplate(WorkTypeRates, CreateUnitRateTemplate());
     }

@@ -7,7 +7,7 @@ namespace JalneTia
 			// Binding context is set before InitializeComponent so XAML bindings resolve against
 			// the view model.
 			this.BindingContext = this.ViewModel;
-			ObjectToValidate = ViewModel;
+			ObjectToValidate = ViewModel.SystemOptions;
             InitializeComponent();
         }
 

@@ -595,6 +595,13 @@ public class OfficeTests(ProgramFixture fixture)
         Assert.Contains("\"Pound sterling\"", screen);
         Assert.Contains("\"Europe/London\"", screen);
         Device.Run(info.DismissView);
+
+        // Invoice settings with the next number emptied stay, with its message.
+        Device.Run(() => new SettingsViewModel(Workspace).NavigateToInvoiceSettingsView());
+        var invoiceSettings = OnScreen<InvoiceSettingsViewModel>();
+        Device.Run(() => { invoiceSettings.SystemOptions.InvoiceNextSequence = ""; invoiceSettings.SaveCommand.Execute(null); });
+        Assert.Contains(Device.Run(() => string.Format(AppStrings.ValueRequiredErrorMessage, AppStrings.InvoiceSettingsNextNumber)), Device.Screen());
+        fixture.Run(() => invoiceSettings.DismissView());
     }
 
     [Fact]
@@ -607,6 +614,8 @@ public class OfficeTests(ProgramFixture fixture)
         Device.Screen();
         Device.Tap(AppStrings.AddBillingRateButtonCaption);
         var detail = OnScreen<BillingRateDetailViewModel>();
+        Device.Run(() => detail.SaveCommand.Execute(null));
+        Assert.Contains(Device.Run(() => string.Format(AppStrings.ValueRequiredErrorMessage, AppStrings.BillingRateCustomerDescription)), Device.Screen());
         Device.Run(() => detail.WorkType.Name = detail.WorkType.Description = name);
         Assert.Contains("#UnitRate", Device.Screen());
         Device.Tap(AppStrings.TaxRate);
