@@ -117,7 +117,7 @@ namespace ApiServer
             {
                 Connection = connection,
                 InviterStaffMember = inviterStaffMember,
-                ConnectedCompany = new { CompanyId = inviter.Id, CompanyName = inviter.Info["CompanyName"] },
+                ConnectedCompany = new { CompanyId = inviter.Id, CompanyName = inviter.Name },
                 ScheduleItemsCopied = copied
             };
         }

@@ -147,6 +147,6 @@ namespace ApiServer
         private JArray ConnectedCompanies(CompanyData company) => new JArray(company.All("Connection").Where(c => c.Value<int>("Status") == 1)
             .Select(c => c.Value<string>("InviterCompanyId") == company.Id.ToString() ? c.Value<string>("InviteeCompanyId") : c.Value<string>("InviterCompanyId"))
             .Where(id => Guid.TryParse(id, out var other) && _store.Data.Companies.ContainsKey(other)).Distinct()
-            .Select(id => new JObject { ["CompanyId"] = id, ["CompanyName"] = _store.Data.Companies[Guid.Parse(id)].Info["CompanyName"] }));
+            .Select(id => new JObject { ["CompanyId"] = id, ["CompanyName"] = _store.Data.Companies[Guid.Parse(id)].Name }));
     }
 }

@@ -26,6 +26,12 @@ namespace ApiServer
             {
                 return Reply.Error(400);
             }
+            // A staff member given a user name that another login has is refused, and nothing is stored.
+            if ((body["StaffMemberEntityChangeSets"] as JArray ?? []).Select(c => c["CurrentEntity"] as JObject)
+                .FirstOrDefault(s => s != null && NewLoginName(s) is string name && _store.FindLogin(name) != null) is JObject taken)
+            {
+                return new[] { new { EntityClassName = "JalneTia.StaffMemberEntity", EntityKey = taken["Id"], ValidationResults = new[] { new { ErrorMessage = "This user name is already in use.", MemberNames = new[] { "UserName" } } } } };
+            }
             foreach (var property in body.Properties().Where(p => p.Name.EndsWith("ChangeSets") && p.Value is JArray))
             {
                 var type = property.Name[..^"ChangeSets".Length];
@@ -61,6 +67,16 @@ namespace ApiServer
                         }
                         entity.Remove("TemporaryPath");
                         entity["EntityState"] = 1;
+                        // Stands in for the invitation e-mail: a staff member with a user name and no login gets one to the company, with a
+                        // temporary password written to this server's console, which they are asked to change at their first sign-in.
+                        if (type == "StaffMemberEntity" && NewLoginName(entity) is string userName)
+                        {
+                            var password = Guid.NewGuid().ToString("N")[..10];
+                            var login = _store.AddLogin(userName, password, call.Company.Id);
+                            login.ChangePassword = true;
+                            entity["LoginId"] = login.Id.ToString();
+                            Console.WriteLine($"ApiServer: temporary password for {userName}: {password}");
+                        }
                         call.Company.Put(type, entity);
                         if (type == "ScheduleItemEntity")
                         {
@@ -73,6 +89,10 @@ namespace ApiServer
             call.Changed = true;
             return results;
         }
+
+        /// <summary>The user name of a staff member sent with no login; null when no login is to be made.</summary>
+        private static string NewLoginName(JObject staff) =>
+            staff.Value<string>("LoginId") == null && !string.IsNullOrWhiteSpace(staff.Value<string>("UserName")) ? staff.Value<string>("UserName").Trim() : null;
 
         private IEnumerable<JObject> Matching(Call call, string type)
         {
@@ -561,7 +581,7 @@ namespace ApiServer
             {
                 return Reply.Error(404);
             }
-            var lines = new List<string> { call.Company.Info.Value<string>("CompanyName"), "" };
+            var lines = new List<string> { call.Company.Name, "" };
             lines.AddRange(Fields(entity));
             foreach (var (childType, child) in Store.Children(call.Company, new HashSet<string> { key }).Where(c => c.Type.Contains("Line")))
             {
@@ -582,7 +602,7 @@ namespace ApiServer
             {
                 return Reply.Error(400);
             }
-            var lines = new List<string> { call.Company.Info.Value<string>("CompanyName"), "" };
+            var lines = new List<string> { call.Company.Name, "" };
             lines.AddRange(Fields(theme));
             return new Reply { File = PageImage.Render(lines), FileName = call.Operation + ".png", ContentType = "image/png" };
         }

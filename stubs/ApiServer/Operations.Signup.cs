@@ -126,7 +126,7 @@ namespace ApiServer
             var taxAmount = Math.Round(price * (tax?.Value<decimal?>("Rate") ?? 0m), 2);
             var lines = new List<string>
             {
-                company.Info.Value<string>("CompanyName"), format?.Value<string>("Email") ?? "", format?.Value<string>("PhoneNumber") ?? "", "",
+                company.Name, format?.Value<string>("Email") ?? "", format?.Value<string>("PhoneNumber") ?? "", "",
                 format?.Value<string>(type + "Title") ?? options.Value<string>(type + "Title") ?? type,
                 options.Value<string>(type + "Prefix") + options.Value<string>(type + "NextSequence"), "",
                 $"{workType?.Value<string>("Description") ?? workType?.Value<string>("Name")}: 1 x {price:0.00} = {price:0.00}",

@@ -390,7 +390,7 @@ namespace ApiServer
                     LoginId = login.Id,
                     CompanyId = company.Id,
                     SessionId = sessionId,
-                    Companies = login.CompanyIds.Where(IsLive).Select(id => _store.Data.Companies[id].Info).ToList(),
+                    Companies = login.CompanyIds.Where(IsLive).Select(id => _store.Data.Companies[id]).Select(c => new JObject(c.Info) { ["CompanyName"] = c.Name }).ToList(),
                     login.ChangePassword,
                     ExpiresOn = session.ExpiresOn.ToString("s"),
                     TestsAssigned = new List<object>(),

@@ -67,6 +67,9 @@ namespace ApiServer
 
         public JObject SystemOptions => All("SystemOptionEntity").FirstOrDefault();
 
+        /// <summary>The company's name as its Company info settings save it, on the system options.</summary>
+        public string Name => SystemOptions.Value<string>("CompanyName");
+
         /// <summary>The staff member of the login; null when it has none.</summary>
         public JObject StaffMemberOf(Guid loginId) => All("StaffMemberEntity").FirstOrDefault(s => s.Value<string>("LoginId") == loginId.ToString());
     }

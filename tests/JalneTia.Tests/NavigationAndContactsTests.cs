@@ -244,6 +244,52 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
     }
 
     [Fact]
+    public void Job03_Navigation_AStaffMemberAddedWithAUserNameSignsInChangesTheTemporaryPasswordAndGetsTheMenuOfTheirRole()
+    {
+        fixture.SignIn();
+        var email = ProgramFixture.Unique("sam").Replace(" ", ".") + "@example.net";
+        StaffMemberDetailViewModel Add(string name) => Device.Run(() =>
+        {
+            var detail = new StaffMemberDetailViewModel(AppContext.Current.MainViewModel.Workspace);
+            detail.StaffMember.FullName = name;
+            detail.StaffMember.Email = detail.StaffMember.UserName = email;
+            detail.StaffMember.Role = MellatraDomainContext.Default.Roles.Single(r => r.Name == "Standard");
+            return detail;
+        });
+        var sam = Add("Sam Fitter");
+        Assert.True(fixture.Run(() => sam.SaveChangesOnExitAsync()));
+        // A second staff member with that user name is refused with the server's message.
+        var again = Add("Sam Again");
+        Assert.False(fixture.Run(() => again.SaveChangesOnExitAsync()));
+        Assert.NotEmpty(Device.Run(() => again.StaffMember.ValidationErrors.ToList()));
+        Device.Run(again.DismissView);
+
+        // The temporary password the server's log shows is not kept: the test sets its own.
+        var login = fixture.Store.FindLogin(email);
+        lock (fixture.Store.Sync)
+            ApiServer.Store.SetPassword(login, "Temporary-Pass-1");
+        fixture.SignOut();
+        try
+        {
+            fixture.Login(email, "Temporary-Pass-1");
+            Device.Type("New password", "Spanner-Tide-77");
+            Device.Type("Retype new password", "Spanner-Tide-77");
+            Device.Tap("Done");
+            Device.WaitForIdle();
+            Assert.True(fixture.Store.CheckPassword(login, "Spanner-Tide-77"));
+            Assert.Equal("Sam Fitter", Device.Run(() => AppContext.Current.StaffMember.FullName));
+            Device.Tap("More");
+            Assert.DoesNotContain("#InvoicesSection", Device.Tap("Sales"));
+            Device.Back();
+            Assert.DoesNotContain("Company info", Device.Tap("Settings"));
+        }
+        finally
+        {
+            fixture.SignOut();
+        }
+    }
+
+    [Fact]
     public void Job03_Navigation_TheKeyboardOpeningAndClosingOverTheMainActivityIsAnnounced()
     {
         fixture.SignIn();

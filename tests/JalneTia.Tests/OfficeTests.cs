@@ -670,6 +670,38 @@ public class OfficeTests(ProgramFixture fixture)
     }
 
     [Fact]
+    public void Job19_Settings_TheNameSavedInCompanyInfoNamesTheCompanyAtSignInAndHeadsItsDocuments()
+    {
+        fixture.SignIn();
+        void Rename(string name)
+        {
+            Device.Run(() => SettingsHelper.GoToCompanySettings(Workspace));
+            var info = OnScreen<CompanyInfoSettingsViewModel>();
+            Device.Run(() => { info.SystemOptions.CompanyName = name; info.SaveCommand.Execute(null); });
+            Device.WaitForIdle();
+        }
+        var old = Device.Run(() => AppContext.Current.SystemOptions.CompanyName);
+        var name = ProgramFixture.Unique("Harbour Trades");
+        Rename(name);
+        try
+        {
+            fixture.Run(() => AppContext.Current.AuthenticationHelper.ExtendSessionInBackground());
+            Assert.Equal(name, Device.Run(() => AppContext.Current.CompanyInfo.CompanyName));
+            var invoice = NewInvoice("Renamed");
+            var path = Path.Combine(fixture.DataDir, Guid.NewGuid().ToString("N") + ".png");
+            Assert.True(fixture.Run(() => InvoiceRequests.PreviewInvoice(invoice, path)));
+            // The page's first line is drawn as the stand-in draws the name.
+            using var page = SkiaSharp.SKBitmap.Decode(path);
+            using var heading = SkiaSharp.SKBitmap.Decode(ApiServer.PageImage.Render([name]));
+            Assert.True(Enumerable.Range(55, 25).All(y => Enumerable.Range(0, page.Width).All(x => page.GetPixel(x, y) == heading.GetPixel(x, y))));
+        }
+        finally
+        {
+            Rename(old);
+        }
+    }
+
+    [Fact]
     public void Job20_Email_InvoiceIsEmailedOnceTheAddressIsValidAndMarkedSent()
     {
         fixture.SignIn();
