@@ -92,6 +92,8 @@ namespace JalneTia
                 return;
             }
 
+            // The session's company list names the company (the Settings header), so it is renewed with the saved name.
+            await AppContext.Current.AuthenticationHelper.ExtendSessionInBackground();
             CloseView(TransitionAnimation.Slide);
         }
 

@@ -679,7 +679,7 @@ public class OfficeTests(ProgramFixture fixture)
     }
 
     [Fact]
-    public void Job19_Settings_TheNameSavedInCompanyInfoNamesTheCompanyAtSignInAndHeadsItsDocuments()
+    public void Job19_Settings_TheNameSavedInCompanyInfoNamesTheSessionsCompanyAndHeadsItsDocuments()
     {
         fixture.SignIn();
         void Rename(string name)
@@ -694,7 +694,6 @@ public class OfficeTests(ProgramFixture fixture)
         Rename(name);
         try
         {
-            fixture.Run(() => AppContext.Current.AuthenticationHelper.ExtendSessionInBackground());
             Assert.Equal(name, Device.Run(() => AppContext.Current.CompanyInfo.CompanyName));
             var invoice = NewInvoice("Renamed");
             var path = Path.Combine(fixture.DataDir, Guid.NewGuid().ToString("N") + ".png");
