@@ -339,6 +339,37 @@ public class OfficeTests(ProgramFixture fixture)
     }
 
     [Fact]
+    public void Job16_Notes_TappingAnotherThumbnailInTheAttachmentPreviewShowsThatFile()
+    {
+        fixture.SignIn();
+        var job = NewJob(ProgramFixture.Unique("Boiler plans"));
+        var note = Device.Run(() => new JobNoteDetailViewModel(Workspace));
+        Device.Run(() => note.AddNew(job));
+        foreach (var name in new[] { "Floor plan.pdf", "Pipe plan.pdf" })
+        {
+            Device.Run(note.AddNewNoteAttachment);
+            Device.Screen();
+            Device.Tap(Device.Run(() => AppStrings.PickPhotoFromLibrary));
+            Device.Pick(NewFile(name, ApiServer.Pdf.Render([name])));
+        }
+        Device.Run(note.Save);
+        Device.WaitForIdle();
+        Device.Run(() =>
+        {
+            var saved = new JobNoteDetailViewModel(Workspace);
+            saved.Edit(note.Note);
+            saved.ShowAttachmentPreview((JobNoteAttachmentEntity)note.Note.NoteAttachments.First());
+        });
+        Device.WaitForIdle();
+        Device.Screen();
+
+        Device.Tap(Device.Items.Last(i => i.Kind == "row").Index.ToString());
+        var preview = OnScreen<AttachmentPreviewViewModel>();
+        Assert.Contains("\"Pipe plan.pdf\"", Device.Screen());
+        Assert.True(File.Exists(Mellatra.Core.Application.Files.FileHelper.GetLocalStorageFileName(preview.GetPreviewImageDocumentPath(preview.SelectedAttachment))));
+    }
+
+    [Fact]
     public void Attachments_BlacklistedAndOversizedFilesAreRefusedAndBlockTheNote()
     {
         fixture.SignIn();

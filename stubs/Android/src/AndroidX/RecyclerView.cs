@@ -1,6 +1,7 @@
 // Stands in for AndroidX.RecyclerView (Xamarin.AndroidX.RecyclerView): RecyclerView with its Adapter, ViewHolder,
-// LinearLayoutManager and DividerItemDecoration. Nothing scrolls or recycles: on every data change the view
-// creates and binds a holder for each item and keeps the item views as its children.
+// LinearLayoutManager and DividerItemDecoration. Nothing scrolls or recycles: a new adapter or data change asks for a
+// layout, as on a phone, and the next layout pass creates and binds a holder for each item and keeps the item views as
+// its children.
 using Android.Content;
 using Android.Graphics;
 using Android.Runtime;
@@ -15,6 +16,7 @@ namespace AndroidX.RecyclerView.Widget
     {
         readonly List<ItemDecoration> _decorations = new List<ItemDecoration>();
         Adapter _adapter;
+        bool _changed;
 
         public RecyclerView(Context context) : base(context) { }
         public RecyclerView(Context context, IAttributeSet attrs) : base(context, attrs) { }
@@ -32,7 +34,7 @@ namespace AndroidX.RecyclerView.Widget
             _adapter?.Detach(this);
             _adapter = adapter;
             _adapter?.Attach(this);
-            Populate();
+            Changed();
         }
 
         public virtual void SetLayoutManager(LayoutManager layout)
@@ -49,8 +51,8 @@ namespace AndroidX.RecyclerView.Widget
         /// <summary>Items stand one after another, down or (a horizontal LinearLayoutManager's) across.</summary>
         protected override void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
         {
-            // As a layout pass does, the adapter's items are read again (rows it now has without having said so).
-            if (_adapter != null && _adapter.ItemCount != ViewHolders.Count)
+            // The layout pass makes the rows: after a change, or for items the adapter has without having said so.
+            if (_changed || _adapter != null && _adapter.ItemCount != ViewHolders.Count)
                 Populate();
             var across = (Layout as LinearLayoutManager)?.Orientation == LinearLayoutManager.Horizontal;
             int w = 0, h = 0;
@@ -77,9 +79,10 @@ namespace AndroidX.RecyclerView.Widget
             }
         }
 
-        /// <summary>Creates and binds a holder for every item the adapter reports.</summary>
+        /// <summary>Creates and binds a holder for every item the adapter reports (in the layout pass).</summary>
         internal void Populate()
         {
+            _changed = false;
             RemoveAllViews();
             var holders = new List<ViewHolder>();
             if (_adapter != null)
@@ -95,6 +98,8 @@ namespace AndroidX.RecyclerView.Widget
             }
             ViewHolders = holders;
         }
+
+        internal void Changed() { _changed = true; RequestLayout(); }
 
         internal void Rebind(int position)
         {
@@ -118,7 +123,7 @@ namespace AndroidX.RecyclerView.Widget
             internal void Attach(RecyclerView view) => _views.Add(view);
             internal void Detach(RecyclerView view) => _views.Remove(view);
 
-            public void NotifyDataSetChanged() => _views.ToList().ForEach(v => v.Populate());
+            public void NotifyDataSetChanged() => _views.ToList().ForEach(v => v.Changed());
             public void NotifyItemChanged(int position) => _views.ToList().ForEach(v => v.Rebind(position));
             public void NotifyItemInserted(int position) => NotifyDataSetChanged();
             public void NotifyItemRemoved(int position) => NotifyDataSetChanged();
