@@ -49,8 +49,7 @@ namespace JalneTia
 			AlertDialog alert = BuildAlertDialog(title, message, callback);
 
 			// The dismiss listener is set on the built dialog as well as the builder, so closing
-			// always clears _current. OnDialogClosed may then run twice, which is harmless because
-			// it only clears and rechecks.
+			// always clears _current. OnDialogClosed then runs once per close, from that listener.
 			alert.SetOnDismissListener(new OnDismissListener(() => OnDialogClosed()));
 			alert.SetCanceledOnTouchOutside(false);
 			BeginShow(alert);
@@ -84,10 +83,10 @@ namespace JalneTia
 		private AlertDialog.Builder CreateAlertDialogBuilder(string title, string message, AlertCustomButton okButton, AlertCustomButton customButton)
 		{
 			AlertDialog.Builder builder = new AlertDialog.Builder(_context);
-			// A null button still gets a button with an empty caption, and tapping it only
-			// advances the queue.
-			builder.SetPositiveButton(okButton?.Caption ?? string.Empty, (s, args) => { okButton?.Action?.Invoke(); OnDialogClosed(); });
-			builder.SetNeutralButton(customButton?.Caption ?? string.Empty, (s, args) => { customButton?.Action?.Invoke(); OnDialogClosed(); });
+			// A null button still gets a button with an empty caption, and tapping it only closes
+			// the dialog, whose dismiss listener advances the queue.
+			builder.SetPositiveButton(okButton?.Caption ?? string.Empty, (s, args) => { okButton?.Action?.Invoke(); });
+			builder.SetNeutralButton(customButton?.Caption ?? string.Empty, (s, args) => { customButton?.Action?.Invoke(); });
 			builder.SetOnDismissListener(new OnDismissListener(() => OnDialogClosed()));
 			builder.SetMessage(message);
 			builder.SetTitle(title);
@@ -167,7 +166,7 @@ namespace JalneTia
 			AlertDialog.Builder builder = new AlertDialog.Builder(_context);
 			builder.SetMessage(message ?? string.Empty);
 			builder.SetTitle(title ?? "");
-			builder.SetPositiveButton(AppStrings.OK, (s, e) => { callback?.Invoke(); OnDialogClosed(); });
+			builder.SetPositiveButton(AppStrings.OK, (s, e) => { callback?.Invoke(); });
 			builder.SetOnDismissListener(new OnDismissListener(() => OnDialogClosed()));
 			return builder.Create();
 		}
@@ -214,10 +213,10 @@ namespace JalneTia
 			AlertDialog.Builder builder = new AlertDialog.Builder(_context);
 			builder.SetMessage(message ?? string.Empty);
 			builder.SetTitle(title ?? "");
-			// Only OK completes the task. The dismiss listener just advances the queue, so a tap
-			// outside, when allowed, leaves the awaiting caller waiting.
-			builder.SetPositiveButton(AppStrings.OK, (s, e) => { tcs.SetResult(true); OnDialogClosed(); });
-			builder.SetOnDismissListener(new OnDismissListener(OnDialogClosed));
+			// OK completes the task with true. Any other dismissal completes it with false, and the
+			// dismiss listener advances the queue.
+			builder.SetPositiveButton(AppStrings.OK, (s, e) => { tcs.TrySetResult(true); });
+			builder.SetOnDismissListener(new OnDismissListener(() => { tcs.TrySetResult(false); OnDialogClosed(); }));
 
 			AlertDialog alert = builder.Create();
 			alert.SetCanceledOnTouchOutside(isCancelableOutsideMessageBox);
