@@ -66,8 +66,8 @@ namespace JalneTia
 
 		public void Unbind()
 		{
-			Bindings.Dispose();
-			LegacyBindings.Dispose();
+			Bindings?.Dispose();
+			LegacyBindings?.Dispose();
 		}
 	}
 }
