@@ -383,8 +383,8 @@ namespace JalneTia
                 ? textViewWidth + 10
                 : textViewWidth - textWidth - imageWidth - 5f;
 
-            var topPosition = Height <= imageHeight ? 0 : Height - imageHeight / 2;
-            drawable.SetBounds((int)startPosition, (int)topPosition, imageWidth, imageHeight);
+            var topPosition = Height <= imageHeight ? 0 : (Height - imageHeight) / 2;
+            drawable.SetBounds((int)startPosition, (int)topPosition, (int)(startPosition + imageWidth), (int)(topPosition + imageHeight));
 
             if (_systemButtonImagePosition == SystemButtonImagePosition.Right)
             {
