@@ -141,8 +141,8 @@ namespace JalneTia
 		}
 
 		/// <summary>
-		/// Tap fires and is logged for every touch event (down, each move, up), not once per
-		/// completed tap. Returning false when disabled lets touches pass to views behind.
+		/// Tap fires and is logged once per completed tap, when the finger is lifted. Returning
+		/// false when disabled lets touches pass to views behind.
 		/// </summary>
 		public override bool OnTouchEvent(MotionEvent e)
 		{
@@ -151,10 +151,14 @@ namespace JalneTia
 				return false;
 			}
 
-			Tap?.Invoke(this, null);
-			LogAction();
+			if (e.ActionMasked == MotionEventActions.Up)
+			{
+				Tap?.Invoke(this, null);
+				LogAction();
+			}
 			
-			return base.OnTouchEvent(e);
+			base.OnTouchEvent(e);
+			return true;
 		}
 
         public string ViewName
