@@ -87,8 +87,8 @@ namespace JalneTia
             }
             var viewWidth = drawables[2].Bounds.Width();
             // The tap counts as on the icon when its x falls within the last icon-width of the
-            // view, e.g. Right 500, icon 40, x at 460 or more.
-            if (e.GetX() >= (editText.Right - viewWidth))
+            // view, e.g. width 500, icon 40, x at 460 or more.
+            if (e.GetX() >= (editText.Width - viewWidth))
             {
                 editText.Text = string.Empty;
                 return true;
