@@ -33,13 +33,13 @@ namespace JalneTia
 				return;
 			}
 
-			// Padding values are cast straight to pixels, so fractions are truncated.
+			// Padding values are converted from device-independent units to pixels, so fractions are truncated.
 			if (e.PropertyName == nameof(Xamarin.Forms.Button.Padding))
 			{
-				Control.SetPadding((int)Element.Padding.Left, 
-				                   (int)Element.Padding.Top, 
-				                   (int)Element.Padding.Right, 
-				                   (int)Element.Padding.Bottom);
+				Control.SetPadding((int)Context.ToPixels(Element.Padding.Left), 
+				                   (int)Context.ToPixels(Element.Padding.Top), 
+				                   (int)Context.ToPixels(Element.Padding.Right), 
+				                   (int)Context.ToPixels(Element.Padding.Bottom));
 			}
 		}
 
