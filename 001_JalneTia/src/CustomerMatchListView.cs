@@ -152,12 +152,18 @@ namespace JalneTia
         }
 
 		/// <summary>
-		/// Logs the chosen filter and switches the visible panel on each touch of the radio bar.
+		/// Logs the chosen filter and switches the visible panel once a touch of the radio bar ends
+		/// and its selection has been applied.
 		/// </summary>
 		private void OnFilterChanged(object sender, View.TouchEventArgs e)
 		{
-			ViewModel.SendScreenData($"{ViewModel.ScreenName} - {_radioBarFilter.SelectedValue}");
-			SetupScreenElementsVisibility();
+			if (e.Event?.Action != MotionEventActions.Up)
+				return;
+			_radioBarFilter.Post(() =>
+			{
+				ViewModel.SendScreenData($"{ViewModel.ScreenName} - {_radioBarFilter.SelectedValue}");
+				SetupScreenElementsVisibility();
+			});
 		}
 
         /// <summary>
