@@ -56,10 +56,8 @@ namespace JalneTia {
 		}
 
 		public string GetFilePathN(string originalFilePath) {
-			// Only the last path part is kept; it is then placed in the app's matching cache or
-			// files folder.
-			var fileName = originalFilePath.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries).Last() ?? string.Empty;
-
+			// The path after the cache or files part is kept; it is then placed in the app's
+			// matching cache or files folder.
 			var dataDir = _context.DataDir;
 			// Paths already inside the app's data folder are returned unchanged.
 			if (originalFilePath.Contains(dataDir.Path)) {
@@ -70,15 +68,20 @@ namespace JalneTia {
 				// A "/0/" part in the path is taken to mean external storage, so the external
 				// cache folder is used.
 				var cacheDir = originalFilePath.Contains("/0/") ? _context.ExternalCacheDir : _context.CacheDir;
-				return $"{cacheDir.Path}/{fileName}";
+				return MapToDir(cacheDir, originalFilePath, "/cache/");
 			}
 
 			if (originalFilePath.Contains("/files/")) {
 				var filesDir = originalFilePath.Contains("/0/") ? _context.GetExternalFilesDir(null) : _context.FilesDir;
-				return $"{filesDir.Path}/{fileName}";
+				return MapToDir(filesDir, originalFilePath, "/files/");
 			}
 			
 			return originalFilePath;
+		}
+
+		private string MapToDir(File dir, string originalFilePath, string segment) {
+			var relativePath = originalFilePath.Substring(originalFilePath.IndexOf(segment, StringComparison.Ordinal) + segment.Length);
+			return $"{dir.Path}/{relativePath}";
 		}
 	}
 }
