@@ -94,7 +94,7 @@ namespace JalneTia
         }
 
         /// <summary>
-        /// The keyboard is toggled before the window token goes away with detaching.
+        /// The keyboard is hidden before the window token goes away with detaching.
         /// </summary>
         protected override void OnDetachedFromWindow()
         {
@@ -107,7 +107,7 @@ namespace JalneTia
         private void ToggleKeyboard()
         {
             (Context.GetSystemService(Context.InputMethodService) as InputMethodManager)?.
-                ToggleSoftInputFromWindow(WindowToken, ShowSoftInputFlags.Implicit, HideSoftInputFlags.None);
+                HideSoftInputFromWindow(WindowToken, HideSoftInputFlags.None);
         }
     }
 }
