@@ -201,6 +201,10 @@ namespace EasyCoachMark.Toolbox
 			if (coachMark == null)
 			{
 				coachMark = AddHighlightInViewGroup(tagName, view, parent);
+				if (coachMark == null)
+				{
+					return;
+				}
 				coachMark.Tapped += (sender, e) =>
 				{
 					tappedAction?.Invoke(coachMark);
@@ -219,7 +223,7 @@ namespace EasyCoachMark.Toolbox
 		public virtual ECCoachMark AddHighlightInViewGroup(UserCoachMarkNames tagName, View view, ViewGroup parent)
 		{
 			// Only TextViews can be highlighted; any other view yields null, and the
-			// AddOrBringForward caller then fails when it subscribes to Tapped.
+			// AddOrBringForward caller then adds nothing.
 			if (!(view is TextView textView))
 			{
 				return null;
