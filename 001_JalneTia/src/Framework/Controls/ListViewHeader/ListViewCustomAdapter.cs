@@ -90,20 +90,17 @@ namespace JalneTia.Framework.Controls.ListViewHeader
 		}
 
 		/// <summary>
-		/// A recycled convertView is returned unchanged and the handler's view is ignored.
-		/// Otherwise the handler's view is used, or else a ListTextView showing the item's
-		/// ToString().
+		/// The handler's view is used if given, or else a ListTextView (the recycled one when
+		/// possible) showing the item's ToString().
 		/// </summary>
 		private View GetTypeView(View convertView, ViewEventArgs viewEventArgs)
 		{
-			var view = convertView;
-			if (convertView == null)
+			var view = viewEventArgs.View;
+			if (view == null)
 			{
-				view = viewEventArgs.View;
-				if (view == null)
-				{
-					view = new ListTextView(_context) { Text = viewEventArgs.Item.ToString() };
-				}
+				var textView = convertView as ListTextView ?? new ListTextView(_context);
+				textView.Text = viewEventArgs.Item.ToString();
+				view = textView;
 			}
 			return view;
 		}
