@@ -30,9 +30,12 @@ namespace JalneTia
 				{
 					var metrics = BoringLayout.IsBoring(text, paint);
 					var width = (int)rectF.Width();
-					// Truncated text is a single line cut with an ellipsis at the rect width.
+					// Truncated text is cut with an ellipsis at the rect width.
 					// Otherwise the text wraps onto as many lines as it needs.
-					textLayout = BoringLayout.Make(text, paint, width, alignment, 1, 0, metrics, false, TextUtils.TruncateAt.End, width);
+					if (metrics != null)
+						textLayout = BoringLayout.Make(text, paint, width, alignment, 1, 0, metrics, false, TextUtils.TruncateAt.End, width);
+					else
+						textLayout = new StaticLayout(text, 0, text.Length, paint, width, alignment, 1, 0, false, TextUtils.TruncateAt.End, width);
 				}
 				else
 				{
