@@ -70,9 +70,9 @@ namespace JalneTia
 			_radioBarFilter.AddButton (AppStrings.OverdueInvoices, null, InvoiceListFilter.Overdue);
 			_radioBarFilter.AddButton (AppStrings.AllInvoices, null, InvoiceListFilter.All);
 		
-			// One-way binding: the bar shows the view model's Filter, and a tap on the bar only
-			// reports the screen name here rather than writing Filter back.
-			_radioBarFilter.Bindings.Add ("SelectedValue", ViewModel, "Filter", Xamarin.CrossBindings.BindingMode.OneWay ) ;
+			// Two-way binding: the bar shows the view model's Filter, and a tap on the bar writes
+			// Filter back and reports the screen name here.
+			_radioBarFilter.Bindings.Add ("SelectedValue", ViewModel, "Filter", Xamarin.CrossBindings.BindingMode.TwoWay ) ;
 
 			_radioBarFilter.Touch += (s, e) => {
 				// SelectedValue holds the InvoiceListFilter passed to AddButton, so the cast gives
@@ -106,7 +106,7 @@ namespace JalneTia
 				// completes.
 				e.Callback();
 			};
-			searchViewToolBar.Bindings.Add ("Text", ViewModel, "SearchText", Xamarin.CrossBindings.BindingMode.OneWay);
+			searchViewToolBar.Bindings.Add ("Text", ViewModel, "SearchText", Xamarin.CrossBindings.BindingMode.TwoWay);
 		}
 
 		protected override void InitializeListView(ListView listView)
