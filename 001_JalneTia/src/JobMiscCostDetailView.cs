@@ -154,8 +154,9 @@ namespace JalneTia
             jobTaskPicker.IsEnabled = canUpdate;
             documentSection.Add(jobTaskPicker);
 
-            // Unlike the other editable rows, the date is not gated on canUpdate.
+            // Like the other editable rows, the date is gated on canUpdate.
             var costIncurredDateValue = new ListDatePicker(Context, AppStrings.CostIncurredDate);
+            costIncurredDateValue.IsEnabled = canUpdate;
             costIncurredDateValue.Bindings.Add("Value", ViewModel, "JobMiscCost.CostIncurredDate", BindingMode.TwoWay);
             costIncurredDateValue.Hint = AppStrings.Optional;
             documentSection.Add(costIncurredDateValue);
