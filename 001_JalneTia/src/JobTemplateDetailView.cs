@@ -43,16 +43,14 @@ namespace JalneTia
         private ListLabelledTextView _createdBy;
         private ListLabelledTextView _createdOn;
         /// <summary>
-        /// Taken once in the constructor from ColorHelper.CountTextColor and applied to the three
-        /// read-only materials total rows.
+        /// Taken once from ColorHelper.CountTextColor in the field initializer, before the base
+        /// constructor builds the table, and applied to the three read-only materials total rows.
         /// </summary>
-        private readonly Color _textColor;
+        private readonly Color _textColor = ColorHelper.CountTextColor;
 
         public JobTemplateDetailView(MainActivity mainActivity, JobTemplateDetailViewModel viewModel)
             : base(mainActivity, viewModel)
         {
-            _textColor = ColorHelper.CountTextColor;
-
             // Bindings are attached here in the constructor and not by the base class, so every
             // control field must already exist by this point.
             OnBind();
