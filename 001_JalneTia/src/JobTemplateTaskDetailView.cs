@@ -34,8 +34,7 @@ namespace JalneTia
                 Hint = AppStrings.Required
             };
             // Each editable row also binds IsEnabled to the template's CanUpdateTasks, so the
-            // whole form locks when the template disallows task edits; the days row has no such
-            // binding and stays editable.
+            // whole form locks when the template disallows task edits.
             nameEntry.Bindings.Add("Text", ViewModel.JobTemplateTask, "DisplayName", BindingMode.TwoWay);
             nameEntry.Bindings.Add("IsEnabled", ViewModel.JobTemplateTask.JobTemplate, "CanUpdateTasks", BindingMode.OneWay);
             generalSection.Add(nameEntry);
@@ -85,6 +84,7 @@ namespace JalneTia
             // DueDateDays is an integer and the number editor works in decimals, so the converter
             // bridges the two in both directions.
             daysEntry.Bindings.Add("Value", ViewModel.JobTemplateTask, "DueDateDays", BindingMode.TwoWay, new IntegerToDecimalTypeConverter());
+            daysEntry.Bindings.Add("IsEnabled", ViewModel.JobTemplateTask.JobTemplate, "CanUpdateTasks", BindingMode.OneWay);
             generalSection.Add(daysEntry);
 
             // Cost figures appear only for roles with report access and never in customer mode.
