@@ -91,10 +91,10 @@ namespace JalneTia
             // The layout must be inflated before HookUpViewElements looks up its views.
             SetContentView(Resource.Layout.listlabellededittextwithoption);
 
+            HookUpViewElements();
             // With null options the setter returns at once, since _options is still null at this
             // point.
             this.Options = options;
-            HookUpViewElements();
             SetViewsDefaultSetting();
         }
 
