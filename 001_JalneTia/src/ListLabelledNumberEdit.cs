@@ -219,7 +219,7 @@ namespace JalneTia
 
                     Value = numberValue;
                 }
-                else
+                else if (!(_allowNegatives && trimmedText == "-"))
                 {
                     // Clearing the text raises TextChanged again, and the empty text then sets
                     // Value to zero.
