@@ -140,7 +140,7 @@ namespace JalneTia
             if (IsClickable)
                 RightAccessoryImage = ContextCompat.GetDrawable(Context, _isChecked ? Resource.Drawable.ic_checkbox_checked_24dp : Resource.Drawable.ic_checkbox_unchecked_24dp);
             else
-                RightAccessoryImage = ContextCompat.GetDrawable(Context, Resource.Drawable.ic_checkbox_unchecked_24dp_disabled);
+                RightAccessoryImage = ContextCompat.GetDrawable(Context, Resource.Drawable.ic_checkbox_unchecked_disabled_24dp);
         }
 
         // Called when item is clicked
