@@ -191,8 +191,8 @@ namespace JalneTia
 				return true;
 			}
 
-			// In the background without charging, GPS is used only when this flag is set.
-			return ConserveBatteryPowerWhenInBackground;
+			// In the background without charging, GPS is used only when this flag is not set.
+			return !ConserveBatteryPowerWhenInBackground;
 		}
 
 		private bool IsRunningInForeground()
