@@ -296,8 +296,8 @@ namespace JalneTia
         }
 
         /// <summary>
-        /// A view model without a workspace borrows the main workspace for presentation. The loop
-        /// then returns, not continues, so any later modal views in the array are not restored.
+        /// A view model without a workspace borrows the main workspace for presentation. Its
+        /// workspace restore is then skipped and the loop goes on to the next modal view.
         /// </summary>
         private void RestoreModalViews(IView[] modalViews, IUserInterfaceService userInterfaceService, ViewPresentationStyle presentationStyle)
         {
@@ -333,7 +333,7 @@ namespace JalneTia
 
                 if (!hasWorkspace)
                 {
-                    return;
+                    continue;
                 }
 
                 RestoreModalWorkspace(viewModel, oldWorkspace);
@@ -604,9 +604,9 @@ namespace JalneTia
             switch (notificationType)
             {
                 case "job_notification":
-                    // type is not null-checked, so a job notification without a "type" extra
-                    // throws here.
-                    if (type.StartsWith("ScheduleItem"))
+                    // A job notification without a "type" extra is treated as a plain job
+                    // notification.
+                    if (type != null && type.StartsWith("ScheduleItem"))
                     {
                         // Unparsable times become DateTime.MinValue.
                         DateTime.TryParse(intent.GetStringExtra("appointment_start_time"), out var appointmentStartTime);
