@@ -219,9 +219,12 @@ namespace JalneTia
             else if (deviceType == DeviceType.Tablet)
                 visibility = true;
 
-            _toolBar.CentreView.Visibility = visibility ? ViewStates.Visible : ViewStates.Gone;
-            _toolBar.RightView.Visibility = visibility ? ViewStates.Visible : ViewStates.Gone;
-            _searchButton.Visibility = visibility ? ViewStates.Visible : ViewStates.Gone;
+            if (!_hideToolBar)
+            {
+                _toolBar.CentreView.Visibility = visibility ? ViewStates.Visible : ViewStates.Gone;
+                _toolBar.RightView.Visibility = visibility ? ViewStates.Visible : ViewStates.Gone;
+                _searchButton.Visibility = visibility ? ViewStates.Visible : ViewStates.Gone;
+            }
             _toolBar.EqualSpacing = !isDrawerVisible;
             if (_mapFab != null)
                 _mapFab.Visibility = isDrawerVisible ? ViewStates.Gone : ViewStates.Visible;
@@ -684,7 +687,7 @@ namespace JalneTia
                 return _mapControl?.GetMinimumMapBounds(extendBounds, markers);
             }
 
-            if (bounds.Center != new LatLng(0, 0))
+            if (!bounds.Center.Equals(new LatLng(0, 0)))
                 return bounds;
 
             bounds.Center.Latitude = markers.FirstOrDefault()?.Latitude ?? 0;
