@@ -16,6 +16,7 @@ namespace JalneTia
 	/// </summary>
 	public class MapSearchView : SearchableSelectItemView<object>
 	{
+        readonly Dictionary<View, object> itemsByView = new Dictionary<View, object>();
         #region Constructors
 
         public MapSearchView(MainActivity mainActivity, SearchableSelectItemViewModel<object> viewModel) : base(mainActivity, viewModel)
@@ -57,12 +58,18 @@ namespace JalneTia
                         e.View = CreateAddressElementView(address);
                         break;
                 }
+
+                // The handler is added once, when the view is created.
+                if (e.View != null)
+                {
+                    var view = e.View;
+                    view.Click += (s, ev) => ViewModel.SelectItemCompleted(false, itemsByView[view]);
+                }
             }
 
-            // A handler is added on every call, reused views included, so one view can gather
-            // several handlers.
+            // Each call records the item the view now stands for, so a reused view selects its current item.
             if (e.View != null)
-                e.View.Click += (s, ev) => ViewModel.SelectItemCompleted(false, e.Item);
+                itemsByView[e.View] = e.Item;
         }
 
         JobListItemView CreateJobElementView(JobEntity job)
