@@ -138,8 +138,8 @@ namespace JalneTia {
 				
                 try {
                     _mainActivity.StartActivityForResult(chooserIntent, 0, async (resultCode, data) => {
-						// Returns only when the result is not OK and there is also no data.
-						if (resultCode != Result.Ok && data == null) {
+						// Returns when the result is not OK or there is no data.
+						if (resultCode != Result.Ok || data == null) {
 							return;
 						}
 						
