@@ -59,7 +59,7 @@ namespace JalneTia
             // Amount is display only (IsEnabled is false) and is formatted as currency by the
             // converter. Its label comes from the view model, so the caption can change while the
             // value stays bound to the same property.
-            amountTextView.Bindings.Add("Text", ViewModel.InvoiceTemplateLine, nameof(InvoiceTemplateLineEntity.Amount), BindingMode.OneWayToSource, converter: new CurrencyToStringTypeConverter());
+            amountTextView.Bindings.Add("Text", ViewModel.InvoiceTemplateLine, nameof(InvoiceTemplateLineEntity.Amount), BindingMode.OneWay, converter: new CurrencyToStringTypeConverter());
             section1.Add(amountTextView);
 
             // Only active tax rates are offered. A line already holding a rate that is no longer
@@ -68,7 +68,7 @@ namespace JalneTia
             taxRatePickList.Bindings.Add("SelectedItem", ViewModel.InvoiceTemplateLine, nameof(InvoiceTemplateLineEntity.TaxRate));
             // This binds to the parent template rather than the line. The inverted converter
             // enables the picker only while the template's HasNoTax is false.
-            taxRatePickList.Bindings.Add("IsEnabled", ViewModel.InvoiceTemplateLine.InvoiceTemplate, nameof(InvoiceTemplateEntity.HasNoTax), BindingMode.OneWayToSource, converter: new InvertedBooleanConverter());
+            taxRatePickList.Bindings.Add("IsEnabled", ViewModel.InvoiceTemplateLine.InvoiceTemplate, nameof(InvoiceTemplateEntity.HasNoTax), BindingMode.OneWay, converter: new InvertedBooleanConverter());
             section1.Add(taxRatePickList);
         }
     }
