@@ -33,7 +33,7 @@ namespace JalneTia
         /// visible and the setter is ignored.
         /// </summary>
         private bool _shouldHideMasterWorksapce = ServiceManager.DeviceService.DeviceType == DeviceType.Phone;
-        private bool _isMasterWorkspaceVisible = default;
+        private bool _isMasterWorkspaceVisible = true;
 
         public bool IsMasterWorkspaceVisible
         {
