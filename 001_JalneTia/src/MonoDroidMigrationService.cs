@@ -136,6 +136,11 @@ namespace JalneTia
 			}
 
 			var upToDateUserSetting = GetUpToDateUserSettings(qualifiedUserSettings);
+			if (upToDateUserSetting is null)
+			{
+				return;
+			}
+
 			ConstructNewSharedPreferences(upToDateUserSetting);
 
 		}
@@ -232,7 +237,7 @@ namespace JalneTia
 
 		/// <summary>
 		/// Duplicate names make Add throw, and ReadPreferenceFile then drops the whole file. Value
-		/// is the element's text only, so values held in attributes come through as empty strings.
+		/// is the element's "value" attribute when present, otherwise the element's text.
 		/// </summary>
 		private Dictionary<string, string> ConstructUserSettingDictionary(XDocument xmlDocument)
 		{
@@ -246,7 +251,7 @@ namespace JalneTia
 					continue;
 				}
 
-				setting.Add(nameAttribute.Value, settingDescendant.Value);
+				setting.Add(nameAttribute.Value, settingDescendant.Attribute("value")?.Value ?? settingDescendant.Value);
 			}
 
 			return setting;
