@@ -278,8 +278,8 @@ namespace JalneTia
 					// Padding goes on both sides of the measured text. The params stay
 					// wrap-content, so badgeWidth here only feeds the left margin and extra width.
 					var paint = GetTextViewPaint();
-					var padding = Context.DipsToPixels((int)Resources.GetDimension(Resource.Dimension.navigation_bar_badge_horizontal_padding));
-					badgeWidth = Context.PixelsToDips((int)paint.MeasureText(badgeText)) + padding * 2;
+					var padding = (int)Resources.GetDimension(Resource.Dimension.navigation_bar_badge_horizontal_padding);
+					badgeWidth = (int)paint.MeasureText(badgeText) + padding * 2;
 					BadgeTextView.SetPadding(padding, 0, padding, 0);
 					badgeParams = new RelativeLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent,
 							ViewGroup.LayoutParams.WrapContent);
@@ -296,7 +296,7 @@ namespace JalneTia
 			var extraPadding = GetExtraPadding(badgeWidth);
 			var totalButtonWidth = _buttonWidth + extraPadding;
 
-			badgeParams.TopMargin = Context.DipsToPixels((int)Resources.GetDimension(Resource.Dimension.navigation_bar_badge_top_margin));
+			badgeParams.TopMargin = (int)Resources.GetDimension(Resource.Dimension.navigation_bar_badge_top_margin);
 			badgeParams.LeftMargin = GetBadgeLeftPadding(badgeWidth);
 			BadgeTextView.LayoutParameters = badgeParams;
 
@@ -322,7 +322,7 @@ namespace JalneTia
 			}
 
 			var leftPadding = GetBadgeLeftPadding(badgeWidth);
-			var rightPadding = Context.DipsToPixels((int)Resources.GetDimension(Resource.Dimension.padding_large));
+			var rightPadding = (int)Resources.GetDimension(Resource.Dimension.padding_large);
 			var actualWidth = leftPadding + badgeWidth + rightPadding;
 			if (actualWidth <= _buttonWidth)
 			{
