@@ -1,3 +1,4 @@
+using System.Globalization;
 using Android.Content;
 using Android.Net;
 using Android.Webkit;
@@ -10,9 +11,9 @@ namespace JalneTia {
     	}
 
 		public void GetDirectonsToLocation(GeoLocation location, string title) {
-			// The coordinates are formatted with the current culture, so a locale that uses a
-			// decimal comma writes the latitude with a comma.
-			var uriString = string.Format("http://maps.google.com/maps?daddr={0},{1}", location.Latitude, location.Longitude);
+			// The coordinates are formatted with the invariant culture, so the decimal
+			// separator is always a point whatever the device locale.
+			var uriString = string.Format(CultureInfo.InvariantCulture, "http://maps.google.com/maps?daddr={0},{1}", location.Latitude, location.Longitude);
 			if (!string.IsNullOrEmpty(title)) {
 				// The title is added in parentheses as a label for the destination.
 				uriString += $" ({title})";
@@ -35,8 +36,8 @@ namespace JalneTia {
 		/// Passes the address as given and trusts Google to figure out the location
 		/// </summary>
 		public void GetDirectionsToLocation(string location) {
-			// The address is added without URI escaping and is left to Uri.Parse as given.
-			var uri = Uri.Parse($"http://maps.google.com/maps?daddr={location}");
+			// The address is URI-encoded before it is added to the query.
+			var uri = Uri.Parse($"http://maps.google.com/maps?daddr={Uri.Encode(location)}");
 			var intent = new Intent(Intent.ActionView, uri);
 			intent.SetClassName("com.google.android.apps.maps",
 				"com.google.android.maps.MapsActivity");
