@@ -172,7 +172,7 @@ namespace JalneTia
 
 		public void ShowNotification(NotificationData notificationData)
 		{
-			Notification notification = CreateNotification(notificationData, channelId: notificationData.ChannelId);
+			Notification notification = CreateNotification(notificationData, channelId: notificationData.ChannelId ?? DefaultChannelId);
 			if (notification != null)
 				PresentNotification(notification, notificationData.IdentifierId);
 		}
