@@ -170,10 +170,12 @@ namespace JalneTia
 
         TextView ConstructTempTextView(string title)
         {
-            return new TextView(this.Context)
+            TextView textView = new TextView(this.Context)
             {
                 Text = title
             };
+            textView.SetTextSize(ComplexUnitType.Px, this.TextSize);
+            return textView;
         }
 
     }
