@@ -151,7 +151,7 @@ namespace JalneTia
 
         public void Unbind()
         {
-            Bindings.Dispose();
+            Bindings?.Dispose();
         }
 
         /// <summary>
