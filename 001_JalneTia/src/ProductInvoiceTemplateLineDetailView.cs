@@ -65,14 +65,14 @@ namespace JalneTia
             amountTextView.Bindings.Add("LabelText", ViewModel, nameof(ViewModel.AmountLabelText));
             // This field is read only and is driven from the line's Amount. The label text is
             // bound separately so the view model can reword it.
-            amountTextView.Bindings.Add("Text", ViewModel.InvoiceTemplateLine, nameof(InvoiceTemplateLineEntity.Amount), BindingMode.OneWayToSource, converter: new CurrencyToStringTypeConverter());
+            amountTextView.Bindings.Add("Text", ViewModel.InvoiceTemplateLine, nameof(InvoiceTemplateLineEntity.Amount), BindingMode.OneWay, converter: new CurrencyToStringTypeConverter());
             section1.Add(amountTextView);
 
             var taxRatePickList = new ListPickList(Context, AppStrings.TaxRate) { ItemsSource = MellatraDomainContext.Default.ActiveTaxRates, DisplayPath = nameof(TaxRateEntity.Description) };
             taxRatePickList.Bindings.Add("SelectedItem", ViewModel.InvoiceTemplateLine, nameof(InvoiceTemplateLineEntity.TaxRate));
             // Tax selection is enabled only when the owning invoice template's HasNoTax is false.
             // This binding watches the template, not the line.
-            taxRatePickList.Bindings.Add("IsEnabled", ViewModel.InvoiceTemplateLine.InvoiceTemplate, nameof(InvoiceTemplateEntity.HasNoTax), BindingMode.OneWayToSource, converter: new InvertedBooleanConverter());
+            taxRatePickList.Bindings.Add("IsEnabled", ViewModel.InvoiceTemplateLine.InvoiceTemplate, nameof(InvoiceTemplateEntity.HasNoTax), BindingMode.OneWay, converter: new InvertedBooleanConverter());
             section1.Add(taxRatePickList);
         }
 
