@@ -131,7 +131,7 @@ namespace JalneTia
         /// Setting Items resets the list and scrolls to the top. LayoutManager must be assigned
         /// first, or this throws a NullReferenceException.
         /// </summary>
-        public IEnumerable<TEntity> Items { get => _items; set { _items = value; NotifyDataSetChanged(); OnPropertyChanged(); LayoutManager.ScrollToPositionWithOffset(0,0); } }
+        public IEnumerable<TEntity> Items { get => _items; set { _items = value ?? new List<TEntity>(); NotifyDataSetChanged(); OnPropertyChanged(); LayoutManager.ScrollToPositionWithOffset(0,0); } }
 
         /// <summary>
         /// Takes an index into the entity list, not an adapter position. Callers subtract the
