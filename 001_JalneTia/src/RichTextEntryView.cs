@@ -366,7 +366,10 @@ namespace JalneTia
 							continue;
 						}
 
-						_boldButton.IsToggled = obj.State;
+						if(_boldButton != null)
+						{
+							_boldButton.IsToggled = obj.State;
+						}
 						continue;
 					}
 
@@ -378,7 +381,10 @@ namespace JalneTia
 							continue;
 						}
 
-						_italicButton.IsToggled = obj.State;
+						if(_italicButton != null)
+						{
+							_italicButton.IsToggled = obj.State;
+						}
 						continue;
 					}
 
