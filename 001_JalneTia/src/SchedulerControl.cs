@@ -39,6 +39,7 @@ namespace JalneTia
         private List<SchedulerControlDay> _currentDays = new List<SchedulerControlDay>();
         private List<SchedulerControlDay> _nextDays = new List<SchedulerControlDay>();
         private List<SchedulerControlTimeSlot> _timeSlots = new List<SchedulerControlTimeSlot>();
+        private List<IAppointment> _highlightedAppointments = new List<IAppointment>();
         private DateTime _currentDate = DateTime.MinValue;
         private DateTime _visibleRangeStart = DateTime.MinValue;
         private DateTime _visibleRangeEnd = DateTime.MinValue;
@@ -698,6 +699,9 @@ namespace JalneTia
         {
             // The lists are cleared before the guards, so the canvas shows nothing while the width
             // is 0 or there is no source.
+            _highlightedAppointments = _prevDays.Union(_currentDays).Union(_nextDays)
+                .SelectMany(d => d.Appointments.Where(a => a.IsHighlighted).Select(a => a.Source))
+                .ToList();
             _prevDays.Clear();
             _currentDays.Clear();
             _nextDays.Clear();
@@ -728,9 +732,7 @@ namespace JalneTia
             var y = _verticalMargin;
 
             // Get all the currently highlighted appointments.
-            var highlightedAppointments = days
-                .SelectMany(d => d.Appointments.Where(a => a.IsHighlighted).Select(a => a.Source))
-                .ToList();
+            var highlightedAppointments = _highlightedAppointments.ToList();
 
             // Loop through each day and assemble the control-specific appointment wrapper.
             for (int i = 0; i < GetDaysForMode(); i++)
