@@ -10,7 +10,7 @@ namespace JalneTia
 {
     /// <summary>
     /// Holds one section's items and header settings. The header view is rebuilt from these
-    /// settings when the section is built and whenever HeaderString changes.
+    /// settings when the section is built and whenever HeaderString or a button flag changes.
     /// </summary>
     public class Section : INotifyPropertyChanged, IBindings, IUnbind
     {
@@ -63,9 +63,10 @@ namespace JalneTia
                     return;
                 _headerString = value;
                 RaisePropertyChanged();
-                // Only HeaderString changes rebuild the header. Toggling the buttons only raises
-                // events for the bindings made on the current header.
+                RaisePropertyChanged("ShouldShowHeader");
+                // HeaderString changes and button toggles rebuild the header.
                 UpdateHeaderView();
+                RaisePropertyChanged("HeaderView");
             }
         }
 
@@ -119,6 +120,8 @@ namespace JalneTia
                 // their change events are raised as well. The divider's visibility binding depends
                 // on them.
                 _showAddButton = value;
+                UpdateHeaderView();
+                RaisePropertyChanged("HeaderView");
                 RaisePropertyChanged();
                 RaisePropertyChanged("ShouldShowHeader");
                 RaisePropertyChanged("ShouldShowButtonDivider");
@@ -146,6 +149,8 @@ namespace JalneTia
                     return;
 
                 _showSecondaryButton = value;
+                UpdateHeaderView();
+                RaisePropertyChanged("HeaderView");
                 RaisePropertyChanged();
                 RaisePropertyChanged("ShouldShowHeader");
                 RaisePropertyChanged("ShouldShowButtonDivider");
@@ -372,7 +377,7 @@ namespace JalneTia
         private IEnumerable _itemSource = new FastObservableCollection<TEntity>();
         public override IEnumerable ItemSource
         {
-            get { return base.ItemSource as FastObservableCollection<TEntity>; }
+            get { return _itemSource; }
             set
             {
                 if (_itemSource == value)
