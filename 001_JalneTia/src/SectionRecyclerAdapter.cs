@@ -299,7 +299,7 @@ namespace JalneTia
 
 	            if (recyclerViewItemPosition == sectionPositionTrackerIndex)
 	            {
-	                var adjustedIndex = sectionPositionTrackerIndex - i + 1;
+	                var adjustedIndex = sectionPositionTrackerIndex - i + (section.HeaderView != null ? 1 : 0);
 	                return CreateSectionListItemIndexPath(currentSection, recyclerViewItemPosition, adjustedIndex);
 	            }
 
