@@ -167,11 +167,11 @@ namespace JalneTia
             // The adapter is given the layout manager because it scrolls to the top whenever
             // Sections is replaced.
             Adapter = new SectionRecyclerAdapter(null) { LayoutManager = manager };
-            // OneWayToSource pushes this view's derived values into the adapter's properties.
-            Adapter.Bindings.Add("ShowHeader", this, "ShouldShowHeader", BindingMode.OneWayToSource);
-            Adapter.Bindings.Add("ShowFooter", this, "ShouldShowFooter", BindingMode.OneWayToSource);
-            Adapter.Bindings.Add("Header", this, "HeaderView", BindingMode.OneWayToSource);
-            Adapter.Bindings.Add("Footer", this, "FooterView", BindingMode.OneWayToSource);
+            // OneWay pushes this view's derived values into the adapter's properties.
+            Adapter.Bindings.Add("ShowHeader", this, "ShouldShowHeader", BindingMode.OneWay);
+            Adapter.Bindings.Add("ShowFooter", this, "ShouldShowFooter", BindingMode.OneWay);
+            Adapter.Bindings.Add("Header", this, "HeaderView", BindingMode.OneWay);
+            Adapter.Bindings.Add("Footer", this, "FooterView", BindingMode.OneWay);
         }
 
         public void Unbind()
