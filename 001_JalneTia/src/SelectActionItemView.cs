@@ -16,8 +16,8 @@ namespace JalneTia
 	public class SelectActionItemView : SelectItemView<ActionItem>
 	{
 		/// <summary>
-		/// Pairs each action with its row view for placing coach marks after layout. Entries are
-		/// added on every bind and never removed, so a recycled row can be listed more than once.
+		/// Pairs each action with its row view for placing coach marks after layout. A row view is
+		/// listed at most once, for the action it is currently bound to.
 		/// </summary>
 		private List<Tuple<ActionItem, ListTickMessageView>> _elementsWithCoachMarks;
 
@@ -59,6 +59,7 @@ namespace JalneTia
 			ItemSelection<ActionItem> selection = (ItemSelection<ActionItem>)e.Item;
 			ActionItem actionItem = selection.Item;
 
+			_elementsWithCoachMarks.RemoveAll(t => t.Item2 == view);
 			if(actionItem.CoachMark != null)
 			{
 				_elementsWithCoachMarks.Add(new Tuple<ActionItem, ListTickMessageView>(actionItem, view));
