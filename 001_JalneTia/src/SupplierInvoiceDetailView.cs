@@ -55,6 +55,7 @@ namespace JalneTia
 			_dueDate.Bindings.Add("Value", ViewModel, "SupplierInvoice.DueDate");
 			_dueDate.Bindings.Add("IsEnabled", ViewModel, "SupplierInvoice.CanUpdate");
 			_invoiceNumber.Bindings.Add("Text", ViewModel, "SupplierInvoice.InvoiceNumber");
+			_invoiceNumber.Bindings.Add("IsEnabled", ViewModel, "SupplierInvoice.CanUpdate");
 			// ItemsSource is set directly before it is bound, so the picker has its choices before
 			// the SelectedItem binding below tries to match one.
 			_taxCalculationMethod.ItemsSource = ViewModel.TaxCalculationMethods;
