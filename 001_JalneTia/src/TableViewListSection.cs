@@ -351,6 +351,8 @@ namespace JalneTia
 		private void TableView_ItemClick(object sender, ListItemViewClickEventArgs e)
 		{
 			var clickedView = e.View;
+			if (clickedView == AddButton || clickedView == SecondaryButton || clickedView == _noItemsHintTextView)
+				return;
 			// The clicked view's position among all rows is turned into an item index by removing
 			// the top buttons. Example: with both buttons on top, the view at row 3 maps to item
 			// 1.
