@@ -66,6 +66,14 @@ namespace JalneTia
 			TableView?.NotifyItemsChanged();
 		}
 
+		protected override void ClearItems()
+		{
+			foreach (var item in this)
+				item.TableView = null;
+			base.ClearItems();
+			TableView?.NotifyItemsChanged();
+		}
+
 		public void Add(IEnumerable<TableViewSection> sections)
 		{
 			foreach (var section in sections)
