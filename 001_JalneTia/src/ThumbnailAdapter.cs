@@ -124,7 +124,13 @@ namespace JalneTia
 
                 // A failed download (false) falls back to the placeholder, the same as having no
                 // preview.
-                if (!await AttachmentHelper.DownloadAttachmentPreview(_attachment.Id.ToString(), documentPath))
+                var downloaded = await AttachmentHelper.DownloadAttachmentPreview(_attachment.Id.ToString(), documentPath);
+                if (_attachment != noteAttachment)
+                {
+                    return;
+                }
+
+                if (!downloaded)
                 {
                     ShowDefaultImage();
                     HideLoadingIndicator();
