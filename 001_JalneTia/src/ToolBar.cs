@@ -465,8 +465,8 @@ namespace JalneTia
 		}
 
 		/// <summary>
-		/// Extra resumes at zero are ignored. The last matching resume rebuilds left, right and
-		/// title, but not the centre views.
+		/// Extra resumes at zero are ignored. The last matching resume rebuilds left, centre,
+		/// right and title.
 		/// </summary>
 		public void ResumeLayout()
 		{
@@ -476,7 +476,7 @@ namespace JalneTia
 			_suspendLayoutCount--;
 			if (_suspendLayoutCount == 0)
 			{
-				UpdateViewsLayout(true, true, true);
+				UpdateViewsLayout(true, true, true, true);
 			}
 		}
 
@@ -517,7 +517,12 @@ namespace JalneTia
 		{
 			// The title may live in the centre group or directly on this frame, so both places are
 			// cleared. The frame's only other child is the root layout.
-			_centreLayout.RemoveAllViews();
+			for (int i = _centreLayout.ChildCount - 1; i >= 0; i--)
+			{
+				var child = _centreLayout.GetChildAt(i);
+				if (_centreViews == null || !_centreViews.Contains(child))
+					_centreLayout.RemoveViewAt(i);
+			}
 			var existingTitleView = this.GetChildViews().FirstOrDefault(v => v != _rootLayout);
 			if (existingTitleView != null)
                existingTitleView.RemoveFromParent();
@@ -540,6 +545,7 @@ namespace JalneTia
 				// simply centred.
 				if ((_titleView.GetType() == typeof(TextView)) && RequireTitleAdjusting)
 				{
+					_currentTitleMargin = 0;
 					AddGlobalLayoutListener();
 					// Position once now; the listener repeats this on every later global layout.
 					RefreshTitleView(this, null);
@@ -565,6 +571,7 @@ namespace JalneTia
 		{
 			viewToAdd.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
 			_centreLayout.AddView(_titleView);
+			_centreLayout.Visibility = ViewStates.Visible;
 		}
 
 		void SetTitleViewLayoutParams()
