@@ -17,7 +17,8 @@ namespace JalneTia
         public override void OnReceivedError(WebView view, IWebResourceRequest request, WebResourceError error)
         {
             base.OnReceivedError(view, request, error);
-            OnPageFailedToLoad?.Invoke();
+            if (request.IsForMainFrame)
+                OnPageFailedToLoad?.Invoke();
         }
 
         public override void OnPageFinished(WebView view, string url)
