@@ -36,8 +36,12 @@ public class SentryExceptionClient : IExceptionClient
     private void SetTags(Scope scope, IEnumerable<string> tags)
     {
         // Each label becomes a tag whose key and value are both the label text, so the tag's
-        // presence is what carries meaning. A null Tags list throws here, unlike CustomData, which
-        // tolerates null.
+        // presence is what carries meaning. A null Tags list attaches nothing, like CustomData.
+        if (tags == null)
+        {
+            return;
+        }
+
         var tagData = tags.Select(tag => new KeyValuePair<string, string>(tag, tag)).ToList();
         scope.SetTags(tagData);
     }
