@@ -17,7 +17,7 @@ namespace Mellatra.Core.Utilities
         /// <remarks>///visit http://stackoverflow.com/questions/14977848/ for detailed analysis to arrive at this code </remarks>
         public static bool IsValidJson(this string source)
         {
-            // JToken.Parse throws JsonReaderException on a null or malformed string, so null,
+            // JToken.Parse throws ArgumentNullException on null and JsonReaderException on a malformed string, so null,
             // empty and broken input all land in the catch and return false rather than throwing.
             try
             {
@@ -28,6 +28,10 @@ namespace Mellatra.Core.Utilities
                 return token == JTokenType.Object || token == JTokenType.Array;
             }
             catch (JsonReaderException exception)
+            {
+                return false;
+            }
+            catch (ArgumentNullException)
             {
                 return false;
             }
