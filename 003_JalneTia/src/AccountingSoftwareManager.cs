@@ -140,7 +140,7 @@ public static class AccountingSoftwareManager
             (int)AccountingSoftware.MYOBEssentials => new MYOBEssentialsHelper(),
             (int)AccountingSoftware.QuickBooksOnline => new QuickBooksOnlineHelper(),
             (int)AccountingSoftware.Sage => new SageHelper(),
-            (int?)AccountingSoftware.Unleashed => new UnleashedHelper(),
+            (int)AccountingSoftware.Unleashed => new UnleashedHelper(),
             _ => new UnknownAccountingSystemHelper(),
         };
     }
