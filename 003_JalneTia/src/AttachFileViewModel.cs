@@ -27,7 +27,7 @@ namespace JalneTia {
             FileName = FileHelper.NormalizeAttachmentFileName(fileName);
             // Compression may replace FileName with the processed name, so it runs after
             // normalising.
-            _bytes = await CompressData(fileName, bytes);
+            _bytes = await CompressData(FileName, bytes);
 
             // Closes earlier attach screens still on the modal stack before presenting this one,
             // so they do not pile up.

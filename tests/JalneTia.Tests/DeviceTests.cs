@@ -275,6 +275,17 @@ public class DeviceTests(ProgramFixture fixture)
         Assert.Equal("meter-reading.pdf", OnScreen<AttachFileViewModel>()?.FileName);
         Assert.Contains("Attach file to customer", Device.Screen());
         Device.Tap("Cancel");
+
+        // A shared image keeps the name cleaned of characters a file name cannot hold after it is shrunk.
+        var image = Path.Combine(Directory.CreateTempSubdirectory().FullName, "site:plan");
+        using (var bitmap = new SkiaSharp.SKBitmap(4, 4))
+            File.WriteAllBytes(image, bitmap.Encode(SkiaSharp.SKEncodedImageFormat.Png, 100).ToArray());
+        var imageUri = Android.Net.Uri.Parse("content://com.example.files/images/42");
+        ContentResolver.AddContent(imageUri, image, "image/png");
+        Device.Open(new Intent(Intent.ActionSend).SetType("image/png").PutExtra(Intent.ExtraStream, imageUri));
+        Device.Screen();
+        Assert.Equal("site-plan.png", OnScreen<AttachFileViewModel>()?.FileName);
+        Device.Tap("Cancel");
     }
 
     [Fact]
