@@ -51,6 +51,7 @@ namespace JalneTia
         /// notifications even if enumeration throws.
         /// </summary>
         public AttachmentSelections(IEnumerable<AttachmentParams> attachmentsParams, IEnumerable<AttachmentParams> selectedAttachments)
+            : this()
         {
             _itemSelections.SuspendCollectionChangeNotification();
 
@@ -73,6 +74,7 @@ namespace JalneTia
         }
 
         public AttachmentSelections(LinkedFileSource linkedFileSource, IEnumerable<AttachmentParams> selectedAttachments)
+            : this()
         {
             _linkedFileSource = linkedFileSource;
 
