@@ -43,9 +43,9 @@ public partial class AuthenticateCodeView : MauiView<AuthenticateCodeViewModel>
 	protected override bool OnBackButtonPressed()
 	{
 		ViewModel.GoBack();
-		// GoBack runs first, then the base result decides whether the hardware back press is
+		// GoBack runs first and handles the navigation, so the hardware back press is
 		// consumed.
-		return base.OnBackButtonPressed();
+		return true;
 	}
 
 	public void NavigationBackButtonPressed(object sender, EventArgs e)
