@@ -22,11 +22,11 @@ public class BOMData
     public void AttachToDomainContext(MellatraDomainContext domainContext)
     {
         // Only the attached BOMs are kept, for callers that need the context's instances of them.
-        AttachedBOMs = MellatraDomainContext.Default.BOMs.AttachAll(BOMs);
-        MellatraDomainContext.Default.BOMComponents.AttachAll(BOMComponents);
-        MellatraDomainContext.Default.Products.AttachAll(Products);
-        MellatraDomainContext.Default.ProductPrices.AttachAll(ProductPrices);
-        MellatraDomainContext.Default.Suppliers.AttachAll(Suppliers);
+        AttachedBOMs = domainContext.BOMs.AttachAll(BOMs);
+        domainContext.BOMComponents.AttachAll(BOMComponents);
+        domainContext.Products.AttachAll(Products);
+        domainContext.ProductPrices.AttachAll(ProductPrices);
+        domainContext.Suppliers.AttachAll(Suppliers);
     }
     #endregion
 }
