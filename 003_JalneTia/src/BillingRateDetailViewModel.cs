@@ -88,13 +88,7 @@ namespace JalneTia
             {
                 // Cancelling reverts the work type, its rates and any change to SystemOptions,
                 // including a default set by SetDefault.
-                var dirtyEntities = MellatraDomainContext.Default.GetRelatedDirtyEntities(WorkType, "WorkTypeId")
-                    .ToList();
-
-                if (SystemOptions.IsDirty)
-                    dirtyEntities.Add(SystemOptions);
-
-                MellatraDomainContext.Default.RevertEntities(dirtyEntities);
+                RevertChanges();
             }
 
             // Unsubscribed here so a closed screen does not keep reacting to changes on the shared
@@ -103,6 +97,17 @@ namespace JalneTia
 
             _tcs?.TrySetResult(save);
             CloseView(TransitionAnimation.Slide);
+        }
+
+        private void RevertChanges()
+        {
+            var dirtyEntities = MellatraDomainContext.Default.GetRelatedDirtyEntities(WorkType, "WorkTypeId")
+                .ToList();
+
+            if (SystemOptions.IsDirty)
+                dirtyEntities.Add(SystemOptions);
+
+            MellatraDomainContext.Default.RevertEntities(dirtyEntities);
         }
 
         public void SelectTaxRate()
@@ -244,16 +249,48 @@ namespace JalneTia
                 return true;
 
             // With nothing changed the screen closes without saving. Otherwise it saves without
-            // waiting for the result, and _tcs is not completed on this path.
+            // waiting for the result; _tcs is completed with the outcome once the save finishes.
             if (WorkType?.IsAddedOrModified != true && SystemOptions?.IsAddedOrModified != true)
+            {
+                CompleteExternalDismiss(false);
                 return true;
+            }
 
             if (!Validate())
                 return false;
 
-            DoSave();
+            CompleteExternalDismiss(true);
 
             return true;
+        }
+
+        /// <summary>
+        /// A save that fails or throws reverts what it tried to save, as cancelling does.
+        /// </summary>
+        private async void CompleteExternalDismiss(bool save)
+        {
+            var saved = false;
+            if (save)
+            {
+                try
+                {
+                    saved = await DoSave();
+                }
+                catch (Exception)
+                {
+                    saved = false;
+                }
+            }
+
+            if (WorkType != null)
+            {
+                if (save && !saved)
+                    RevertChanges();
+
+                WorkType.PropertyChanged -= OnWorkTypePropertyChanged;
+            }
+
+            _tcs?.TrySetResult(saved);
         }
     }
 }

@@ -660,6 +660,13 @@ public class OfficeTests(ProgramFixture fixture)
         Device.Run(() => OnScreen<BillingRateDetailViewModel>().WorkTypeRates.First().UnitRate = 77.25m);
         Device.Tap(AppStrings.Save);
         Assert.Contains(Device.Run(() => CurrencyHelper.Format(77.25m)), Device.Screen());
+
+        // A rate changed and left with Back is saved and shows on its row as well.
+        Device.Tap(name);
+        var edited = OnScreen<BillingRateDetailViewModel>();
+        Device.Run(() => { edited.WorkType.Description = name + " on site"; edited.WorkTypeRates.First().UnitRate = 81.5m; });
+        Device.Back();
+        Assert.Contains(Device.Run(() => CurrencyHelper.Format(81.5m)), Device.Screen());
         Device.Back();
     }
 
