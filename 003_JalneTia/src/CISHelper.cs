@@ -283,9 +283,9 @@ public static class CISHelper
         }
         
         // Force invoice level rounding if required.
-        if (AccountingSoftwareManager.RoundCISDeductionPerLine())
+        if (!AccountingSoftwareManager.RoundCISDeductionPerLine())
         {
-            // Each term already has two decimals, so this rounding leaves the sum unchanged.
+            // Line terms were not rounded, so the sum is rounded once here.
             total = CurrencyHelper.Round(total);
         }
 
