@@ -72,6 +72,10 @@ namespace JalneTia.Common.Data.Repositories.Notes.DataSources
         public override async Task<DeleteResponse> DeleteAsync(DeleteRequest<Guid> request)
         {
             var noteEntity = GetNoteEntitySet().FirstOrDefault(note => note.Id == request.Id);
+            if (noteEntity == null)
+            {
+                return new DeleteResponse(errors: new List<IError> {new NotFoundError()});
+            }
             // The note is only marked Deleted here. It is gathered with its related entities and
             // submitted as one change.
             noteEntity.EntityState = EntityState.Deleted;
@@ -92,6 +96,10 @@ namespace JalneTia.Common.Data.Repositories.Notes.DataSources
         public override async Task<UpdateResponse> UpdateAsync(UpdateRequest<Guid, NoteData> request)
         {
             var noteEntity = GetNoteEntitySet().FirstOrDefault(note => note.Id == request.Id);
+            if (noteEntity == null)
+            {
+                return new UpdateResponse(data: null, errors: new List<IError> {new NotFoundError()});
+            }
             // Maps onto the tracked entity in place, so the changes are picked up when the
             // modified entities are gathered.
             _objectMapper.Map(request.Data, noteEntity);
