@@ -37,10 +37,10 @@ public class StaffMemberApiDataSource(INetworkService networkService, IDomainCon
             }
         };
 
-        // Unlike the task lookup, networkResponse is not null-checked before its status is read.
+        // As in the task lookup, networkResponse is null-checked before its status is read.
         var networkResponse = await _networkService.InvokeNetworkRequestAsync<List<LoginLocationInfo>, object>(networkRequest);
 
-        if (networkResponse.StatusCode != HttpStatusCode.OK)
+        if (networkResponse == null || networkResponse.StatusCode != HttpStatusCode.OK)
         {
             return null;
         }
