@@ -141,10 +141,19 @@ namespace JalneTia.Common.Pages.Common.Controls.Modern
             // Disabling during the run stops the user from changing segments again before the
             // command completes.
             radioGroup.IsEnabled = false;
-            // If the command throws, IsEnabled stays false, and the exception escapes through
-            // async void.
-            await radioGroup.Command.RunAsync(newValue);
-            radioGroup.IsEnabled = true;
+            // If the command throws, the exception is reported and the control is enabled again.
+            try
+            {
+                await radioGroup.Command.RunAsync(newValue);
+            }
+            catch (System.Exception exception)
+            {
+                exception.HandleException();
+            }
+            finally
+            {
+                radioGroup.IsEnabled = true;
+            }
         }
     }
 }
