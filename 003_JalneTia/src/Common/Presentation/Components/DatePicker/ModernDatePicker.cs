@@ -41,7 +41,17 @@ public class ModernDatePicker : ContentView, IDisposable, IValidateView
         nameof(IsRequired),
         typeof(bool),
         typeof(ModernDatePicker),
-        false);
+        false,
+        BindingMode.OneWay,
+        null,
+        OnIsRequiredChanged);
+
+    private static void OnIsRequiredChanged(BindableObject bindable, object oldValue, object newValue)
+    {
+        // The date label's text is bound to Date, so it is refreshed here to follow IsRequired.
+        if (bindable is ModernDatePicker picker)
+            picker.OnPropertyChanged(nameof(Date));
+    }
 
     public bool IsRequired
     {
@@ -267,13 +277,12 @@ public class ModernDatePicker : ContentView, IDisposable, IValidateView
 
     private static void OnValidationTextChanged(BindableObject bindable, object oldValue, object newValue)
     {
-        // A null text is ignored, so setting ValidationText back to null leaves the last message
-        // in ErrorBox.
-        if (bindable is not ModernDatePicker picker ||
-            newValue is not string validationText)
+        // A null text is passed on as well, so setting ValidationText back to null clears the
+        // message in ErrorBox.
+        if (bindable is not ModernDatePicker picker)
             return;
 
-        picker.ErrorBox.ValidationText = validationText;
+        picker.ErrorBox.ValidationText = newValue as string;
     }
     private string GetDateString(DateTime? date)
     {
