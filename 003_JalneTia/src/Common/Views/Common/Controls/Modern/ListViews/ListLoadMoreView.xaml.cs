@@ -96,11 +96,20 @@ public partial class ListLoadMoreView : Grid
         // Chuyển sang LoadingState
         SetLoadingState(true);
 
-        // Chạy async / sync tùy loại Command
-        await LoadCommand.RunAsync(LoadCommandParameter);
-
-        // Trả về NormalState
-        SetLoadingState(false);
+        try
+        {
+            // Chạy async / sync tùy loại Command
+            await LoadCommand.RunAsync(LoadCommandParameter);
+        }
+        catch (Exception ex)
+        {
+            ex.HandleException();
+        }
+        finally
+        {
+            // Trả về NormalState
+            SetLoadingState(false);
+        }
     }
 
     /* =========================
