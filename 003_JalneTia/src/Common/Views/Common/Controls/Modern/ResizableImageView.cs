@@ -26,6 +26,8 @@ public class ResizableImageView : ContentView
 
   public Image ImageView { get; private set; }
 
+  private bool _awaitingLayout;
+
   /// <summary>
   /// Gets or sets a value indicating whether the image should be 
   /// vertically scaled.
@@ -76,16 +78,24 @@ public class ResizableImageView : ContentView
   {
     ImageSize = await MeasureSizeAsync(Source);
 
-    // Only stream sources that decode yield a size; otherwise the earlier content stays.
+    // Only stream sources that decode yield a size; otherwise the image is shown unsized.
     if (ImageSize == null)
     {
+      Content = RenderImageView();
+      return;
+    }
+
+    if (ScaleVertically ? Width <= 0 : Height <= 0)
+    {
+      _awaitingLayout = true;
+      Content = RenderImageView();
       return;
     }
 
     double responsiveHeight;
     double responsiveWidth;
 
-    // Before the first layout Width and Height are -1, so the computed size is negative. Example:
+    // Before the first layout Width and Height are -1, so sizing waits for layout. Example:
     // Width 300, image 600x400 gives 300x200.
     if (ScaleVertically)
     {
@@ -101,6 +111,17 @@ public class ResizableImageView : ContentView
 
     // Rebuilds the whole Image rather than resizing it, and truncates both sides to whole pixels.
     Content = RenderImageView(new SizeF((int)responsiveWidth, (int)responsiveHeight));
+  }
+
+  protected override void OnSizeAllocated(double width, double height)
+  {
+    base.OnSizeAllocated(width, height);
+
+    if (_awaitingLayout && (ScaleVertically ? width : height) > 0)
+    {
+      _awaitingLayout = false;
+      AdjustSize();
+    }
   }
 
   private async Task<SizeF?> MeasureSizeAsync(ImageSource imageSource)
