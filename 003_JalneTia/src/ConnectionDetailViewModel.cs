@@ -141,9 +141,9 @@ namespace JalneTia
             if (requestor == this)
                 return true;
 
-            // _tcs is null if the view was opened without ShowDetailView, so this line throws in
-            // that case.
-            _tcs.TrySetResult(false);
+            // _tcs is null if the view was opened without ShowDetailView, so there is nothing to
+            // complete in that case.
+            _tcs?.TrySetResult(false);
 
             return base.OnDismissViewRequested(requestor);
         }
