@@ -18,7 +18,8 @@ public class ConnectionsListData : BaseData
     /// </summary>
     public override void AttachToDomainContext(MellatraDomainContext domainContext)
     {
-        domainContext.StaffMembers.AttachAll(StaffMembers);
+        if (StaffMembers != null)
+            domainContext.StaffMembers.AttachAll(StaffMembers);
 
         if (ConnectedCompanies != null)
         {
