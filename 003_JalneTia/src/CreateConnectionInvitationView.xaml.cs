@@ -22,7 +22,8 @@ public partial class CreateConnectionInvitationView : MauiView<CreateConnectionI
 
     public Task GoBackAsync()
     {
-        return this.ViewModel.CloseViewAsync(TransitionAnimation.Slide);
+        this.ViewModel.DismissView(false);
+        return Task.CompletedTask;
     }
 
     /// <summary>
