@@ -128,9 +128,11 @@ namespace JalneTia
                 return true;
             }
 
-            // Closing from elsewhere reports no email sent; the pending entity is not reverted on
-            // this path.
-            _tcs.TrySetResult((false, string.Empty));
+            // Closing from elsewhere reports no email sent and reverts the pending entity.
+            if (_tcs.TrySetResult((false, string.Empty)))
+            {
+                MellatraDomainContext.Default.RevertEntities(GetEntitiesToSave());
+            }
             return base.OnDismissViewRequested(requestor);
         }
         #endregion
