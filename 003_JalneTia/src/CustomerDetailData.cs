@@ -48,9 +48,12 @@ namespace JalneTia
                 domainContext.CustomerNotes.DetachAll(customer.CustomerNotes.Where(item => !CustomerNotes.Any(newItem => newItem.Id == item.Id)).ToList());
                 domainContext.CustomerNoteAttachments.DetachAll(customer.CustomerNoteAttachments.Where(item => !CustomerNoteAttachments.Any(newItem => newItem.Id == item.Id)).ToList());
                 domainContext.CustomerLocations.DetachAll(customer.CustomerLocations.Where(item => !CustomerLocations.Any(newItem => newItem.Id == item.Id)).ToList());
-                domainContext.Jobs.DetachAll(customer.Jobs.Where(item => !Jobs.Jobs.Any(newItem => newItem.Id == item.Id)).ToList());
-                domainContext.Invoices.DetachAll(customer.Invoices.Where(item => !Invoices.Invoices.Any(newItem => newItem.Id == item.Id)).ToList());
-                domainContext.Estimates.DetachAll(customer.Estimates.Where(item => !Estimates.Estimates.Any(newItem => newItem.Id == item.Id)).ToList());
+                if (Jobs != null)
+                    domainContext.Jobs.DetachAll(customer.Jobs.Where(item => !Jobs.Jobs.Any(newItem => newItem.Id == item.Id)).ToList());
+                if (Invoices != null)
+                    domainContext.Invoices.DetachAll(customer.Invoices.Where(item => !Invoices.Invoices.Any(newItem => newItem.Id == item.Id)).ToList());
+                if (Estimates != null)
+                    domainContext.Estimates.DetachAll(customer.Estimates.Where(item => !Estimates.Estimates.Any(newItem => newItem.Id == item.Id)).ToList());
 
                 // Runs after pruning, so the customer is refreshed using only the items that are
                 // left.
