@@ -293,25 +293,33 @@ namespace JalneTia
         /// </summary>
         public async void SaveNewCustomer()
         {
-            ShowBusyIndicator();
+            try
+            {
+                ShowBusyIndicator();
 
-            if (!DoValidation(false))
+                if (!DoValidation(false))
+                {
+                    HideBusyIndicator();
+                    return;
+                }
+
+                if (!await DoSave())
+                {
+                    HideBusyIndicator();
+                    return;
+                }
+
+                ShowInfoBar(AppStrings.SaveComplete);
+
+                await SelectCustomer(Customer);
+
+                HideBusyIndicator();
+            }
+            catch (Exception ex)
             {
                 HideBusyIndicator();
-                return;
+                Alert(ex.Message);
             }
-
-            if (!await DoSave())
-            {
-                HideBusyIndicator();
-                return;
-            }
-
-            ShowInfoBar(AppStrings.SaveComplete);
-
-            await SelectCustomer(Customer);
-
-            HideBusyIndicator();
         }
 
         /// <summary>
