@@ -241,7 +241,7 @@ public class CustomerNoteAttachmentEntity : Entity, IAttachmentEntity
     protected override void OnRaiseParentCollectionChangeNotifications(DomainContext context)
     {
         RaiseParentCollectionChanged(context, _CustomerId, typeof(CustomerEntity), nameof(CustomerEntity.CustomerNoteAttachments));
-        RaiseParentCollectionChanged(context, _CustomerNoteId, typeof(CustomerNoteEntity), "CustomerNoteAttachments");
+        RaiseParentCollectionChanged(context, _CustomerNoteId, typeof(CustomerNoteEntity), nameof(CustomerNoteEntity.NoteAttachments));
     }
 
     #endregion
