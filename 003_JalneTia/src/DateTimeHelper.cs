@@ -658,9 +658,19 @@ namespace JalneTia
 			{
 				// The value is written as Unspecified kind, so its wall-clock ticks are not
 				// shifted from local time to UTC.
+				var previousDateFormatHandling = writer.DateFormatHandling;
+				var previousDateTimeZoneHandling = writer.DateTimeZoneHandling;
 				writer.DateFormatHandling = DateFormatHandling.MicrosoftDateFormat;
 				writer.DateTimeZoneHandling = DateTimeZoneHandling.Utc;
-				writer.WriteValue(new DateTime(value.Value.Ticks, DateTimeKind.Unspecified));
+				try
+				{
+					writer.WriteValue(new DateTime(value.Value.Ticks, DateTimeKind.Unspecified));
+				}
+				finally
+				{
+					writer.DateFormatHandling = previousDateFormatHandling;
+					writer.DateTimeZoneHandling = previousDateTimeZoneHandling;
+				}
 			}
 		}
 
