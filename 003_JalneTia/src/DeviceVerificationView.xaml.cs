@@ -38,7 +38,7 @@ public partial class DeviceVerificationView : MauiView<DeviceVerificationViewMod
     {
         if (!ViewModel.AllowBack)
         {
-            return false;
+            return true;
         }
         
         // CanExecute is false while an earlier close is still running, so repeated back presses do
