@@ -94,7 +94,11 @@ public partial class DocumentCreatedView : MauiView<DocumentCreatedViewModel>
     }
     public void OnDocumentPinched(object? sender, PinchGestureUpdatedEventArgs e)
     {
-        // Fires on every pinch update, so one gesture can request the preview several times.
+        // Fires on every pinch update, so the preview is requested only when the gesture starts.
+        if (e.Status != GestureStatus.Started)
+        {
+            return;
+        }
         PreviewCommand?.Execute(null);
     }
     public void ReloadDocument(object? sender, EventArgs e) => LoadDocument();
