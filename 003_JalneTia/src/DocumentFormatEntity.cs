@@ -1840,7 +1840,7 @@ public class DocumentFormatEntity : Entity
             List<InvoiceTemplateEntity> list = new List<InvoiceTemplateEntity>();
             foreach (InvoiceTemplateEntity current in DomainContext.GetEntitySet<InvoiceTemplateEntity>())
             {
-                if (current.PriceGroupId != (Guid)Key) continue;
+                if (current.DocumentFormatId != (Guid)Key) continue;
                 list.Add(current);
             }
             return list;
@@ -1854,7 +1854,7 @@ public class DocumentFormatEntity : Entity
             List<EstimateTemplateEntity> list = new List<EstimateTemplateEntity>();
             foreach (EstimateTemplateEntity current in DomainContext.GetEntitySet<EstimateTemplateEntity>())
             {
-                if (current.PriceGroupId != (Guid)Key) continue;
+                if (current.DocumentFormatId != (Guid)Key) continue;
                 list.Add(current);
             }
             return list;
@@ -1868,7 +1868,7 @@ public class DocumentFormatEntity : Entity
             List<JobServiceReportEntity> list = new List<JobServiceReportEntity>();
             foreach (JobServiceReportEntity current in DomainContext.GetEntitySet<JobServiceReportEntity>())
             {
-                if (current.JobId != (Guid)Key) continue;
+                if (current.DocumentFormatId != (Guid)Key) continue;
                 list.Add(current);
             }
             return list;
