@@ -756,7 +756,10 @@ namespace JalneTia
                 if (!Validator.Validate(DocumentFormat))
                     return false;
 
-                MellatraDomainContext.Default.SubmitChanges(GetEntitiesToSave(), AppStrings.DocumentThemeSavingMessage);
+                // Save closes the view itself once the submit completes, reporting conflicts and
+                // reverting on failure, so this dismissal waits for it.
+                _ = Save();
+                return false;
             }
             return true;
         }
