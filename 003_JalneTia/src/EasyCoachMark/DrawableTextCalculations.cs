@@ -57,6 +57,7 @@ namespace EasyCoachMark
                 // yields a blank line and moves Y on.
                 var lastXCoordinate = CalculateNewLineXPosition(maxLineWidth, currLineWidth, xOffset, textAlignment);
                 drawableLinesOfText.Add(new DrawableLineOfText(currLine.ToString(), new System.Drawing.PointF(lastXCoordinate, textYPosition)));
+                textYPosition += paint.TextSize + 5f;
                 return drawableLinesOfText.ToArray();
             });
 
