@@ -65,13 +65,13 @@ namespace EasyCoachMark
         /// <summary>
         /// Compares the estimated remaining room above and below the entity, and ties go to Below.
         /// For example, with the entity at Y 100 and height 40, a screen height of 600 and a mark
-        /// height of 50, above is 10 and below is 550.
+        /// height of 50, above is 10 and below is 410.
         /// </summary>
         private static ToolTipPosition GetAppropriateCoachPosition(ECContext context, ECPaints paints, float scale)
         {
             var size = ECCoachMark.EstimateSize(context.Text, paints.TextPaint, scale);
             var spaceAbove = context.EntityToAttachFrame.Y - context.EntityToAttachFrame.Height - size.Height;
-            var spaceBelow = context.ContextFrame.Height - context.EntityToAttachFrame.Y + size.Height;
+            var spaceBelow = context.ContextFrame.Height - context.EntityToAttachFrame.Y - context.EntityToAttachFrame.Height - size.Height;
             if (spaceAbove > spaceBelow)
             {
                 return ToolTipPosition.Above;
