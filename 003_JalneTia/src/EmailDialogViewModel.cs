@@ -211,10 +211,9 @@ namespace JalneTia
 
             ShowBusyIndicator(AppStrings.Loading);
 
-            var attachmentsToLoad = files.Where(a => a.RequireLoadInfo());
-            // The filtered sequence is re-evaluated on each pass; marking IsLoaded first
-            // presumably drops items from RequireLoadInfo, so indexing by i after that could skip
-            // entries.
+            var attachmentsToLoad = files.Where(a => a.RequireLoadInfo()).ToList();
+            // The filtered sequence is materialised once, so marking IsLoaded, which drops items
+            // from RequireLoadInfo, does not shift the indices used below.
             for (var i = 0; i < attachmentsToLoad.Count(); i++)
             {
                 var attachment = attachmentsToLoad.ItemAtIndex(i);
