@@ -41,9 +41,9 @@ public partial class EnrolDeviceView : MauiView<EnrolDeviceViewModel>
     {
         if (!ViewModel.AllowBack)
         {
-            // Returning false leaves the back press to the platform's default handling; this view
+            // Returning true marks the back press as handled so the platform does not navigate; this view
             // does nothing itself.
-            return false;
+            return true;
         }
 
         if (CloseCommand.CanExecute(null))
