@@ -133,7 +133,7 @@ namespace JalneTia
                         this.ScheduleItemId = (System.Guid)value.Key;
                     }
                     else
-                        this.ScheduleItemId = default(System.Guid);
+                        this.ScheduleItemId = null;
                     // This notice repeats the one already raised inside the ScheduleItemId setter.
                     RaisePropertyChanged("ScheduleItem");
                 }
