@@ -225,12 +225,17 @@ namespace JalneTia
         /// <returns>Retuns if the request completed or not.</returns>
         public async Task<bool> GetMoreEstimates()
         {
-            // The index is advanced before the request and not rolled back on failure, so a failed
-            // call skips that page on the next try.
+            // The index is advanced before the request and rolled back on failure, so a failed
+            // page is requested again on the next try.
             _pageIndex++;
             // The list is appended to, not cleared, and the page-wide loading indicator is not
             // shown.
-            return await GetEstimates(false, false);
+            var completed = await GetEstimates(false, false);
+            if (!completed)
+            {
+                _pageIndex--;
+            }
+            return completed;
         }
 
         /// <summary>
