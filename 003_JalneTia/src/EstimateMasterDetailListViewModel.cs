@@ -53,9 +53,10 @@ namespace JalneTia
 
         private async Task DoEditEstimate(EstimateEntity estimate, bool getEstimateDetail)
         {
-            _detailViewModel = CreateDetailViewModel();
-            await _detailViewModel.Edit(estimate, getEstimateDetail);
-            SelectedEstimateId = _detailViewModel.Estimate?.Id;
+            IEstimateDetail detailViewModel = _detailViewModel = CreateDetailViewModel();
+            await detailViewModel.Edit(estimate, getEstimateDetail);
+            if (_detailViewModel == detailViewModel)
+                SelectedEstimateId = detailViewModel.Estimate?.Id;
         }
 
         /// <summary>
@@ -66,7 +67,8 @@ namespace JalneTia
         {
             var firstEstimate = Estimates.First();
             await DoEditEstimate(firstEstimate, false);
-            SelectedEstimateId = _detailViewModel.Estimate?.Id;
+            if (_detailViewModel != null)
+                SelectedEstimateId = _detailViewModel.Estimate?.Id;
         }
 
         /// <summary>
