@@ -314,7 +314,7 @@ namespace JalneTia
 		protected override void OnRaiseParentCollectionChangeNotifications(DomainContext context)
 		{
 			// Notifies both parents, because the attachment belongs to a note and to the estimate.
-			RaiseParentCollectionChanged(context, _EstimateNoteId, typeof(EstimateNoteEntity), "EstimateNoteAttachments");
+			RaiseParentCollectionChanged(context, _EstimateNoteId, typeof(EstimateNoteEntity), "NoteAttachments");
 			RaiseParentCollectionChanged(context, _EstimateId, typeof(EstimateEntity), "EstimateNoteAttachments");
 		}
 
