@@ -183,9 +183,8 @@ public partial class EstimateTemplateBOMLineEntity : Entity
     private decimal GetDiscountPercentage()
     {
         // DiscountPercentage is a fraction, so 0.1 means 10% off and yields a multiplier of 0.9.
-        // This dereferences EstimateTemplateLine without a check, so a line with no parent line
-        // throws here whenever totals run.
-        var discountPercentage = 1.0m - EstimateTemplateLine!.DiscountPercentage;
+        // A line with no parent line has no discount, so the multiplier is 1.
+        var discountPercentage = 1.0m - (EstimateTemplateLine?.DiscountPercentage ?? 0m);
 
         return discountPercentage;
     }
