@@ -34,8 +34,8 @@ namespace JalneTia
 
             this.DisplayName = option.DisplayName;
             this.Value = option.Value;
-            // Assigns SortOrder to itself, so it stays zero.
-            this.SortOrder = this.SortOrder;
+            // Copies the option's sort order.
+            this.SortOrder = option.SortOrder;
         }
 
         public override bool Equals(object obj)
@@ -43,9 +43,8 @@ namespace JalneTia
             var option = obj as FormOptionSelectableItem;
             if (option != null)
             {
-                // Compares the keys as objects, so this is reference equality on the DisplayName
-                // strings.
-                return option.Key == this.Key;
+                // Compares the keys by value, so equal DisplayName strings match.
+                return object.Equals(option.Key, this.Key);
             }
 
             return base.Equals(obj);
