@@ -573,12 +573,7 @@ namespace JalneTia
 		{
 			SetFormData();
 
-			if (Form?.EntityState != EntityState.Unchanged)
-			{
-				return GetEntitiesToSave().Any(e => e.EntityState != EntityState.Unchanged);
-			}
-
-			return false;
+			return GetEntitiesToSave().Any(e => e.EntityState != EntityState.Unchanged);
 		}
 
 		private async Task<bool> EnsureChangesAreSaved()
