@@ -26,6 +26,10 @@ namespace JalneTia
 
                 return null;
             }
+            set
+            {
+                Data = value != null ? Convert.FromBase64String(value) : null;
+            }
         }
 
         /// <summary>
