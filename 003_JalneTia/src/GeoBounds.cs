@@ -282,6 +282,10 @@ namespace JalneTia
             {
                 return true;
             }
+            if (IsEmpty || bounds.IsEmpty)
+            {
+                return false;
+            }
             if (bounds.SouthWest.Equals(SouthWest) &&
                 bounds.NorthEast.Equals(NorthEast) &&
                 bounds.SouthEast.Equals(SouthEast) &&
