@@ -69,11 +69,10 @@ namespace JalneTia
                 AppStrings.North
             };
             // Nine entries with North repeated give eight 45-degree divisions, keeping the index
-            // for 360 in range. Math.Round rounds halves to even, so 90 gives 2.5, which becomes 2
+            // for 360 in range. Math.Round rounds halves to even, so 112.5 gives 2.5, which becomes 2
             // (East).
             double compassDivision = 360.0 / (compassPoints.Length - 1);
-            double offset = compassDivision / 2;
-            int point = (int)Math.Round((course + offset) / compassDivision);
+            int point = (int)Math.Round(course / compassDivision);
             string pointCaption = compassPoints[point];
             return string.Format(AppStrings.CourseCaption, pointCaption);
         }
