@@ -120,15 +120,24 @@ namespace JalneTia
                     rotationAngle = GetUnderterminedOrientationAngle(codecOrigin);
 
                 if (rotationAngle != CameraOrientation.Landscape0)
-                    bitmap = Rotate(bitmap, rotationAngle.Value);
+                {
+                    var rotated = Rotate(bitmap, rotationAngle.Value);
+                    if (rotated != bitmap)
+                        bitmap.Dispose();
+                    bitmap = rotated;
+                }
 
-                var img = SKImage.FromBitmap(bitmap);
-                var encoded = img.Encode(encodedImageFormat, 90);
-                // Some formats cannot be encoded back; PNG is used then, so the output format may
-                // differ from the input.
-                encoded ??= img.Encode(SKEncodedImageFormat.Png, 90);
+                using (bitmap)
+                using (var img = SKImage.FromBitmap(bitmap))
+                {
+                    var encoded = img.Encode(encodedImageFormat, 90);
+                    // Some formats cannot be encoded back; PNG is used then, so the output format may
+                    // differ from the input.
+                    encoded ??= img.Encode(SKEncodedImageFormat.Png, 90);
                 
-                return encoded.ToArray();
+                    using (encoded)
+                        return encoded.ToArray();
+                }
             }
             catch (Exception ex)
             {
