@@ -68,7 +68,7 @@ namespace JalneTia
             var industryKeywords = await GetIndustryKeywords();
 
             // Case-insensitive substring match; the first hit in longest-first order decides.
-            var guessedIndustryKeyword = industryKeywords.FirstOrDefault(industryKeyword =>
+            var guessedIndustryKeyword = industryKeywords?.FirstOrDefault(industryKeyword =>
                 textToFindMatchingIndustry.ToLower().Contains(industryKeyword.Keyword.ToLower()));
 
             if (guessedIndustryKeyword == null)
