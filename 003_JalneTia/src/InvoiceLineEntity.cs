@@ -922,7 +922,7 @@ namespace JalneTia
                 {
                     // Misc lines show only the price unless they come from an estimate, either
                     // through their own estimate line or through the invoice.
-                    if (this.EstimateLineId != null || this.Invoice.EstimateId != null)
+                    if (this.EstimateLineId != null || this.Invoice?.EstimateId != null)
                     {
                         result = QuantityHelper.Format(this.Quantity) + " @ " + PriceHelper.Format(this.UnitPrice);
                     }
