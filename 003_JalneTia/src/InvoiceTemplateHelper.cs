@@ -279,8 +279,7 @@ public static class InvoiceTemplateHelper
 	}
 
 	/// <summary>
-	/// This recalculates the whole template, not just the line, each time a line is copied. A
-	/// template with n lines therefore runs CalcTotals n times.
+	/// This works out the line's own totals each time a line is copied, as AddInvoiceLine does.
 	/// </summary>
 	private static void AddNewInvoiceTemplateLine(InvoiceTemplateEntity invoiceTemplate, InvoiceLineEntity invoiceLine)
 	{
@@ -305,7 +304,7 @@ public static class InvoiceTemplateHelper
 		invoiceTemplateLine.WorkTypeId = invoiceLine.WorkTypeId;
 		invoiceTemplateLine.SortOrder = invoiceLine.SortOrder;
 
-		invoiceTemplate.CalcTotals();
+		invoiceTemplateLine.CalcTotals();
 
 		invoiceTemplateLine.InCopyOperation = false;
 	}
