@@ -228,17 +228,16 @@ namespace JalneTia
 				{
 					if (ShouldUpdateTemplatePrices)
 					{
-						// Unlike the invoice branch, this refresh runs on the template, not on the
-						// applied estimate.
-						estimateTemplate.SuspendCalcTotals();
+						// As in the invoice branch, this refresh runs on the applied estimate.
+						estimate.SuspendCalcTotals();
 						try
 						{
-							estimateTemplate.RefreshPrices();
+							estimate.RefreshPrices();
 						}
 						finally
 						{
-							estimateTemplate.ResumeCalcTotals();
-							estimateTemplate.CalcTotals();
+							estimate.ResumeCalcTotals();
+							estimate.CalcTotals();
 						}
 					}
 
