@@ -32,8 +32,8 @@ namespace JalneTia
                 JobNoteEntity newParent = DomainContext?.FindEntityByKey(typeof(JobNoteEntity), value) as JobNoteEntity;
                 RaisePropertyChanging(nameof(JobNoteId));
                 RaisePropertyChanging(nameof(JobNote));
-                // The note's list is notified as NoteAttachments here, while parent collection
-                // refresh below uses JobNoteAttachments.
+                // The note's list is notified as NoteAttachments here, as is the parent collection
+                // refresh below.
                 oldParent?.RaisePropertyChanging("NoteAttachments");
                 newParent?.RaisePropertyChanging("NoteAttachments");
                 _JobNoteId = value;
@@ -226,7 +226,7 @@ namespace JalneTia
         /// </summary>
         protected override void OnRaiseParentCollectionChangeNotifications(DomainContext context)
         {
-            RaiseParentCollectionChanged(context, _JobNoteId, typeof(JobNoteEntity), "JobNoteAttachments");
+            RaiseParentCollectionChanged(context, _JobNoteId, typeof(JobNoteEntity), "NoteAttachments");
             RaiseParentCollectionChanged(context, _JobId, typeof(JobEntity), "JobNoteAttachments");
         }
 
