@@ -139,25 +139,14 @@ namespace JalneTia
 		}
 
 		/// <summary>
-		/// This getter has a side effect: reading Footer overwrites Terms with the document
-		/// format's footer whenever they differ. That runs OnTermsChanged, which raises
-		/// PropertyChanged for Footer again. A binding that re-reads Footer then finds them equal,
-		/// so it settles after one extra pass. Any Terms edited by hand is lost the next time
-		/// Footer is read. With no DomainContext or no format, Footer is null and Terms is cleared
-		/// to null.
+		/// Footer returns the report's Terms. The document format's footer is copied into Terms
+		/// when the format changes, so Terms edited by hand are kept when Footer is read.
 		/// </summary>
 		public string Footer
 		{
 			get
 			{
-				string footer = DocumentFormat == null ? null : DocumentFormat.JobServiceReportFooter;
-
-				if (footer != Terms)
-				{
-					Terms = footer;
-				}
-
-				return footer;
+				return Terms;
 			}
 		}
 
@@ -1412,8 +1401,7 @@ namespace JalneTia
 
 		/// <summary>
 		/// Every computed property that depends on Status must be listed here, or bound UI keeps a
-		/// stale value. CanCancel, CanEmail and CanResetToDraft also depend on Status but are not
-		/// raised.
+		/// stale value.
 		/// </summary>
 		private void OnStatusChanged()
 		{
@@ -1424,6 +1412,9 @@ namespace JalneTia
 			RaisePropertyChanged("IsActionedByCustomer");
 			RaisePropertyChanged("ActionText");
 			RaisePropertyChanged("CanUpdate");
+			RaisePropertyChanged("CanCancel");
+			RaisePropertyChanged("CanEmail");
+			RaisePropertyChanged("CanResetToDraft");
 		}
 
 		private void OnTermsChanged()

@@ -155,6 +155,8 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         Assert.True(fixture.Run(() => detail.Save(false, "")));
         Device.Run(detail.AddNewJobServiceReport);
         var report = OnScreen<JobServiceReportOverviewViewModel>();
+        // Terms typed on the report stay when the overview shows them as its footer.
+        Device.Run(() => report.JobServiceReport.Terms = "Paid on completion");
         Device.Screen();
         Device.Tap("Approve");
         Device.Tap(AppStrings.Yes);
@@ -162,7 +164,8 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
 
         var approved = Device.Run(() => report.JobServiceReport);
         Assert.Equal(JobServiceReportStatus.AwaitingAcceptance, approved.Status);
-        Assert.Equal((int)JobServiceReportStatus.AwaitingAcceptance, Assert.Single(fixture.Stored("JobServiceReportEntity"), r => r.Value<string>("Id") == approved.Id.ToString()).Value<int>("Status"));
+        var stored = Assert.Single(fixture.Stored("JobServiceReportEntity"), r => r.Value<string>("Id") == approved.Id.ToString());
+        Assert.Equal(((int)JobServiceReportStatus.AwaitingAcceptance, "Paid on completion"), (stored.Value<int>("Status"), stored.Value<string>("Terms")));
         Device.Tap("Cancel");
     }
 
