@@ -369,9 +369,9 @@ namespace JalneTia
                 var end = "--:--";
 
                 if (StartTime.HasValue)
-                    start = StartTime.Value.ToString("hh:mm");
+                    start = StartTime.Value.ToString("HH:mm");
                 if (EndTime.HasValue)
-                    end = EndTime.Value.ToString("hh:mm");
+                    end = EndTime.Value.ToString("HH:mm");
 
                 return start + " - " + end;
             }
@@ -412,7 +412,7 @@ namespace JalneTia
         #region Derived Properties
 
         //Used in the views to determine if the delete button should be enabled or not
-        public bool CanDelete => this.EntityState != EntityState.Added && this.Report.CanUpdate;
+        public bool CanDelete => this.EntityState != EntityState.Added && this.Report?.CanUpdate == true;
 
         #endregion
 
