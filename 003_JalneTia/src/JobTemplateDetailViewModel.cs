@@ -332,7 +332,7 @@ public class JobTemplateDetailViewModel : ItemTemplateDetailViewModel<JobTemplat
 	}
 
 	/// <summary>
-	/// Deleting a task also unassigns its staff from the whole template, even if they are still on
+	/// Deleting a task also unassigns its staff from the whole template, unless they are still on
 	/// other tasks.
 	/// </summary>
 	private void DeleteJobTemplateStaffMembersForJobTemplateTask(JobTemplateTaskEntity jobTemplateTask)
@@ -340,7 +340,8 @@ public class JobTemplateDetailViewModel : ItemTemplateDetailViewModel<JobTemplat
 		foreach (var staffMember in jobTemplateTask.JobTemplateTaskStaffMembers.Select(jttsm => jttsm.StaffMember).ToList())
 		{
 			var jobTemplateStaffMember = Template.JobTemplateStaffMembers.FirstOrDefault(jsm => jsm.StaffMember == staffMember);
-			if (jobTemplateStaffMember != null)
+			var stillOnOtherTask = Template.JobTemplateTasks.Any(jtt => jtt != jobTemplateTask && jtt.JobTemplateTaskStaffMembers.Any(jttsm => jttsm.StaffMember == staffMember));
+			if (jobTemplateStaffMember != null && !stillOnOtherTask)
 			{
 				DeleteJobTemplateStaffMember(jobTemplateStaffMember);
 			}
