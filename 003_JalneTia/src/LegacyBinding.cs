@@ -339,6 +339,7 @@ public class LegacyBinding : IDisposable
     /// </summary>
     void SetValue(object obj, PropertyPath propertyPath, object value)
     {
+        bool writingTarget = obj == Target;
         if (propertyPath.PropertyValues.Count > 1)
         {
             obj = propertyPath.PropertyValues[propertyPath.PropertyValues.Count-2];
@@ -355,7 +356,7 @@ public class LegacyBinding : IDisposable
                 // Values written to the target go through Convert, and values written to the
                 // source go through ConvertBack. Converters that throw NotSupportedException on
                 // ConvertBack are therefore only usable where the source is never written.
-                if (obj == Target)
+                if (writingTarget)
                 {
                     convertedValue = TypeConverter.Convert(convertedValue);
                 }
