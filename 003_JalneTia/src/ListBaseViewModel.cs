@@ -15,9 +15,8 @@ namespace JalneTia
             get { return Settings.Filter; }
             set
             {
-                // The comparison only skips a reload when TFilter is an enum. For any other filter
-                // type both casts give null and compare equal, so the setter never reloads.
-                if (Equals(Settings.Filter as Enum, value as Enum))
+                // Skips the reload when the new filter equals the stored one.
+                if (System.Collections.Generic.EqualityComparer<TFilter>.Default.Equals(Settings.Filter, value))
                     return;
 
                 // Started without awaiting; the setter returns before the items finish loading.
