@@ -124,7 +124,7 @@ public partial class ListMultilineEntryText : BaseListItem, IValidateView
     {
         // Numeric filtering runs before EntryTextChanged is raised, so subscribers are notified
         // only after any replacement in DetailText.
-        if (Keyboard == Keyboard.Numeric)
+        if (Keyboard == Keyboard.Numeric && DetailText != null)
         {
             Regex regex = new Regex(@"/^(\d+(?:[\.\,]\d{2})?)$/");
             DetailText = regex.Replace(DetailText, "");
