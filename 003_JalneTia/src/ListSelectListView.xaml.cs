@@ -201,9 +201,9 @@ public partial class ListSelectListView : BaseListItem
 
     private void FillDetailView()
     {
-        // This path shows the single SelectedItem's text in multi-select mode, when a single item
+        // This path shows the single SelectedItem's text in single-select mode when a single item
         // is set, or when no list is bound.
-        if (AllowMultiSelect == true || SelectedItem != null || SelectedItems == null)
+        if ((AllowMultiSelect == false && SelectedItem != null) || SelectedItems == null)
         {
             ValueText.Text = GetDescription(SelectedItem);
             return;
