@@ -122,9 +122,9 @@ public partial class ListSwitchCell : BaseListItem
         var ctrl = (ListSwitchCell)bindable;
         var isCellEnabled = (bool)newValue;
 
-        // The switch shows the real state only when ShowToggleOnDisable is set; otherwise it is
-        // forced off.
-        ctrl.CellSwitch.IsToggled = ctrl.ShowToggleOnDisable ? ctrl.IsCellToggled : false;
+        // The switch shows the real state when the cell is enabled or ShowToggleOnDisable is set;
+        // otherwise it is forced off.
+        ctrl.CellSwitch.IsToggled = (isCellEnabled || ctrl.ShowToggleOnDisable) ? ctrl.IsCellToggled : false;
         ctrl.CellSwitch.IsEnabled = isCellEnabled;
 
         // Highlighting marks a disabled cell by its background alone, so the title colors are left
