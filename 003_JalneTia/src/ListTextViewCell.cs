@@ -233,9 +233,9 @@ public class ListTextViewCell : CellViewLayout
 		try
 		{
 			OnTapped?.Invoke(this, e);
-			// CanExecute is asked with null, not with TapCommandParameter, so a command whose
-			// CanExecute depends on the parameter sees null here.
-			if (TapCommand != null && TapCommand.CanExecute(null))
+			// CanExecute is asked with TapCommandParameter, the same parameter the command
+			// runs with.
+			if (TapCommand != null && TapCommand.CanExecute(TapCommandParameter))
 				await TapCommand.RunAsync(TapCommandParameter);
 		}
 		finally
