@@ -66,11 +66,15 @@ public partial class LoginView : MauiView<LoginViewModel>
     private void InitializeFocus()
     {
         UserName.GetFocus(this, new FocusEventArgs(UserName, true));
-        // Handlers are added on every appearance, so a page shown again gets duplicate Completed
-        // handlers and may run login more than once per Done.
+        // Handlers are removed before being added, so a page shown again keeps a single Completed
+        // handler on each field.
+        UserName.Completed -= Password.GetFocus;
         UserName.Completed += Password.GetFocus;
-        Password.Completed += (s, e) => LoginCommand?.Execute(null);
+        Password.Completed -= OnPasswordCompleted;
+        Password.Completed += OnPasswordCompleted;
     }
+
+    private void OnPasswordCompleted(object? sender, EventArgs e) => LoginCommand?.Execute(null);
 
     /// <summary>
     /// Process the login request
@@ -102,10 +106,9 @@ public partial class LoginView : MauiView<LoginViewModel>
 
     protected override bool OnBackButtonPressed()
     {
-        // Returning false while loading lets the platform handle the back press itself instead of
-        // dismissing mid-request.
+        // Returning true while loading consumes the back press instead of dismissing mid-request.
         if (ViewModel.IsLoading)
-            return false;
+            return true;
 
         GoBackAsync();
         return true;
