@@ -319,6 +319,8 @@ namespace JalneTia
                 }
             }
 
+            UpdateAppointmentTimeCaptionForJobDateFilter(_settings.JobFilter);
+
             await LoadStaffMemberLocationInfoAndJobs();
 
             // Hidden only after both loads have finished and the map events have been raised.
