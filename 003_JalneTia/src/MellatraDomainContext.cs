@@ -1099,7 +1099,12 @@ namespace JalneTia {
                 // File bytes are read only when a temporary path is set. Otherwise the entity is
                 // sent with whatever DataBase64String it already holds.
                 if (!String.IsNullOrEmpty(entity.TemporaryPath)) {
+                    entity.DataBase64String = null;
                     LoadAttachmentData(entity);
+                    if (entity.DataBase64String == null) {
+                        ServiceManager.AnalyticsService.StopUploadTime();
+                        return new SubmitChangesResultList(false, null);
+                    }
                 }
 
                 // Each attachment is its own request and its own batch id, and it is committed
@@ -1146,7 +1151,7 @@ namespace JalneTia {
                     }
                 });
                 // After a failed read the method returns without touching DataBase64String. The
-                // caller still goes on to submit the entity with its previous value.
+                // caller sees it still null and stops submitting.
                 return;   
             }
             // Base64 makes the payload about a third larger than the file. For example, 3 bytes

@@ -323,6 +323,30 @@ public class OfficeTests(ProgramFixture fixture)
     }
 
     [Fact]
+    public void Job16_Notes_AnAttachmentWhoseFileIsGoneIsNotSavedWithoutIt()
+    {
+        fixture.SignIn();
+        var job = NewJob(ProgramFixture.Unique("Boiler report"));
+        var attachment = Device.Run(() =>
+        {
+            var note = new JobNoteEntity { Id = Guid.NewGuid(), CreatedOn = DateTime.Now };
+            MellatraDomainContext.Default.JobNotes.Add(note);
+            note.Parent = job;
+            note.Note = "Report attached";
+            var attachment = new JobNoteAttachmentEntity { Id = Guid.NewGuid(), FileName = "Report.pdf", FileSize = 10, CreatedOn = DateTime.Now,
+                TemporaryPath = Path.Combine(fixture.DataDir, Guid.NewGuid().ToString("N"), "Report.pdf") };
+            MellatraDomainContext.Default.JobNoteAttachments.Add(attachment);
+            attachment.Job = job;
+            attachment.JobNote = note;
+            return attachment;
+        });
+
+        Assert.False(fixture.Run(() => MellatraDomainContext.Default.SubmitChanges(new Entity[] { attachment.JobNote, attachment })));
+        Assert.DoesNotContain(fixture.Stored("JobNoteAttachmentEntity"), a => a.Value<string>("Id") == attachment.Id.ToString());
+        Device.Run(() => MellatraDomainContext.Default.RevertEntity(attachment));
+    }
+
+    [Fact]
     public void Job16_Notes_AFilePickedInTheGalleryIsAttachedToANewJobNote()
     {
         fixture.SignIn();
