@@ -108,10 +108,12 @@ public partial class MessageListItemView
     {
         var control = (MessageListItemView)bindable;
 
-        // A null or non-badge value returns early and leaves the previous badge text, colours and
-        // visibility as they were.
+        // A null or non-badge value clears the badge text and hides the label and its frame.
         if (newValue is not StatusBadgeProperties statusProperties)
         {
+            control.StatusLabel.Text = null;
+            control.StatusLabel.IsVisible = false;
+            control.StatusLabelFrame.IsVisible = false;
             return;
         }
 
