@@ -1,6 +1,7 @@
 namespace JalneTia
 {
 	using System;
+	using System.Collections.Generic;
 	using System.Threading.Tasks;
 	using System.Linq;
 	using Microsoft.Maui.ApplicationModel;
@@ -147,15 +148,34 @@ namespace JalneTia
 
 		public bool ClearViews(object requestor)
 		{
-			// Every queued pop returns before the page leaves the stack, so CurrentView may still
-			// point at the same view on the next pass.
-			while (CurrentView != null)
+			// The views are captured up front, since a queued pop returns before the page leaves the
+			// stack; approved views are then popped one after another, top first.
+			var views = Views;
+			var viewsToPop = new List<IView>();
+			var dismissed = true;
+			for (var i = views.Length - 1; i >= 0; i--)
 			{
-				if (PopView(requestor, TransitionAnimation.None) == false)
-					return false;
+				var view = views[i];
+				if (view.ViewModel.DismissViewRequested(requestor) == false)
+				{
+					RaiseViewsChanged();
+					dismissed = false;
+					break;
+				}
+
+				viewsToPop.Add(view);
 			}
 
-			return true;
+			if (viewsToPop.Count > 0)
+			{
+				MainThread.BeginInvokeOnMainThread(async () =>
+				{
+					foreach (var viewToPop in viewsToPop)
+						await DoPopViewAsync(viewToPop, TransitionAnimation.None);
+				});
+			}
+
+			return dismissed;
 		}
 
 		public bool CanClearViews()
