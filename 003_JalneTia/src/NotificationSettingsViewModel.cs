@@ -42,7 +42,7 @@ namespace JalneTia
             // "Disabled" is reported only when OS notifications are blocked and the user has at
             // least one notification type turned on. Enquiry notifications count only if the role
             // can access enquiries.
-            IsNotificationDisabled = !ServiceManager.Current.NotificationsService.IsNotificationAllowed() && (StaffMember.MobileJobNotificationsEnabled || (StaffMember.Role.CanAccessEnquiries && StaffMember.MobileEnquiryNotificationsEnabled));
+            IsNotificationDisabled = !ServiceManager.Current.NotificationsService.IsNotificationAllowed() && StaffMember != null && (StaffMember.MobileJobNotificationsEnabled || (StaffMember.Role != null && StaffMember.Role.CanAccessEnquiries && StaffMember.MobileEnquiryNotificationsEnabled));
         }
 
         protected override void OnDispose()
