@@ -29,7 +29,7 @@ namespace JalneTia
         {
             // This pops from the workspace the view model already holds. It assumes NavigateTo or
             // NavigateToAsync set that workspace earlier, otherwise Workspace may be null.
-            await viewModel.Workspace.PopViewAsync(this, animation);
+            await viewModel.Workspace.PopViewAsync(viewModel, animation);
         }
 
         public void ShowModal(ViewModel viewModel, TransitionAnimation animation = TransitionAnimation.Slide)
