@@ -327,6 +327,10 @@ namespace JalneTia
                     }
                 }
 
+                var originalStaffMember = ScheduleItem.StaffMember;
+                var originalConnectedCompanyId = ScheduleItem.ConnectedCompanyId;
+                var copiedScheduleItems = new List<ScheduleItemEntity>();
+
                 // ToList takes a snapshot before the loop runs, because reassigning
                 // ScheduleItem.StaffMember inside the loop fires RaiseStaffMemberChangedIfNeeded,
                 // which can add to StaffMemberEntities. The filter uses the Id captured at the
@@ -350,14 +354,20 @@ namespace JalneTia
                     else
                     {
                         scheduleItem = CopyScheduleForStaff(staffMember);
+                        copiedScheduleItems.Add(scheduleItem);
                     }
 
                     schedulerChanges.ScheduleItems.Add(scheduleItem);
                     // ValidateSingleScheduleItem returns true on failure, so a true result aborts
-                    // the save. Copies already added to the domain context stay there, and the
-                    // callback is never invoked.
+                    // the save. Copies made so far are reverted, the original item gets back its
+                    // staff member, and the callback is never invoked.
                     if (ValidateSingleScheduleItem(scheduleItem))
                     {
+                        MellatraDomainContext.Default.RevertEntities(copiedScheduleItems);
+                        _scheduleItem.PropertyChanged -= RaiseStaffMemberChangedIfNeeded;
+                        ScheduleItem.StaffMember = originalStaffMember;
+                        ScheduleItem.ConnectedCompanyId = originalConnectedCompanyId;
+                        _scheduleItem.PropertyChanged += RaiseStaffMemberChangedIfNeeded;
                         return false;
 
                     }
