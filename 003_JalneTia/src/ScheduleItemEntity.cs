@@ -1103,11 +1103,11 @@ namespace JalneTia
         {
             get
             {
-                if (!string.IsNullOrEmpty(this.JobFromAttachedDomainContextOrDefault?.Customer.MobileNumber))
+                if (!string.IsNullOrEmpty(this.JobFromAttachedDomainContextOrDefault?.Customer?.MobileNumber))
                 {
-                    if (PhoneNumberHelper.ValidatePhoneNumberIncludingCountryCodeMatch(this.JobFromAttachedDomainContextOrDefault?.Customer.MobileNumber).Item1)
+                    if (PhoneNumberHelper.ValidatePhoneNumberIncludingCountryCodeMatch(this.JobFromAttachedDomainContextOrDefault?.Customer?.MobileNumber).Item1)
                     {
-                        return this.JobFromAttachedDomainContextOrDefault?.Customer.MobileNumber;
+                        return this.JobFromAttachedDomainContextOrDefault?.Customer?.MobileNumber;
                     }
                 }
 
