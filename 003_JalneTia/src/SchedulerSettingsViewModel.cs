@@ -43,7 +43,7 @@ namespace JalneTia
             get { return _workingDayStart; }
             set
             {
-                if (SetProperty(ref _workingDayStart, value))
+                if (SetProperty(ref _workingDayStart, value) && SystemOptions != null)
                 {
                     // Each accepted pick is written straight into the shared options entity, which
                     // makes it dirty before Save is pressed.
@@ -57,7 +57,7 @@ namespace JalneTia
             get { return _workingDayEnd; }
             set
             {
-                if (SetProperty(ref _workingDayEnd, value))
+                if (SetProperty(ref _workingDayEnd, value) && SystemOptions != null)
                 {
                     SystemOptions.WorkingDayEnd = (double)_workingDayEnd.TimeAsDouble;
                 }
@@ -84,12 +84,12 @@ namespace JalneTia
         {
             // Invalid options keep the view open with nothing submitted; a failed submit also
             // keeps it open.
-            if (!Validator.Validate(SystemOptions))
+            if (SystemOptions != null && !Validator.Validate(SystemOptions))
             {
                 return;
             }
 
-            if (SystemOptions.IsDirty)
+            if (SystemOptions != null && SystemOptions.IsDirty)
             {
                 if (await MellatraDomainContext.Default.SubmitChanges(new List<Entity> { SystemOptions },
                     AppStrings.SchedulerSettingsSavingMessage))
