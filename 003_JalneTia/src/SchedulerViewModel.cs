@@ -747,10 +747,9 @@ public class SchedulerViewModel : ViewModel, IActionableHolder, IRefreshableView
         }
 
         // The new appointment is prefilled with a staff member only when exactly one is selected.
-        // First throws if that id is not among the active staff members, for example a connection
-        // staff member.
+        // First throws if that id is not among the active staff members.
         var staffMember = _staffMemberIds.Count == 1
-            ? MellatraDomainContext.Default.ActiveStaffMembers.First(sm => sm.Id == _staffMemberIds[0])
+            ? MellatraDomainContext.Default.AllActiveStaffMembers.First(sm => sm.Id == _staffMemberIds[0])
             : null;
         var viewModel = new ScheduleItemDetailViewModel(Job, _jobList);
         var (schedulerChanges, action) = await viewModel.AddNewAsync(CurrentDate, staffMember);
@@ -777,7 +776,7 @@ public class SchedulerViewModel : ViewModel, IActionableHolder, IRefreshableView
         }
 
         var staffMember = _staffMemberIds.Count == 1
-            ? MellatraDomainContext.Default.ActiveStaffMembers.First(sm => sm.Id == _staffMemberIds[0])
+            ? MellatraDomainContext.Default.AllActiveStaffMembers.First(sm => sm.Id == _staffMemberIds[0])
             : null;
         var viewModel = new ScheduleItemDetailViewModel(Job, _jobList);
         var scheduleItem = viewModel.AddNew(appointment.StartTime, appointment.EndTime, staffMember, async (schedulerChanges, action) =>
@@ -873,9 +872,7 @@ public class SchedulerViewModel : ViewModel, IActionableHolder, IRefreshableView
                                     schedulerChanges.AppointmentReminderTexts.Add(appointmentReminderText);
                                 }
 
-                                ShowBusyIndicator();
-                                emailSentSuccessfully = await SchedulerRequests.SendCustomerNotification(updatedScheduleItem, CustomerReminderEmailType.Delete);
-                                HideBusyIndicator();
+                                emailSentSuccessfully = true;
                             }
                         }
                         break;
@@ -914,6 +911,12 @@ public class SchedulerViewModel : ViewModel, IActionableHolder, IRefreshableView
                     break;
 
                 case EditAction.Delete:
+                    if (emailSentSuccessfully)
+                    {
+                        ShowBusyIndicator();
+                        emailSentSuccessfully = await SchedulerRequests.SendCustomerNotification(updatedScheduleItem, CustomerReminderEmailType.Delete);
+                        HideBusyIndicator();
+                    }
                     ShowBanner(emailSentSuccessfully, AppStrings.AppointmentDeleted);
                     break;
 
@@ -1237,6 +1240,7 @@ public class SchedulerViewModel : ViewModel, IActionableHolder, IRefreshableView
                 result = await Delete(schedulerChanges);
                 break;
             
+            case EditAction.Accept:
             case EditAction.Decline:
                 Appointments.RaiseCollectionChanged();
 

@@ -222,6 +222,28 @@ public class OfficeTests(ProgramFixture fixture)
     }
 
     [Fact]
+    public void Scheduler_ANewAppointmentOnTheDayOfOneConnectionIsForThatConnection()
+    {
+        fixture.SignIn();
+        var connection = Device.Run(() =>
+        {
+            var connection = new StaffMemberEntity { Id = Guid.NewGuid(), RoleId = 1, Type = StaffMemberType.PendingConnection, Email = "sub" + Guid.NewGuid().ToString("N")[..6] + "@example.net" };
+            MellatraDomainContext.Default.StaffMembers.Add(connection);
+            return connection;
+        });
+        var scheduler = Device.Run(() => new SchedulerViewModel(Workspace, null));
+        fixture.Run(() => scheduler.OpenTodayForStaffMemberAsync(connection.Id));
+        var adding = Device.Run(() => scheduler.AddNewAsync());
+        var detail = OnScreen<ScheduleItemDetailViewModel>();
+        Assert.Equal(connection.Id, Device.Run(() => detail?.ScheduleItem.StaffMember?.Id));
+        Device.Run(() => detail.Cancel());
+        Device.WaitForIdle();
+        adding.Wait();
+        fixture.Run(() => scheduler.DismissModalViewAsync());
+        Device.Run(() => MellatraDomainContext.Default.RevertEntity(connection));
+    }
+
+    [Fact]
     public void Job11_Timesheets_EntryIsTotalledUnderItsDay()
     {
         fixture.SignIn();
