@@ -71,21 +71,26 @@ namespace JalneTia
         public async Task ChangeSessionCompany(CompanyInfo company)
         {
             ServiceManager.Current.UserInterfaceService.ShowBusyIndicator();
-
-            // If the server refuses the switch, this returns early and the busy indicator is left
-            // showing.
-            if (!await SystemRequests.ChangeSessionCompany(company))
+            try
             {
-                return;
+                // If the server refuses the switch, this returns early; the busy indicator is
+                // hidden in either case.
+                if (!await SystemRequests.ChangeSessionCompany(company))
+                {
+                    return;
+                }
+
+                // The company id is set before the old data is cleared and the startup data reloaded,
+                // so the reload is for the new company.
+                AppContext.Current.SessionInfo.CompanyId = company.Id;
+                ClearCurrentCompanyData();
+
+                await AppContext.Current.StartUpDataHelper.LoadStartupData(false);
             }
-
-            // The company id is set before the old data is cleared and the startup data reloaded,
-            // so the reload is for the new company.
-            AppContext.Current.SessionInfo.CompanyId = company.Id;
-            ClearCurrentCompanyData();
-
-            await AppContext.Current.StartUpDataHelper.LoadStartupData(false);
-            ServiceManager.Current.UserInterfaceService.HideBusyIndicator();
+            finally
+            {
+                ServiceManager.Current.UserInterfaceService.HideBusyIndicator();
+            }
         }
 
         private void ClearCurrentCompanyData()
