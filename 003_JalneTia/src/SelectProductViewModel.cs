@@ -45,6 +45,7 @@ namespace JalneTia
         public void BeginSelectProduct(ProductEntity selectedProduct, bool animate, Action<ProductEntity> callback)
         {
             _callback = callback;
+            _originalProduct = selectedProduct;
 
             SelectedProduct = selectedProduct;
 
