@@ -33,11 +33,11 @@ public partial class SelectableJobAddressViewCell : ViewCell
     {
         SelectableJobAddressViewCell control = (SelectableJobAddressViewCell)bindable;
         JobLocation jobLocation = (JobLocation)newValue;
-        control.ItemDisplayName.Text = jobLocation.FormattedAddress;
+        control.ItemDisplayName.Text = jobLocation?.FormattedAddress;
         // The detail line is hidden when LocationName is empty or whitespace, so the address
         // stands alone.
-        control.ItemDetailText.Text = jobLocation.LocationName;
-        control.ItemDetailText.IsVisible = !string.IsNullOrWhiteSpace(jobLocation.LocationName);
+        control.ItemDetailText.Text = jobLocation?.LocationName;
+        control.ItemDetailText.IsVisible = !string.IsNullOrWhiteSpace(jobLocation?.LocationName);
     }
 
     /// <summary>IsSelected BindableProperty</summary>
