@@ -254,6 +254,7 @@ namespace JalneTia
                 // On screens with a done button, cancelling reports null so the caller can tell it
                 // apart from an empty selection.
                 _onItemSelectedCallback?.Invoke(null);
+                _onItemSelectedCallback = null;
             }
 
             DismissView();
