@@ -17,7 +17,10 @@ namespace JalneTia
 			// Reads positionally and expects exactly the element layout that WriteXml produces:
 			// NameValue, then Name, then Value, with no whitespace nodes. Any other layout
 			// misreads or stops the loop early.
+			var isEmpty = reader.IsEmptyElement;
 			reader.Read();
+			if (isEmpty)
+				return;
 
 			while (reader.Name == "NameValue")
 			{
@@ -26,10 +29,7 @@ namespace JalneTia
 				var name = reader.Value;
 				reader.Read();
 				reader.Read();
-				reader.Read();
-				var value = reader.Value;
-				reader.Read();
-				reader.Read();
+				var value = reader.ReadElementContentAsString();
 				reader.Read();
 				Add(name, value);
 			}
