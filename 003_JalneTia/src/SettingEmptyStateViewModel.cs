@@ -123,8 +123,16 @@ namespace JalneTia
                     return;
                 }
 
-                // An exception here skips the reset below, so the flag is never cleared.
-                await Launcher.OpenAsync(LearnMoreInfo.HelpArticleLink);
+                // If opening the link fails, the flag is cleared and no analytics event is sent.
+                try
+                {
+                    await Launcher.OpenAsync(LearnMoreInfo.HelpArticleLink);
+                }
+                catch (Exception)
+                {
+                    BlockDoubleClick = false;
+                    return;
+                }
             }
 
             SendSettingsAnalyticsEvent("OpenHelp", SettingName);
