@@ -114,8 +114,8 @@ public static class SettingsHelper
     }
 
     /// <summary>
-    /// Shared by every GoToWebSetting call. A second call replaces the source before the first
-    /// completes, so the first caller's await is left on a source that nothing will complete.
+    /// Shared by every GoToWebSetting call. A second call completes the first caller's source with
+    /// false before replacing it.
     /// </summary>
     private static TaskCompletionSource<bool> _tcs;
 
@@ -142,14 +142,19 @@ public static class SettingsHelper
 
         // Created before the prompt and cleared on cancel, so _tcs is non-null only while a
         // confirmed navigation is pending.
-        _tcs = new TaskCompletionSource<bool>();
+        var tcs = new TaskCompletionSource<bool>();
+        _tcs?.TrySetResult(false);
+        _tcs = tcs;
         string goWebAppPrompt = string.Format(AppStrings.GoToWebAppPrompt, alternateDisplayName ?? settingName);
         string goWebAppReason = string.Format(AppStrings.GoToWebSettingReason, alternateDisplayName ?? settingName);
         var    userConfirmed  = await ServiceManager.UserInterfaceService.ConfirmAsync(goWebAppPrompt, goWebAppReason, MessageBoxButtons.ContinueCancel);
         if (!userConfirmed)
         {
             ServiceManager.AnalyticsService.SendEvent(analyticsEvent.Category, "DidNotNavigateToSetting", analyticsEvent.Label, analyticsEvent.Value);
-            _tcs = null;
+            if (_tcs == tcs)
+            {
+                _tcs = null;
+            }
             return false;
         }
 
@@ -163,7 +168,7 @@ public static class SettingsHelper
         // Resolves only when MainViewModel raises SettingsUpdated, which runs
         // CompleteSettingsUpdate. If that event is never raised, this await never completes and
         // the caller waits indefinitely.
-        var result = await _tcs.Task;
+        var result = await tcs.Task;
         return result;
     }
 
