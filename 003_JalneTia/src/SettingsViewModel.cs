@@ -76,13 +76,19 @@ namespace JalneTia
         }
 
         /// <summary>
-        /// The loading flag is cleared after the load completes or returns null, but stays set if
-        /// the load throws.
+        /// The loading flag is cleared after the load completes, returns null or throws.
         /// </summary>
         protected override async void OnLoadDefaultData()
         {
             IsLoading = true;
-            await LoadStartupData();
+            try
+            {
+                await LoadStartupData();
+            }
+            catch (Exception)
+            {
+                // The page finishes loading without startup data.
+            }
             IsLoading = false;
         }
 
