@@ -28,6 +28,8 @@ public class SignaturePadView : MauiView<SignaturePadViewModel>
     private readonly IDrawingViewService _drawingViewService;
     private readonly IDeviceService      _deviceService;
 
+    private int _signatureRenderVersion;
+
     private readonly Mellatra.Core.Infrastructure.Devices.Interfaces.IDeviceInfoService _deviceInfoService;
 
     /// <summary>
@@ -216,6 +218,7 @@ public class SignaturePadView : MauiView<SignaturePadViewModel>
         // always holds the whole signature and not just the last stroke.
         signatureView.DrawingLineCompletedCommand = new AsyncRelayCommand(async (_) =>
         {
+            var renderVersion = ++_signatureRenderVersion;
             // Get the lines. Apply proper line width.
             var lines = signatureView.Lines.Select(line =>
             {
@@ -235,9 +238,21 @@ public class SignaturePadView : MauiView<SignaturePadViewModel>
                 signatureBackgroundColor, signatureImagePadding);
             // The underscore is the command parameter, passed through as the copy's cancellation
             // token.
-            await streamToSave.CopyToAsync(memoryStream, _);
-            ViewModel.Signature = memoryStream.ToArray();
-        });
+            try
+            {
+                await streamToSave.CopyToAsync(memoryStream, _);
+            }
+            catch (OperationCanceledException)
+            {
+                // The next stroke's run cancels this one; that run's render takes its place.
+                return;
+            }
+
+            if (renderVersion == _signatureRenderVersion)
+            {
+                ViewModel.Signature = memoryStream.ToArray();
+            }
+        }, AsyncRelayCommandOptions.AllowConcurrentExecutions);
 
         return signatureView;
     }
