@@ -121,6 +121,8 @@ public partial class StaffListItemView : ViewCell {
             RoleLabel.Text = AppStrings.Inactive;
             RoleLabelFrame.BackgroundColor = Zinc;
             RoleLabel.TextColor = Paper;
+            RoleLabel.IsVisible = true;
+            RoleLabelFrame.IsVisible = true;
         }
         else
         {
