@@ -33,7 +33,7 @@ namespace JalneTia
                 return false;
             }
 
-            return domainContext.StaffMembers.Any(staffMember => this.StaffMembers.Any(staffToAttach => staffToAttach.Id != staffMember.Id));
+            return domainContext.StaffMembers.Any(staffMember => this.StaffMembers.All(staffToAttach => staffToAttach.Id != staffMember.Id));
         }
     }
 }
