@@ -96,7 +96,7 @@ public class StartUpDataHelper
     /// Order matters: the payload must be attached to the domain context before staff members and
     /// system options are read from it, and the staff member must be set before CaldeTraInit reads it.
     /// </summary>
-    private async void SetupStartupData(StartupData startupData)
+    private void SetupStartupData(StartupData startupData)
     {
         ServiceManager.StopwatchService.RecordEvent("SetupStartupData");
         startupData.AttachToDomainContext(MellatraDomainContext.Default);
