@@ -1561,8 +1561,14 @@ namespace JalneTia
 		            return;
 		        }
 
-		        // This reads the cached navigation value in _dueDateScheduleType, not a fresh
-		        // lookup of the new Id.
+		        // The cached navigation value in _dueDateScheduleType is brought in line with the
+		        // new Id before it is read.
+		        if (this._dueDateScheduleType == null ? this.DueDateScheduleTypeId != null : this._dueDateScheduleType.Id != this.DueDateScheduleTypeId)
+		        {
+		            this._dueDateScheduleType = CreateDueDateScheduleType(this.DueDateScheduleTypeId);
+		            this.RaisePropertyChanged("DueDateScheduleType");
+		        }
+
 		        if (this.DueDateScheduleType != null)
 		        {
 		            // A day of month chosen under the previous schedule type is cleared when the
