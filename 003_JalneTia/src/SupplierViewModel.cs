@@ -144,10 +144,15 @@ namespace JalneTia {
         }
 
         public async Task<bool> GetMoreSuppliers() {
-            // The index is advanced before the request, and it stays advanced even when the
+            // The index is advanced before the request, and it is stepped back when the
             // request returns null.
             _pageIndex++;
-            return await GetSuppliers(false, false);
+            if (!await GetSuppliers(false, false)) {
+                _pageIndex--;
+                return false;
+            }
+
+            return true;
         }
 
         public async Task<bool> RefreshSuppliers() {
