@@ -87,7 +87,7 @@ public partial class SwitchableSectionView : StackLayout
 
         // Views added later only take the current visibility here; their margins wait for the next
         // change of IsElementsVisible.
-        if (child is View childItem && child is not ListSwitchCell && child != SectionHeader)
+        if (child is View childItem && child != SectionHeader && (child is not ListSwitchCell || SectionHeader != null))
         {
             childItem.IsVisible = IsElementsVisible;
         }
