@@ -36,9 +36,9 @@ namespace JalneTia
 
         public static async Task IfPartOfTestGroup(string test, int group, Func<Task> includedFunc, Func<Task> excludedFunc = null)
         {
-            // In the group but with no includedFunc, the excluded function runs instead.
-            if (IsPartOfTestGroup(test, group) && includedFunc != null)
-                await includedFunc.Invoke();
+            // In the group but with no includedFunc, nothing runs.
+            if (IsPartOfTestGroup(test, group))
+                await (includedFunc?.Invoke() ?? Task.CompletedTask);
             else if (excludedFunc != null)
                 await excludedFunc.Invoke();
         }
