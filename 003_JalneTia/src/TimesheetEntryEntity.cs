@@ -761,6 +761,9 @@ namespace JalneTia
             if (this.StaffMember != null && this.StaffMember.Type == StaffMemberType.StaffMember)
             {
                 this.WorkType = this.StaffMember.WorkType;
+            }
+            if (this.StaffMember != null)
+            {
                 this.RecalculateStaffMemberUnitCost();
                 this.RaiseJobTimesheetTotalsChanged();
                 this.RaiseJobTaskTimesheetTotalsChanged();

@@ -292,6 +292,23 @@ public class OfficeTests(ProgramFixture fixture)
     }
 
     [Fact]
+    public void Timesheets_AnEntryMovedToAConnectionTakesTheConnectionsUnitCost()
+    {
+        fixture.SignIn();
+        Device.Run(() =>
+        {
+            var connection = new StaffMemberEntity { Id = Guid.NewGuid(), Type = StaffMemberType.Connection, UnitCost = 55m };
+            MellatraDomainContext.Default.StaffMembers.Add(connection);
+            var entry = new TimesheetEntryEntity();
+            MellatraDomainContext.Default.TimesheetEntries.Add(entry);
+            entry.StaffMember = AppContext.Current.StaffMember;
+            entry.StaffMember = connection;
+            Assert.Equal(55m, entry.StaffMemberUnitCost);
+            MellatraDomainContext.Default.RevertEntities(new Entity[] { entry, connection });
+        });
+    }
+
+    [Fact]
     public void Job12_ToDoList_AddCompleteAndDeleteThroughTheToDoScreens()
     {
         fixture.SignIn();
