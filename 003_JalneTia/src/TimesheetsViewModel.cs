@@ -21,6 +21,8 @@ namespace JalneTia
 
         private TimesheetWeekSummary _weekSummary;
 
+        private int _loadVersion;
+
         #endregion
 
         #region Properties
@@ -142,7 +144,12 @@ namespace JalneTia
         {
             IsLoading = true;
 
+            var version = ++_loadVersion;
+
             var response = await TimesheetRequests.GetTimesheetEntries(_staffMember, _weekStart, _weekEnd);
+
+            // A newer load has started since this one; its result replaces this one.
+            if (version != _loadVersion) return false;
 
             // A null response keeps the previous week's summary on screen, while the caller still
             // gets false.
