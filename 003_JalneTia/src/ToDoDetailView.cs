@@ -30,19 +30,20 @@ public class ToDoDetailView : MauiView<ToDoDetailViewModel>
     public ListTextViewCell StaffList;
 
     /// <summary>
-    /// Each read builds a new command instance, so CanExecute or running state does not carry over
-    /// between reads.
+    /// Except for AssignStaffCommand, each read builds a new command instance, so CanExecute or
+    /// running state does not carry over between reads.
     /// </summary>
     public IAsyncRelayCommand SaveCommand => new AsyncRelayCommand(OnSaveAsync);
     public IAsyncRelayCommand CancelCommand => new AsyncRelayCommand(OnCancelAsync);
     public IAsyncRelayCommand DeleteCommand => new AsyncRelayCommand(OnDeleteAsync);
-    public IAsyncRelayCommand AssignStaffCommand => new AsyncRelayCommand(OnAssignStaffAsync);
+    public IAsyncRelayCommand AssignStaffCommand { get; }
 
     public ToDoDetailView(ToDoDetailViewModel viewModel) : base(viewModel)
     {
         _toastService = AppContext.GetService<IToastService>();
         _busyIndicatorService = AppContext.GetService<IBusyIndicatorService>();
         _dialogService = AppContext.GetService<IDialogService>();
+        AssignStaffCommand = new AsyncRelayCommand(OnAssignStaffAsync);
 
         BindingContext = ViewModel;
         // Save-button and field bindings read their property names from ObjectToValidate but bind
@@ -481,14 +482,14 @@ public class ToDoDetailView : MauiView<ToDoDetailViewModel>
     #endregion
 
     /// <summary>
-    /// Hardware back runs the same close path as Cancel; returning false leaves the default back
-    /// behaviour in place as well.
+    /// Hardware back runs the same close path as Cancel; returning true suppresses the default back
+    /// behaviour.
     /// </summary>
     protected override bool OnBackButtonPressed()
     {
         CancelCommand.Execute(null);
 
-        return false;
+        return true;
     }
 
     /// <summary>
