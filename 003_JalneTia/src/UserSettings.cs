@@ -415,6 +415,21 @@ namespace JalneTia
                 _isPinEnabled = UserSettingsHelper.GetSecureValue<bool>("IsPinEnabled");
             }
 
+            if (UserSettingsHelper.HasValue("IsAutoLoginSession"))
+            {
+                IsAutoLoginSession = UserSettingsHelper.GetValue<bool>("IsAutoLoginSession");
+            }
+
+            if (UserSettingsHelper.HasValue("SessionExpiresOn"))
+            {
+                SessionExpiresOn = UserSettingsHelper.GetValue<string>("SessionExpiresOn");
+            }
+
+            if (UserSettingsHelper.HasValue("ShouldUpdateSettings"))
+            {
+                ShouldUpdateSettings = UserSettingsHelper.GetValue<bool>("ShouldUpdateSettings");
+            }
+
             if (UserSettingsHelper.HasValue("SettingVersion"))
             {
                 SettingVersion = UserSettingsHelper.GetValue<int>("SettingVersion");

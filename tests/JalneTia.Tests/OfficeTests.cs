@@ -754,6 +754,18 @@ public class OfficeTests(ProgramFixture fixture)
     }
 
     [Fact]
+    public void Settings_AWebSettingsVisitStillAwaitsItsRefreshAfterTheSettingsAreLoadedAgain()
+    {
+        fixture.SignIn();
+        Device.Run(() =>
+        {
+            AppContext.Current.UserSettings.ShouldUpdateSettings = true;
+            Assert.True(UserSettings.Load().ShouldUpdateSettings);
+            AppContext.Current.UserSettings.ShouldUpdateSettings = false;
+        });
+    }
+
+    [Fact]
     public void Job20_Documents_TheInvoicePreviewIsAnImageOfItsPage()
     {
         fixture.SignIn();
