@@ -167,14 +167,12 @@ public static class UserSettingsHelper
     public static void SetSecureValue<T>(string key, T value)
     {
         var stringValue = (string)Convert.ChangeType(value, typeof(string));
-        SetSecureStringValue(key, stringValue);
+        // Blocks until the write completes, as GetSecureValue does for reads, so a read that
+        // follows sees the new value and a failed write reaches the caller.
+        Task.Run(async () => await SetSecureStringValue(key, stringValue)).GetAwaiter().GetResult();
     }
 
-    /// <summary>
-    /// async void means SetSecureValue returns before the write completes, and exceptions from
-    /// SetAsync do not reach its caller.
-    /// </summary>
-    private static async void SetSecureStringValue(string key, string value)
+    private static async Task SetSecureStringValue(string key, string value)
     {
         await AppContext.GetService<ISecureStorageService>().SetAsync(key, value);
     }
