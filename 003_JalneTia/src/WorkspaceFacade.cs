@@ -148,16 +148,29 @@ namespace JalneTia
     /// </summary>
     public bool ClearViews(object requestor)
     {
-      // PopView only schedules the pop, so CurrentView may not shrink before the next check.
-      while(CurrentView != null)
+      // Dismissal is requested top-down first; the accepted views are then popped in order on the main thread.
+      var views = Views;
+      var accepted = new List<IView>();
+      for(var i = views.Length - 1; i >= 0; i--)
       {
-        if(!PopView(requestor, TransitionAnimation.None))
+        if(!views[i].ViewModel.DismissViewRequested(requestor))
         {
-          return false;
+          RaiseViewsChanged();
+          break;
         }
+
+        accepted.Add(views[i]);
       }
 
-      return true;
+      MainThread.BeginInvokeOnMainThread(async() =>
+      {
+        foreach(var view in accepted)
+        {
+          await DoPopViewAsync(view, TransitionAnimation.None);
+        }
+      });
+
+      return accepted.Count == views.Length;
     }
 
     /// <summary>
