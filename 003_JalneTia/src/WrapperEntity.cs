@@ -12,8 +12,8 @@ namespace JalneTia
             var other = obj as WrapperEntity<T>;
             if (other != null)
             {
-                // A null Value throws here when compared with another wrapper.
-                return Value.Equals(other.Value);
+                // A null Value compares equal only to another null Value.
+                return object.Equals(Value, other.Value);
             }
             return base.Equals(obj);
         }
