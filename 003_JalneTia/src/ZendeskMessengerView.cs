@@ -127,8 +127,8 @@ public class ZendeskMessengerView : MauiView<ZendeskMessengerViewModel>
             this.CancelCommand.Execute(null);
         }
 
-        // Returning false lets the platform also handle the back press while the close runs.
-        return false;
+        // Returning true stops the platform from also handling the back press while the close runs.
+        return true;
     }
 
     protected override void OnDispose()
