@@ -93,12 +93,14 @@ namespace JalneTia
         {
             var builder = new AlertDialog.Builder(Context);
 
+            var buttonHandled = false;
             // A null okButton still gets a positive button, captioned with an empty string.
             builder.SetPositiveButton(okButton?.Caption ?? string.Empty, (s, args) =>
             {
+                buttonHandled = true;
                 okButton?.Action?.Invoke();
-                // A button tap also dismisses the dialog, so EndShow runs twice; the second call
-                // finds _current null and only retries the queue.
+                // A button tap also dismisses the dialog; buttonHandled keeps the dismiss listener
+                // from calling EndShow a second time.
                 EndShow();
             });
 
@@ -106,12 +108,21 @@ namespace JalneTia
             {
                 builder.SetNeutralButton(customButton.Caption ?? string.Empty, (s, args) =>
                 {
+                    buttonHandled = true;
                     customButton.Action?.Invoke();
                     EndShow();
                 });
             }
 
-            builder.SetOnDismissListener(new OnDismissListener(() => EndShow()));
+            builder.SetOnDismissListener(new OnDismissListener(() =>
+            {
+                if (buttonHandled)
+                {
+                    return;
+                }
+
+                EndShow();
+            }));
             builder.SetMessage(message);
             builder.SetTitle(title);
 
@@ -218,7 +229,7 @@ namespace JalneTia
             alertDialogBuilder.SetPositiveButton(AppStrings.OK, (s, e) =>
             {
                 callback?.Invoke();
-                EndShow();
+                (s as IDialogInterface)?.Dismiss();
             });
 
             alertDialogBuilder.SetOnDismissListener(new OnDismissListener(() =>
@@ -281,15 +292,14 @@ namespace JalneTia
             builder.SetPositiveButton(AppStrings.OK, (s, e) =>
             {
                 // TrySetResult, because the button and the later dismissal can both try to
-                // complete the task.
+                // complete the task. The dismissal also moves the queue on.
                 tcs.TrySetResult(true);
-                EndShow();
             });
 
-            // Closing without the button only moves the queue on; the task completes only through
-            // OK.
+            // Closing without the button moves the queue on and completes the task with false.
             builder.SetOnDismissListener(new OnDismissListener(() =>
             {
+                tcs.TrySetResult(false);
                 EndShow();
             }));
 
