@@ -6,6 +6,7 @@ using Android.Util;
 using Android.Widget;
 using AndroidX.AppCompat.Widget;
 using Microsoft.Maui.Controls.Compatibility.Platform.Android.AppCompat;
+using Microsoft.Maui.Platform;
 using Button = AndroidX.AppCompat.Widget.AppCompatButton;
 using View = Android.Views.View;
 using ViewGroup = Android.Views.ViewGroup;
@@ -27,8 +28,8 @@ namespace JalneTia
 
             if (e.PropertyName == "Padding")
             {
-                // Padding is converted to int by truncation, so a value of 4.7 becomes 4 pixels.
-                base.Control.SetPadding((int)base.Element.Padding.Left, (int)base.Element.Padding.Top, (int)base.Element.Padding.Right, (int)base.Element.Padding.Bottom);
+                // Padding is converted from device-independent units to pixels, then to int.
+                base.Control.SetPadding((int)Context.ToPixels(base.Element.Padding.Left), (int)Context.ToPixels(base.Element.Padding.Top), (int)Context.ToPixels(base.Element.Padding.Right), (int)Context.ToPixels(base.Element.Padding.Bottom));
             }
         }
 
