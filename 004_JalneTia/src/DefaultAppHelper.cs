@@ -48,13 +48,11 @@ namespace JalneTia;
         }
 
         /// <summary>
-        /// The file name is taken as the last path segment; empty segments from doubled or trailing
-        /// slashes are dropped.
+        /// The path after the cache or files part is kept and placed in the matching folder of
+        /// this context.
         /// </summary>
         public string GetFilePathN(string originalFilePath)
         {
-            var fileName = originalFilePath.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries)?.Last() ?? string.Empty;
-
             // Files under the application directory do not require permissions, so we will just return the original path.
             if (originalFilePath.Contains(_context.DataDir.Path))
             {
@@ -71,7 +69,7 @@ namespace JalneTia;
                     ? _context.ExternalCacheDir
                     : _context.CacheDir;
 
-                return $"{folder.Path}/{fileName}";
+                return $"{folder.Path}/{originalFilePath.Substring(originalFilePath.IndexOf("/cache/") + "/cache/".Length)}";
             }
 
             if (originalFilePath.Contains("/files/"))
@@ -80,7 +78,7 @@ namespace JalneTia;
                     ? _context.GetExternalFilesDir(null)
                     : _context.FilesDir;
 
-                return $"{folder.Path}/{fileName}";
+                return $"{folder.Path}/{originalFilePath.Substring(originalFilePath.IndexOf("/files/") + "/files/".Length)}";
             }
 
             return originalFilePath;
