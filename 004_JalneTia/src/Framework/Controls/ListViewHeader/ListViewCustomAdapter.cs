@@ -107,19 +107,14 @@ namespace JalneTia.Framework.Controls.ListViewHeader
 
         private View GetTypeView(View convertView, ViewEventArgs viewEventArgs)
         {
-            var view = convertView;
-            // A recycled view is returned unchanged. Only without one is the handler's view used,
-            // and failing that a ListTextView showing the item's ToString().
-            if (convertView == null)
+            // The handler's view is used if given, or else a ListTextView (the recycled one when
+            // possible) showing the item's ToString().
+            var view = viewEventArgs.View;
+            if (view == null)
             {
-                view = viewEventArgs.View;
-                if (view == null)
-                {
-                    view = new ListTextView(_context)
-                    {
-                        Text = viewEventArgs.Item.ToString()
-                    };
-                }
+                var textView = convertView as ListTextView ?? new ListTextView(_context);
+                textView.Text = viewEventArgs.Item.ToString();
+                view = textView;
             }
             return view;
         }
