@@ -152,8 +152,7 @@ namespace JalneTia
 
             //Cost Incurred Date
             var costIncurredDate = new ListDatePicker(this.Context, AppStrings.CostIncurredDate);
-            // The date picker never gets IsEnabled set, so unlike the other fields it is not gated
-            // by isEditable.
+            costIncurredDate.IsEnabled = isEditable;
             costIncurredDate.LegacyBindings.Add("Value", this.ViewModel, "JobMiscCost.CostIncurredDate");
             costIncurredDate.Hint = AppStrings.Optional;
 
