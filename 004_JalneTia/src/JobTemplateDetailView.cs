@@ -42,16 +42,16 @@ namespace JalneTia
         private ListLabelledTextView _materialsGrossProfit;
         private ListLabelledTextView _createdBy;
         private ListLabelledTextView _createdOn;
-        private readonly Color _textColor;
-
         /// <summary>
-        /// The text colour is read before OnBind runs, which suggests the base constructor has
-        /// already built the table through InitializeTableView by the time the bindings are added.
+        /// Set in the field initializer, before the base constructor builds the table through
+        /// InitializeTableView and its total rows take this colour.
         /// </summary>
+        private readonly Color _textColor = ColorHelper.CountTextColor;
+
+
         public JobTemplateDetailView(MainActivity mainActivity, JobTemplateDetailViewModel viewModel)
             : base(mainActivity, viewModel)
         {
-            _textColor = ColorHelper.CountTextColor;
             // Bindings are attached only after the base constructor has run, because they need the
             // section fields it creates.
             OnBind();
