@@ -30,8 +30,8 @@ namespace JalneTia
 
 			var nameView = new ListLabelledEditText(Context, AppStrings.Name) { Hint = AppStrings.Required };
 			nameView.LegacyBindings.Add("Text", this.ViewModel.JobTemplateTask, "DisplayName");
-			// Name, description, staff and estimated cost follow the template's CanUpdateTasks one
-			// way, so these fields lock whenever the template forbids task changes.
+			// Name, description, staff, days till due and estimated cost follow the template's
+			// CanUpdateTasks one way, so these fields lock whenever the template forbids task changes.
 			nameView.LegacyBindings.Add("IsEnabled", this.ViewModel.JobTemplateTask.JobTemplate, "CanUpdateTasks", mode: LegacyBindingMode.OneWay);
 
 			taskSection.Add(nameView);
@@ -74,6 +74,7 @@ namespace JalneTia
 				DecimalFormat = new DecimalFormat(0)
 			};
 			daysTilDueView.LegacyBindings.Add("Value", this.ViewModel.JobTemplateTask, "DueDateDays", typeConverter: new IntegerToDecimalTypeConverter());
+			daysTilDueView.LegacyBindings.Add("IsEnabled", this.ViewModel.JobTemplateTask.JobTemplate, "CanUpdateTasks", mode: LegacyBindingMode.OneWay);
 			taskSection.Add(daysTilDueView);
 
 			// Cost figures need the reports permission and are hidden in customer mode; actual,
