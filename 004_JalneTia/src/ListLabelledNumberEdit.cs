@@ -199,6 +199,10 @@ namespace JalneTia
                     return;
                 }
 
+                // A lone minus sign starts a negative number and is kept.
+                if (_allowNegatives && displayText == "-")
+                    return;
+
                 // Unparseable text is cleared; this raises TextChanged again, and the empty text
                 // then sets Value to 0.
                 Text = "";
