@@ -252,9 +252,9 @@ namespace JalneTia
                 return true;
             }
 
-            // In background without external power the result is the
-            // ConserveBatteryPowerWhenInBackground flag as set.
-            return ConserveBatteryPowerWhenInBackground;
+            // In background without external power GPS is used only when the
+            // ConserveBatteryPowerWhenInBackground flag is not set.
+            return !ConserveBatteryPowerWhenInBackground;
         }
 
         private bool IsRunningInForeground()
