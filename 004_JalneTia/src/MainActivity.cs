@@ -571,15 +571,15 @@ public class MainActivity : MauiAppCompatActivity, IFilePickerActivity
         {
             case "job_notification":
                 // This is reached only when the identifier parsed or the type is an activation
-                // type. StartsWith throws if type is null.
-                if (type.StartsWith("ScheduleItem"))
+                // type. Without a type it is a plain job notification.
+                if (type != null && type.StartsWith("ScheduleItem"))
                 {
                     // Times that fail to parse become DateTime.MinValue.
                     DateTime.TryParse(intent.GetStringExtra("appointment_start_time"), out var startTime);
                     DateTime.TryParse(intent.GetStringExtra("appointment_end_time"), out var endTime);
                     _pendingNotification = new ScheduleItemNotification(notificationAlert, parsedIdentifier, parsedSubIdentifier, startTime, endTime);
                 }
-                else if (type.StartsWith("TaskItem"))
+                else if (type != null && type.StartsWith("TaskItem"))
                 {
                     _pendingNotification = new TaskItemNotification(notificationAlert, parsedIdentifier);
                 }
