@@ -121,10 +121,19 @@ namespace JalneTia
 
         private void OnFilterChanged(object sender, TouchEventArgs e)
         {
-            // The analytics screen name gets the selected filter added as a suffix, for example
-            // "<ScreenName> - NewCustomer".
-            ViewModel.SendScreenData(ViewModel.ScreenName + " - " + ((CustomerMatchListFilter)_radioBarFilter.SelectedValue));
-            SetupScreenElementsVisibility();
+            // Runs once a touch ends, after the bar has applied its selection.
+            if (e.Event?.Action != MotionEventActions.Up)
+            {
+                return;
+            }
+
+            _radioBarFilter.Post(() =>
+            {
+                // The analytics screen name gets the selected filter added as a suffix, for example
+                // "<ScreenName> - NewCustomer".
+                ViewModel.SendScreenData(ViewModel.ScreenName + " - " + ((CustomerMatchListFilter)_radioBarFilter.SelectedValue));
+                SetupScreenElementsVisibility();
+            });
         }
 
         protected override async void RefreshList()
