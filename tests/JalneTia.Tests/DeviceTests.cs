@@ -150,6 +150,34 @@ public class DeviceTests(ProgramFixture fixture)
     }
 
     [Fact]
+    public void Alerts_QueuedOnesShowOneAtATime_AsEachIsAnsweredWithOk()
+    {
+        Device.Run(() =>
+        {
+            ServiceManager.UserInterfaceService.Alert("First");
+            ServiceManager.UserInterfaceService.Alert("Second");
+            ServiceManager.UserInterfaceService.Alert("Third");
+        });
+        Device.Screen();
+        Device.Tap(AppStrings.OK);
+        Assert.Equal(1, Device.Run(() => Android.App.Dialog.Showing.Count));
+        Assert.Contains("Second", Device.Screen());
+        Device.Tap(AppStrings.OK);
+        Assert.Contains("Third", Device.Screen());
+        Device.Tap(AppStrings.OK);
+        Assert.Equal(0, Device.Run(() => Android.App.Dialog.Showing.Count));
+    }
+
+    [Fact]
+    public void AlertAsync_ClosedWithBack_AnswersItsCallerWithFalse()
+    {
+        var answer = Device.Run(() => ServiceManager.UserInterfaceService.AlertAsync("Title", "Closed with back"));
+        Device.Back();
+        Assert.True(answer.Wait(TimeSpan.FromSeconds(10)));
+        Assert.False(answer.Result);
+    }
+
+    [Fact]
     public void Job26_ScreenshotOcclusion_CaldeTraServiceReachesTheBinding()
     {
         const string caldeTra = "com/caldetra/CaldeTra";
