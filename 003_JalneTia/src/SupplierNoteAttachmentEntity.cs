@@ -226,12 +226,11 @@ namespace JalneTia {
         }
 
         /// <summary>
-        /// Raises the parent collections for both the supplier and the note. Both calls use the
-        /// name SupplierNoteAttachments, while the SupplierNoteId setter raises NoteAttachments.
+        /// Raises the parent collections for both the supplier and the note.
         /// </summary>
         protected override void OnRaiseParentCollectionChangeNotifications(DomainContext context) {
             base.RaiseParentCollectionChanged(context, _SupplierId, typeof(SupplierEntity), "SupplierNoteAttachments");
-            base.RaiseParentCollectionChanged(context, _SupplierNoteId, typeof(SupplierNoteEntity), "SupplierNoteAttachments");
+            base.RaiseParentCollectionChanged(context, _SupplierNoteId, typeof(SupplierNoteEntity), "NoteAttachments");
         }
 
         public string TemporaryPath { get; set; }
