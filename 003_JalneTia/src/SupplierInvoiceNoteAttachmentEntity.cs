@@ -310,9 +310,7 @@ namespace JalneTia
         protected override void OnRaiseParentCollectionChangeNotifications(DomainContext context)
         {
             RaiseParentCollectionChanged(context, this._SupplierInvoiceId, typeof(SupplierInvoiceEntity), "SupplierInvoiceNoteAttachments");
-            // Note that the note is notified under "SupplierInvoiceNoteAttachments" here, while
-            // the id setter uses "NoteAttachments".
-            RaiseParentCollectionChanged(context, this._SupplierInvoiceNoteId, typeof(SupplierInvoiceNoteEntity), "SupplierInvoiceNoteAttachments");
+            RaiseParentCollectionChanged(context, this._SupplierInvoiceNoteId, typeof(SupplierInvoiceNoteEntity), "NoteAttachments");
         }
         #endregion
 
