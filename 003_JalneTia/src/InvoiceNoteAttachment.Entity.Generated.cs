@@ -210,7 +210,7 @@ namespace JalneTia
 		protected override void OnRaiseParentCollectionChangeNotifications(DomainContext context)
 		{
 
-			RaiseParentCollectionChanged(context, this._InvoiceNoteId, typeof(InvoiceNoteEntity), "InvoiceNoteAttachments");
+			RaiseParentCollectionChanged(context, this._InvoiceNoteId, typeof(InvoiceNoteEntity), "NoteAttachments");
 			RaiseParentCollectionChanged(context, this._InvoiceId, typeof(InvoiceEntity), "InvoiceNoteAttachments");
 		}
 		public string TemporaryPath { get; set; }
