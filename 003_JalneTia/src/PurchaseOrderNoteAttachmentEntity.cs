@@ -281,7 +281,7 @@ namespace JalneTia
 				context,
 				this._PurchaseOrderNoteId,
 				typeof(PurchaseOrderNoteEntity),
-				"PurchaseOrderNoteAttachments"
+				"NoteAttachments"
 			);
 		}
 
