@@ -179,12 +179,18 @@ namespace JalneTia
 
         /// <summary>
         /// Appends the next page without the full-page loading indicator; the page index is
-        /// advanced even if the request fails.
+        /// stepped back if the request fails.
         /// </summary>
         public async Task<bool> GetMoreCustomers()
         {
             _pageIndex++;
-            return await GetCustomers(false, false);
+            if (!await GetCustomers(false, false))
+            {
+                _pageIndex--;
+                return false;
+            }
+
+            return true;
         }
 
         public async Task<bool> RefreshCustomers()
