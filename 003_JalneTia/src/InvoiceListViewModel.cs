@@ -111,7 +111,13 @@ namespace JalneTia
         public async Task<bool> GetMoreInvoices()
         {
             _pageIndex++;
-            return await GetInvoices(false, false);
+            if (!await GetInvoices(false, false))
+            {
+                _pageIndex--;
+                return false;
+            }
+
+            return true;
         }
 
         public async Task<bool> RefreshInvoices()
