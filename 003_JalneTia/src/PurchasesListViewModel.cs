@@ -136,7 +136,13 @@ namespace JalneTia
         public async Task<bool> GetMorePurchases()
         {
             _pageIndex++;
-            return await GetPurchases(false, false);
+            if (!await GetPurchases(false, false))
+            {
+                _pageIndex--;
+                return false;
+            }
+
+            return true;
         }
 
         public async Task<bool> RefreshPurchases()
