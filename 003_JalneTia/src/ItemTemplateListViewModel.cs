@@ -175,9 +175,15 @@ public abstract class ItemTemplateListViewModel<TTemplate, TBaseEntity, TTemplat
 	public async Task<bool> GetMoreTemplates()
 	{
 		// The index is advanced before the fetch, so subclasses read the page to load from
-		// PageIndex.
+		// PageIndex; it is stepped back when the fetch fails.
 		_pageIndex++;
-		return await GetTemplates(false, false);
+		if (!await GetTemplates(false, false))
+		{
+			_pageIndex--;
+			return false;
+		}
+
+		return true;
 	}
 
 	public async Task<bool> RefreshTemplates()
