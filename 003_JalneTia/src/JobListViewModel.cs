@@ -185,12 +185,17 @@ public class JobListViewModel : BaseMenuViewModel
     }
 
     /// <summary>
-    /// Advances the page before fetching; a failed fetch still leaves the index advanced.
+    /// Advances the page before fetching; a failed fetch steps the index back.
     /// </summary>
-    public Task<GetJobResult> GetMoreJobsAsync()
+    public async Task<GetJobResult> GetMoreJobsAsync()
     {
         _pageIndex++;
-        return GetJobs(clear: false, showPageLoading: false);
+        GetJobResult getJobResult = await GetJobs(clear: false, showPageLoading: false);
+        if (!getJobResult.Success)
+        {
+            _pageIndex--;
+        }
+        return getJobResult;
     }
 
     /// <summary>
