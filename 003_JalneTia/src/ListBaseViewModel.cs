@@ -77,8 +77,15 @@ namespace JalneTia
         {
             // Advances to the next page and appends it (clear false) without the full-page loading
             // indicator.
+            // A page that fails to load is stepped back, so the next call asks for it again.
             PagingDetails.PageIndex++;
-            return await GetItems(false, false);
+            if (!await GetItems(false, false))
+            {
+                PagingDetails.PageIndex--;
+                return false;
+            }
+
+            return true;
         }
 
         public virtual async Task<bool> RefreshItems()
