@@ -110,8 +110,13 @@ namespace JalneTia
             // The selection is cleared before the null check, so a failed search still drops it.
             SelectedProduct = null;
 
+            // A failed Load more steps the page back, so the next one asks for it again.
             if (data == null)
+            {
+                if (_pageIndex > 0)
+                    _pageIndex--;
                 return;
+            }
 
             // Page 0 replaces the list and later pages are appended.
             if (_pageIndex == 0)
