@@ -65,11 +65,12 @@ public class CustomerMasterDetailListViewModel : CustomerListViewModel, IMasterD
             return;
         }
 
-        _detailViewModel = CreateDetailViewModel();
+        var detailViewModel = _detailViewModel = CreateDetailViewModel();
         
-        await _detailViewModel.Edit(customer, getCustomerDetail);
+        await detailViewModel.Edit(customer, getCustomerDetail);
         
-        SelectedCustomerId = _detailViewModel.Customer?.Id;
+        if (_detailViewModel == detailViewModel)
+            SelectedCustomerId = detailViewModel.Customer?.Id;
     }
 
     private void EditFirstCustomer()
