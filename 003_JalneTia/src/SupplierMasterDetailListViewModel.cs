@@ -67,9 +67,10 @@ namespace JalneTia
             if(!DetailWorkspace.CanClearViews())
                 return;
                 
-            _detailViewModel = CreateDetailViewModel();
-            await _detailViewModel.Edit(supplier, getSupplierDetail);
-            SelectedSupplierId = _detailViewModel.Supplier?.Id;
+            var detailViewModel = _detailViewModel = CreateDetailViewModel();
+            await detailViewModel.Edit(supplier, getSupplierDetail);
+            if (_detailViewModel == detailViewModel)
+                SelectedSupplierId = detailViewModel.Supplier?.Id;
         }
 
         /// <summary>
