@@ -56,9 +56,10 @@ namespace JalneTia
             if (!CanClearDetail())
                 return;
 
-            _detailViewModel = CreateDetailViewModel();
-            await _detailViewModel.Edit(job, getJobDetail);
-            SelectedJobId = _detailViewModel.Job?.Id;
+            var detailViewModel = _detailViewModel = CreateDetailViewModel();
+            await detailViewModel.Edit(job, getJobDetail);
+            if (_detailViewModel == detailViewModel)
+                SelectedJobId = detailViewModel.Job?.Id;
         }
 
         /// <summary>
