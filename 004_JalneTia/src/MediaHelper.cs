@@ -193,8 +193,8 @@ public class MediaHelper
             {
                 _mainActivity.StartActivityForResult(pickIntent, 0, async (resultCode, data) =>
                 {
-                    // Returns only when the result is not OK and there is also no data.
-                    if (resultCode != Android.App.Result.Ok && data == null) return;
+                    // Returns when the result is not OK or there is no data.
+                    if (resultCode != Android.App.Result.Ok || data == null) return;
 
                     var fileIndex = 1;
 
