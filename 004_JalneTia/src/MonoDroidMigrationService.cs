@@ -90,6 +90,7 @@ namespace JalneTia
             }
             if (!qualifiedUserSettings.Any()) return;
             var userSettings = GetUpToDateUserSettings(qualifiedUserSettings);
+            if (userSettings == null) return;
             ConstructNewSharedPreferences(userSettings);
         }
 
@@ -166,7 +167,7 @@ namespace JalneTia
             {
                 var firstSettingDescendant = settingDescendant.Attributes().FirstOrDefault(attr => attr.Name == "name");
                 if (firstSettingDescendant != null)
-                    dictionaryToReturn.Add(firstSettingDescendant.Value, settingDescendant.Value);
+                    dictionaryToReturn.Add(firstSettingDescendant.Value, settingDescendant.Attribute("value")?.Value ?? settingDescendant.Value);
             }
             return dictionaryToReturn;
         }
