@@ -29,7 +29,7 @@ public class NavigationHelper
         }
         else if (location != null)
         {
-            StartNavigationActivity($"{location.Latitude},{location.Longitude}");
+            StartNavigationActivity(FormattableString.Invariant($"{location.Latitude},{location.Longitude}"));
         }
     }
 
