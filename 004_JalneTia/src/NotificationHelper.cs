@@ -156,7 +156,7 @@ public class NotificationHelper
 
     public void ShowNotification(NotificationData notificationData)
     {
-        var notification = CreateNotification(notificationData, false, NotificationImportance.Default, notificationData.ChannelId);
+        var notification = CreateNotification(notificationData, false, NotificationImportance.Default, notificationData.ChannelId ?? DefaultChannelId);
 
         if (notification != null)
         {
