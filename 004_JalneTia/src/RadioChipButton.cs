@@ -179,10 +179,12 @@ public class OptionChipButton : Android.Widget.CheckBox
 
     private TextView ConstructTempTextView(string title)
     {
-        return new TextView(Context)
+        var textView = new TextView(Context)
         {
             Text = title
         };
+        textView.SetTextSize(ComplexUnitType.Px, TextSize);
+        return textView;
     }
 }
 
