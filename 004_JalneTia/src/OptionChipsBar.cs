@@ -198,7 +198,7 @@ namespace JalneTia
 
         public void Unbind()
         {
-            LegacyBindings.Dispose();
+            LegacyBindings?.Dispose();
         }
 
         public void UpdateSelectedValue(string value)
