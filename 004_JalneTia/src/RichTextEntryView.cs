@@ -537,7 +537,8 @@ namespace JalneTia
                             break;
                         }
 
-                        _boldButton.IsToggled = style.State;
+                        if (_boldButton != null)
+                            _boldButton.IsToggled = style.State;
                         break;
                     // When the bold button itself toggled the style, the editor's next state
                     // report is skipped once so it cannot flip the button back before the editor
@@ -550,7 +551,8 @@ namespace JalneTia
                             break;
                         }
 
-                        _italicButton.IsToggled = style.State;
+                        if (_italicButton != null)
+                            _italicButton.IsToggled = style.State;
                         break;
                     case "fontsizeselect":
                         var value = (string)style.Value;
