@@ -56,6 +56,7 @@ namespace JalneTia
 		List<SchedulerControlDay> _currentDays = new List<SchedulerControlDay>();
 		List<SchedulerControlDay> _nextDays = new List<SchedulerControlDay>();
 		List<SchedulerControlTimeSlot> _timeSlots = new List<SchedulerControlTimeSlot>();
+		List<IAppointment> _highlightedAppointments = new List<IAppointment>();
 		
 		System.Collections.IEnumerable _appointmentsSource;
 
@@ -809,6 +810,7 @@ namespace JalneTia
 
 		private void UpdateDays()
 		{
+			_highlightedAppointments = _prevDays.Union(_currentDays).Union(_nextDays).SelectMany(d => d.Appointments.Where(a => a.IsHighlighted).Select(a => a.Source)).ToList();
 			_prevDays.Clear ();
 			_currentDays.Clear();
 			_nextDays.Clear();
@@ -839,7 +841,7 @@ namespace JalneTia
 			float timeSlotsHeight = _timeSlots.Select(ts => ts.Bounds.Height).Sum();
 			float y = _verticalMargin;
 			
-			var highlightedAppointments = days.SelectMany(d => d.Appointments.Where(a => a.IsHighlighted).Select(a => a.Source)).ToList();
+			var highlightedAppointments = _highlightedAppointments.ToList();
 
 			for (int i = 0; i < GetDaysForMode(); i++)
 			{
