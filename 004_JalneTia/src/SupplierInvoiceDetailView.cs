@@ -71,6 +71,7 @@ namespace JalneTia
             _dueDate.LegacyBindings.Add("Value", ViewModel, "SupplierInvoice.DueDate");
             _dueDate.LegacyBindings.Add("IsEnabled", ViewModel, "SupplierInvoice.CanUpdate");
             _invoiceNumber.LegacyBindings.Add("Text", ViewModel, "SupplierInvoice.InvoiceNumber");
+            _invoiceNumber.LegacyBindings.Add("IsEnabled", ViewModel, "SupplierInvoice.CanUpdate");
 
             // ItemsSource is set directly before binding so the pick list has its options before
             // SelectedItem is bound; otherwise the selected method may not match an item.
