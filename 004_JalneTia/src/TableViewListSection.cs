@@ -370,6 +370,11 @@ namespace JalneTia
                 return; // not for this section
             }
 
+            if (itemView == AddButton || itemView == SecondaryButton || itemView == _noItemsHintTextView)
+            {
+                return;
+            }
+
             // Top buttons come before the items, so each visible one shifts the data index by one.
             // Example: add and secondary buttons on top, row 2 gives item 0.
             if (_isAddButtonVisible && _isAddNewButtonOnTop)
@@ -381,8 +386,6 @@ namespace JalneTia
                 itemViewIndex--;
             }
 
-            // The index is not checked against the item count, so a click on the hint or a bottom
-            // button reaches this lookup with a position past the last item.
             var args = new ListItemClickEventArgs(_itemsSource.ItemAtIndex(itemViewIndex), itemView);
             RaiseItemClick(args);
         }
