@@ -59,6 +59,16 @@ namespace JalneTia
             item.TableView = TableView;
             this.TableView?.NotifyItemsChanged();
         }
+
+        protected override void ClearItems()
+        {
+            foreach (var item in this)
+            {
+                item.TableView = null;
+            }
+            base.ClearItems();
+            this.TableView?.NotifyItemsChanged();
+        }
         
         /// <summary>
         /// Adds one at a time, so the table is notified once per section.
