@@ -104,8 +104,7 @@ namespace JalneTia
 
             /// <summary>
             /// async void because the download runs after binding; the holder may be rebound before
-            /// it ends, and the shown code does not check that the result still matches
-            /// _attachment.
+            /// it ends, so a result that no longer matches _attachment is dropped.
             /// </summary>
             public async void Bind(IAttachmentEntity noteAttachment)
             {
@@ -133,7 +132,13 @@ namespace JalneTia
 
                 // A failed preview download also falls back to the placeholder instead of leaving
                 // the spinner showing.
-                if (!await AttachmentHelper.DownloadAttachmentPreview(_attachment.Id.ToString(), documentPath, DownloadSize.Thumbnail))
+                var downloaded = await AttachmentHelper.DownloadAttachmentPreview(_attachment.Id.ToString(), documentPath, DownloadSize.Thumbnail);
+                if (_attachment != noteAttachment)
+                {
+                    return;
+                }
+
+                if (!downloaded)
                 {
                     ShowDefaultImage();
                     HideLoadingIndicator();
