@@ -48,7 +48,7 @@ public class WebBrowserView : WebViewClient
     }
 
     /// <summary>
-    /// Raised for any failed request, not only the main frame.
+    /// Only a failed main-frame request reports the page as failed.
     /// </summary>
     public override void OnReceivedError(Android.Webkit.WebView view,
         IWebResourceRequest request,
@@ -57,7 +57,8 @@ public class WebBrowserView : WebViewClient
         base.OnReceivedError(view,
             request,
             error);
-        OnPageFailedToLoad?.Invoke();
+        if (request.IsForMainFrame)
+            OnPageFailedToLoad?.Invoke();
     }
 
     /// <summary>
