@@ -318,7 +318,7 @@ namespace JalneTia
             catch (Exception ex)
             {
                 HideBusyIndicator();
-                Alert(ex.Message);
+                ex.HandleException();
             }
         }
 
