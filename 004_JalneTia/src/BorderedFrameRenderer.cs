@@ -22,7 +22,7 @@ public class BorderedFrameRenderer : FrameRenderer
         base.Draw(canvas);
 
         // A fully transparent border skips drawing.
-        if (Element == null || Element.BorderColor.Alpha <= 0)
+        if (Element == null || Element.BorderColor == null || Element.BorderColor.Alpha <= 0)
             return;
 
         Paint borderPaint = new Paint() { AntiAlias = true };
