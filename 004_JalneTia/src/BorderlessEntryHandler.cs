@@ -25,6 +25,7 @@ namespace JalneTia
     public class BorderlessEntryHandler : EntryHandler
     {
         private bool _set;
+        private static bool _mappingsRegistered;
 
         public BorderlessEntryHandler()
         {
@@ -41,11 +42,16 @@ namespace JalneTia
 
         private void RegisterPropertyHandlers()
         {
-            // The mapper is static and shared, so these appends apply to every EntryHandler and
-            // not just this subclass.
-            EntryHandler.Mapper.AppendToMapping(nameof(Microsoft.Maui.IEntry.ReturnType), OnReturnTypeChanged);
-            EntryHandler.Mapper.AppendToMapping(nameof(Microsoft.Maui.IEntry.Keyboard), OnKeyboardChanged);
-            EntryHandler.Mapper.AppendToMapping(nameof(Microsoft.Maui.IEntry.IsEnabled), OnIsEnabledChanged);
+            // The mapper is static and shared, so these are appended once, and each call goes to
+            // the handler itself when it is a BorderlessEntryHandler.
+            if (_mappingsRegistered)
+            {
+                return;
+            }
+            _mappingsRegistered = true;
+            EntryHandler.Mapper.AppendToMapping(nameof(Microsoft.Maui.IEntry.ReturnType), (h, e) => (h as BorderlessEntryHandler)?.OnReturnTypeChanged(h, e));
+            EntryHandler.Mapper.AppendToMapping(nameof(Microsoft.Maui.IEntry.Keyboard), (h, e) => (h as BorderlessEntryHandler)?.OnKeyboardChanged(h, e));
+            EntryHandler.Mapper.AppendToMapping(nameof(Microsoft.Maui.IEntry.IsEnabled), (h, e) => (h as BorderlessEntryHandler)?.OnIsEnabledChanged(h, e));
         }
 
         protected override AppCompatEditText CreatePlatformView()
