@@ -83,7 +83,8 @@ public class BorderlessNumericEntryRenderer : EntryRenderer
             if (eventArgs.PropertyName.Equals(VisualElement.IsEnabledProperty.PropertyName))
             {
                 var color = numericEntry.IsEnabled ? numericEntry.TextColor : numericEntry.PlaceholderColor;
-                Control.SetTextColor(color.ToAndroid());
+                if (color != null)
+                    Control.SetTextColor(color.ToAndroid());
             }
         }
 
