@@ -28,8 +28,16 @@ namespace JalneTia
             RegisterPropertyHandlers();
         }
 
+        private static bool propertyHandlersRegistered;
+
         private void RegisterPropertyHandlers()
         {
+            if (propertyHandlersRegistered)
+            {
+                return;
+            }
+            propertyHandlersRegistered = true;
+
             PickerHandler.Mapper.AppendToMapping(nameof(Microsoft.Maui.IPicker.TitleColor), OnTitleColorChanged);
             PickerHandler.Mapper.AppendToMapping(nameof(Microsoft.Maui.IPicker.IsEnabled), OnIsEnabledChanged);
             PickerHandler.Mapper.AppendToMapping(nameof(Microsoft.Maui.IPicker.SelectedIndex), OnSelectedIndexChanged);
@@ -52,7 +60,7 @@ namespace JalneTia
             ((MauiPicker)PlatformView).SetBackgroundResource(Resource.Drawable.Borderless_Entry_Underline_Small);
         }
 
-        private void OnTitleColorChanged(IPickerHandler handler, Microsoft.Maui.IPicker picker)
+        private static void OnTitleColorChanged(IPickerHandler handler, Microsoft.Maui.IPicker picker)
         {
             if (picker is not BorderlessPicker borderless)
             {
@@ -64,7 +72,7 @@ namespace JalneTia
             ((MauiPicker)handler.PlatformView).SetHintTextColor(borderless.PlaceholderTextColor.ToAndroid());
         }
 
-        private void OnIsEnabledChanged(IPickerHandler handler, Microsoft.Maui.IPicker picker)
+        private static void OnIsEnabledChanged(IPickerHandler handler, Microsoft.Maui.IPicker picker)
         {
             // A disabled picker shows its text in the title colour. A null colour leaves the
             // current colour unchanged.
@@ -77,7 +85,7 @@ namespace JalneTia
             ((MauiPicker)handler.PlatformView).SetTextColor(textColor.ToAndroid());
         }
 
-        public async void OnSelectedIndexChanged(IPickerHandler handler, Microsoft.Maui.IPicker picker)
+        public static async void OnSelectedIndexChanged(IPickerHandler handler, Microsoft.Maui.IPicker picker)
         {
             // Only a selection made while the picker has focus completes it. Index changes made in
             // code while unfocused are ignored.
