@@ -17,10 +17,17 @@ namespace JalneTia
             RegisterPropertyHandlers();
         }
 
+        private static bool s_paddingMapped;
+
         private void RegisterPropertyHandlers()
         {
-            // Add replaces any existing Padding mapping instead of appending to it.
-            ButtonHandler.Mapper.Add("Padding", OnPaddingChanged);
+            // Appended once so the existing Padding mapping still runs for every button.
+            if (s_paddingMapped)
+            {
+                return;
+            }
+            s_paddingMapped = true;
+            ButtonHandler.Mapper.AppendToMapping("Padding", OnPaddingChanged);
         }
 
         private void OnPaddingChanged(IButtonHandler handler, Microsoft.Maui.IButton button)
