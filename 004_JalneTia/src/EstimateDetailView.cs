@@ -489,10 +489,11 @@ namespace JalneTia
             // The header view is always the first and only item a header section is given when
             // built, so Items[0] is the group header for both new and reused sections.
             var headerView = (EstimateLineGroupSectionView)headerSection.Items[0].SetAutomationIdForView("LineGroupSection");
-            // Reused views keep bindings from their previous group, so these are cleared before
-            // the view is filled for the current group. The lines section is cleared the same way
+            // Reused views keep the bindings and status of their previous group, so these are
+            // cleared before the view is filled for the current group. The lines section is cleared the same way
             // further down.
             headerView.LegacyBindings.Clear();
+            headerView.Status = QuoteLineGroupSectionStatus.None;
 
             // A null group shows the generic lines caption and disables the header, so it cannot
             // be tapped. Data is set to null so the click handler has no group to edit.
