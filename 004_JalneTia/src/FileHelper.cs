@@ -187,8 +187,8 @@ using File = Java.IO.File;
                         // Detect file type to know if it is an image or not
                         var mimeTypeParent = GetMimeTypeParent(fileUri, contentResolver);
                         // Only the major type before '/' is compared, so any image subtype is
-                        // processed. A null MIME type throws here and ends up in the catch.
-                        if(mimeTypeParent.Split('/').FirstOrDefault().Equals("image", StringComparison.OrdinalIgnoreCase))
+                        // processed. A null MIME type takes the raw path.
+                        if(mimeTypeParent != null && mimeTypeParent.Split('/').FirstOrDefault().Equals("image", StringComparison.OrdinalIgnoreCase))
                         {
                             // Processing image
                             var assetPath = FileSystemHelper.ResolvePhysicalPath(fileUri, MainActivity.Instance);
