@@ -67,6 +67,11 @@ namespace JalneTia.Framework.Controls.Handlers
 
             using (Bitmap imageBitmap = BitmapFactory.DecodeFile(imageSource.File))
             {
+                if (imageBitmap == null)
+                {
+                    return null;
+                }
+
                 // Scale the image
                 using (Bitmap scaledBitmap = ScaleImage(imageBitmap))
                 {
