@@ -104,7 +104,7 @@ namespace JalneTia.Framework.Controls.Handlers.Views.SegmentedControls
             {
                 _textSize = value;
                 // Each styling setter restyles only the buttons already added. AddButton applies
-                // none of these settings.
+                // the current settings to each new button.
                 UpdateButtonsStyling();
             }
         }
@@ -247,6 +247,7 @@ namespace JalneTia.Framework.Controls.Handlers.Views.SegmentedControls
                     SelectedValue = button.Value;
             };
 
+            UpdateButtonStyling(button);
             this.AddView(button);
         }
 
