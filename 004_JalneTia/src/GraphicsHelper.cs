@@ -114,12 +114,13 @@ public static class GraphicsHelper
 
 
     /// <summary>
-    /// Cache key is colour and text size only; centerText takes effect only when a new paint is
-    /// made, so a cached paint keeps the alignment it was created with.
+    /// Cache key is colour, text size and alignment, so a cached paint always matches the
+    /// requested centerText.
     /// </summary>
     public static TextPaint CreateTextPaint(Color color, int textSize, bool centerText = false)
     {
-        var textPaint = _textPaintCache.FirstOrDefault(p => p.Color == color && p.TextSize == textSize);
+        var textPaint = _textPaintCache.FirstOrDefault(p => p.Color == color && p.TextSize == textSize
+            && Equals(p.TextAlign, centerText ? Paint.Align.Center : Paint.Align.Left));
 
         if (textPaint == null)
         {
