@@ -163,12 +163,13 @@ namespace JalneTia
             taskItem.LegacyBindings.Add("ItemsSource", this.ViewModel, "JobProduct.Job.JobTasks");
             taskItem.LegacyBindings.Add("SelectedItem", this.ViewModel, "JobProduct.JobTask");
             taskItem.LegacyBindings.Add("IsVisible", this.ViewModel, "JobProduct.Job.HasTasks");
-            // The cost date picker below is not gated on canUpdate, unlike the other editable
+            // The cost date picker below is gated on canUpdate, like the other editable
             // fields.
             taskItem.IsEnabled = canUpdate;
             section.Add(taskItem);
 
             var costIncurredDateItem = new ListDatePicker(this.Context, AppStrings.CostIncurredDate);
+            costIncurredDateItem.IsEnabled = canUpdate;
             costIncurredDateItem.LegacyBindings.Add("Value", this.ViewModel, "JobProduct.CostIncurredDate");
             costIncurredDateItem.Hint = AppStrings.Optional;
             section.Add(costIncurredDateItem);
