@@ -4,7 +4,7 @@ using Microsoft.Maui.ApplicationModel;
 
 namespace JalneTia
 {
-    [BroadcastReceiver(Exported = true)]
+    [BroadcastReceiver(Exported = false)]
     [IntentFilter(new[] { ActionProcessUpdate })]
     public class KillActivityBroadcastReceiver : BroadcastReceiver
     {
