@@ -356,7 +356,11 @@ namespace JalneTia
                 	RaiseAddButtonClick();
                 	return;
                 }
-                if (position == itemCount && _isRequestMoreItemsButtonVisible)
+                if (itemCount == 0 && _isNoItemsHintVisible)
+                {
+                    return;
+                }
+                if (position == itemCount + 1 && _isRequestMoreItemsButtonVisible)
                 {
                 	RaiseRequestMoreItems();
                 	return;
@@ -597,7 +601,8 @@ namespace JalneTia
             /// <summary>
             /// Row count rule. With no items and the hint visible, the hint is the only row, plus
             /// the add button when it comes first, giving 1 or 2. Otherwise one extra row is added
-            /// when either load-more or the add button is visible, never two. For example, 5 items
+            /// when either load-more or the add button is visible, and a second one when both are
+            /// visible and the add button comes first. For example, 5 items
             /// with load-more visible gives 6 rows, the last at position 5.
             /// </summary>
             public override int Count
@@ -617,6 +622,11 @@ namespace JalneTia
                     }
                     
                     if (_owner.IsRequestMoreItemsButtonVisible || _owner.IsAddButtonVisible)
+                    {
+                        itemCount++;
+                    }
+
+                    if (_owner.IsRequestMoreItemsButtonVisible && _owner.IsAddButtonVisible && _owner.IsAddButtonFirst)
                     {
                         itemCount++;
                     }
@@ -671,7 +681,7 @@ namespace JalneTia
                         // and we'll show the add button first
                         view = _owner.GetNoItemsHintTextView();
                     }
-                    else if (position == itemCount && _owner.IsRequestMoreItemsButtonVisible)
+                    else if (position == itemCount + 1 && _owner.IsRequestMoreItemsButtonVisible)
                     {
                         view = _owner.GetLoadMoreButton();
                     }
