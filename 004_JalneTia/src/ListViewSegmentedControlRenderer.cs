@@ -83,6 +83,10 @@ public partial class ListViewSegmentedControlRenderer : ViewRenderer<ListViewSeg
                 SetNativeControl(this.nativeControl);
             }
 
+            if (e.OldElement != null)
+                foreach (var oldTab in e.OldElement.Children)
+                    oldTab.TabTitleChanged -= this.TabTitleChanged;
+
             if (e.OldElement != null && this.nativeControl != null)
                 this.nativeControl.CheckedChange -= new System.EventHandler<RadioGroup.CheckedChangeEventArgs>(this.NativeControl_ValueChanged);
 
@@ -92,9 +96,8 @@ public partial class ListViewSegmentedControlRenderer : ViewRenderer<ListViewSeg
 
         private void TabTitleChanged(int index)
         {
-            // Titles are updated only while a segment is checked; with no selection the title
-            // change is skipped.
-            if (nativeControl.CheckedRadioButtonId != -1)
+            // Titles are updated whether or not a segment is checked.
+            if (nativeControl != null)
             {
                 RadioButton radioButton = (RadioButton)nativeControl.GetChildAt(index);
                 radioButton.Text = Element.Children[index].TabTitle;
@@ -129,6 +132,8 @@ public partial class ListViewSegmentedControlRenderer : ViewRenderer<ListViewSeg
                         var inflater = LayoutInflater.From(Context);
 
                         this.nativeControl = (RadioGroup)inflater.Inflate(Resource.Layout.ListViewSegmentedControl, null);
+                        var firstTab = Element.Children.FirstOrDefault(t => t.CanAccessTab);
+                        var lastTab = Element.Children.LastOrDefault(t => t.CanAccessTab);
                         for (int i = 0; i < base.Element.Children.Count; i++)
                         {
                             var tab = Element.Children[i];
@@ -142,13 +147,15 @@ public partial class ListViewSegmentedControlRenderer : ViewRenderer<ListViewSeg
                             likeRadioButton.SetPadding(paddingSide, 0, paddingSide, 0);
                             likeRadioButton.LayoutParameters = new RadioGroup.LayoutParams(0, ViewGroup.LayoutParams.WrapContent, 1f);
                             likeRadioButton.Text = tab.TabTitle;
-                            // The rebuild places the end shapes by position and skips the
-                            // CanAccessTab check, so hidden tabs show again.
-                            if (i == 0)
+                            if (!tab.CanAccessTab)
+                                likeRadioButton.Visibility = ViewStates.Gone;
+                            // The rebuild places the end shapes on the first and last accessible
+                            // tabs, as the first build does.
+                            if (tab == firstTab)
                             {
                                 likeRadioButton.SetBackgroundResource(Resource.Drawable.segment_list_control_left);
                             }
-                            else if (i == Element.Children.Count - 1)
+                            else if (tab == lastTab)
                             {
                                 likeRadioButton.SetBackgroundResource(Resource.Drawable.segment_list_control_right);
                             }
@@ -173,10 +180,10 @@ public partial class ListViewSegmentedControlRenderer : ViewRenderer<ListViewSeg
                     break;
 
                 case "SelectedTextColor":
-                    // Assumes a valid selected index; a negative SelectedSegment returns a null
-                    // child here.
+                    // A negative SelectedSegment returns a null child here, and then nothing is
+                    // coloured.
                     RadioButton radioButtonChecked = (RadioButton)((ViewGroup)this.nativeControl).GetChildAt((int)base.Element.SelectedSegment);
-                    radioButtonChecked.SetTextColor(base.Element.SelectedTextColor.ToAndroid());
+                    radioButtonChecked?.SetTextColor(base.Element.SelectedTextColor.ToAndroid());
                     break;
             }
 
@@ -224,6 +231,9 @@ public partial class ListViewSegmentedControlRenderer : ViewRenderer<ListViewSeg
             if (this.nativeControl != null)
             {
                 nativeControl.CheckedChange -= new System.EventHandler<RadioGroup.CheckedChangeEventArgs>(this.NativeControl_ValueChanged);
+                if (Element != null)
+                    foreach (var tab in Element.Children)
+                        tab.TabTitleChanged -= this.TabTitleChanged;
                 this.nativeControl.Dispose();
                 this.nativeControl = null;
                 _selectedSegment = null;
