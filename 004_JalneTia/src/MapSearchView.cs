@@ -21,6 +21,8 @@ namespace JalneTia
 	/// </summary>
 	public class MapSearchView : SearchableSelectItemView<Object>
 	{
+		private readonly Dictionary<Android.Views.View, object> itemsByView = new Dictionary<Android.Views.View, object>();
+
 		public MapSearchView(MainActivity mainActivity, SearchableSelectItemViewModel<Object> viewModel) : base(mainActivity, viewModel)
 		{
 			// Only phones get an extra Done button, which closes the modal view; other devices
@@ -64,9 +66,21 @@ namespace JalneTia
 
 			if (e.View != null)
 			{
-				// Picking any row completes the search with that item, whether it is staff, a job
-				// or an address.
-				e.View.Click += (s, ev) => this.ViewModel.SelectItemCompleted(false, e.Item);
+				// Picking any row completes the search with the item it was last bound to, whether
+				// it is staff, a job or an address.
+				var view = e.View;
+				view.Click += (s, ev) => this.ViewModel.SelectItemCompleted(false, this.itemsByView[view]);
+			}
+		}
+
+		protected override void OnBindItemView(BindListItemEventArgs e)
+		{
+			base.OnBindItemView(e);
+			// The list reuses a row for another item without asking for a new view.
+			this.itemsByView[e.View] = e.Item;
+			if (e.View is LabelImage labelImage && e.Item is GeoAddress address)
+			{
+				labelImage.Caption = address.FormattedAddress;
 			}
 		}
 
