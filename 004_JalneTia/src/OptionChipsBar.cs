@@ -149,7 +149,7 @@ namespace JalneTia
             // value.ToString() to the callback.
             button.Click += (sender, e) =>
             {
-                UpdateSelectedValue(value as string);
+                UpdateSelectedValue(value?.ToString());
                 click?.Invoke(value.ToString());
             };
 
