@@ -25,7 +25,7 @@ public class PermissionsRequestor
     /// <summary>
     /// Request code in the range 0 to 32767, used to match results for this permission.
     /// </summary>
-    readonly short _permissionRequestCode = Math.Abs((short)new Random(DateTime.Now.Millisecond).Next());
+    readonly short _permissionRequestCode = Math.Abs((short)new Random(DateTime.Now.Millisecond).Next(short.MaxValue + 1));
 
     bool _isFirstTry;
 
