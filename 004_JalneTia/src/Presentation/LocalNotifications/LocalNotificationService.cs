@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using Android.App;
 using Android.Content;
 using Android.Media;
@@ -19,6 +20,7 @@ public class LocalNotificationService : ILocalNotificationService
     private readonly Context _context;
     private readonly IMessagingService _messagingService;
     private readonly NotificationManager? _notificationManager;
+    private static int _lastNotificationId = Environment.TickCount;
     /// <summary>
     /// Every LocalNotificationType used must have an entry here, or lookups throw
     /// KeyNotFoundException.
@@ -77,9 +79,8 @@ public class LocalNotificationService : ILocalNotificationService
         // Tapping opens MainActivity with id, type, title and message as extras, read back into a
         // LocalNotification.
         Intent resultIntent = new(_context, typeof(MainActivity));
-        // The id is only the millisecond part of the clock, 0 to 999, so two notifications in
-        // different seconds can share an id and the later replaces the earlier.
-        int id = DateTime.Now.Millisecond;
+        // Each notification takes the next id from a counter seeded from the system tick count.
+        int id = Interlocked.Increment(ref _lastNotificationId);
         resultIntent.PutExtra(Mellatra.Core.Presentation.UserInterfaces.LocalNotifications.LocalNotificationKeys.Id, id.ToString());
         resultIntent.PutExtra(Mellatra.Core.Presentation.UserInterfaces.LocalNotifications.LocalNotificationKeys.Type, type.ToString());
         resultIntent.PutExtra(Mellatra.Core.Presentation.UserInterfaces.LocalNotifications.LocalNotificationKeys.Title, title);
