@@ -330,6 +330,12 @@ namespace JalneTia
 
         private async void ScrollToTopWithCallback(Action callback)
         {
+            if (ScrollY == 0)
+            {
+                callback();
+                return;
+            }
+
             _scrollCompletionSource = new TaskCompletionSource<bool>();
             ScrollChange += OnScrollChange;
             // Scrolling by minus the current offset lands exactly on ScrollY 0, which is the value
