@@ -655,34 +655,38 @@ namespace JalneTia
             
             await _busyIndicatorService.ShowAsync(AppStrings.TextAssistantGenerating);
 
-            var selectedText = await RichTextEditor.GetSelectedContentAsync();
-            // With no selection, the whole document is rewritten. Otherwise only the selection is
-            // sent and replaced.
-            if (string.IsNullOrEmpty(selectedText))
+            try
             {
-                var text = await RichTextEditor.GetAllContentAsync(); 
-                var result = await _textAssistantService.ImproveAsync(CreateImproveWritingRequest(shortcut, text));
-
-                // A null result leaves the text unchanged and does not set the generated flag.
-                if (result is not null)
+                var selectedText = await RichTextEditor.GetSelectedContentAsync();
+                // With no selection, the whole document is rewritten. Otherwise only the selection is
+                // sent and replaced.
+                if (string.IsNullOrEmpty(selectedText))
                 {
-                    await RichTextEditor.ReplaceTextAsync(result.Response);
-                    ViewModel.IsTextAssistantGenerated = true;
+                    var text = await RichTextEditor.GetAllContentAsync(); 
+                    var result = await _textAssistantService.ImproveAsync(CreateImproveWritingRequest(shortcut, text));
+
+                    // A null result leaves the text unchanged and does not set the generated flag.
+                    if (result is not null)
+                    {
+                        await RichTextEditor.ReplaceTextAsync(result.Response);
+                        ViewModel.IsTextAssistantGenerated = true;
+                    }
+                }
+                else
+                {
+                    var result = await _textAssistantService.ImproveAsync(CreateImproveWritingRequest(shortcut, selectedText));
+                    if (result is not null)
+                    {
+                        await RichTextEditor.ReplaceSelectedContentAsync(result.Response);
+                        ViewModel.IsTextAssistantGenerated = true;
+                    }
                 }
             }
-            else
+            finally
             {
-                var result = await _textAssistantService.ImproveAsync(CreateImproveWritingRequest(shortcut, selectedText));
-                if (result is not null)
-                {
-                    await RichTextEditor.ReplaceSelectedContentAsync(result.Response);
-                    ViewModel.IsTextAssistantGenerated = true;
-                }
+                // The busy indicator is hidden even if an awaited call throws.
+                await _busyIndicatorService.HideAsync();
             }
-
-            // If any awaited call throws, this is not reached and the busy indicator stays
-            // visible.
-            await _busyIndicatorService.HideAsync();
         }
 
         ImproveWritingRequest CreateImproveWritingRequest(ImproveWritingShortcut shortcut, string content)
@@ -707,17 +711,22 @@ namespace JalneTia
             
             await _busyIndicatorService.ShowAsync(AppStrings.TextAssistantGenerating);
 
-            var result = await DescriptionGenerator.GenerateDescription();
-
-            if (result is not null)
+            try
             {
-                await RichTextEditor.ReplaceTextAsync(result.Response);
-                ViewModel.IsTextAssistantGenerated = true;
-            }
+                var result = await DescriptionGenerator.GenerateDescription();
 
-            // As with ImproveWriting, an exception before this line leaves the busy indicator
-            // showing.
-            await _busyIndicatorService.HideAsync();
+                if (result is not null)
+                {
+                    await RichTextEditor.ReplaceTextAsync(result.Response);
+                    ViewModel.IsTextAssistantGenerated = true;
+                }
+            }
+            finally
+            {
+                // As with ImproveWriting, the busy indicator is hidden even if an earlier call
+                // throws.
+                await _busyIndicatorService.HideAsync();
+            }
         }
 
         protected override void Dispose(bool disposing)
