@@ -350,6 +350,7 @@ namespace JalneTia
 			
 			// Initialize properties
 			Orientation = Orientation.Vertical;
+			UpdateVisibleRange();
 			
 			// Initialize styles
 			_minBottomToolbarWidth = Resources.GetDimensionPixelSize(Resource.Dimension.SchedulerControlMinBottomToolbarWidth);
@@ -684,9 +685,8 @@ namespace JalneTia
 		
 		private void AppointmentsSourceCollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
 		{
-			// The field now holds whatever SortAppointmentItems returns, not the collection that
-			// was assigned.
-			_appointmentsSource = AppointmentHelper.SortAppointmentItems(_appointmentsSource);
+			// The field keeps the collection that was assigned; sorting happens when the days are
+			// built.
 			Update();
 		}
 
@@ -745,7 +745,7 @@ namespace JalneTia
 			// Slots stretch to fill the canvas but never shrink below the minimum height. For
 			// example, a 1000 px canvas with 20 px margins and 24 slots gives 960 / 24 = 40 px, or
 			// the minimum if that is larger.
-			int slotHeight = Math.Max(_slotMinHeight, ((_canvas.Height - top - bottom) / slotCount));
+			int slotHeight = Math.Max(_slotMinHeight, ((_canvas.Height - top - bottom) / Math.Max(1, slotCount)));
 
 			var slotWidth = GetTimeSlotWidth();
 
@@ -756,10 +756,10 @@ namespace JalneTia
 			int index = 0;
 			
 			var start = _dayStart;
-			var dayStartRemainder = start.TotalHours % _timeSlotDuration.TotalHours;
+			var dayStartRemainder = start.Ticks % _timeSlotDuration.Ticks;
 			if (dayStartRemainder != 0)
 			{
-				start = start.Add(TimeSpan.FromHours(dayStartRemainder));
+				start = start.Add(TimeSpan.FromTicks(_timeSlotDuration.Ticks - dayStartRemainder));
 			}
 			
 			for (var time = start; time < _dayEnd; time += _timeSlotDuration)
@@ -858,7 +858,7 @@ namespace JalneTia
 
 				// Appointments whose end is not after their start are dropped. A pending new
 				// appointment is added to every day and shown highlighted.
-				var appointments = _appointmentsSource.Cast<IAppointment>().Where(x => x.EndTime > x.StartTime).ToList();
+				var appointments = AppointmentHelper.SortAppointmentItems(_appointmentsSource).Cast<IAppointment>().Where(x => x.EndTime > x.StartTime).ToList();
 				if (_newAppointment != null)
 				{
 					appointments.Add(_newAppointment);
