@@ -202,6 +202,9 @@ public class SchedulerControlAppointment
     /// </summary>
     public bool IntersectsWith(DateTime startTime, DateTime endTime)
     {
+        if (EndTime < DateTimeHelper.StartOfDay(startTime) || StartTime > DateTimeHelper.EndOfDay(endTime))
+            return false;
+
         var startA = (float)GetStartTimeForDate(startTime).TimeOfDay.TotalHours;
         // The end is clamped to the day of endTime, not startTime, so both arguments should fall
         // on the same date.
