@@ -32,7 +32,7 @@ namespace JalneTia
         /// <summary>
         /// Resolves to the file name and bytes on success, and to (null, null) when the size check
         /// fails, on error or on cancel; it does not fault. The busy indicator is hidden on every
-        /// one of those paths except when the constructor or call throws before the size check.
+        /// one of those paths.
         /// </summary>
         public Task<(string, byte[])> DoVideoCompression(VideoCompressionParamsDroid compressionParams)
         {
@@ -74,6 +74,7 @@ namespace JalneTia
             catch (Exception exception)
             {
                 FileErrorHelper.HandleknownException(exception, AppStrings.ErrorCompressingVideo);
+                _userInterfaceService.HideBusyIndicator();
                 tcs.SetResult((null, null));
             }
 
