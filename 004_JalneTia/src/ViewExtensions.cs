@@ -73,9 +73,9 @@ namespace JalneTia
         {
             foreach (var childView in viewGroup.GetChildViews())
             {
-                // IsSubclassOf is false for an exact T, so only derived types are collected; the
+                // Views of type T or derived from it are collected; the
                 // search is depth first in child order.
-                if (childView.GetType().IsSubclassOf(typeof(T)))
+                if (childView is T)
                     results.Add((T)childView);
 
                 if (childView is ViewGroup childViewGroup)
