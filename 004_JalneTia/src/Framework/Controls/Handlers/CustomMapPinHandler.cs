@@ -23,9 +23,18 @@ namespace JalneTia.Framework.Controls.Handlers
             RegisterHandlerProperties();
         }
 
+        private static bool _mappingRegistered;
+
         private void RegisterHandlerProperties()
         {
-            Mapper.AppendToMapping(nameof(MapPin.PinImage), OnPinImageChanged);
+            // The mapper is static and shared, so the mapping is appended once, and each call
+            // goes to the pin's own handler.
+            if (_mappingRegistered)
+            {
+                return;
+            }
+            _mappingRegistered = true;
+            Mapper.AppendToMapping(nameof(MapPin.PinImage), (h, v) => (h as CustomMapPinHandler)?.OnPinImageChanged(h, v));
         }
 
         private void OnPinImageChanged(IMapPinHandler handler, IMapPin virtualView)
