@@ -26,25 +26,33 @@ public class TintableImageHandler : ImageHandler
         RegisterPropertyHandlers();
     }
 
+    static bool _propertyHandlersRegistered;
+
     void RegisterPropertyHandlers()
     {
+        // The mapper is static and shared, so the mappings are appended once.
+        if (_propertyHandlersRegistered)
+        {
+            return;
+        }
+        _propertyHandlersRegistered = true;
         // Both mappings are appended, so the base handling of each property still runs first.
         Mapper.AppendToMapping(TintableImage.TintColorProperty.PropertyName, OnTintColorChanged);
         // The tint is reapplied whenever the source changes as well as when the colour changes.
         Mapper.AppendToMapping(nameof(Microsoft.Maui.Controls.Image.Source), OnSourceChanged);
     }
 
-    void OnSourceChanged(IImageHandler handler, IImage image)
+    static void OnSourceChanged(IImageHandler handler, IImage image)
     {
         SetTint(handler, image);
     }
 
-    void OnTintColorChanged(IImageHandler handler, IImage image)
+    static void OnTintColorChanged(IImageHandler handler, IImage image)
     {
         SetTint(handler, image);
     }
 
-    void SetTint(IImageHandler handler, IImage image)
+    static void SetTint(IImageHandler handler, IImage image)
     {
         var imageView = (Android.Widget.ImageView)handler.PlatformView;
 
