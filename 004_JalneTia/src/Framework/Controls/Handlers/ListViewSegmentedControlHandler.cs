@@ -27,8 +27,16 @@ namespace JalneTia.Framework.Controls.Handlers
             RegisterPropertyHandlers();
         }
 
+        static bool _propertyHandlersRegistered;
+
         void RegisterPropertyHandlers()
         {
+            // ViewMapper is static and shared, so the mappings are appended once.
+            if (_propertyHandlersRegistered)
+            {
+                return;
+            }
+            _propertyHandlersRegistered = true;
             ViewMapper.AppendToMapping(nameof(ListViewSegmentedControl.IsEnabled), OnIsEnabledChanged);
             // TintColor and DisabledColor only trigger a recolour; the colours used come from
             // StyleHelper, not from these properties.
@@ -38,14 +46,14 @@ namespace JalneTia.Framework.Controls.Handlers
             ViewMapper.AppendToMapping(nameof(ListViewSegmentedControl.SelectedSegment), OnSelectedSegmentChanged);
         }
 
-        void OnIsEnabledChanged(IViewHandler handler, IView virtualView)
+        static void OnIsEnabledChanged(IViewHandler handler, IView virtualView)
         {
             // The selected-button colour depends on IsEnabled, so enabling or disabling recolours
             // the buttons.
             OnBackgroundChanged(handler, virtualView);
         }
 
-        void OnBackgroundChanged(IViewHandler handler, IView virtualView)
+        static void OnBackgroundChanged(IViewHandler handler, IView virtualView)
         {
             if (handler.PlatformView is not SegmentedControl control || virtualView is not ListViewSegmentedControl listviewSegmentedControl)
             {
@@ -56,7 +64,7 @@ namespace JalneTia.Framework.Controls.Handlers
             control.ButtonBackgroundColor = StyleHelper.White.ToAndroid();
         }
 
-        private void OnSelectedSegmentValueChanged(IViewHandler handler, IView virtualView)
+        private static void OnSelectedSegmentValueChanged(IViewHandler handler, IView virtualView)
         {
             if (handler.PlatformView is not SegmentedControl control || virtualView is not ListViewSegmentedControl listviewSegmentedControl)
             {
@@ -66,7 +74,7 @@ namespace JalneTia.Framework.Controls.Handlers
             control.SelectedValue = listviewSegmentedControl.SelectedSegmentValue;
         }
 
-        private void OnSelectedSegmentChanged(IViewHandler handler, IView virtualView)
+        private static void OnSelectedSegmentChanged(IViewHandler handler, IView virtualView)
         {
             if (handler.PlatformView is not SegmentedControl control || virtualView is not ListViewSegmentedControl listviewSegmentedControl)
             {
