@@ -167,9 +167,8 @@ public class NotificationHelper
 
     private void PresentNotification(Notification notification, string identifierTag = null)
     {
-        // The id is the current millisecond, 0 to 999, so two notifications in the same
-        // millisecond slot with the same tag replace each other.
-        var notificationId = DateTime.Now.Millisecond;
+        // Each notification takes the next id from the counter local notifications use too.
+        var notificationId = Presentation.LocalNotifications.LocalNotificationService.NextNotificationId();
 
         var notificationManager = GetContextForNotification().GetSystemService(Service.NotificationService) as NotificationManager;
 

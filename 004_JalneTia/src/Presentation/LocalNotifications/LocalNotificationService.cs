@@ -21,6 +21,12 @@ public class LocalNotificationService : ILocalNotificationService
     private readonly IMessagingService _messagingService;
     private readonly NotificationManager? _notificationManager;
     private static int _lastNotificationId = Environment.TickCount;
+
+    /// <summary>
+    /// The next notification id; NotificationHelper takes its ids here too, so no two
+    /// notifications share one.
+    /// </summary>
+    internal static int NextNotificationId() => Interlocked.Increment(ref _lastNotificationId);
     /// <summary>
     /// Every LocalNotificationType used must have an entry here, or lookups throw
     /// KeyNotFoundException.
@@ -80,7 +86,7 @@ public class LocalNotificationService : ILocalNotificationService
         // LocalNotification.
         Intent resultIntent = new(_context, typeof(MainActivity));
         // Each notification takes the next id from a counter seeded from the system tick count.
-        int id = Interlocked.Increment(ref _lastNotificationId);
+        int id = NextNotificationId();
         resultIntent.PutExtra(Mellatra.Core.Presentation.UserInterfaces.LocalNotifications.LocalNotificationKeys.Id, id.ToString());
         resultIntent.PutExtra(Mellatra.Core.Presentation.UserInterfaces.LocalNotifications.LocalNotificationKeys.Type, type.ToString());
         resultIntent.PutExtra(Mellatra.Core.Presentation.UserInterfaces.LocalNotifications.LocalNotificationKeys.Title, title);
