@@ -399,6 +399,16 @@ public class OfficeTests(ProgramFixture fixture)
         var note = OnScreen<QuickPickPhotosNoteDetailViewModel>();
         Assert.Equal("Boiler manual.pdf", Assert.Single(note.FileAttachmentsViewData).FileName);
         Device.Tap("Cancel");
+
+        // Picked for a job note, a file whose extension names no MIME type is attached as it is.
+        var jobNote = Device.Run(() => new JobNoteDetailViewModel(Workspace));
+        Device.Run(() => jobNote.AddNew(job));
+        Device.Run(jobNote.AddNewNoteAttachment);
+        Device.Screen();
+        Device.Tap(Device.Run(() => AppStrings.PickPhotoFromLibrary));
+        Device.Pick(NewFile("Boiler wiring.dwg", System.Text.Encoding.ASCII.GetBytes("AC1032 boiler wiring")));
+        Assert.Equal("Boiler wiring.dwg", ((JobNoteAttachmentEntity)Assert.Single(jobNote.Note.NoteAttachments)).FileName);
+        Device.Tap("Cancel");
     }
 
     [Fact]
