@@ -133,7 +133,8 @@ public class DeviceTests(ProgramFixture fixture)
         }
         Assert.Contains(Device.Run(() => AppStrings.UnhandledExceptionMessage), Device.Screen());
         Device.Tap(AppStrings.OK);
-        Device.Run(ServiceManager.UserInterfaceService.HideBusyIndicator);
+        // The busy indicator went with the error: no dialog is left over the screen.
+        Assert.Equal(0, Device.Run(() => Android.App.Dialog.Showing.Count));
     }
 
     [Fact]
