@@ -526,6 +526,9 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
         Device.Run(() => map.OpenSearchAsync());
         var search = OnScreen<MapSearchViewModel>();
         Device.Screen();
+        // A second search reuses the first one's rows; the row shows and picks the address found now.
+        Device.Type("Search map description", site[2..^7]);
+        Device.WaitForIdle();
         Device.Type("Search map description", town);
         Device.WaitForIdle();
         var found = Assert.IsType<GeoAddress>(Assert.Single(search.Items));
