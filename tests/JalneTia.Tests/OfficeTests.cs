@@ -132,8 +132,14 @@ public class OfficeTests(ProgramFixture fixture)
         Device.Tap(marker);
         var opened = OnScreen<ScheduleItemDetailViewModel>();
         Assert.Equal(appointment.Id, Device.Run(() => opened?.ScheduleItem.Id));
+        // Working hours moved on to start at the old end are taken up when the day shows again.
+        var errors = Device.Messages.Count;
+        var options = Device.Run(() => AppContext.Current.SystemOptions);
+        Device.Run(() => (options.WorkingDayStart, options.WorkingDayEnd) = (options.WorkingDayEnd, options.WorkingDayEnd + 3));
         Device.Run(() => opened.Cancel());
         Device.WaitForIdle();
+        Device.Run(() => MellatraDomainContext.Default.RevertEntity(options));
+        Assert.DoesNotContain(Device.Messages.Skip(errors), m => m.StartsWith("app error"));
         fixture.Run(() => reopened.DismissModalViewAsync());
         fixture.Run(() => scheduler.DismissModalViewAsync());
     }
