@@ -580,9 +580,6 @@ namespace JalneTia
         
         private void AppointmentsSourceCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            // The sort order decides the order of day.Appointments, which decides column
-            // assignment: earlier appointments take the leftmost free columns.
-            _appointmentsSource = AppointmentHelper.SortAppointmentItems(_appointmentsSource);
             this.Update();
         }
 
@@ -629,7 +626,7 @@ namespace JalneTia
             // Slots share the canvas height but never drop below the minimum. Example: a 1000 px
             // canvas with 10 px margins and 24 slots gives 980 / 24 = 40 px, using integer
             // division.
-            var slotHeight = Math.Max(_slotMinHeight, (_canvas.Height - topMargin - bottomMargin) / totalSlots);
+            var slotHeight = Math.Max(_slotMinHeight, (_canvas.Height - topMargin - bottomMargin) / Math.Max(1, totalSlots));
 
             var slotWidth = GetTimeSlotWidth();
             var height = this.Height;
@@ -640,10 +637,10 @@ namespace JalneTia
             var time = _dayStart;
 
             // Fix up rounding issues if the slot duration doesn't cleanly fit into the day duration.
-            var diff = time.TotalHours % _timeSlotDuration.TotalHours;
+            var diff = time.Ticks % _timeSlotDuration.Ticks;
             if (diff != 0)
             {
-                time = time.Add(TimeSpan.FromHours(diff));
+                time = time.Add(TimeSpan.FromTicks(_timeSlotDuration.Ticks - diff));
             }
 
             while (time < _dayEnd)
@@ -754,8 +751,10 @@ namespace JalneTia
                 // always exist for the header.
                 days.Add(day);
 
-                // Find all the appointments on the passed-in date range.
-                var appointments = _appointmentsSource.Cast<IAppointment>().Where(a => a.EndTime > a.StartTime).ToList();
+                // Find all the appointments on the passed-in date range. The sort order decides the
+                // order of day.Appointments, which decides column assignment: earlier appointments
+                // take the leftmost free columns.
+                var appointments = AppointmentHelper.SortAppointmentItems(_appointmentsSource).Cast<IAppointment>().Where(a => a.EndTime > a.StartTime).ToList();
 
                 // Add the empty new appointment so that we can support drag-to-create.
                 if (_newAppointment != null)
