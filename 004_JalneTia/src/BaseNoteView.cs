@@ -134,7 +134,8 @@ namespace JalneTia
                 if (ViewModel.IsAttachingAFile)
                     attachmentView.IsEnabled = false;
 
-                attachmentView.ExtraActionsButtonClicked += () => ViewModel.ShowAttachmentActions((TNoteAttachmentEntity)e.Item);
+                // Rows are reused for other attachments, so the actions are for the one the row shows.
+                attachmentView.ExtraActionsButtonClicked += () => ViewModel.ShowAttachmentActions((TNoteAttachmentEntity)attachmentView.Attachment);
 
                 e.View = attachmentView;
             };
