@@ -449,6 +449,31 @@ public class OfficeTests(ProgramFixture fixture)
     }
 
     [Fact]
+    public void Job16_Notes_DeletingFromAnAttachmentRowsActionsDeletesTheFileTheRowShows()
+    {
+        fixture.SignIn();
+        var job = NewJob(ProgramFixture.Unique("Boiler wiring"));
+        var note = Device.Run(() => new JobNoteDetailViewModel(Workspace));
+        Device.Run(() => note.AddNew(job));
+        foreach (var name in new[] { "Floor plan.pdf", "Pipe plan.pdf", "Wiring plan.pdf" })
+        {
+            Device.Run(note.AddNewNoteAttachment);
+            Device.Screen();
+            Device.Tap(Device.Run(() => AppStrings.PickPhotoFromLibrary));
+            Device.Pick(NewFile(name, ApiServer.Pdf.Render([name])));
+        }
+
+        // The rows are rebuilt for each file added; the first row's actions are still for the first file.
+        Device.Screen();
+        Device.Tap(Device.Items.First(i => i.Target is Android.Widget.ImageButton).Index.ToString());
+        Device.Tap(Device.Run(() => AppStrings.Delete));
+        Device.Tap("Button1");
+        Assert.Equal(["Pipe plan.pdf", "Wiring plan.pdf"], Device.Run(() => note.Note.NoteAttachments.Cast<JobNoteAttachmentEntity>().Select(a => a.FileName).Order().ToArray()));
+        Device.Run(note.CancelAdd);
+        Device.WaitForIdle();
+    }
+
+    [Fact]
     public void Attachments_BlacklistedAndOversizedFilesAreRefusedAndBlockTheNote()
     {
         fixture.SignIn();
