@@ -146,8 +146,9 @@ namespace JalneTia
                 {
                     view.IsEnabled = false;
                 }
+                // Rows are reused for other attachments, so the actions are for the one the row shows.
                 view.ExtraActionsButtonClicked += () =>
-                    ViewModel.ShowAttachmentActions((TNoteAttachmentEntity)e.Item);
+                    ViewModel.ShowAttachmentActions((TNoteAttachmentEntity)view.Attachment);
                 e.View = view;
             };
             section.ItemClick += (s, e) => ViewModel.ShowAttachmentPreview((TNoteAttachmentEntity)e.Item);
