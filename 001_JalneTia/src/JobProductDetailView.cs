@@ -153,8 +153,8 @@ namespace JalneTia
 			jobTasks.IsEnabled = isEditable;
 			section.Add (jobTasks);
 
-			// The incurred date picker is not disabled by isEditable, unlike the other edit rows.
 			var incurredOn = new ListDatePicker (Context, AppStrings.CostIncurredDate);
+			incurredOn.IsEnabled = isEditable;
 			incurredOn.Bindings.Add ("Value", ViewModel, "JobProduct.CostIncurredDate");
 			incurredOn.Hint = AppStrings.Optional;
 			section.Add (incurredOn);
