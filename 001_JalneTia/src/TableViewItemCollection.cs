@@ -38,5 +38,11 @@ namespace JalneTia
 			base.SetItem(index, item);
 			_section.NotifyItemsChanged();
 		}
+
+		protected override void ClearItems()
+		{
+			base.ClearItems();
+			_section.NotifyItemsChanged();
+		}
 	}
 }
