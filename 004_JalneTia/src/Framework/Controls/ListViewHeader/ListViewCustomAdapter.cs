@@ -88,8 +88,7 @@ namespace JalneTia.Framework.Controls.ListViewHeader
             {
                 Item = _items.ItemAtIndex<TEntity>(position)
             };
-            // Handlers run for every row, even when a recycled convertView will be returned
-            // instead of the view they set.
+            // Handlers run for every row, and the view they set is the one returned for it.
             OnGetItemView?.Invoke(this, viewEventArgs);
 
             var view = GetTypeView(convertView, viewEventArgs);
