@@ -39,7 +39,6 @@ namespace JalneTia
         private List<SchedulerControlDay> _currentDays = new List<SchedulerControlDay>();
         private List<SchedulerControlDay> _nextDays = new List<SchedulerControlDay>();
         private List<SchedulerControlTimeSlot> _timeSlots = new List<SchedulerControlTimeSlot>();
-        private List<IAppointment> _highlightedAppointments = new List<IAppointment>();
         private DateTime _currentDate = DateTime.MinValue;
         private DateTime _visibleRangeStart = DateTime.MinValue;
         private DateTime _visibleRangeEnd = DateTime.MinValue;
@@ -696,7 +695,8 @@ namespace JalneTia
         {
             // The lists are cleared before the guards, so the canvas shows nothing while the width
             // is 0 or there is no source.
-            _highlightedAppointments = _prevDays.Union(_currentDays).Union(_nextDays)
+            // Get all the currently highlighted appointments.
+            var highlightedAppointments = _prevDays.Union(_currentDays).Union(_nextDays)
                 .SelectMany(d => d.Appointments.Where(a => a.IsHighlighted).Select(a => a.Source))
                 .ToList();
             _prevDays.Clear();
@@ -705,31 +705,41 @@ namespace JalneTia
 
             if (this.Width == 0) return;
             if (_appointmentsSource == null) return;
+
+            // Find all the appointments. The sort order decides the order of day.Appointments,
+            // which decides column assignment: earlier appointments take the leftmost free columns.
+            var appointments = AppointmentHelper.SortAppointmentItems(_appointmentsSource).Cast<IAppointment>().Where(a => a.EndTime > a.StartTime).ToList();
+
+            // Add the empty new appointment so that we can support drag-to-create.
+            if (_newAppointment != null)
+            {
+                // The drag-to-create placeholder skips the EndTime > StartTime filter above
+                // and is always marked highlighted.
+                appointments.Add(_newAppointment);
+                highlightedAppointments.Add(_newAppointment);
+            }
             
             // Get the start of the previous block.
             var rangeStart = _visibleRangeStart.AddDays(-GetDaysForMode());
             // Three consecutive blocks are built, each one period long: previous, current and
             // next. Example: in week mode with a visible range starting on a Monday, the blocks
             // start on the Monday before, that Monday, and the Monday after.
-            UpdateDays(_prevDays, rangeStart);
+            UpdateDays(_prevDays, rangeStart, appointments, highlightedAppointments);
 
             // Get the start of the currently visibile block.
             rangeStart = rangeStart.AddDays(GetDaysForMode());
-            UpdateDays(_currentDays, rangeStart);
+            UpdateDays(_currentDays, rangeStart, appointments, highlightedAppointments);
 
             // Get the start of the next block.
             rangeStart = rangeStart.AddDays(GetDaysForMode());
-            UpdateDays(_nextDays, rangeStart);
+            UpdateDays(_nextDays, rangeStart, appointments, highlightedAppointments);
         }
 
-        private void UpdateDays(List<SchedulerControlDay> days, DateTime rangeStart)
+        private void UpdateDays(List<SchedulerControlDay> days, DateTime rangeStart, List<IAppointment> appointments, List<IAppointment> highlightedAppointments)
         {
             var dayWidth = GetDayWidth();
             var dayHeight = _timeSlots.Sum(ts => ts.Bounds.Height);
             var y = _verticalMargin;
-
-            // Get all the currently highlighted appointments.
-            var highlightedAppointments = _highlightedAppointments.ToList();
 
             // Loop through each day and assemble the control-specific appointment wrapper.
             for (int i = 0; i < GetDaysForMode(); i++)
@@ -750,20 +760,6 @@ namespace JalneTia
                 // A day is added even when it has no appointments, so day columns and their Bounds
                 // always exist for the header.
                 days.Add(day);
-
-                // Find all the appointments on the passed-in date range. The sort order decides the
-                // order of day.Appointments, which decides column assignment: earlier appointments
-                // take the leftmost free columns.
-                var appointments = AppointmentHelper.SortAppointmentItems(_appointmentsSource).Cast<IAppointment>().Where(a => a.EndTime > a.StartTime).ToList();
-
-                // Add the empty new appointment so that we can support drag-to-create.
-                if (_newAppointment != null)
-                {
-                    // The drag-to-create placeholder skips the EndTime > StartTime filter above
-                    // and is always marked highlighted.
-                    appointments.Add(_newAppointment);
-                    highlightedAppointments.Add(_newAppointment);
-                }
 
                 // Initialize each appointment.
                 foreach (var appointment in appointments)

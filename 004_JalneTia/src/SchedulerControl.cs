@@ -56,7 +56,6 @@ namespace JalneTia
 		List<SchedulerControlDay> _currentDays = new List<SchedulerControlDay>();
 		List<SchedulerControlDay> _nextDays = new List<SchedulerControlDay>();
 		List<SchedulerControlTimeSlot> _timeSlots = new List<SchedulerControlTimeSlot>();
-		List<IAppointment> _highlightedAppointments = new List<IAppointment>();
 		
 		System.Collections.IEnumerable _appointmentsSource;
 
@@ -810,7 +809,7 @@ namespace JalneTia
 
 		private void UpdateDays()
 		{
-			_highlightedAppointments = _prevDays.Union(_currentDays).Union(_nextDays).SelectMany(d => d.Appointments.Where(a => a.IsHighlighted).Select(a => a.Source)).ToList();
+			var highlightedAppointments = _prevDays.Union(_currentDays).Union(_nextDays).SelectMany(d => d.Appointments.Where(a => a.IsHighlighted).Select(a => a.Source)).ToList();
 			_prevDays.Clear ();
 			_currentDays.Clear();
 			_nextDays.Clear();
@@ -822,26 +821,33 @@ namespace JalneTia
 			if (_appointmentsSource == null)
 				return;
 
+			// Appointments whose end is not after their start are dropped. A pending new
+			// appointment is added to every day and shown highlighted.
+			var appointments = AppointmentHelper.SortAppointmentItems(_appointmentsSource).Cast<IAppointment>().Where(x => x.EndTime > x.StartTime).ToList();
+			if (_newAppointment != null)
+			{
+				appointments.Add(_newAppointment);
+				highlightedAppointments.Add(_newAppointment);
+			}
+
 			// Three ranges are built back to back: the range before the visible one, the visible
 			// one, and the range after. Each is one day long in day mode and seven days long in
 			// week mode.
 			var rangeStart = _visibleRangeStart.AddDays(-GetDaysForMode());
-			UpdateDays(_prevDays, rangeStart);
+			UpdateDays(_prevDays, rangeStart, appointments, highlightedAppointments);
 
 			rangeStart = rangeStart.AddDays(GetDaysForMode());
-			UpdateDays(_currentDays, rangeStart);
+			UpdateDays(_currentDays, rangeStart, appointments, highlightedAppointments);
 
 			rangeStart = rangeStart.AddDays(GetDaysForMode());
-			UpdateDays(_nextDays, rangeStart);
+			UpdateDays(_nextDays, rangeStart, appointments, highlightedAppointments);
 		}
 
-		private void UpdateDays(List<SchedulerControlDay> days, DateTime rangeStart)
+		private void UpdateDays(List<SchedulerControlDay> days, DateTime rangeStart, List<IAppointment> appointments, List<IAppointment> highlightedAppointments)
 		{
 			var dayWidth = GetDayWidth();
 			float timeSlotsHeight = _timeSlots.Select(ts => ts.Bounds.Height).Sum();
 			float y = _verticalMargin;
-			
-			var highlightedAppointments = _highlightedAppointments.ToList();
 
 			for (int i = 0; i < GetDaysForMode(); i++)
 			{
@@ -855,15 +861,6 @@ namespace JalneTia
 				day.Date = date;
 				day.Bounds = new RectangleF(x, y, dayWidth, timeSlotsHeight);
 				days.Add(day);
-
-				// Appointments whose end is not after their start are dropped. A pending new
-				// appointment is added to every day and shown highlighted.
-				var appointments = AppointmentHelper.SortAppointmentItems(_appointmentsSource).Cast<IAppointment>().Where(x => x.EndTime > x.StartTime).ToList();
-				if (_newAppointment != null)
-				{
-					appointments.Add(_newAppointment);
-					highlightedAppointments.Add(_newAppointment);
-				}
 
 				foreach (IAppointment appointment in appointments)
 				{
