@@ -93,36 +93,16 @@ namespace JalneTia
         {
             var builder = new AlertDialog.Builder(Context);
 
-            var buttonHandled = false;
-            // A null okButton still gets a positive button, captioned with an empty string.
-            builder.SetPositiveButton(okButton?.Caption ?? string.Empty, (s, args) =>
-            {
-                buttonHandled = true;
-                okButton?.Action?.Invoke();
-                // A button tap also dismisses the dialog; buttonHandled keeps the dismiss listener
-                // from calling EndShow a second time.
-                EndShow();
-            });
+            // A null okButton still gets a positive button, captioned with an empty string. A
+            // button tap also dismisses the dialog, whose dismiss listener calls EndShow once.
+            builder.SetPositiveButton(okButton?.Caption ?? string.Empty, (s, args) => okButton?.Action?.Invoke());
 
             if (customButton != null)
             {
-                builder.SetNeutralButton(customButton.Caption ?? string.Empty, (s, args) =>
-                {
-                    buttonHandled = true;
-                    customButton.Action?.Invoke();
-                    EndShow();
-                });
+                builder.SetNeutralButton(customButton.Caption ?? string.Empty, (s, args) => customButton.Action?.Invoke());
             }
 
-            builder.SetOnDismissListener(new OnDismissListener(() =>
-            {
-                if (buttonHandled)
-                {
-                    return;
-                }
-
-                EndShow();
-            }));
+            builder.SetOnDismissListener(new OnDismissListener(() => EndShow()));
             builder.SetMessage(message);
             builder.SetTitle(title);
 
@@ -226,11 +206,8 @@ namespace JalneTia
             alertDialogBuilder.SetMessage(message ?? string.Empty);
             alertDialogBuilder.SetTitle(title ?? "");
 
-            alertDialogBuilder.SetPositiveButton(AppStrings.OK, (s, e) =>
-            {
-                callback?.Invoke();
-                (s as IDialogInterface)?.Dismiss();
-            });
+            // The tap also dismisses the dialog, whose dismiss listener calls EndShow.
+            alertDialogBuilder.SetPositiveButton(AppStrings.OK, (s, e) => callback?.Invoke());
 
             alertDialogBuilder.SetOnDismissListener(new OnDismissListener(() =>
             {
