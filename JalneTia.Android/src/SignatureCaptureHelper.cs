@@ -66,7 +66,7 @@ namespace JalneTia {
         }
     }
 
-#if JALNETIA_001_COPIES // DrawingHelper and SizeT are built from 004; this file adds SignatureCaptureHelper
+#if OLDER_COPY // DrawingHelper and SizeT are built from GraphicsHelper.cs; this file adds SignatureCaptureHelper
     public static class DrawingHelper {
         public static SizeF Rotate(this SizeF size) {
             return new SizeF(size.Height, size.Width);

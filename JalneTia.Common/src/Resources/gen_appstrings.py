@@ -11,7 +11,7 @@ from xml.sax.saxutils import escape
 
 ROOT = sys.argv[1]          # repository root
 OUT = sys.argv[2]           # folder for AppStrings.resx and AppStrings.Designer.cs
-PARTS = ["001_JalneTia", "002_MellatraCore", "003_JalneTia", "004_JalneTia"]
+PARTS = ["Mellatra.Core", "JalneTia.Common", "JalneTia.Android"]
 
 names = set()
 formats = {}                # name -> number of arguments passed

@@ -9,7 +9,7 @@ using System.Collections.Generic;
 
 namespace JalneTia
 {
-#if JALNETIA_001_COPIES // CustomerMatchListView is built from 004; this file adds CustomerMatchNewCustomerView
+#if OLDER_COPY // CustomerMatchListView is built from CustomerMatchListView.cs; this file adds CustomerMatchNewCustomerView
     /// <summary>
     /// Customer match list view
     /// </summary>
