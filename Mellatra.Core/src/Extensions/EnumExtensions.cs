@@ -13,9 +13,9 @@ public static class EnumExtensions
     /// value when presented.
     /// </summary>
     /// <typeparam name="T">Target enum type.</typeparam>
-    /// <param name="str">String to convert.</param>
+    /// <param name="value">String to convert.</param>
     /// <returns>Enum value.</returns>
-    public static T ToEnum<T>(this string str)
+    public static T ToEnum<T>(this string value)
     {
         // Only members carrying an EnumMember value can match; member names themselves are never
         // compared.
@@ -29,13 +29,13 @@ public static class EnumExtensions
 
             // Comparison is exact and case-sensitive; the first matching member wins when values
             // repeat.
-            if (attribute != null && attribute.Value == str)
+            if (attribute != null && attribute.Value == value)
             {
                 return (T)Enum.Parse(enumType, name);
             }
         }
 
         // Unmatched and null input throw instead of returning a default.
-        throw new NotSupportedException($"{str} could not be matched in {enumType}");
+        throw new NotSupportedException($"{value} could not be matched in {enumType}");
     }
 }

@@ -45,7 +45,7 @@ public class SettingsMigrationService : ISettingsMigrationService
         await MigrateToUnifyBucketAsync();
         // This must run before the version read below, or an upgraded install with its version
         // still in the legacy bucket would look like a new install.
-        MigrateSettingsVersionToNewBucketAsync();
+        MigrateSettingsVersionToNewBucket();
 
         var steps = GetMigrationSteps().OrderBy(step => step.Version).ToArray();
 
@@ -126,7 +126,7 @@ public class SettingsMigrationService : ISettingsMigrationService
     /// Moves an integer version kept as a string in "UserPreferences" into "MigrationPreferences";
     /// text that does not parse is left in place.
     /// </summary>
-    private void MigrateSettingsVersionToNewBucketAsync()
+    private void MigrateSettingsVersionToNewBucket()
     {
         var current = GetCurrentMigrationVersion();
         

@@ -30,7 +30,7 @@ namespace Mellatra.Core.Infrastructure.Files
             var operatingSystemName = _deviceInfoService.GetOperatingSystemName();
             // iOS and Android use the documents folder; other platforms use the MAUI cache
             // directory.
-            var cacheDiectory = operatingSystemName switch
+            var cacheDirectory = operatingSystemName switch
             {
                 OperatingSystems.iOS => Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments),
                 OperatingSystems.Android => Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments),
@@ -38,12 +38,12 @@ namespace Mellatra.Core.Infrastructure.Files
             };
 
             // The folder is created if absent, so callers can write to it straight away.
-            if (!Directory.Exists(cacheDiectory))
+            if (!Directory.Exists(cacheDirectory))
             {
-                Directory.CreateDirectory(cacheDiectory);
+                Directory.CreateDirectory(cacheDirectory);
             }
 
-            return cacheDiectory;
+            return cacheDirectory;
         }
 
         public bool IsExists(string path) => File.Exists(path);

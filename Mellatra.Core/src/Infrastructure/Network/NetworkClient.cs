@@ -162,14 +162,14 @@ public class NetworkClient : INetworkClient
         await InterceptResponseAsync(responseMessage, rawResponseBody);
 
         // ResponseBody is always left null for downloads, and the saved file takes its place.
-        var processDownloadFileAsync = await ProcessDownloadFileAsync(responseMessage);
+        var filePath = await ProcessDownloadFileAsync(responseMessage);
         var responseBody = new NetworkClientDownloadResponse<TSuccessResponseBody, TErrorResponseBody>()
         {
             IsSuccessStatusCode = responseMessage.IsSuccessStatusCode,
             StatusCode = responseMessage.StatusCode,
             RawResponseBody = rawResponseBody,
             ResponseBody = default,
-            FilePath = processDownloadFileAsync,
+            FilePath = filePath,
             ErrorResponseBody = responseMessage.IsSuccessStatusCode
                 ? default
                 : DeserializeObject<TErrorResponseBody>(rawResponseBody)

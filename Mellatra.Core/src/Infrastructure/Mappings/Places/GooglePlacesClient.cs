@@ -133,7 +133,7 @@ namespace Mellatra.Core.Infrastructure.Mappings.Places
             var subpremise = GetAddressComponentWithType(addressComponents, AddressComponentType.SubPremise);
             var postalTown = GetAddressComponentWithType(addressComponents, AddressComponentType.PostalTown);
             var route = GetAddressComponentWithType(addressComponents, AddressComponentType.Route);
-            var strteetNumber = GetAddressComponentWithType(addressComponents, AddressComponentType.StreetNumber);
+            var streetNumber = GetAddressComponentWithType(addressComponents, AddressComponentType.StreetNumber);
             var streetAddress = GetAddressComponentWithType(addressComponents, AddressComponentType.StreetAddress);
 
             return new PlaceGeoAddress
@@ -159,7 +159,7 @@ namespace Mellatra.Core.Infrastructure.Mappings.Places
                 Subpremise = subpremise?.LongName,
                 PostalTown = postalTown?.LongName,
                 Route = route?.LongName,
-                StreetNumber = strteetNumber?.LongName,
+                StreetNumber = streetNumber?.LongName,
                 StreetAddress = streetAddress?.LongName,
                 Vicinity = detailResult.Vicinity
             };
