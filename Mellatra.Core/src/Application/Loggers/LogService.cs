@@ -128,7 +128,7 @@ public class LogService : ILogService
     private string GetDirectoryPath(LogCategories category)
     {
         // Unlisted categories share the "unknown" directory.
-        var dir = category switch
+        return category switch
         {
             LogCategories.NetworkTransaction => "network_transaction",
             LogCategories.LegacyNetworkPerformance => "legacy_network_performance",
@@ -142,8 +142,6 @@ public class LogService : ILogService
             LogCategories.FileShare => "file_share",
             _ => "unknown"
         };
-        
-        return dir;
     }
     
     private string GetFileName(LogCategories category, string? suffix = null)

@@ -209,7 +209,6 @@ public class NoteService : INoteService
             return null;
 
         // Cached by attachment id and file name.
-        var localPath = await _localFileStorageService.SaveAttachmentToCacheStorage(id, fileName, byteContent);
-        return localPath;
+        return await _localFileStorageService.SaveAttachmentToCacheStorage(id, fileName, byteContent);
     }
 }

@@ -34,8 +34,7 @@ public class TaskService : ITaskService
         var response = await _taskRepository.GetTasksAsync(request, DataSource.Api);
 
         // Returns null when there is no response or the collection is empty.
-        var data = response?.DataCollections?.FirstOrDefault();
-        return data;
+        return response?.DataCollections?.FirstOrDefault();
     }
 
     public async Task<TaskItemData?> GetTaskAsync(Guid id)

@@ -86,7 +86,7 @@ public class NetworkClient : INetworkClient
 
         // Only one of ResponseBody and ErrorResponseBody is filled, chosen by the status code, and
         // either is null when the body is not valid JSON for that type.
-        var responseBody = new NetworkClientResponse<TSuccessResponseBody, TErrorResponseBody>
+        return new NetworkClientResponse<TSuccessResponseBody, TErrorResponseBody>
         {
             IsSuccessStatusCode = responseMessage.IsSuccessStatusCode,
             StatusCode = responseMessage.StatusCode,
@@ -99,8 +99,6 @@ public class NetworkClient : INetworkClient
                 ? default
                 : DeserializeObject<TErrorResponseBody>(rawResponseBody)
         };
-
-        return responseBody;
     }
 
     public async Task<NetworkClientResponse<TSuccessResponseBody, TErrorResponseBody>>
@@ -119,7 +117,7 @@ public class NetworkClient : INetworkClient
 
         await InterceptResponseAsync(responseMessage, rawResponseBody);
 
-        var responseBody = new NetworkClientResponse<TSuccessResponseBody, TErrorResponseBody>
+        return new NetworkClientResponse<TSuccessResponseBody, TErrorResponseBody>
         {
             IsSuccessStatusCode = responseMessage.IsSuccessStatusCode,
             StatusCode = responseMessage.StatusCode,
@@ -132,8 +130,6 @@ public class NetworkClient : INetworkClient
                 ? default
                 : DeserializeObject<TErrorResponseBody>(rawResponseBody)
         };
-
-        return responseBody;
     }
 
 
@@ -163,7 +159,7 @@ public class NetworkClient : INetworkClient
 
         // ResponseBody is always left null for downloads, and the saved file takes its place.
         var filePath = await ProcessDownloadFileAsync(responseMessage);
-        var responseBody = new NetworkClientDownloadResponse<TSuccessResponseBody, TErrorResponseBody>()
+        return new NetworkClientDownloadResponse<TSuccessResponseBody, TErrorResponseBody>()
         {
             IsSuccessStatusCode = responseMessage.IsSuccessStatusCode,
             StatusCode = responseMessage.StatusCode,
@@ -174,8 +170,6 @@ public class NetworkClient : INetworkClient
                 ? default
                 : DeserializeObject<TErrorResponseBody>(rawResponseBody)
         };
-
-        return responseBody;
     }
 
     /// <summary>

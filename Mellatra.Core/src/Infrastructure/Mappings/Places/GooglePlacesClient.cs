@@ -185,8 +185,7 @@ namespace Mellatra.Core.Infrastructure.Mappings.Places
         /// </summary>
         private AddressComponent GetAddressComponentWithType(AddressComponent[] components, AddressComponentType componentType)
         {
-            var result = components.FirstOrDefault(component => component.Types?.Any(type => type == componentType) ?? false);
-            return result;
+            return components.FirstOrDefault(component => component.Types?.Any(type => type == componentType) ?? false);
         }
     }
 }

@@ -24,10 +24,9 @@ public class TaskApiDataSource : ITaskApiDataSource, IDataSource
     public async Task<GetResponse<TaskListData>?> GetAsync(GetTaskListRequest request)
     {
         TaskListData table = new();
-        var dataRequest = request ?? null;
 
         // Null request gives null without a network call.
-        if (dataRequest == null) return null;
+        if (request == null) return null;
         var networkRequest = new NetworkRequest
         {
             RequestMethod = HttpMethod.Get,
@@ -35,9 +34,9 @@ public class TaskApiDataSource : ITaskApiDataSource, IDataSource
             OperationName = "GetTaskList",
             Parameters = new
             {
-                Filter = (int)dataRequest.Filter,
-                dataRequest.PageSize,
-                dataRequest.PageIndex
+                Filter = (int)request.Filter,
+                request.PageSize,
+                request.PageIndex
             }
         };
 
