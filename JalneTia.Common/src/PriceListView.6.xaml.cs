@@ -1,7 +1,0 @@
-using JalneTia.Common.Models;
-
-namespace JalneTia;
-
-public partial class PriceListView : MauiView<PriceListViewModel>
-{
-}
