@@ -385,7 +385,7 @@ namespace JalneTia
 		{
 			// Returns null when the record is detached or TaskItemId is the empty Guid, so a
 			// cleared link reads as no task rather than a failed lookup.
-			get { return this.DomainContext == null || TaskItemId == default(Guid) ? null : this.DomainContext.FindEntityByEntityKey<TaskItemEntity>(new EntityKey(typeof(TaskItemEntity), (Guid)TaskItemId)); }
+			get { return this.DomainContext == null || TaskItemId == default(Guid) ? null : this.DomainContext.FindEntityByEntityKey<TaskItemEntity>(new EntityKey(typeof(TaskItemEntity), TaskItemId)); }
 			set
 			{
 				if (this.TaskItem != value)
@@ -441,9 +441,9 @@ namespace JalneTia
             _id = Guid.NewGuid();
             // Description starts as an empty string, not null. Rate starts at zero and IsArchived
             // at false.
-            _description = (string)"";
-            _rate = (decimal)0;
-            _isArchived = (bool)false;
+            _description = "";
+            _rate = 0;
+            _isArchived = false;
 		}
 		
 		public override object Key { get { return Id; } }
