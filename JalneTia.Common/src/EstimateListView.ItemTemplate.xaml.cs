@@ -14,7 +14,7 @@ public partial class EstimateListView : MauiView<EstimateListViewModel>
         // behavior instance.
         return new DataTemplate(() =>
         {
-            var result = new ViewCell();
+            var cell = new ViewCell();
 
             var itemView = new EstimateListItemView();
             itemView.SetBinding(BaseListItemEntityView.KeyProperty, nameof(EstimateEntity.Id));
@@ -45,8 +45,8 @@ public partial class EstimateListView : MauiView<EstimateListViewModel>
 
             itemView.Behaviors.Add(new ResizeListItemBehavior() {ResizablePropertyNames = ResizableListItemPropertyNames});
 
-            result.View = itemView;
-            return result;
+            cell.View = itemView;
+            return cell;
         });
     }
 

@@ -12,29 +12,29 @@ namespace JalneTia
             // behavior instance.
             return new DataTemplate(() =>
             {
-                var _view = new JobListItemView();
+                var itemView = new JobListItemView();
 
-                _view.SetBinding(BaseListItemEntityView.KeyProperty, new Microsoft.Maui.Controls.Binding(nameof(JobEntity.Id)));
+                itemView.SetBinding(BaseListItemEntityView.KeyProperty, new Microsoft.Maui.Controls.Binding(nameof(JobEntity.Id)));
                 // The selected key comes from the enclosing JobListView's view model, not the
                 // row's JobEntity, so every row compares its own Key against the same
                 // SelectedJobId.
-                _view.SetBinding(BaseListItemEntityView.SelectedKeyProperty, new Microsoft.Maui.Controls.Binding(
+                itemView.SetBinding(BaseListItemEntityView.SelectedKeyProperty, new Microsoft.Maui.Controls.Binding(
                     $"{nameof(ViewModel)}.{nameof(JobListViewModel.SelectedJobId)}",
                     source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestor, typeof(JobListView))));
-                _view.SetBinding(JobListItemView.JobNumberProperty, new Microsoft.Maui.Controls.Binding(nameof(JobEntity.IsNewCaption)));
-                _view.SetBinding(JobListItemView.CustomerInfoProperty, new Microsoft.Maui.Controls.Binding(nameof(JobEntity.CustomerAndCustomerLocationCaption)));
-                _view.SetBinding(JobListItemView.DetailProperty, new Microsoft.Maui.Controls.Binding(nameof(JobEntity.DetailCaption)));
-                _view.SetBinding(JobListItemView.QuickAppointmentDetailProperty, new Microsoft.Maui.Controls.Binding(nameof(JobEntity.AppointmentCaption)));
+                itemView.SetBinding(JobListItemView.JobNumberProperty, new Microsoft.Maui.Controls.Binding(nameof(JobEntity.IsNewCaption)));
+                itemView.SetBinding(JobListItemView.CustomerInfoProperty, new Microsoft.Maui.Controls.Binding(nameof(JobEntity.CustomerAndCustomerLocationCaption)));
+                itemView.SetBinding(JobListItemView.DetailProperty, new Microsoft.Maui.Controls.Binding(nameof(JobEntity.DetailCaption)));
+                itemView.SetBinding(JobListItemView.QuickAppointmentDetailProperty, new Microsoft.Maui.Controls.Binding(nameof(JobEntity.AppointmentCaption)));
                 // If the converter resource is not found, the cast yields null and the binding
                 // passes the raw value through unconverted.
-                _view.SetBinding(JobListItemView.IsJobTimerRunningProperty, new Microsoft.Maui.Controls.Binding(
+                itemView.SetBinding(JobListItemView.IsJobTimerRunningProperty, new Microsoft.Maui.Controls.Binding(
                     nameof(JobEntity.JobTimersRunningForCurrentStaffMember),
                     converter: FindStaticResource("HasRunningJobTimers") as IValueConverter));
-                _view.SetBinding(JobListItemView.StatusBadgePropertiesProperty, new Microsoft.Maui.Controls.Binding(
+                itemView.SetBinding(JobListItemView.StatusBadgePropertiesProperty, new Microsoft.Maui.Controls.Binding(
                     nameof(JobEntity.JobStatus),
                     converter: FindStaticResource("JobStatusConverter") as IValueConverter));
 
-                _view.Behaviors.Add(new ResizeListItemBehavior()
+                itemView.Behaviors.Add(new ResizeListItemBehavior()
                 {
                     ResizablePropertyNames = ResizableListItemPropertyNames
                 });
@@ -43,7 +43,7 @@ namespace JalneTia
                 // ViewCell.
                 return new ViewCell()
                 {
-                    View = _view
+                    View = itemView
                 };
             });
         }

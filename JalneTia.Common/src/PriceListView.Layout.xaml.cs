@@ -187,7 +187,7 @@ public partial class PriceListView : MauiView<PriceListViewModel>
         productListView.SetBinding(VisualElement.IsVisibleProperty, new Microsoft.Maui.Controls.Binding("IsProductListVisible"));
         var template0 = CreatePriceListItemTemplate();
         productListView.SetValue(ListView.ItemTemplateProperty, template0);
-        var template1 = new DataTemplate(() =>
+        var productFooterTemplate = new DataTemplate(() =>
         {
             var productFooter = new ActivityIndicator();
             productFooter.SetValue(Grid.ColumnProperty, 0);
@@ -211,7 +211,7 @@ public partial class PriceListView : MauiView<PriceListViewModel>
         categoryListView.SetBinding(VisualElement.IsVisibleProperty, new Microsoft.Maui.Controls.Binding("IsCategoryListVisible"));
         var template2 = CreateCategoryTemplate();
         categoryListView.SetValue(ListView.ItemTemplateProperty, template2);
-        var template3 = new DataTemplate(() =>
+        var categoryFooterTemplate = new DataTemplate(() =>
         {
             var categoryFooter = new ActivityIndicator();
             categoryFooter.SetValue(Grid.ColumnProperty, 0);
@@ -236,7 +236,7 @@ public partial class PriceListView : MauiView<PriceListViewModel>
         archivedListView.SetBinding(VisualElement.IsVisibleProperty, new Microsoft.Maui.Controls.Binding("IsArchivedListVisible"));
         var template4 = CreatePriceListItemTemplate();
         archivedListView.SetValue(ListView.ItemTemplateProperty, template4);
-        var template5 = new DataTemplate(() =>
+        var archivedFooterTemplate = new DataTemplate(() =>
         {
             var archivedFooter = new ActivityIndicator();
             archivedFooter.SetValue(Grid.ColumnProperty, 0);

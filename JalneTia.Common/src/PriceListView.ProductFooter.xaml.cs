@@ -14,10 +14,10 @@ public partial class PriceListView : MauiView<PriceListViewModel>
     /// </summary>
     internal static object LoadDataTemplate()
     {
-        var rowdefinition = new RowDefinition();
-        rowdefinition.Height = GridLength.Auto;
-        RowDefinition rowdefinition1 = new RowDefinition();
-        rowdefinition1.Height = GridLength.Auto;
+        var loadMoreRow = new RowDefinition();
+        loadMoreRow.Height = GridLength.Auto;
+        RowDefinition messageRow = new RowDefinition();
+        messageRow.Height = GridLength.Auto;
         var grid = new Grid();
         INameScope nameScope = new NameScope();
         // The name scope belongs to this grid, so each built footer registers its own
@@ -33,8 +33,8 @@ public partial class PriceListView : MauiView<PriceListViewModel>
         var label = new Label();
         grid.HorizontalOptions = LayoutOptions.Fill;
         grid.VerticalOptions = LayoutOptions.Fill;
-        grid.RowDefinitions.Add(rowdefinition);
-        grid.RowDefinitions.Add(rowdefinition1);
+        grid.RowDefinitions.Add(loadMoreRow);
+        grid.RowDefinitions.Add(messageRow);
         button.AutomationId = "LoadMore";
         button.SetValue(Grid.ColumnProperty, 0);
         button.SetValue(Grid.RowProperty, 0);

@@ -30,7 +30,7 @@ public partial class SupplierListView : MauiView<SupplierListViewModel>
 
         var headerView = new Grid { HorizontalOptions = LayoutOptions.Fill, VerticalOptions = LayoutOptions.Start };
 
-        var tollbar = new JalneTia.Common.Views.Common.Controls.Modern.Toolbar
+        var toolbar = new JalneTia.Common.Views.Common.Controls.Modern.Toolbar
         {
             HorizontalOptions = LayoutOptions.Fill,
             VerticalOptions = LayoutOptions.Start,
@@ -42,11 +42,11 @@ public partial class SupplierListView : MauiView<SupplierListViewModel>
         Microsoft.Maui.Controls.Internals.NameScope.SetNameScope(this, nameScope);
         nameScope.RegisterName("RootView", this);
         nameScope.RegisterName("ListView", layout);
-        nameScope.RegisterName("Toolbar", tollbar);
+        nameScope.RegisterName("Toolbar", toolbar);
 
         RootView = this;
         ListView = layout;
-        Toolbar = tollbar;
+        Toolbar = toolbar;
 
         var resources = new ResourceDictionary();
         resources.SetAndLoadSource(new Uri("/Pages/Common/Styles/ButtonStyles.xaml;assembly=JalneTia.Common", UriKind.RelativeOrAbsolute), "Pages/Common/Styles/ButtonStyles.xaml", typeof(SupplierListView).Assembly, new Microsoft.Maui.Controls.Xaml.XmlLineInfo(21, 29));
@@ -73,7 +73,7 @@ public partial class SupplierListView : MauiView<SupplierListViewModel>
         layout.SetBinding(FilteredListViewLayout.IsLoadingProperty, new Microsoft.Maui.Controls.Binding("IsLoading"));
         layout.SetBinding(FilteredListViewLayout.FilterChangedCommandProperty, new Microsoft.Maui.Controls.Binding("TabChangedCommand", source: this));
 
-        var multiBinding = new Microsoft.Maui.Controls.MultiBinding
+        var noResultsBinding = new Microsoft.Maui.Controls.MultiBinding
         {
             Converter = allTrueMultiConverter,
             Bindings =
@@ -82,9 +82,9 @@ public partial class SupplierListView : MauiView<SupplierListViewModel>
                 new Microsoft.Maui.Controls.Binding("ViewModel.SearchText", converter: hasValueConverter, source: this),
             },
         };
-        layout.SetBinding(FilteredListViewLayout.ShowNoResultsStateProperty, multiBinding);
+        layout.SetBinding(FilteredListViewLayout.ShowNoResultsStateProperty, noResultsBinding);
 
-        var multiBinding2 = new Microsoft.Maui.Controls.MultiBinding
+        var emptyStateBinding = new Microsoft.Maui.Controls.MultiBinding
         {
             Converter = allTrueMultiConverter,
             Bindings =
@@ -93,14 +93,14 @@ public partial class SupplierListView : MauiView<SupplierListViewModel>
                 new Microsoft.Maui.Controls.Binding("ViewModel.SearchText", converter: inverseHasValueConverter, source: this),
             },
         };
-        layout.SetBinding(FilteredListViewLayout.ShowEmptyStateProperty, multiBinding2);
+        layout.SetBinding(FilteredListViewLayout.ShowEmptyStateProperty, emptyStateBinding);
 
-        tollbar.SetBinding(JalneTia.Common.Views.Common.Controls.Modern.Toolbar.LeftButtonImageSourceProperty, new Microsoft.Maui.Controls.Binding(".", source: ImageSourceHelper.DarkBackButton));
-        tollbar.SetBinding(JalneTia.Common.Views.Common.Controls.Modern.Toolbar.LeftButtonCommandProperty, new Microsoft.Maui.Controls.Binding("CloseCommand", source: this));
-        tollbar.SetBinding(JalneTia.Common.Views.Common.Controls.Modern.Toolbar.LeftButtonVisibleProperty, new Microsoft.Maui.Controls.Binding("ViewModel.CanGoBack", source: this));
-        tollbar.RightButtonVisible = false;
+        toolbar.SetBinding(JalneTia.Common.Views.Common.Controls.Modern.Toolbar.LeftButtonImageSourceProperty, new Microsoft.Maui.Controls.Binding(".", source: ImageSourceHelper.DarkBackButton));
+        toolbar.SetBinding(JalneTia.Common.Views.Common.Controls.Modern.Toolbar.LeftButtonCommandProperty, new Microsoft.Maui.Controls.Binding("CloseCommand", source: this));
+        toolbar.SetBinding(JalneTia.Common.Views.Common.Controls.Modern.Toolbar.LeftButtonVisibleProperty, new Microsoft.Maui.Controls.Binding("ViewModel.CanGoBack", source: this));
+        toolbar.RightButtonVisible = false;
 
-        headerView.Children.Add(tollbar);
+        headerView.Children.Add(toolbar);
 
         layout.HeaderView = headerView;
 
