@@ -185,8 +185,7 @@ public partial class PriceListView : MauiView<PriceListViewModel>
         productListView.SetValue(ListView.SeparatorColorProperty, StyleHelper.Aluminium);
         productListView.SetValue(ListView.RowHeightProperty, 60);
         productListView.SetBinding(VisualElement.IsVisibleProperty, new Microsoft.Maui.Controls.Binding("IsProductListVisible"));
-        var template0 = CreatePriceListItemTemplate();
-        productListView.SetValue(ListView.ItemTemplateProperty, template0);
+        productListView.SetValue(ListView.ItemTemplateProperty, CreatePriceListItemTemplate());
         var productFooterTemplate = new DataTemplate(() =>
         {
             var productFooter = new ActivityIndicator();
@@ -209,8 +208,7 @@ public partial class PriceListView : MauiView<PriceListViewModel>
         categoryListView.SetValue(VisualElement.BackgroundColorProperty, StyleHelper.Paper);
         categoryListView.SetValue(ListView.SeparatorColorProperty, StyleHelper.Aluminium);
         categoryListView.SetBinding(VisualElement.IsVisibleProperty, new Microsoft.Maui.Controls.Binding("IsCategoryListVisible"));
-        var template2 = CreateCategoryTemplate();
-        categoryListView.SetValue(ListView.ItemTemplateProperty, template2);
+        categoryListView.SetValue(ListView.ItemTemplateProperty, CreateCategoryTemplate());
         var categoryFooterTemplate = new DataTemplate(() =>
         {
             var categoryFooter = new ActivityIndicator();
@@ -234,8 +232,7 @@ public partial class PriceListView : MauiView<PriceListViewModel>
         archivedListView.SetValue(ListView.SeparatorColorProperty, StyleHelper.Aluminium);
         archivedListView.SetValue(ListView.RowHeightProperty, 60);
         archivedListView.SetBinding(VisualElement.IsVisibleProperty, new Microsoft.Maui.Controls.Binding("IsArchivedListVisible"));
-        var template4 = CreatePriceListItemTemplate();
-        archivedListView.SetValue(ListView.ItemTemplateProperty, template4);
+        archivedListView.SetValue(ListView.ItemTemplateProperty, CreatePriceListItemTemplate());
         var archivedFooterTemplate = new DataTemplate(() =>
         {
             var archivedFooter = new ActivityIndicator();

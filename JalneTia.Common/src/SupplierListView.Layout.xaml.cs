@@ -184,8 +184,7 @@ public partial class SupplierListView : MauiView<SupplierListViewModel>
         listView.SetBinding(Microsoft.Maui.Controls.ListView.RefreshCommandProperty, new Microsoft.Maui.Controls.Binding("RefreshSuppliersCommand", source: this));
         listView.SetBinding(CustomListView.TapItemCommandProperty, new Microsoft.Maui.Controls.Binding("EditSupplierCommand", source: this));
 
-        var dataTemplate = CreateSupplierItemTemplate();
-        listView.ItemTemplate = dataTemplate;
+        listView.ItemTemplate = CreateSupplierItemTemplate();
 
         var footerView = new ListLoadMoreView
         {
