@@ -591,22 +591,22 @@ public class MapV2View : MauiView<MapV2ViewModel>
         _messagingService.Unsubscribe<JobSavedMessage>(this);
     }
 
-    private void OnJobFilterChanged(MapJobFilterChangedMessage obj)
+    private void OnJobFilterChanged(MapJobFilterChangedMessage jobFilterChangedMessage)
     {
         // The filter is persisted right away, so the next LoadMapSettingsData call restores it.
-        ViewModel.JobFilter = obj.Filter;
+        ViewModel.JobFilter = jobFilterChangedMessage.Filter;
         ViewModel.SaveMapSettingsData();
     }
     
     /// <summary>
     /// async void message handler: its exceptions are not observed by the messaging service.
     /// </summary>
-    private async void OnJobSelected(MapJobSelectedMessage obj)
+    private async void OnJobSelected(MapJobSelectedMessage jobSelectedMessage)
     {
         // Wait for the dialog to close before showing the selection
         await Task.Delay(1000);
         
-        var pin = ViewModel.GetJobPin(obj.Id);
+        var pin = ViewModel.GetJobPin(jobSelectedMessage.Id);
         
         if (pin == null)
             return;
@@ -641,24 +641,24 @@ public class MapV2View : MauiView<MapV2ViewModel>
         ClearActionBar();
     }
 
-    private async void OnStaffMemberSelected(MapStaffMemberSelectedMessage obj)
+    private async void OnStaffMemberSelected(MapStaffMemberSelectedMessage staffMemberSelectedMessage)
     {
         // Wait for the dialog to close before showing the selection
         await Task.Delay(1000);
         
         // If the staff member selected is the current staff member, use the device location.
-        if (obj.Id == ViewModel.CurrentStaffMemberId)
+        if (staffMemberSelectedMessage.Id == ViewModel.CurrentStaffMemberId)
         {
             await MoveToCurrentLocation();
             return;
         }
         
-        var pin = ViewModel.GetStaffMemberPin(obj.Id);
+        var pin = ViewModel.GetStaffMemberPin(staffMemberSelectedMessage.Id);
 
         if (pin == null)
         {
             // The staff member has no pin on the map.
-            var message = string.Format(AppStrings.MapStaffMemberOfflineMessage, obj.FullName);
+            var message = string.Format(AppStrings.MapStaffMemberOfflineMessage, staffMemberSelectedMessage.FullName);
             await _dialogService.AlertAsync(null, message);
             return;
         }

@@ -80,43 +80,43 @@ namespace JalneTia
 			// decimal point. "1,234.5" splits into "1", "234" and "5", giving a whole part of
 			// "1234" and a fraction of "5".
 			var splitArray = strVal.Split(new string[] { numberDecimalSeparatorToReplace, expectedNumberDecimalSeparator }, StringSplitOptions.None);
-			var str1 = splitArray.Length > 2
+			var wholePart = splitArray.Length > 2
 				? string.Join("", splitArray.Take(splitArray.Length - 1))
 				: splitArray.First();
 
-			var str2 = splitArray.Length < 2 ? string.Empty : splitArray.LastOrDefault();
+			var fractionPart = splitArray.Length < 2 ? string.Empty : splitArray.LastOrDefault();
 
 			if (allowNegative)
 			{
-				var index = str1.IndexOf("-", StringComparison.Ordinal);
+				var index = wholePart.IndexOf("-", StringComparison.Ordinal);
 				// A minus sign counts only if it comes before the first digit. Otherwise it is
 				// removed along with the other non-digits.
-				var hadNegative = index > -1 && (str1.StartsWith("-") || index < str1.IndexOfAny(new char[] { '0', '1', '2', '3', '4', '5', '6', '7', '8', '9' }));
-				str1 = Regex.Replace(str1, "[^0-9]+", "", RegexOptions.Compiled);
+				var hadNegative = index > -1 && (wholePart.StartsWith("-") || index < wholePart.IndexOfAny(new char[] { '0', '1', '2', '3', '4', '5', '6', '7', '8', '9' }));
+				wholePart = Regex.Replace(wholePart, "[^0-9]+", "", RegexOptions.Compiled);
 
 				if (hadNegative)
-					str1 = "-" + str1;
+					wholePart = "-" + wholePart;
 			}
 			else
-				str1 = Regex.Replace(str1, "[^0-9]+", "", RegexOptions.Compiled);
+				wholePart = Regex.Replace(wholePart, "[^0-9]+", "", RegexOptions.Compiled);
 
-			string str;
-			if(!string.IsNullOrEmpty(str2))
+			string cleanedValue;
+			if(!string.IsNullOrEmpty(fractionPart))
 			{
-				str2 = Regex.Replace(str2, "[^0-9]+", "", RegexOptions.Compiled);
-				str = string.Join(expectedNumberDecimalSeparator, str1, str2);
+				fractionPart = Regex.Replace(fractionPart, "[^0-9]+", "", RegexOptions.Compiled);
+				cleanedValue = string.Join(expectedNumberDecimalSeparator, wholePart, fractionPart);
 			}
 			else
 			{
-				str = str1;
+				cleanedValue = wholePart;
 			}
 
 			// Successfully parsed values are always re-rendered with exactly 2 decimals. Text that
 			// cannot be parsed, such as "-" alone, is returned as cleaned.
-			if (TryParseDecimal(cultureInfo, str, out var result))
+			if (TryParseDecimal(cultureInfo, cleanedValue, out var result))
 				return string.Format(cultureInfo, "{0:N2}", result);
 
-			return str;
+			return cleanedValue;
 		}
 	}
 }

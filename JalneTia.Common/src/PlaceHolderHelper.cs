@@ -14,26 +14,26 @@ namespace JalneTia
 			SystemOptionEntity systemOptions,
 			StaffMemberEntity staffMember,
 			object item,
-			string str)
+			string emailTemplate)
 		{
 			// Company and sender go first because they apply to every item type; the item-specific
 			// passes only see what these leave behind.
-			str = TranslateSystemPlaceHolders(systemOptions, str);
-			str = TranslateStaffMemberPlaceHolders(staffMember, str);
+			emailTemplate = TranslateSystemPlaceHolders(systemOptions, emailTemplate);
+			emailTemplate = TranslateStaffMemberPlaceHolders(staffMember, emailTemplate);
 
 			// The type checks are separate ifs, not else-ifs, but an object has only one runtime
 			// type here, so at most one of them runs unless one entity type derives from another.
-			if (item is InvoiceEntity invoice) str = TranslateInvoicePlaceHolders(invoice, str);
-			if (item is EstimateEntity estimate) str = TranslateEstimatePlaceHolders(estimate, str);
-			if (item is PurchaseOrderEntity purchaseOrder) str = TranslatePurchaseOrderPlaceHolders(purchaseOrder, str);
-			if (item is JobEntity job) str = TranslateJobPlaceHolders(job, str);
-			if (item is JobServiceReportEntity jobServiceReport) str = TranslateJobServiceReportPlaceHolders(jobServiceReport, str);
-			if (item is FormEntity form) str = TranslateFormPlaceHolders(form, str);
+			if (item is InvoiceEntity invoice) emailTemplate = TranslateInvoicePlaceHolders(invoice, emailTemplate);
+			if (item is EstimateEntity estimate) emailTemplate = TranslateEstimatePlaceHolders(estimate, emailTemplate);
+			if (item is PurchaseOrderEntity purchaseOrder) emailTemplate = TranslatePurchaseOrderPlaceHolders(purchaseOrder, emailTemplate);
+			if (item is JobEntity job) emailTemplate = TranslateJobPlaceHolders(job, emailTemplate);
+			if (item is JobServiceReportEntity jobServiceReport) emailTemplate = TranslateJobServiceReportPlaceHolders(jobServiceReport, emailTemplate);
+			if (item is FormEntity form) emailTemplate = TranslateFormPlaceHolders(form, emailTemplate);
 
-			return str;
+			return emailTemplate;
 		}
 
-		private static string TranslateSystemPlaceHolders(SystemOptionEntity systemOptions, string str)
+		private static string TranslateSystemPlaceHolders(SystemOptionEntity systemOptions, string emailTemplate)
 		{
 			try
 			{
@@ -41,15 +41,15 @@ namespace JalneTia
 				var regex = CreatePlaceHolderRegex(AppStrings.EmailPlaceholderCompanyName);
 				// A null company name throws inside Replace and is swallowed, which leaves the
 				// company placeholder in the text.
-				str = regex.Replace(str, systemOptions.CompanyName);
+				emailTemplate = regex.Replace(emailTemplate, systemOptions.CompanyName);
 			}
 			catch
 			{
 			}
-			return str;
+			return emailTemplate;
 		}
 
-		private static string TranslateStaffMemberPlaceHolders(StaffMemberEntity staffMember, string str)
+		private static string TranslateStaffMemberPlaceHolders(StaffMemberEntity staffMember, string emailTemplate)
 		{
 			try
 			{
@@ -62,78 +62,78 @@ namespace JalneTia
 					senderName = staffMember.FullName;
 				}
 				var senderRegex = CreatePlaceHolderRegex(AppStrings.EmailPlaceholderSender);
-				str = senderRegex.Replace(str, senderName);
+				emailTemplate = senderRegex.Replace(emailTemplate, senderName);
 			}
 			catch
 			{
 			}
-			return str;
+			return emailTemplate;
 		}
 
-		private static string TranslateInvoicePlaceHolders(InvoiceEntity invoice, string str)
+		private static string TranslateInvoicePlaceHolders(InvoiceEntity invoice, string emailTemplate)
 		{
 			try
 			{
 				// DATE
-				foreach (Match match in CreateDatePlaceHolderRegex(AppStrings.EmailPlaceholderDate).Matches(str))
+				foreach (Match match in CreateDatePlaceHolderRegex(AppStrings.EmailPlaceholderDate).Matches(emailTemplate))
 				{
 					var offset = GetDatePlaceHolderOffset(match);
 					var date = invoice.InvoiceDate.AddDays(offset);
-					str = str.Replace(match.Value, FormatDate(date));
+					emailTemplate = emailTemplate.Replace(match.Value, FormatDate(date));
 				}
 
 				// MONTH
-				foreach (Match match in CreateDatePlaceHolderRegex(AppStrings.EmailPlaceholderMonth).Matches(str))
+				foreach (Match match in CreateDatePlaceHolderRegex(AppStrings.EmailPlaceholderMonth).Matches(emailTemplate))
 				{
 					var offset = GetDatePlaceHolderOffset(match);
 					var date = invoice.InvoiceDate.AddMonths(offset);
-					str = str.Replace(match.Value, DateTimeHelper.GetMonthName(date));
+					emailTemplate = emailTemplate.Replace(match.Value, DateTimeHelper.GetMonthName(date));
 				}
 
 				// YEAR
-				foreach (Match match in CreateDatePlaceHolderRegex(AppStrings.EmailPlaceholderYear).Matches(str))
+				foreach (Match match in CreateDatePlaceHolderRegex(AppStrings.EmailPlaceholderYear).Matches(emailTemplate))
 				{
 					var offset = GetDatePlaceHolderOffset(match);
 					var date = invoice.InvoiceDate.AddYears(offset);
-					str = str.Replace(match.Value, date.Year.ToString());
+					emailTemplate = emailTemplate.Replace(match.Value, date.Year.ToString());
 				}
 
 				// DUE DATE
-				foreach (Match match in CreateDatePlaceHolderRegex(AppStrings.EmailPlaceholderDueDate).Matches(str))
+				foreach (Match match in CreateDatePlaceHolderRegex(AppStrings.EmailPlaceholderDueDate).Matches(emailTemplate))
 				{
 					var offset = GetDatePlaceHolderOffset(match);
 					var date = invoice.DueDate.AddDays(offset);
-					str = str.Replace(match.Value, FormatDate(date));
+					emailTemplate = emailTemplate.Replace(match.Value, FormatDate(date));
 				}
 
 				// INVOICE NUMBER
 				var numberRegex = CreatePlaceHolderRegex(AppStrings.EmailPlaceholderNumber);
 				// The shared number placeholder is filled with the invoice number here, so the
 				// linked job pass further down finds nothing left to replace with the job number.
-				str = numberRegex.Replace(str, invoice.InvoiceNumber);
+				emailTemplate = numberRegex.Replace(emailTemplate, invoice.InvoiceNumber);
 
 				// INVOICE TOTAL
 				var totalRegex = CreatePlaceHolderRegex(AppStrings.EmailPlaceholderTotal);
 				// Regex replacement strings treat "$" as a substitution token, so a currency sign
 				// is doubled to come out as a literal "$".
-				str = totalRegex.Replace(str, CurrencyHelper.Format(invoice.Total).Replace("$", "$$"));
+				emailTemplate = totalRegex.Replace(emailTemplate, CurrencyHelper.Format(invoice.Total).Replace("$", "$$"));
 
 				// INVOICE DUE
 				var dueRegex = CreatePlaceHolderRegex(AppStrings.EmailPlaceholderDueTotal);
-				str = dueRegex.Replace(str, CurrencyHelper.Format(invoice.Due).Replace("$", "$$"));
+				emailTemplate = dueRegex.Replace(emailTemplate, CurrencyHelper.Format(invoice.Due).Replace("$", "$$"));
 
 				// CUSTOMER NAME
 				var customerNameRegex = CreatePlaceHolderRegex(AppStrings.EmailPlaceholderCustomerName);
 				// Customer is dereferenced without a null check; if it is null, everything after
 				// this point is skipped by the catch.
-				str = customerNameRegex.Replace(str, invoice.Customer.CustomerName);
+				emailTemplate = customerNameRegex.Replace(emailTemplate, invoice.Customer.CustomerName);
 				var contactRegex = CreatePlaceHolderRegex(AppStrings.EmailPlaceholderContactName);
 				var contactName = "";
 				if (!String.IsNullOrEmpty(invoice.Customer.Contact))
 				{
 					contactName = invoice.Customer.Contact;
 				}
-				str = contactRegex.Replace(str, contactName);
+				emailTemplate = contactRegex.Replace(emailTemplate, contactName);
 
 				// SITE NAME
 				var siteRegex = CreatePlaceHolderRegex(AppStrings.EmailPlaceholderSiteName);
@@ -142,11 +142,11 @@ namespace JalneTia
 				{
 					siteName = invoice.CustomerLocation.LocationName;
 				}
-				str = siteRegex.Replace(str, siteName);
+				emailTemplate = siteRegex.Replace(emailTemplate, siteName);
 
 				// REFERENCE
 				var referenceRegex = CreatePlaceHolderRegex(AppStrings.EmailPlaceholderReference);
-				str = referenceRegex.Replace(str, invoice.CustomerRef ?? "");
+				emailTemplate = referenceRegex.Replace(emailTemplate, invoice.CustomerRef ?? "");
 
 				// JOB
 				JobEntity linkedJob = null;
@@ -156,70 +156,70 @@ namespace JalneTia
 				{
 					linkedJob = invoice.InvoiceJobs.First().Job;
 				}
-				str = TranslateJobPlaceHolders(linkedJob, str);
+				emailTemplate = TranslateJobPlaceHolders(linkedJob, emailTemplate);
 			}
 			catch
 			{
 			}
-			return str;
+			return emailTemplate;
 		}
 
-		private static string TranslateEstimatePlaceHolders(EstimateEntity estimate, string str)
+		private static string TranslateEstimatePlaceHolders(EstimateEntity estimate, string emailTemplate)
 		{
 			try
 			{
 				// DATE
-				foreach (Match match in CreateDatePlaceHolderRegex(AppStrings.EmailPlaceholderDate).Matches(str))
+				foreach (Match match in CreateDatePlaceHolderRegex(AppStrings.EmailPlaceholderDate).Matches(emailTemplate))
 				{
 					var offset = GetDatePlaceHolderOffset(match);
 					var date = estimate.EstimateDate.AddDays(offset);
-					str = str.Replace(match.Value, FormatDate(date));
+					emailTemplate = emailTemplate.Replace(match.Value, FormatDate(date));
 				}
 
 				// MONTH
-				foreach (Match match in CreateDatePlaceHolderRegex(AppStrings.EmailPlaceholderMonth).Matches(str))
+				foreach (Match match in CreateDatePlaceHolderRegex(AppStrings.EmailPlaceholderMonth).Matches(emailTemplate))
 				{
 					var offset = GetDatePlaceHolderOffset(match);
 					var date = estimate.EstimateDate.AddMonths(offset);
-					str = str.Replace(match.Value, DateTimeHelper.GetMonthName(date));
+					emailTemplate = emailTemplate.Replace(match.Value, DateTimeHelper.GetMonthName(date));
 				}
 
 				// YEAR
-				foreach (Match match in CreateDatePlaceHolderRegex(AppStrings.EmailPlaceholderYear).Matches(str))
+				foreach (Match match in CreateDatePlaceHolderRegex(AppStrings.EmailPlaceholderYear).Matches(emailTemplate))
 				{
 					var offset = GetDatePlaceHolderOffset(match);
 					var date = estimate.EstimateDate.AddYears(offset);
-					str = str.Replace(match.Value, date.Year.ToString());
+					emailTemplate = emailTemplate.Replace(match.Value, date.Year.ToString());
 				}
 
 				// EXPIRY DATE
-				foreach (Match match in CreateDatePlaceHolderRegex(AppStrings.EmailPlaceholderExpiryDate).Matches(str))
+				foreach (Match match in CreateDatePlaceHolderRegex(AppStrings.EmailPlaceholderExpiryDate).Matches(emailTemplate))
 				{
 					var offset = GetDatePlaceHolderOffset(match);
 					var date = estimate.ExpiryDate.AddDays(offset);
-					str = str.Replace(match.Value, FormatDate(date));
+					emailTemplate = emailTemplate.Replace(match.Value, FormatDate(date));
 				}
 
 				// ESTIMATE NUMBER
 				var numberRegex = CreatePlaceHolderRegex(AppStrings.EmailPlaceholderNumber);
-				str = numberRegex.Replace(str, estimate.EstimateNumber);
+				emailTemplate = numberRegex.Replace(emailTemplate, estimate.EstimateNumber);
 
 				// ESTIMATE TOTAL
 				var totalRegex = CreatePlaceHolderRegex(AppStrings.EmailPlaceholderTotal);
-				str = totalRegex.Replace(str, CurrencyHelper.Format(estimate.Total).Replace("$", "$$"));
+				emailTemplate = totalRegex.Replace(emailTemplate, CurrencyHelper.Format(estimate.Total).Replace("$", "$$"));
 
 				// CUSTOMER NAME
 				var customerNameRegex = CreatePlaceHolderRegex(AppStrings.EmailPlaceholderCustomerName);
 				// Customer is dereferenced without a null check; if it is null, the remaining
 				// estimate and job placeholders are left untranslated.
-				str = customerNameRegex.Replace(str, estimate.Customer.CustomerName);
+				emailTemplate = customerNameRegex.Replace(emailTemplate, estimate.Customer.CustomerName);
 				var contactRegex = CreatePlaceHolderRegex(AppStrings.EmailPlaceholderContactName);
 				var contactName = "";
 				if (!String.IsNullOrEmpty(estimate.Customer.Contact))
 				{
 					contactName = estimate.Customer.Contact;
 				}
-				str = contactRegex.Replace(str, contactName);
+				emailTemplate = contactRegex.Replace(emailTemplate, contactName);
 
 				// SITE NAME
 				var siteRegex = CreatePlaceHolderRegex(AppStrings.EmailPlaceholderSiteName);
@@ -228,11 +228,11 @@ namespace JalneTia
 				{
 					siteName = estimate.CustomerLocation.LocationName;
 				}
-				str = siteRegex.Replace(str, siteName);
+				emailTemplate = siteRegex.Replace(emailTemplate, siteName);
 
 				// REFERENCE
 				var referenceRegex = CreatePlaceHolderRegex(AppStrings.EmailPlaceholderReference);
-				str = referenceRegex.Replace(str, estimate.CustomerRef ?? "");
+				emailTemplate = referenceRegex.Replace(emailTemplate, estimate.CustomerRef ?? "");
 
 				// JOB
 				JobEntity linkedJob = null;
@@ -240,70 +240,70 @@ namespace JalneTia
 				{
 					linkedJob = estimate.Job;
 				}
-				str = TranslateJobPlaceHolders(linkedJob, str);
+				emailTemplate = TranslateJobPlaceHolders(linkedJob, emailTemplate);
 			}
 			catch
 			{
 			}
-			return str;
+			return emailTemplate;
 		}
 
-		private static string TranslatePurchaseOrderPlaceHolders(PurchaseOrderEntity purchaseOrder, string str)
+		private static string TranslatePurchaseOrderPlaceHolders(PurchaseOrderEntity purchaseOrder, string emailTemplate)
 		{
 			try
 			{
 				// DATE
-				foreach (Match match in CreateDatePlaceHolderRegex(AppStrings.EmailPlaceholderDate).Matches(str))
+				foreach (Match match in CreateDatePlaceHolderRegex(AppStrings.EmailPlaceholderDate).Matches(emailTemplate))
 				{
 					var offset = GetDatePlaceHolderOffset(match);
 					var date = purchaseOrder.PurchaseOrderDate.AddDays(offset);
-					str = str.Replace(match.Value, FormatDate(date));
+					emailTemplate = emailTemplate.Replace(match.Value, FormatDate(date));
 				}
 
 				// MONTH
-				foreach (Match match in CreateDatePlaceHolderRegex(AppStrings.EmailPlaceholderMonth).Matches(str))
+				foreach (Match match in CreateDatePlaceHolderRegex(AppStrings.EmailPlaceholderMonth).Matches(emailTemplate))
 				{
 					var offset = GetDatePlaceHolderOffset(match);
 					var date = purchaseOrder.PurchaseOrderDate.AddMonths(offset);
-					str = str.Replace(match.Value, DateTimeHelper.GetMonthName(date));
+					emailTemplate = emailTemplate.Replace(match.Value, DateTimeHelper.GetMonthName(date));
 				}
 
 				// YEAR
-				foreach (Match match in CreateDatePlaceHolderRegex(AppStrings.EmailPlaceholderYear).Matches(str))
+				foreach (Match match in CreateDatePlaceHolderRegex(AppStrings.EmailPlaceholderYear).Matches(emailTemplate))
 				{
 					var offset = GetDatePlaceHolderOffset(match);
 					var date = purchaseOrder.PurchaseOrderDate.AddYears(offset);
-					str = str.Replace(match.Value, date.Year.ToString());
+					emailTemplate = emailTemplate.Replace(match.Value, date.Year.ToString());
 				}
 
 				// DELIVERY DATE
-				foreach (Match match in CreateDatePlaceHolderRegex(AppStrings.EmailPlaceholderDeliveryDate).Matches(str))
+				foreach (Match match in CreateDatePlaceHolderRegex(AppStrings.EmailPlaceholderDeliveryDate).Matches(emailTemplate))
 				{
 					var offset = GetDatePlaceHolderOffset(match);
 					var date = purchaseOrder.DeliveryDate.AddDays(offset);
-					str = str.Replace(match.Value, FormatDate(date));
+					emailTemplate = emailTemplate.Replace(match.Value, FormatDate(date));
 				}
 
 				// PURCHASE ORDER NUMBER
 				var numberRegex = CreatePlaceHolderRegex(AppStrings.EmailPlaceholderNumber);
-				str = numberRegex.Replace(str, purchaseOrder.PurchaseOrderNumber);
+				emailTemplate = numberRegex.Replace(emailTemplate, purchaseOrder.PurchaseOrderNumber);
 
 				// PURCHASE ORDER TOTAL
 				var totalRegex = CreatePlaceHolderRegex(AppStrings.EmailPlaceholderTotal);
-				str = totalRegex.Replace(str, CurrencyHelper.Format(purchaseOrder.Total).Replace("$", "$$"));
+				emailTemplate = totalRegex.Replace(emailTemplate, CurrencyHelper.Format(purchaseOrder.Total).Replace("$", "$$"));
 
 				// SUPPLIER NAME
 				var supplierNameRegex = CreatePlaceHolderRegex(AppStrings.EmailPlaceholderSupplierName);
 				// Supplier is dereferenced without a null check; if it is null, the contact and
 				// job placeholders after it are skipped.
-				str = supplierNameRegex.Replace(str, purchaseOrder.Supplier.SupplierName);
+				emailTemplate = supplierNameRegex.Replace(emailTemplate, purchaseOrder.Supplier.SupplierName);
 				var contactRegex = CreatePlaceHolderRegex(AppStrings.EmailPlaceholderContactName);
 				var contactName = "";
 				if (!String.IsNullOrEmpty(purchaseOrder.Supplier.Contact))
 				{
 					contactName = purchaseOrder.Supplier.Contact;
 				}
-				str = contactRegex.Replace(str, contactName);
+				emailTemplate = contactRegex.Replace(emailTemplate, contactName);
 
 				// JOB
 				JobEntity linkedJob = null;
@@ -311,12 +311,12 @@ namespace JalneTia
 				{
 					linkedJob = purchaseOrder.Job;
 				}
-				str = TranslateJobPlaceHolders(linkedJob, str);
+				emailTemplate = TranslateJobPlaceHolders(linkedJob, emailTemplate);
 			}
 			catch
 			{
 			}
-			return str;
+			return emailTemplate;
 		}
 
 		/// <summary>
@@ -452,12 +452,12 @@ namespace JalneTia
 		/// </summary>
 		private static int GetDatePlaceHolderOffset(Match match)
 		{
-			int num;
-			if (!int.TryParse(match.Groups[2].Value, out num))
+			int offset;
+			if (!int.TryParse(match.Groups[2].Value, out offset))
 			{
-				num = 0;
+				offset = 0;
 			}
-			return num;
+			return offset;
 		}
 
 		/// <summary>

@@ -58,12 +58,12 @@ public partial class TickableCell : BaseListItem, IValidateView
     /// </summary>
     static void OnIsSelectedPropertyChanged(BindableObject bindable, object oldValue, object newValue)
     {
-        TickableCell obj = (TickableCell)bindable;
+        TickableCell cell = (TickableCell)bindable;
         bool newValueBool = (bool)newValue;
 
         var img = newValueBool ? ImageSourceHelper.ActiveCheckbox : ImageSourceHelper.EmptyCheckbox;
-        obj.ItemCheckBox.Source = (FileImageSource)img;
-        obj.OnCellToggled(newValueBool);
+        cell.ItemCheckBox.Source = (FileImageSource)img;
+        cell.OnCellToggled(newValueBool);
     }
 
     static void ValidationTextPropertyChanged(BindableObject bindable, object value, object? newValue)

@@ -235,12 +235,12 @@ namespace JalneTia
             _messagingService.Unsubscribe<TimesheetEntrySavedMessage>(this);
         }
 
-        private async void OnTimesheetEntrySaved(TimesheetEntrySavedMessage obj)
+        private async void OnTimesheetEntrySaved(TimesheetEntrySavedMessage timesheetEntrySavedMessage)
         {
             // Saves with no Id cannot be matched to a stored entry, so they are ignored.
-            if (!obj.Id.HasValue) return;
+            if (!timesheetEntrySavedMessage.Id.HasValue) return;
 
-            var timesheetEntry = MellatraDomainContext.Default.TimesheetEntries.FirstOrDefault(te => te.Id == obj.Id);
+            var timesheetEntry = MellatraDomainContext.Default.TimesheetEntries.FirstOrDefault(te => te.Id == timesheetEntrySavedMessage.Id);
             if (timesheetEntry == null) return;
 
             // Only the entry's start date is checked against the shown week, compared by date
