@@ -18,15 +18,15 @@ namespace JalneTia
 			var pricingMethod = product.PricingMethod;
 			switch (pricingMethod)
 			{
-				case (int)ProductPricingMethod.MarkupPercent:
+				case ProductPricingMethod.MarkupPercent:
 					var pricePercentageAddition = PriceHelper.Round(product.UnitCost * priceGroup.ProductMarkup);
 					productPrice = TaxHelper.ConvertToTaxCalculationMethod(product.UnitCost + pricePercentageAddition,
 															   productTaxRate,
 															   destTaxRate,
-															   (int)TaxCalculationMethod.TaxIdExclusive,
+															   TaxCalculationMethod.TaxIdExclusive,
 															   taxCalculationMethod);
 					break;
-				case (int)ProductPricingMethod.MarkupAmount:
+				case ProductPricingMethod.MarkupAmount:
 					// Matches the price group by reference equality unless PriceGroupEntity
 					// overrides equality.
 					var productPriceStrategy = product.ProductPrices.FirstOrDefault(pp => pp.PriceGroup == priceGroup);

@@ -461,7 +461,7 @@ namespace JalneTia
 			{
 				// Item lines show their product's code, or an empty string with no product; every
 				// other cost type shows the Misc caption.
-				if (this.CostType == (int)JalneTia.EstimateLineCostType.Product)
+				if (this.CostType == JalneTia.EstimateLineCostType.Product)
 				{
 					if (this.Product != null)
 					{
@@ -479,7 +479,7 @@ namespace JalneTia
 			{
 				string strValue = null;
 				// Misc lines show only the price, because their quantity is not shown.
-				if (this.CostType == (int)JalneTia.EstimateLineCostType.Misc)
+				if (this.CostType == JalneTia.EstimateLineCostType.Misc)
 				{
 					strValue = PriceHelper.Format(this.UnitPrice);
 				}
@@ -703,7 +703,7 @@ namespace JalneTia
 		{
 			// Needs Product and PurchaseOrder to be present; the product cost has tax added
 			// according to the order's calculation method.
-			if (this.CostType == (int)JalneTia.EstimateLineCostType.Product)
+			if (this.CostType == JalneTia.EstimateLineCostType.Product)
 			{
 				this.UnitPrice = TaxHelper.AddTax(this.Product.UnitCost, this.TaxRatePercentage, this.PurchaseOrder.TaxCalculationMethodId);
 			}
@@ -711,13 +711,13 @@ namespace JalneTia
 
 		public void SetToDefaultTax()
 		{
-			if (this.CostType == (int)JalneTia.EstimateLineCostType.Product)
+			if (this.CostType == JalneTia.EstimateLineCostType.Product)
 			{
 				// Item lines take the product's TaxRate, Misc lines take the system default, and
 				// other cost types keep their current rate.
 				this.TaxRate = this.Product.TaxRate;
 			}
-			else if (this.CostType == (int)JalneTia.EstimateLineCostType.Misc)
+			else if (this.CostType == JalneTia.EstimateLineCostType.Misc)
 			{
 				this.TaxRate = AppContext.Current.SystemOptions.DefaultTaxRate;
 			}

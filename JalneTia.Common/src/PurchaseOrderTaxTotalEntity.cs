@@ -243,7 +243,7 @@ namespace JalneTia
                     return null;
                 }
 
-                return this.DomainContext.FindEntityByEntityKey<PurchaseOrderEntity>(new EntityKey(typeof(PurchaseOrderEntity), (object)this.PurchaseOrderId));
+                return this.DomainContext.FindEntityByEntityKey<PurchaseOrderEntity>(new EntityKey(typeof(PurchaseOrderEntity), this.PurchaseOrderId));
             }
             set
             {
@@ -324,11 +324,11 @@ namespace JalneTia
                 {
                     // The int column is compared with the enum value cast to int. A stored number
                     // outside the enum falls through to the plain description.
-                    if (this.PurchaseOrder.TaxCalculationMethodId == (int)TaxCalculationMethod.TaxIdExclusive)
+                    if (this.PurchaseOrder.TaxCalculationMethodId == TaxCalculationMethod.TaxIdExclusive)
                     {
                         format = string.Format(AppStrings.ExclusiveTaxTotalCaption, this.Description);
                     }
-                    else if (this.PurchaseOrder.TaxCalculationMethodId == (int)TaxCalculationMethod.TaxIdInclusive)
+                    else if (this.PurchaseOrder.TaxCalculationMethodId == TaxCalculationMethod.TaxIdInclusive)
                     {
                         format = string.Format(AppStrings.InclusiveTaxTotalCaption, this.Description);
                     }

@@ -209,7 +209,7 @@ namespace JalneTia
                     return null;
                 }
 
-                return this.DomainContext.FindEntityByEntityKey<QueuedEmailMessageEntity>(new EntityKey(typeof(QueuedEmailMessageEntity), (object)this.QueuedEmailMessageId));
+                return this.DomainContext.FindEntityByEntityKey<QueuedEmailMessageEntity>(new EntityKey(typeof(QueuedEmailMessageEntity), this.QueuedEmailMessageId));
             }
             set
             {

@@ -761,7 +761,7 @@ namespace JalneTia
             get
             {
                 // A product line with no product shows an empty code rather than null.
-                if (CostType == (int)EstimateLineCostType.Product)
+                if (CostType == EstimateLineCostType.Product)
                 {
                     return Product != null ? Product.ProductCode : "";
                 }
@@ -780,7 +780,7 @@ namespace JalneTia
             get
             {
                 var priceText = "";
-                if (CostType == (int)EstimateLineCostType.Misc)
+                if (CostType == EstimateLineCostType.Misc)
                 {
                     priceText = PriceHelper.Format(UnitPrice);
                 }
@@ -971,16 +971,16 @@ namespace JalneTia
         /// </summary>
         public void RefreshUnitPrice()
         {
-            if (CostType == (int)EstimateLineCostType.Product)
+            if (CostType == EstimateLineCostType.Product)
                 UnitPrice = TaxHelper.AddTax(Product.UnitCost, TaxRatePercentage, SupplierInvoice.TaxCalculationMethodId);
         }
 
         public void SetToDefaultTax()
         {
             // For a product line, Product must be set or this throws.
-            if (CostType == (int)EstimateLineCostType.Product)
+            if (CostType == EstimateLineCostType.Product)
                 TaxRate = Product.TaxRate;
-            else if (CostType == (int)EstimateLineCostType.Misc)
+            else if (CostType == EstimateLineCostType.Misc)
                 TaxRate = AppContext.Current.SystemOptions.DefaultTaxRate;
 
             // The TaxRate setter already recalculates; this call covers the case where the rate

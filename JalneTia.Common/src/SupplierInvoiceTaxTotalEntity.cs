@@ -204,10 +204,10 @@ namespace JalneTia {
                 var result = Description;
 
                 if (SupplierInvoice != null) {
-                    if (SupplierInvoice.TaxCalculationMethodId == (int)TaxCalculationMethod.TaxIdExclusive) {
+                    if (SupplierInvoice.TaxCalculationMethodId == TaxCalculationMethod.TaxIdExclusive) {
                         result = string.Format(AppStrings.ExclusiveTaxTotalCaption, Description);
                     }
-                    else if (SupplierInvoice.TaxCalculationMethodId == (int)TaxCalculationMethod.TaxIdInclusive) {
+                    else if (SupplierInvoice.TaxCalculationMethodId == TaxCalculationMethod.TaxIdInclusive) {
                         result = string.Format(AppStrings.InclusiveTaxTotalCaption, Description);
                     }
                 }

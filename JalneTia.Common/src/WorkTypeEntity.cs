@@ -539,7 +539,7 @@ namespace JalneTia
         {
             // The result is only ever TaxInclusive or TaxBeforeDiscount, depending on
             // IsTaxInclusive.
-            get { return IsTaxInclusive ? (int)TaxCalculationMethod.TaxIdInclusive : (int)TaxCalculationMethod.TaxIdExclusive; }
+            get { return IsTaxInclusive ? TaxCalculationMethod.TaxIdInclusive : TaxCalculationMethod.TaxIdExclusive; }
         }
 
         /// <summary>
