@@ -192,8 +192,7 @@ namespace JalneTia
 
             await OpenViewAsync(TransitionAnimation.Slide);
 
-            var result = await _tcs.Task;
-            return result;
+            return await _tcs.Task;
         }
         
         public async void DismissView(bool save = false) => await DismissViewAsync(save);

@@ -69,9 +69,7 @@ namespace JalneTia
 
 		private static DateTime CalculateNextDailyOccurrence(int scheduleInterval, DateTime lastOccurrence)
 		{
-			var result = lastOccurrence.AddDays(scheduleInterval);
-
-			return result;
+			return lastOccurrence.AddDays(scheduleInterval);
 		}
 
 		/// <summary>

@@ -180,8 +180,7 @@ namespace JalneTia
         {
             var scheduleItem = CreateScheduleItem(startDate, startTime, endDate, endTime, staffMember);
 
-            var task = await EditAsync(scheduleItem);
-            return task;
+            return await EditAsync(scheduleItem);
         }
 
         public async Task<(SchedulerChanges schedulerChanges, EditAction editAction)> EditAsync(ScheduleItemEntity scheduleItem)

@@ -194,8 +194,7 @@ namespace JalneTia
                 Parameters = new { SearchText = searchText, ResultLimit = 5 }
             };
 
-            var searchResult = await JalneTiaServiceClient.InvokeRequest<List<GeoAddress>>(networkRequest);
-            return searchResult;
+            return await JalneTiaServiceClient.InvokeRequest<List<GeoAddress>>(networkRequest);
         }
 
         public static async Task<List<JobTemplateEntity>> SearchForJobTemplate(string searchText)

@@ -168,8 +168,7 @@ public static class SettingsHelper
         // Resolves only when MainViewModel raises SettingsUpdated, which runs
         // CompleteSettingsUpdate. If that event is never raised, this await never completes and
         // the caller waits indefinitely.
-        var result = await tcs.Task;
-        return result;
+        return await tcs.Task;
     }
 
     /// <summary>
@@ -213,8 +212,7 @@ public static class SettingsHelper
         // example "Jobs_AddNewStaffMember".
         ServiceManager.AnalyticsService.SendEvent("AddNewStaffMember", "NavigatedToSetting", screenName + "_AddNewStaffMember", 0);
 
-        var result = await tcs.Task;
-        return result;
+        return await tcs.Task;
     }
 
     public static void GoToBillingRates(IWorkspace workspace)

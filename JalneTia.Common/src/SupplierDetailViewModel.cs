@@ -604,8 +604,7 @@ namespace JalneTia
 
         public async Task<IEnumerable> SearchForAddressAsync(string searchText)
         {
-            var results = await SearchRequests.SearchForAddress(searchText);
-            return results;
+            return await SearchRequests.SearchForAddress(searchText);
         }
 
         public void EnterPhysicalAddressManually()

@@ -130,8 +130,7 @@ namespace JalneTia
         private TimesheetsMasterDetailDetailViewModel CreateDetailViewModel(TimesheetDaySummary day)
         {
             ClearDetailViewModel();
-            var vm = new TimesheetsMasterDetailDetailViewModel(DetailWorkspace, day);
-            return vm;
+            return new TimesheetsMasterDetailDetailViewModel(DetailWorkspace, day);
         }
 
     }
