@@ -631,7 +631,7 @@ public class PurchaseOrderEntity : Entity, IInvoice
         TaxCalculationMethod = this.CreateTaxCalculationMethod(this.TaxCalculationMethodId);
         // Method 3 means no tax: every line is switched to the no-tax rate. Any other method puts
         // the lines back on the default rate, which overwrites rates that were chosen by hand.
-        if (this.TaxCalculationMethodId == 3)
+        if (this.TaxCalculationMethodId == TaxCalculationMethod.NoTaxIdNoTax)
             this.SetToNoTax();
         else
             this.SetToDefaultTax();
@@ -719,7 +719,7 @@ public class PurchaseOrderEntity : Entity, IInvoice
     
     public bool HasNoTax
     {
-        get { return this.TaxCalculationMethodId == 3; }
+        get { return this.TaxCalculationMethodId == TaxCalculationMethod.NoTaxIdNoTax; }
     }
 
     private TaxCalculationMethod _taxCalculationMethod;
@@ -966,7 +966,7 @@ public class PurchaseOrderEntity : Entity, IInvoice
         // Method 2 is treated as tax already included in the line amounts, so Total equals
         // SubTotal; for any other method tax is added on top. For example, a SubTotal of 100 with
         // Tax of 15 gives a Total of 100 under method 2 and 115 otherwise.
-        this.Total = this.TaxCalculationMethodId == 2 ? this.SubTotal : this.SubTotal + this.Tax;
+        this.Total = this.TaxCalculationMethodId == TaxCalculationMethod.TaxIdInclusive ? this.SubTotal : this.SubTotal + this.Tax;
         // This runs last so the display items take the Discount, SubTotal, Tax and Total values
         // set just above.
         this.UpdateTotalItems();
@@ -992,7 +992,7 @@ public class PurchaseOrderEntity : Entity, IInvoice
     public TaxRateEntity GetDefaultTaxRate(TaxRateEntity preferedTaxRate)
     {
         // Under method 3 the no-tax rate always wins, and the preferred rate is ignored.
-        if (this.TaxCalculationMethodId == 3)
+        if (this.TaxCalculationMethodId == TaxCalculationMethod.NoTaxIdNoTax)
             return AppContext.Current.SystemOptions.DefaultNoTaxTaxRate;
         return preferedTaxRate ?? AppContext.Current.SystemOptions.DefaultTaxRate;
     }

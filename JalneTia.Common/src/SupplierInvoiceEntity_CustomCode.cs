@@ -38,7 +38,7 @@ namespace JalneTia
             {
                 // Only a draft (Status 1) that has not been sent to the accounting package can be
                 // edited. Notes stay editable until it is sent, whatever the status.
-                return Status == 1 && IsSentToAccountingSoftware == false;
+                return Status == InvoiceStatus.Draft && IsSentToAccountingSoftware == false;
             }
         }
 
@@ -50,7 +50,7 @@ namespace JalneTia
             {
                 // Method 3 is the no-tax method. The same id selects the no-tax default rate and
                 // SetToNoTax.
-                return TaxCalculationMethodId == 3;
+                return TaxCalculationMethodId == TaxCalculationMethod.NoTaxIdNoTax;
             }
         }
 
@@ -85,11 +85,11 @@ namespace JalneTia
                 {
                     return String.Format(AppStrings.SentToAccountingSoftware, AccountingSoftwareManager.GetAccountingSoftwareName());
                 }
-                else if (Status == 1)
+                else if (Status == InvoiceStatus.Draft)
                 {
                     return AppStrings.Draft;
                 }
-                else if (Status == 2)
+                else if (Status == InvoiceStatus.Approved)
                 {
                     return AppStrings.Approved;
                 }
@@ -202,7 +202,7 @@ namespace JalneTia
 
         public bool ShowScannedFromDocumentWarning {
             get {
-                return Status == 1 && HasOriginalDocument == true;
+                return Status == InvoiceStatus.Draft && HasOriginalDocument == true;
             }
         }
 
@@ -234,7 +234,7 @@ namespace JalneTia
 
             TaxCalculationMethod = CreateTaxCalculationMethod(TaxCalculationMethodId);
 
-            if (TaxCalculationMethodId == 3)
+            if (TaxCalculationMethodId == TaxCalculationMethod.NoTaxIdNoTax)
             {
                 SetToNoTax();
             }
@@ -535,7 +535,7 @@ namespace JalneTia
 
             // Method 2 treats SubTotal as already including tax. For example, with a subtotal of
             // 120 and tax of 20, the total stays 120, not 140.
-            Total = TaxCalculationMethodId == 2 ? 
+            Total = TaxCalculationMethodId == TaxCalculationMethod.TaxIdInclusive ? 
             SubTotal : 
             SubTotal + Tax;
 
@@ -554,7 +554,7 @@ namespace JalneTia
 
             // With method 5, the negative reverse-charge total is added into the subtotal. For
             // example, lines of 100 with a reverse-charge row of -20 give a subtotal of 80.
-            if (SelectedTaxCalculationMethod?.Id == 5)
+            if (SelectedTaxCalculationMethod?.Id == TaxCalculationMethod.DomesticReverseChargeIdInclusive)
             {
                 subtotal += SupplierInvoiceTaxTotals.Where(tt => tt.IsDomesticReverseChargeTaxTotal).Select(tt => tt.Total).Sum();
             }
@@ -583,7 +583,7 @@ namespace JalneTia
         public TaxRateEntity GetDefaultTaxRate(TaxRateEntity preferedTaxRate)
         {
             // For a no-tax invoice, the preferred rate is ignored.
-            if (TaxCalculationMethodId == 3)
+            if (TaxCalculationMethodId == TaxCalculationMethod.NoTaxIdNoTax)
             {
                 return AppContext.Current.SystemOptions.DefaultNoTaxTaxRate;
             }

@@ -1205,7 +1205,7 @@ namespace JalneTia
         /// </summary>
         public bool IsDefaultTaxCalculationMethodTaxInclusive
         {
-            get { return DefaultTaxCalculationMethodId == 2; }
+            get { return DefaultTaxCalculationMethodId == TaxCalculationMethod.TaxIdInclusive; }
         }
 
         

@@ -24,11 +24,11 @@ namespace JalneTia
 				// variants. Any other id is looked up as it is.
 				switch (id)
 				{
-					case 1:
-						id = 4;
+					case TaxCalculationMethod.TaxIdExclusive:
+						id = TaxCalculationMethod.DomesticReverseChargeIdExclusive;
 						break;
-					case 2:
-						id = 5;
+					case TaxCalculationMethod.TaxIdInclusive:
+						id = TaxCalculationMethod.DomesticReverseChargeIdInclusive;
 						break;
 				}
 			}
@@ -53,11 +53,11 @@ namespace JalneTia
 			{
 				switch (invoice.TaxCalculationMethodId)
 				{
-					case 1:
-						id = 4;
+					case TaxCalculationMethod.TaxIdExclusive:
+						id = TaxCalculationMethod.DomesticReverseChargeIdExclusive;
 						break;
-					case 2:
-						id = 5;
+					case TaxCalculationMethod.TaxIdInclusive:
+						id = TaxCalculationMethod.DomesticReverseChargeIdInclusive;
 						break;
 				}
 			}
@@ -81,13 +81,13 @@ namespace JalneTia
 				// or 2, so the invoice keeps its base method.
 				switch (id)
 				{
-					case 4:
+					case TaxCalculationMethod.DomesticReverseChargeIdExclusive:
 						invoice.DRCEnabled = true;
-						id = 1;
+						id = TaxCalculationMethod.TaxIdExclusive;
 						break;
-					case 5:
+					case TaxCalculationMethod.DomesticReverseChargeIdInclusive:
 						invoice.DRCEnabled = true;
-						id = 2;
+						id = TaxCalculationMethod.TaxIdInclusive;
 						break;
 					default:
 						invoice.DRCEnabled = false;
