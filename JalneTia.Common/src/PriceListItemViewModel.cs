@@ -71,9 +71,9 @@ namespace JalneTia
         {
             if (Validator.Validate(Product))
             {
-                // Per-group prices are kept only when the pricing method is 2; any other method
-                // deletes them before submit.
-                if (Product.PricingMethod != 2)
+                // Per-group prices are kept only when the pricing method is MarkupAmount; any other
+                // method deletes them before submit.
+                if (Product.PricingMethod != ProductPricingMethod.MarkupAmount)
                 {
                     MellatraDomainContext.Default.ProductPrices.RemoveAll(Product.ProductPrices.ToList());
                 }

@@ -180,7 +180,7 @@ public class PriceListViewModel : ViewModel
             Id = Guid.NewGuid(),
             TaxRateId = AppContext.Current.SystemOptions.DefaultTaxRate.Id,
             PurchaseTaxRateId = AppContext.Current.SystemOptions.DefaultTaxRate.Id,
-            PricingMethod = 1
+            PricingMethod = ProductPricingMethod.MarkupPercent
         };
 
         // The new product is added to the domain context before the editor opens; it stays there

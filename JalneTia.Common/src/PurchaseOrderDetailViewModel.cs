@@ -97,8 +97,8 @@ namespace JalneTia
         public void AddNewPurchaseOrderLine()
         {
             var items = new ActionSheetItems(CurrentWorkspace);
-            items.Add(AppStrings.Product, () => AddNewPurchaseOrderLine(1), ActionSheetButtonType.Other);
-            items.Add(AppStrings.Misc, () => AddNewPurchaseOrderLine(3), ActionSheetButtonType.Other);
+            items.Add(AppStrings.Product, () => AddNewPurchaseOrderLine(EstimateLineCostType.Product), ActionSheetButtonType.Other);
+            items.Add(AppStrings.Misc, () => AddNewPurchaseOrderLine(EstimateLineCostType.Misc), ActionSheetButtonType.Other);
             items.PresentActionSheet();
         }
 
@@ -113,7 +113,7 @@ namespace JalneTia
             line.TaxRate = PurchaseOrder.GetDefaultTaxRate(null);
             PurchaseOrder.RaisePropertyChanged(nameof(PurchaseOrderEntity.PurchaseOrderLines));
 
-            PurchaseOrderLineDetailViewModel viewModel = costType == 1
+            PurchaseOrderLineDetailViewModel viewModel = costType == EstimateLineCostType.Product
                 ? new ProductPurchaseOrderLineDetailViewModel(CurrentWorkspace)
                 : new MiscPurchaseOrderLineDetailViewModel(CurrentWorkspace);
             viewModel.Edit(line);

@@ -40,7 +40,7 @@ namespace JalneTia
         /// EmailMode 3 is the only mode in which customer actions are shown.
         /// </summary>
         public bool ShowCustomerActions =>
-            SystemOptions.EmailMode == 3
+            SystemOptions.EmailMode == (int)EmailModeType.LinkOnly
             && _featureAccessService.IsOnlineQuoteAcceptanceAvailable();
 
         public bool ShowQuoteReminderSection => _featureAccessService.IsQuoteAndInvoiceRemindersAvailable();

@@ -28,7 +28,7 @@ namespace JalneTia
                 {
                     // Ids 1 to 4 must stay stable; HasOrdinal tells whether an extra day value
                     // goes with the interval, and DefaultOrdinalValue seeds it.
-                    Id = 1,
+                    Id = RecurringScheduleTypeId.Daily,
                     Description = AppStrings.RecurringScheduleTypeDaily,
                     IntervalCaption = AppStrings.Days.ToLower(),
                     HasOrdinal = false,
@@ -37,7 +37,7 @@ namespace JalneTia
                 },
                 new RecurringScheduleType
                 {
-                    Id = 2,
+                    Id = RecurringScheduleTypeId.DayOfWeek,
                     Description = AppStrings.RecurringScheduleTypeDayOfWeek,
                     IntervalCaption = AppStrings.Weeks.ToLower(),
                     HasOrdinal = true,
@@ -46,7 +46,7 @@ namespace JalneTia
                 },
                 new RecurringScheduleType
                 {
-                    Id = 3,
+                    Id = RecurringScheduleTypeId.DayOfMonth,
                     Description = AppStrings.RecurringScheduleTypeDayOfMonth,
                     IntervalCaption = AppStrings.Months.ToLower(),
                     HasOrdinal = true,
@@ -55,7 +55,7 @@ namespace JalneTia
                 },
                 new RecurringScheduleType
                 {
-                    Id = 4,
+                    Id = RecurringScheduleTypeId.DayOfWeekInMonth,
                     Description = AppStrings.RecurringScheduleTypeDayOfWeekOfMonth,
                     IntervalCaption = AppStrings.Months.ToLower(),
                     HasOrdinal = true,

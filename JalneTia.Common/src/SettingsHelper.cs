@@ -491,8 +491,8 @@ public static class SettingsHelper
         // country keeps only the Xero and QuickBooks links.
         switch (AppContext.Current.SystemOptions.CountryId)
         {
-            case 6:
-            case 80:
+            case CommonCountries.Australia:
+            case CommonCountries.NewZealand:
                 settings.Links.AddRange(new[]
                                         {
                                             new LinkItem
@@ -508,7 +508,7 @@ public static class SettingsHelper
                                         });
                 break;
             case 50:
-            case 120:
+            case CommonCountries.UnitedKingdom:
                 settings.Links.Add(new LinkItem
                                    {
                                        LinkText            = AppStrings.AccountingIntegrationSettingsSageLinkToWebSettingsText,

@@ -1004,7 +1004,7 @@ public class StaffMemberEntity : Entity, ISelectionItem
 
             // Country ids 121 and 120 show speed in MPH. Every other country shows KPH.
             string speed=
-                country==121 || country==120 ? 
+                country==CommonCountries.UnitedStates || country==CommonCountries.UnitedKingdom ? 
                 GeoHelper.SpeedToMPHCaption(LocationInfo.Speed.Value) :
                 GeoHelper.SpeedToKPHCaption(LocationInfo.Speed.Value);
             
@@ -1077,7 +1077,7 @@ public class StaffMemberEntity : Entity, ISelectionItem
     /// <summary>
     /// This is raised from OnRoleIdChanged, because it derives only from RoleId.
     /// </summary>
-    public bool IsNoAccess => RoleId == 1;
+    public bool IsNoAccess => RoleId == (int)JalneTia.Role.NoAccess;
 
     public bool IsConnection => Type == StaffMemberType.Connection;
 

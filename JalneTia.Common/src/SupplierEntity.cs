@@ -654,14 +654,14 @@ namespace JalneTia
 					// A day of month only applies when the schedule type Id is 1 or 3; other
 					// values give null. An ordinal with no match in RecurringDayOfMonth.All, such
 					// as 0, also gives null.
-					return this.DueDateScheduleTypeId == 1 || this.DueDateScheduleTypeId == 3 ? RecurringDayOfMonth.All.FirstOrDefault(r => r.Id == this.DueDateOrdinal) : null;
+					return this.DueDateScheduleTypeId == JalneTia.DueDateScheduleTypeId.DateOfFollowingMonth || this.DueDateScheduleTypeId == JalneTia.DueDateScheduleTypeId.DateOfCurrentMonth ? RecurringDayOfMonth.All.FirstOrDefault(r => r.Id == this.DueDateOrdinal) : null;
 				}
 				set
 				{
 					// Writes are ignored when no schedule type is set or the type Id is 2. They
 					// are also ignored when the ordinal already equals the new value, where a null
 					// value counts as 0.
-					if (this.DueDateScheduleTypeId == null || this.DueDateScheduleTypeId == 2 || DueDateOrdinal == (value?.Id ?? 0))
+					if (this.DueDateScheduleTypeId == null || this.DueDateScheduleTypeId == JalneTia.DueDateScheduleTypeId.DaysAfterInvoiceDate || DueDateOrdinal == (value?.Id ?? 0))
 					{
 						return;
 					}
@@ -1576,7 +1576,7 @@ namespace JalneTia
 		            this.DueDateDayOfMonth = null;
 		            // For type 2, the DueDateDayOfMonth setter returns without writing anything.
 		            // The ordinal is therefore reset to 0 here directly.
-		            if (this.DueDateScheduleType.Id == 2)
+		            if (this.DueDateScheduleType.Id == JalneTia.DueDateScheduleTypeId.DaysAfterInvoiceDate)
 		            {
 		                this.DueDateOrdinal = 0;
 		            }

@@ -73,8 +73,8 @@ namespace JalneTia
         public void AddNewSupplierInvoiceLine()
         {
             var items = new ActionSheetItems(CurrentWorkspace);
-            items.Add(AppStrings.Product, () => AddNewSupplierInvoiceLine(1), ActionSheetButtonType.Other);
-            items.Add(AppStrings.Misc, () => AddNewSupplierInvoiceLine(3), ActionSheetButtonType.Other);
+            items.Add(AppStrings.Product, () => AddNewSupplierInvoiceLine(EstimateLineCostType.Product), ActionSheetButtonType.Other);
+            items.Add(AppStrings.Misc, () => AddNewSupplierInvoiceLine(EstimateLineCostType.Misc), ActionSheetButtonType.Other);
             items.PresentActionSheet();
         }
 
@@ -89,7 +89,7 @@ namespace JalneTia
             line.TaxRate = SupplierInvoice.GetDefaultTaxRate(null);
             SupplierInvoice.RaisePropertyChanged(nameof(SupplierInvoiceEntity.SupplierInvoiceLines));
 
-            SupplierInvoiceLineDetailViewModel viewModel = costType == 1
+            SupplierInvoiceLineDetailViewModel viewModel = costType == EstimateLineCostType.Product
                 ? new ProductSupplierInvoiceLineDetailViewModel(CurrentWorkspace)
                 : new MiscSupplierInvoiceLineDetailViewModel(CurrentWorkspace);
             viewModel.Edit(line);

@@ -1653,7 +1653,7 @@ namespace JalneTia
         /// <summary>
         /// A new instance starts with EmailMode 3, not 0. Other ints default to 0.
         /// </summary>
-        private int _emailMode = 3;
+        private int _emailMode = (int)EmailModeType.LinkOnly;
         [Newtonsoft.Json.JsonProperty()][DataMember]
         public int EmailMode
         {
