@@ -57,8 +57,8 @@ namespace JalneTia
                 // Both the old and the new parent are looked up before the field changes. After
                 // the assignment, the old key would no longer be known, so the old parent could
                 // not be told that its PurchaseOrderTaxTotals list lost this item.
-                Entity entityToNotify2 = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(PurchaseOrderEntity), this._PurchaseOrderId) : null;
-                Entity entityToNotify3 = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(PurchaseOrderEntity), value) : null;
+                Entity oldPurchaseOrder = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(PurchaseOrderEntity), this._PurchaseOrderId) : null;
+                Entity newPurchaseOrder = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(PurchaseOrderEntity), value) : null;
 
                 // All Changing events fire before the assignment and all Changed events fire after
                 // it. Listeners can then read the old value and the new value in turn.
@@ -67,26 +67,26 @@ namespace JalneTia
                     // Either parent may be null, for example when there is no DomainContext or the
                     // key has no loaded entity. In that case its collection notification is
                     // skipped.
-                    if (entityToNotify2 != null)
+                    if (oldPurchaseOrder != null)
                     {
-                        entityToNotify2.RaisePropertyChanging("PurchaseOrderTaxTotals");
+                        oldPurchaseOrder.RaisePropertyChanging("PurchaseOrderTaxTotals");
                     }
-                    if (entityToNotify3 != null)
+                    if (newPurchaseOrder != null)
                     {
-                        entityToNotify3.RaisePropertyChanging("PurchaseOrderTaxTotals");
+                        newPurchaseOrder.RaisePropertyChanging("PurchaseOrderTaxTotals");
                     }
 
                 this._PurchaseOrderId = value;
 
                 this.RaisePropertyChanged("PurchaseOrderId");
                 this.RaisePropertyChanged("PurchaseOrder");
-                    if (entityToNotify2 != null)
+                    if (oldPurchaseOrder != null)
                     {
-                        entityToNotify2.RaisePropertyChanged("PurchaseOrderTaxTotals");
+                        oldPurchaseOrder.RaisePropertyChanged("PurchaseOrderTaxTotals");
                     }
-                    if (entityToNotify3 != null)
+                    if (newPurchaseOrder != null)
                     {
-                        entityToNotify3.RaisePropertyChanged("PurchaseOrderTaxTotals");
+                        newPurchaseOrder.RaisePropertyChanged("PurchaseOrderTaxTotals");
                     }
             }
         }

@@ -55,8 +55,8 @@ namespace JalneTia
 
                 // Both parents are resolved before the assignment. After it, the old key is gone
                 // and the old message could not be told its attachment list shrank.
-                Entity entityToNotify2 = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(QueuedEmailMessageEntity), this._QueuedEmailMessageId) : null;
-                Entity entityToNotify3 = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(QueuedEmailMessageEntity), value) : null;
+                Entity oldQueuedEmailMessage = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(QueuedEmailMessageEntity), this._QueuedEmailMessageId) : null;
+                Entity newQueuedEmailMessage = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(QueuedEmailMessageEntity), value) : null;
 
                 // Changing events fire before the field moves and Changed events fire after it, so
                 // listeners can see both values.
@@ -64,26 +64,26 @@ namespace JalneTia
                 RaisePropertyChanging("QueuedEmailMessage");
                     // A parent that is not in the context, or a context that is null, leaves its
                     // variable null, so its collection notification is skipped.
-                    if (entityToNotify2 != null)
+                    if (oldQueuedEmailMessage != null)
                     {
-                        entityToNotify2.RaisePropertyChanging("QueuedEmailMessageAttachments");
+                        oldQueuedEmailMessage.RaisePropertyChanging("QueuedEmailMessageAttachments");
                     }
-                    if (entityToNotify3 != null)
+                    if (newQueuedEmailMessage != null)
                     {
-                        entityToNotify3.RaisePropertyChanging("QueuedEmailMessageAttachments");
+                        newQueuedEmailMessage.RaisePropertyChanging("QueuedEmailMessageAttachments");
                     }
 
                 this._QueuedEmailMessageId = value;
 
                 this.RaisePropertyChanged("QueuedEmailMessageId");
                 this.RaisePropertyChanged("QueuedEmailMessage");
-                    if (entityToNotify2 != null)
+                    if (oldQueuedEmailMessage != null)
                     {
-                        entityToNotify2.RaisePropertyChanged("QueuedEmailMessageAttachments");
+                        oldQueuedEmailMessage.RaisePropertyChanged("QueuedEmailMessageAttachments");
                     }
-                    if (entityToNotify3 != null)
+                    if (newQueuedEmailMessage != null)
                     {
-                        entityToNotify3.RaisePropertyChanged("QueuedEmailMessageAttachments");
+                        newQueuedEmailMessage.RaisePropertyChanged("QueuedEmailMessageAttachments");
                     }
             }
         }

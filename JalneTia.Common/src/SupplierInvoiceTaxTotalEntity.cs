@@ -15,8 +15,8 @@ namespace JalneTia {
                 if (this._SupplierInvoiceId != value) {
                     // Both the old and the new parent are looked up before the key changes, since
                     // the old one can't be found once the field is overwritten.
-                    Entity entityRef0 = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(SupplierInvoiceEntity), _SupplierInvoiceId);
-                    Entity entityRef1 = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(SupplierInvoiceEntity), value);
+                    Entity oldSupplierInvoice = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(SupplierInvoiceEntity), _SupplierInvoiceId);
+                    Entity newSupplierInvoice = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(SupplierInvoiceEntity), value);
 
                     // Changing events go out before the write and changed events after it, so
                     // listeners see the old value first and then the new one.
@@ -25,23 +25,23 @@ namespace JalneTia {
 
                     // The invoice being left and the invoice being joined both have their
                     // SupplierInvoiceTaxTotals raised, so both collections refresh.
-                    if (entityRef0 != null) {
-                        entityRef0.RaisePropertyChanging("SupplierInvoiceTaxTotals");
+                    if (oldSupplierInvoice != null) {
+                        oldSupplierInvoice.RaisePropertyChanging("SupplierInvoiceTaxTotals");
                     }
 
-                    if (entityRef1 != null) {
-                        entityRef1.RaisePropertyChanging("SupplierInvoiceTaxTotals");
+                    if (newSupplierInvoice != null) {
+                        newSupplierInvoice.RaisePropertyChanging("SupplierInvoiceTaxTotals");
                     }
                     this._SupplierInvoiceId = value; 
                     RaisePropertyChanged("SupplierInvoiceId");
                     RaisePropertyChanged("SupplierInvoice");
 
-                    if (entityRef0 != null) {
-                        entityRef0.RaisePropertyChanged("SupplierInvoiceTaxTotals");
+                    if (oldSupplierInvoice != null) {
+                        oldSupplierInvoice.RaisePropertyChanged("SupplierInvoiceTaxTotals");
                     }
 
-                    if (entityRef1 != null) {
-                        entityRef1.RaisePropertyChanged("SupplierInvoiceTaxTotals");
+                    if (newSupplierInvoice != null) {
+                        newSupplierInvoice.RaisePropertyChanged("SupplierInvoiceTaxTotals");
                     }
                 }
             }

@@ -21,18 +21,18 @@ namespace JalneTia {
                 if (this._SupplierNoteId != value) {
                     // The old and new notes are looked up before the write so that both
                     // NoteAttachments collections get notified.
-                    var entityRef0 = this.DomainContext?.FindEntityByKey(typeof(SupplierNoteEntity), _SupplierNoteId);
-                    var entityRef1 = this.DomainContext?.FindEntityByKey(typeof(SupplierNoteEntity), value);
+                    var oldNote = this.DomainContext?.FindEntityByKey(typeof(SupplierNoteEntity), _SupplierNoteId);
+                    var newNote = this.DomainContext?.FindEntityByKey(typeof(SupplierNoteEntity), value);
 
                     RaisePropertyChanging("SupplierNoteId");
                     RaisePropertyChanging("SupplierNote");
-                    entityRef0?.RaisePropertyChanging("NoteAttachments");
-                    entityRef1?.RaisePropertyChanging("NoteAttachments");
+                    oldNote?.RaisePropertyChanging("NoteAttachments");
+                    newNote?.RaisePropertyChanging("NoteAttachments");
                     this._SupplierNoteId = value; 
                     RaisePropertyChanged("SupplierNoteId");
                     RaisePropertyChanged("SupplierNote");
-                    entityRef0?.RaisePropertyChanged("NoteAttachments");
-                    entityRef1?.RaisePropertyChanged("NoteAttachments");
+                    oldNote?.RaisePropertyChanged("NoteAttachments");
+                    newNote?.RaisePropertyChanged("NoteAttachments");
                 }
             }
         }
@@ -117,29 +117,29 @@ namespace JalneTia {
                 if (this._SupplierId != value) {
                     // The old and new suppliers are looked up before the write, since the old one
                     // can't be found afterwards.
-                    Entity entityRef0 = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(SupplierEntity), _SupplierId);
-                    Entity entityRef1 = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(SupplierEntity), value);
+                    Entity oldSupplier = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(SupplierEntity), _SupplierId);
+                    Entity newSupplier = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(SupplierEntity), value);
 
                     RaisePropertyChanging("SupplierId");
                     RaisePropertyChanging("Supplier");
 
-                    if (entityRef0 != null) {
-                        entityRef0.RaisePropertyChanging("SupplierNoteAttachments");
+                    if (oldSupplier != null) {
+                        oldSupplier.RaisePropertyChanging("SupplierNoteAttachments");
                     }
 
-                    if (entityRef1 != null) {
-                        entityRef1.RaisePropertyChanging("SupplierNoteAttachments");
+                    if (newSupplier != null) {
+                        newSupplier.RaisePropertyChanging("SupplierNoteAttachments");
                     }
                     this._SupplierId = value; 
                     RaisePropertyChanged("SupplierId");
                     RaisePropertyChanged("Supplier");
 
-                    if (entityRef0 != null) {
-                        entityRef0.RaisePropertyChanged("SupplierNoteAttachments");
+                    if (oldSupplier != null) {
+                        oldSupplier.RaisePropertyChanged("SupplierNoteAttachments");
                     }
 
-                    if (entityRef1 != null) {
-                        entityRef1.RaisePropertyChanged("SupplierNoteAttachments");
+                    if (newSupplier != null) {
+                        newSupplier.RaisePropertyChanged("SupplierNoteAttachments");
                     }
                 }
             }

@@ -69,10 +69,10 @@ namespace JalneTia {
             get {
                 List<SystemOptionEntity> result = new List<SystemOptionEntity>();
                 DomainContext.EntitySet<SystemOptionEntity> entitySet = this.DomainContext.GetEntitySet<SystemOptionEntity>();
-                foreach(SystemOptionEntity entity0 in entitySet) {
+                foreach(SystemOptionEntity systemOption in entitySet) {
                     // Matches on SystemCurrencyId against this currency's int key.
-                    if(entity0.SystemCurrencyId == ((Int32)(this.Key))) {
-                        result.Add(entity0);
+                    if(systemOption.SystemCurrencyId == ((Int32)(this.Key))) {
+                        result.Add(systemOption);
                     }
                 }
                 return result;

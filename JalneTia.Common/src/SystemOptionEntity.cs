@@ -37,28 +37,28 @@ namespace JalneTia
                 // before the field changes. The old one can only be found while the field still
                 // holds its id. Each is told that its "SystemOptions" collection is changing.
                 // Without a DomainContext, both are null and only this entity is notified.
-                var relatedEntity0 = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(SystemCurrencyEntity), _systemCurrencyId);
-                var otherEntity0 = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(SystemCurrencyEntity), value);
+                var oldRelatedEntity = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(SystemCurrencyEntity), _systemCurrencyId);
+                var newRelatedEntity = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(SystemCurrencyEntity), value);
 
                 // The Changing events are raised for the id and for the SystemCurrency navigation
                 // property before the field is written, and the Changed events after it. Both
                 // parties must always see that order.
                 RaisePropertyChanging("SystemCurrencyId");
                 RaisePropertyChanging("SystemCurrency");
-                if (relatedEntity0 != null)
-                    relatedEntity0.RaisePropertyChanging("SystemOptions");
+                if (oldRelatedEntity != null)
+                    oldRelatedEntity.RaisePropertyChanging("SystemOptions");
 
-                if (otherEntity0 != null)
-                    otherEntity0.RaisePropertyChanging("SystemOptions");
+                if (newRelatedEntity != null)
+                    newRelatedEntity.RaisePropertyChanging("SystemOptions");
 
                 _systemCurrencyId = value;
                 RaisePropertyChanged("SystemCurrencyId");
                 RaisePropertyChanged("SystemCurrency");
-                if (relatedEntity0 != null)
-                    relatedEntity0.RaisePropertyChanged("SystemOptions");
+                if (oldRelatedEntity != null)
+                    oldRelatedEntity.RaisePropertyChanged("SystemOptions");
 
-                if (otherEntity0 != null)
-                    otherEntity0.RaisePropertyChanged("SystemOptions");
+                if (newRelatedEntity != null)
+                    newRelatedEntity.RaisePropertyChanged("SystemOptions");
 
             }
         }
@@ -964,25 +964,25 @@ namespace JalneTia
                 // Uses the same pattern as SystemCurrencyId. The old and new time zones are
                 // fetched before the write so that both parents' "SystemOptions" collections can
                 // be notified around the change.
-                var relatedEntity0 = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(SystemTimeZoneEntity), _systemTimeZoneId);
-                var otherEntity0 = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(SystemTimeZoneEntity), value);
+                var oldRelatedEntity = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(SystemTimeZoneEntity), _systemTimeZoneId);
+                var newRelatedEntity = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(SystemTimeZoneEntity), value);
 
                 RaisePropertyChanging("SystemTimeZoneId");
                 RaisePropertyChanging("SystemTimeZone");
-                if (relatedEntity0 != null)
-                    relatedEntity0.RaisePropertyChanging("SystemOptions");
+                if (oldRelatedEntity != null)
+                    oldRelatedEntity.RaisePropertyChanging("SystemOptions");
 
-                if (otherEntity0 != null)
-                    otherEntity0.RaisePropertyChanging("SystemOptions");
+                if (newRelatedEntity != null)
+                    newRelatedEntity.RaisePropertyChanging("SystemOptions");
 
                 _systemTimeZoneId = value;
                 RaisePropertyChanged("SystemTimeZoneId");
                 RaisePropertyChanged("SystemTimeZone");
-                if (relatedEntity0 != null)
-                    relatedEntity0.RaisePropertyChanged("SystemOptions");
+                if (oldRelatedEntity != null)
+                    oldRelatedEntity.RaisePropertyChanged("SystemOptions");
 
-                if (otherEntity0 != null)
-                    otherEntity0.RaisePropertyChanged("SystemOptions");
+                if (newRelatedEntity != null)
+                    newRelatedEntity.RaisePropertyChanged("SystemOptions");
 
             }
         }
@@ -1003,25 +1003,25 @@ namespace JalneTia
 
                 // Uses the same pattern. Guid.Empty is the "none" value here. A lookup for an id
                 // that is not in the context returns null, and that side is then not notified.
-                var relatedEntity0 = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(PriceGroupEntity), _defaultPriceGroupId);
-                var otherEntity0 = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(PriceGroupEntity), value);
+                var oldRelatedEntity = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(PriceGroupEntity), _defaultPriceGroupId);
+                var newRelatedEntity = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(PriceGroupEntity), value);
 
                 RaisePropertyChanging("DefaultPriceGroupId");
                 RaisePropertyChanging("DefaultPriceGroup");
-                if (relatedEntity0 != null)
-                    relatedEntity0.RaisePropertyChanging("SystemOptions");
+                if (oldRelatedEntity != null)
+                    oldRelatedEntity.RaisePropertyChanging("SystemOptions");
 
-                if (otherEntity0 != null)
-                    otherEntity0.RaisePropertyChanging("SystemOptions");
+                if (newRelatedEntity != null)
+                    newRelatedEntity.RaisePropertyChanging("SystemOptions");
 
                 _defaultPriceGroupId = value;
                 RaisePropertyChanged("DefaultPriceGroupId");
                 RaisePropertyChanged("DefaultPriceGroup");
-                if (relatedEntity0 != null)
-                    relatedEntity0.RaisePropertyChanged("SystemOptions");
+                if (oldRelatedEntity != null)
+                    oldRelatedEntity.RaisePropertyChanged("SystemOptions");
 
-                if (otherEntity0 != null)
-                    otherEntity0.RaisePropertyChanged("SystemOptions");
+                if (newRelatedEntity != null)
+                    newRelatedEntity.RaisePropertyChanged("SystemOptions");
 
             }
         }
@@ -1042,25 +1042,25 @@ namespace JalneTia
 
                 // Uses the same pattern for the document format reference. The old and new formats
                 // are notified either side of the write.
-                var relatedEntity0 = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(DocumentFormatEntity), _defaultDocumentFormatId);
-                var otherEntity0 = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(DocumentFormatEntity), value);
+                var oldRelatedEntity = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(DocumentFormatEntity), _defaultDocumentFormatId);
+                var newRelatedEntity = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(DocumentFormatEntity), value);
 
                 RaisePropertyChanging("DefaultDocumentFormatId");
                 RaisePropertyChanging("DefaultDocumentFormat");
-                if (relatedEntity0 != null)
-                    relatedEntity0.RaisePropertyChanging("SystemOptions");
+                if (oldRelatedEntity != null)
+                    oldRelatedEntity.RaisePropertyChanging("SystemOptions");
 
-                if (otherEntity0 != null)
-                    otherEntity0.RaisePropertyChanging("SystemOptions");
+                if (newRelatedEntity != null)
+                    newRelatedEntity.RaisePropertyChanging("SystemOptions");
 
                 _defaultDocumentFormatId = value;
                 RaisePropertyChanged("DefaultDocumentFormatId");
                 RaisePropertyChanged("DefaultDocumentFormat");
-                if (relatedEntity0 != null)
-                    relatedEntity0.RaisePropertyChanged("SystemOptions");
+                if (oldRelatedEntity != null)
+                    oldRelatedEntity.RaisePropertyChanged("SystemOptions");
 
-                if (otherEntity0 != null)
-                    otherEntity0.RaisePropertyChanged("SystemOptions");
+                if (newRelatedEntity != null)
+                    newRelatedEntity.RaisePropertyChanged("SystemOptions");
 
             }
         }
@@ -1080,25 +1080,25 @@ namespace JalneTia
                     return;
 
                 // Uses the same pattern for the work type reference.
-                var relatedEntity0 = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(WorkTypeEntity), _defaultWorkTypeId);
-                var otherEntity0 = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(WorkTypeEntity), value);
+                var oldRelatedEntity = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(WorkTypeEntity), _defaultWorkTypeId);
+                var newRelatedEntity = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(WorkTypeEntity), value);
 
                 RaisePropertyChanging("DefaultWorkTypeId");
                 RaisePropertyChanging("DefaultWorkType");
-                if (relatedEntity0 != null)
-                    relatedEntity0.RaisePropertyChanging("SystemOptions");
+                if (oldRelatedEntity != null)
+                    oldRelatedEntity.RaisePropertyChanging("SystemOptions");
 
-                if (otherEntity0 != null)
-                    otherEntity0.RaisePropertyChanging("SystemOptions");
+                if (newRelatedEntity != null)
+                    newRelatedEntity.RaisePropertyChanging("SystemOptions");
 
                 _defaultWorkTypeId = value;
                 RaisePropertyChanged("DefaultWorkTypeId");
                 RaisePropertyChanged("DefaultWorkType");
-                if (relatedEntity0 != null)
-                    relatedEntity0.RaisePropertyChanged("SystemOptions");
+                if (oldRelatedEntity != null)
+                    oldRelatedEntity.RaisePropertyChanged("SystemOptions");
 
-                if (otherEntity0 != null)
-                    otherEntity0.RaisePropertyChanged("SystemOptions");
+                if (newRelatedEntity != null)
+                    newRelatedEntity.RaisePropertyChanged("SystemOptions");
 
             }
         }
@@ -1120,25 +1120,25 @@ namespace JalneTia
                 // Uses the same pattern for the default tax rate. DefaultNoTaxTaxRateId also
                 // points at TaxRateEntity, so one tax rate can be the parent through both
                 // properties.
-                var relatedEntity0 = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(TaxRateEntity), _defaultTaxRateId);
-                var otherEntity0 = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(TaxRateEntity), value);
+                var oldRelatedEntity = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(TaxRateEntity), _defaultTaxRateId);
+                var newRelatedEntity = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(TaxRateEntity), value);
 
                 RaisePropertyChanging("DefaultTaxRateId");
                 RaisePropertyChanging("DefaultTaxRate");
-                if (relatedEntity0 != null)
-                    relatedEntity0.RaisePropertyChanging("SystemOptions");
+                if (oldRelatedEntity != null)
+                    oldRelatedEntity.RaisePropertyChanging("SystemOptions");
 
-                if (otherEntity0 != null)
-                    otherEntity0.RaisePropertyChanging("SystemOptions");
+                if (newRelatedEntity != null)
+                    newRelatedEntity.RaisePropertyChanging("SystemOptions");
 
                 _defaultTaxRateId = value;
                 RaisePropertyChanged("DefaultTaxRateId");
                 RaisePropertyChanged("DefaultTaxRate");
-                if (relatedEntity0 != null)
-                    relatedEntity0.RaisePropertyChanged("SystemOptions");
+                if (oldRelatedEntity != null)
+                    oldRelatedEntity.RaisePropertyChanged("SystemOptions");
 
-                if (otherEntity0 != null)
-                    otherEntity0.RaisePropertyChanged("SystemOptions");
+                if (newRelatedEntity != null)
+                    newRelatedEntity.RaisePropertyChanged("SystemOptions");
 
             }
         }
@@ -1158,25 +1158,25 @@ namespace JalneTia
                     return;
 
                 // Uses the same pattern as DefaultTaxRateId, but for the no-tax rate.
-                var relatedEntity0 = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(TaxRateEntity), _defaultNoTaxTaxRateId);
-                var otherEntity0 = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(TaxRateEntity), value);
+                var oldRelatedEntity = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(TaxRateEntity), _defaultNoTaxTaxRateId);
+                var newRelatedEntity = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(TaxRateEntity), value);
 
                 RaisePropertyChanging("DefaultNoTaxTaxRateId");
                 RaisePropertyChanging("DefaultNoTaxTaxRate");
-                if (relatedEntity0 != null)
-                    relatedEntity0.RaisePropertyChanging("SystemOptions");
+                if (oldRelatedEntity != null)
+                    oldRelatedEntity.RaisePropertyChanging("SystemOptions");
 
-                if (otherEntity0 != null)
-                    otherEntity0.RaisePropertyChanging("SystemOptions");
+                if (newRelatedEntity != null)
+                    newRelatedEntity.RaisePropertyChanging("SystemOptions");
 
                 _defaultNoTaxTaxRateId = value;
                 RaisePropertyChanged("DefaultNoTaxTaxRateId");
                 RaisePropertyChanged("DefaultNoTaxTaxRate");
-                if (relatedEntity0 != null)
-                    relatedEntity0.RaisePropertyChanged("SystemOptions");
+                if (oldRelatedEntity != null)
+                    oldRelatedEntity.RaisePropertyChanged("SystemOptions");
 
-                if (otherEntity0 != null)
-                    otherEntity0.RaisePropertyChanged("SystemOptions");
+                if (newRelatedEntity != null)
+                    newRelatedEntity.RaisePropertyChanged("SystemOptions");
 
             }
         }
@@ -1567,25 +1567,25 @@ namespace JalneTia
 
                 // Uses the same pattern for the country. CountryCode and the Country navigation
                 // property both depend on this id.
-                var relatedEntity0 = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(CountryEntity), _countryId);
-                var otherEntity0 = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(CountryEntity), value);
+                var oldRelatedEntity = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(CountryEntity), _countryId);
+                var newRelatedEntity = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(CountryEntity), value);
 
                 RaisePropertyChanging("CountryId");
                 RaisePropertyChanging("Country");
-                if (relatedEntity0 != null)
-                    relatedEntity0.RaisePropertyChanging("SystemOptions");
+                if (oldRelatedEntity != null)
+                    oldRelatedEntity.RaisePropertyChanging("SystemOptions");
 
-                if (otherEntity0 != null)
-                    otherEntity0.RaisePropertyChanging("SystemOptions");
+                if (newRelatedEntity != null)
+                    newRelatedEntity.RaisePropertyChanging("SystemOptions");
 
                 _countryId = value;
                 RaisePropertyChanged("CountryId");
                 RaisePropertyChanged("Country");
-                if (relatedEntity0 != null)
-                    relatedEntity0.RaisePropertyChanged("SystemOptions");
+                if (oldRelatedEntity != null)
+                    oldRelatedEntity.RaisePropertyChanged("SystemOptions");
 
-                if (otherEntity0 != null)
-                    otherEntity0.RaisePropertyChanged("SystemOptions");
+                if (newRelatedEntity != null)
+                    newRelatedEntity.RaisePropertyChanged("SystemOptions");
 
             }
         }
