@@ -208,7 +208,7 @@ public class MapV2View : MauiView<MapV2ViewModel>
         new Border
         {
             BackgroundColor = StyleHelper.Paper,
-            StrokeShape = new RoundRectangle { CornerRadius = COUNTRY_ZOOM },
+            StrokeShape = new RoundRectangle { CornerRadius = 10 },
             StrokeThickness = 0,
             Shadow = new Shadow
             {
@@ -694,7 +694,7 @@ public class MapV2View : MauiView<MapV2ViewModel>
     /// Returns false, leaving the map and the action bar untouched, when the location or the span
     /// built from it is null. Callers use this result to decide whether to open a pin's action bar.
     /// </summary>
-    private bool MoveToLocation(Coordinates location, double zoom = .2)
+    private bool MoveToLocation(Coordinates location, double zoom = DEFAULT_ZOOM)
     {
         if (location == null)
             return false;
