@@ -47,7 +47,7 @@ namespace JalneTia
                 {
                     // Each accepted pick is written straight into the shared options entity, which
                     // makes it dirty before Save is pressed.
-                    SystemOptions.WorkingDayStart = (double)_workingDayStart.TimeAsDouble;
+                    SystemOptions.WorkingDayStart = _workingDayStart.TimeAsDouble;
                 }
             }
         }
@@ -59,7 +59,7 @@ namespace JalneTia
             {
                 if (SetProperty(ref _workingDayEnd, value) && SystemOptions != null)
                 {
-                    SystemOptions.WorkingDayEnd = (double)_workingDayEnd.TimeAsDouble;
+                    SystemOptions.WorkingDayEnd = _workingDayEnd.TimeAsDouble;
                 }
             }
         }
