@@ -2,7 +2,7 @@ namespace JalneTia;
 
 public class PriceListViewModel : ViewModel
 {
-    public static int PageSize => 20;
+    public static int PageSize => ProductRequests.ProductRequestPageSize;
     public string SearchProductText { get; set; } = "";
 
     private int _currentPageIndex = 0;

@@ -26,7 +26,7 @@ public class ProductBrowserViewModel : ViewModel
     }
     public int PageSize
     {
-        get { return 20; }
+        get { return ProductRequests.ProductRequestPageSize; }
     }
 
     public FastObservableCollection<ProductEntity> Products { get; } = new();

@@ -12,7 +12,7 @@ namespace JalneTia {
         int _pageIndex;
         bool _isLoadMoreVisible;
 
-        public int PageSize { get { return 20; } }
+        public int PageSize { get { return ProductRequests.ProductRequestPageSize; } }
         public FastObservableCollection<ProductGroupEntity> ProductGroups { get; } = new FastObservableCollection<ProductGroupEntity>();
         public bool IsLoadMoreVisible {
             get { return _isLoadMoreVisible; }

@@ -24,7 +24,7 @@ namespace JalneTia
 
         public int PageSize
         {
-            get { return 20; }
+            get { return SearchRequests.PageSize; }
         }
 
         public ProductEntity SelectedProduct

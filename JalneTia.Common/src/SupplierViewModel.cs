@@ -55,7 +55,7 @@ namespace JalneTia {
             }
         }
 
-        public int PageSize => 20;
+        public int PageSize => SupplierRequests.SupplierListPageSize;
 
         public bool IsLoadMoreVisible {
             get => _isLoadMoreVisible;
