@@ -140,7 +140,7 @@ public partial class MauiFloatingActionButton
             // division. At 28 the ratio is 0.5, giving a shadow offset of 3, radius 3 and opacity
             // 0.15.
             var elevationMultiplier = 6 * Convert.ToSingle(currentSize / Size);
-            var z = 6 * Convert.ToSingle(currentSize / Size);
+            var shadowRadius = 6 * Convert.ToSingle(currentSize / Size);
             var opacity = 0.3f * Convert.ToSingle(currentSize / Size);
 
             if (devicePlatform == DevicePlatform.iOS)
@@ -168,7 +168,7 @@ public partial class MauiFloatingActionButton
             {
                 Brush = Brush.Black,
                 Offset = new Point(0, elevationMultiplier),
-                Radius = z,
+                Radius = shadowRadius,
                 Opacity = opacity
             };
         }, startingSize, endingSize, Easing.Linear);

@@ -757,10 +757,10 @@ public class PurchaseOrderEntity : Entity, IInvoice
 	{
 		get
 		{
-			var s = new StringBuilder();
-			s.Append(this.PurchaseOrderNumber);
-            s.Append(" " + this.StatusCaption);
-			return s.ToString();
+			var caption = new StringBuilder();
+			caption.Append(this.PurchaseOrderNumber);
+            caption.Append(" " + this.StatusCaption);
+			return caption.ToString();
         }
 	}
 

@@ -959,11 +959,11 @@ public class StaffMemberEntity : Entity, ISelectionItem
             // The UTC update time is converted to database time before the staleness interval is
             // added, so it can be compared with GetNow. For example, with an update at 10:00 and a
             // 15 minute interval, the cutoff is 10:15.
-            DateTime t=AppContext.Current.UTCDateTimeToDatabaseDateTime(_locationInfo.LastUpdated.Value) + AppSettings.StaffMemberLocationOutOfDateInterval;
+            DateTime cutoff=AppContext.Current.UTCDateTimeToDatabaseDateTime(_locationInfo.LastUpdated.Value) + AppSettings.StaffMemberLocationOutOfDateInterval;
 
             // The comparison is strict. At exactly the cutoff time the location counts as out of
             // date.
-            return AppContext.Current.GetNow()<t;
+            return AppContext.Current.GetNow()<cutoff;
         }
     }
 
