@@ -1,5 +1,5 @@
 // Stand-in for the Java side of the CaldeTra session-recording library (com.caldetra.CaldeTra, a static API), which
-// this machine lacks: the calls that the app's binding (005) makes. There is no CaldeTra service here, so nothing is
+// this machine lacks: the calls that the app's binding (Com.CaldeTra) makes. There is no CaldeTra service here, so nothing is
 // recorded or sent: each call is accepted and kept in the device's log (logcat, tag "CaldeTra"), where a run reads
 // the session's key, the user identity, the user values and the screen names tagged.
 using Android.Util;

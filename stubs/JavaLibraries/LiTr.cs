@@ -1,5 +1,5 @@
 // Stand-in for the Java side of the LiTr video transcoder (com.solrolin.android.litr.MediaTransformer), which this
-// machine lacks: the members that the app's binding (006) reaches. Nothing is transcoded here. transform reads the
+// machine lacks: the members that the app's binding (Xam.Plugin.SolroLin.LiTr) reaches. Nothing is transcoded here. transform reads the
 // request that the app built (source, target, the video format's size, bit rate and frame rate) into the device's
 // log (tag "LiTr"), writes the target on a worker thread as a copy of the source, and reports started, progress
 // (in hundredths) and completed to the listener on the main looper, as the library does; a failed read or write

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace JalneTia.Tests;
 
-/// <summary>The parts joined to the program: the data framework (issue 3), MAUI XAML pages (issue 6), the head's native views (issue 11).</summary>
+/// <summary>The parts joined to the program: the data framework, MAUI XAML pages, the head's native views.</summary>
 [Collection(ProgramCollection.Name)]
 public class PartTests(ProgramFixture fixture)
 {

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace JalneTia.Tests;
 
-/// <summary>Job 1 (issue 9): sign-in through the login screen against the API server stand-in.</summary>
+/// <summary>Job 1: sign-in through the login screen against the API server stand-in.</summary>
 [Collection(ProgramCollection.Name)]
 public class SignInTests(ProgramFixture fixture)
 {

@@ -14,7 +14,7 @@ public class StartChainTests
     [Fact]
     public void Start_MauiProgramBuildsTheAppAndAppContextHandsOutTheProgramsOwnServices()
     {
-        // As App.CreateMauiApp (004) does, less the Android head's handlers and native services.
+        // As App.CreateMauiApp (JalneTia.Android) does, less the Android head's handlers and native services.
         var builder = MauiProgram.CreateMauiAppBuilder(_ => { });
         AppContext.Current.SetupServices(builder.Services);
         var mauiApp = builder.Build();

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace JalneTia.Tests;
 
-/// <summary>Issue 8: the program starts on the host from App and MainActivity and shows its first screen.</summary>
+/// <summary>The program starts on the host from App and MainActivity and shows its first screen.</summary>
 [Collection(ProgramCollection.Name)]
 public class StartTests(ProgramFixture fixture)
 {
