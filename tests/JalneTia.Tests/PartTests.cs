@@ -23,7 +23,7 @@ public class PartTests(ProgramFixture fixture)
         new[] { view }.Concat(view is ViewGroup group ? Enumerable.Range(0, group.ChildCount).SelectMany(i => Descendants(group.GetChildAt(i))) : []);
 
     [Fact]
-    public void Issue03_DomainContext_CustomerChangeIsTrackedAndSubmittedAndAnInvalidOneRefused()
+    public void DomainContext_CustomerChangeIsTrackedAndSubmittedAndAnInvalidOneRefused()
     {
         var detail = NewCustomerDetail();
         var customer = fixture.Run(() => detail.AddNew("Issue3 Plumbing"));
@@ -44,7 +44,7 @@ public class PartTests(ProgramFixture fixture)
     }
 
     [Fact]
-    public void Issue06_MauiXamlPage_ShowsItsViewModelsValueAndWritesBackTheUsersText()
+    public void MauiXamlPage_ShowsItsViewModelsValueAndWritesBackTheUsersText()
     {
         Device.Run(() =>
         {
@@ -59,7 +59,7 @@ public class PartTests(ProgramFixture fixture)
     }
 
     [Fact]
-    public void Issue11_NativeView_CustomerDetailViewShowsTheCustomersName()
+    public void NativeView_CustomerDetailViewShowsTheCustomersName()
     {
         var detail = NewCustomerDetail();
         var customer = fixture.Run(() => detail.AddNew("Issue11 Roofing"));
