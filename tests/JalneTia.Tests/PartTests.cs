@@ -26,20 +26,20 @@ public class PartTests(ProgramFixture fixture)
     public void DomainContext_CustomerChangeIsTrackedAndSubmittedAndAnInvalidOneRefused()
     {
         var detail = NewCustomerDetail();
-        var customer = fixture.Run(() => detail.AddNew("Issue3 Plumbing"));
+        var customer = fixture.Run(() => detail.AddNew("Kowhai Plumbing"));
         Assert.Equal(EntityState.Added, customer.EntityState);
         Assert.True(fixture.Run(() => detail.Save(false)));
         Assert.Equal(EntityState.Unchanged, customer.EntityState);
-        Assert.Equal("Issue3 Plumbing", StoredCustomerName(customer.Id));
+        Assert.Equal("Kowhai Plumbing", StoredCustomerName(customer.Id));
 
         Device.Run(() => customer.CustomerName = "");
         Assert.Equal(EntityState.Modified, customer.EntityState);
         Assert.False(fixture.Run(() => detail.Save(false)));
-        Assert.Equal("Issue3 Plumbing", StoredCustomerName(customer.Id));
+        Assert.Equal("Kowhai Plumbing", StoredCustomerName(customer.Id));
 
-        Device.Run(() => customer.CustomerName = "Issue3 Plumbing and Gas");
+        Device.Run(() => customer.CustomerName = "Kowhai Plumbing and Gas");
         Assert.True(fixture.Run(() => detail.Save(true)));
-        Assert.Equal("Issue3 Plumbing and Gas", StoredCustomerName(customer.Id));
+        Assert.Equal("Kowhai Plumbing and Gas", StoredCustomerName(customer.Id));
         Assert.False(Device.Run(() => MellatraDomainContext.Default.HasDirtyEntities));
     }
 
@@ -62,16 +62,16 @@ public class PartTests(ProgramFixture fixture)
     public void NativeView_CustomerDetailViewShowsTheCustomersName()
     {
         var detail = NewCustomerDetail();
-        var customer = fixture.Run(() => detail.AddNew("Issue11 Roofing"));
+        var customer = fixture.Run(() => detail.AddNew("Totara Roofing"));
         try
         {
             Device.Run(() =>
             {
                 var view = new CustomerDetailView(MainActivity.Instance, detail);
                 var table = Descendants(view).OfType<CustomerDetailTableView>().Single();
-                Assert.Equal("Issue11 Roofing", table.CustomerName.Text);
-                customer.CustomerName = "Issue11 Roofing and Gutters";
-                Assert.Equal("Issue11 Roofing and Gutters", table.CustomerName.Text);
+                Assert.Equal("Totara Roofing", table.CustomerName.Text);
+                customer.CustomerName = "Totara Roofing and Gutters";
+                Assert.Equal("Totara Roofing and Gutters", table.CustomerName.Text);
             });
         }
         finally
