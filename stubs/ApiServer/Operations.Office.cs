@@ -53,7 +53,7 @@ namespace ApiServer
 
         /// <summary>Every unconfirmed appointment (status 2), of any date.</summary>
         private object UnconfirmedScheduleItems(Call call) =>
-            Answer(call, "ScheduleItemEntity", call.Company.All("ScheduleItemEntity").Where(s => s.Value<int?>("Status") == 2).OrderBy(s => When(s["StartTime"])).ToList());
+            Answer(call, "ScheduleItemEntity", call.Company.All("ScheduleItemEntity").Where(s => s.Value<int?>("Status") == UnconfirmedScheduleItemStatus).OrderBy(s => When(s["StartTime"])).ToList());
 
         private object TimesheetEntries(Call call) =>
             Answer(call, "TimesheetEntryEntity", Overlapping(call.Company.All("TimesheetEntryEntity").Where(t => t.Value<string>("StaffMemberId") == call.Text("staffMemberId")),

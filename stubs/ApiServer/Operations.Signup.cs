@@ -11,7 +11,7 @@ namespace ApiServer
         private static readonly object[] Countries =
         {
             // The ids the app's CommonCountries holds in step with the server's; forms are offered in Australia and New Zealand.
-            new { Id = 120, Code = "GB", DisplayName = "United Kingdom", PhoneCode = "44", GdprOptIn = true },
+            new { Id = Seed.UnitedKingdom, Code = "GB", DisplayName = "United Kingdom", PhoneCode = "44", GdprOptIn = true },
             new { Id = 50, Code = "IE", DisplayName = "Ireland", PhoneCode = "353", GdprOptIn = true },
             new { Id = 6, Code = "AU", DisplayName = "Australia", PhoneCode = "61", GdprOptIn = false, Forms = true },
             new { Id = 80, Code = "NZ", DisplayName = "New Zealand", PhoneCode = "64", GdprOptIn = false, Forms = true },
