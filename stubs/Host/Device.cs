@@ -481,7 +481,7 @@ namespace Host
                         Interlocked.Increment(ref _httpInFlight);
                     else if (e.Key == "System.Net.Http.HttpRequestOut.Stop")
                         Interlocked.Decrement(ref _httpInFlight);
-                }), (Predicate<string>)(_ => true));
+                }), _ => true);
         }));
 
         sealed class Observer<T> : IObserver<T>

@@ -98,7 +98,7 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
     {
         var customer = NewCustomer(customerName);
         var product = NewProduct(customerName + " radiator", 10m);
-        var detail = Device.Run(() => (EstimateDetailViewModel)EstimateDetailFactory.CreateInstance(workspace, (Entity)customer, null));
+        var detail = Device.Run(() => (EstimateDetailViewModel)EstimateDetailFactory.CreateInstance(workspace, customer, null));
         var estimate = fixture.Run(() => detail.AddNew());
         AddLine<EstimateLineDetailBaseViewModel>(detail.AddNewEstimateLine, "Labour", line => { line.EstimateLine.Quantity = 2; line.Done(); });
         AddLine<EstimateLineDetailBaseViewModel>(detail.AddNewEstimateLine, "Product", line => { line.EstimateLine.Product = product; line.EstimateLine.Quantity = 3; line.Done(); });
@@ -358,7 +358,7 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
             return template;
         });
         var customer = NewCustomer("Template customer");
-        var detail = Device.Run(() => (EstimateDetailViewModel)EstimateDetailFactory.CreateInstance(workspace, (Entity)customer, null));
+        var detail = Device.Run(() => (EstimateDetailViewModel)EstimateDetailFactory.CreateInstance(workspace, customer, null));
         fixture.Run(() => detail.AddNewFromTemplate());
         var estimate = Device.Run(() => detail.Estimate);
 
@@ -682,7 +682,7 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
     {
         var workspace = SignedIn();
         var customer = NewCustomer("Validation customer");
-        var detail = Device.Run(() => (EstimateDetailViewModel)EstimateDetailFactory.CreateInstance(workspace, (Entity)customer, null));
+        var detail = Device.Run(() => (EstimateDetailViewModel)EstimateDetailFactory.CreateInstance(workspace, customer, null));
         var estimate = fixture.Run(() => detail.AddNew());
 
         // A discount is a fraction: 15 is refused, 0.15 is 15%.

@@ -41,7 +41,7 @@ namespace Android.Content
         public event Action<Intent> ServiceStarting;
 
         public override Resources Resources => _resources ??= new Resources(ResourceTable.Assets, new Android.Util.DisplayMetrics(), new Configuration());
-        public override Context ApplicationContext => (Context)Android.App.Application.Context ?? this;
+        public override Context ApplicationContext => Android.App.Application.Context ?? this;
         public override PackageManager PackageManager => _packageManager ??= new PackageManager(this);
         public override ContentResolver ContentResolver => _contentResolver ??= new ContentResolver(this);
         public override Resources.Theme Theme => _theme ??= Resources.NewTheme();

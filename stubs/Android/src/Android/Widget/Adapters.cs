@@ -109,7 +109,7 @@ namespace Android.Widget
     public class ArrayAdapter<T> : ArrayAdapter
     {
         public ArrayAdapter(Context context, int resource) : base(context, resource) { }
-        public ArrayAdapter(Context context, int resource, IList<T> objects) : base(context, resource, (System.Collections.IList)objects.ToList()) { }
+        public ArrayAdapter(Context context, int resource, IList<T> objects) : base(context, resource, objects.ToList()) { }
         public ArrayAdapter(Context context, int resource, T[] objects) : base(context, resource, objects) { }
     }
 

@@ -14,7 +14,7 @@ namespace Java.Lang
         readonly string message;
 
         public Throwable()
-            : this((string)null)
+            : this(null)
         {
         }
 

@@ -21,7 +21,7 @@ namespace Android.Content.Res
                 var index = m.Groups[1].Success ? int.Parse(m.Groups[1].Value) - 1 : next++;
                 var arg = index < args.Length ? args[index] : null;
                 if (arg is Java.Lang.Object jo && arg is not Java.Lang.String)
-                    arg = jo is Java.Lang.Number n ? n.DoubleValue() : (object)jo.ToString();
+                    arg = jo is Java.Lang.Number n ? n.DoubleValue() : jo.ToString();
                 var precision = m.Groups[4].Success ? int.Parse(m.Groups[4].Value) : -1;
                 var text = conv switch
                 {
