@@ -91,11 +91,11 @@ namespace Android.Content
             ActivityStarting?.Invoke(intent);
         }
 
-        readonly Dictionary<Type, Android.App.Service> _services2 = new Dictionary<Type, Android.App.Service>();
+        readonly Dictionary<Type, Android.App.Service> _runningServices = new Dictionary<Type, Android.App.Service>();
         int _startId;
 
         /// <summary>Running services, by class.</summary>
-        public IReadOnlyDictionary<Type, Android.App.Service> RunningServices => _services2;
+        public IReadOnlyDictionary<Type, Android.App.Service> RunningServices => _runningServices;
 
         // An explicit service intent creates the service once (OnCreate) and gives it the intent (OnStartCommand).
         public override ComponentName StartService(Intent service)
@@ -104,10 +104,10 @@ namespace Android.Content
             ServiceStarting?.Invoke(service);
             if (service.ComponentType is Type t && typeof(Android.App.Service).IsAssignableFrom(t) && !t.IsAbstract)
             {
-                if (!_services2.TryGetValue(t, out var instance))
+                if (!_runningServices.TryGetValue(t, out var instance))
                 {
                     instance = (Android.App.Service)Activator.CreateInstance(t, true);
-                    _services2[t] = instance;
+                    _runningServices[t] = instance;
                     instance.OnCreate();
                 }
                 instance.OnStartCommand(service, 0, ++_startId);
@@ -118,7 +118,7 @@ namespace Android.Content
         public override ComponentName StartForegroundService(Intent service) => StartService(service);
         public override bool StopService(Intent name)
         {
-            if (name.ComponentType is Type t && _services2.Remove(t, out var instance))
+            if (name.ComponentType is Type t && _runningServices.Remove(t, out var instance))
                 instance.OnDestroy();
             return StartedServices.RemoveAll(i => i.Component?.ClassName == name.Component?.ClassName) > 0;
         }
