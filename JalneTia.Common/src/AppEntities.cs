@@ -93,20 +93,20 @@ namespace JalneTia
         if ((this._PriceGroupId != value))
         {
           // Dev Express fix to raise property changing on the navigations setup as parent collection change.
-          var parent0 = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(PriceGroupEntity), this._PriceGroupId) as Entity;
+          var oldParent = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(PriceGroupEntity), this._PriceGroupId) as Entity;
           // Both the old and the new parent are looked up before the key changes, because after
           // the assignment the old parent can no longer be found from this entity. When no context
           // is attached, both stay null and only this entity's own notifications are raised.
-          var parent1 = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(PriceGroupEntity), value) as Entity;
+          var newParent = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(PriceGroupEntity), value) as Entity;
           this.RaisePropertyChanging("PriceGroupId");
           this.RaisePropertyChanging("PriceGroup");
-          if (parent0 != null)
+          if (oldParent != null)
           {
-              parent0.RaisePropertyChanging("ProductPrices");
+              oldParent.RaisePropertyChanging("ProductPrices");
           }
-          if (parent1 != null)
+          if (newParent != null)
           {
-              parent1.RaisePropertyChanging("ProductPrices");
+              newParent.RaisePropertyChanging("ProductPrices");
           }
           // The key is assigned between the changing and changed notifications, so listeners see
           // the old link during Changing and the new one during Changed. The old and new parent
@@ -114,15 +114,15 @@ namespace JalneTia
           this._PriceGroupId = value;
           this.RaisePropertyChanged("PriceGroupId");
           this.RaisePropertyChanged("PriceGroup");
-          if (parent0 != null)
+          if (oldParent != null)
           {
               // Dev Express fix to raise property changing on the navigations setup as parent collection change.
-              parent0.RaisePropertyChanged("ProductPrices");
+              oldParent.RaisePropertyChanged("ProductPrices");
           }
-          if (parent1 != null)
+          if (newParent != null)
           {
               // Dev Express fix to raise property changing on the navigations setup as parent collection change.
-              parent1.RaisePropertyChanged("ProductPrices");
+              newParent.RaisePropertyChanged("ProductPrices");
           }
         }
       }
@@ -146,33 +146,33 @@ namespace JalneTia
         if ((this._ProductId != value))
         {
           // Dev Express fix to raise property changing on the navigations setup as parent collection change.
-          var parent0 = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(ProductEntity), this._ProductId) as Entity;
+          var oldParent = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(ProductEntity), this._ProductId) as Entity;
           // This follows the same order as PriceGroupId: both parents are resolved before the key
           // is overwritten. If the old parent were resolved afterwards, its ProductPrices list
           // would never be told that this price left it.
-          var parent1 = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(ProductEntity), value) as Entity;
+          var newParent = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(ProductEntity), value) as Entity;
           this.RaisePropertyChanging("ProductId");
           this.RaisePropertyChanging("Product");
-          if (parent0 != null)
+          if (oldParent != null)
           {
-              parent0.RaisePropertyChanging("ProductPrices");
+              oldParent.RaisePropertyChanging("ProductPrices");
           }
-          if (parent1 != null)
+          if (newParent != null)
           {
-              parent1.RaisePropertyChanging("ProductPrices");
+              newParent.RaisePropertyChanging("ProductPrices");
           }
           this._ProductId = value;
           this.RaisePropertyChanged("ProductId");
           this.RaisePropertyChanged("Product");
-          if (parent0 != null)
+          if (oldParent != null)
           {
               // Dev Express fix to raise property changing on the navigations setup as parent collection change.
-              parent0.RaisePropertyChanged("ProductPrices");
+              oldParent.RaisePropertyChanged("ProductPrices");
           }
-          if (parent1 != null)
+          if (newParent != null)
           {
               // Dev Express fix to raise property changing on the navigations setup as parent collection change.
-              parent1.RaisePropertyChanged("ProductPrices");
+              newParent.RaisePropertyChanged("ProductPrices");
           }
         }
       }
@@ -462,32 +462,32 @@ namespace JalneTia
         if ((this._PartnerId != value))
         {
           // Dev Express fix to raise property changing on the navigations setup as parent collection change.
-          var parent0 = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(PartnerEntity), this._PartnerId) as Entity;
+          var oldParent = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(PartnerEntity), this._PartnerId) as Entity;
           // This follows the same rule as the other foreign keys. PartnerId is nullable, so both
           // the old and the new value may be null, and a null key gives no parent to notify.
-          var parent1 = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(PartnerEntity), value) as Entity;
+          var newParent = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(PartnerEntity), value) as Entity;
           this.RaisePropertyChanging("PartnerId");
           this.RaisePropertyChanging("Partner");
-          if (parent0 != null)
+          if (oldParent != null)
           {
-              parent0.RaisePropertyChanging("PromoCodes");
+              oldParent.RaisePropertyChanging("PromoCodes");
           }
-          if (parent1 != null)
+          if (newParent != null)
           {
-              parent1.RaisePropertyChanging("PromoCodes");
+              newParent.RaisePropertyChanging("PromoCodes");
           }
           this._PartnerId = value;
           this.RaisePropertyChanged("PartnerId");
           this.RaisePropertyChanged("Partner");
-          if (parent0 != null)
+          if (oldParent != null)
           {
               // Dev Express fix to raise property changing on the navigations setup as parent collection change.
-              parent0.RaisePropertyChanged("PromoCodes");
+              oldParent.RaisePropertyChanged("PromoCodes");
           }
-          if (parent1 != null)
+          if (newParent != null)
           {
               // Dev Express fix to raise property changing on the navigations setup as parent collection change.
-              parent1.RaisePropertyChanged("PromoCodes");
+              newParent.RaisePropertyChanged("PromoCodes");
           }
         }
       }

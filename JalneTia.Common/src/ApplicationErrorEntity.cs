@@ -60,22 +60,22 @@ namespace JalneTia
 				if ((this._LoginId.GetValueOrDefault() == value.GetValueOrDefault()) && (this._LoginId.HasValue == value.HasValue)) return;
 				// Old and new logins are fetched before the write so both ApplicationErrors
 				// collections get notified.
-				Entity relatedEntity = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(LoginEntity), this._LoginId) : null;
-				Entity relatedEntity1 = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(LoginEntity), value) : null;
+				Entity oldParent = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(LoginEntity), this._LoginId) : null;
+				Entity newParent = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(LoginEntity), value) : null;
 				// Changing notifications precede the write; changed ones follow it.
 				this.RaisePropertyChanging("LoginId");
 				this.RaisePropertyChanging("Login");
-                if (relatedEntity != null)
-                    relatedEntity.RaisePropertyChanging("ApplicationErrors");
-                if (relatedEntity1 != null)
-                    relatedEntity1.RaisePropertyChanging("ApplicationErrors");
+                if (oldParent != null)
+                    oldParent.RaisePropertyChanging("ApplicationErrors");
+                if (newParent != null)
+                    newParent.RaisePropertyChanging("ApplicationErrors");
                 this._LoginId = value;
 				this.RaisePropertyChanged("LoginId");
 				this.RaisePropertyChanged("Login");
-                if (relatedEntity != null)
-                    relatedEntity.RaisePropertyChanged("ApplicationErrors");
-                if (relatedEntity1 != null)
-                    relatedEntity1.RaisePropertyChanged("ApplicationErrors");
+                if (oldParent != null)
+                    oldParent.RaisePropertyChanged("ApplicationErrors");
+                if (newParent != null)
+                    newParent.RaisePropertyChanged("ApplicationErrors");
             }
 		}
 
@@ -92,21 +92,21 @@ namespace JalneTia
 				if ((this._CompanyId.GetValueOrDefault() == value.GetValueOrDefault()) && (this._CompanyId.HasValue == value.HasValue)) return;
 				// Old and new companies are fetched before the write so both ApplicationErrors
 				// collections get notified.
-				Entity relatedEntity = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(CompanyEntity), this._CompanyId) : null;
-				Entity relatedEntity1 = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(CompanyEntity), value) : null;
+				Entity oldParent = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(CompanyEntity), this._CompanyId) : null;
+				Entity newParent = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(CompanyEntity), value) : null;
 				this.RaisePropertyChanging("CompanyId");
 				this.RaisePropertyChanging("Company");
-                if (relatedEntity != null)
-                    relatedEntity.RaisePropertyChanging("ApplicationErrors");
-                if (relatedEntity1 != null)
-                    relatedEntity1.RaisePropertyChanging("ApplicationErrors");
+                if (oldParent != null)
+                    oldParent.RaisePropertyChanging("ApplicationErrors");
+                if (newParent != null)
+                    newParent.RaisePropertyChanging("ApplicationErrors");
                 this._CompanyId = value;
 				this.RaisePropertyChanged("CompanyId");
 				this.RaisePropertyChanged("Company");
-                if (relatedEntity != null)
-                    relatedEntity.RaisePropertyChanged("ApplicationErrors");
-                if (relatedEntity1 != null)
-                    relatedEntity1.RaisePropertyChanged("ApplicationErrors");
+                if (oldParent != null)
+                    oldParent.RaisePropertyChanged("ApplicationErrors");
+                if (newParent != null)
+                    newParent.RaisePropertyChanged("ApplicationErrors");
             }
 		}
 

@@ -55,18 +55,18 @@ namespace JalneTia
 				if ((this._staffMemberId == value)) return;
 				// Old and new staff members are fetched before the write so both
 				// AppointmentReminderTexts collections get notified.
-				var relatedEntity = this.DomainContext?.FindEntityByKey(typeof(StaffMemberEntity), this._staffMemberId);
-				var relatedEntity1 = this.DomainContext?.FindEntityByKey(typeof(StaffMemberEntity), value);
+				var oldParent = this.DomainContext?.FindEntityByKey(typeof(StaffMemberEntity), this._staffMemberId);
+				var newParent = this.DomainContext?.FindEntityByKey(typeof(StaffMemberEntity), value);
 				// Changing notifications precede the write; changed ones follow it.
 				this.RaisePropertyChanging("StaffMemberId");
 				this.RaisePropertyChanging("StaffMember");
-                relatedEntity?.RaisePropertyChanging("AppointmentReminderTexts");
-                relatedEntity1?.RaisePropertyChanging("AppointmentReminderTexts");
+                oldParent?.RaisePropertyChanging("AppointmentReminderTexts");
+                newParent?.RaisePropertyChanging("AppointmentReminderTexts");
                 this._staffMemberId = value;
 				this.RaisePropertyChanged("StaffMemberId");
 				this.RaisePropertyChanged("StaffMember");
-                relatedEntity?.RaisePropertyChanged("AppointmentReminderTexts");
-                relatedEntity1?.RaisePropertyChanged("AppointmentReminderTexts");
+                oldParent?.RaisePropertyChanged("AppointmentReminderTexts");
+                newParent?.RaisePropertyChanged("AppointmentReminderTexts");
             }
 		}
 

@@ -78,11 +78,11 @@ namespace JalneTia
                 if (this._scheduleItemId != value)
                 {
                     // Both parents are looked up before the field is written, because once the new
-                    // id is stored the old parent can no longer be found by key. entity0 is the
-                    // schedule item losing this row and entity1 the one gaining it; either is null
+                    // id is stored the old parent can no longer be found by key. oldParent is the
+                    // schedule item losing this row and newParent the one gaining it; either is null
                     // when the entity is detached or the key has no loaded match.
-                    Entity entity0 = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(ScheduleItemEntity), this._scheduleItemId) : null;
-                    Entity entity1 = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(ScheduleItemEntity), value) : null;
+                    Entity oldParent = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(ScheduleItemEntity), this._scheduleItemId) : null;
+                    Entity newParent = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(ScheduleItemEntity), value) : null;
                     // Every "changing" notice, for this row and for both parents'
                     // ScheduleItemSubContractors lists, fires before the write, and every
                     // "changed" notice after it. Listeners therefore see the old state first and
@@ -91,17 +91,17 @@ namespace JalneTia
                     // ScheduleItem is derived from ScheduleItemId, so it is announced along with
                     // the id even when only the id is set.
                     this.RaisePropertyChanging("ScheduleItem");
-                    if (entity0 != null)
-                        entity0.RaisePropertyChanging("ScheduleItemSubContractors");
-                    if (entity1 != null)
-                        entity1.RaisePropertyChanging("ScheduleItemSubContractors");
+                    if (oldParent != null)
+                        oldParent.RaisePropertyChanging("ScheduleItemSubContractors");
+                    if (newParent != null)
+                        newParent.RaisePropertyChanging("ScheduleItemSubContractors");
                     this._scheduleItemId = value;
                     RaisePropertyChanged("ScheduleItemId");
                     RaisePropertyChanged("ScheduleItem");
-                    if (entity0 != null)
-                        entity0.RaisePropertyChanged("ScheduleItemSubContractors");
-                    if (entity1 != null)
-                        entity1.RaisePropertyChanged("ScheduleItemSubContractors");
+                    if (oldParent != null)
+                        oldParent.RaisePropertyChanged("ScheduleItemSubContractors");
+                    if (newParent != null)
+                        newParent.RaisePropertyChanged("ScheduleItemSubContractors");
                 }
             }
         }
@@ -274,24 +274,24 @@ namespace JalneTia
                     // Both logins are looked up before the write, since the old LoginId is needed
                     // to find the login that loses this session. Either lookup is null when the
                     // entity is detached or no entity has that key.
-                    Entity entity0 = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(LoginEntity), this._LoginId) : null;
-                    Entity entity1 = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(LoginEntity), value) : null;
+                    Entity oldParent = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(LoginEntity), this._LoginId) : null;
+                    Entity newParent = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(LoginEntity), value) : null;
                     // All "changing" notices, including each login's Sessions, come before the
                     // write and all "changed" notices after it. Listeners see the old state, then
                     // the new one.
                     this.RaisePropertyChanging("LoginId");
                     this.RaisePropertyChanging("Login");
-                    if (entity0 != null)
-                        entity0.RaisePropertyChanging("Sessions");
-                    if (entity1 != null)
-                        entity1.RaisePropertyChanging("Sessions");
+                    if (oldParent != null)
+                        oldParent.RaisePropertyChanging("Sessions");
+                    if (newParent != null)
+                        newParent.RaisePropertyChanging("Sessions");
                     this._LoginId = value;
                     RaisePropertyChanged("LoginId");
                     RaisePropertyChanged("Login");
-                    if (entity0 != null)
-                        entity0.RaisePropertyChanged("Sessions");
-                    if (entity1 != null)
-                        entity1.RaisePropertyChanged("Sessions");
+                    if (oldParent != null)
+                        oldParent.RaisePropertyChanged("Sessions");
+                    if (newParent != null)
+                        newParent.RaisePropertyChanged("Sessions");
                 }
             }
         }
@@ -311,21 +311,21 @@ namespace JalneTia
                 {
                     // Same pattern as LoginId. The company losing the session is found with the
                     // old id, and the company gaining it with the new id, before either changes.
-                    Entity entity0 = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(CompanyEntity), this._CompanyId) : null;
-                    Entity entity1 = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(CompanyEntity), value) : null;
+                    Entity oldParent = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(CompanyEntity), this._CompanyId) : null;
+                    Entity newParent = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(CompanyEntity), value) : null;
                     this.RaisePropertyChanging("CompanyId");
                     this.RaisePropertyChanging("Company");
-                    if (entity0 != null)
-                        entity0.RaisePropertyChanging("Sessions");
-                    if (entity1 != null)
-                        entity1.RaisePropertyChanging("Sessions");
+                    if (oldParent != null)
+                        oldParent.RaisePropertyChanging("Sessions");
+                    if (newParent != null)
+                        newParent.RaisePropertyChanging("Sessions");
                     this._CompanyId = value;
                     RaisePropertyChanged("CompanyId");
                     RaisePropertyChanged("Company");
-                    if (entity0 != null)
-                        entity0.RaisePropertyChanged("Sessions");
-                    if (entity1 != null)
-                        entity1.RaisePropertyChanged("Sessions");
+                    if (oldParent != null)
+                        oldParent.RaisePropertyChanged("Sessions");
+                    if (newParent != null)
+                        newParent.RaisePropertyChanged("Sessions");
                 }
             }
         }

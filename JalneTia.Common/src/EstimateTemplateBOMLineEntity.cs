@@ -308,20 +308,20 @@ public partial class EstimateTemplateBOMLineEntity : Entity
                         return;
                     // Both parent templates are looked up before the id changes, so each can be
                     // told that its collection is changing.
-                    var old = DomainContext?.FindEntityByKey(typeof(EstimateTemplateEntity), _estimateTemplateId);
-                    var @new = DomainContext?.FindEntityByKey(typeof(EstimateTemplateEntity), value);
+                    var oldParent = DomainContext?.FindEntityByKey(typeof(EstimateTemplateEntity), _estimateTemplateId);
+                    var newParent = DomainContext?.FindEntityByKey(typeof(EstimateTemplateEntity), value);
                     // Changing notifications go out before the assignment and changed
                     // notifications after it, for this entity and for both the old and new parent
                     // collections.
                     RaisePropertyChanging("EstimateTemplateId");
                     RaisePropertyChanging("EstimateTemplate");
-                    old?.RaisePropertyChanging("EstimateTemplateBOMLines");
-                    @new?.RaisePropertyChanging("EstimateTemplateBOMLines");
+                    oldParent?.RaisePropertyChanging("EstimateTemplateBOMLines");
+                    newParent?.RaisePropertyChanging("EstimateTemplateBOMLines");
                     _estimateTemplateId = value;
                     RaisePropertyChanged("EstimateTemplateId");
                     RaisePropertyChanged("EstimateTemplate");
-                    old?.RaisePropertyChanged("EstimateTemplateBOMLines");
-                    @new?.RaisePropertyChanged("EstimateTemplateBOMLines");
+                    oldParent?.RaisePropertyChanged("EstimateTemplateBOMLines");
+                    newParent?.RaisePropertyChanged("EstimateTemplateBOMLines");
                 }
             }
 
@@ -611,17 +611,17 @@ public partial class EstimateTemplateBOMLineEntity : Entity
                         return;
                     // The old and new parent lines are found before the id changes so that both
                     // can raise collection notifications around it.
-                    var old = DomainContext?.FindEntityByKey(typeof(EstimateTemplateLineEntity), _estimateTemplateLineId);
-                    var @new = DomainContext?.FindEntityByKey(typeof(EstimateTemplateLineEntity), value);
+                    var oldParent = DomainContext?.FindEntityByKey(typeof(EstimateTemplateLineEntity), _estimateTemplateLineId);
+                    var newParent = DomainContext?.FindEntityByKey(typeof(EstimateTemplateLineEntity), value);
                     RaisePropertyChanging("EstimateTemplateLineId");
                     RaisePropertyChanging("EstimateTemplateLine");
-                    old?.RaisePropertyChanging("EstimateTemplateBOMLines");
-                    @new?.RaisePropertyChanging("EstimateTemplateBOMLines");
+                    oldParent?.RaisePropertyChanging("EstimateTemplateBOMLines");
+                    newParent?.RaisePropertyChanging("EstimateTemplateBOMLines");
                     _estimateTemplateLineId = value;
                     RaisePropertyChanged("EstimateTemplateLineId");
                     RaisePropertyChanged("EstimateTemplateLine");
-                    old?.RaisePropertyChanged("EstimateTemplateBOMLines");
-                    @new?.RaisePropertyChanged("EstimateTemplateBOMLines");
+                    oldParent?.RaisePropertyChanged("EstimateTemplateBOMLines");
+                    newParent?.RaisePropertyChanged("EstimateTemplateBOMLines");
                 }
             }
 
@@ -641,17 +641,17 @@ public partial class EstimateTemplateBOMLineEntity : Entity
                         return;
                     // As with the other references, the old and new products are resolved before
                     // assignment so that each can report its collection change.
-                    var old = DomainContext?.FindEntityByKey(typeof(ProductEntity), _productId);
-                    var @new = DomainContext?.FindEntityByKey(typeof(ProductEntity), value);
+                    var oldParent = DomainContext?.FindEntityByKey(typeof(ProductEntity), _productId);
+                    var newParent = DomainContext?.FindEntityByKey(typeof(ProductEntity), value);
                     RaisePropertyChanging("ProductId");
                     RaisePropertyChanging("Product");
-                    old?.RaisePropertyChanging("EstimateTemplateBOMLines");
-                    @new?.RaisePropertyChanging("EstimateTemplateBOMLines");
+                    oldParent?.RaisePropertyChanging("EstimateTemplateBOMLines");
+                    newParent?.RaisePropertyChanging("EstimateTemplateBOMLines");
                     _productId = value;
                     RaisePropertyChanged("ProductId");
                     RaisePropertyChanged("Product");
-                    old?.RaisePropertyChanged("EstimateTemplateBOMLines");
-                    @new?.RaisePropertyChanged("EstimateTemplateBOMLines");
+                    oldParent?.RaisePropertyChanged("EstimateTemplateBOMLines");
+                    newParent?.RaisePropertyChanged("EstimateTemplateBOMLines");
                 }
             }
 
@@ -670,17 +670,17 @@ public partial class EstimateTemplateBOMLineEntity : Entity
                     if (_workTypeId == value) 
                         return;
                     // The same two-sided notification is used for work types.
-                    var old = DomainContext?.FindEntityByKey(typeof(WorkTypeEntity), _workTypeId);
-                    var @new = DomainContext?.FindEntityByKey(typeof(WorkTypeEntity), value);
+                    var oldParent = DomainContext?.FindEntityByKey(typeof(WorkTypeEntity), _workTypeId);
+                    var newParent = DomainContext?.FindEntityByKey(typeof(WorkTypeEntity), value);
                     RaisePropertyChanging("WorkTypeId");
                     RaisePropertyChanging("WorkType");
-                    old?.RaisePropertyChanging("EstimateTemplateBOMLines");
-                    @new?.RaisePropertyChanging("EstimateTemplateBOMLines");
+                    oldParent?.RaisePropertyChanging("EstimateTemplateBOMLines");
+                    newParent?.RaisePropertyChanging("EstimateTemplateBOMLines");
                     _workTypeId = value;
                     RaisePropertyChanged("WorkTypeId");
                     RaisePropertyChanged("WorkType");
-                    old?.RaisePropertyChanged("EstimateTemplateBOMLines");
-                    @new?.RaisePropertyChanged("EstimateTemplateBOMLines");
+                    oldParent?.RaisePropertyChanged("EstimateTemplateBOMLines");
+                    newParent?.RaisePropertyChanged("EstimateTemplateBOMLines");
                 }
             }
 

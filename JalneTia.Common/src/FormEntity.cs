@@ -71,20 +71,20 @@ namespace JalneTia
 				if ((this._jobId == value)) return;
 				// Both the old and new jobs are looked up before the change, so each can be told
 				// that its Forms collection changed.
-				var relatedEntity = this.DomainContext?.FindEntityByKey(typeof(JobEntity), this._jobId);
-				var relatedEntity1 = this.DomainContext?.FindEntityByKey(typeof(JobEntity), value);
+				var oldParent = this.DomainContext?.FindEntityByKey(typeof(JobEntity), this._jobId);
+				var newParent = this.DomainContext?.FindEntityByKey(typeof(JobEntity), value);
                 var str = "Forms";
                 // Changing notifications fire before the field is written and changed ones after,
                 // for this entity and for both jobs.
                 this.RaisePropertyChanging("JobId");
 				this.RaisePropertyChanging("Job");
-                relatedEntity?.RaisePropertyChanging(str);
-                relatedEntity1?.RaisePropertyChanging(str);
+                oldParent?.RaisePropertyChanging(str);
+                newParent?.RaisePropertyChanging(str);
                 this._jobId = value;
 				this.RaisePropertyChanged("JobId");
 				this.RaisePropertyChanged("Job");
-                relatedEntity?.RaisePropertyChanged(str);
-                relatedEntity1?.RaisePropertyChanged(str);
+                oldParent?.RaisePropertyChanged(str);
+                newParent?.RaisePropertyChanged(str);
             }
 		}
 

@@ -27,20 +27,20 @@ namespace JalneTia
 				if (this._InvoiceNoteId == value) return;
 				// Both old and new parent notes are looked up before the key changes, because
 				// after assignment the old note can no longer be found from this entity.
-				var previousValue0 = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(InvoiceNoteEntity), this._InvoiceNoteId) : null;
-				var currentValue_ = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(InvoiceNoteEntity), value) : null;
+				var oldParent = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(InvoiceNoteEntity), this._InvoiceNoteId) : null;
+				var newParent = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(InvoiceNoteEntity), value) : null;
 				// Changing notifications go out before the write and changed notifications after,
 				// on this entity and on both parent notes, so bound note collections refresh for
 				// the move.
 				this.RaisePropertyChanging("InvoiceNoteId");
 				this.RaisePropertyChanging("InvoiceNote");
-				if (previousValue0 != null) previousValue0.RaisePropertyChanging("NoteAttachments");
-				if (currentValue_ != null) currentValue_.RaisePropertyChanging("NoteAttachments");
+				if (oldParent != null) oldParent.RaisePropertyChanging("NoteAttachments");
+				if (newParent != null) newParent.RaisePropertyChanging("NoteAttachments");
 				this._InvoiceNoteId = value;
 				this.RaisePropertyChanged("InvoiceNoteId");
 				this.RaisePropertyChanged("InvoiceNote");
-				if (previousValue0 != null) previousValue0.RaisePropertyChanged("NoteAttachments");
-				if (currentValue_ != null) currentValue_.RaisePropertyChanged("NoteAttachments");
+				if (oldParent != null) oldParent.RaisePropertyChanged("NoteAttachments");
+				if (newParent != null) newParent.RaisePropertyChanged("NoteAttachments");
 			}
 		}
 
@@ -140,17 +140,17 @@ namespace JalneTia
 				if (this._InvoiceId == value) return;
 				// Same pattern as InvoiceNoteId: capture the previous and next invoice first so
 				// both raise InvoiceNoteAttachments around the change.
-				var previousValue0 = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(InvoiceEntity), this._InvoiceId) : null;
-				var currentValue_ = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(InvoiceEntity), value) : null;
+				var oldParent = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(InvoiceEntity), this._InvoiceId) : null;
+				var newParent = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(InvoiceEntity), value) : null;
 				this.RaisePropertyChanging("InvoiceId");
 				this.RaisePropertyChanging("Invoice");
-				if (previousValue0 != null) previousValue0.RaisePropertyChanging("InvoiceNoteAttachments");
-				if (currentValue_ != null) currentValue_.RaisePropertyChanging("InvoiceNoteAttachments");
+				if (oldParent != null) oldParent.RaisePropertyChanging("InvoiceNoteAttachments");
+				if (newParent != null) newParent.RaisePropertyChanging("InvoiceNoteAttachments");
 				this._InvoiceId = value;
 				this.RaisePropertyChanged("InvoiceId");
 				this.RaisePropertyChanged("Invoice");
-				if (previousValue0 != null) previousValue0.RaisePropertyChanged("InvoiceNoteAttachments");
-				if (currentValue_ != null) currentValue_.RaisePropertyChanged("InvoiceNoteAttachments");
+				if (oldParent != null) oldParent.RaisePropertyChanged("InvoiceNoteAttachments");
+				if (newParent != null) newParent.RaisePropertyChanged("InvoiceNoteAttachments");
 			}
 		}
 

@@ -141,17 +141,17 @@ namespace JalneTia
 			set
 			{
 				if (this._InvoiceId == value) return;
-				var previousValue0 = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(InvoiceEntity), this._InvoiceId) : null;
-				var currentValue_ = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(InvoiceEntity), value) : null;
+				var oldParent = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(InvoiceEntity), this._InvoiceId) : null;
+				var newParent = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(InvoiceEntity), value) : null;
 				this.RaisePropertyChanging("InvoiceId");
 				this.RaisePropertyChanging("Invoice");
-				if (previousValue0 != null) previousValue0.RaisePropertyChanging("InvoicePayments");
-				if (currentValue_ != null) currentValue_.RaisePropertyChanging("InvoicePayments");
+				if (oldParent != null) oldParent.RaisePropertyChanging("InvoicePayments");
+				if (newParent != null) newParent.RaisePropertyChanging("InvoicePayments");
 				this._InvoiceId = value;
 				this.RaisePropertyChanged("InvoiceId");
 				this.RaisePropertyChanged("Invoice");
-				if (previousValue0 != null) previousValue0.RaisePropertyChanged("InvoicePayments");
-				if (currentValue_ != null) currentValue_.RaisePropertyChanged("InvoicePayments");
+				if (oldParent != null) oldParent.RaisePropertyChanged("InvoicePayments");
+				if (newParent != null) newParent.RaisePropertyChanged("InvoicePayments");
 			}
 		}
 
@@ -165,17 +165,17 @@ namespace JalneTia
 			set
 			{
 				if (this._InvoicePaymentMethodId == value) return;
-				var previousValue0 = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(InvoicePaymentMethodEntity), this._InvoicePaymentMethodId) : null;
-				var currentValue_ = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(InvoicePaymentMethodEntity), value) : null;
+				var oldParent = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(InvoicePaymentMethodEntity), this._InvoicePaymentMethodId) : null;
+				var newParent = this.DomainContext != null ? this.DomainContext.FindEntityByKey(typeof(InvoicePaymentMethodEntity), value) : null;
 				this.RaisePropertyChanging("InvoicePaymentMethodId");
 				this.RaisePropertyChanging("InvoicePaymentMethod");
-				if (previousValue0 != null) previousValue0.RaisePropertyChanging("InvoicePayments");
-				if (currentValue_ != null) currentValue_.RaisePropertyChanging("InvoicePayments");
+				if (oldParent != null) oldParent.RaisePropertyChanging("InvoicePayments");
+				if (newParent != null) newParent.RaisePropertyChanging("InvoicePayments");
 				this._InvoicePaymentMethodId = value;
 				this.RaisePropertyChanged("InvoicePaymentMethodId");
 				this.RaisePropertyChanged("InvoicePaymentMethod");
-				if (previousValue0 != null) previousValue0.RaisePropertyChanged("InvoicePayments");
-				if (currentValue_ != null) currentValue_.RaisePropertyChanged("InvoicePayments");
+				if (oldParent != null) oldParent.RaisePropertyChanged("InvoicePayments");
+				if (newParent != null) newParent.RaisePropertyChanged("InvoicePayments");
 				// Runs after all notifications so the method lookup in the handler resolves the
 				// new id.
 				this.OnInvoicePaymentMethodChanged();

@@ -84,20 +84,20 @@ namespace JalneTia
 				// Both the old and new parent reports are looked up before the key changes, so
 				// each can raise change notifications for its attachment collection around the
 				// update.
-				Entity entity = this.DomainContext?.FindEntityByKey(typeof(JobServiceReportEntity), this._reportId);
-				Entity entity2 = this.DomainContext?.FindEntityByKey(typeof(JobServiceReportEntity), value);
+				Entity oldParent = this.DomainContext?.FindEntityByKey(typeof(JobServiceReportEntity), this._reportId);
+				Entity newParent = this.DomainContext?.FindEntityByKey(typeof(JobServiceReportEntity), value);
 				// Changing events for this entity and both parents fire before the field is
 				// written and changed events after, so listeners see a consistent before and after
 				// state.
 				this.RaisePropertyChanging("ReportId");
 				this.RaisePropertyChanging("Report");
-				entity?.RaisePropertyChanging("JobServiceReportNoteAttachments");
-				entity2?.RaisePropertyChanging("JobServiceReportNoteAttachments");
+				oldParent?.RaisePropertyChanging("JobServiceReportNoteAttachments");
+				newParent?.RaisePropertyChanging("JobServiceReportNoteAttachments");
 				this._reportId = value;
 				base.RaisePropertyChanged("ReportId");
 				base.RaisePropertyChanged("Report");
-				entity?.RaisePropertyChanged("JobServiceReportNoteAttachments");
-				entity2?.RaisePropertyChanged("JobServiceReportNoteAttachments");
+				oldParent?.RaisePropertyChanged("JobServiceReportNoteAttachments");
+				newParent?.RaisePropertyChanged("JobServiceReportNoteAttachments");
 			}
 		}
 
@@ -117,17 +117,17 @@ namespace JalneTia
 				}
 				// Same pattern as ReportId: the old and new notes each refresh their
 				// NoteAttachments collection when the attachment moves between notes.
-				Entity entity = this.DomainContext?.FindEntityByKey(typeof(JobServiceReportNoteEntity), this._reportNoteId);
-				Entity entity2 = this.DomainContext?.FindEntityByKey(typeof(JobServiceReportNoteEntity), value);
+				Entity oldParent = this.DomainContext?.FindEntityByKey(typeof(JobServiceReportNoteEntity), this._reportNoteId);
+				Entity newParent = this.DomainContext?.FindEntityByKey(typeof(JobServiceReportNoteEntity), value);
 				this.RaisePropertyChanging("ReportNoteId");
 				this.RaisePropertyChanging("ReportNote");
-				entity?.RaisePropertyChanging("NoteAttachments");
-				entity2?.RaisePropertyChanging("NoteAttachments");
+				oldParent?.RaisePropertyChanging("NoteAttachments");
+				newParent?.RaisePropertyChanging("NoteAttachments");
 				this._reportNoteId = value;
 				base.RaisePropertyChanged("ReportNoteId");
 				base.RaisePropertyChanged("ReportNote");
-				entity?.RaisePropertyChanged("NoteAttachments");
-				entity2?.RaisePropertyChanged("NoteAttachments");
+				oldParent?.RaisePropertyChanged("NoteAttachments");
+				newParent?.RaisePropertyChanged("NoteAttachments");
 			}
 		}
 

@@ -77,17 +77,17 @@ namespace JalneTia
 				}
 				// Both the old and new reports are looked up before the key changes so each one's
 				// task collection raises changing and changed notifications.
-				Entity entity = this.DomainContext?.FindEntityByKey(typeof(JobServiceReportEntity), this._reportId);
-				Entity entity2 = this.DomainContext?.FindEntityByKey(typeof(JobServiceReportEntity), value);
+				Entity oldParent = this.DomainContext?.FindEntityByKey(typeof(JobServiceReportEntity), this._reportId);
+				Entity newParent = this.DomainContext?.FindEntityByKey(typeof(JobServiceReportEntity), value);
 				this.RaisePropertyChanging("ReportId");
 				this.RaisePropertyChanging("Report");
-				entity?.RaisePropertyChanging("JobServiceReportTasks");
-				entity2?.RaisePropertyChanging("JobServiceReportTasks");
+				oldParent?.RaisePropertyChanging("JobServiceReportTasks");
+				newParent?.RaisePropertyChanging("JobServiceReportTasks");
 				this._reportId = value;
 				base.RaisePropertyChanged("ReportId");
 				base.RaisePropertyChanged("Report");
-				entity?.RaisePropertyChanged("JobServiceReportTasks");
-				entity2?.RaisePropertyChanged("JobServiceReportTasks");
+				oldParent?.RaisePropertyChanged("JobServiceReportTasks");
+				newParent?.RaisePropertyChanged("JobServiceReportTasks");
 			}
 		}
 
