@@ -260,10 +260,10 @@ public class AddLogoViewModel : ViewModel
             Typeface = SKTypeface.FromFamilyName("Roboto")
         };
 
-        var width1 = paint.MeasureText(text);
+        var textWidth = paint.MeasureText(text);
         // Text width scales with text size, so this gives 80% of the bitmap width; if the name
         // measures 500 at size 12, size becomes 0.8 × 2000 × 12 / 500 = 38.4.
-        paint.TextSize = 0.8f * bitmap.Width * paint.TextSize / width1;
+        paint.TextSize = 0.8f * bitmap.Width * paint.TextSize / textWidth;
 
         var textBounds = new SKRect();
         paint.MeasureText(text, ref textBounds);

@@ -116,8 +116,8 @@ namespace JalneTia
             {
                 // Every list setter re-sorts newest first by CreatedOn, so callers may assign in
                 // any order; the setter always stores a new list.
-                var val = value.OrderByDescending(c => c.CreatedOn).ToList();
-                SetProperty(ref _connections, val);
+                var newestFirst = value.OrderByDescending(c => c.CreatedOn).ToList();
+                SetProperty(ref _connections, newestFirst);
             }
         }
 
@@ -128,8 +128,8 @@ namespace JalneTia
             get => _filteredConnections;
             set
             {
-                var val = value.OrderByDescending(c => c.CreatedOn).ToList();
-                SetProperty(ref _filteredConnections, val);
+                var newestFirst = value.OrderByDescending(c => c.CreatedOn).ToList();
+                SetProperty(ref _filteredConnections, newestFirst);
             }
         }
 
@@ -140,8 +140,8 @@ namespace JalneTia
             get => _pendingConnections;
             set
             {
-                var val = value.OrderByDescending(c => c.CreatedOn).ToList();
-                SetProperty(ref _pendingConnections, val);
+                var newestFirst = value.OrderByDescending(c => c.CreatedOn).ToList();
+                SetProperty(ref _pendingConnections, newestFirst);
             }
         }
 
@@ -152,8 +152,8 @@ namespace JalneTia
             get => _filteredPendingConnections;
             set
             {
-                var val = value.OrderByDescending(c => c.CreatedOn).ToList();
-                SetProperty(ref _filteredPendingConnections, val);
+                var newestFirst = value.OrderByDescending(c => c.CreatedOn).ToList();
+                SetProperty(ref _filteredPendingConnections, newestFirst);
             }
         }
 

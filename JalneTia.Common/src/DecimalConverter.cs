@@ -16,13 +16,13 @@ namespace JalneTia
                 return string.Empty;
             
             var stringValue = value.ToString();
-            decimal val;
-            if(!NumberHelper.TryParseDecimal(stringValue, out val))
-                val = default(decimal);
+            decimal amount;
+            if(!NumberHelper.TryParseDecimal(stringValue, out amount))
+                amount = default(decimal);
             
             // Math.Round uses banker's rounding, so 2.345 becomes "2.34". "F" uses the current
             // culture's decimal separator.
-            return Math.Round(val, 2).ToString("F");
+            return Math.Round(amount, 2).ToString("F");
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -73,18 +73,18 @@ namespace JalneTia
 				// that its Forms collection changed.
 				var oldParent = this.DomainContext?.FindEntityByKey(typeof(JobEntity), this._jobId);
 				var newParent = this.DomainContext?.FindEntityByKey(typeof(JobEntity), value);
-                var str = "Forms";
+                var formsPropertyName = "Forms";
                 // Changing notifications fire before the field is written and changed ones after,
                 // for this entity and for both jobs.
                 this.RaisePropertyChanging("JobId");
 				this.RaisePropertyChanging("Job");
-                oldParent?.RaisePropertyChanging(str);
-                newParent?.RaisePropertyChanging(str);
+                oldParent?.RaisePropertyChanging(formsPropertyName);
+                newParent?.RaisePropertyChanging(formsPropertyName);
                 this._jobId = value;
 				this.RaisePropertyChanged("JobId");
 				this.RaisePropertyChanged("Job");
-                oldParent?.RaisePropertyChanged(str);
-                newParent?.RaisePropertyChanged(str);
+                oldParent?.RaisePropertyChanged(formsPropertyName);
+                newParent?.RaisePropertyChanged(formsPropertyName);
             }
 		}
 

@@ -100,14 +100,14 @@ public class JobFiltersViewModel : ViewModel
 		List<JobStatusFilter> list = new List<JobStatusFilter>();
 		list.Add(JobStatusFilter.ActiveJobs);
 		list.Add(JobStatusFilter.AllJobs);
-		foreach (JobStatusEntity item in MellatraDomainContext.Default.JobStatuses.Where((JobStatusEntity js) => !js.IsArchived))
+		foreach (JobStatusEntity jobStatus in MellatraDomainContext.Default.JobStatuses.Where((JobStatusEntity js) => !js.IsArchived))
 		{
-			JobStatusFilter item2 = new JobStatusFilter
+			JobStatusFilter filter = new JobStatusFilter
 			{
-				Name = item.Description,
-				IncludeJobStatuses = new int[1] { item.Id }
+				Name = jobStatus.Description,
+				IncludeJobStatuses = new int[1] { jobStatus.Id }
 			};
-			list.Add(item2);
+			list.Add(filter);
 		}
 		// Selections are matched by Name, not reference, so the option instance from this list
 		// replaces the stored one. An unknown or archived name falls back to the first entry,
@@ -151,18 +151,18 @@ public class JobFiltersViewModel : ViewModel
 		List<JobAssignedToFilter> list = new List<JobAssignedToFilter>();
 		list.Add(JobAssignedToFilter.AssignedToAnyone);
 		list.Add(JobAssignedToFilter.MyJobs);
-		foreach (StaffMemberEntity item in MellatraDomainContext.Default.CompanyStaffMembers.Where((StaffMemberEntity sm) => !sm.IsArchived))
+		foreach (StaffMemberEntity staffMember in MellatraDomainContext.Default.CompanyStaffMembers.Where((StaffMemberEntity sm) => !sm.IsArchived))
 		{
 			// The current user is already covered by the MyJobs entry, so it is not listed again
 			// by name.
-			if (item != AppContext.Current.StaffMember)
+			if (staffMember != AppContext.Current.StaffMember)
 			{
-				JobAssignedToFilter item2 = new JobAssignedToFilter
+				JobAssignedToFilter filter = new JobAssignedToFilter
 				{
-					Name = item.FullName,
-					StaffMembers = new Guid[1] { item.Id }
+					Name = staffMember.FullName,
+					StaffMembers = new Guid[1] { staffMember.Id }
 				};
-				list.Add(item2);
+				list.Add(filter);
 			}
 		}
 		// Two staff with the same FullName cannot be told apart here; the first match wins.
@@ -179,14 +179,14 @@ public class JobFiltersViewModel : ViewModel
 	{
 		List<JobTypeFilter> list = new List<JobTypeFilter>();
 		list.Add(JobTypeFilter.AllJobTypes);
-		foreach (JobTypeEntity item in MellatraDomainContext.Default.JobTypes.Where((JobTypeEntity jt) => !jt.IsArchived))
+		foreach (JobTypeEntity jobType in MellatraDomainContext.Default.JobTypes.Where((JobTypeEntity jt) => !jt.IsArchived))
 		{
-			JobTypeFilter item2 = new JobTypeFilter
+			JobTypeFilter filter = new JobTypeFilter
 			{
-				Name = item.Description,
-				JobTypes = new Guid[1] { item.Id }
+				Name = jobType.Description,
+				JobTypes = new Guid[1] { jobType.Id }
 			};
-			list.Add(item2);
+			list.Add(filter);
 		}
 		// An empty or fully archived job type list still leaves AllJobTypes at index 0, so the
 		// fallback never indexes an empty list.
@@ -203,14 +203,14 @@ public class JobFiltersViewModel : ViewModel
 	{
 		List<JobType2Filter> list = new List<JobType2Filter>();
 		list.Add(JobType2Filter.AllJobType2s);
-		foreach (JobType2Entity item in MellatraDomainContext.Default.JobType2s.Where((JobType2Entity jts) => !jts.IsArchived))
+		foreach (JobType2Entity jobType2 in MellatraDomainContext.Default.JobType2s.Where((JobType2Entity jts) => !jts.IsArchived))
 		{
-			JobType2Filter item2 = new JobType2Filter
+			JobType2Filter filter = new JobType2Filter
 			{
-				Name = item.Description,
-				JobType2s = new Guid[1] { item.Id }
+				Name = jobType2.Description,
+				JobType2s = new Guid[1] { jobType2.Id }
 			};
-			list.Add(item2);
+			list.Add(filter);
 		}
 		JobType2Filter jobType2Filter = list.FirstOrDefault((JobType2Filter jtf) => jtf.Name == jobFilters.JobType2Filter.Name);
 		if (jobType2Filter == null)

@@ -295,8 +295,8 @@ public class JobListViewModel : BaseMenuViewModel
         }
         // Page count rounds up: 45 total gives 3 pages (0..2), so load-more shows while _pageIndex
         // is 0 or 1. Zero total gives 0 pages and hides it.
-        int val = (int)Math.Ceiling((decimal)jobListData.TotalJobs / 20m);
-        IsLoadMoreVisible = _pageIndex < val - 1;
+        int pageCount = (int)Math.Ceiling((decimal)jobListData.TotalJobs / 20m);
+        IsLoadMoreVisible = _pageIndex < pageCount - 1;
         UpdateJobsAppointmentTimeCaptionDate();
     }
 

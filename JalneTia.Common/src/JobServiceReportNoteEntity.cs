@@ -112,8 +112,8 @@ namespace JalneTia
 				// attachments has no subtitle.
 				if (!string.IsNullOrEmpty(base.Note))
 				{
-					int num = base.NoteAttachments.Count();
-					return $"{num} {AppStrings.Attachments}";
+					int attachmentCount = base.NoteAttachments.Count();
+					return $"{attachmentCount} {AppStrings.Attachments}";
 				}
 				return null;
 			}

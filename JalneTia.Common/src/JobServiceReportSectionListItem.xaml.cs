@@ -75,14 +75,14 @@ public partial class JobServiceReportSectionListItem : ContentView
     /// </summary>
     static void OnEditModeChanged(BindableObject bindable, object oldvalue, object newvalue)
     {
-        var obj = (JobServiceReportSectionListItem)bindable;
+        var item = (JobServiceReportSectionListItem)bindable;
         var status = (bool)newvalue;
-        obj.Switch.IsVisible = status;
+        item.Switch.IsVisible = status;
         // The reorder handle appears only on Android, and only while editing.
-        obj.MoveIcon.IsVisible = Device.RuntimePlatform == Device.Android && status;
+        item.MoveIcon.IsVisible = Device.RuntimePlatform == Device.Android && status;
         // The handle and the count/arrow accessory share grid column 2, so they must never both be
         // visible or they overlap.
-        obj.RightAccessory.IsVisible = !status;
+        item.RightAccessory.IsVisible = !status;
     }
 
     /// <summary>
@@ -91,9 +91,9 @@ public partial class JobServiceReportSectionListItem : ContentView
     /// </summary>
     public static void OnToggledChanged(BindableObject bindable, object oldvalue, object newvalue)
     {
-        var obj = (JobServiceReportSectionListItem)bindable;
+        var item = (JobServiceReportSectionListItem)bindable;
         var isToggled = (bool)newvalue;
-        obj.RefreshTextColor(isToggled);
+        item.RefreshTextColor(isToggled);
     }
 
     /// <summary>

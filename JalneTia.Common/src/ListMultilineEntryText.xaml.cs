@@ -164,102 +164,102 @@ public partial class ListMultilineEntryText : BaseListItem, IValidateView
 
     static void IsCellEnabledPropertyChanged(BindableObject bindable, object oldValue, object newValue)
     {
-        var obj = (ListMultilineEntryText)bindable;
-        var _isEnabled = (bool)newValue;
+        var cell = (ListMultilineEntryText)bindable;
+        var isEnabled = (bool)newValue;
 
-        obj.EntryField.IsEnabled = _isEnabled;
+        cell.EntryField.IsEnabled = isEnabled;
         // With highlighting on, a disabled row is shown by its grey background. With it off, the
         // title and entry text are greyed instead, and the entry colour follows the title colour.
-        if (obj.HighlightDisabledView)
+        if (cell.HighlightDisabledView)
         {
-            obj.BackgroundColor = _isEnabled ? StyleHelper.White : StyleHelper.Aluminium;;
+            cell.BackgroundColor = isEnabled ? StyleHelper.White : StyleHelper.Aluminium;;
         }
         else
         {
-            obj.TitleSpan.TextColor = _isEnabled ? StyleHelper.TextColor : StyleHelper.DisabledTextColor;
-            obj.EntryField.TextColor = obj.TitleSpan.TextColor;
+            cell.TitleSpan.TextColor = isEnabled ? StyleHelper.TextColor : StyleHelper.DisabledTextColor;
+            cell.EntryField.TextColor = cell.TitleSpan.TextColor;
         }
     }
 
     static void OnHighlightDisabledViewPropertyChanged(BindableObject bindable, object oldValue, object newValue)
     {
-        var obj = (ListMultilineEntryText)bindable;
-        var _highlightDisabledView = (bool)newValue;
-        var _isCellEnabled = obj.IsCellEnabled;
+        var cell = (ListMultilineEntryText)bindable;
+        var highlightDisabledView = (bool)newValue;
+        var isCellEnabled = cell.IsCellEnabled;
 
-        if (_highlightDisabledView)
+        if (highlightDisabledView)
         {
-            obj.BackgroundColor = _isCellEnabled ? StyleHelper.White : StyleHelper.Aluminium;;
+            cell.BackgroundColor = isCellEnabled ? StyleHelper.White : StyleHelper.Aluminium;;
         }
         else
         {
             // Reset the background so a grey left by an earlier highlighted, disabled state does
             // not remain.
-            obj.BackgroundColor = StyleHelper.White;
-            obj.TitleSpan.TextColor = _isCellEnabled ? StyleHelper.TextColor : StyleHelper.DisabledTextColor;
-            obj.EntryField.TextColor = obj.TitleSpan.TextColor;
+            cell.BackgroundColor = StyleHelper.White;
+            cell.TitleSpan.TextColor = isCellEnabled ? StyleHelper.TextColor : StyleHelper.DisabledTextColor;
+            cell.EntryField.TextColor = cell.TitleSpan.TextColor;
         }
     }
 
     protected override void OnTitleTextPropertyChanged(BindableObject bindable, object oldValue, object newValue)
     {
-        var obj = (ListMultilineEntryText)bindable;
+        var cell = (ListMultilineEntryText)bindable;
         string titleText = (string)newValue;
 
-        obj.TitleSpan.Text = titleText;
+        cell.TitleSpan.Text = titleText;
     }
 
     protected override void OnDetailTextChanged(BindableObject bindable, object oldValue, object newValue)
     {
-        var obj = (ListMultilineEntryText)bindable;
+        var cell = (ListMultilineEntryText)bindable;
         string detailText = (string)newValue;
 
         // The value goes to both the editor and the read-only label, so toggling the disabled
         // state shows the current text without a resync.
-        obj.EntryField.Text = detailText;
-        obj.ValueTextLabel.Text = detailText;
+        cell.EntryField.Text = detailText;
+        cell.ValueTextLabel.Text = detailText;
 
         RefreshHintIcon();
     }
 
     protected override void OnDetailTextColorChanged(BindableObject bindable, object value, object newValue)
     {
-        var obj = (ListMultilineEntryText)bindable;
+        var cell = (ListMultilineEntryText)bindable;
         var detailTextColor = (Color)newValue;
 
         // This also sets the entry text colour that IsCellEnabled and HighlightDisabledView write,
         // so whichever change comes last decides the colour.
-        obj.EntryField.TextColor = detailTextColor;
+        cell.EntryField.TextColor = detailTextColor;
     }
 
     static void ValidationTextPropertyChanged(BindableObject bindable, object value, object newValue)
     {
-        var obj = (ListMultilineEntryText)bindable;
+        var cell = (ListMultilineEntryText)bindable;
 
-        obj.ErrorBox.ValidationText = (string)newValue;
+        cell.ErrorBox.ValidationText = (string)newValue;
     }
 
     static void KeyboardTypeChanged(BindableObject bindable, object value, object newValue)
     {
-        var obj = (ListMultilineEntryText)bindable;
+        var cell = (ListMultilineEntryText)bindable;
 
-        obj.EntryField.Keyboard = (Keyboard)newValue;
+        cell.EntryField.Keyboard = (Keyboard)newValue;
     }
 
     protected override void OnIsRequiredPropertyChanged(BindableObject bindable, object value, object newValue)
     {
-        var obj = (ListMultilineEntryText)bindable;
+        var cell = (ListMultilineEntryText)bindable;
 
         // Visibility, title colour and the required marker all depend on IsRequired and IsDisabled
         // together, so everything is rebuilt.
-        obj.Reload();
+        cell.Reload();
     }
 
     protected override void OnDisabledStateChanged(BindableObject bindable, object value, object newValue)
     {
-        var obj = (ListMultilineEntryText)bindable;
+        var cell = (ListMultilineEntryText)bindable;
 
-        obj.Reload();
+        cell.Reload();
     }
 
     /// <summary>

@@ -182,23 +182,23 @@ public partial class ListSwitchCell : BaseListItem
         var ctrl = (ListSwitchCell)bindable;
         // With ShowToggleOnDisable off, a disabled switch always shows off whatever the stored
         // value, and listeners receive that shown value.
-        bool val = false;
+        bool shownValue = false;
         if (ctrl.ShowToggleOnDisable)
         {
-            val = (bool)newValue;
+            shownValue = (bool)newValue;
         }
         else
         {
-            val = ctrl.CellSwitch.IsEnabled ? (bool)newValue : false;
+            shownValue = ctrl.CellSwitch.IsEnabled ? (bool)newValue : false;
         }
 
         // The flag must wrap the assignment, or the switch's Toggled event would write the value
         // back into IsCellToggled.
         ctrl._selfToggle = true;
-        ctrl.CellSwitch.IsToggled = val;
+        ctrl.CellSwitch.IsToggled = shownValue;
         ctrl._selfToggle = false;
 
-        ((ListSwitchCell)bindable).OnCellToggled(val);
+        ((ListSwitchCell)bindable).OnCellToggled(shownValue);
     }
 
     static void ShowToggleOnDisablePropertyChanged(BindableObject bindable, object oldValue, object newValue)
