@@ -93,11 +93,11 @@ namespace JalneTia
         if ((this._PriceGroupId != value))
         {
           // Dev Express fix to raise property changing on the navigations setup as parent collection change.
-          var oldParent = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(PriceGroupEntity), this._PriceGroupId) as Entity;
+          var oldParent = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(PriceGroupEntity), this._PriceGroupId);
           // Both the old and the new parent are looked up before the key changes, because after
           // the assignment the old parent can no longer be found from this entity. When no context
           // is attached, both stay null and only this entity's own notifications are raised.
-          var newParent = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(PriceGroupEntity), value) as Entity;
+          var newParent = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(PriceGroupEntity), value);
           this.RaisePropertyChanging("PriceGroupId");
           this.RaisePropertyChanging("PriceGroup");
           if (oldParent != null)
@@ -146,11 +146,11 @@ namespace JalneTia
         if ((this._ProductId != value))
         {
           // Dev Express fix to raise property changing on the navigations setup as parent collection change.
-          var oldParent = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(ProductEntity), this._ProductId) as Entity;
+          var oldParent = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(ProductEntity), this._ProductId);
           // This follows the same order as PriceGroupId: both parents are resolved before the key
           // is overwritten. If the old parent were resolved afterwards, its ProductPrices list
           // would never be told that this price left it.
-          var newParent = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(ProductEntity), value) as Entity;
+          var newParent = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(ProductEntity), value);
           this.RaisePropertyChanging("ProductId");
           this.RaisePropertyChanging("Product");
           if (oldParent != null)
@@ -462,10 +462,10 @@ namespace JalneTia
         if ((this._PartnerId != value))
         {
           // Dev Express fix to raise property changing on the navigations setup as parent collection change.
-          var oldParent = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(PartnerEntity), this._PartnerId) as Entity;
+          var oldParent = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(PartnerEntity), this._PartnerId);
           // This follows the same rule as the other foreign keys. PartnerId is nullable, so both
           // the old and the new value may be null, and a null key gives no parent to notify.
-          var newParent = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(PartnerEntity), value) as Entity;
+          var newParent = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(PartnerEntity), value);
           this.RaisePropertyChanging("PartnerId");
           this.RaisePropertyChanging("Partner");
           if (oldParent != null)

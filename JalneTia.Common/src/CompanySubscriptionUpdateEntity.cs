@@ -34,8 +34,8 @@ namespace JalneTia
                     // Both the old and new related Company are looked up before the field changes,
                     // so each one's CompanySubscriptionUpdates list can be told it changed; once
                     // the field is set the old one could no longer be found from this record.
-                    Entity relatedEntityBefore = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(CompanyEntity), (object)this._CompanyId);
-                    Entity relatedEntityAfter = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(CompanyEntity), (object)value);
+                    Entity relatedEntityBefore = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(CompanyEntity), this._CompanyId);
+                    Entity relatedEntityAfter = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(CompanyEntity), value);
                     // Changing events for this record and both parents all fire before the write,
                     // and the matching changed events all fire after it, so listeners never see a
                     // half-updated link.
@@ -225,8 +225,8 @@ namespace JalneTia
                 {
                     // A null invoice id is looked up like any other key; when nothing matches, the
                     // lookup gives null and no parent is notified.
-                    Entity relatedEntityBefore = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(SubscriptionInvoiceEntity), (object)this._SubscriptionInvoiceId);
-                    Entity relatedEntityAfter = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(SubscriptionInvoiceEntity), (object)value);
+                    Entity relatedEntityBefore = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(SubscriptionInvoiceEntity), this._SubscriptionInvoiceId);
+                    Entity relatedEntityAfter = this.DomainContext == null ? null : this.DomainContext.FindEntityByKey(typeof(SubscriptionInvoiceEntity), value);
                     this.RaisePropertyChanging("SubscriptionInvoiceId");
                     this.RaisePropertyChanging("SubscriptionInvoice");
                     if (relatedEntityBefore != null)

@@ -488,9 +488,9 @@ namespace JalneTia
           return;
         if (value != null)
         {
-          if ((value.DomainContext == null || this.DomainContext == null || !object.ReferenceEquals((object) value.DomainContext,  (object) this.DomainContext)))
+          if ((value.DomainContext == null || this.DomainContext == null || !object.ReferenceEquals(value.DomainContext,  this.DomainContext)))
             throw new Exception(NavigationPropertyDomainContextError);
-          this.BOMId = ((object) value.Key == null ? (System.Guid?)null : System.Guid.Parse(value.Key.ToString()));
+          this.BOMId = (value.Key == null ? (System.Guid?)null : System.Guid.Parse(value.Key.ToString()));
         }
         else
           this.BOMId = new Nullable<System.Guid>();
@@ -513,7 +513,7 @@ namespace JalneTia
           return;
         if (value != null)
         {
-          if ((value.DomainContext == null || this.DomainContext == null || !object.ReferenceEquals((object) value.DomainContext,  (object) this.DomainContext)))
+          if ((value.DomainContext == null || this.DomainContext == null || !object.ReferenceEquals(value.DomainContext,  this.DomainContext)))
             throw new Exception(NavigationPropertyDomainContextError);
           this.EstimateId = System.Guid.Parse(value.Key.ToString());
         }
@@ -536,9 +536,9 @@ namespace JalneTia
           return;
         if (value != null)
         {
-          if ((value.DomainContext == null || this.DomainContext == null || !object.ReferenceEquals((object) value.DomainContext,  (object) this.DomainContext)))
+          if ((value.DomainContext == null || this.DomainContext == null || !object.ReferenceEquals(value.DomainContext,  this.DomainContext)))
             throw new Exception(NavigationPropertyDomainContextError);
-          this.ProductId = ((object) value.Key == null ? (System.Guid?)null : System.Guid.Parse(value.Key.ToString()));
+          this.ProductId = (value.Key == null ? (System.Guid?)null : System.Guid.Parse(value.Key.ToString()));
         }
         else
           this.ProductId = new Nullable<System.Guid>();
@@ -559,9 +559,9 @@ namespace JalneTia
           return;
         if (value != null)
         {
-          if ((value.DomainContext == null || this.DomainContext == null || !object.ReferenceEquals((object) value.DomainContext,  (object) this.DomainContext)))
+          if ((value.DomainContext == null || this.DomainContext == null || !object.ReferenceEquals(value.DomainContext,  this.DomainContext)))
             throw new Exception(NavigationPropertyDomainContextError);
-          this.WorkTypeId = ((object) value.Key == null ? (System.Guid?)null : System.Guid.Parse(value.Key.ToString()));
+          this.WorkTypeId = (value.Key == null ? (System.Guid?)null : System.Guid.Parse(value.Key.ToString()));
         }
         else
           this.WorkTypeId = new Nullable<System.Guid>();
@@ -582,9 +582,9 @@ namespace JalneTia
           return;
         if (value != null)
         {
-          if ((value.DomainContext == null || this.DomainContext == null || !object.ReferenceEquals((object) value.DomainContext,  (object) this.DomainContext)))
+          if ((value.DomainContext == null || this.DomainContext == null || !object.ReferenceEquals(value.DomainContext,  this.DomainContext)))
             throw new Exception(NavigationPropertyDomainContextError);
-          this.EstimateLineGroupId = ((object) value.Key == null ? (System.Guid?)null : System.Guid.Parse(value.Key.ToString()));
+          this.EstimateLineGroupId = (value.Key == null ? (System.Guid?)null : System.Guid.Parse(value.Key.ToString()));
         }
         else
           this.EstimateLineGroupId = new Nullable<System.Guid>();

@@ -17,7 +17,7 @@ namespace JalneTia
 		{
 			get
 			{
-				return (Entity)this.CurrentEntity;
+				return this.CurrentEntity;
 			}
 			set
 			{
@@ -29,7 +29,7 @@ namespace JalneTia
 		{
 			get
 			{
-				return (Entity)this.OriginalEntity;
+				return this.OriginalEntity;
 			}
 			set
 			{

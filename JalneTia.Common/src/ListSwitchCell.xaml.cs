@@ -198,7 +198,7 @@ public partial class ListSwitchCell : BaseListItem
         ctrl.CellSwitch.IsToggled = shownValue;
         ctrl._selfToggle = false;
 
-        ((ListSwitchCell)bindable).OnCellToggled(shownValue);
+        ctrl.OnCellToggled(shownValue);
     }
 
     static void ShowToggleOnDisablePropertyChanged(BindableObject bindable, object oldValue, object newValue)
