@@ -14,15 +14,15 @@ namespace JalneTia
             
             switch (dueDateScheduleTypeId)
             {
-                case 3:
+                case DueDateScheduleTypeId.DateOfCurrentMonth:
                     dueDate = CalculateDateOfMonthDateDue(dueDateOrdinal, invoiceDate, false);
                     break;
                 
-                case 1:
+                case DueDateScheduleTypeId.DateOfFollowingMonth:
                     dueDate = CalculateDateOfMonthDateDue(dueDateOrdinal, invoiceDate, true);
                     break;
                 
-                case 2:
+                case DueDateScheduleTypeId.DaysAfterInvoiceDate:
                     dueDate = CalculateDaysAfterInvoiceDateDue(dueDateOrdinal, invoiceDate);
                     break;
 

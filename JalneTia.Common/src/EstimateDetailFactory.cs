@@ -55,16 +55,16 @@ namespace JalneTia
                 // both branches must keep the same mapping.
                 switch (costType)
                 {
-                    case 4:
+                    case EstimateLineCostType.BOM:
                         viewModel = new BOMEstimateLineDetailv2ViewModel(workspace);
                         break;
-                    case 2:
+                    case EstimateLineCostType.Labour:
                         viewModel = new LabourEstimateLineDetailv2ViewModel(workspace);
                         break;
-                    case 3:
+                    case EstimateLineCostType.Misc:
                         viewModel = new MiscEstimateLineDetailv2ViewModel(workspace);
                         break;
-                    case 1:
+                    case EstimateLineCostType.Product:
                         viewModel = new ProductEstimateLineDetailv2ViewModel(workspace);
                         break;
                     default:
@@ -78,16 +78,16 @@ namespace JalneTia
                 // either mode.
                 switch (costType)
                 {
-                    case 4:
+                    case EstimateLineCostType.BOM:
                         viewModel = new BOMEstimateLineDetailViewModel(workspace);
                         break;
-                    case 2:
+                    case EstimateLineCostType.Labour:
                         viewModel = new LabourEstimateLineDetailViewModel(workspace);
                         break;
-                    case 3:
+                    case EstimateLineCostType.Misc:
                         viewModel = new MiscEstimateLineDetailViewModel(workspace);
                         break;
-                    case 1:
+                    case EstimateLineCostType.Product:
                         viewModel = new ProductEstimateLineDetailViewModel(workspace);
                         break;
                     default:

@@ -370,7 +370,7 @@ namespace JalneTia
             line.SortOrder = estimate.EstimateLines.Select(el => el.SortOrder).DefaultIfEmpty().Max() + 1;
             line.Quantity = 1;
             line.TaxRate = estimate.GetDefaultTaxRate(null);
-            if (costType == 2)
+            if (costType == EstimateLineCostType.Labour)
                 line.WorkType = AppContext.Current.SystemOptions.DefaultWorkType;
             return line;
         }

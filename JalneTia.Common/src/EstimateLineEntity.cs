@@ -104,7 +104,7 @@ namespace JalneTia
     {
         get
         {
-            return this.CostType == 4;
+            return this.CostType == EstimateLineCostType.BOM;
         }
     }
 

@@ -49,13 +49,13 @@ namespace JalneTia
             {
                 switch (lineItemType)
                 {
-                    case 1:
+                    case InvoiceLineCostType.Product:
                         viewModel = new ProductInvoiceLineDetailv2ViewModel(workspace);
                         break;
-                    case 2:
+                    case InvoiceLineCostType.Labour:
                         viewModel = new LabourInvoiceLineDetailv2ViewModel(workspace);
                         break;
-                    case 3:
+                    case InvoiceLineCostType.Misc:
                         viewModel = new MiscInvoiceLineDetailv2ViewModel(workspace);
                         break;
                     default:
@@ -67,13 +67,13 @@ namespace JalneTia
             {
                 switch (lineItemType)
                 {
-                    case 1:
+                    case InvoiceLineCostType.Product:
                         viewModel = new ProductInvoiceLineDetailViewModel(workspace);
                         break;
-                    case 2:
+                    case InvoiceLineCostType.Labour:
                         viewModel = new LabourInvoiceLineDetailViewModel(workspace);
                         break;
-                    case 3:
+                    case InvoiceLineCostType.Misc:
                         viewModel = new MiscInvoiceLineDetailViewModel(workspace);
                         break;
                     default:

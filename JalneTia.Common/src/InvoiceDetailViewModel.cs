@@ -522,7 +522,7 @@ namespace JalneTia
             line.SortOrder = invoice.InvoiceLines.Select(il => il.SortOrder).DefaultIfEmpty().Max() + 1;
             line.Quantity = 1;
             line.TaxRate = invoice.GetDefaultTaxRate(null);
-            if (costType == 2)
+            if (costType == InvoiceLineCostType.Labour)
                 line.WorkType = AppContext.Current.SystemOptions.DefaultWorkType;
             return line;
         }

@@ -1072,7 +1072,7 @@ namespace JalneTia
             // does not recurse.
             TaxCalculationMethod = CreateTaxCalculationMethod(TaxCalculationMethodId);
 
-            if (TaxCalculationMethodId == 3)
+            if (TaxCalculationMethodId == TaxCalculationMethod.NoTaxIdNoTax)
             {
                 SetToNoTax();
             }
@@ -1331,12 +1331,12 @@ namespace JalneTia
             {
                 if (IsTwoWaySyncCompliantInvoice())
                 {
-                    if (Status == 1)
+                    if (Status == InvoiceStatus.Draft)
                     {
                         return true;
                     }
 
-                    if (Status == 2)
+                    if (Status == InvoiceStatus.Approved)
                     {
                         if (IsSentToAccountingSoftware)
                         {
@@ -1350,7 +1350,7 @@ namespace JalneTia
                     return false;
                 }
 
-                return Status == 1 && !IsSentToAccountingSoftware;
+                return Status == InvoiceStatus.Draft && !IsSentToAccountingSoftware;
             }
         }
 
@@ -1360,7 +1360,7 @@ namespace JalneTia
         /// </summary>
         public bool CanViewPayments
         {
-            get { return !IsTwoWaySyncCompliantInvoice() || (Status != 1 || HasPayments); }
+            get { return !IsTwoWaySyncCompliantInvoice() || (Status != InvoiceStatus.Draft || HasPayments); }
         }
 
         public bool CanViewCreditNotes
@@ -1373,7 +1373,7 @@ namespace JalneTia
 
         public bool CanUpdateInvoicePayment
         {
-            get { return Status != 3 && !IsSentToAccountingSoftware; }
+            get { return Status != InvoiceStatus.Cancelled && !IsSentToAccountingSoftware; }
         }
 
         /// <summary>
@@ -1386,7 +1386,7 @@ namespace JalneTia
             {
                 if (IsTwoWaySyncCompliantInvoice())
                 {
-                    return Status != 3;
+                    return Status != InvoiceStatus.Cancelled;
                 }
 
                 return CanUpdateInvoicePayment;
@@ -1403,7 +1403,7 @@ namespace JalneTia
             {
                 if (IsTwoWaySyncCompliantInvoice())
                 {
-                    return Status != 3 && !IsFullyPaid;
+                    return Status != InvoiceStatus.Cancelled && !IsFullyPaid;
                 }
 
                 return CanUpdateInvoicePayment;
@@ -1423,7 +1423,7 @@ namespace JalneTia
         {
             get
             {
-                if (Status == 3)
+                if (Status == InvoiceStatus.Cancelled)
                 {
                     return false;
                 }
@@ -1447,7 +1447,7 @@ namespace JalneTia
 
         public bool HasNoTax
         {
-            get { return TaxCalculationMethodId == 3; }
+            get { return TaxCalculationMethodId == TaxCalculationMethod.NoTaxIdNoTax; }
         }
 
         /// <summary>
@@ -1458,7 +1458,7 @@ namespace JalneTia
         {
             get
             {
-                return Status != 3 && !(Status == 2 && IsFullyPaid);
+                return Status != InvoiceStatus.Cancelled && !(Status == InvoiceStatus.Approved && IsFullyPaid);
             }
         }
 
@@ -1485,7 +1485,7 @@ namespace JalneTia
         {
             get
             {
-                return Status == 2 && Due > 0 && (IsTwoWaySyncCompliantInvoice() || !IsSentToAccountingSoftware);
+                return Status == InvoiceStatus.Approved && Due > 0 && (IsTwoWaySyncCompliantInvoice() || !IsSentToAccountingSoftware);
             }
         }
 
@@ -1601,7 +1601,7 @@ namespace JalneTia
         {
             get
             {
-                if (Status != 2)
+                if (Status != InvoiceStatus.Approved)
                 {
                     _isEditMode = false;
                 }
@@ -1634,11 +1634,11 @@ namespace JalneTia
                 {
                     return String.Format(AppStrings.SentToAccountingSoftware, AccountingSoftwareManager.GetAccountingSoftwareName());
                 }
-                else if (Status == 1)
+                else if (Status == InvoiceStatus.Draft)
                 {
                     return AppStrings.Draft;
                 }
-                else if (Status == 2)
+                else if (Status == InvoiceStatus.Approved)
                 {
                     DateTime today = AppContext.Current.GetToday();
 
@@ -1655,7 +1655,7 @@ namespace JalneTia
                         return AppStrings.Unpaid;
                     }
                 }
-                else if (Status == 3)
+                else if (Status == InvoiceStatus.Cancelled)
                 {
                     return AppStrings.Cancelled;
                 }
@@ -1765,7 +1765,7 @@ namespace JalneTia
         /// <summary>
         /// True only for drafts when two-way sync is on.
         /// </summary>
-        public bool ApproveAfterPaymentAdded => AppContext.Current.SystemOptions.InvoiceTwoWaySyncActivated && Status == 1;
+        public bool ApproveAfterPaymentAdded => AppContext.Current.SystemOptions.InvoiceTwoWaySyncActivated && Status == InvoiceStatus.Draft;
 
         /// <summary>
         /// Payment permission bindings are refreshed only while attached, because they read payment
@@ -1977,7 +1977,7 @@ namespace JalneTia
             // With method 2 the line amounts already contain tax, so Tax is shown but not added
             // again. Example: subtotal 120 with tax 20 gives Total 120 under method 2, and 140
             // under any other method.
-            Total = TaxCalculationMethodId == 2 ? SubTotal : SubTotal + Tax;
+            Total = TaxCalculationMethodId == TaxCalculationMethod.TaxIdInclusive ? SubTotal : SubTotal + Tax;
             Paid = InvoicePayments.Sum(il => il.Amount);
             AmountCredited = InvoiceCreditNoteAllocations.Sum(cn => cn.Amount);
             CISTotalDeductionAmount = CISHelper.CalculateCISTotalDeduction(this);
@@ -1994,7 +1994,7 @@ namespace JalneTia
 
             // For method id 5 the reverse charge total, which is negative, is added to the
             // subtotal. This lowers it by the reverse-charged tax.
-            if (SelectedTaxCalculationMethod?.Id == 5)
+            if (SelectedTaxCalculationMethod?.Id == TaxCalculationMethod.DomesticReverseChargeIdInclusive)
             {
                 subTotal += InvoiceTaxTotals.Where(tt => tt.IsDomesticReverseChargeTaxTotal).Sum(tt => tt.Total);
             }
@@ -2028,7 +2028,7 @@ namespace JalneTia
         /// </summary>
         public TaxRateEntity GetDefaultTaxRate(TaxRateEntity preferedTaxRate)
         {
-            if (TaxCalculationMethodId == 3)
+            if (TaxCalculationMethodId == TaxCalculationMethod.NoTaxIdNoTax)
             {
                 return AppContext.Current.SystemOptions.DefaultNoTaxTaxRate;
             }
@@ -2089,15 +2089,15 @@ namespace JalneTia
             String totalText = AppStrings.Total;
             switch (_TaxCalculationMethodId)
             {
-                case 3:
+                case TaxCalculationMethod.NoTaxIdNoTax:
                     subtotalText = AppStrings.SubtotalNoTax;
                     totalText = AppStrings.TotalNoTax;
                     break;
-                case 1:
+                case TaxCalculationMethod.TaxIdExclusive:
                     subtotalText = AppStrings.SubtotalTaxExclusive;
                     totalText = AppStrings.TotalTaxExclusive;
                     break;
-                case 2:
+                case TaxCalculationMethod.TaxIdInclusive:
                     subtotalText = AppStrings.SubtotalTaxInclusive;
                     totalText = AppStrings.TotalTaxInclusive;
                     break;
@@ -2135,7 +2135,7 @@ namespace JalneTia
 
             // Drafts (status 1) never show Paid or credited rows. This is why OnStatusChanged
             // refreshes the items.
-            if (Status != 1)
+            if (Status != InvoiceStatus.Draft)
             {
                 if (Paid != 0 && AppContext.Current.SystemOptions.ArePaymentsAvailable())
                     updatedTotalItems.Add(new TotalItem(AppStrings.Paid, Paid));
@@ -2376,7 +2376,7 @@ namespace JalneTia
         /// <summary>
         /// A relative due date is shown only for status 2 invoices.
         /// </summary>
-        public string DateString => Status != 2 ? string.Empty : DateTimeHelper.Format(DueDate, DateTimeFormat.RelativeDateTime);
+        public string DateString => Status != InvoiceStatus.Approved ? string.Empty : DateTimeHelper.Format(DueDate, DateTimeFormat.RelativeDateTime);
         public bool HasCustomer => Customer != null;
 
         /// <summary>

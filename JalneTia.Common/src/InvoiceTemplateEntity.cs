@@ -588,7 +588,7 @@ namespace JalneTia
 
                 // Method id 3 means no tax. Both branches reset every line's rate and then
                 // recalculate totals once.
-                if(this.TaxCalculationMethodId == 3)
+                if(this.TaxCalculationMethodId == TaxCalculationMethod.NoTaxIdNoTax)
                 {
                     this.SetToNoTax();
                 }
@@ -645,7 +645,7 @@ namespace JalneTia
 
         public bool HasNoTax
         {
-            get { return this.TaxCalculationMethodId == 3; }
+            get { return this.TaxCalculationMethodId == TaxCalculationMethod.NoTaxIdNoTax; }
         }
 
         public TaxCalculationMethod TaxCalculationMethod
@@ -862,7 +862,7 @@ namespace JalneTia
 
             // Method 2 treats line amounts as already including tax, so the total is the subtotal
             // alone and Tax is shown without being added again. Any other method adds Tax on top.
-            if (TaxCalculationMethodId == 2)
+            if (TaxCalculationMethodId == TaxCalculationMethod.TaxIdInclusive)
             {
                 Total = SubTotal;
             }
@@ -898,7 +898,7 @@ namespace JalneTia
         /// </summary>
         public TaxRateEntity GetDefaultTaxRate(TaxRateEntity preferedTaxRate = null)
         {
-            if(TaxCalculationMethodId == 3)
+            if(TaxCalculationMethodId == TaxCalculationMethod.NoTaxIdNoTax)
             {
                 return AppContext.Current.SystemOptions.DefaultNoTaxTaxRate;
             }

@@ -63,8 +63,8 @@ public class JobListViewModel : BaseMenuViewModel
     }
 
     /// <summary>
-    /// GetJobs and LoadJobs use a literal 20; changing this alone would desync page requests and
-    /// the load-more check.
+    /// GetJobs requests pages of this size and LoadJobs counts pages by it, so the page requests
+    /// and the load-more check stay in step.
     /// </summary>
     public int PageSize => 20;
 
@@ -259,7 +259,7 @@ public class JobListViewModel : BaseMenuViewModel
         }
         // The page index and search text are read at call time, so changing them mid-request
         // affects only later calls.
-        JobListData jobListData = await JobRequests.GetJobs(_jobFilters, _searchQuery, _pageIndex, 20);
+        JobListData jobListData = await JobRequests.GetJobs(_jobFilters, _searchQuery, _pageIndex, PageSize);
         if (jobListData != null)
         {
             LoadJobs(jobListData, clear);
@@ -295,7 +295,7 @@ public class JobListViewModel : BaseMenuViewModel
         }
         // Page count rounds up: 45 total gives 3 pages (0..2), so load-more shows while _pageIndex
         // is 0 or 1. Zero total gives 0 pages and hides it.
-        int pageCount = (int)Math.Ceiling((decimal)jobListData.TotalJobs / 20m);
+        int pageCount = (int)Math.Ceiling((decimal)jobListData.TotalJobs / PageSize);
         IsLoadMoreVisible = _pageIndex < pageCount - 1;
         UpdateJobsAppointmentTimeCaptionDate();
     }
