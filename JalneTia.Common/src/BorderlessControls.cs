@@ -1,6 +1,6 @@
 namespace JalneTia;
 
-// Input controls drawn without their platform border or underline; the platform handlers (004)
+// Input controls drawn without their platform border or underline; the Android head's platform handlers
 // remove the border; the controls add only what those handlers read (focus changes, the picker's hint colour and completion).
 
 public class BorderlessEntry : Entry
