@@ -313,11 +313,11 @@ namespace JalneTia
             }
 
             // ask customer to confirm if he wants to crate invoice.
-            Confirm(AppStrings.InvoiceAmountGreaterThanQuoteTotal, MessageBoxButtons.ContinueCancel, (cancelCreatingInvoice) =>
+            Confirm(AppStrings.InvoiceAmountGreaterThanQuoteTotal, MessageBoxButtons.ContinueCancel, (continueCreatingInvoice) =>
             {
-                // Despite its name, a true result means the user chose Continue, and only then is
+                // A true result means the user chose Continue, and only then is
                 // the invoice created.
-                if (cancelCreatingInvoice)
+                if (continueCreatingInvoice)
                 {
                     AddNewInvoice(result, resultData);
                 }

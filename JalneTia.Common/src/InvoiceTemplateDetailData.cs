@@ -23,14 +23,11 @@ namespace JalneTia
 		public List<WorkTypeEntity> WorkTypes { get; set; }
 		public List<WorkTypeRateEntity> WorkTypeRates { get; set; }
 
-		/// <summary>
-		/// Holds templates even though it is named for invoices.
-		/// </summary>
-		public IEnumerable<InvoiceTemplateEntity> AttachedInvoices { get; private set; }
+		public IEnumerable<InvoiceTemplateEntity> AttachedInvoiceTemplates { get; private set; }
 
 		public void AttachToDomainContext(MellatraDomainContext domainContext)
 		{
-			AttachedInvoices = domainContext.InvoiceTemplates.AttachAll(InvoiceTemplates);
+			AttachedInvoiceTemplates = domainContext.InvoiceTemplates.AttachAll(InvoiceTemplates);
 			domainContext.SystemOptions.Attach(SystemOptions);
 			domainContext.Suppliers.AttachAll(Suppliers);
 			domainContext.PriceGroups.AttachAll(PriceGroups);
@@ -47,19 +44,19 @@ namespace JalneTia
 			// Template children whose Id appears nowhere in this payload are detached. All with !=
 			// has the same meaning as the !Any form in the invoice version, and an empty incoming
 			// list detaches every child.
-			foreach (var invoice in AttachedInvoices)
+			foreach (var invoiceTemplate in AttachedInvoiceTemplates)
 			{
-				domainContext.InvoiceTemplateLines.DetachAll(invoice.InvoiceTemplateLines.Where(item => InvoiceTemplateLines.All(newItem => newItem.Id != item.Id)).ToList());
-				domainContext.InvoiceTemplateTaxTotals.DetachAll(invoice.InvoiceTemplateTaxTotals.Where(item => InvoiceTemplateTaxTotals.All(newItem => newItem.Id != item.Id)).ToList());
-				domainContext.InvoiceTemplateNotes.DetachAll(invoice.InvoiceTemplateNotes.Where(item => InvoiceTemplateNotes.All(newItem => newItem.Id != item.Id)).ToList());
-				domainContext.InvoiceTemplateNoteAttachments.DetachAll(invoice.InvoiceTemplateNoteAttachments.Where(item => InvoiceTemplateNoteAttachments.All(newItem => newItem.Id != item.Id)).ToList());
+				domainContext.InvoiceTemplateLines.DetachAll(invoiceTemplate.InvoiceTemplateLines.Where(item => InvoiceTemplateLines.All(newItem => newItem.Id != item.Id)).ToList());
+				domainContext.InvoiceTemplateTaxTotals.DetachAll(invoiceTemplate.InvoiceTemplateTaxTotals.Where(item => InvoiceTemplateTaxTotals.All(newItem => newItem.Id != item.Id)).ToList());
+				domainContext.InvoiceTemplateNotes.DetachAll(invoiceTemplate.InvoiceTemplateNotes.Where(item => InvoiceTemplateNotes.All(newItem => newItem.Id != item.Id)).ToList());
+				domainContext.InvoiceTemplateNoteAttachments.DetachAll(invoiceTemplate.InvoiceTemplateNoteAttachments.Where(item => InvoiceTemplateNoteAttachments.All(newItem => newItem.Id != item.Id)).ToList());
 
 				// Called only after the stale children are removed, so it sees the current set.
-				invoice.Loaded(domainContext);
+				invoiceTemplate.Loaded(domainContext);
 			}
 
 			// Totals are refreshed only once every template has been loaded.
-			AttachedInvoices.ForEach(i => i.UpdateTotalItems());
+			AttachedInvoiceTemplates.ForEach(i => i.UpdateTotalItems());
 		}
 	}
 }

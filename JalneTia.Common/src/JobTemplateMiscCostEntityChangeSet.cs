@@ -486,10 +486,10 @@ namespace JalneTia
 			// gives CostAmount 24.00.
 			Amount = CurrencyHelper.Round(UnitPrice * Quantity);
 			CostAmount = CurrencyHelper.Round(Cost * Quantity);
-			// The name says inclusive, but the amount here has tax removed by the template's
+			// The amount here has tax removed by the template's
 			// method; profit is that figure less CostAmount, so tax is never counted as profit.
-			var taxInclusivePrice = TaxHelper.RemoveTax(Amount, TaxRate.Rate, JobTemplate.TaxCalculationMethodId);
-			GrossProfit = taxInclusivePrice - CostAmount;
+			var totalWithoutTax = TaxHelper.RemoveTax(Amount, TaxRate.Rate, JobTemplate.TaxCalculationMethodId);
+			GrossProfit = totalWithoutTax - CostAmount;
 			// Template and task totals sum these lines, so they are told after every
 			// recalculation.
 			RaiseJobTemplateMaterialsTotalsChanged();
