@@ -98,14 +98,12 @@ namespace JalneTia
         
         private PropertyPath CreateSourcePropertyPath()
         {
-            var propertyPath = new PropertyPath(Source, _sourcePathParts);
-            return propertyPath;
+            return new PropertyPath(Source, _sourcePathParts);
         }
 
         private PropertyPath CreateTargetPropertyPath()
         {
-            PropertyPath propertyPath = new PropertyPath(Target, _targetPathParts);
-            return propertyPath;
+            return new PropertyPath(Target, _targetPathParts);
         }
         
         /// <summary>

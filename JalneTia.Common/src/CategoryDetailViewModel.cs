@@ -61,8 +61,7 @@ namespace JalneTia
 
             OpenView(TransitionAnimation.Slide);
 
-            var result = await _tcs.Task;
-            return result;
+            return await _tcs.Task;
         }
 
         public void DismissView(bool save = false)

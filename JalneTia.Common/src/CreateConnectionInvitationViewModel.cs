@@ -111,8 +111,7 @@ namespace JalneTia
         {
             _tcs = new TaskCompletionSource<(bool emailWasSent, string email)>();
             OpenView(TransitionAnimation.Slide);
-            var result = await _tcs.Task;
-            return result;
+            return await _tcs.Task;
         }
 
         #endregion

@@ -56,8 +56,7 @@ namespace JalneTia
             OpenView(TransitionAnimation.Slide);
             // Completes with the entity when AddConnection succeeds, or with null when dismissed
             // or closed from elsewhere.
-            var ret = await _tcs.Task;
-            return ret;
+            return await _tcs.Task;
         }
 
         public async Task AddConnection()

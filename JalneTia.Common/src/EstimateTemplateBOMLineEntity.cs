@@ -150,8 +150,7 @@ public partial class EstimateTemplateBOMLineEntity : Entity
 
     public decimal CalculateCostAmount()
     {
-        var costAmount = CurrencyHelper.Round(UnitCost * Quantity);
-        return costAmount;
+        return CurrencyHelper.Round(UnitCost * Quantity);
     }
 
     private decimal GetProfitTaxExclusive()

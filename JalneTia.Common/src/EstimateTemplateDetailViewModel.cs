@@ -273,8 +273,7 @@ namespace JalneTia
         /// </summary>
         protected override IEnumerable<Entity> GetEntitiesToSave()
         {
-            var dirties = MellatraDomainContext.Default.GetRelatedDirtyEntities(Template, "EstimateTemplateId");
-            return dirties;
+            return MellatraDomainContext.Default.GetRelatedDirtyEntities(Template, "EstimateTemplateId");
         }
         #endregion
     }

@@ -736,8 +736,7 @@ namespace JalneTia
 			}
 
 			// The dialog receives the send call as a delegate and returns whether it sent.
-			var emailResult = await AppContext.GetViewModel<EmailDialogViewModel>().SendEmailAsync(emailParams, async () => await _emailService.SendFormAsync(emailParams));
-			return emailResult;
+			return await AppContext.GetViewModel<EmailDialogViewModel>().SendEmailAsync(emailParams, async () => await _emailService.SendFormAsync(emailParams));
 		}
 
 		public Task<bool> DownloadDocumentToPath(string path)

@@ -553,8 +553,7 @@ namespace JalneTia
         {
             get
             {
-                var children = this.DomainContext.GetEntitySet<InvoiceTemplateNoteAttachmentEntity>().Where((x) => x.InvoiceTemplateId == (System.Guid)this.Key).ToList();
-                return children;
+                return this.DomainContext.GetEntitySet<InvoiceTemplateNoteAttachmentEntity>().Where((x) => x.InvoiceTemplateId == (System.Guid)this.Key).ToList();
             }
         }
 
