@@ -2,7 +2,7 @@ namespace JalneTia
 {
     /// <summary>
     /// The push (c2dm) intent actions that NotificationsBroadcastReceiver and NotificationsIntentService
-    /// handle, as 001's copies of those classes spell them out.
+    /// handle, as the older copies of those classes in Copies/ spell them out.
     /// </summary>
     public static class Constants
     {

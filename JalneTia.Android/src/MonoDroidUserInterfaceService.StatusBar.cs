@@ -7,8 +7,8 @@ namespace JalneTia
 {
     /// <summary>
     /// Status bar colouring for the native workspace and dialogs (Dialog, MonoDroidWorkspace), joined
-    /// from 001's copy of this class. Pages shown by MAUI colour their own bar, so there is no Forms
-    /// view case here.
+    /// from the older copy of this class in Copies/. Pages shown by MAUI colour their own bar, so
+    /// there is no Forms view case here.
     /// </summary>
     public partial class MonoDroidUserInterfaceService
     {
