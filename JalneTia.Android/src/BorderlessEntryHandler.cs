@@ -76,7 +76,7 @@ namespace JalneTia
         {
             // API 29 added a public cursor-drawable setter. Older versions need the private
             // TextView field to be written through JNI.
-            if ((int)Build.VERSION.SdkInt >= 29)
+            if ((int)Build.VERSION.SdkInt >= (int)BuildVersionCodes.Q)
             {
                 nativeEditText.SetTextCursorDrawable(0);
                 return;

@@ -121,7 +121,7 @@ namespace JalneTia
 
 			// Android 6.0 (API 23) and lower get a styled picker without the calendar, centred in
 			// both directions; newer versions are only centred horizontally.
-			if ((int)Build.VERSION.SdkInt <= 23)
+			if ((int)Build.VERSION.SdkInt <= (int)BuildVersionCodes.M)
 			{
 				_datePicker = new DatePicker(Context, null, 16973934);
 

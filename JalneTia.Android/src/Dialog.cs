@@ -50,7 +50,7 @@ namespace JalneTia
             ContentView = view;
 
             // Fix for window content view and services overlapping wrongly in Android M 6.0 and above
-            if (ContentView != null && (int)Build.VERSION.SdkInt >= 23)
+            if (ContentView != null && (int)Build.VERSION.SdkInt >= (int)BuildVersionCodes.M)
                 ContentView.SetFitsSystemWindows(true);
 
             ((MonoDroidUserInterfaceService)ServiceManager.Current.UserInterfaceService).SetStatusBarColor(Context, Window, ContentView, true);

@@ -16,7 +16,7 @@ namespace JalneTia;
         {
             // API 29 added BlendModeColorFilter; older versions fall back to the PorterDuff
             // overload.
-            if (((int)Build.VERSION.SdkInt) >= 29)
+            if (((int)Build.VERSION.SdkInt) >= (int)BuildVersionCodes.Q)
             {
                 drawable.SetColorFilter(new BlendModeColorFilter(color, BlendMode.SrcIn));
             }

@@ -50,7 +50,7 @@ namespace JalneTia
             _callback = callback;
             DatePickerDialog datePickerDialog;
             // API 23 and below use a different theme and a transparent window background.
-            if ((int) Build.VERSION.SdkInt <= 23)
+            if ((int) Build.VERSION.SdkInt <= (int)BuildVersionCodes.M)
             {
                 // DatePickerDialog takes zero-based months, so March (3) is passed as 2.
                 datePickerDialog = new DatePickerDialog(Context, Resource.Style.DialogThemeMellatraFlatToolbar, OnDataSetChange, date.Year, date.Month - 1, date.Day);

@@ -122,7 +122,7 @@ namespace JalneTia
             };
 
             // Update properties
-            if ((int)global::Android.OS.Build.VERSION.SdkInt >= 23)
+            if ((int)global::Android.OS.Build.VERSION.SdkInt >= (int)BuildVersionCodes.M)
                 CheckBox.ForegroundTintList = new ColorStateList(states, colors);
             // ForegroundTintList above is only set from API 23; the label colour is set on every
             // version.

@@ -144,7 +144,7 @@ namespace JalneTia
 					disabledColor,
 					color
 				};
-			if ((int)Build.VERSION.SdkInt >= 23)
+			if ((int)Build.VERSION.SdkInt >= (int)BuildVersionCodes.M)
 			{
 				CheckBox.ForegroundTintList = new Android.Content.Res.ColorStateList(states, colors);
 			}

@@ -26,7 +26,7 @@ namespace JalneTia
 #pragma warning disable 618
                 // Hour and Minute exist from API 23. Earlier versions use the deprecated
                 // CurrentHour and CurrentMinute. Seconds are always zero.
-                if ((int) Build.VERSION.SdkInt >= 23)
+                if ((int) Build.VERSION.SdkInt >= (int)BuildVersionCodes.M)
                 {
                     return new TimeSpan(Hour, Minute, 0);
                 }
@@ -35,7 +35,7 @@ namespace JalneTia
             }
             set
             {
-                if ((int) Build.VERSION.SdkInt >= 23)
+                if ((int) Build.VERSION.SdkInt >= (int)BuildVersionCodes.M)
                 {
                     // Only Hours and Minutes are applied, e.g. 1.02:30:15 sets 02:30.
                     Hour = value.Hours;
