@@ -50,7 +50,7 @@ namespace JalneTia
 		public ImageView AddAvatarImage(StaffMemberEntity entity)
 		{
 			var avatarImage = new ImageView(Context);
-			int avatarsize = Resources.GetDimensionPixelSize(2131099870);
+			int avatarsize = Resources.GetDimensionPixelSize(Resource.Dimension.avatar_size);
 			avatarImage.LayoutParameters = new LinearLayout.LayoutParams(avatarsize, avatarsize);
 			// The 5 px right padding is the gap between neighbouring avatars.
 			avatarImage.SetPadding(0, 0, 5, 0);

@@ -81,13 +81,13 @@ namespace JalneTia
 		private void Initialise()
 		{
 			// Must run first, because the lookups below find views inside this layout.
-			SetContentView(2131427359);
+			SetContentView(Resource.Layout.BannerPopup);
 
-			_bannerBackground = FindViewById<LinearLayout>(2131230798);
-			_bannerBackground.SetBackgroundResource(2131165789);
-			_titleLabel = FindViewById<AppCompatTextView>(2131231192);
-			_textLabel = FindViewById<AppCompatTextView>(2131231170);
-			_icon = FindViewById<AppCompatImageView>(2131230913);
+			_bannerBackground = FindViewById<LinearLayout>(Resource.Id.banner_layout);
+			_bannerBackground.SetBackgroundResource(Resource.Drawable.banner_background);
+			_titleLabel = FindViewById<AppCompatTextView>(Resource.Id.banner_title);
+			_textLabel = FindViewById<AppCompatTextView>(Resource.Id.banner_text);
+			_icon = FindViewById<AppCompatImageView>(Resource.Id.banner_icon);
 			Visibility = ViewStates.Gone;
 		}
 

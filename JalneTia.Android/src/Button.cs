@@ -193,92 +193,92 @@ namespace JalneTia
 			switch (systemButtonType)
 			{
 				case SystemButtonType.Default:
-					StyleTextButton(2131165283, ColorHelper.Blueprint, null);
+					StyleTextButton(Resource.Drawable.button_background_default, ColorHelper.Blueprint, null);
 					break;
 
 				case SystemButtonType.DefaultGrey:
-					StyleTextButton(2131165390, ColorHelper.TextColor, null);
+					StyleTextButton(Resource.Drawable.button_background_grey, ColorHelper.TextColor, null);
 					break;
 
 				case SystemButtonType.Primary:
 				case SystemButtonType.ModernPrimary:
-					StyleTextButton(2131165746, ColorHelper.White, null);
+					StyleTextButton(Resource.Drawable.button_background_primary, ColorHelper.White, null);
 					break;
 
 				case SystemButtonType.Success:
-					StyleTextButton(2131165834, ColorHelper.White, null);
+					StyleTextButton(Resource.Drawable.button_background_success, ColorHelper.White, null);
 					break;
 
 				case SystemButtonType.Danger:
-					StyleTextButton(2131165385, ColorHelper.White, null);
+					StyleTextButton(Resource.Drawable.button_background_danger, ColorHelper.White, null);
 					break;
 
 				case SystemButtonType.Done:
-					StyleTextButton(2131165746, ColorHelper.White, AppStrings.Done);
+					StyleTextButton(Resource.Drawable.button_background_primary, ColorHelper.White, AppStrings.Done);
 					break;
 
 				case SystemButtonType.Next:
-					StyleTextButton(2131165746, ColorHelper.White, AppStrings.Next);
+					StyleTextButton(Resource.Drawable.button_background_primary, ColorHelper.White, AppStrings.Next);
 					break;
 
 				case SystemButtonType.Save:
-					StyleTextButton(2131165746, ColorHelper.White, AppStrings.Save);
+					StyleTextButton(Resource.Drawable.button_background_primary, ColorHelper.White, AppStrings.Save);
 					break;
 
 				case SystemButtonType.Cancel:
-					StyleTextButton(2131165390, ColorHelper.TextColor, AppStrings.Cancel);
+					StyleTextButton(Resource.Drawable.button_background_grey, ColorHelper.TextColor, AppStrings.Cancel);
 					break;
 
 				case SystemButtonType.Back:
-					StyleTransparentButtonWithImage(2131165290);
+					StyleTransparentButtonWithImage(Resource.Drawable.button_back);
 					break;
 
 				case SystemButtonType.Forward:
-					StyleTransparentButtonWithImage(2131165291);
+					StyleTransparentButtonWithImage(Resource.Drawable.button_forward);
 					break;
 
 				case SystemButtonType.Add:
-					StyleTransparentButtonWithImage(2131165280);
+					StyleTransparentButtonWithImage(Resource.Drawable.button_add);
 					break;
 
 				case SystemButtonType.Delete:
-					StyleTextButton(2131165385, ColorHelper.White, AppStrings.Delete);
+					StyleTextButton(Resource.Drawable.button_background_danger, ColorHelper.White, AppStrings.Delete);
 					break;
 
                 case SystemButtonType.Action:
-                    StyleDefaultButtonWithImage(2131165437);
+                    StyleDefaultButtonWithImage(Resource.Drawable.button_action);
                     break;
 
                 case SystemButtonType.Refresh:
-                    StyleDefaultButtonWithImage(2131165787);
+                    StyleDefaultButtonWithImage(Resource.Drawable.button_refresh);
                     break;
 
                 case SystemButtonType.Search:
-                    StyleDefaultButtonWithImage(2131165791);
+                    StyleDefaultButtonWithImage(Resource.Drawable.button_search);
                     break;
 
                 case SystemButtonType.List:
-                    StyleDefaultButtonWithImage(2131165660);
+                    StyleDefaultButtonWithImage(Resource.Drawable.button_list);
                     break;
 
                 case SystemButtonType.Attachment:
-                    StyleDefaultButtonWithImage(2131165292);
+                    StyleDefaultButtonWithImage(Resource.Drawable.button_attachment);
                     break;
 
                 case SystemButtonType.Filter:
-                    StyleTransparentButtonWithImage(2131165420);
+                    StyleTransparentButtonWithImage(Resource.Drawable.button_filter);
                     break;
 
                 case SystemButtonType.AddCircleBlue:
-                    StyleTransparentButtonWithImage(2131165282);
+                    StyleTransparentButtonWithImage(Resource.Drawable.button_add_circle_blue);
                     break;
 
                 case SystemButtonType.OK:
-                    StyleTextButton(2131165746, ColorHelper.White, AppStrings.OK);
+                    StyleTextButton(Resource.Drawable.button_background_primary, ColorHelper.White, AppStrings.OK);
                     break;
 
                 case SystemButtonType.AddItem:
-                    StyleTextButton(2131165283, ColorHelper.Blueprint, null);
+                    StyleTextButton(Resource.Drawable.button_background_default, ColorHelper.Blueprint, null);
                     break;
 
                 case SystemButtonType.DarkBackButton:
@@ -286,11 +286,11 @@ namespace JalneTia
                     break;
 
                 case SystemButtonType.Option:
-                    StyleButtonWithPositionedImageAndCustomSize(2131165834, 2131165318, ColorHelper.White);
+                    StyleButtonWithPositionedImageAndCustomSize(Resource.Drawable.button_background_success, Resource.Drawable.button_option, ColorHelper.White);
                     break;
 
                 case SystemButtonType.Preview:
-                    StyleDefaultButtonWithImage(2131165414);
+                    StyleDefaultButtonWithImage(Resource.Drawable.button_preview);
                     break;
 
                 case SystemButtonType.CircleArrowLeft:
@@ -313,7 +313,7 @@ namespace JalneTia
 		{
 			SetBackgroundColor(backgroundColor);
 			SetTextColor(textColor);
-			SetMinWidth(Resources.GetDimensionPixelSize(2131099741));
+			SetMinWidth(Resources.GetDimensionPixelSize(Resource.Dimension.button_min_width));
 
 			if (text != null)
 			{
@@ -324,7 +324,7 @@ namespace JalneTia
 		public void StyleTextButton(int backgroundDrawableId, Android.Graphics.Color textColor, string text)
 		{
 			Background = ContextCompat.GetDrawable(Context, backgroundDrawableId);
-			SetMinWidth(Resources.GetDimensionPixelSize(2131099741));
+			SetMinWidth(Resources.GetDimensionPixelSize(Resource.Dimension.button_min_width));
 
 			// Enabled buttons use textColor. Disabled ones always use Concrete, whatever textColor
 			// is.
@@ -351,7 +351,7 @@ namespace JalneTia
 		{
 			Drawable drawable = ContextCompat.GetDrawable(Context, imageDrawableId);
 			Background = ContextCompat.GetDrawable(Context, backgroundDrawableId);
-			SetMinWidth(Resources.GetDimensionPixelSize(2131099741));
+			SetMinWidth(Resources.GetDimensionPixelSize(Resource.Dimension.button_min_width));
 
 			var textWidth = Paint.MeasureText(Text);
 			var imageWidth = drawable.IntrinsicWidth;
@@ -368,7 +368,7 @@ namespace JalneTia
         {
             Drawable drawable = ContextCompat.GetDrawable(Context, imageDrawableId);
             Background = ContextCompat.GetDrawable(Context, backgroundDrawableId);
-            SetMinWidth(Resources.GetDimensionPixelSize(2131099741));
+            SetMinWidth(Resources.GetDimensionPixelSize(Resource.Dimension.button_min_width));
 
             var textWidth = Paint.MeasureText(Text);
             // DrawableSize, when set, replaces the drawable's intrinsic width and height.
@@ -406,7 +406,7 @@ namespace JalneTia
 			SetBackgroundDrawable(Resources.GetDrawable(backgroundDrawableResId));
 			SetTextColor(Resources.GetColor(textColorResId));
 			SetShadowLayer(2f, -1f, -1f, Resources.GetColor(textShadowColorResId));
-			SetMinWidth(Resources.GetDimensionPixelSize(2131099741));
+			SetMinWidth(Resources.GetDimensionPixelSize(Resource.Dimension.button_min_width));
 
 			if (text != null)
 			{
@@ -419,7 +419,7 @@ namespace JalneTia
 		{
 			SetBackgroundDrawable(Resources.GetDrawable(backgroundDrawableResId));
 			SetTextColor(Resources.GetColor(textColorResId));
-			SetMinWidth(Resources.GetDimensionPixelSize(2131099741));
+			SetMinWidth(Resources.GetDimensionPixelSize(Resource.Dimension.button_min_width));
 
 			if (text != null)
 			{
@@ -431,27 +431,27 @@ namespace JalneTia
 		{
 			// The image resource must be a bitmap. Any other drawable type fails the cast.
 			SetDrawables(ContextCompat.GetDrawable(Context, backgroundDrawableResId), (BitmapDrawable)ContextCompat.GetDrawable(Context, imageResId));
-			SetMinWidth(Resources.GetDimensionPixelSize(2131099741));
+			SetMinWidth(Resources.GetDimensionPixelSize(Resource.Dimension.button_min_width));
 		}
 
 		public void StyleTransparentButtonWithImage(int imageResId)
 		{
 			SetBackgroundColor(Android.Graphics.Color.Transparent);
 			SetDrawables(null, (BitmapDrawable)ContextCompat.GetDrawable(Context, imageResId));
-			SetMinWidth(Resources.GetDimensionPixelSize(2131099741));
+			SetMinWidth(Resources.GetDimensionPixelSize(Resource.Dimension.button_min_width));
 		}
 
 		public void StyleDefaultButtonWithImage(int imageResId)
 		{
-			SetDrawables(ContextCompat.GetDrawable(Context, 2131165390), (BitmapDrawable)ContextCompat.GetDrawable(Context, imageResId));
-			SetMinWidth(Resources.GetDimensionPixelSize(2131099741));
+			SetDrawables(ContextCompat.GetDrawable(Context, Resource.Drawable.button_background_grey), (BitmapDrawable)ContextCompat.GetDrawable(Context, imageResId));
+			SetMinWidth(Resources.GetDimensionPixelSize(Resource.Dimension.button_min_width));
 		}
 
 		public void StyleTransparentButtonWithBitmapDrawable(BitmapDrawable bitmapDrawable)
 		{
 			SetBackgroundColor(Android.Graphics.Color.Transparent);
 			SetDrawables(null, bitmapDrawable);
-			SetMinWidth(Resources.GetDimensionPixelSize(2131099741));
+			SetMinWidth(Resources.GetDimensionPixelSize(Resource.Dimension.button_min_width));
 		}
 		#endregion
 

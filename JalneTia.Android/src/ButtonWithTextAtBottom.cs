@@ -86,12 +86,12 @@ namespace JalneTia
 
 		private void InitializeView()
 		{
-			var view = LoadLayout(2131427363);
+			var view = LoadLayout(Resource.Layout.ButtonWithTextAtBottom);
 			AddView(view);
 
-			_buttonImageView = view.FindViewById<ImageView>(2131230816);
+			_buttonImageView = view.FindViewById<ImageView>(Resource.Id.button_image);
 
-			_titleLabel = view.FindViewById<TextView>(2131230818);
+			_titleLabel = view.FindViewById<TextView>(Resource.Id.button_title);
 			_titleLabel.SetTextColor(ColorHelper.Zinc);
 		}
 

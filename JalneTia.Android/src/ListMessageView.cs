@@ -256,11 +256,11 @@ namespace JalneTia
                 if (_titleColorStateList != null)
                     TitleTextView.SetTextColor(_titleColorStateList);
                 else
-                    TitleTextView.SetTextColor(ContextCompat.GetColorStateList(Context, 2131165847));
+                    TitleTextView.SetTextColor(ContextCompat.GetColorStateList(Context, Resource.Drawable.list_message_title_text));
                 
-                SubTitleTextView.SetTextColor(ContextCompat.GetColorStateList(Context, 2131165833));
-                DetailTextView.SetTextColor(ContextCompat.GetColorStateList(Context, 2131165398));
-                CountTextView.SetTextColor(ContextCompat.GetColorStateList(Context, 2131165379));
+                SubTitleTextView.SetTextColor(ContextCompat.GetColorStateList(Context, Resource.Drawable.list_message_subtitle_text));
+                DetailTextView.SetTextColor(ContextCompat.GetColorStateList(Context, Resource.Drawable.list_message_detail_text));
+                CountTextView.SetTextColor(ContextCompat.GetColorStateList(Context, Resource.Drawable.list_message_count_text));
 			}
 			else
 			{

@@ -75,7 +75,7 @@ namespace JalneTia
         {
             base.Initialize(toolBar, contentHolder);
 
-            var width = Resources.GetDimensionPixelSize(2131099792);
+            var width = Resources.GetDimensionPixelSize(Resource.Dimension.schedule_item_detail_width);
             // The popover height is the content height measured at the fixed width plus 30 dp of
             // margin.
             var height = this.GetMeasuredHeight(width) + Context.DipsToPixels(30);

@@ -307,9 +307,9 @@ namespace JalneTia
 			Bindings = new BindingCollection(this);
 			LegacyBindings = new LegacyBindingCollection(this);
 
-			_padding = Resources.GetDimensionPixelSize(2131100057);
+			_padding = Resources.GetDimensionPixelSize(Resource.Dimension.tool_bar_padding);
 
-			int size = Resources.GetDimensionPixelSize(2131100056);
+			int size = Resources.GetDimensionPixelSize(Resource.Dimension.tool_bar_item_size);
 
 			// Height is the content size plus padding above and below; for example, size 40 and
 			// padding 8 give 56 px.
@@ -343,7 +343,7 @@ namespace JalneTia
 			_textView = new TextView(this.Context);
 			// The dimension is already in pixels, so the unit must be Px or it would be scaled a
 			// second time.
-			_textView.SetTextSize(ComplexUnitType.Px, Resources.GetDimensionPixelSize(2131100058));
+			_textView.SetTextSize(ComplexUnitType.Px, Resources.GetDimensionPixelSize(Resource.Dimension.tool_bar_text_size));
 			_textView.SetTextColor(ColorHelper.TextColor);
 			_textView.Gravity = GravityFlags.CenterVertical;
 			_textView.IsMultiline = false;

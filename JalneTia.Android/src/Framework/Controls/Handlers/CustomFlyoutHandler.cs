@@ -69,9 +69,9 @@ namespace JalneTia.Framework.Controls.Handlers
 
         void UpdateLayout()
         {
-            // Looks the view up by its numeric resource id. Once it has been removed it is no
+            // Looks the flyout content view up by its resource id. Once it has been removed it is no
             // longer found, so repeat calls do nothing.
-            var flyoutContentView = ((Android.Views.View)PlatformView).FindViewById<Android.Views.View>(2131231146);
+            var flyoutContentView = ((Android.Views.View)PlatformView).FindViewById<Android.Views.View>(Resource.Id.flyout_content);
 
             if (flyoutContentView is not null)
             {
