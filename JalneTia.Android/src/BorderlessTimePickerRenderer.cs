@@ -27,13 +27,13 @@ namespace JalneTia
             // keeps the layout it already has.
             if (e.OldElement != null) return;
 
-            base.Control.Background = (Drawable) null;
+            base.Control.Background = null;
             // The margin params are copied from the control's current params so other layout
             // values survive and only the margins become zero.
             ViewGroup.MarginLayoutParams layoutParams = new ViewGroup.MarginLayoutParams(base.Control.LayoutParameters);
             layoutParams.SetMargins(0, 0, 0, 0);
-            this.LayoutParameters = (ViewGroup.LayoutParams) layoutParams;
-            base.Control.LayoutParameters = (ViewGroup.LayoutParams) layoutParams;
+            this.LayoutParameters = layoutParams;
+            base.Control.LayoutParameters = layoutParams;
             base.Control.SetPadding(0, 0, 0, 0);
             this.SetPadding(0, 0, 0, 0);
         }
@@ -49,7 +49,7 @@ namespace JalneTia
                 // Seconds are always set to zero, and focus is cleared through the renderer so the
                 // element does not stay focused once a time is picked.
                 time.Time = new TimeSpan(e.HourOfDay, e.Minute, 0);
-                ((Microsoft.Maui.Controls.IElementController)time).SetValueFromRenderer(Microsoft.Maui.Controls.VisualElement.IsFocusedPropertyKey, (object)false);
+                ((Microsoft.Maui.Controls.IElementController)time).SetValueFromRenderer(Microsoft.Maui.Controls.VisualElement.IsFocusedPropertyKey, false);
             }, hours, minutes, false);
             // On the older theme the dialog window is made transparent so only the themed content
             // shows.

@@ -41,7 +41,7 @@ namespace JalneTia
             // Buttons with text get the shared text size, a minimum width and centred text.
             if (!string.IsNullOrEmpty(base.Control.Text))
             {
-                base.Control.SetTextSize(ComplexUnitType.Px, (float) this.Resources.GetDimensionPixelSize(Resource.Dimension.input_text_size));
+                base.Control.SetTextSize(ComplexUnitType.Px, this.Resources.GetDimensionPixelSize(Resource.Dimension.input_text_size));
                 base.Control.SetMinWidth(this.Resources.GetDimensionPixelSize(Resource.Dimension.FormsButtonRenderer_Width));
                 base.Control.Gravity = Android.Views.GravityFlags.Center;
             }
@@ -61,7 +61,7 @@ namespace JalneTia
         {
             // The control is built from a fixed platform style resource id instead of the default
             // button style.
-            return new AppCompatButton(this.Context, (IAttributeSet) null, 16973846);
+            return new AppCompatButton(this.Context, null, 16973846);
         }
     }
 }

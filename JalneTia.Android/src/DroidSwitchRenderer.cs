@@ -15,7 +15,7 @@ namespace JalneTia
         protected override SwitchCompat CreateNativeControl()
         {
             // The switch is built in a themed context so the style's text colour is kept.
-            return new SwitchCompat((Context) new ContextThemeWrapper(Context, Resource.Style.SwitchKeepTextColor));
+            return new SwitchCompat(new ContextThemeWrapper(Context, Resource.Style.SwitchKeepTextColor));
         }
     }
 }

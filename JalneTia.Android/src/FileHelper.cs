@@ -99,7 +99,7 @@ using File = Java.IO.File;
             }
 
             // Detect if the application has external file for the given context and directory type.
-            var directory = ((Context)MainActivity.Instance).GetExternalFilesDir(directoryTypeString);
+            var directory = MainActivity.Instance.GetExternalFilesDir(directoryTypeString);
             var mellatraDirectory = new File(directory, "Mellatra");
             
             // If the directory does not exist, create it.

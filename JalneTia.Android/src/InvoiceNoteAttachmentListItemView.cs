@@ -30,9 +30,9 @@ namespace JalneTia
         if (this._invoiceNoteAttachment == value)
           return;
         this._invoiceNoteAttachment = value;
-        ((System.Collections.ObjectModel.Collection<Binding>)this.Bindings).Clear();
+        this.Bindings.Clear();
         if (value != null)
-          this.Bindings.Add("Text", (object) value, "FileName", BindingMode.OneWay, (ITypeConverter) null, (object) null, false);
+          this.Bindings.Add("Text", value, "FileName", BindingMode.OneWay, null, null, false);
         this.RaisePropertyChanged("InvoiceNoteAttachment");
       }
     }
@@ -81,7 +81,7 @@ namespace JalneTia
     /// </summary>
     protected override void OnUnbind()
     {
-      this.InvoiceNoteAttachment = (InvoiceNoteAttachmentEntity) null;
+      this.InvoiceNoteAttachment = null;
       base.OnUnbind();
     }
   }

@@ -21,11 +21,11 @@ namespace JalneTia
       toolBar.Title = AppStrings.InvoiceLine;
       toolBar.AllowTitleViewToFillRemainingSpace = true;
       toolBar.TitleView.TextAlignment = global::Android.Views.TextAlignment.Center;
-      ToolBarButton toolBarButton1 = new ToolBarButton(this.Context, SystemButtonType.Cancel, (Action) (() => this.ViewModel.Cancel()));
-      toolBar.LeftView = (ToolBarButton) toolBarButton1;
+      ToolBarButton toolBarButton1 = new ToolBarButton(this.Context, SystemButtonType.Cancel, () => this.ViewModel.Cancel());
+      toolBar.LeftView = toolBarButton1;
       // Add another saves through the view model and starts a new line, next to Done.
-      ToolBarButton toolBarButton2 = new ToolBarButton(this.Context, SystemButtonType.Success, AppStrings.AddAnotherCaption, (Action) (() => this.ViewModel.AddAnother()));
-      ToolBarButton toolBarButton3 = new ToolBarButton(this.Context, SystemButtonType.Done, (Action) (() => this.ViewModel.Done()));
+      ToolBarButton toolBarButton2 = new ToolBarButton(this.Context, SystemButtonType.Success, AppStrings.AddAnotherCaption, () => this.ViewModel.AddAnother());
+      ToolBarButton toolBarButton3 = new ToolBarButton(this.Context, SystemButtonType.Done, () => this.ViewModel.Done());
       // Done is listed first, before Add another, in the right-hand buttons.
       toolBar.RightViews = new List<ToolBarButton>()
       {
@@ -39,24 +39,24 @@ namespace JalneTia
       InvoiceLineEntity invoiceLine = this.ViewModel.InvoiceLine;
       TableViewSection tableViewSection1 = new TableViewSection(this.Context)
       {
-        (View) invoiceLine.CreateProductView(this.Context, (EventHandler) ((s, e) => this.ViewModel.SelectProduct())),
-        (View) invoiceLine.CreateDescriptionView(this.Context, null)
+        invoiceLine.CreateProductView(this.Context, (s, e) => this.ViewModel.SelectProduct()),
+        invoiceLine.CreateDescriptionView(this.Context, null)
       };
-      ((System.Collections.ObjectModel.Collection<TableViewSection>) tableView.Sections).Add(tableViewSection1);
+      tableView.Sections.Add(tableViewSection1);
       TableViewSection tableViewSection2 = new TableViewSection(this.Context, AppStrings.PricingDetails)
       {
-        (View) invoiceLine.CreateQuantityView(this.Context), 
-        (View) invoiceLine.CreateUnitPriceView(this.Context), 
-        (View) invoiceLine.CreateDiscountView(this.Context), 
-        (View) invoiceLine.CreateAmountView(this.Context, this.ViewModel)
+        invoiceLine.CreateQuantityView(this.Context), 
+        invoiceLine.CreateUnitPriceView(this.Context), 
+        invoiceLine.CreateDiscountView(this.Context), 
+        invoiceLine.CreateAmountView(this.Context, this.ViewModel)
       };
-      ((System.Collections.ObjectModel.Collection<TableViewSection>) tableView.Sections).Add(tableViewSection2);
+      tableView.Sections.Add(tableViewSection2);
       TableViewSection tableViewSection3 = new TableViewSection(this.Context, AppStrings.MoreOptions);
       // Account code sits above tax rate in more options, and only when account codes are visible.
       if (this.ViewModel.IsAccountCodesVisible)
         tableViewSection3.Add(this.CreateAccountCodePicker("InvoiceLine.AccountCode", "InvoiceLine.Invoice.CanUpdate", this.ViewModel.AccountCodesToSelect));
-      tableViewSection3.Add((View) invoiceLine.CreateTaxRateView(this.Context, AppContext.GetService<Common.Services.Settings.ITaxRateSettingsService>(), AppContext.GetService<IRolePermissionService>()));
-      ((System.Collections.ObjectModel.Collection<TableViewSection>) tableView.Sections).Add(tableViewSection3);
+      tableViewSection3.Add(invoiceLine.CreateTaxRateView(this.Context, AppContext.GetService<Common.Services.Settings.ITaxRateSettingsService>(), AppContext.GetService<IRolePermissionService>()));
+      tableView.Sections.Add(tableViewSection3);
     }
 
     protected override void OnShow()

@@ -126,7 +126,7 @@ namespace JalneTia
 
             // isEnabled picks either index.html or disabled.html from the tinymce assets. The
             // raw-handle constructor takes the default, so it always loads index.html.
-            using (var streamReader = new System.IO.StreamReader(((Context)MainActivity.Instance).Assets.Open("tinymce/" + (isEnabled ? "index" : "disabled") + ".html")))
+            using (var streamReader = new System.IO.StreamReader(MainActivity.Instance.Assets.Open("tinymce/" + (isEnabled ? "index" : "disabled") + ".html")))
             {
                 str = streamReader.ReadToEnd();
             }

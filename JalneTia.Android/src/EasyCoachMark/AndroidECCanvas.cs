@@ -31,7 +31,7 @@ namespace EasyCoachMark
 		{
 			_frame = frame;
 
-			NativeCanvasView = new SKCanvasView((Context)context)
+			NativeCanvasView = new SKCanvasView(context)
 			{
 				LayoutParameters = new Android.Views.ViewGroup.LayoutParams((int)_frame.Width, (int)_frame.Height)
 			};
