@@ -82,8 +82,8 @@ namespace JalneTia
                 return;
             }
 
-            IntPtr num = JNIEnv.FindClass(typeof(TextView));
-            IntPtr fieldID = JNIEnv.GetFieldID(num, "mCursorDrawableRes", "I");
+            IntPtr textViewClass = JNIEnv.FindClass(typeof(TextView));
+            IntPtr fieldID = JNIEnv.GetFieldID(textViewClass, "mCursorDrawableRes", "I");
             JNIEnv.SetField(nativeEditText.Handle, fieldID, Resource.Drawable.Borderless_Entry_Cursor);
         }
 

@@ -288,16 +288,16 @@ public class InfoView : ContentHolder
         var verticalPadding = GraphicsHelper.ConvertDipsToPixel(_verticalPaddingSize);
         var horizontalPaddingSize = GraphicsHelper.ConvertDipsToPixel(_horizontalPaddingSize);
         var spacingSizePixel = GraphicsHelper.ConvertDipsToPixel(_spacingSize);
-        var ll1 = new LinearLayout(Context) { Orientation = Orientation.Horizontal };
-        ll1.LayoutParameters = new ViewGroup.LayoutParams(LayoutParams.MatchParent, LayoutParams.WrapContent);
-        ll1.SetGravity(GravityFlags.Top);
-        ll1.SetPadding(horizontalPaddingSize, verticalPadding, horizontalPaddingSize, verticalPadding);
+        var infoRow = new LinearLayout(Context) { Orientation = Orientation.Horizontal };
+        infoRow.LayoutParameters = new ViewGroup.LayoutParams(LayoutParams.MatchParent, LayoutParams.WrapContent);
+        infoRow.SetGravity(GravityFlags.Top);
+        infoRow.SetPadding(horizontalPaddingSize, verticalPadding, horizontalPaddingSize, verticalPadding);
 
         _infoIcon = new ImageView(Context);
         var infoIconParams = new LinearLayout.LayoutParams(infoIconPixelSize, infoIconPixelSize);
         infoIconParams.SetMargins(0, 0, 0, 0);
         _infoIcon.LayoutParameters = infoIconParams;
-        ll1.AddView(_infoIcon);
+        infoRow.AddView(_infoIcon);
 
         _infoTextView = new TextView(Context);
         _infoTextView.SetIncludeFontPadding(false);
@@ -306,16 +306,16 @@ public class InfoView : ContentHolder
         // with the icon.
         textViewLayoutParameters.SetMargins(spacingSizePixel, -5, spacingSizePixel, -5);
         _infoTextView.LayoutParameters = textViewLayoutParameters;
-        ll1.AddView(_infoTextView);
+        infoRow.AddView(_infoTextView);
 
         _closeButton = new global::Android.Widget.ImageButton(Context);
         var closeButtonLayoutParams = new LinearLayout.LayoutParams(closeIconPixelSize, closeIconPixelSize);
         closeButtonLayoutParams.SetMargins(0, 5, 0, 5);
         _closeButton.LayoutParameters = closeButtonLayoutParams;
         _closeButton.Visibility = ViewStates.Gone;
-        ll1.AddView(_closeButton);
+        infoRow.AddView(_closeButton);
 
-        _hostView.AddView(ll1);
+        _hostView.AddView(infoRow);
 
         _bottomBorder = new View(Context);
         // The bottom border is 2 raw pixels high and is not converted from dips.

@@ -186,16 +186,16 @@ namespace JalneTia
                 }
                 
                 // Parse the decimal
-                decimal val;
-                if (NumberHelper.TryParseDecimal(displayText, out val))
+                decimal parsedValue;
+                if (NumberHelper.TryParseDecimal(displayText, out parsedValue))
                 {
                     // Rounded before the percentage division, so the decimal count applies to the
                     // typed figure: with 2 decimals, 12.345 becomes 12.35 and is stored as 0.1235.
-                    val = Math.Round(val, _decimalFormat.MaxDecimals, MidpointRounding.AwayFromZero);
+                    parsedValue = Math.Round(parsedValue, _decimalFormat.MaxDecimals, MidpointRounding.AwayFromZero);
                     if (_decimalFormat.IsPercentage)
-                        val = val / 100;
+                        parsedValue = parsedValue / 100;
 
-                    Value = val;
+                    Value = parsedValue;
                     return;
                 }
 

@@ -9,9 +9,9 @@ namespace JalneTia
         /// Unpacks the action that InvokeOnNewThread queues; the state must be an Action or the
         /// cast throws on the pool thread.
         /// </summary>
-        private static void ThreadCallback(object obj)
+        private static void ThreadCallback(object state)
         {
-            var action = (Action)obj;
+            var action = (Action)state;
             action();
         }
     }

@@ -295,21 +295,21 @@ namespace JalneTia
 			}
 			else
 			{
-				// Views above the target are popped into temp, whose enumeration order pushes them
-				// back in their original order.
-				var temp = new Stack<IView>();
+				// Views above the target are popped into viewsAbove, whose enumeration order pushes
+				// them back in their original order.
+				var viewsAbove = new Stack<IView>();
 
-				while (_views.TryPop(out var tempView))
+				while (_views.TryPop(out var poppedView))
 				{
-					if (tempView == view)
+					if (poppedView == view)
 					{
 						break;
 					}
 
-					temp.Push(tempView);
+					viewsAbove.Push(poppedView);
 				}
 
-				foreach (var itemToBeReplaced in temp)
+				foreach (var itemToBeReplaced in viewsAbove)
 				{
 					_views.Push(itemToBeReplaced);
 				}

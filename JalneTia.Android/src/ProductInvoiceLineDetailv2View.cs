@@ -21,42 +21,42 @@ namespace JalneTia
       toolBar.Title = AppStrings.InvoiceLine;
       toolBar.AllowTitleViewToFillRemainingSpace = true;
       toolBar.TitleView.TextAlignment = global::Android.Views.TextAlignment.Center;
-      ToolBarButton toolBarButton1 = new ToolBarButton(this.Context, SystemButtonType.Cancel, () => this.ViewModel.Cancel());
-      toolBar.LeftView = toolBarButton1;
+      ToolBarButton cancelButton = new ToolBarButton(this.Context, SystemButtonType.Cancel, () => this.ViewModel.Cancel());
+      toolBar.LeftView = cancelButton;
       // Add another saves through the view model and starts a new line, next to Done.
-      ToolBarButton toolBarButton2 = new ToolBarButton(this.Context, SystemButtonType.Success, AppStrings.AddAnotherCaption, () => this.ViewModel.AddAnother());
-      ToolBarButton toolBarButton3 = new ToolBarButton(this.Context, SystemButtonType.Done, () => this.ViewModel.Done());
+      ToolBarButton addAnotherButton = new ToolBarButton(this.Context, SystemButtonType.Success, AppStrings.AddAnotherCaption, () => this.ViewModel.AddAnother());
+      ToolBarButton doneButton = new ToolBarButton(this.Context, SystemButtonType.Done, () => this.ViewModel.Done());
       // Done is listed first, before Add another, in the right-hand buttons.
       toolBar.RightViews = new List<ToolBarButton>()
       {
-        toolBarButton3,
-        toolBarButton2
+        doneButton,
+        addAnotherButton
       };
     }
 
     protected override void InitializeTableView(TableView tableView)
     {
       InvoiceLineEntity invoiceLine = this.ViewModel.InvoiceLine;
-      TableViewSection tableViewSection1 = new TableViewSection(this.Context)
+      TableViewSection productSection = new TableViewSection(this.Context)
       {
         invoiceLine.CreateProductView(this.Context, (s, e) => this.ViewModel.SelectProduct()),
         invoiceLine.CreateDescriptionView(this.Context, null)
       };
-      tableView.Sections.Add(tableViewSection1);
-      TableViewSection tableViewSection2 = new TableViewSection(this.Context, AppStrings.PricingDetails)
+      tableView.Sections.Add(productSection);
+      TableViewSection pricingSection = new TableViewSection(this.Context, AppStrings.PricingDetails)
       {
         invoiceLine.CreateQuantityView(this.Context), 
         invoiceLine.CreateUnitPriceView(this.Context), 
         invoiceLine.CreateDiscountView(this.Context), 
         invoiceLine.CreateAmountView(this.Context, this.ViewModel)
       };
-      tableView.Sections.Add(tableViewSection2);
-      TableViewSection tableViewSection3 = new TableViewSection(this.Context, AppStrings.MoreOptions);
+      tableView.Sections.Add(pricingSection);
+      TableViewSection moreOptionsSection = new TableViewSection(this.Context, AppStrings.MoreOptions);
       // Account code sits above tax rate in more options, and only when account codes are visible.
       if (this.ViewModel.IsAccountCodesVisible)
-        tableViewSection3.Add(this.CreateAccountCodePicker("InvoiceLine.AccountCode", "InvoiceLine.Invoice.CanUpdate", this.ViewModel.AccountCodesToSelect));
-      tableViewSection3.Add(invoiceLine.CreateTaxRateView(this.Context, AppContext.GetService<Common.Services.Settings.ITaxRateSettingsService>(), AppContext.GetService<IRolePermissionService>()));
-      tableView.Sections.Add(tableViewSection3);
+        moreOptionsSection.Add(this.CreateAccountCodePicker("InvoiceLine.AccountCode", "InvoiceLine.Invoice.CanUpdate", this.ViewModel.AccountCodesToSelect));
+      moreOptionsSection.Add(invoiceLine.CreateTaxRateView(this.Context, AppContext.GetService<Common.Services.Settings.ITaxRateSettingsService>(), AppContext.GetService<IRolePermissionService>()));
+      tableView.Sections.Add(moreOptionsSection);
     }
 
     protected override void OnShow()

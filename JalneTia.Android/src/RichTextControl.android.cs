@@ -122,18 +122,18 @@ namespace JalneTia
             AddJavascriptInterface(jsInterface, "RichTextEditorJsInterface");
 
             // Load local editor
-            string str;
+            string html;
 
             // isEnabled picks either index.html or disabled.html from the tinymce assets. The
             // raw-handle constructor takes the default, so it always loads index.html.
             using (var streamReader = new System.IO.StreamReader(MainActivity.Instance.Assets.Open("tinymce/" + (isEnabled ? "index" : "disabled") + ".html")))
             {
-                str = streamReader.ReadToEnd();
+                html = streamReader.ReadToEnd();
             }
 
             // The base URL inside the tinymce asset folder lets the page's relative script and
             // style paths resolve.
-            LoadDataWithBaseURL("file:///android_asset/tinymce/.", str, "text/html", "UTF-8", null);
+            LoadDataWithBaseURL("file:///android_asset/tinymce/.", html, "text/html", "UTF-8", null);
         }
 
         void SetHtml(string html)

@@ -354,7 +354,7 @@ namespace EasyCoachMark.Toolbox
 					switch (userCoachMark.CoachMarkType)
 					{
 						case CoachMarkType.Tooltip:
-							AddOrBringForwardTooltipInViewGroup(userCoachMark.FieldName, userCoachMark.Text, parent, frameToAttachTo, (obj) => { CoachMarkTapped(obj, userCoachMark); });
+							AddOrBringForwardTooltipInViewGroup(userCoachMark.FieldName, userCoachMark.Text, parent, frameToAttachTo, (coachMark) => { CoachMarkTapped(coachMark, userCoachMark); });
 							break;
 						case CoachMarkType.LeftPointingArrow:
 							// Frame-based arrows get no tapped action.
