@@ -25,8 +25,7 @@ public class BorderedFrameRenderer : FrameRenderer
         if (Element == null || Element.BorderColor == null || Element.BorderColor.Alpha <= 0)
             return;
 
-        Paint borderPaint = new Paint() { AntiAlias = true };
-        using Paint borderPaint2 = borderPaint;
+        using Paint borderPaint = new Paint() { AntiAlias = true };
         using Path path = new Path();
         Path.Direction direction = Path.Direction.Cw;
         Paint.Style style = Paint.Style.Stroke;
@@ -40,11 +39,11 @@ public class BorderedFrameRenderer : FrameRenderer
                           cornerRadius,
                           cornerRadius,
                           direction);
-        borderPaint2.SetStyle(style);
-        borderPaint2.Color = Element.BorderColor.ToAndroid();
-        borderPaint2.StrokeWidth = 4f;
+        borderPaint.SetStyle(style);
+        borderPaint.Color = Element.BorderColor.ToAndroid();
+        borderPaint.StrokeWidth = 4f;
         canvas.DrawPath(path,
-                        borderPaint2);
+                        borderPaint);
     }
 
     #endregion

@@ -43,8 +43,7 @@ namespace JalneTia
 
 			// The dimension is already in pixels, so the Px unit is used to avoid scaling it a
 			// second time.
-			var textSizeId = Resources.GetDimensionPixelSize(Resource.Dimension.md_text_size);
-			var textSize = textSizeId;
+			var textSize = Resources.GetDimensionPixelSize(Resource.Dimension.md_text_size);
 			SetTextSize(ComplexUnitType.Px, textSize);
 
 			SetHeight(Resources.GetDimensionPixelSize(Resource.Dimension.xl_spacing));

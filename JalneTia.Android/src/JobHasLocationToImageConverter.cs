@@ -23,8 +23,7 @@ namespace JalneTia
         {
             // Casts straight to bool, so a null or non-bool value throws.
             var hasLocation       = (bool)value;
-            var accessoryImageKey = (hasLocation == false) ? _addressUnknownIcon : _addressIdentifiedIcon;
-            return accessoryImageKey;
+            return (hasLocation == false) ? _addressUnknownIcon : _addressIdentifiedIcon;
         }
 
         public object ConvertBack(object value)

@@ -486,8 +486,7 @@ namespace EasyCoachMark.Toolbox
 		/// </summary>
 		protected virtual ECCoachMark FindCoachMark(UserCoachMarkNames tagName)
 		{
-			var annotation = CoachMarks.FirstOrDefault(cm => cm.TagName == tagName);
-			return annotation;
+			return CoachMarks.FirstOrDefault(cm => cm.TagName == tagName);
 		}
 		#region Cleanup
 
