@@ -257,7 +257,7 @@ namespace JalneTia
 
             public override bool OnKeyPreIme(Keycode keyCode, KeyEvent e)
             {
-                var res = base.OnKeyPreIme(keyCode, e);
+                var handled = base.OnKeyPreIme(keyCode, e);
 
                 // Releasing the back key while the keyboard is open clears focus, and
                 // OnFocusChanged then hides the keyboard. The base result is still returned.
@@ -266,7 +266,7 @@ namespace JalneTia
                     ClearFocus();
                 }
 
-                return res;
+                return handled;
             }
 
             public int GetCursorPosition(int cursorOffset = 0)

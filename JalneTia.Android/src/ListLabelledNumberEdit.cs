@@ -293,18 +293,18 @@ namespace JalneTia
 
             // The cursor goes to the end of the current text, or to position 0 when the text was
             // cleared.
-            var cookie = Text.Length;
+            var cursorPosition = Text.Length;
 
             // HACK: this is done to fix awkward movement triggered by OnTextChanged event when focus is applied and Text is set
             if (Value == 0)
             {
                 Text = string.Empty;
-                cookie = 0;
+                cursorPosition = 0;
             }
 
             RequestFocus();
 
-            MoveCursorToBeginningPosition(cookie);
+            MoveCursorToBeginningPosition(cursorPosition);
 
             AttachListeners();
         }

@@ -16,21 +16,21 @@ namespace JalneTia
         protected override void FormatTextOnEdit()
         {
             DetachListeners();
-            var cookie = 0;
+            var cursorPosition = 0;
             
             // For a non-zero value the cursor goes just before a trailing "%"; for zero the box
             // holds only "%" and the cursor sits at 0, ahead of the sign.
             if (Value > 0 || Value < 0)
             {
                 var textLength = Text.Length;
-                cookie = Text.Contains("%") ? textLength - 1 : textLength;
+                cursorPosition = Text.Contains("%") ? textLength - 1 : textLength;
             }
             else
                 Text = "%";
 
             RequestFocus();
             
-            MoveCursorToBeginningPosition(cookie);
+            MoveCursorToBeginningPosition(cursorPosition);
 
             AttachListeners();
         }
