@@ -50,7 +50,7 @@ namespace JalneTia
                 base.Control.Gravity = Android.Views.GravityFlags.Left;
                 // Minus two is WRAP_CONTENT, so a button with a background but no text sizes to
                 // that background.
-                base.Control.LayoutParameters = new ViewGroup.LayoutParams(-2, -2);
+                base.Control.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
             }
             else
                 return;

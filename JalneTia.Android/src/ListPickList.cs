@@ -127,7 +127,7 @@ namespace JalneTia
 			layout.AddView(_infoView);
 
 			_listView = new ListView(Context);
-			_listView.LayoutParameters = new ViewGroup.LayoutParams( -1, -1);
+			_listView.LayoutParameters = new ViewGroup.LayoutParams( ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
 			_listView.IsNoItemsHintVisible = ShowNoItemsElementIfEmpty;
 			if (NoItemsCaption != null)
 				_listView.NoItemsHint = NoItemsCaption;

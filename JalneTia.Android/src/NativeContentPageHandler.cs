@@ -71,7 +71,7 @@ namespace JalneTia
 
             ClearMauiViews();
             var nativeView = (Android.Views.View)view.ToPlatform(MauiContext);
-            relativeLayout.AddView(nativeView, new ViewGroup.LayoutParams(-1, -1));
+            relativeLayout.AddView(nativeView, new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent));
         }
         
         /// <summary>
@@ -100,7 +100,7 @@ namespace JalneTia
         {
             var relativeLayout = new RelativeLayout(MauiContext.Context);
 
-            var layoutParameters = new ViewGroup.LayoutParams(-1, -1);
+            var layoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
             var contentView = new ContentHolder(MauiContext.Context)
             {
                 LayoutParameters = layoutParameters
@@ -111,7 +111,7 @@ namespace JalneTia
             var frameLayout = VirtualView?.NativeView as MonoDroidView ?? new FrameLayout(MauiContext.Context);
             frameLayout.RemoveFromParent();
             contentView.SetContentView(frameLayout);
-            relativeLayout.AddView(contentView, new ViewGroup.LayoutParams(-1, -1));
+            relativeLayout.AddView(contentView, new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent));
             return relativeLayout;
         }
     }

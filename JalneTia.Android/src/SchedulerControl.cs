@@ -388,20 +388,20 @@ namespace JalneTia
 			_weekViewTitleHeight = _topToolbarHeight - 26;
 			
 			_weekViewTitle = new ToolBar(Context);
-			_weekViewTitle.LayoutParameters = new LayoutParams(-1, _weekViewTitleHeight);
+			_weekViewTitle.LayoutParameters = new LayoutParams(LayoutParams.MatchParent, _weekViewTitleHeight);
 			_weekViewTitle.Visibility = ViewStates.Gone;
 			_weekViewTitle.UsePadding = false;
 			_weekViewTitle.ShowBottomBorder = false;
 			
 			_topToolbar = new ToolBar(Context);
-			_topToolbar.LayoutParameters = new LayoutParams(-1, _topToolbarHeight);
+			_topToolbar.LayoutParameters = new LayoutParams(LayoutParams.MatchParent, _topToolbarHeight);
 
 			// The canvas reports selection, drag, add, edit and swipes back through these
 			// callbacks, and it draws straight from the shared slot and day lists.
 			_canvas = new SchedulerControlScrollView (Context, _timeSlots, _prevDays, _currentDays, _nextDays, DoAppointmentSelected, DoAppointmentDragDropEnded, DoAddNewAppointment, DoEditAppointmentRequested, DoSwipeBack, DoSwipeForward);
 			// Zero height with weight 1 makes the canvas take all the space the toolbars leave
 			// over.
-			_canvas.LayoutParameters = new LinearLayout.LayoutParams (-1, 0, 1.0f);
+			_canvas.LayoutParameters = new LinearLayout.LayoutParams (LinearLayout.LayoutParams.MatchParent, 0, 1.0f);
 
 			AddView(_weekViewTitle);
 			AddView(_topToolbar);
@@ -417,7 +417,7 @@ namespace JalneTia
 				_dateSlider.DateChanged += OnHandleDateSliderDateChanged;
 				
 				_bottomToolbar = new ToolBar(Context);
-				_bottomToolbar.LayoutParameters = new ViewGroup.LayoutParams(-1, _bottomToolbarHeight);
+				_bottomToolbar.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, _bottomToolbarHeight);
 				_bottomToolbar.LeftView = todayButton;
 				_bottomToolbar.TitleView = _dateSlider;
 				AddView(_bottomToolbar);
