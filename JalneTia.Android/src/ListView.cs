@@ -801,12 +801,12 @@ namespace JalneTia
             }
 
             /// <summary>
-            /// Despite its name, this returns true when the recycled view must be replaced, that
-            /// is, when it is a ListItemView built for a different runtime type than the item. Any
-            /// other kind of view returns false and is reused. A null item paired with a
-            /// ListItemView throws here, since GetType is called on it.
+            /// Returns true when the recycled view must be replaced, that is, when it is a
+            /// ListItemView built for a different runtime type than the item. Any other kind of view
+            /// returns false and is reused. A null item paired with a ListItemView throws here,
+            /// since GetType is called on it.
             /// </summary>
-            private bool IsListItemViewValidForItem(View currentItemView, object item)
+            private bool IsListItemViewForOtherItemType(View currentItemView, object item)
             {
                 var currentListItemView = currentItemView as ListItemView;
 
@@ -825,7 +825,7 @@ namespace JalneTia
                 return (view == null || 
                         view == _owner._requestMoreItemsButton || 
                         view == _owner._noItemsHintTextView ||
-                        IsListItemViewValidForItem(view, item));
+                        IsListItemViewForOtherItemType(view, item));
             }
         }
     }

@@ -107,13 +107,12 @@ namespace JalneTia
             var androidVersion = Microsoft.Maui.Devices.DeviceInfo.Version;
             var inputMethodManager = (InputMethodManager)MainActivity.GetSystemService(Context.InputMethodService);
             var isManufacturerSamsung = manufacturer.Equals("samsung", StringComparison.OrdinalIgnoreCase);
-            // Despite the name, this check includes 13 itself, because it uses >=.
-            var isAndroidVersionAbove13 = androidVersion >= System.Version.Parse("13.0");
+            var isAndroidVersion13OrLater = androidVersion >= System.Version.Parse("13.0");
             // If there is no input method service or no list, the result is false and the banner
             // stays hidden.
             var islatestKeyboardApp = inputMethodManager?.InputMethodList?.Any(inputMethod => inputMethod.PackageName == "com.samsung.android.honeyboard") ?? false;
 
-            return isManufacturerSamsung && isAndroidVersionAbove13 && islatestKeyboardApp && !samsungKeyboardInfoDismissed;
+            return isManufacturerSamsung && isAndroidVersion13OrLater && islatestKeyboardApp && !samsungKeyboardInfoDismissed;
         }
 
         protected override void InitializeServices()
