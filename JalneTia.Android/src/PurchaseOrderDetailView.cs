@@ -50,7 +50,7 @@ public class PurchaseOrderDetailView : ToolBarTableView<PurchaseOrderDetailViewM
     protected override void OnBind()
     {
         ViewModel.ValidationFailed += ViewModel_ValidationFailed;
-        ((PurchaseDetailViewModel)ViewModel).Saved += ViewModel_Saved;
+        ViewModel.Saved += ViewModel_Saved;
         UpdateToolBarTitle();
         UpdateToolBarButtons();
 
@@ -157,7 +157,7 @@ public class PurchaseOrderDetailView : ToolBarTableView<PurchaseOrderDetailViewM
     protected override void OnUnbind()
     {
         ViewModel.ValidationFailed -= ViewModel_ValidationFailed;
-        ((PurchaseDetailViewModel)ViewModel).Saved -= ViewModel_Saved;
+        ViewModel.Saved -= ViewModel_Saved;
         base.OnUnbind();
     }
 

@@ -96,7 +96,7 @@ public class PurchaseOrderLineDetailView : ToolBarTableView<PurchaseOrderLineDet
         taxRate.DisplayPath = nameof(TaxRateEntity.Description);
         // Evaluated once when the form is built, not bound, so later changes to CanUpdate or
         // HasNoTax do not re-enable or disable the picker.
-        taxRate.IsEnabled = ((Entity)this.ViewModel.PurchaseOrderLine.PurchaseOrder).CanUpdate && !this.ViewModel.PurchaseOrderLine.PurchaseOrder.HasNoTax;
+        taxRate.IsEnabled = this.ViewModel.PurchaseOrderLine.PurchaseOrder.CanUpdate && !this.ViewModel.PurchaseOrderLine.PurchaseOrder.HasNoTax;
         taxRate.LegacyBindings.Add(nameof(taxRate.SelectedItem), this.ViewModel, $"{nameof(PurchaseOrderLineDetailViewModel.PurchaseOrderLine)}.{nameof(PurchaseOrderLineEntity.TaxRate)}");
         // The picker text comes from the line's own tax rate description rather than the selected
         // item, so a rate missing from the active list still shows its text.
@@ -114,7 +114,7 @@ public class PurchaseOrderLineDetailView : ToolBarTableView<PurchaseOrderLineDet
 
         // Checked once at build time: the delete button is only added when the order can be
         // updated and is not removed if that later changes.
-        if (((Entity)this.ViewModel.PurchaseOrderLine.PurchaseOrder).CanUpdate)
+        if (this.ViewModel.PurchaseOrderLine.PurchaseOrder.CanUpdate)
         {
             var delete = new ListButton(this.Context, SystemButtonType.Delete, () => this.ViewModel.Delete()).SetAutomationIdForView("Delete");
 

@@ -67,8 +67,8 @@ namespace JalneTia.Framework.Controls
             this.TextSize = (float)Resources.GetDimensionPixelSize(Resource.Dimension.ControlTextSize);
             IsMultiline = true;
             TextAlignment = TextAlignment.TextStart;
-            ((View)TextViewText).LayoutParameters = new LinearLayout.LayoutParams(LayoutParams.MatchParent, DefaultHeight);
-            ((View)TextViewHint).LayoutParameters = new LinearLayout.LayoutParams(LayoutParams.MatchParent, DefaultHeight);
+            TextViewText.LayoutParameters = new LinearLayout.LayoutParams(LayoutParams.MatchParent, DefaultHeight);
+            TextViewHint.LayoutParameters = new LinearLayout.LayoutParams(LayoutParams.MatchParent, DefaultHeight);
 #endif
         }
 
