@@ -65,13 +65,13 @@ public class PhoneHelper
     /// </summary>
     string CleanPhoneNumber(string number)
     {
-        var input = new StringBuilder();
+        var cleanedNumber = new StringBuilder();
 
         foreach (var c in number.Where(c => char.IsDigit(c) || c == '+'))
         {
-            input.Append(c);
+            cleanedNumber.Append(c);
         }
 
-        return input.ToString();
+        return cleanedNumber.ToString();
     }
 }

@@ -96,16 +96,16 @@ namespace JalneTia
 
                     // The avatar is rendered at 250 by 250 in the member's highlight colour and
                     // then decoded into a bitmap for the image view.
-                    var data = AvatarHelper.CreateAvatarForConnection(
+                    var avatarBytes = AvatarHelper.CreateAvatarForConnection(
                                                        avatarText,
                                                        250,
                                                        250,
                                                        ColorHelper.FromColorAsIntToSKColor(value.HighlightColourAsInt),
                                                        value.Type);
                 
-                    _avatarView.Image = new BitmapDrawable(Resources, BitmapFactory.DecodeByteArray(data,
+                    _avatarView.Image = new BitmapDrawable(Resources, BitmapFactory.DecodeByteArray(avatarBytes,
                                                                                                     0,
-                                                                                                    data.Length));
+                                                                                                    avatarBytes.Length));
 				}
 
 				RaisePropertyChanged("StaffMember");
