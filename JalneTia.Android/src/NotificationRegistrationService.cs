@@ -28,8 +28,8 @@ namespace JalneTia
         {
             _context = context;
             _intent = new Intent(context, typeof(NotificationRegistrationService));
-            Class c = Class.FromType(typeof(NotificationRegistrationService));
-            EnqueueWork(context, c, NotificationRegistrationServiceId, _intent);
+            Class serviceClass = Class.FromType(typeof(NotificationRegistrationService));
+            EnqueueWork(context, serviceClass, NotificationRegistrationServiceId, _intent);
         }
 
         /// <summary>

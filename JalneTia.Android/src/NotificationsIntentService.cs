@@ -34,9 +34,9 @@ namespace JalneTia
             _context = context;
             _intent = intent;
             Log.Debug(_logTag, "Notification queued");
-            Class c = Class.FromType(typeof(NotificationsIntentService));
+            Class serviceClass = Class.FromType(typeof(NotificationsIntentService));
             // Job id 1002 keeps this work apart from registration (1001) and location (1003) jobs.
-            JobIntentService.EnqueueWork(context, c, NotificationProcessingJobId, _intent);
+            JobIntentService.EnqueueWork(context, serviceClass, NotificationProcessingJobId, _intent);
         }
 
         protected override void OnHandleWork(Intent intentReceived)
