@@ -19,19 +19,19 @@ public class ImageRotationService : IImageRotationService
     {
         using var stream = new MemoryStream(imageData);
         var exif = new AndroidX.ExifInterface.Media.ExifInterface(stream);
-        int orientation = exif.GetAttributeInt(AndroidX.ExifInterface.Media.ExifInterface.TagOrientation, defaultValue: 1);
+        int orientation = exif.GetAttributeInt(AndroidX.ExifInterface.Media.ExifInterface.TagOrientation, defaultValue: AndroidX.ExifInterface.Media.ExifInterface.OrientationNormal);
 
         var imageRotation = ImageRotation.OrientationRotate0;
 
         switch (orientation)
         {
-            case 6:
+            case AndroidX.ExifInterface.Media.ExifInterface.OrientationRotate90:
                 imageRotation = ImageRotation.OrientationRotate90;
                 break;
-            case 3:
+            case AndroidX.ExifInterface.Media.ExifInterface.OrientationRotate180:
                 imageRotation = ImageRotation.OrientationRotate180;
                 break;
-            case 8:
+            case AndroidX.ExifInterface.Media.ExifInterface.OrientationRotate270:
                 imageRotation = ImageRotation.OrientationRotate270;
                 break;
         }
