@@ -82,10 +82,9 @@ namespace JalneTia
             // The attachment must be in Attachments; IndexOf gives -1 otherwise. Both the old and
             // the new positions are refreshed, so the highlight moves.
             _slider.ScrollToPosition(_attachments.IndexOf((Entity)attachment));
-            // SelectedItemId holds an adapter position, not an entity id, despite its name.
-            var oldIndex = _adapter.SelectedItemId;
+            var oldIndex = _adapter.SelectedPosition;
             _adapter.NotifyItemChanged(oldIndex);
-            _adapter.SelectedItemId = _attachments.IndexOf((Entity)attachment);
+            _adapter.SelectedPosition = _attachments.IndexOf((Entity)attachment);
             _adapter.NotifyItemChanged(_attachments.IndexOf((Entity)attachment));
         }
     }

@@ -14,10 +14,10 @@ namespace JalneTia
         private ListThumbnailSliderView _parent;
 
         /// <summary>
-        /// Despite the name this is compared with the adapter position, not an attachment id; after
-        /// changing it, rebind the items so the old and new borders update.
+        /// The adapter position of the selected thumbnail; after changing it, rebind the items so the
+        /// old and new borders update.
         /// </summary>
-        public int SelectedItemId { get; set; }
+        public int SelectedPosition { get; set; }
 
         /// <summary>
         /// A null attachment list counts as zero items, so an empty strip never reaches
@@ -36,7 +36,7 @@ namespace JalneTia
             vh.Bind((IAttachmentEntity)_parent.Attachments.ItemAtIndex(position));
             // Selected ignores repeat values, but Bind always redraws the border, so a recycled
             // holder never keeps a stale highlight.
-            vh.Selected = SelectedItemId == position;
+            vh.Selected = SelectedPosition == position;
         }
 
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
