@@ -108,11 +108,11 @@ namespace JalneTia
 		#region Initialization
 		private void Initialize(List<StaffMemberEntity> staffMemberEntities = null)
 		{
-			// Runs inside the constructor, before the view fields are assigned, so UpdateAvatars
-			// sees a null avatar bar here. The constructors that pass no list only clear the bar.
+			// The list is set once the views are looked up, so UpdateAvatars fills this layout's
+			// avatar bar. The constructors that pass no list leave it unset.
 			SetContentView(Resource.Layout.ListLabelledTextViewWithAvatar);
-            StaffMemberEntities = staffMemberEntities;
             HookUpViewElements();
+            StaffMemberEntities = staffMemberEntities;
 		}
 
         private void HookUpViewElements()

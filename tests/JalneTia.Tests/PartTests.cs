@@ -80,4 +80,15 @@ public class PartTests(ProgramFixture fixture)
             Device.WaitForIdle();
         }
     }
+
+    [Fact]
+    public void NativeView_AStaffRowMadeWithTwoStaffMembersShowsAnAvatarForEach()
+    {
+        Device.Run(() =>
+        {
+            var staff = new List<StaffMemberEntity> { new() { Id = Guid.NewGuid(), FullName = "Ana Rua" }, new() { Id = Guid.NewGuid(), FullName = "Tama Hohaia" } };
+            var row = new ListLabelledTextViewWithAvatar(MainActivity.Instance, "Staff", staff);
+            Assert.Equal(2, Descendants(row).OfType<AvatarBar>().Single().ChildCount);
+        });
+    }
 }
