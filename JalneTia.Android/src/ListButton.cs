@@ -114,15 +114,12 @@ namespace JalneTia
 
 			Button = FindViewById<Button>(Resource.Id.button);
 			
-			// The click handler is attached only if the row is enabled at construction; enabling
-			// it later does not add one.
-			if (Enabled)
+			// The click handler is attached whatever the row's state; the button's own enabled
+			// state, kept with the row's, holds clicks back while the row is disabled.
+			Button.Click += (s, e) =>
 			{
-				Button.Click += (s, e) =>
-				{
-					RaiseButtonClick();
-				};
-			}
+				RaiseButtonClick();
+			};
 
 			Button.Enabled = Enabled;
 		}

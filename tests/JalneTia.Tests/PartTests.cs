@@ -82,6 +82,20 @@ public class PartTests(ProgramFixture fixture)
     }
 
     [Fact]
+    public void NativeView_AButtonRowLaidOutDisabledRaisesItsClickOnceEnabled()
+    {
+        Device.Run(() =>
+        {
+            var row = new ListButton(MainActivity.Instance, new XmlAttributes(System.Xml.Linq.XElement.Parse("<JalneTia.ListButton enabled=\"false\" />"), MainActivity.Instance));
+            var clicks = 0;
+            row.ButtonClick += (s, e) => clicks++;
+            row.Enabled = true;
+            Descendants(row).OfType<Android.Widget.Button>().Single().PerformClick();
+            Assert.Equal(1, clicks);
+        });
+    }
+
+    [Fact]
     public void NativeView_AStaffRowMadeWithTwoStaffMembersShowsAnAvatarForEach()
     {
         Device.Run(() =>
