@@ -181,6 +181,8 @@ namespace JalneTia
 
         private void UpdateOptionButtons()
         {
+            // The chips of the options this replaces go first.
+            _selectionOptionBar.RemoveAllViews();
             if (!_options.Any())
             {
                 return;

@@ -873,6 +873,9 @@ public class OfficeTests(ProgramFixture fixture)
         var dialog = Device.Run(() => AppContext.GetViewModel<EmailDialogViewModel>());
         var sent = Device.Run(() => dialog.SendEmailAsync(emailParams, () => AppContext.GetService<IEmailService>().SendInvoiceAsync(invoice.Id, emailParams)));
         Assert.Same(dialog, OnScreen<EmailDialogViewModel>());
+        Device.Run(() => emailParams.ToOptions = new() { [AppStrings.Customer] = "old@customer.example" });
+        Device.Run(() => emailParams.ToOptions = new() { [AppStrings.Customer] = "accounts@customer.example", [AppStrings.CustomerLocation] = "site@customer.example" });
+        Assert.Equal(2, Device.Screen().Split('\n').Count(l => l.Contains("checkbox") && l.Contains(AppStrings.Customer)));
 
         fixture.Run(() => dialog.DoneAsync());
         Assert.Contains(ValidationMessages(emailParams), m => m.Contains(AppStrings.InvalidEmailAddressMessage));
