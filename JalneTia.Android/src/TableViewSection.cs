@@ -167,12 +167,13 @@ namespace JalneTia
         }
 
         /// <summary>
-        /// Also makes sure a header view exists and carries the current text and gravity.
+        /// First makes sure a header view exists and carries the current text and gravity, so the
+        /// table lays out the header as it now is.
         /// </summary>
         public void NotifyItemsChanged()
         {
-            this.TableView?.NotifyItemsChanged();
             RefreshHeaderViewTitle();
+            this.TableView?.NotifyItemsChanged();
         }
 
         public IEnumerator GetEnumerator()

@@ -82,6 +82,19 @@ public class PartTests(ProgramFixture fixture)
     }
 
     [Fact]
+    public void NativeView_TheHeaderOfAnEmptySectionTurnedOnInATableIsLaidOutAtOnce()
+    {
+        Device.Run(() =>
+        {
+            var table = new TableView(MainActivity.Instance);
+            var section = new TableViewSection(MainActivity.Instance);
+            table.Sections.Add(section);
+            section.IsHeaderVisible = true;
+            Assert.Single(Descendants(table).OfType<TableViewSectionHeaderView>());
+        });
+    }
+
+    [Fact]
     public void NativeView_AButtonRowLaidOutDisabledRaisesItsClickOnceEnabled()
     {
         Device.Run(() =>
