@@ -34,8 +34,8 @@ namespace JalneTia
         }
         public void AttachToDomainContext(MellatraDomainContext domainContext)
         {
-            // Unlike the getter above, this line throws when Jobs is null.
-            Jobs.AttachToDomainContext(domainContext, detachDeletedEntities: false);
+            // As in the getter above, a reply without a job list attaches nothing.
+            Jobs?.AttachToDomainContext(domainContext, detachDeletedEntities: false);
         }
     }
 }

@@ -160,6 +160,9 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
         Assert.Equal((before.EnquiriesInToDo + 1, before.InvoicesUnpaid + 1, before.InvoicesOverdue), (after.EnquiriesInToDo, after.InvoicesUnpaid, after.InvoicesOverdue));
         Assert.Equal(AppStrings.NoJobs, dashboard.NewJobsTotalCaption);
         Assert.False(string.IsNullOrEmpty(dashboard.TodayCaption));
+        // A reply without a job list attaches, as its getter reads it, with no jobs.
+        var noJobs = new DashboardData { JobSummaryData = new JobSummaryData() };
+        Device.Run(() => noJobs.AttachToDomainContext(MellatraDomainContext.Default));
     }
 
     [Fact]
