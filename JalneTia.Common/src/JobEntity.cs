@@ -2122,12 +2122,23 @@ namespace JalneTia
 			if (string.IsNullOrWhiteSpace(geoAddress.FormattedAddress))
 				return;
 
-			// The busy indicator surrounds the awaited lookup. If the lookup throws, execution
-			// does not reach HideBusyIndicator, and being async void, the exception is not
-			// observed by any caller.
+			// The busy indicator surrounds the awaited lookup. A lookup that throws is reported
+			// and counts as one that found nothing, since this async void method has no caller
+			// to observe it.
 			ServiceManager.UserInterfaceService.ShowBusyIndicator();
-			var location = await MappingRequests.GetAddressLocationAsync(geoAddress.FormattedAddress);
-			ServiceManager.UserInterfaceService.HideBusyIndicator();
+			GeoLocation location = null;
+			try
+			{
+				location = await MappingRequests.GetAddressLocationAsync(geoAddress.FormattedAddress);
+			}
+			catch (Exception ex)
+			{
+				ex.HandleException();
+			}
+			finally
+			{
+				ServiceManager.UserInterfaceService.HideBusyIndicator();
+			}
 
 			// A null location from the lookup still stores the formatted address, but latitude,
 			// longitude and place id end up null, so HasLocation is false.
