@@ -32,8 +32,8 @@ namespace JalneTia
         }
 
         /// <summary>
-        /// Speed, Course and Accuracy are read with .Value, so a location missing any of them
-        /// throws before the request is built, outside the try below.
+        /// Speed, Course and Accuracy that the location lacks are sent as -1, the mark of an unknown
+        /// value, as LocationService gives them.
         /// </summary>
         public static async Task<bool> UpdateStaffMemberLocation(Guid loginId, GeoLocation location)
         {
@@ -47,9 +47,9 @@ namespace JalneTia
                     loginId,
                     location.Latitude,
                     location.Longitude,
-                    Speed = location.Speed.Value,
-                    Course = location.Course.Value,
-                    Accuracy = location.Accuracy.Value
+                    Speed = location.Speed ?? -1,
+                    Course = location.Course ?? -1,
+                    Accuracy = location.Accuracy ?? -1
                 }
             };
             try

@@ -514,6 +514,8 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
             return job;
         });
         Assert.True(fixture.Run(() => MappingRequests.UpdateStaffMemberLocation(me.LoginId.Value, new GeoLocation(50.27, -5.06, 0, 0, 10, GeoLocationTrackingMethod.GPS))));
+        // A fix without speed, course or accuracy is sent too.
+        Assert.True(fixture.Run(() => MappingRequests.UpdateStaffMemberLocation(me.LoginId.Value, new GeoLocation(50.27, -5.06, null, null, null, GeoLocationTrackingMethod.GPS))));
 
         Device.Tap("More");
         Assert.Contains("| MapV2View ==", Device.Tap("Map"));
