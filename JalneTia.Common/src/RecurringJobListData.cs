@@ -19,9 +19,6 @@ namespace JalneTia
         public void AttachToDomainContext(MellatraDomainContext domainContext)
         {
             this.AttachedRecurringJobs = domainContext.RecurringJobs.AttachAll(RecurringJobs);
-            // The links are cleared before attaching, so the context holds only this bundle's
-            // staff assignments and none from an earlier load.
-            domainContext.RecurringJobStaffMembers.Clear();
             domainContext.RecurringJobStaffMembers.AttachAll(RecurringJobStaffMembers);
             domainContext.StaffMembers.AttachAll(StaffMembers);
             domainContext.Customers.AttachAll(Customers);

@@ -165,6 +165,19 @@ public class OfficeTests(ProgramFixture fixture)
         Assert.Contains(day.ScheduleItems, a => a.Id == visit.Id);
         Assert.Contains(day.Jobs, j => j.Id == job.Id);
         Assert.Equal(job.Customer.CustomerName, Assert.Single(day.Customers, c => c.Id == job.CustomerId).CustomerName);
+
+        // A later load of recurring jobs keeps the staff on those loaded before it.
+        RecurringJobListData Recurring() => new RecurringJobListData { RecurringJobs = [new RecurringJobEntity { Id = Guid.NewGuid() }], RecurringJobStaffMembers = [] };
+        var (earlier, later) = (Recurring(), Recurring());
+        earlier.RecurringJobStaffMembers.Add(new RecurringJobStaffMemberEntity { Id = Guid.NewGuid(), RecurringJobId = earlier.RecurringJobs[0].Id, StaffMemberId = me.Id });
+        Device.Run(() => earlier.AttachToDomainContext(MellatraDomainContext.Default));
+        Device.Run(() => later.AttachToDomainContext(MellatraDomainContext.Default));
+        Assert.Single(Device.Run(() => earlier.RecurringJobs[0].RecurringJobStaffMembers.ToList()));
+        Device.Run(() =>
+        {
+            MellatraDomainContext.Default.RecurringJobStaffMembers.DetachAll(earlier.RecurringJobStaffMembers);
+            MellatraDomainContext.Default.RecurringJobs.DetachAll(earlier.RecurringJobs.Concat(later.RecurringJobs));
+        });
     }
 
     [Fact]
