@@ -373,6 +373,9 @@ public class OfficeTests(ProgramFixture fixture)
             && fixture.Stored("JobNoteEntity").Any(n => n.Value<string>("Id") == a.Value<string>("JobNoteId") && n.Value<string>("JobId") == job.Id.ToString()));
         var downloaded = fixture.Run(() => AppContext.GetService<INoteService>().DownloadAttachmentAsync(NoteType.Job, Guid.Parse(stored.Value<string>("Id")), "Gas Safety.pdf"));
         Assert.Equal(content, File.ReadAllBytes(downloaded));
+        // Asked for by its job, the note is found.
+        var notes = fixture.Run(() => AppContext.GetService<INoteService>().GetNotesAsync(NoteType.Job, job.Id));
+        Assert.Contains(notes.DataCollections, n => n.Id.ToString() == stored.Value<string>("JobNoteId"));
 
         // Its preview is an image of its first page.
         Assert.True(stored.Value<bool>("PreviewAvailable"));

@@ -134,7 +134,7 @@ namespace JalneTia.Common.Data.Repositories.Notes.DataSources
         {
             if (request is GetNotesRequest getNotesRequest)
             {
-                var entityNotes = GetNoteEntitySet().Where(note => note.Id == getNotesRequest.ParentId).ToList();
+                var entityNotes = GetNoteEntitySet().Where(note => Equals(note.Parent?.Key, getNotesRequest.ParentId)).ToList();
                 var noteData = _objectMapper.Map<List<TNoteEntity>, List<NoteData>>(entityNotes);
                 return Task.FromResult(new GetResponse(noteData));
             }
