@@ -153,9 +153,7 @@ namespace JalneTia
                 List<JobTemplateEntity> _results = new System.Collections.Generic.List<JobTemplateEntity>();
                 foreach (JobTemplateEntity child in this.DomainContext.GetEntitySet<JobTemplateEntity>())
                 {
-                    // Templates are matched on JobTypeId, not JobType2Id, so this list compares
-                    // this Id against the primary job type link.
-                    if ((child.JobTypeId == (System.Nullable<System.Guid>)this.Key))
+                    if ((child.JobType2Id == (System.Nullable<System.Guid>)this.Key))
                     {
                         _results.Add(child);
                     }

@@ -143,6 +143,17 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         var list = Device.Run(() => new JobListViewModel(workspace));
         fixture.Run(() => list.GetJobsByFilterAsync(JobListFilter.AllActive));
         Assert.Contains(list.Jobs, j => j.Id == job.Id && j.Description == "Replace boiler" && j.JobStatusId == (int)JobStatusEnum.Assigned);
+
+        // A template given a job category is listed under that category.
+        var category = Device.Run(() => MellatraDomainContext.Default.ActiveJobType2s.First());
+        var template = Device.Run(() =>
+        {
+            var template = JobTemplateHelper.CreateNewJobTemplate("Job06 template");
+            template.JobType2 = category;
+            return template;
+        });
+        Assert.Contains(template, Device.Run(() => category.JobTemplates.ToList()));
+        Device.Run(() => MellatraDomainContext.Default.RevertEntity(template));
     }
 
     [Fact]
