@@ -2033,7 +2033,7 @@ namespace JalneTia
 			{
 				RaisePropertyChanged(nameof(Invoices));
 			}
-			else if (propertyName == nameof(EntityState) && this.EntityState != EntityState.Unchanged)
+			else if (propertyName == nameof(EntityState))
 			{
 				RaisePropertyChanged(nameof(CanUpdateTasks));
 			}

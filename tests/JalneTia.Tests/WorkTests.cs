@@ -134,7 +134,13 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         Device.Tap(Device.Run(() => AppContext.Current.StaffMember.FullName));
         Device.Tap("Back");
         Device.Run(task.Done);
+        // Saving takes the job out of Added, which task editing rests on for a user who may only access jobs.
+        var tasksAnnouncedIn = new List<EntityState>();
+        System.ComponentModel.PropertyChangedEventHandler announced = (_, e) => { if (e.PropertyName == nameof(JobEntity.CanUpdateTasks)) tasksAnnouncedIn.Add(job.EntityState); };
+        Device.Run(() => job.PropertyChanged += announced);
         Assert.True(fixture.Run(() => detail.Save(false, "")));
+        Device.Run(() => job.PropertyChanged -= announced);
+        Assert.Contains(EntityState.Unchanged, tasksAnnouncedIn);
 
         var stored = Assert.Single(fixture.Stored("JobEntity"), j => j.Value<string>("Id") == job.Id.ToString());
         Assert.Equal(job.JobNumber, stored.Value<string>("JobNumber"));
