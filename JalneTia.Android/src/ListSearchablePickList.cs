@@ -518,11 +518,10 @@ namespace JalneTia
             Search(sender, new SearchItemsEventArgs(e.SearchText, (items) =>
             {
                 // Results may arrive on any thread, so the list update is marshalled to the main
-                // thread. A null result leaves both the list and the busy indicator unchanged.
+                // thread. A null result leaves the list unchanged; the busy indicator still stops.
                 ServiceManager.ThreadingService.InvokeOnMainThread(() =>
                 {
-                    if (items == null) return;
-                    UpdateList(items);
+                    if (items != null) UpdateList(items);
                     e.Callback?.Invoke();
                 });
             }));

@@ -190,6 +190,14 @@ public class OfficeTests(ProgramFixture fixture)
         fixture.Run(() => scheduler.OpenTodayForStaffMemberAsync(me));
         var adding = Device.Run(() => scheduler.AddNewAsync());
         var detail = OnScreen<ScheduleItemDetailViewModel>();
+        // With the server out of reach the job picker's first search finds nothing, and its search box stops the spinner.
+        var apiUrl = Device.Run(() => ConfigurationHelper.ApiUrl);
+        Device.Run(() => ConfigurationHelper.ApiUrl = "http://127.0.0.1:9");
+        Device.Tap(AppStrings.Job);
+        var box = (Android.Views.ViewGroup)((Android.Views.View)Device.Find(AppStrings.SearchForJob, true).Target).Parent;
+        Assert.Equal(Android.Views.ViewStates.Gone, Device.Run(() => Enumerable.Range(0, box.ChildCount).Select(box.GetChildAt).OfType<Android.Widget.ProgressBar>().Single().Visibility));
+        Device.Run(() => ConfigurationHelper.ApiUrl = apiUrl);
+        Device.Back();
         // The job picker's rows name each job's customer.
         Device.Tap(AppStrings.Job);
         Device.Type(AppStrings.SearchForJob, job.Customer.CustomerName);
