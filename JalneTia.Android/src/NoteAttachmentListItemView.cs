@@ -240,6 +240,7 @@ namespace JalneTia
                 Name = fileName
             };
 			var documentPath = AttachmentHelper.GetDirectoryPath(thumbnailFileEntity);
+			var attachment = _attachment;
 
 			ShowLoadingIndicator();
 
@@ -253,8 +254,15 @@ namespace JalneTia
 			}
 
 			// If the download fails, the row falls back to the default icon. Every exit path hides
-			// the spinner.
-			if (!await AttachmentHelper.DownloadAttachmentPreview(_attachment.Id.ToString(), documentPath, DownloadSize.Thumbnail))
+			// the spinner, except when the row was rebound to another attachment meanwhile: that
+			// attachment's own load sets the row then.
+			var downloaded = await AttachmentHelper.DownloadAttachmentPreview(_attachment.Id.ToString(), documentPath, DownloadSize.Thumbnail);
+			if (_attachment != attachment)
+			{
+				return;
+			}
+
+			if (!downloaded)
 			{
 				ShowDefaultImage();
 				HideLoadingIndicator();

@@ -470,6 +470,18 @@ public class OfficeTests(ProgramFixture fixture)
         var preview = OnScreen<AttachmentPreviewViewModel>();
         Assert.Contains("\"Pipe plan.pdf\"", Device.Screen());
         Assert.True(File.Exists(Mellatra.Core.Application.Files.FileHelper.GetLocalStorageFileName(preview.GetPreviewImageDocumentPath(preview.SelectedAttachment))));
+        // A row rebound to a file with no preview while the previous file's thumbnail still downloads keeps the default icon.
+        Device.Back();
+        var row = (Android.Views.View)Device.Items.First(i => i.Target?.GetType().Name == "NoteAttachmentListItemView").Target;
+        Device.Run(() =>
+        {
+            var floorPlan = note.Note.NoteAttachments.Cast<JobNoteAttachmentEntity>().Single(a => a.FileName == "Floor plan.pdf");
+            File.Delete(AttachmentHelper.GetDirectoryPath(new AttachmentEntity { Id = floorPlan.Id.ToString(), Name = $"thumb_{floorPlan.Id}_{floorPlan.FileName}" }));
+            ((IBind)row).Bind(floorPlan);
+            ((IBind)row).Bind(new JobNoteAttachmentEntity { Id = Guid.NewGuid(), FileName = "Sketch.pdf" });
+        });
+        Device.WaitForIdle();
+        Assert.Equal(Android.Views.ViewStates.Gone, Device.Run(() => row.FindViewById(Android.Content.Res.ResourceTable.GetIdentifier("image", "id")).Visibility));
     }
 
     [Fact]
