@@ -18,11 +18,11 @@ namespace JalneTia
         private static readonly string _serviceIdentifier = "Background Location Service";
         private const int LocationServiceJobId = 1003;
 
-        public static void HandleLocationIntent( Context context, Intent intent )
+        public static async Task HandleLocationIntent( Context context, Intent intent )
         {
             var location = ExtractLocationResult( context, intent );
-            // The task is not awaited, so the broadcast returns before the upload finishes.
-            OnLocationChanged( context, location );
+            // Awaited, so the receiver can keep the broadcast open until the upload finishes.
+            await OnLocationChanged( context, location );
         }
 
         private static void GetLastLocation( Context context )

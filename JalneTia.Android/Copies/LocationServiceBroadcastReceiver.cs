@@ -10,7 +10,7 @@ namespace JalneTia
     {
         public const string ActionProcessUpdate = "com.mellatrahq.jalnetia.action.PROCESS_UPDATES";
 
-        public override void OnReceive( Context context, Intent intent )
+        public override async void OnReceive( Context context, Intent intent )
         {
             // Anything other than this app's update action is ignored.
             if ( intent == null )
@@ -24,10 +24,12 @@ namespace JalneTia
                 return;
             }
 
-            LocationIntentHandler.HandleLocationIntent( context, intent );
-            // Ok is reported once the handler has been started, even though the upload may still
-            // be running.
+            // Ok is reported first; GoAsync then keeps the broadcast, and with it the process,
+            // alive until the upload has finished.
             base.SetResult( Result.Ok, null, null );
+            var pendingResult = GoAsync();
+            await LocationIntentHandler.HandleLocationIntent( context, intent );
+            pendingResult.Finish();
         }
     }
 }

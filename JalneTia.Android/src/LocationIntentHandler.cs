@@ -19,7 +19,7 @@ namespace JalneTia
         /// <summary>
         /// Takes an intent that contains provider updates, which will be taken as location changed / updated from location manager
         /// </summary>
-        public static async void HandleLocationIntent(Context context, Intent intent)
+        public static async Task HandleLocationIntent(Context context, Intent intent)
         {
             // Returns null when the intent carries no result, an empty list, or no entry; the
             // newest fix by Time is used when several arrive batched.
@@ -28,7 +28,7 @@ namespace JalneTia
             {
                 // With no fix in the intent, the fused provider's cached last location is tried
                 // instead, so a delivery still yields an update when one is cached.
-                GetLastLocation(context);
+                await GetLastLocation(context);
             }
             else
             {
@@ -37,15 +37,15 @@ namespace JalneTia
             
         }
         
-        private static void GetLastLocation(Context context)
+        private static Task GetLastLocation(Context context)
         {
             LocationService.LogToAndroidMonitor($"{_serviceIdentifier} received no location info");
             LocationService.LogToAndroidMonitor($"{_serviceIdentifier} trying to get last location..");
             IFusedLocationProviderClient fusedLocation = LocationServices
                 .GetFusedLocationProviderClient(Android.App.Application.Context);
-            // The lookup runs on a pool thread and is not awaited, so HandleLocationIntent returns
-            // before the last location is known.
-            Task.Run(async () =>
+            // The lookup runs on a pool thread; HandleLocationIntent awaits it, so the broadcast
+            // stays open until the last location is reported.
+            return Task.Run(async () =>
             {
                 var location = await fusedLocation.GetLastLocationAsync();
                 // A null last location happens when no fix has been cached yet; the update is

@@ -14,7 +14,7 @@ namespace JalneTia
         // ignored.
         public const string ActionProcessUpdate = "com.mellatrahq.jalnetia.action.PROCESS_UPDATES";
 
-        public override void OnReceive(Context context, Intent intent)
+        public override async void OnReceive(Context context, Intent intent)
         {
             if (intent == null)
             {
@@ -26,16 +26,18 @@ namespace JalneTia
             {
                 return;
             }
-           
-            // The handler is async void, so the broadcast finishes before the location is
-            // reported.
-            LocationIntentHandler.HandleLocationIntent(context, intent);
 
             // SetResult is legal only for ordered broadcasts; calling it otherwise throws.
             if (IsOrderedBroadcast)
             {
                 SetResult(Result.Ok, null, null);
             }
+
+            // GoAsync keeps the broadcast, and with it the process, alive until the location has
+            // been reported; the result above is set before it, as GoAsync requires.
+            var pendingResult = GoAsync();
+            await LocationIntentHandler.HandleLocationIntent(context, intent);
+            pendingResult.Finish();
         }
     }
 }
