@@ -1,3 +1,5 @@
+using JalneTia.Common.Application.TextAssistant.Enums;
+using JalneTia.Common.Application.TextAssistant.Interfaces;
 using Mellatra.Core.Application.Jobs.Enumerations;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -205,6 +207,9 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         var detail = OnScreen<JobDetailViewModel>();
         Device.Tap("Description");
         Assert.NotNull(OnScreen<RichTextEntryViewModel>());
+        // The editor's assistant sends its analytics event for each shortcut, the friendly and direct tones too.
+        foreach (var tone in new[] { ImproveWritingShortcut.ToneFriendly, ImproveWritingShortcut.ToneDirect })
+            Device.Run(() => AppContext.GetService<ITextAssistantService>().SendImproveWritingAnalyticsEvent(tone, EntityType.Job, TaskContext.Description));
 
         Device.Tap("Cancel");
         Assert.Same(detail, OnScreen<JobDetailViewModel>());

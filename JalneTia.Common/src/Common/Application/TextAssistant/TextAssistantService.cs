@@ -64,6 +64,8 @@ public class TextAssistantService : ITextAssistantService
                 ImproveWritingShortcut.ImproveWriting    => "ImproveWriting",
                 ImproveWritingShortcut.SpellingGrammar   => "FixSpellingGrammar",
                 ImproveWritingShortcut.ToneProfessional  => "ChangeToneToProfessional",
+                ImproveWritingShortcut.ToneFriendly      => "ChangeToneToFriendly",
+                ImproveWritingShortcut.ToneDirect        => "ChangeToneToDirect",
                 ImproveWritingShortcut.Format            => "ImproveFormat",
                 ImproveWritingShortcut.Elaborate         => "Elaborate",
                 ImproveWritingShortcut.Summarise         => "Summarise",
