@@ -12,11 +12,11 @@ namespace JalneTia
         {
             var results = new List<ValidationResult>();
 
-            // This runs after the payment is already counted in Due. For example, Due -20 and
-            // Amount 120 report 100 as the over-paid figure.
+            // This runs after the payment is already counted in Due, so the over-paid figure is
+            // what Due falls below zero. For example, Due -20 and Amount 120 report 20.
             if (invoicePayment.Invoice.Due < 0)
             {
-                var overPaidAmount = CurrencyHelper.Format(invoicePayment.Invoice.Due + invoicePayment.Amount);
+                var overPaidAmount = CurrencyHelper.Format(-invoicePayment.Invoice.Due);
                 var errorString = string.Format(AppStrings.InvoiceOverPaymentError, overPaidAmount);
                 results.Add(new ValidationResult(errorString, new[] { "Amount" }));
             }

@@ -476,6 +476,10 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         // Paid in full, it has no onsite payment button, and it opens again.
         Device.Tap(AppStrings.AddNewInvoicePayment);
         var rest = OnScreen<InvoicePaymentDetailViewModel>();
+        // Paying 95.00 of the 75.00 due is refused for the 20.00 it pays over.
+        Device.Run(() => { rest.InvoicePayment.Amount = 95m; rest.Done(); });
+        Assert.Contains(string.Format(AppStrings.InvoiceOverPaymentError, "20.00"), Device.Run(() => rest.InvoicePayment.ValidationErrors.Select(e => e.ErrorMessage).ToList()));
+        Device.Run(() => rest.InvoicePayment.Amount = 75m);
         Device.Run(rest.Done);
         Device.WaitForIdle();
         Assert.True(detail.Invoice.IsFullyPaid);
