@@ -299,6 +299,7 @@ namespace JalneTia
 
         private void SetValue(object obj, PropertyPath propertyPath, object value)
         {
+            bool writingTarget = obj == Target;
             // For a nested path the setter runs on the parent of the leaf, not on the root object
             // that was passed in.
             if (propertyPath.PropertyValues.Count > 1)
@@ -313,9 +314,9 @@ namespace JalneTia
                 if (TypeConverter != null)
                 {
                     // Convert applies when writing to the target and ConvertBack when writing to
-                    // the source. This is decided by reference equality with Target, which goes
-                    // wrong if the leaf's parent happens to be the target object.
-                    if (obj == Target)
+                    // the source. This is decided by the root object passed in, before it was
+                    // replaced by the leaf's parent.
+                    if (writingTarget)
                     {
                         newValue = TypeConverter.Convert(newValue);
                     }

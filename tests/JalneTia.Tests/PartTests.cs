@@ -72,6 +72,11 @@ public class PartTests(ProgramFixture fixture)
                 Assert.Equal("Totara Roofing", table.CustomerName.Text);
                 customer.CustomerName = "Totara Roofing and Gutters";
                 Assert.Equal("Totara Roofing and Gutters", table.CustomerName.Text);
+
+                // A binding's converter converts the source value for a nested target path too.
+                detail.DismissViewWithAnimation = false;
+                using (new Binding(customer, nameof(CustomerEntity.CustomerName), view, "ViewModel.DismissViewWithAnimation", BindingMode.OneWay, new StringHasContentToBooleanTypeConverter()))
+                    Assert.True(detail.DismissViewWithAnimation);
             });
         }
         finally
