@@ -70,7 +70,7 @@ public class TimerDelayedAction<T> : IDisposable
 
     /// <summary>
     /// Runs on a thread-pool thread, outside the lock. It is async void, so an exception from the
-    /// action is not caught here.
+    /// action is reported here, and the flags are reset, so later invocations run again.
     /// </summary>
     public async void TimerElapsed(object sender, ElapsedEventArgs e)
     {
@@ -80,16 +80,25 @@ public class TimerDelayedAction<T> : IDisposable
 
         _invokingProcess = true;
 
-        var actionTask = _action?.Invoke(_parameter);
-
-        if (actionTask != null)
+        try
         {
-            await actionTask.ConfigureAwait(false);
-        }
+            var actionTask = _action?.Invoke(_parameter);
 
-        _actionTimer.Elapsed -= TimerElapsed;
-        _timerIsRunning = false;
-        _invokingProcess = false;
+            if (actionTask != null)
+            {
+                await actionTask.ConfigureAwait(false);
+            }
+        }
+        catch (Exception ex)
+        {
+            ex.HandleException();
+        }
+        finally
+        {
+            _actionTimer.Elapsed -= TimerElapsed;
+            _timerIsRunning = false;
+            _invokingProcess = false;
+        }
     }
 
     public void Dispose()
