@@ -221,9 +221,8 @@ namespace JalneTia
 
         protected bool HaveUnsavedChanges()
         {
-            // Returns false if the base entity is unchanged, even when a related entity is dirty.
+            // A dirty related entity counts even when the base entity itself is unchanged.
             return BaseEntity != null
-                   && BaseEntity.EntityState != EntityState.Unchanged
                    && GetEntitiesToSave().Any(e => e.EntityState != EntityState.Unchanged);
         }
 

@@ -236,10 +236,13 @@ public class WorkTests(ProgramFixture fixture) : IDisposable
         Assert.True(fixture.Run(() => detail.Save(false, "")));
         Assert.Contains(fixture.Stored("JobProductEntity"), p => p.Value<string>("JobId") == job.Id.ToString() && p.Value<string>("ProductId") == product.Id.ToString());
         Assert.Contains(fixture.Stored("JobMiscCostEntity"), m => m.Value<string>("JobId") == job.Id.ToString() && m.Value<string>("Description") == "Skip hire");
+        // A cost edited on the saved job, which itself is unchanged, is saved before the timer starts.
+        Device.Run(() => job.JobMiscCosts.Single().Description = "Skip hire, two days");
 
         Device.Screen();
         Device.Tap(AppStrings.StartTimer);
         Assert.Contains(AppStrings.StopTimer, Device.Tap("Start"));
+        Assert.Contains(fixture.Stored("JobMiscCostEntity"), m => m.Value<string>("JobId") == job.Id.ToString() && m.Value<string>("Description") == "Skip hire, two days");
         // Stopping books the time and shows the job's time list, whose header holds its add button.
         Assert.Contains(AppStrings.AddTimesheetEntry, Device.Tap(AppStrings.StopTimer));
         Assert.DoesNotContain(AppStrings.StopTimer, Device.Screen());
