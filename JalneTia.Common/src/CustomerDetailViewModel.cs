@@ -691,9 +691,9 @@ namespace JalneTia
 
         private bool HaveUnsavedChanges()
         {
-            // Related entities are checked only when the customer itself has changed, so a child
-            // change on an unchanged customer does not count as unsaved.
-            if (Customer is not null && Customer.EntityState != EntityState.Unchanged)
+            // Related entities count even when the customer itself is unchanged, so a changed
+            // site on an unchanged customer is unsaved too.
+            if (Customer is not null)
             {
                 return GetEntitiesToSave().Any(e => e.EntityState != EntityState.Unchanged);
             }

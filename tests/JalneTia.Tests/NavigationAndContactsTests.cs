@@ -354,6 +354,12 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
         fixture.Run(() => detail.Edit(found));
         var location = Assert.Single(Device.Run(() => found.CustomerLocations.ToList()));
         Assert.Equal("1 Quay Street, Leeds, LS1 4AB, United Kingdom", location.FormattedAddress);
+        // A site renamed on the unchanged customer is saved before the customer's new note opens.
+        Device.Run(() => location.LocationName = "Bakehouse yard");
+        Device.Run(detail.AddNewCustomerNote);
+        Assert.NotNull(OnScreen<CustomerNoteDetailViewModel>());
+        Assert.Contains(fixture.Stored("CustomerLocationEntity"), l => l.Value<string>("Id") == location.Id.ToString() && l.Value<string>("LocationName") == "Bakehouse yard");
+        Device.Tap("Cancel");
         Device.Run(() => detail.Cancel());
     }
 
