@@ -40,8 +40,7 @@ namespace JalneTia
         /// </summary>
         public override PageNavigationKey? NavigationKey
         {
-            // This override always returns Payroll as the navigation key for this screen.
-            get { return PageNavigationKey.Payroll;}
+            get { return PageNavigationKey.Estimates;}
         }
         /// <summary>
         /// Gets a value indicating whether this instance should pop view to workspace (the invoices screen) when a save OR delete OR cancel successfully completes.
