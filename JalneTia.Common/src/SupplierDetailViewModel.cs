@@ -587,9 +587,9 @@ namespace JalneTia
 
         private bool HaveUnsavedChanges()
         {
-            // True only when the supplier itself is not Unchanged and at least one related entity
-            // is dirty.
-            return Supplier != null && Supplier.EntityState != EntityState.Unchanged && GetEntitiesToSave().Any(e => e.EntityState != EntityState.Unchanged);
+            // True when the supplier or any related entity is dirty, even with the supplier itself
+            // unchanged.
+            return Supplier != null && GetEntitiesToSave().Any(e => e.EntityState != EntityState.Unchanged);
         }
 
         private async Task<bool> EnsureChangesAreSaved()

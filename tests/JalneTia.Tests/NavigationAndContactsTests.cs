@@ -388,6 +388,17 @@ public class NavigationAndContactsTests(ProgramFixture fixture)
         Device.Type("edit_text", text);
         Device.Tap("Save");
         Assert.Contains(text, fixture.Run(() => SupplierRequests.GetRecentSupplierNotes()));
+
+        // A note edited on the unchanged supplier is saved before its next note opens.
+        var detail = Device.Run(() => new SupplierDetailViewModel(workspace, new FastObservableCollection<SupplierEntity>()));
+        fixture.Run(() => detail.Edit(saved));
+        var edited = ProgramFixture.Unique("Deliveries after 9am");
+        Device.Run(() => MellatraDomainContext.Default.GetEntitySet<SupplierNoteEntity>().Single(n => n.SupplierId == saved.Id).Note = edited);
+        Device.Run(detail.AddNewSupplierNote);
+        Assert.NotNull(OnScreen<SupplierNoteDetailViewModel>());
+        Assert.Contains(edited, fixture.Run(() => SupplierRequests.GetRecentSupplierNotes()));
+        Device.Tap("Cancel");
+        Device.Run(() => detail.Cancel());
     }
 
     [Fact]
