@@ -174,8 +174,8 @@ public abstract class ItemTemplateDetailViewModel<TTemplateType, TEntity> : View
 
 	protected bool HaveUnsavedChanges()
 	{
-		// Needs both a changed template and at least one changed entity to save.
-		return Template != null && Template.EntityState != EntityState.Unchanged && GetEntitiesToSave().Any(e => e.EntityState != EntityState.Unchanged);
+		// A changed entity to save counts even when the template itself is unchanged.
+		return Template != null && GetEntitiesToSave().Any(e => e.EntityState != EntityState.Unchanged);
 	}
 
 	/// <summary>
