@@ -21,7 +21,7 @@ namespace JalneTia
                 return new StatusBadgeProperties();
             }
 
-            // The cast throws when the value is not an EstimateStatus.
+            // The cast throws when the value is not an int status code.
             switch ((int)value)
             {
                 case EstimateStatus.Accepted:

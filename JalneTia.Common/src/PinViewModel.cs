@@ -68,7 +68,7 @@ public class PinViewModel : ViewModel
     #region Public Methods
 
     /// <summary>
-    /// Setup and confirm only differ in the title; any mode other than SetupPin is treated as
+    /// Setup and confirm only differ in the title; any mode other than EnterPin is treated as
     /// confirm. No cancel caption is shown here.
     /// </summary>
     public void BeginEnterPin(PinMode mode, System.Action<bool, object> callback)
