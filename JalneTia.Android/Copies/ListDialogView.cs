@@ -105,7 +105,7 @@ namespace JalneTia
 		/// </summary>
 		protected virtual void UpdateRightItemAccessoryType()
 		{
-			RightItemAccessoryType = IsEnabled ? ListItemAccessoryType.Navigation : ListItemAccessoryType.None;
+			RightItemAccessoryType = IsEnabled ? ListItemAccessoryType.Arrow : ListItemAccessoryType.Gone;
 		}
 
 		protected override void OnItemClick()
