@@ -174,7 +174,9 @@ namespace JalneTia
                     view.Text = _sections[indexPath.Section].NoItemsHint;
                     break;
                 case ItemType.SectionHeader:
-                    holder.ItemView = _sections[indexPath.Section].HeaderView;
+                    // The header view may still sit in a row it was bound to before.
+                    _sections[indexPath.Section].HeaderView.RemoveFromParent();
+                    ((ContentHolder)holder.ItemView).SetContentView(_sections[indexPath.Section].HeaderView);
                     break;
                 case ItemType.Header:
                 case ItemType.Footer:

@@ -100,6 +100,25 @@ public class PartTests(ProgramFixture fixture)
     }
 
     [Fact]
+    public void NativeView_ASectionHeaderRowOfARecyclerListHoldsTheSectionsHeaderViewAtEachLayout()
+    {
+        Device.Run(() =>
+        {
+            var list = new SectionRecyclerListView(MainActivity.Instance);
+            var section = new Section<JobProductEntity>(MainActivity.Instance) { HeaderString = "Products", CreateItem = context => new JobProductListItemView(context) };
+            list.AddSection(section);
+            var size = Android.Views.View.MeasureSpec.MakeMeasureSpec(1080, MeasureSpecMode.Exactly);
+            list.Measure(size, size);
+            Assert.Same(section.HeaderView, ((ViewGroup)list.GetChildAt(0)).GetChildAt(0));
+
+            // An item added to the section lays the rows out again.
+            ((FastObservableCollection<JobProductEntity>)section.ItemSource).Add(new JobProductEntity());
+            list.Measure(size, size);
+            Assert.Same(section.HeaderView, ((ViewGroup)list.GetChildAt(0)).GetChildAt(0));
+        });
+    }
+
+    [Fact]
     public void NativeView_AButtonRowLaidOutDisabledRaisesItsClickOnceEnabled()
     {
         Device.Run(() =>
