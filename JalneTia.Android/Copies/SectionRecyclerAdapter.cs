@@ -167,7 +167,9 @@ namespace JalneTia
 					return;
 
                 case ItemType.SectionHeader:
-                    holder.ItemView = _sections[index.Section].HeaderView;
+                    // The header view may still sit in a row it was bound to before.
+                    _sections[index.Section].HeaderView.RemoveFromParent();
+                    ((ContentHolder)holder.ItemView).SetContentView(_sections[index.Section].HeaderView);
                     return;
 
                 case ItemType.Header:
