@@ -242,11 +242,11 @@ public class PriceListViewModel : ViewModel
     public async Task EditCategory(ProductGroupEntity category)
     {
         CategoryDetailViewModel detailViewModel = new CategoryDetailViewModel(Workspace, category);
-        // Only an archived category needs the list reloaded, and it reloads the current page,
-        // which appends rather than replaces unless that page is zero.
+        // Only an archived category needs the list reloaded; it reloads from page zero, which
+        // replaces the list, so the archived category drops out.
         if (await detailViewModel.ShowDetailView() && category.IsArchived)
         {
-            await SearchForCategory(_currentCategoryPageIndex).ConfigureAwait(false);
+            await SearchForCategory().ConfigureAwait(false);
         }
     }
     

@@ -604,6 +604,39 @@ public class OfficeTests(ProgramFixture fixture)
     }
 
     [Fact]
+    public void Job18_PriceList_CategoryArchivedAfterLoadMoreLeavesTheListWithoutItOrDuplicates()
+    {
+        fixture.SignIn();
+        var marker = ProgramFixture.Unique("Fittings");
+        var groups = fixture.Run(async () =>
+        {
+            var groups = Enumerable.Range(0, 2 * PriceListViewModel.PageSize + 1).Select(i => new ProductGroupEntity { Id = Guid.NewGuid(), Description = $"{marker} {i:00}" }).ToList();
+            groups.ForEach(MellatraDomainContext.Default.ProductGroups.Add);
+            Assert.True(await MellatraDomainContext.Default.SubmitChanges(groups.ToArray<Entity>()));
+            return groups;
+        });
+        var list = Device.Run(() => new PriceListViewModel(Workspace));
+        Device.Run(() => list.SearchCategoryText = marker);
+        fixture.Run(() => list.SearchForCategory());
+        Device.Run(() => list.LoadMoreCategoriesCommand.Execute(null));
+        Device.WaitForIdle();
+        Assert.Equal(2 * PriceListViewModel.PageSize, Device.Run(() => list.CategoryListItems.Count));
+
+        // Archived from the first page, the list is read again from the start: it is gone and nothing shows twice.
+        var archived = Device.Run(() => list.CategoryListItems.First());
+        var editing = Device.Run(() => list.EditCategory(archived));
+        var detail = OnScreen<CategoryDetailViewModel>();
+        Device.Run(() => detail.Category.IsArchived = true);
+        Device.Tap("Save");
+        editing.Wait();
+        Device.WaitForIdle();
+        var shown = Device.Run(() => list.CategoryListItems.ToList());
+        Assert.DoesNotContain(archived, shown);
+        Assert.Equal(shown.Count, shown.Distinct().Count());
+        Assert.Equal(PriceListViewModel.PageSize, shown.Count);
+    }
+
+    [Fact]
     public void PriceGroups_LevelPriceFollowsThePricingMethodAndTaxMethod()
     {
         fixture.SignIn();
