@@ -162,7 +162,8 @@ namespace JalneTia
             UpdateTarget(sourcePropertyPath, targetPropertyPath);
 
             // If an intermediate object changed rather than the leaf, the chain beneath it now
-            // holds different instances, so every handler is rebuilt against the new path.
+            // holds different instances, so every handler, the error handler too, is rebuilt
+            // against the new path.
             if (notifierDetails == _sourceNotifiers.Last())
             {
                 return;
@@ -170,6 +171,8 @@ namespace JalneTia
 
             DetachChangeHandlers(SourcePropertyChanged, _sourceNotifiers);
             AttachChangedHandlers(Source, sourcePropertyPath, SourcePropertyChanged, _sourceNotifiers);
+            DetachDataErrorInfoHandlers();
+            AttachDataErrorInfoHandlers();
         }
 
         private void TargetPropertyChanged(object sender, PropertyChangedEventArgs e)

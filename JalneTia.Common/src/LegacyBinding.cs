@@ -200,8 +200,8 @@ public class LegacyBinding : IDisposable
         UpdateTarget(sourcePropertyPath, targetPropertyPath);
 
         // When an earlier link in the path changes, the objects after it may be new ones, so all
-        // handlers are removed and hooked again on the freshly resolved path. A change to the last
-        // link needs no rehooking.
+        // handlers, the error handler too, are removed and hooked again on the freshly resolved
+        // path. A change to the last link needs no rehooking.
         if (notifier == _sourceNotifiers.Last())
         {
             return;
@@ -210,6 +210,8 @@ public class LegacyBinding : IDisposable
         DetachChangeHandlers(SourcePropertyChanged, _sourceNotifiers);
 
         AttachChangedHandlers(Source, sourcePropertyPath, SourcePropertyChanged, _sourceNotifiers);
+        DetachDataErrorInfoHandlers();
+        AttachDataErrorInfoHandlers();
     }
 
     void TargetPropertyChanged(object sender, PropertyChangedEventArgs e)

@@ -87,6 +87,30 @@ public class PartTests(ProgramFixture fixture)
     }
 
     [Fact]
+    public void NativeView_AFieldBoundThroughAReplacedConnectionShowsTheNewConnectionsErrors()
+    {
+        fixture.SignIn();
+        Device.Run(() =>
+        {
+            var viewModel = new CreateConnectionViewModel(AppContext.Current.MainViewModel.Workspace);
+            var email = new ListLabelledEditText(MainActivity.Instance, AppStrings.Email);
+            var legacyEmail = new ListLabelledEditText(MainActivity.Instance, AppStrings.Email);
+            using (new Binding(viewModel, "PendingConnection.Email", email, nameof(ListLabelledEditText.Text)))
+            using (new LegacyBinding(viewModel, "PendingConnection.Email", legacyEmail, nameof(ListLabelledEditText.Text)))
+            {
+                Validator.Validate(viewModel.PendingConnection);
+                Assert.True(email.HasErrors && legacyEmail.HasErrors);
+
+                viewModel.PendingConnection = new StaffMemberEntity { Id = Guid.NewGuid(), Type = StaffMemberType.PendingConnection };
+                Assert.False(email.HasErrors || legacyEmail.HasErrors);
+
+                viewModel.AddConnection().GetAwaiter().GetResult();
+                Assert.True(email.HasErrors && legacyEmail.HasErrors);
+            }
+        });
+    }
+
+    [Fact]
     public void NativeView_TheHeaderOfAnEmptySectionTurnedOnInATableIsLaidOutAtOnce()
     {
         Device.Run(() =>
