@@ -116,9 +116,9 @@ namespace JalneTia
                     fileExists = await _downloadPreview.DownloadDocumentToPath(_pdfDocumentPath);
                 }
 
+                InvokeOnMainThread(HideBusyIndicator);
                 if (fileExists)
                 {
-                    InvokeOnMainThread(HideBusyIndicator);
                     await Share.RequestAsync(new ShareFileRequest(new ShareFile(_pdfDocumentPath)));
                 }
 
