@@ -225,12 +225,15 @@ public class MapControl : Java.Lang.Object,
     /// </summary>
     public LatLngBounds GetUpdatedMapBounds(GeoBounds currentBounds)
     {
-        // When currentBounds is null the app default is used and inflated in place, so that
-        // default object is changed by each call.
+        // When currentBounds is null the app default is used. Inflate moves the corners in place,
+        // so it works on a copy and neither the caller's bounds nor that default change.
         GeoBounds bounds = currentBounds ?? AppContext.Current?.DefaultMapBounds;
 
         if (bounds == null)
             return null;
+
+        bounds = new GeoBounds { SouthWest = bounds.SouthWest?.Clone(), NorthEast = bounds.NorthEast?.Clone(),
+                                 SouthEast = bounds.SouthEast?.Clone(), NorthWest = bounds.NorthWest?.Clone() };
 
         if (Bounds.Width() > 0)
         {

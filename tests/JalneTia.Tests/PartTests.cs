@@ -166,4 +166,29 @@ public class PartTests(ProgramFixture fixture)
             Assert.Equal(2, Descendants(row).OfType<AvatarBar>().Single().ChildCount);
         });
     }
+
+    [Fact]
+    public void NativeView_AMapWithNoBoundsOfItsOwnFramesTheSameDefaultEachTimeAndLeavesTheDefaultAsItWas()
+    {
+        fixture.SignIn();
+        Device.Run(() =>
+        {
+            var control = new MapControl(MainActivity.Instance);
+            var fragment = control.InitializeMapFragment();
+            MainActivity.Instance.SupportFragmentManager.BeginTransaction().Add(fragment, "map").Commit();
+            try
+            {
+                fragment.View.Layout(0, 0, 600, 900);
+                var defaultBounds = AppContext.Current.DefaultMapBounds.ToString();
+                var first = control.GetUpdatedMapBounds(null);
+                var second = control.GetUpdatedMapBounds(null);
+                Assert.Equal((first.Southwest.Latitude, first.Northeast.Longitude), (second.Southwest.Latitude, second.Northeast.Longitude));
+                Assert.Equal(defaultBounds, AppContext.Current.DefaultMapBounds.ToString());
+            }
+            finally
+            {
+                MainActivity.Instance.SupportFragmentManager.BeginTransaction().Remove(fragment).Commit();
+            }
+        });
+    }
 }
